@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class BackBellowsDescriptor : BellowsDescriptor
+{
+	public SkinnedMeshRenderer mesh;
+	public InterpolatedRotationTracking middle;
+	public DirectTransformTracking bellowsTracking;
+	public DirectTransformTracking platformTracking;
+
+	public void Solve(BellowsDescriptor front)
+	{
+		middle.target1 = front.bellows;
+		middle.target2 = bellows;
+		bellowsTracking.target = front.bellows;
+		platformTracking.target = front.platform;
+	}
+}

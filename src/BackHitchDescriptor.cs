@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class BackHitchDescriptor : HitchDescriptor
+{
+	public DirectTransformTracking hitchTracking;
+
+	public void Solve(HitchDescriptor front)
+	{
+		hitchTracking.target = front.hitch;
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class BellowsDescriptor : BaseVehicleDescriptor
+{
+	public Transform platform;
+	public Transform bellows;
+}

@@ -1,0 +1,24 @@
+using TellaDor.HUD;
+using TellaDor.Services;
+using UnityEngine;
+using Zenject;
+
+public class COM_Popup : SimplePopup
+{
+    public GameObject separator;
+
+    public override void Show(IPopupData data)
+    {
+        if (string.IsNullOrEmpty(data.title))
+            HUDTools.SetActive(separator, false);
+        base.Show(data);
+    }
+
+    public override void Show(IPopupData data, System.Func<string, bool> callback)
+    {
+        if (string.IsNullOrEmpty(data.title))
+            HUDTools.SetActive(separator, false);
+
+        base.Show(data, callback);
+    }
+}

@@ -1,0 +1,10 @@
+public class DeformableMeshStatusData
+{
+	public int ZoneId;
+	public int TileIndex;
+	public float[] HeightsArray;
+	~DeformableMeshStatusData()
+	{
+		HeightsArray = null;
+	}
+}

@@ -1,0 +1,15 @@
+/// <summary>
+/// Store the diagnostic parameters.
+/// </summary>
+public static class DiagnosticParameters
+{
+    private static bool isInternetOK = false;
+    public static bool IsInternetOK()
+    {
+        return isInternetOK;
+    }
+    public static void SetIsInternetOK(bool isInternetOK)
+    {
+        DiagnosticParameters.isInternetOK = isInternetOK;
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+[DisallowMultipleComponent]
+public class DumperDescriptor : MachineryDescriptor
+{
+	[NotNull]
+	public Transform dumpAxis;
+	public TelescopicCylinder telescopicCylinder;
+}

@@ -1,0 +1,6 @@
+using Zenject;
+
+public class EndSpawnSignal : Signal<StartSpawnSignal>
+{
+
+}

@@ -1,0 +1,5 @@
+using Zenject;
+
+public class ErrorGUIControlSignal : Signal<ErrorGUIControlSignal, string>
+{
+}

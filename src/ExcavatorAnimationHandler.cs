@@ -1,0 +1,36 @@
+using UnityEngine;
+using VehicleDynamics;
+
+public class ExcavatorAnimationHandler : MachineryAnimationHandler, IUserVehicleBehaviourDeprecated
+{
+	IExcavator excavatorController;
+	ExcavatorDescriptor descriptor;
+
+	private TriangleSolver triangleSolver;
+	public override void InitWithDependencies(IContainer container)
+	{
+		excavatorController = container.GetVehicleComponent<IExcavator>();
+		descriptor = container.GetVehicleComponent<ExcavatorDescriptor>();
+
+		triangleSolver = new TriangleSolver(1);
+	}
+
+	public override void OnUpdate()
+	{
+		RotateMainAxes();
+
+		UpdateCylinder(descriptor.boomCylinder);
+		UpdateCylinder(descriptor.stickCylinder);
+		UpdateCylinder(descriptor.bucketCylinder);
+
+		UpdateBellcrank(descriptor.bellcrank, triangleSolver, descriptor.bucketAxis.up, -1);
+	}
+
+	private void RotateMainAxes()
+	{
+		descriptor.swingAxis.localRotation = excavatorController.SwingLocalRotation;
+		descriptor.boomAxis.localRotation = excavatorController.BoomLocalRotation;
+		descriptor.stickAxis.localRotation = excavatorController.StickLocalRotation;
+		descriptor.bucketAxis.localRotation = excavatorController.BucketLocalRotation;
+	}
+}

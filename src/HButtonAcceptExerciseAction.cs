@@ -1,0 +1,33 @@
+using UnityEngine;
+using TellaDor.HUD;
+
+public class HButtonAcceptExerciseAction : HFsmEventButton
+{
+    [HideInInspector]
+    public AbstractParametersHComponent ExerciseParametersComponent;
+
+    [SerializeField]
+    protected ButtonDescriptionInfo buttonDescriptionData;
+
+    public override void ProcessOnClick()
+    {
+        if (ExerciseParametersComponent != null)
+            ExerciseParametersComponent.SaveParameters();
+
+        base.ProcessOnClick();
+    }
+
+    protected override void SetValues()
+    {
+        if (ObjectUtil.IsNotNull(ButtonTitle))
+        {
+            ButtonTitle.text = _localization.Get(buttonDescriptionData.Title);
+        }
+    }
+
+    public override void ProcessOnSelect()
+    {
+        // Switch the description according this button
+        eventHUB.Publish(buttonDescriptionData);
+    }
+}

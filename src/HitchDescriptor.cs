@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class HitchDescriptor : BaseVehicleDescriptor
+{
+    public Transform hitch;
+}

@@ -1,0 +1,5 @@
+public class InfractionNetData {
+    public int infractionId;
+    public int categoryId;
+    public string locution;
+}

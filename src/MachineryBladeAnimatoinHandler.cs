@@ -1,0 +1,28 @@
+using UnityEngine;
+using VehicleDynamics;
+
+public class MachineryBladeAnimatoinHandler : MachineryAnimationHandler
+{
+	IMachineryBlade bladeController;
+	MachineryBladeDescriptor bladeDescriptor;
+	public override void InitWithDependencies(IContainer container)
+	{
+		bladeController = container.GetVehicleComponent<IMachineryBlade>();
+		bladeDescriptor= container.GetVehicleComponent<MachineryBladeDescriptor>();
+	}
+
+
+	public override void OnUpdate()
+	{
+		RotateMainAxes();
+
+		UpdateCylinder(bladeDescriptor.liftCylinder);
+		UpdateCylinder(bladeDescriptor.tiltCylinder);
+	}
+
+	private void RotateMainAxes()
+	{
+		bladeDescriptor.liftAngle.localRotation = bladeController.LiftLocalRotation;
+		bladeDescriptor.tiltAngle.localRotation = bladeController.TiltLocalRotation;
+	}
+}

@@ -1,0 +1,26 @@
+using TellaDor.Vehicles;
+using UnityEngine;
+using VehicleDynamics;
+using VehicleDynamics.Breakdown;
+using VehicleDynamics.Sensor;
+
+public class MotorVehicleRootValidator : BaseVehicleDescriptor
+{
+    public override bool ValidateDescriptor()
+    {
+        if (!HasComponent<UserVehicleMotor>()) return false;
+        if (!HasComponent<MotorVehicle>()) return false;
+        if (!HasComponent<SensorController>()) return false;
+        if (!HasComponent<BaseBreakdownController>()) return false;
+
+        return true;
+    }
+
+    private bool HasComponent<T>() where T : Component
+    {
+        if (GetComponent<T>() != null) return true;
+
+        ValidateMsg = typeof(T).Name + " not found";
+        return false;
+    }
+}

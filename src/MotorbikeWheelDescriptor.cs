@@ -1,0 +1,5 @@
+using UnityEngine;
+[DisallowMultipleComponent]
+public class MotorbikeWheelDescriptor : WheelsDescriptor
+{
+}

@@ -1,0 +1,34 @@
+using UnityEngine;
+using Zenject;
+using TellaDor.Services.Passengers;
+using TellaDor.Services;
+using TellaDor;
+using TellaDor.SimulatorModes;
+
+public class PassengerFactoryInstaller : JALTALORMonoInstaller
+{
+    [SerializeField] GameObject _passengerFactoryService;
+
+    [Inject] IVehicleDatabaseService _vehicleDb;
+    [Inject] ISimulatorModes _simulatorModes;
+    [Inject] IContextService _contextService;
+
+    public override void InstallBindings()
+    {
+        if (_simulatorModes.IsSimulationMode() && InstallAsBus())
+        {
+            Container.Bind<IPassengerFactoryService>().To<PassengerFactoryService>().FromPrefab(_passengerFactoryService).AsSingle();
+            Container.Bind<ISceneService>().To<PassengerFactoryService>().FromPrefab(_passengerFactoryService).AsSingle();
+        }
+        else
+        {
+            Container.Bind<IPassengerFactoryService>().To<DummyPassengerFactoryService>().AsSingle();
+            Container.Bind<ISceneService>().To<DummyPassengerFactoryService>().AsSingle();
+        }
+    }
+
+    private bool InstallAsBus()
+    {
+        return _vehicleDb.GetByMenuKey(_contextService.OriginalExerciseParameteres["VEHICLE_TYPE"]).IsBus();
+    }
+}

@@ -1,0 +1,5 @@
+using Zenject;
+
+public class PauseReplaySignal : Signal<PauseReplaySignal>
+{
+}

@@ -1,0 +1,5 @@
+internal class Proc
+{
+    public string Name;
+    public int Pid;
+}

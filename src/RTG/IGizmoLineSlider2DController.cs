@@ -1,0 +1,9 @@
+namespace RTG
+{
+    public interface IGizmoLineSlider2DController
+    {
+        void UpdateHandles();
+        void UpdateTransforms();
+        void UpdateEpsilons();
+    }
+}

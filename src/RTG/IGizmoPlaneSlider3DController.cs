@@ -1,0 +1,9 @@
+namespace RTG
+{
+    public interface IGizmoPlaneSlider3DController
+    {
+        void UpdateHandles();
+        void UpdateTransforms(float zoomFactor);
+        void UpdateEpsilons(float zoomFactor);
+    }
+}

@@ -1,0 +1,9 @@
+namespace RTG
+{
+    public interface IGizmoPolygon2DBorderController
+    {
+        void UpdateHandles();
+        void UpdateEpsilons();
+        void UpdateTransforms();
+    }
+}

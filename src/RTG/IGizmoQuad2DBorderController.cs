@@ -1,0 +1,9 @@
+namespace RTG
+{
+    public interface IGizmoQuad2DBorderController
+    {
+        void UpdateHandles();
+        void UpdateEpsilons();
+        void UpdateTransforms();
+    }
+}

@@ -1,0 +1,7 @@
+namespace RTG
+{
+    public interface IHoverableSceneEntityContainer
+    {
+        bool HasHoveredSceneEntity { get; }
+    }
+}

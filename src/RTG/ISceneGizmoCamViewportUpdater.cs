@@ -1,0 +1,7 @@
+namespace RTG
+{
+    public interface ISceneGizmoCamViewportUpdater
+    {
+        void Update(RTSceneGizmoCamera sceneGizmoCamera);
+    }
+}

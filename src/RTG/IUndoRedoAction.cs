@@ -1,0 +1,11 @@
+namespace RTG
+{
+    public interface IUndoRedoAction
+    {
+        void Execute();
+        void Undo();
+        void Redo();
+
+        void OnRemovedFromUndoRedoStack();
+    }
+}

@@ -1,0 +1,9 @@
+namespace RTG
+{
+    public enum InputDeviceType
+    {
+        Mouse,
+        Touch,
+        VRController
+    }
+}

@@ -1,0 +1,10 @@
+namespace RTG
+{
+    public enum MouseButton
+    {
+        Left,
+        Right,
+        Middle,
+        None
+    }
+}

@@ -1,0 +1,9 @@
+namespace RTG
+{
+    public enum ObjectRotationPivot
+    {
+        IndividualPivot,
+        IndividualCenter,
+        GroupCenter
+    }
+}

@@ -1,0 +1,8 @@
+namespace RTG
+{
+    public enum PivotPointShapeType
+    {
+        Square,
+        Circle
+    }
+}

@@ -1,0 +1,9 @@
+namespace RTG
+{
+    public enum PlaneId
+    {
+        XY,
+        YZ, 
+        ZX
+    }
+}

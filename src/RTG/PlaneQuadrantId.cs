@@ -1,0 +1,10 @@
+namespace RTG
+{
+    public enum PlaneQuadrantId
+    {
+        First,
+        Second,
+        Third,
+        Fourth
+    }
+}

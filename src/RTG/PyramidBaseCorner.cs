@@ -1,0 +1,10 @@
+namespace RTG
+{
+    public enum PyramidBaseCorner
+    {
+        RightForward,
+        RightBack,
+        LeftBack,
+        LeftForward
+    }
+}

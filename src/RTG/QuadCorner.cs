@@ -1,0 +1,10 @@
+namespace RTG
+{
+    public enum QuadCorner
+    {
+        TopLeft,
+        TopRight,
+        BottomRight,
+        BottomLeft
+    }
+}

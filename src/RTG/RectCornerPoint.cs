@@ -1,0 +1,10 @@
+namespace RTG
+{
+    public enum RectCornerPoint
+    {
+        TopLeft,
+        TopRight, 
+        BottomRight,
+        BottomLeft
+    }
+}

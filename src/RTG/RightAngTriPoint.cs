@@ -1,0 +1,9 @@
+namespace RTG
+{
+    public enum RightAngTriPoint
+    {
+        RightAngleCorner,
+        Up,
+        Right
+    }
+}

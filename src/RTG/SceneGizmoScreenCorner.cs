@@ -1,0 +1,10 @@
+namespace RTG
+{
+    public enum SceneGizmoScreenCorner
+    {
+        TopLeft,
+        TopRight, 
+        BottomRight,
+        BottomLeft
+    }
+}

@@ -1,0 +1,8 @@
+namespace RTG
+{
+    public enum Shape2DBorderType
+    {
+        Thin,
+        Thick
+    }
+}

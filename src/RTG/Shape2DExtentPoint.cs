@@ -1,0 +1,10 @@
+namespace RTG
+{
+    public enum Shape2DExtentPoint
+    {
+        Left,
+        Top,
+        Right,
+        Bottom
+    }
+}

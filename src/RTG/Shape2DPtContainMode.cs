@@ -1,0 +1,8 @@
+namespace RTG
+{
+    public enum Shape2DPtContainMode
+    {
+        InsideArea,
+        OnBorder
+    }
+}

@@ -1,0 +1,10 @@
+namespace RTG
+{
+    public enum SphereRightUpExtent
+    {
+        Left, 
+        Up,
+        Right,
+        Down
+    }
+}

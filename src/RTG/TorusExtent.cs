@@ -1,0 +1,10 @@
+namespace RTG
+{
+    public enum TorusExtent
+    {
+        Left,
+        Forward,
+        Right,
+        Back
+    }
+}

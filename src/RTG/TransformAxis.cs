@@ -1,0 +1,12 @@
+namespace RTG
+{
+    public enum TransformAxis
+    {
+        PositiveX,
+        NegativeX,
+        PositiveY,
+        NegativeY,
+        PositiveZ,
+        NegativeZ
+    }
+}

@@ -1,0 +1,12 @@
+namespace RTG
+{
+    public enum TriangularPrismCorner
+    {
+        BaseLeft, 
+        BaseRight,
+        BaseForward,
+        TopLeft,
+        TopForward,
+        TopRight
+    }
+}

@@ -1,0 +1,4 @@
+namespace RTG
+{
+    public delegate void UndoEndHandler(IUndoRedoAction action);
+}

@@ -1,0 +1,8 @@
+namespace RTG
+{
+    public enum UndoRedoOpType
+    {
+        Undo,
+        Redo
+    }
+}

@@ -1,0 +1,4 @@
+namespace RTG
+{
+    public delegate void UndoStartHandler(IUndoRedoAction action);
+}

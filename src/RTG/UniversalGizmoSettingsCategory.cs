@@ -1,0 +1,9 @@
+namespace RTG
+{
+    public enum UniversalGizmoSettingsCategory
+    {
+        Move,
+        Rotate,
+        Scale
+    }
+}

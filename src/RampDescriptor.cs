@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class RampDescriptor : BaseVehicleDescriptor
+{
+	[NotNull]
+	public Transform ramp;
+}

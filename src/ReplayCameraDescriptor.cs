@@ -1,0 +1,13 @@
+using TellaDor.Services;
+using UnityEngine;
+
+public class ReplayCameraDescriptor : MonoBehaviour
+{
+    public CAMERA_TYPES CameraType { get { return CAMERA_TYPES.DRIVING_CAMERA; } }
+
+    protected void RegisterCamera()
+    { }
+
+    protected void UnregisterCamera()
+    { }
+}

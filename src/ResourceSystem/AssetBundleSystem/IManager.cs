@@ -1,0 +1,8 @@
+namespace ResourceSystem.AssetBundleSystem
+{
+    public interface IManager
+    {
+        void Init();
+        void Dispose();
+    }
+}

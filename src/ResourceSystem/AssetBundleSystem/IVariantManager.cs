@@ -1,0 +1,11 @@
+namespace ResourceSystem.AssetBundleSystem
+{
+    public interface IVariantManager : IManager
+    {
+        string[] Variants { get; }
+
+        string RemapVariantName(string assetBundleName);
+        void SetVariant(string[] variants);
+        bool HasVariantAvailable(string assetBundleName);
+    }
+}

@@ -1,0 +1,28 @@
+using UnityEngine;
+using VehicleDynamics;
+
+public class RipperAnimationHandler : MachineryAnimationHandler
+{
+	IRipper riperController;
+	RipperDescriptor descriptor;
+
+	public override void InitWithDependencies(IContainer container)
+	{
+		riperController = container.GetVehicleComponent<IRipper>();
+		descriptor = container.GetVehicleComponent<RipperDescriptor>();
+	}
+
+	public override void OnUpdate()
+	{
+		RotateMainAxes();
+
+		UpdateCylinder(descriptor.liftCylinder);
+		UpdateCylinder(descriptor.tiltCylinder);
+	}
+
+	private void RotateMainAxes()
+	{
+		descriptor.liftAngle.localRotation = riperController.LiftLocalRotation;
+		descriptor.tiltAngle.localRotation = riperController.TiltLocalRotation;
+	}
+}

@@ -1,0 +1,31 @@
+using UnityEngine;
+
+namespace RouteCreator
+{
+    public class AlignLeaf : Leaf
+    {
+        protected override Quaternion GetRotation()
+        {
+            var point = GetPosition();
+            var nextPoint = GetNextPosition();
+
+            var up = CalculateUp(point);
+            var forward = nextPoint - point;
+
+            return Quaternion.LookRotation(up, forward);
+        }
+
+        private Vector3 GetNextPosition()
+        {
+            var points = lanes[LaneId].points;
+            int nextPointId = PointId + 1;
+
+            if (nextPointId < points.Length)
+            {
+                return points[nextPointId].point;
+            }
+
+            return Vector3.zero;
+        }
+    }
+}

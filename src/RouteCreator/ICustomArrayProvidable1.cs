@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace RouteCreator
+{
+    public interface ICustomArrayProvidable1
+    {
+        Transform[] ControlPath { get; }
+        Transform[] LineRendererPath { get; }                
+    }
+}

@@ -1,0 +1,7 @@
+using System;
+
+public class SMKWrongXMLException : Exception
+{ 
+    public SMKWrongXMLException(string s) : base(s)
+        {}
+}

@@ -1,0 +1,31 @@
+using UnityEngine;
+
+public class SandCargoDescriptor : BaseVehicleDescriptor
+{
+    public enum VisualContainerType { DumperBucket, ExcavatorBucket, FrontLoaderBucket};
+
+	public Animator SandAnimator;
+	public VisualContainerType ContainerType;
+
+    public override bool ValidateDescriptor()
+    {
+		ValidateMsg = string.Empty;
+		string ValidateTxt = string.Empty;
+
+        if (ObjectUtil.IsNull(SandAnimator))
+        {
+			ValidateMsg += Title();
+			ValidateMsg += ValidateTxt;
+
+			return false;
+		}
+
+		return base.ValidateDescriptor();
+    }
+    
+    private void OnValidate()
+    {
+        if(!ValidateDescriptor())
+            Debug.LogError("UserVehicle Sand Cargo Descriptor error in: " + gameObject.name + " .Please check.", gameObject);
+    }
+}

@@ -1,0 +1,6 @@
+using Zenject;
+
+public class StartSpawnSignal : Signal<StartSpawnSignal>
+{
+
+}

@@ -1,0 +1,8 @@
+namespace TellaDor.Cargo
+{
+    public enum CargoMovedNotificationMode
+    {
+        ZONE_MODE,
+        DISTANCE_MODE
+    }
+}

@@ -1,0 +1,5 @@
+namespace TellaDor.Cargo{
+    public enum DynamicInteractuableObjects {
+        CONE
+    }
+}

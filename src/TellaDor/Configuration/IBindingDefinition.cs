@@ -1,0 +1,10 @@
+using Zenject;
+
+namespace TellaDor.Configuration
+{
+    public interface IBindingDefinition
+    {
+        void Bind(DiContainer container);
+    }
+
+}

@@ -1,0 +1,7 @@
+namespace TellaDor.Configuration
+{
+    public interface IConfigurationSettingsWritter
+    {
+        void Write(IConfigurationSettings configurationSettings);
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace TellaDor.EventLog
+{
+    public interface IEventFactory
+    {
+        event Action<EventHistoryLog> OnEvent;
+
+        void Init();
+        void Dispose();
+    }
+}

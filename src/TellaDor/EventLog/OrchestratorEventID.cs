@@ -1,0 +1,7 @@
+namespace TellaDor.EventLog
+{
+	public enum OrchestratorEventID
+	{
+        INITIAL_EVENT = 999
+    }
+}

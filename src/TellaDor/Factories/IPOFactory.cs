@@ -1,0 +1,8 @@
+namespace TellaDor.Factories
+{
+    public interface IPOFactory
+    {
+        T Instantiate<T>(string type);
+
+    }
+}

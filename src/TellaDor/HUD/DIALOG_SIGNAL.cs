@@ -1,0 +1,8 @@
+namespace TellaDor.HUD
+{
+    public enum DIALOG_SIGNAL
+    {
+        CANCEL = 0,
+        ACCEPT = 1
+    }
+}

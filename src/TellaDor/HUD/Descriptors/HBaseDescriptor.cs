@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace TellaDor.HUD.Descriptors
+{
+    public class HBaseDescriptor : MonoBehaviour
+    {
+        
+    }
+
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace TellaDor.HUD
+{
+    public class HDES_BrakeAssistant : AbstractHComponentDescriptor
+    {
+        public Image BrakeAssistant;
+    }
+}

@@ -1,0 +1,6 @@
+namespace TellaDor.HUD
+{
+    public class HDES_BrakeDescriptor : HDES_PedalDescriptor
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace TellaDor.HUD
+{
+
+    public class HDES_LP_Velocity : AbstractHComponentDescriptor
+    {
+        public LedLoeaderVelocimeter Velocimeter;
+    }
+
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace TellaDor.HUD
+{
+    public class HDES_PI_GeneralPanel : AbstractHComponentDescriptor
+    {
+        public Text Title;
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace TellaDor.HUD
+{
+    public class HDES_PI_PhysicsButton : AbstractHComponentDescriptor
+    {
+        public bool activatePhysics = true;
+    }
+}

@@ -1,0 +1,9 @@
+namespace TellaDor.HUD
+{
+    using UnityEngine;
+
+    public class HDES_PI_Telemetry : AbstractHComponentDescriptor
+    {
+        public CanvasGroup CanvasGroup;
+    }
+}

@@ -1,0 +1,19 @@
+using UnityEngine.UI;
+
+namespace TellaDor.HUD
+{
+    /// <summary>
+    ///     Panel con los indocadores de luces y avisos que sirve para PP_Descendente
+    /// </summary>
+    public class HDES_PP_Lights : AbstractHComponentDescriptor
+    {
+        public Image BeamLights;
+        public Image FullBeamLights;
+        public Image FrontFogLights;
+        public Image RearFogLights;
+        public Image PositionLights;
+        public Image Warning;
+        public Image LeftBlinker;
+        public Image RightBlinker;
+    }
+}

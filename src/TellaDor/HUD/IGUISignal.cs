@@ -1,0 +1,9 @@
+using TellaDor.Services;
+
+namespace TellaDor.HUD
+{
+    public interface IGUISignal
+    {
+        int signal { get; set; }
+    }
+}

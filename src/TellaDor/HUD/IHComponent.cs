@@ -1,0 +1,26 @@
+using TellaDor.Services;
+using UnityEngine;
+
+namespace TellaDor.HUD
+{
+    public interface IHComponent
+    {
+        string ComponentID { get; }
+
+        IHScreen ParentScreen { get; }
+
+        IGUIService GUIService { get; }
+
+        IHComponentDescriptor ComponentDescriptor { get;}
+
+        object ScreenData { get; }
+
+        void InitializeComponent(IHScreen screen, IHComponentDescriptor descriptor);
+
+        void ShowComponent();
+
+        void ShowComponent(object screenData);
+
+        void HideComponent();
+    }
+}

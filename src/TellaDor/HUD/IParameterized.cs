@@ -1,0 +1,7 @@
+namespace TellaDor.HUD
+{
+    public interface IParameterized
+    {
+        IDriveSessionParameters GetParameters();
+    }
+}

@@ -1,0 +1,17 @@
+using TellaDor.Services;
+using UnityEngine;
+
+namespace TellaDor.HUD
+{
+    public interface IPopupPanel : IStackable {
+        GameObject firtSelectedObject { get; }
+
+        IGUIService guiManager { get; set; }
+
+        void Show(IPopupData data);
+
+        void Show(IPopupData data, System.Func<string, bool> callback);
+
+        void Close();
+    }
+}

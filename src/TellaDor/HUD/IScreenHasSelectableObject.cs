@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace TellaDor.HUD
+{
+    public interface IScreenHasSelectableObject
+    {
+        GameObject firstSelectableObject { get; set; }
+
+        GameObject lastSelectedObject { get; set; }
+    }
+}

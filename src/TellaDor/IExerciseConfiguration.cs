@@ -1,0 +1,7 @@
+namespace TellaDor
+{
+    public interface IExerciseConfiguration : IBaseExerciseConfiguration
+    {
+        IExerciseTemplate ExerciseTemplate { get; set; }
+    }
+}

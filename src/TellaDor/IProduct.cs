@@ -1,0 +1,7 @@
+namespace TellaDor
+{
+    public interface IProduct
+    {
+        int GetProductKey();
+    }
+}

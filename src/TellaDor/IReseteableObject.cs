@@ -1,0 +1,6 @@
+namespace TellaDor
+{
+	public interface IReseteableObject {
+		void ResetObject ();
+	}
+}

@@ -1,0 +1,9 @@
+using System.Xml;
+namespace TellaDor
+{
+    public interface IXMLMenu
+    {
+        void ToMenuXML(XmlWriter writer);
+
+    }
+}

@@ -1,0 +1,8 @@
+using System.Xml;
+
+namespace TellaDor
+{
+	public interface IXMLSocrates {
+		void ToSocratesXML (XmlWriter writer);
+	}
+}

@@ -1,0 +1,48 @@
+using HutongGames.PlayMaker;
+using Zenject;
+
+using TellaDor.Services;
+
+namespace TellaDor.PlayMaker.Actions
+{
+    [ActionCategory("Passengers")]
+    public class BusStopSelected : FsmStateAction
+    {
+        [InjectOptional]
+        IPassengersService passengersService;
+
+        [UIHint(UIHint.FsmBool)]
+        public FsmBool isBusStopSelected;
+
+        [Tooltip("Repeat every frame.")]
+        public bool everyFrame;
+
+        public override void Reset()
+        {
+            isBusStopSelected = null;
+            everyFrame = false;
+        }
+        public override void OnEnter()
+        {
+            base.OnEnter();
+            DoBusStopSelected();
+
+            if (!everyFrame)
+            {
+                Finish();
+            }
+        }
+
+        public override void OnUpdate()
+        {
+            DoBusStopSelected();
+        }
+
+        void DoBusStopSelected()
+        {
+            if (ObjectUtil.IsNull(passengersService))
+                return;
+            isBusStopSelected.Value = passengersService.GetSelectedBusStop() != null;
+        }
+    }
+}

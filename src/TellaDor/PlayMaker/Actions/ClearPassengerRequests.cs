@@ -1,0 +1,54 @@
+using HutongGames.PlayMaker;
+using TellaDor.Services;
+using TellaDor.Services.Passengers;
+using UnityEngine;
+using Zenject;
+
+namespace TellaDor.PlayMaker.Actions {
+    [ActionCategory("Passengers")]
+    [Tooltip("Reset passenger requests")]
+    public class ClearPassengerRequests : FsmStateAction {
+
+        [InjectOptional]
+        private IPassengersService passengersService;
+
+        public FsmEvent ClearRequestsEvent;
+
+        #region FSM 
+
+        public override void OnEnter() {
+
+            if (ObjectUtil.IsNull(passengersService)) {
+                return;
+            }
+
+            passengersService.OnReleaseAllPassengersRequests += OnReleaseEvent;
+            passengersService.OnReleaseUnboardPassengersRequest += OnReleaseEvent;
+            passengersService.OnUnboardingCompleted += OnReleaseEvent;
+            passengersService.OnBoardingCompleted += OnReleaseEvent;
+        }
+
+        private void OnReleaseEvent() {
+            OnReleaseEvent(PassengerType.Common);
+        }
+
+        private void OnReleaseEvent(PassengerType passenger) {
+            if (!passengersService.AnyRequest() && ObjectUtil.IsNotNull(ClearRequestsEvent)) {
+                Fsm.Event(ClearRequestsEvent);
+            }
+        }
+
+        public override void OnExit() {
+
+            if (ObjectUtil.IsNull(passengersService)) {
+                return;
+            }
+            passengersService.OnReleaseAllPassengersRequests -= OnReleaseEvent;
+            passengersService.OnReleaseUnboardPassengersRequest -= OnReleaseEvent;
+            passengersService.OnUnboardingCompleted -= OnReleaseEvent;
+            passengersService.OnBoardingCompleted -= OnReleaseEvent;
+        }
+
+        #endregion
+    }
+}

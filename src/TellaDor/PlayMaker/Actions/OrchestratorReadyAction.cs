@@ -1,0 +1,47 @@
+using Cerberus.Ttc.Ttc4DaConfig;
+using CerberusExtensions;
+using HutongGames.PlayMaker;
+using HutongGames.Utility;
+using TellaDor.Configuration;
+using TellaDor.Context;
+using TellaDor.Lifecycle;
+using TellaDor.Services;
+using TellaDor.Training;
+using TellaDor.Training.Exercise;
+using TellaDor.Training.Exercise.BDs;
+using TellaDor.VehicleModel;
+using System;
+using UnityEngine;
+using Zenject;
+
+namespace TellaDor.PlayMaker.Actions
+{
+    [ActionCategory("SMK Orchestrator")]
+
+  public class OrchestratorReadyAction : OrchestratorFsmStateAction
+  {
+      private readonly string logTag = typeof(OrchestratorReadyAction).ToString();
+      public FsmEvent StartExerciseEvent;
+
+      public override void OnEnter()
+      {
+          base.OnEnter();
+          try
+          {
+              orchestrator.OnLoadComplete += HandleOnLoadComplete;
+          }
+          catch (System.Exception e)
+          {
+              Debug.LogException(e);
+              Debug.LogError(logTag + e.Message);
+          }
+      }
+
+      private void HandleOnLoadComplete()
+      {
+          orchestrator.OnLoadComplete -= HandleOnLoadComplete;
+          Fsm.Event(StartExerciseEvent);
+          Finish();
+      }
+  }
+}

@@ -1,0 +1,46 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using TellaDor.Services;
+
+namespace TellaDor
+{
+    public static class ReflectionUtils
+    {
+        /// <summary>
+        /// Collects the public fields of a type marked with ExposedInDesignMode.
+        /// </summary>
+        /// <param name="type">Type to inspect</param>
+        /// <param name="varNames">Receives the exposed names</param>
+        /// <param name="variables">Optionally receives the fields by exposed name</param>
+        public static void FillExposedVariables(Type type, List<string> varNames, Dictionary<string, FieldInfo> variables)
+        {
+            foreach (FieldInfo field in type.GetFields())
+            {
+                object[] attributes = field.GetCustomAttributes(typeof(ExposedInDesignMode), false);
+                if (attributes.Length == 0)
+                    continue;
+
+                ExposedInDesignMode exposed = attributes[0] as ExposedInDesignMode;
+                if ((object)exposed == null)
+                    continue;
+
+                string name = string.Empty;
+                if (!string.IsNullOrEmpty(exposed.declaredName))
+                {
+                    name = exposed.declaredName;
+                }
+                else
+                {
+                    name = field.Name;
+                }
+
+                if (variables != null)
+                {
+                    variables.Add(name, field);
+                }
+                varNames.Add(name);
+            }
+        }
+    }
+}

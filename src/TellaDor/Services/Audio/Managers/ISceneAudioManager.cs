@@ -1,0 +1,8 @@
+namespace TellaDor.Services.Audio.Managers
+{
+    public interface ISceneAudioManager
+    {
+        void Init();
+        void Finish();
+    }
+}

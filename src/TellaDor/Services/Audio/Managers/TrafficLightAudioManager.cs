@@ -1,0 +1,55 @@
+using UnityEngine;
+
+namespace TellaDor.Services.Audio.Managers
+{
+    public class TrafficLightAudioManager : BaseAudioManager
+    {
+        public bool isCrossingLevel = false;
+
+        private PlayingAudioId lightSound;
+
+        protected override void InitManager()
+        {
+            base.InitManager();
+        }
+
+        public void PlayGreenLightSound()
+        {
+            StoptSound();
+            if (isCrossingLevel == false)
+            {
+                SetSwitch(AudioConstants.Switch.Traffic_Lights_Green, gameObject);
+                lightSound = PlayEvent(AudioConstants.Event.T_Lights_On, gameObject);
+            }
+        }
+
+        public void PlayRedLightSound()
+        {
+            StoptSound();
+
+            if (isCrossingLevel == true)
+            {
+                lightSound = PlayEvent(AudioConstants.Event.Crossing_Train, gameObject);
+            }
+            else
+            {
+                SetSwitch(AudioConstants.Switch.Traffic_Lights_Red, gameObject);
+                lightSound = PlayEvent(AudioConstants.Event.T_Lights_On, gameObject);
+            }
+        }
+
+        public void StoptSound()
+        {
+            if (ObjectUtil.IsNotNull(lightSound))
+            {
+                StopEvent(lightSound, true);
+            }
+        }
+
+        protected override void FinalizeManager()
+        {
+            StoptSound();
+            base.FinalizeManager();
+        }
+    }
+}

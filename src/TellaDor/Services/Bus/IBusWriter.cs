@@ -1,0 +1,8 @@
+namespace TellaDor.Services.Bus
+{
+    public interface IBusWriter
+    {
+        void Write();
+        void Dispose();
+    }
+}

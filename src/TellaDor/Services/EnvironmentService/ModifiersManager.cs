@@ -1,0 +1,84 @@
+using System;
+using System.Collections.Generic;
+using TellaDor.Services;
+using TellaDor.Services.Network;
+using TellaDor.SimulatorModes;
+using UnityEngine;
+using UnityEngine.Networking;
+using VehicleDynamics;
+using Zenject;
+
+namespace TellaDor.Services.EnvironmentService
+{
+	public interface IModifiersManager
+	{
+		public EnvironmentParams.TModifiers ModifiersType { get; }
+
+		public void Initialize(EnvironmentConfigurationParams environmentConfigurationOverride);
+		public void Dispose();
+		public void SetPresetDefault(IModifierEnvironment modifier);
+		public void Apply(EnvironmentConfigurationParams environmentConfigurationOverride);
+		public void Revert();
+		public List<ModifierEnvironment> SetModifier(IModifierEnvironment modifierEnvironment, EnvironmentParams.TIntensity intensity);
+		public bool UpIntensity(EnvironmentConfigurationParams environmentConfigurationOverride, 
+			out EnvironmentParams.TIntensity intensity);
+		public bool DownIntensity(EnvironmentConfigurationParams environmentConfigurationOverride, 
+			out EnvironmentParams.TIntensity intensity);
+	}
+
+	public abstract class ModifiersManager : IModifiersManager
+	{
+		protected EnvironmentParams.TModifiers modifierType;
+
+		[Inject]
+		protected ISimulatorModes _simulatorModes;
+
+		[Inject]
+		protected IEnvironmentService _envService;
+
+		[Inject]
+		protected IDataBusService _dataBusService;
+
+		[Inject]
+		protected INetworkMessageService _netMessage;
+		
+		[InjectOptional]
+		protected ISceneReplayService _sceneReplayService;
+		[InjectOptional]
+		protected IVehicleService _vehicleService;
+		
+		protected EnvironmentParams.TModifiers _modifierManagerType;
+		protected EnvironmentConfigurationParams _environmentConfigurationOverride;
+
+		public abstract void SetPresetDefault(IModifierEnvironment modifier);
+		public abstract void Apply(EnvironmentConfigurationParams environmentConfigurationOverride);
+		public abstract void Revert();
+
+		public EnvironmentParams.TModifiers ModifiersType => _modifierManagerType;
+		
+		public virtual void Initialize(EnvironmentConfigurationParams environmentConfigurationOverride)
+		{
+		}
+
+		public virtual void Dispose()
+		{
+		}
+		
+		public virtual List<ModifierEnvironment> SetModifier(IModifierEnvironment modifierEnvironment, EnvironmentParams.TIntensity intensity)
+		{
+			throw new NotImplementedException();
+		}
+
+		public virtual bool UpIntensity(EnvironmentConfigurationParams environmentConfigurationOverride, 
+			out EnvironmentParams.TIntensity intensity)
+		{
+			throw new NotImplementedException();
+		}
+
+		public virtual bool DownIntensity(EnvironmentConfigurationParams environmentConfigurationOverride, 
+			out EnvironmentParams.TIntensity intensity)
+		{
+			throw new NotImplementedException();
+		}
+	}
+}

@@ -1,0 +1,11 @@
+namespace TellaDor.Services.EnvironmentService
+{
+    public enum TDensityFog
+    {
+        DEFAULT = 0,
+        EVENT = 1,
+        DIP = 2,
+        BEAM = 3,
+        ANTIFOG = 4,
+    }
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace TellaDor.Services
+{
+    public interface IAbstractEntityFactory
+    {
+        bool IsLoaded(string entityName);
+
+        void LoadAsset(string entityName, System.Action<GameObject> onLoad);
+
+        GameObject CreateInstance(string entityName);
+    }
+}

@@ -1,0 +1,8 @@
+namespace TellaDor.Services
+{
+    public interface IAbstractEntityPool<T>
+    {
+        T GetObject(string id);
+        void ReleaseObject(T obj);
+    }
+}

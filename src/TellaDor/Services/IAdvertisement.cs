@@ -1,0 +1,10 @@
+using System;
+
+namespace TellaDor.Services
+{
+	public interface IAdvertisement : IService, IDisposable
+	{
+		void Configure(IAdConfiguration configuration);
+		void SaveAdUse(IAdUseInfo adInfo);
+	}
+}

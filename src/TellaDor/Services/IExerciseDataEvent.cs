@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace TellaDor.Services
+{
+    public interface IExerciseDataEvent
+    {
+        event ExerciseDataReceived OnExerciseDataReceived;
+    }
+}

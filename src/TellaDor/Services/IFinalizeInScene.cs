@@ -1,0 +1,7 @@
+namespace TellaDor.Services {
+	public interface IFinalizeInScene {
+		void SubscribeToFlow(IOrchestrator orchestrator);
+		void FinalizeInScene();
+	}
+
+}

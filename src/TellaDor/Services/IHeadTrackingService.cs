@@ -1,0 +1,8 @@
+namespace TellaDor.Services {
+    public interface IHeadTrackingService : IGlobalService {
+
+        void ResetCentering();
+
+    }
+
+}

@@ -1,0 +1,5 @@
+namespace TellaDor.Services {
+	public interface IPersistent {
+		string PersistentRepresentation { get;}
+	}
+}

@@ -1,0 +1,7 @@
+namespace TellaDor.Services {
+	
+	public interface IPersistentService: ISceneService, System.IDisposable {
+		void WriteTrace(IPersistent data);
+	}
+
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace TellaDor.Services
+{
+    public interface IVehicleSpawnerService : ISceneService
+    {
+        void RequestSpawn();
+
+        void RequestSpawnAt(int index);
+        void SpawnToTheNearestPoint();
+        void NetRequestSpawnAtDistance(float distance);
+    }
+}

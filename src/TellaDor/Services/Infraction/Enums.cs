@@ -1,0 +1,31 @@
+using System.ComponentModel;
+
+namespace TellaDor.Services.Infraction
+{
+    /// <summary>
+    /// Infraction category
+    /// </summary>
+    public enum Category
+    {
+        Security = 0,
+        Efficiency = 1
+    }
+
+    /// <summary>
+    /// Infraction type of the user vehicle
+    /// </summary>
+    public enum UserVehicleType
+    {
+        Light,
+        Medium,
+        Heavy
+    }
+
+    /// <summary>
+    /// FSM for egates
+    /// </summary>
+    internal enum EgateStatus
+    {
+        Out, Entering, Exiting
+    }
+}

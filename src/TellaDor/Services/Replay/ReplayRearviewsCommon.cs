@@ -1,0 +1,14 @@
+namespace TellaDor.Services.Replay
+{
+    public class ReplayRearviewsCommon
+    {
+        public enum RearviewActions : short
+        {
+            RightOn,
+            RightOff,
+            LeftOn,
+            LeftOff,
+            None
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace TellaDor.Services.Replay
+{
+    public class ReplayServicesDescriptor : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using VehicleDynamics.ComponentBasedModel;
+
+namespace VehicleDynamics
+{
+    public class Clutch : BaseVehicleComponent, IClutch
+    {
+        public float NormalizedClutch { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using VehicleDynamics.SimpleModel;
+
+namespace VehicleDynamics.ComponentBasedModel
+{
+    public class ClutchSystemAGX : BaseVehicleComponent, IClutch
+    {
+        public float NormalizedClutch { get; set; }
+    }
+}

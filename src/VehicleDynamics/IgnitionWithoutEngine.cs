@@ -1,0 +1,118 @@
+using System;
+using VehiclePhysics;
+
+namespace VehicleDynamics
+{
+	public class IgnitionWithoutEngine : IIgnitionController, IVehicleReliant
+	{
+		public class IgnitionStateMachine : WrapperStateMachine<IgnitionState, IgnitionState>
+		{
+			protected override void CreateStatesAndTransitions()
+			{
+				WrapperState<IgnitionState, IgnitionState> wrapperState = new WrapperState<IgnitionState, IgnitionState>(IgnitionState.Off);
+				WrapperState<IgnitionState, IgnitionState> wrapperState2 = new WrapperState<IgnitionState, IgnitionState>(IgnitionState.Drive);
+				WrapperState<IgnitionState, IgnitionState> wrapperState3 = new WrapperState<IgnitionState, IgnitionState>(IgnitionState.Ignite);
+				wrapperState.AddTransition(IgnitionState.Drive, wrapperState2);
+				wrapperState.AddTransition(IgnitionState.Ignite, wrapperState3);
+				wrapperState2.AddTransition(IgnitionState.Ignite, wrapperState3);
+				wrapperState2.AddTransition(IgnitionState.Off, wrapperState);
+				wrapperState3.AddTransition(IgnitionState.Off, wrapperState);
+				wrapperState3.AddTransition(IgnitionState.Drive, wrapperState2);
+				AddState(wrapperState);
+				AddState(wrapperState2);
+				AddState(wrapperState3);
+			}
+
+			protected override void SetInitialCurrentState()
+			{
+				SetCurrentState(states[0]);
+			}
+		}
+
+		private IgnitionStateMachine ignitionStateMachine;
+
+		private IgnitionState keyStatus;
+
+		private VehicleBase vehicleBase;
+
+		private float rpmThreshold;
+
+		private IEngine engine;
+
+		private bool isBlocked;
+
+		public IgnitionState Status
+		{
+			get
+			{
+				return ignitionStateMachine.CurrentValue;
+			}
+		}
+
+		public IgnitionState KeyStatus
+		{
+			get
+			{
+				return keyStatus;
+			}
+		}
+
+		public event Action<IgnitionState> OnStatusChanged;
+
+		public IgnitionWithoutEngine()
+		{
+			ignitionStateMachine = new IgnitionStateMachine();
+		}
+
+		public void SetKeyStatus(IgnitionState newStatus)
+		{
+			IgnitionState status = Status;
+			if (newStatus != keyStatus)
+			{
+				keyStatus = newStatus;
+				if (isBlocked)
+				{
+					return;
+				}
+				ignitionStateMachine.NextState(keyStatus);
+				SetBus(keyStatus);
+			}
+			if (status != Status && this.OnStatusChanged != null)
+			{
+				this.OnStatusChanged(Status);
+			}
+		}
+
+		private void SetBus(IgnitionState newStatus)
+		{
+			int value = Status2DataBus(newStatus);
+			vehicleBase.data.Set(0, 9, value);
+		}
+
+		public int Status2DataBus(IgnitionState state)
+		{
+			return (int)(state - 1);
+		}
+
+		public void SetVehicle(Vehicle vehicle)
+		{
+			vehicleBase = vehicle.VehicleBase;
+			isBlocked = false;
+			keyStatus = IgnitionState.Off;
+			SetBus(KeyStatus);
+		}
+
+		public bool IsBlocked
+		{
+			get
+			{
+				return isBlocked;
+			}
+		}
+
+		public void SetBlocked(bool isBlocked)
+		{
+			this.isBlocked = isBlocked;
+		}
+	}
+}
