@@ -4,6 +4,7 @@ using TellaDor.Services;
 using TellaDor.Services.Interop;
 using System;
 using HutongGames.PlayMaker;
+using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 using UnityEngine;
 using UnityEngine.UI;
 namespace TellaDor.PlayMaker.Actions

@@ -1,5 +1,6 @@
 using System;
 using HutongGames.PlayMaker;
+using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 using TellaDor.HUD;
 using TellaDor.Services;
 using UnityEngine;

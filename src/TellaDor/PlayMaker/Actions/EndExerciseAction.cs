@@ -3,6 +3,7 @@ using TellaDor.Pause;
 using TellaDor.Services;
 using TellaDor.Services.Interop;
 using HutongGames.PlayMaker;
+using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 using UnityEngine;
 namespace TellaDor.PlayMaker.Actions
 {

@@ -1,4 +1,5 @@
 using HutongGames.PlayMaker;
+using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 using Perception;
 using TellaDor.Services.Passengers;
 using UnityEngine;

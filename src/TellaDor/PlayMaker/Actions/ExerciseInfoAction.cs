@@ -2,6 +2,7 @@ using System;
 using TellaDor.HUD;
 using TellaDor.Services;
 using HutongGames.PlayMaker;
+using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 using TellaDor.Model;
 using TellaDor.Services.Interop;
 using TellaDor.Services.TrainingManager;

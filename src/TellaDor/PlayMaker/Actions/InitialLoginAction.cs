@@ -1,4 +1,5 @@
 using HutongGames.PlayMaker;
+using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 using TellaDor.HUD;
 using TellaDor.Services;
 using TellaDor.Services.Interop;

@@ -1,5 +1,4 @@
 using System.Net.NetworkInformation;
-using System.Windows.Forms;
 using HutongGames.PlayMaker;
 
 using TellaDor.Configuration;

@@ -1,4 +1,5 @@
 using HutongGames.PlayMaker;
+using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 using TellaDor.Logger;
 using TellaDor.Services;
 using UnityEngine;

@@ -1,0 +1,158 @@
+// Stand-in for UnityEngine.Texture, Texture2D, Cubemap and their enums (Unity engine): textures as
+// holders of their size and settings; Texture2D keeps real pixels and encodes/decodes PNG (PngCodec.cs).
+using System;
+
+namespace UnityEngine
+{
+    public enum TextureFormat
+    {
+        RGB24 = 3,
+        RGBA32 = 4
+    }
+
+    public enum TextureWrapMode
+    {
+        Repeat = 0,
+        Clamp = 1
+    }
+
+    public class Texture : Object
+    {
+        internal int widthValue;
+        internal int heightValue;
+
+        public int width
+        {
+            get { return widthValue; }
+        }
+
+        public int height
+        {
+            get { return heightValue; }
+        }
+
+        public TextureWrapMode wrapMode { get; set; }
+    }
+
+    public class Texture2D : Texture
+    {
+        private Color[] pixels;
+
+        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
+        {
+        }
+
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
+        {
+            format = textureFormat;
+            Reinitialize(width, height);
+        }
+
+        private Texture2D() : this(2, 2)
+        {
+        }
+
+        public TextureFormat format { get; private set; }
+
+        private void Reinitialize(int width, int height)
+        {
+            widthValue = width;
+            heightValue = height;
+            pixels = new Color[width * height];
+        }
+
+        public Color GetPixel(int x, int y)
+        {
+            return pixels[Wrap(y, heightValue) * widthValue + Wrap(x, widthValue)];
+        }
+
+        private int Wrap(int coordinate, int size)
+        {
+            if (wrapMode == TextureWrapMode.Clamp)
+            {
+                return Mathf.Clamp(coordinate, 0, size - 1);
+            }
+            return ((coordinate % size) + size) % size;
+        }
+
+        public void SetPixels(Color[] colors)
+        {
+            if (colors == null || colors.Length < pixels.Length)
+            {
+                throw new ArgumentException("Array size must be at least width*height");
+            }
+            for (var i = 0; i < pixels.Length; i++)
+            {
+                pixels[i] = Stored(colors[i]);
+            }
+        }
+
+        // What the texture's format keeps of a color: 8 bits a channel, alpha 1 without an alpha channel.
+        private Color Stored(Color color)
+        {
+            Color32 quantized = color;
+            if (format == TextureFormat.RGB24)
+            {
+                quantized.a = 255;
+            }
+            return quantized;
+        }
+
+        // Pixels are kept as they are set: Apply (the upload to the GPU) has nothing to do.
+        public void Apply()
+        {
+        }
+
+        public byte[] EncodeToPNG()
+        {
+            var hasAlpha = format != TextureFormat.RGB24;
+            var channels = hasAlpha ? 4 : 3;
+            var rows = new byte[heightValue][];
+            for (var y = 0; y < heightValue; y++)
+            {
+                var row = new byte[widthValue * channels];
+                for (var x = 0; x < widthValue; x++)
+                {
+                    Color32 c = pixels[y * widthValue + x];
+                    row[x * channels] = c.r;
+                    row[x * channels + 1] = c.g;
+                    row[x * channels + 2] = c.b;
+                    if (hasAlpha)
+                    {
+                        row[x * channels + 3] = c.a;
+                    }
+                }
+                rows[heightValue - 1 - y] = row;
+            }
+            return PngCodec.Encode(widthValue, heightValue, hasAlpha, rows);
+        }
+
+        // Replaces size, format and pixels with the image's; false (texture unchanged) if the data is not
+        // a PNG this stand-in decodes (8-bit gray/RGB/RGBA, non-interlaced). JPG is not supported.
+        public bool LoadImage(byte[] data)
+        {
+            int width;
+            int height;
+            bool hasAlpha;
+            var decoded = PngCodec.Decode(data, out width, out height, out hasAlpha);
+            if (decoded == null)
+            {
+                return false;
+            }
+            format = hasAlpha ? TextureFormat.RGBA32 : TextureFormat.RGB24;
+            Reinitialize(width, height);
+            for (var y = 0; y < height; y++)
+            {
+                for (var x = 0; x < width; x++)
+                {
+                    pixels[y * width + x] = decoded[(height - 1 - y) * width + x];
+                }
+            }
+            return true;
+        }
+    }
+
+    public sealed class Cubemap : Texture
+    {
+    }
+}
