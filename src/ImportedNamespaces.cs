@@ -182,7 +182,6 @@ namespace VehicleDynamics.Breakdown.Configuration { }
 namespace VehicleDynamics.Descriptors.Algoryx { }
 namespace VehicleDynamics.DriveTrain { }
 namespace VehicleDynamics.Dumper { }
-namespace VehicleDynamics.Engine { }
 namespace VehicleDynamics.SimpleModel { }
 namespace VehicleDynamics.Trailer { }
 namespace Weather { }

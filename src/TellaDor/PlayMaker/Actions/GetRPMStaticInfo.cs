@@ -5,7 +5,6 @@ using TellaDor.Log;
 using TellaDor.Services;
 using Zenject;
 using VehicleDynamics;
-using VehicleDynamics.Engine;
 using UnityEngine;
 
 namespace TellaDor.PlayMaker.Actions
