@@ -191,3 +191,6 @@ namespace X2.Services.ExerciseConfiguration { }
 namespace duCK.Networking { }
 namespace ioc.Core { }
 namespace minimap { }
+namespace SimFleet { }
+namespace VPPIntegration_Namespace { }
+namespace VRC.HeadTracking { }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using DynamicWaterNativeWrapper;
 using Entities;
 using PlayerManager;
-using QualitySettings;
 using TellaDor.Services.TeleporterService;
 using TellaDor.Services.VR;
 using SRNetwork;

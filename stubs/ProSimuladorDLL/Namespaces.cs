@@ -1,0 +1,2 @@
+// Stand-in for the maker's ProSimuladorDLL: a namespace that the HUD imports and from which it uses no type.
+namespace ProSimuladorDLL.Sufix { }

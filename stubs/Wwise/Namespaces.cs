@@ -1,0 +1,3 @@
+// Stand-in for the Wwise Unity integration (Audiokinetic): a namespace that the project imports and from
+// which it uses no type.
+namespace AK.Wwise.AudioMetadata { }

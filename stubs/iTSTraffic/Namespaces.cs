@@ -1,0 +1,3 @@
+// Stand-in for iTS (Intelligent Traffic System): its namespace that the project imports; the classes it
+// uses are the global TS* ones.
+namespace TS.TrafficSimulation { }
