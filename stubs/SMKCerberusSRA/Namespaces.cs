@@ -1,6 +1,13 @@
 // Stand-in for the namespaces of the maker's Cerberus registration library that the code imports and
-// uses nothing from (cerberus.core, Cerberus.Ttc.Ttc4DaConfig, CerberusExtensions): they need only exist,
+// uses nothing from (SMKcerberusSRA, cerberus.core, Cerberus.Ttc.Ttc4DaConfig, CerberusExtensions): they need only exist,
 // and a namespace exists in an assembly only through a type, hence the internal markers.
+namespace SMKcerberusSRA
+{
+    internal static class NamespaceMarker
+    {
+    }
+}
+
 namespace cerberus.core
 {
     internal static class NamespaceMarker
