@@ -26,7 +26,7 @@ public class CameraToFrameRateSubscriber : MonoBehaviour
 
     private void DoSubscribe()
     {
-        frameRateService.SubscribeCamera(GetComponent<Camera>(), FrameRateService.Priority.HIGH);
+        frameRateService.SubscribeCamera(GetComponent<Camera>(), TellaDor.Services.FrameRateService.Priority.HIGH, null);
     }
 
 }

@@ -7,6 +7,7 @@ public partial class DragForceManager : MonoBehaviour
     public Space space;
     [FormerlySerializedAs("airDensity")]
     public float density;
+    public Vector3 mainVelocity;
 
     [Header("Gust")]
     public bool hasGusts;

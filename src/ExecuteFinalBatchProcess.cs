@@ -1,4 +1,5 @@
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 using System.Diagnostics;
 
 public class ExecuteFinalBatchProcess : MonoBehaviour {

@@ -1,4 +1,5 @@
 using VehicleDynamics;
+using TellaDor.Vehicles;
 using UnityEngine;
 
 public class GetComponentWrapper : BaseUserVehicleBehaviour

@@ -28,7 +28,7 @@ public class GlobalInstaller : JALTALORMonoInstaller
 {
     private Dictionary<string, string> DescriptorToComponent;
     private List<Param> TypeHudPrefabMap;
-    public JALTALORTimeManager JaltalorTimeManager;
+    public SMKTimeManager JaltalorTimeManager;
     public LocalizationDataSetting LocalizationDataSetting;
 
     public override void InstallBindings()
@@ -113,7 +113,7 @@ public class GlobalInstaller : JALTALORMonoInstaller
         Container.Bind<IPOFactory>().To<POFactory>().AsSingle();
         Container.Bind<IDisposable>().To<POFactory>().AsSingle();
         Container.Bind<ProductFsmFactory>().AsSingle();
-        Container.Bind<JALTALORTimeManager>().FromPrefab(JaltalorTimeManager).AsSingle().NonLazy();
+        Container.Bind<SMKTimeManager>().FromPrefab(JaltalorTimeManager).AsSingle().NonLazy();
 
         InstallNet();
         InstallRemoteFile();

@@ -19,6 +19,7 @@ public class GlobalServicesInstaller : JALTALORMonoInstaller
     public GameObject assetProjectService;
     public GameObject globalAudioService;
     public GameObject globalCameraService;
+    public GameObject vehicleDatabaseService;
     public LoadFromSource loadAssetsFrom = LoadFromSource.Bundle;
 
     public override void InstallBindings()
@@ -66,6 +67,7 @@ public class GlobalServicesInstaller : JALTALORMonoInstaller
         Container.Bind<IGlobalService>().To<GlobalVRService>().AsSingle();
         Container.Bind<IProductService>().To<ProductService>().FromPrefab(productService).AsSingle();
         Container.Bind<IGlobalService>().To<ProductService>().FromPrefab(productService).AsSingle();
+        Container.BindAllInterfaces<VehicleDatabaseService>().To<VehicleDatabaseService>().FromPrefab(vehicleDatabaseService).AsSingle();
         InstallAssetLoader();
     }
 

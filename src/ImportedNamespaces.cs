@@ -39,7 +39,6 @@ namespace FENVENIA.PerformanceDebugger.Core.CullingSystem.Behaviours { }
 namespace GameManagerNamespace { }
 namespace IO { }
 namespace Inputs { }
-namespace IxberelCommonTools { }
 namespace Legacy.Culling { }
 namespace LegacyFSM { }
 namespace Localization { }
@@ -68,7 +67,6 @@ namespace ProSimu.Services { }
 namespace RabbitTurtleControl { }
 namespace Replay { }
 namespace RoadManager { }
-namespace RouteCreator.TrainingManager { }
 namespace RouteCreator.UI { }
 namespace SRIO.Core { }
 namespace SRNetwork { }
@@ -92,7 +90,6 @@ namespace TellaDor.Configuration.Settings { }
 namespace TellaDor.Configuration.Versions { }
 namespace TellaDor.Container { }
 namespace TellaDor.Context { }
-namespace TellaDor.Core { }
 namespace TellaDor.Core.Simulator { }
 namespace TellaDor.DB { }
 namespace TellaDor.DynamicObject.Services { }
@@ -100,7 +97,6 @@ namespace TellaDor.Entities { }
 namespace TellaDor.Enumerates.Products { }
 namespace TellaDor.Events { }
 namespace TellaDor.Exercise { }
-namespace TellaDor.GUI { }
 namespace TellaDor.HUD.Dash.Indicators { }
 namespace TellaDor.HUD.EventClickListener { }
 namespace TellaDor.HeadTracking.Models { }
@@ -152,14 +148,10 @@ namespace TellaDor.Trace { }
 namespace TellaDor.Training { }
 namespace TellaDor.Training.Exercise { }
 namespace TellaDor.Training.Exercise.BDs { }
-namespace TellaDor.TrainingManager { }
 namespace TellaDor.Tutorial { }
 namespace TellaDor.Util { }
 namespace TellaDor.Utils { }
 namespace TellaDor.Vehicle { }
-namespace TellaDor.VehicleDatabase { }
-namespace TellaDor.VehicleDynamics { }
-namespace TellaDor.VehicleFactory { }
 namespace TellaDor.VehicleLights { }
 namespace TellaDor.VehicleModel { }
 namespace TellaDor.VehicleSetup { }
@@ -173,7 +165,6 @@ namespace TinyTeam.UI { }
 namespace Tools { }
 namespace Traffic { }
 namespace Traffic.VL { }
-namespace TrafficService { }
 namespace TrainingManager.Signals { }
 namespace TrainingManager.Utils { }
 namespace Utils { }

@@ -19,6 +19,12 @@ public partial class MinimapUserVehicleRelocation : MonoBehaviour
     private Camera _camera;
     private TSMainManager _iTSManager;
     private PopUpData _pdata;
+    private Vector3 _offsetScreen;
+    private Vector3 _mousePosition;
+    private Vector3 _nearestPoint;
+    private Vector3 _succesivePoint;
+    private Vector3 _posRespawn;
+    private Quaternion _rotRespwn;
 
     public void Initialize(IMiniMapService minimapService, ITrafficService trafficService, IVehicleSpawnerService vehicleSpawnerService, IGUIService guiService)
     {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Input = UnityEngine.Input;
 using VehiclePhysics;
 
 [RequireComponent(typeof(VPLiquidCargo))]

@@ -9,6 +9,7 @@ using VehiclePhysics;
 using VehiclePhysics.QuestionModule;
 using Zenject;
 using VehicleDynamics;
+using Core.CullingSystem;
 
 public class NetworkPhysicsManager : MonoBehaviour, IInitializable {
 

@@ -13,6 +13,8 @@ public partial class PlatformService : IPlatformService
 
     private Vector2 _pitch;
 
+    private Vector3 _acceleration;
+
     public PlatformService()
     {
         _pitch = new Vector2(0.5f, 0.5f);

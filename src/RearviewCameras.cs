@@ -13,6 +13,9 @@ public partial class RearviewCameras : MonoBehaviour
 
 	private RaycastHit[] _hits = new RaycastHit[1];
 
+	private Vector3 m_Rotation;
+	private Vector3 m_Input;
+
 	public Vector3 Rotation
 	{
 		get

@@ -25,7 +25,7 @@ public class RearviewConfiguration : ScriptableObject
         [SerializeField] private float _far;
 
         [Tooltip("Prioridad de render en situaciones de bajo FPS")]
-        [SerializeField] private FrameRateService.Priority _renderPriority = FrameRateService.Priority.MID_HIGH;
+        [SerializeField] private TellaDor.Services.FrameRateService.Priority _renderPriority = TellaDor.Services.FrameRateService.Priority.MID_HIGH;
 
         [Tooltip("Cull Distances por capa")]
         [SerializeField] private LogicCameraLayerCullDistances _cullDistances;
@@ -43,7 +43,7 @@ public class RearviewConfiguration : ScriptableObject
 
         public float Far { get { return _far; } }
 
-        public FrameRateService.Priority RenderPriority { get { return _renderPriority; } }
+        public TellaDor.Services.FrameRateService.Priority RenderPriority { get { return _renderPriority; } }
 
         public LogicCameraLayerCullDistances CullDistances { get { return _cullDistances; } }
 

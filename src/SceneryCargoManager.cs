@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using TellaDor.Exercises;
+using static TellaDor.Exercises;
 using UnityEngine;
 using TellaDor.Services;
 using Zenject;

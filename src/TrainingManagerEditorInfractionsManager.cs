@@ -1,6 +1,6 @@
 using TellaDor;
 using TellaDor.Configuration;
-using TellaDor.Exercises;
+using static TellaDor.Exercises;
 using TellaDor.Services;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 using TellaDor;
-using TellaDor.Exercises;
+using static TellaDor.Exercises;
 using System;
 using System.Collections.Generic;
 using TrainingManager;

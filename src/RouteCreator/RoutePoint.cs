@@ -15,6 +15,10 @@ namespace RouteCreator
             None
         }
 
+        // POSITION
+        [XmlElement("position")]
+        public Vector3 position;
+
         // CUSTOM ATTRIBUTES
         [XmlAttribute("direction")]
         public Direction direction;

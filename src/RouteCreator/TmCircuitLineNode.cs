@@ -5,7 +5,6 @@ using Zenject;
 using TellaDor.Services;
 using TellaDor.Services.TrainingManager;
 using TellaDor.SimulatorModes;
-using RouteCreator.TrainingManager;
 using System;
 
 namespace RouteCreator

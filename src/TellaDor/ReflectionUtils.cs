@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using TellaDor.Services;
 
@@ -41,6 +42,16 @@ namespace TellaDor
                 }
                 varNames.Add(name);
             }
+        }
+
+        /// <summary>
+        /// The values of the public static fields of T whose type is T (the instances a type declares of itself).
+        /// </summary>
+        public static IEnumerable<T> GetAllPublicStaticFieldsInType<T>()
+        {
+            return typeof(T).GetFields(BindingFlags.Public | BindingFlags.Static)
+                .Where(field => field.FieldType == typeof(T))
+                .Select(field => (T)field.GetValue(null));
         }
     }
 }

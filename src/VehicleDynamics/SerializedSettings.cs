@@ -15,6 +15,7 @@ namespace VehicleDynamics
         public RearviewSetting.Settings RearviewSettings => rearviewSettings;
 
         public bool hasGearbox = true;
+        public Vector3 asimetricDragCoefficient = Vector3.one;
         public bool canStall = true;
         public int speedlimit = 60;
 

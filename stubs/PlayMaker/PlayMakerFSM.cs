@@ -62,6 +62,8 @@ public class PlayMakerFSM : MonoBehaviour
     {
         if (Fsm != null && !string.IsNullOrEmpty(eventName))
         {
+            // As PlayMaker's FSM log: the events sent to an FSM from outside.
+            Debug.Log("PlayMakerFSM [" + name + "] " + FsmName + ": event " + eventName + (ActiveStateName.Length == 0 ? string.Empty : " in state " + ActiveStateName));
             fsm.Event(FsmEvent.GetFsmEvent(eventName));
         }
     }

@@ -90,39 +90,14 @@ namespace Zenject
             }
         }
 
-        // Clones the Resources prefab "ProjectContext" inactive (or makes an empty GameObject when there is
-        // none), keeps it with DontDestroyOnLoad, installs the MonoInstallers of its Installers list (or,
-        // when that is empty, those on the clone's GameObject, in component order), then activates it so
-        // its components wake after injection, and runs the IInitializables.
+        // Clones the Resources prefab "ProjectContext" (or makes an empty GameObject when there is none), keeps
+        // it with DontDestroyOnLoad, then installs the MonoInstallers of its Installers list (or, when that is
+        // empty, those on the clone's GameObject, in component order). As in Zenject 5, whose API the project
+        // uses, the clone is active while its installers run (they may start coroutines).
         private static void InstantiateAndInitialize()
         {
             var prefab = Resources.Load<GameObject>(ProjectContextResourcePath);
-            GameObject gameObject;
-            var activate = true;
-            if (prefab == null)
-            {
-                gameObject = new GameObject("ProjectContext");
-                gameObject.SetActive(false);
-            }
-            else
-            {
-                activate = prefab.activeSelf;
-                if (activate)
-                {
-                    prefab.SetActive(false);
-                }
-                try
-                {
-                    gameObject = Object.Instantiate(prefab);
-                }
-                finally
-                {
-                    if (activate)
-                    {
-                        prefab.SetActive(true);
-                    }
-                }
-            }
+            var gameObject = prefab == null ? new GameObject("ProjectContext") : Object.Instantiate(prefab);
             Object.DontDestroyOnLoad(gameObject);
             var context = gameObject.GetComponent<ProjectContext>();
             if (context == null)
@@ -139,10 +114,6 @@ namespace Zenject
                 installers = gameObject.GetComponents<MonoInstaller>().ToList();
             }
             context.Build(container, installers, new[] { gameObject });
-            if (activate)
-            {
-                gameObject.SetActive(true);
-            }
         }
     }
 

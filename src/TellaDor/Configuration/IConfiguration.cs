@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using TellaDor.GUI;
 using TellaDor.Services;
 using UnityEngine;
 using Enumerable = System.Linq.Enumerable;

@@ -84,14 +84,14 @@ namespace TellaDor.EventLog
 
         private IEnvironmentService environmentService;
         private IEnvironmentComponents environmentComponents;
-        private JALTALORTimeManager _jaltalorTimeManager;
+        private SMKTimeManager _jaltalorTimeManager;
         private ILocalizationService _localizationService;
 
         public event Action<EventHistoryLog> OnEvent;
 
         public EnvironmentEventFactory(IEnvironmentService environmentService
             , IEnvironmentComponents environmentComponents
-            , JALTALORTimeManager jaltalorTimeManager
+            , SMKTimeManager jaltalorTimeManager
             , ILocalizationService localizationServices)
         {
             this.environmentService = environmentService;

@@ -15,6 +15,6 @@ namespace TellaDor.HUD
         [SerializeField]
         public Selectable component;
         [SerializeField]
-        public Breakdown.Id id;
+        public VehicleDynamics.Breakdown.Id id;
     }
 }

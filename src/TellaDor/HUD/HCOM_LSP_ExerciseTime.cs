@@ -25,7 +25,7 @@ namespace TellaDor.HUD
 
             if (ExerciseTime != 0f)
             {
-                float time = Utils.MathUtils.Scale(showTime, 0, ExerciseTime, 0f, 1f);
+                float time = MathUtils.Scale(showTime, 0, ExerciseTime, 0f, 1f);
 
                 _descriptor.TimeBar.fillAmount = time;
             }

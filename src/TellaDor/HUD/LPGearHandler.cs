@@ -1,7 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using VehiclePhysics.Gearbox;
+using static VehiclePhysics.Gearbox;
 
 namespace TellaDor.HUD {
     public class LPGearHandler : GenericPanelHandler {

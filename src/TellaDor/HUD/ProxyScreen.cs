@@ -2,6 +2,7 @@ using TellaDor.Services;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using Core.CullingSystem;
 
 namespace TellaDor.HUD {
     public class ProxyScreen : IHScreen, IScreenHasSelectableObject, IStackable, ICanShowMessages
@@ -174,7 +175,7 @@ namespace TellaDor.HUD {
         [System.Obsolete("Usar ShowMessage(IHUDMessage)")]
         public void ShowMessage()
         {
-            CollectionUtils.RemoveAllNulls(canShowMessageScreens);
+            Utilities.RemoveAllNulls(canShowMessageScreens);
 
             foreach (var screen in canShowMessageScreens)
                 screen.ShowMessage();
@@ -183,7 +184,7 @@ namespace TellaDor.HUD {
         [System.Obsolete("Usar ShowMessage(IHUDMessage)")]
         public void ShowMessage(string message)
         {
-            CollectionUtils.RemoveAllNulls(canShowMessageScreens);
+            Utilities.RemoveAllNulls(canShowMessageScreens);
 
             for (int i = 0; i < canShowMessageScreens.Count; i++)
             {
@@ -193,7 +194,7 @@ namespace TellaDor.HUD {
 
         public void ShowMessage(IHUDMessage message)
         {
-            CollectionUtils.RemoveAllNulls(canShowMessageScreens);
+            Utilities.RemoveAllNulls(canShowMessageScreens);
 
             for (int i = 0; i < canShowMessageScreens.Count; i++)
             {

@@ -1,7 +1,7 @@
 using TellaDor.Services.Telemetry;
 using UnityEngine;
 using VehicleDatabase;
-using VehicleDynamics.SpeedSerializedSettings;
+using static VehicleDynamics.SpeedSerializedSettings;
 using System;
 using TellaDor.Networking;
 using TellaDor.SimulatorModes;

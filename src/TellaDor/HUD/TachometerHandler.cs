@@ -3,7 +3,7 @@ using TellaDor.SimulatorModes;
 using UnityEngine;
 using UnityEngine.UI;
 using VehicleDatabase;
-using VehicleDynamics.RPMSerializedSettings;
+using static VehicleDynamics.RPMSerializedSettings;
 using System;
 using TellaDor.Networking;
 using TellaDor.Services;

@@ -11,7 +11,6 @@ using TellaDor.Services;
 using TellaDor.Services.Algoryx;
 using TellaDor.Services.SceneryService;
 using TellaDor.SimulatorModes;
-using TrafficService;
 using UnityEngine;
 using VehicleFactory;
 using VehicleDynamics;

@@ -15,7 +15,6 @@ namespace TellaDor.Services
         int ReadGetSerialNumberResponse(string response);
         int ReadGetHWIDResponse(string response);
         string WriteCheckSimRequest();
-        string WriteCheckSimLauncherRequest();
         string GetReturnMessagefromCHECKSIM();
         string GetReturnMessagefromHWID();
         string GetReturnMessagefromSerialNumber();

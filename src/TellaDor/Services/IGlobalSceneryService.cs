@@ -1,17 +1,12 @@
 using TellaDor.Services;
 
 namespace TellaDor.Services {
-	/// <summary>
-	/// Scenery loaded callback.
-	/// It is only called when the current scene has been successfully charged.
-	/// </summary>
-    public delegate void SceneryLoaded();
 
 
     public enum LoadFromSource
     {
         ASSETMANAGER,
-        BUNDLE
+        Bundle
     }
 
     public interface IGlobalSceneryService: IGlobalService {

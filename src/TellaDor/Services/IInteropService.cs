@@ -1,9 +1,8 @@
+using System;
+using TellaDor.HUD;
+
 namespace TellaDor.Services {
-    /// <summary>
-    /// Delegate to notify an interop result
-    /// </summary>
-    /// <param name="operationResult">interop result</param>
-    public delegate void InteropOperationResult ( IInteropResult operationResult );
+    public delegate void InteropOperationResult(Interop.IInterOpResult result);
 
     /// <summary>
     /// Handles communication between apps and a Data Vault (HID+, Socrates app)
@@ -76,5 +75,30 @@ namespace TellaDor.Services {
     	event InteropOperationResult OnInteropResult;
 
 		IConnectionManager ConnectionManager { get; }
+    }
+}
+
+namespace TellaDor.Services.Interop
+{
+    public enum LOGIN_CODES
+    {
+        LOGIN_CONTINUE = 0,
+        LOGIN_ERROR = 1,
+        LOGIN_SCHEDULED = 2,
+    }
+
+    /// <summary>
+    /// Result for the login process.
+    /// </summary>
+    public interface IInterOpResult : IToPopupData
+    {
+        int ReturnCode { get; }
+        string Message { get; set; }
+        bool HasToInterrupt { get; }
+        bool Success { get; }
+        Exception InnerException { get; }
+        int ErrorGroup { get; set; }
+        int ErrorCode { get; set; }
+        object PayLoad { get; set; }
     }
 }

@@ -15,6 +15,8 @@ namespace TellaDor.Services
         void UpdateRoad(float friction, float rugosity);
         void UpdateSelfAligningTorque(float intensity);
         void PlatformToInitialPosition();
+        void SetPlatformAcceleration(Vector3 acceleration);
+        void SetPlatformRotation(Vector3 normalizedRotation);
         void RumbleOnSmoothTerrain(float intensity);
         void RumbleOnRoughTerrain(float intensity);
         void RumbleOnStallSituation();

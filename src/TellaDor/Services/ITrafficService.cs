@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using TellaDor.Vehicle;
-using TellaDor.VehicleDatabase;
-using TellaDor.VehicleFactory;
 using Traffic;
 using Traffic.VL;
 using UnityEngine;

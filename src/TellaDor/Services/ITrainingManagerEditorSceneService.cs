@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using TellaDor.VehicleFactory;
+using VehicleFactory;
 using Traffic;
 using UnityEngine;
 
@@ -46,6 +46,12 @@ namespace TellaDor.Services
         /// </summary>
         /// <param name="targetObject"></param>
         void ShowScaleGizmo(GameObject targetObject);
+
+        /// <summary>
+        /// Creates the selected item at the position.
+        /// </summary>
+        /// <param name="position"></param>
+        void CreateSelectedItem(Vector3 position);
 
         /// <summary>
         /// Returns true if an item is selected.

@@ -1,6 +1,6 @@
 using TellaDor.HUD;
-using TellaDor.VehicleDatabase;
-using TellaDor.VehicleFactory;
+using VehicleDatabase;
+using VehicleFactory;
 using TellaDor.VehicleSetup;
 using System.Collections.Generic;
 

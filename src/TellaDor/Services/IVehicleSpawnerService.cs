@@ -9,5 +9,6 @@ namespace TellaDor.Services
         void RequestSpawnAt(int index);
         void SpawnToTheNearestPoint();
         void NetRequestSpawnAtDistance(float distance);
+        void NetRequestSpawnAt(Vector3 position, Quaternion rotation);
     }
 }

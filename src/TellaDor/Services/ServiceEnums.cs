@@ -10,6 +10,7 @@ namespace TellaDor.Services
 
     public enum NETWORK_MODE
     {
+        UNDEFINED = 0,
         NONE = 0,
         HOST = 1,
         CLIENT = 2,
@@ -17,6 +18,7 @@ namespace TellaDor.Services
 
     public enum POPUP_CLOSE_MODE
     {
+        UNDEFINED = 0,
         NONE = 0,
         LAST = 1,
         ALL = 2,

@@ -24,6 +24,8 @@ namespace TrainingManager.UI
         private string contentText;
         [SerializeField]
         private Sprite iconSprite;
+        [SerializeField]
+        private Color titleColor;
 
         [Inject]
         protected ILocalizationService localizationService;

@@ -5,6 +5,8 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using AGXUnity.Model;
+using Constraint = AGXUnity.Constraint;
+using RangeReal = AGXUnity.RangeReal;
 
 namespace VehicleDynamics.AGX
 {

@@ -8,6 +8,10 @@ using AGXUnity;
 using agx;
 using VehicleDynamics.Input;
 using agxCollide;
+using Constraint = AGXUnity.Constraint;
+using RangeController = AGXUnity.RangeController;
+using RangeReal = AGXUnity.RangeReal;
+using RigidBody = AGXUnity.RigidBody;
 
 namespace VehicleDynamics.AGX
 {
@@ -225,7 +229,7 @@ namespace VehicleDynamics.AGX
 
         
 
-        public override void InjectDependencies(VehicleDynamics.ComponentBasedModel.IContainer container)
+        public override void InjectDependencies(IContainer container)
         {
             _powerTrainAGX = container.GetVehicleComponent<VehicleDynamics.Input.PowerTrainAGX>();
         }

@@ -8,6 +8,7 @@ using UnityEngine;
 using agx;
 using agxCollide;
 using agxSDK;
+using RigidBody = agx.RigidBody;
 
 namespace VehicleDynamics.AGX
 {

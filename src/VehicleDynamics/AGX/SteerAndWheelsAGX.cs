@@ -6,6 +6,7 @@ using System.Linq;
 using System.Text;
 using UnityEngine;
 using AGXUnity.Model;
+using Constraint = AGXUnity.Constraint;
 
 namespace VehicleDynamics.AGX
 {

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using IxberelCommonTools;
+using EdyCommonTools;
 using VehiclePhysics;
 
 

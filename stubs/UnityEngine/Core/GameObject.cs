@@ -158,6 +158,7 @@ namespace UnityEngine
                 }
             }
             var component = (Component)Activator.CreateInstance(componentType, true);
+            ObjectCloner.FillSerializedDefaults(component);
             AttachComponent(component);
             if (RunsLifecycle && activeInHierarchy)
             {

@@ -110,6 +110,57 @@ namespace UnityEngine
             }
         }
 
+        // As Unity's serializer does when it makes an object: serialized fields of serializable classes, arrays,
+        // lists and strings are never null (an empty instance, array, list or string), to a depth of 10.
+        internal static void FillSerializedDefaults(object target, int depth = 0)
+        {
+            if (depth > 10)
+            {
+                return;
+            }
+            for (var type = target.GetType(); type != null && !EngineBases.Contains(type) && type.Assembly != typeof(Object).Assembly; type = type.BaseType)
+            {
+                foreach (var field in type.GetFields(FieldFlags))
+                {
+                    if (!IsSerialized(field) || field.GetValue(target) != null)
+                    {
+                        continue;
+                    }
+                    var value = DefaultValue(field.FieldType);
+                    if (value != null)
+                    {
+                        field.SetValue(target, value);
+                        if (!(value is string) && !(value is IList))
+                        {
+                            FillSerializedDefaults(value, depth + 1);
+                        }
+                    }
+                }
+            }
+        }
+
+        private static object DefaultValue(Type type)
+        {
+            if (type == typeof(string))
+            {
+                return string.Empty;
+            }
+            if (type.IsArray && type.GetArrayRank() == 1)
+            {
+                return Array.CreateInstance(type.GetElementType(), 0);
+            }
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                return Activator.CreateInstance(type);
+            }
+            if (type.IsClass && !type.IsAbstract && !typeof(Object).IsAssignableFrom(type) && !typeof(Delegate).IsAssignableFrom(type)
+                && type.IsDefined(typeof(SerializableAttribute), false) && type.GetConstructor(Type.EmptyTypes) != null)
+            {
+                return Activator.CreateInstance(type);
+            }
+            return null;
+        }
+
         private static bool IsSerialized(FieldInfo field)
         {
             if (field.IsStatic || field.IsInitOnly || field.IsLiteral || field.IsNotSerialized)

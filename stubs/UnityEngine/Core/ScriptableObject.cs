@@ -23,6 +23,7 @@ namespace UnityEngine
         {
             var instance = (ScriptableObject)Activator.CreateInstance(type, true);
             instance.name = string.Empty;
+            ObjectCloner.FillSerializedDefaults(instance);
             Lifecycle.Send(instance, "Awake");
             Lifecycle.Send(instance, "OnEnable");
             return instance;

@@ -45,6 +45,16 @@ namespace UnityEngine
             return Globals.GetVector(name);
         }
 
+        public static void SetGlobalVector(string name, Vector4 value)
+        {
+            Globals.Set(name, value);
+        }
+
+        public static Vector4 GetGlobalVector(string name)
+        {
+            return Globals.GetVector(name);
+        }
+
         // Compiles every shader variant ahead of use in Unity; nothing to compile here.
         public static void WarmupAllShaders()
         {

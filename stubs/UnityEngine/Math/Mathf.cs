@@ -239,5 +239,69 @@ namespace UnityEngine
         {
             return Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8f);
         }
+    
+
+        // 2D gradient (Perlin) noise, about 0..1 as Unity's; the permutation is a fixed shuffle.
+        private static readonly int[] perlinPermutation = PerlinPermutation();
+
+        public static float PerlinNoise(float x, float y)
+        {
+            var xi = (int)Math.Floor(x) & 255;
+            var yi = (int)Math.Floor(y) & 255;
+            var xf = x - (float)Math.Floor(x);
+            var yf = y - (float)Math.Floor(y);
+            var u = Fade(xf);
+            var v = Fade(yf);
+            var p = perlinPermutation;
+            var a = p[xi] + yi;
+            var b = p[xi + 1] + yi;
+            var bottom = LerpUnclampedNoise(Gradient(p[a], xf, yf), Gradient(p[b], xf - 1f, yf), u);
+            var top = LerpUnclampedNoise(Gradient(p[a + 1], xf, yf - 1f), Gradient(p[b + 1], xf - 1f, yf - 1f), u);
+            return Clamp01(0.5f + 0.5f * LerpUnclampedNoise(bottom, top, v));
+        }
+
+        private static float Fade(float t)
+        {
+            return t * t * t * (t * (t * 6f - 15f) + 10f);
+        }
+
+        private static float LerpUnclampedNoise(float a, float b, float t)
+        {
+            return a + (b - a) * t;
+        }
+
+        private static float Gradient(int hash, float x, float y)
+        {
+            switch (hash & 3)
+            {
+                case 0: return x + y;
+                case 1: return -x + y;
+                case 2: return x - y;
+                default: return -x - y;
+            }
+        }
+
+        private static int[] PerlinPermutation()
+        {
+            var permutation = new int[512];
+            var values = new int[256];
+            for (var i = 0; i < 256; i++)
+            {
+                values[i] = i;
+            }
+            var random = new System.Random(0);
+            for (var i = 255; i > 0; i--)
+            {
+                var j = random.Next(i + 1);
+                var swap = values[i];
+                values[i] = values[j];
+                values[j] = swap;
+            }
+            for (var i = 0; i < 512; i++)
+            {
+                permutation[i] = values[i & 255];
+            }
+            return permutation;
+        }
     }
 }

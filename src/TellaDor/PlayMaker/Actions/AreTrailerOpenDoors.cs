@@ -3,7 +3,7 @@ using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 using Zenject;
 using UnityEngine;
 using TellaDor;
-using VehicleDynamics.Trailer;
+using static VehicleDynamics.Trailer;
 using TellaDor.Log;
 using TellaDor.Services;
 

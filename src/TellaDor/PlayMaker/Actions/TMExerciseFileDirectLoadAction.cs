@@ -3,7 +3,6 @@ using TellaDor.Configuration;
 using TellaDor.Container;
 using TellaDor.Services;
 using TellaDor.Services.TrainingManager;
-using TellaDor.TrainingManager;
 using TellaDor.Training.Exercise;
 using System.Linq;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using UnityEngine;
-using VehicleDynamics.Dumper;
+using static VehicleDynamics.Dumper;
 using TellaDor.Operations;
-using TellaDor.Core;
 
 namespace TellaDor.Services.Bus
 {

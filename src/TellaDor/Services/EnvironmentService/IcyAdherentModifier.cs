@@ -17,6 +17,8 @@ namespace TellaDor.Services.EnvironmentService {
 		private float _covering;
 		[SerializeField, Range(0, 1)]
 		private float _coveringDensity;
+        [SerializeField]
+		private Color _coveringColor;
         [SerializeField, Range(0, 1)]
 		private float _specularCoveringIntensity;
         [SerializeField, Range(0, 1)]

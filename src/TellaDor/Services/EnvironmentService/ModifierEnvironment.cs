@@ -3,15 +3,6 @@ using UnityEngine;
 
 namespace TellaDor.Services.EnvironmentService {
     /// <summary>
-    /// Interfaz de modificadores de entorno
-    /// </summary>
-    public interface IModifierEnvironment {
-        /// <summary>
-        /// Identificador de preset
-        /// </summary>
-        string ConfigurationId { get; set; }
-    }
-    /// <summary>
     /// Clase para los modificadores de entorno
     /// </summary>
     [Serializable]

@@ -10,22 +10,6 @@ using Zenject;
 
 namespace TellaDor.Services.EnvironmentService
 {
-	public interface IModifiersManager
-	{
-		public EnvironmentParams.TModifiers ModifiersType { get; }
-
-		public void Initialize(EnvironmentConfigurationParams environmentConfigurationOverride);
-		public void Dispose();
-		public void SetPresetDefault(IModifierEnvironment modifier);
-		public void Apply(EnvironmentConfigurationParams environmentConfigurationOverride);
-		public void Revert();
-		public List<ModifierEnvironment> SetModifier(IModifierEnvironment modifierEnvironment, EnvironmentParams.TIntensity intensity);
-		public bool UpIntensity(EnvironmentConfigurationParams environmentConfigurationOverride, 
-			out EnvironmentParams.TIntensity intensity);
-		public bool DownIntensity(EnvironmentConfigurationParams environmentConfigurationOverride, 
-			out EnvironmentParams.TIntensity intensity);
-	}
-
 	public abstract class ModifiersManager : IModifiersManager
 	{
 		protected EnvironmentParams.TModifiers modifierType;

@@ -37,6 +37,7 @@ namespace TellaDor.Services.EnvironmentService
         {
             [Tooltip("Intensidad del viento")]
             [SerializeField] private float _intensityWind;
+            [SerializeField] private List<Vector3> _directionWind;
             [SerializeField] protected List<ModifierEnvironment> _modifiersNeeded;
 
             public Sets()

@@ -12,6 +12,7 @@ namespace TellaDor.Services.Passengers
 		public bool Checker;
 		public bool RampRequired;
 		[HideInInspector] public Bounds busStopBounds;
+		public Vector3 marginBusStopArea;
 
 		public BusStopPassengersDescriptor()
 		{

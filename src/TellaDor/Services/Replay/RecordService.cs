@@ -4,7 +4,6 @@ using TellaDor.Context;
 using TellaDor.Exceptions;
 using TellaDor.Services;
 using TellaDor.SimulatorModes;
-using TellaDor.VehicleDynamics;
 using TellaDor.Services.Orchestrator;
 using UnityEngine;
 using Zenject;

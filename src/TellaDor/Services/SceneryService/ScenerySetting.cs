@@ -26,6 +26,8 @@ namespace TellaDor.Services.SceneryService
 
         public bool SceneryHasLake;
 
+        public Vector3 unusedAssetsPosition;
+
         public BasicScenerySetting()
         {
             unusedAssetsPosition = new Vector3(5000, 5000, 5000);
@@ -46,6 +48,7 @@ namespace TellaDor.Services.SceneryService
 
     public  class ScenerySetting : ConfigurableSetting
     {
-        
+        public Vector3 unusedCarsPosition;
+        public Vector3 globalPointOffset;
     }
 }

@@ -20,7 +20,7 @@ namespace TellaDor.Services.Network.Messages
         public NetworkInstanceId InstanceGraphicId { get; private set; }
         public string MenuKey { get; private set; }
         
-        public List<Breakdown.Id> VehicleBreakdownsList;
+        public List<VehicleDynamics.Breakdown.Id> VehicleBreakdownsList;
         public int Length;
 
         public MotorVehicleInitNetMessage()
@@ -28,7 +28,7 @@ namespace TellaDor.Services.Network.Messages
         }
 
         public MotorVehicleInitNetMessage(NetworkInstanceId instanceId,
-            NetworkInstanceId netGraphicId, string menuKey, int length, List<Breakdown.Id> vehicleBreakdowns)
+            NetworkInstanceId netGraphicId, string menuKey, int length, List<VehicleDynamics.Breakdown.Id> vehicleBreakdowns)
         {
             InstanceId = instanceId;
             InstanceGraphicId = netGraphicId;
@@ -43,10 +43,10 @@ namespace TellaDor.Services.Network.Messages
             InstanceGraphicId = reader.ReadNetworkId();
             MenuKey = reader.ReadString();
             Length = reader.ReadInt32();
-            var vbk = new Breakdown.Id[Length];
+            var vbk = new VehicleDynamics.Breakdown.Id[Length];
             for (var i = 0; i < Length; i++)
             {
-                vbk[i] = (Breakdown.Id) reader.ReadInt32();
+                vbk[i] = (VehicleDynamics.Breakdown.Id) reader.ReadInt32();
             }
                 
             VehicleBreakdownsList = vbk.ToList();

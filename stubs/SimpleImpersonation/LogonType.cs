@@ -1,3 +1,4 @@
+// The library's own LogonType, which src/SimpleImpersonation held (moved here beside its stand-in Impersonation).
 namespace SimpleImpersonation
 {
     /// <summary>  

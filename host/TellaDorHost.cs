@@ -1,0 +1,174 @@
+// What the Unity player does for TellaDor before its first frame: Application.dataPath points at the data
+// folder shipped in the repo, and the project's scenes and prefabs (Unity assets, not in the sources) are
+// built here in code: the ProjectContext prefab with the global installers, the prefabs and Resources that
+// those installers name (each one an empty GameObject with the component the installer binds), and the
+// starting scene (its SceneContext with StartingSceneInstaller, and ProductConfigurator).
+using System;
+using System.IO;
+using System.Reflection;
+using HutongGames.PlayMaker;
+using Rewired;
+using TellaDor.Services;
+using TellaDor.Services.Audio;
+using TellaDor.Services.Locutions;
+using TellaDor.Services.ProductService;
+using TellaDor.Services.Registry;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using VehicleDatabase.DataModel;
+using Zenject;
+
+namespace TellaDor.Host
+{
+    public static class TellaDorHost
+    {
+        public const string StartingScene = "StartingScene";
+
+        // The data folder shipped in the repo: <repo>/data, found upwards from the working folder or the program.
+        public static string FindDataFolder()
+        {
+            foreach (var start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+            {
+                for (var folder = new DirectoryInfo(start); folder != null; folder = folder.Parent)
+                {
+                    var data = Path.Combine(folder.FullName, "data");
+                    if (Directory.Exists(Path.Combine(data, "configuration")))
+                    {
+                        return data;
+                    }
+                }
+            }
+            throw new DirectoryNotFoundException("data/configuration not found above " + Directory.GetCurrentDirectory());
+        }
+
+        // Sets up the engine as the player does and loads the starting scene (it is built on the next frame).
+        public static void Start(string dataPath)
+        {
+            UnityHost.DataPath = dataPath;
+            Application.productName = "TellaDor";
+
+            UnityHost.AddResource(ProjectContext.ProjectContextResourcePath, BuildProjectContextPrefab());
+            AddPrefabResource<PseudoSimescarGUIService>("ObrirexCarGUIManager");
+            AddPrefabResource<PseudoSimescarGUIService>("TMGUIManager");
+            AddPrefabResource<SimNetworkManager>("NetworkManager");
+            AddPrefabResource<NetworkMessageService>("NetworkMessages");
+            AddPrefabResource<RegistryService>("RegistryService");
+            AddPrefabResource<GlobalLocutionService>("GlobalLocutionService");
+            AddPrefabResource<TMRuntimeDialog>("TMRuntimeDialog");
+            AddPrefabResource<GlobalSceneryService>("SceneryService");
+            UnityHost.AddResource("TrackedDevicesRoot", UnityHost.CreatePrefab("TrackedDevicesRoot"));
+            UnityHost.AddResource("Default", DefaultScreensConfiguration());
+            DefineInput();
+
+            UnityHost.AddScene(StartingScene, BuildStartingScene);
+            SceneManager.sceneLoaded += AddFsmPlaceholders;
+            SceneManager.LoadScene(StartingScene);
+        }
+
+        private static GameObject BuildProjectContextPrefab()
+        {
+            var prefab = UnityHost.CreatePrefab("ProjectContext");
+            var context = prefab.AddComponent<ProjectContext>();
+
+            var global = prefab.AddComponent<GlobalInstaller>();
+            global.JaltalorTimeManager = Prefab<SMKTimeManager>("JALTALORTimeManager").GetComponent<SMKTimeManager>();
+            global.LocalizationDataSetting = ScriptableObject.CreateInstance<LocalizationDataSetting>();
+
+            var services = prefab.AddComponent<GlobalServicesInstaller>();
+            services.coroutineService = Prefab<CoroutineService>("CoroutineService");
+            services.productService = Prefab<ProductService>("ProductService");
+            services.assetBundleService = Prefab<AssetBundleService>("AssetBundleService");
+            services.globalAudioService = Prefab<GlobalAudioService>("GlobalAudioService");
+            services.globalCameraService = Prefab<GlobalCameraService>("GlobalCameraService");
+            services.vehicleDatabaseService = VehicleDatabasePrefab();
+
+            var priority = prefab.AddComponent<GlobalPriorityInstaller>();
+
+            var input = prefab.AddComponent<GlobalInputInstaller>();
+            var inputSystem = Prefab<RewiredInputSystem>("InputSystem");
+            inputSystem.AddComponent<InputMapSystem>();
+            SetSerializedField(input, "inputSystem", inputSystem);
+            services.inputSystem = inputSystem;
+
+            var output = prefab.AddComponent<GlobalOutputInstaller>();
+            SetSerializedField(output, "outputSystem", Prefab<OutputService>("OutputSystem"));
+
+            context.Installers.AddRange(new MonoInstaller[] { global, services, priority, input, output });
+            return prefab;
+        }
+
+        // The vehicle database asset (DataModelManager) holds the product's vehicles: none are in the sources.
+        private static GameObject VehicleDatabasePrefab()
+        {
+            var prefab = Prefab<VehicleDatabaseService>("VehicleDatabaseService");
+            SetSerializedField(prefab.GetComponent<VehicleDatabaseService>(), "dataModelManager", prefab.AddComponent<DataModelManager>());
+            return prefab;
+        }
+
+        // The product's screens (a ScreensConfiguration asset, "Default" when the product names none): one main
+        // screen on the first display.
+        private static ScreensConfiguration DefaultScreensConfiguration()
+        {
+            var screens = ScriptableObject.CreateInstance<ScreensConfiguration>();
+            screens.name = "Default";
+            screens.screens.Add(new ScreenConfiguration { displayIndex = 0, name = "Main", screenPosition = ScreenConfiguration.ScreenPosition.Main });
+            return screens;
+        }
+
+        // What the Rewired Input Manager asset holds: the player that Product_Input_PlayerName names and the
+        // project's actions (RewiredActions); the driving controls are axes, the rest buttons.
+        private static void DefineInput()
+        {
+            ReInput.Reset();
+            ReInput.AddPlayer(0, "Default");
+            var axes = new[] { "Brake", "Throttle", "Clutch", "Wheel" };
+            ReInput.AddActions(typeof(RewiredActions), name => Array.IndexOf(axes, name) >= 0 ? InputActionType.Axis : InputActionType.Button);
+        }
+
+        private static void BuildStartingScene()
+        {
+            var contextObject = new GameObject("SceneContext");
+            var installer = contextObject.AddComponent<StartingSceneInstaller>();
+            contextObject.AddComponent<SceneContext>().Installers.Add(installer);
+
+            new GameObject("ProductConfigurator").AddComponent<ProductConfigurator>();
+        }
+
+        // The product's simulator FSM is a PlayMaker asset that the sources don't hold: a blank placeholder
+        // (a PlayMakerFSM without states) stands under the prefab names that the configuration gives, once
+        // the project context has read it (the starting scene's load made the project context).
+        private static void AddFsmPlaceholders(Scene scene, LoadSceneMode mode)
+        {
+            SceneManager.sceneLoaded -= AddFsmPlaceholders;
+            var configuration = JALTALORMonoInstaller.Configuration;
+            Debug.Log("TellaDor host: product " + configuration.ProductModel.ProductKey + ", mode " + JALTALORMonoInstaller.SimMode.Mode);
+            var prefabName = configuration.ProductModel.ProductSimulatorFsmPrefabName;
+            AddFsmPlaceholder(string.IsNullOrEmpty(prefabName) ? configuration.GetStrValue("Configuration_DefaultInitialFSM") : prefabName);
+        }
+
+        private static void AddFsmPlaceholder(string prefabName)
+        {
+            var prefab = UnityHost.CreatePrefab(prefabName);
+            prefab.AddComponent<PlayMakerFSM>().Fsm = new Fsm { Name = prefabName };
+            UnityHost.AddResource(prefabName, prefab);
+        }
+
+        private static GameObject Prefab<T>(string name) where T : Component
+        {
+            var prefab = UnityHost.CreatePrefab(name);
+            prefab.AddComponent<T>();
+            return prefab;
+        }
+
+        private static void AddPrefabResource<T>(string path) where T : Component
+        {
+            UnityHost.AddResource(path, Prefab<T>(path));
+        }
+
+        // What Unity's serializer does for a private [SerializeField] set in the scene.
+        private static void SetSerializedField(object target, string field, object value)
+        {
+            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+        }
+    }
+}

@@ -1,0 +1,40 @@
+/// <summary>
+/// Short ids of the net messages exchanged between the simulator (host) and the instructor post (client).
+/// UNET reserves the ids up to MsgType.Highest (47): the project's own start right after it.
+/// </summary>
+public enum NetMessageType : short
+{
+    // exercise and session
+    EXERCISE_PARAMETERS_REQUEST = 48,
+    EXERCISE_PARAMETERS = 49,
+    CLIENT_NOT_READY = 50,
+    ERROR = 51,
+    PI_ERROR = 52,
+    SESSIONTIME_REQUEST = 53,
+    SESSIONTIME_RESPONSE = 54,
+    SIM_CLOSE_SESSION = 55,
+    PI_CLOSED = 56,
+    PI_LEAVING_SESSION = 57,
+    OnSimFinished = 58,
+    OnEvaluationFinished = 59,
+    ST_RESTART_SCN = 60,
+
+    // vehicle
+    VEHICLE_INFO = 61,
+    VEHICLE_TRANSFORM_SYNCS = 62,
+    VEHICLE_TRANSFORM_UNSYNCS = 63,
+    REPAIR_FAILURE = 64,
+    PI_PHYSICS = 65,
+    PI_PHYSICS_CHANGE = 66,
+    PI_SNOWPLOW_MODE = 67,
+    PI_SPAWNDISTANCE = 68,
+
+    // environment
+    ENVIRONMENT_EVENT = 69,
+    ENVIRONMENT_FOG_LEVEL = 70,
+    ENVIRONMENT_INITIALFOG = 71,
+    ENVIRONMENT_DEFORMABLE_SURFACE = 72,
+    DEFORMABLESURFACE_INITIALSTATUS_REQUEST = 73,
+    DEFORMABLESURFACE_INITIALSTATUS = 74,
+    DEFORMABLESURFACE_THICKNESS_DEFAULT = 75,
+}

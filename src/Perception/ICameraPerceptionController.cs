@@ -1,0 +1,9 @@
+namespace Perception
+{
+    /// <summary>
+    /// Perception of a logic camera.
+    /// </summary>
+    public interface ICameraPerceptionController
+    {
+    }
+}

@@ -1,0 +1,88 @@
+using System;
+using UnityEngine;
+
+namespace TellaDor.Services
+{
+    /// <summary>
+    /// Scene service of the physic environment: the physic materials of the scenery and the wind
+    /// that acts on the vehicles (its manager and its direction relative to the user vehicle).
+    /// </summary>
+    public class PhysicEnvironmentService : MonoService, IPhysicEnvironmentService
+    {
+        public enum WindDirection
+        {
+            FRONT,
+            BACK,
+            LEFT,
+            RIGHT
+        }
+
+        [SerializeField]
+        private DragForceManager windManager;
+
+        [SerializeField]
+        private PhysicMaterial[] physicMaterialsAvailable;
+
+        public override event ServiceReady OnServiceReady;
+        public override event ServiceInitializationFailed OnServiceFailed;
+        public event Action<WindDirection> OnChangeWindDirection;
+
+        public WindDirection CurrentWindDirection { get; private set; }
+
+        public PhysicMaterial[] PhysicMaterialsAvailable
+        {
+            get { return physicMaterialsAvailable; }
+        }
+
+        /// <summary>
+        /// The wind that drags the vehicles.
+        /// </summary>
+        public DragForceManager WindManager
+        {
+            get { return windManager; }
+        }
+
+        public void InitializeInScene(IExerciseConfiguration exerciseConfiguration)
+        {
+            if (CheckInstance())
+            {
+                if (ObjectUtil.IsNotNull(OnServiceFailed))
+                {
+                    OnServiceFailed(this, 0x13, 1, string.Format("Service {0} has been instanced twice", ServiceName));
+                }
+                return;
+            }
+
+            IsServiceReady = true;
+            if (ObjectUtil.IsNotNull(OnServiceReady))
+            {
+                OnServiceReady(this);
+            }
+        }
+
+        public void FinalizeInScene()
+        {
+            IsServiceReady = false;
+        }
+
+        public void OnExerciseEndInScene()
+        {
+        }
+
+        public void SetWindDirection(WindDirection direction)
+        {
+            CurrentWindDirection = direction;
+            Debug.Log(ServiceName + " Wind direction: " + direction);
+
+            if (ObjectUtil.IsNotNull(OnChangeWindDirection))
+            {
+                OnChangeWindDirection(direction);
+            }
+        }
+
+        public string GetMenuKeyWindDirection(WindDirection direction)
+        {
+            return direction.ToString();
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace TellaDor.Services.Replay
+{
+    public static class GameObjectUtils
+    {
+        /// <summary>
+        /// Whether the object can be recorded in a replay (it carries a ReplayIdentity).
+        /// </summary>
+        public static bool IsReplayObject(GameObject gameObject)
+        {
+            return gameObject.GetComponent<ReplayIdentity>() != null;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace TellaDor.Services.SceneryService
+{
+    /// <summary>
+    /// Scene service that loads the scenery of the exercise.
+    /// </summary>
+    public interface ISceneryService : ISceneService
+    {
+    }
+}

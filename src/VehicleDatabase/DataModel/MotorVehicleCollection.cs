@@ -1,0 +1,9 @@
+using System;
+
+namespace VehicleDatabase.DataModel
+{
+    [Serializable]
+    public class MotorVehicleCollection : DatabaseCollection<MotorVehicle>
+    {
+    }
+}

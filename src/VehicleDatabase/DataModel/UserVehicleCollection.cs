@@ -1,0 +1,9 @@
+using System;
+
+namespace VehicleDatabase.DataModel
+{
+    [Serializable]
+    public class UserVehicleCollection : DatabaseCollection<UserVehicle>
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace VehicleDynamics
+{
+    /// <summary>
+    /// When a vehicle may sleep; the values are those of VehiclePhysics.VehicleBase.VehicleSleepCriteria.
+    /// </summary>
+    public enum SleepCriteria
+    {
+        Relaxed,
+        Strict
+    }
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+namespace VehicleFactory
+{
+    /// <summary>
+    /// The pieces of a motor vehicle of the vehicle database.
+    /// </summary>
+    [System.Serializable]
+    public class MotorVehiclePieceCollection : BaseVehiclePieceCollection
+    {
+        /// <summary>
+        /// The pivots of the rearview mirrors (RearviewDescriptor children).
+        /// </summary>
+        public GameObject rearviewPivotsPrefab;
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for namespaces of AGX Dynamics for Unity that the code imports but takes no type from:
+// AGXUnity.Model (its vehicle and machine models) and agxVehicle (the native vehicle API).
+namespace AGXUnity.Model
+{
+}
+
+namespace agxVehicle
+{
+}
