@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using UnityEngine;
 using System.Linq;
 using Perception.Stimulus;
 using TellaDor.Services;

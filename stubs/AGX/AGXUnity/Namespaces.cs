@@ -2,8 +2,24 @@
 // AGXUnity.Model (its vehicle and machine models) and agxVehicle (the native vehicle API).
 namespace AGXUnity.Model
 {
+    // A namespace exists in an assembly only through a type.
+    internal static class NamespaceMarker
+    {
+    }
 }
 
 namespace agxVehicle
 {
+    // A namespace exists in an assembly only through a type.
+    internal static class NamespaceMarker
+    {
+    }
+}
+
+// "AgXUnity.IO": the code imports AGXUnity.IO under this spelling too, and uses nothing from it.
+namespace AgXUnity.IO
+{
+    internal static class NamespaceMarker
+    {
+    }
 }

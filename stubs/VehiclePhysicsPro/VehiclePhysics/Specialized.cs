@@ -95,4 +95,8 @@ namespace VehiclePhysics
 
 namespace VehiclePhysics.QuestionModule
 {
+    // A namespace exists in an assembly only through a type.
+    internal static class NamespaceMarker
+    {
+    }
 }
