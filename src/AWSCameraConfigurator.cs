@@ -42,6 +42,8 @@ public partial class AWSCameraConfigurator : MonoBehaviour
 
     public Text textInfo;
     private LogicCamera _logicCamera;
+    private Vector3 _initialPosition;
+    private Vector3 _initialRotation;
 
     [Inject]
     private void Resolve()

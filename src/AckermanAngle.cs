@@ -14,6 +14,8 @@ public partial class AckermanAngle : MonoBehaviour {
 	[Range(0.0f, 5.0f)]
 	public float distanceTurnRadius;
 	float distanceTurnRadiosAux;
+	Vector3 vectorOA;
+	Vector3 vectorOB;
 
 	public float maxDegreesIntWheel;
 	public float maxDegreesExtWheel;

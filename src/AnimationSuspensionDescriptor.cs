@@ -16,4 +16,7 @@ public class AnimationSuspensionDescriptor : MonoBehaviour
     public float OverrideFrontSuspension;
     [Range(0.0f, 1.0f)]
     public float OverrideRearSuspension;
+
+    [Tooltip("How much the front absorber sinks when the suspension breaks down")]
+    public Vector3 SuspensionFailureOffset;
 }

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.Networking;
 using VehicleDynamics;
 using Zenject;
+using VehicleDynamics.ComponentBasedModel;
 
 public class AttachToPickupVehicleSync : NetAuthorityBehaviour
 {

@@ -16,8 +16,15 @@ public abstract partial class BaseDragForce : MonoBehaviour, IDragForce
     protected float occluderDistance;
 
 
+    [SerializeField]
+    protected Vector3 asimetricDragCoefficient;
+
     public DragForceManager dragForceManager;
     protected Rigidbody rb;
+
+    protected Vector3 center;
+    protected Vector3 fluidDirection;
+    protected Vector3[] vertices;
 
     private ProjectedArea projectedArea;
 
@@ -40,6 +47,16 @@ public abstract partial class BaseDragForce : MonoBehaviour, IDragForce
     {
         asimetricDragCoefficient = Vector3.one;
     }
+
+    /// <summary>
+    /// The corners (in world space) of the volume that faces the wind.
+    /// </summary>
+    protected abstract Vector3[] GetVertices();
+
+    /// <summary>
+    /// The center (in world space) of the volume that faces the wind, where the force is applied.
+    /// </summary>
+    protected abstract Vector3 GetCenter();
 
     protected virtual void Init()
     {
@@ -222,6 +239,7 @@ public abstract partial class BaseDragForce : MonoBehaviour, IDragForce
 
         public Matrix4x4 projectionMatrix;
         private Matrix4x4 toLocalMatrix;
+        public Quaternion rotation;
 
         public ProjectedArea()
         {

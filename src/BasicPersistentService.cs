@@ -2,6 +2,8 @@ using UnityEngine;
 using Zenject;
 using System.IO;
 using System;
+using TellaDor;
+using TellaDor.Services;
 
 /// <summary>
 /// Servicio de persistencia b?sico.

@@ -6,6 +6,7 @@ public partial class BladeOrientationHelper : MonoBehaviour
     private Transform rearTransform;
     [SerializeField]
     private float deadZone;
+    private Vector3 startPos;
     void Start()
     {
         startPos = transform.localPosition;

@@ -4,6 +4,7 @@ using TellaDor.Services;
 using UnityEngine;
 using VehicleDynamics;
 using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
+using EnvironmentService = TellaDor.Services.EnvironmentService;
 
 [ActionCategory("Snowplow Infractions")]
 [Tooltip("Gets feedback when snow is being removed without emergency lights")]

@@ -4,6 +4,7 @@ using TellaDor.Services;
 using UnityEngine;
 using VehicleDynamics;
 using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
+using EnvironmentService = TellaDor.Services.EnvironmentService;
 
 /// <summary>
 /// Checks if the vehicle is going over any of the expansion joints of a bridge

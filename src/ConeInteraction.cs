@@ -9,6 +9,8 @@ public partial class ConeInteraction : MonoBehaviour
     public enum ConeStatus { NORMAL, KNOCKED, OFF }
     public ConeStatus knockedDown; // Flag que indica si ha sido golpeado por un vehiculo y por tanto no se debe interaccionar con él porque está ya en el suelo
     public Vector3 OriginalPosition { set { originalPosition = value; } }
+    private Vector3 originalPosition;
+    private Quaternion originalRotation;
     private IVehicleService _vehicleService;
     private IVehicle _query;
 

@@ -29,6 +29,10 @@ public partial class DecelerationObstacle : MonoBehaviour
     public float factor;
     public float distance;
     public bool isDecelerating;
+    public Vector3 point;
+    public Vector3 direction;
+    public Vector3 localVelocity;
+    public Vector3 localForce;
 
     void Start()
     {

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using static IRearviewService;
+using TellaDor;
+using TellaDor.Services;
+using static TellaDor.Services.IRearviewService;
 
 public class DummyRearviewService : AbstractService, IRearviewService
 {

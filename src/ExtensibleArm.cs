@@ -17,6 +17,8 @@ public partial class ExtensibleArm : MonoBehaviour {
 	private float _minLength;
 	private float _maxMovementAllowed;
 	private bool wasEnabled;
+	private Color guiColor;
+	private Vector3 directionVector;
 
 	public float MinLength { get { return _minLength; } }
 

@@ -4,7 +4,7 @@ using TellaDor;
 using TellaDor.Services;
 using UnityEngine;
 
-public class FakeTrafficService : ITrafficService
+public class FakeTrafficService : ITrafficService, IRebootable
 {
     public string ServiceName => "FakeTrafficService";
     public bool IsServiceReady => true;
@@ -140,7 +140,7 @@ public class FakeTrafficService : ITrafficService
         throw new NotImplementedException();
     }
 
-    public JALTALORTrafficSpawner TrafficSpawner { get; private set; }
+    public SMKTrafficSpawner TrafficSpawner { get; private set; }
 
     public void ReleaseTrafficEntity(TSTrafficAI entity)
     {

@@ -8,6 +8,8 @@ public partial class FollowTransform : MonoBehaviour
     public bool Rotation = true;
     public bool Local;
     public bool OnFixedUpdate = true;
+    public Vector3 Offset;
+    public Vector3 OffsetRotation;
         
     private void Update()
     {

@@ -34,8 +34,6 @@ namespace EntityHandler { }
 namespace Evterio { }
 namespace Exercises { }
 namespace FENVENIA.FileManager { }
-namespace FENVENIA.PerformanceDebugger.Core.CullingSystem { }
-namespace FENVENIA.PerformanceDebugger.Core.CullingSystem.Behaviours { }
 namespace GameManagerNamespace { }
 namespace IO { }
 namespace Inputs { }
@@ -64,7 +62,6 @@ namespace PracticeManagerNamespace { }
 namespace Practices { }
 namespace Practices.Mess { }
 namespace ProSimu.Services { }
-namespace RabbitTurtleControl { }
 namespace Replay { }
 namespace RoadManager { }
 namespace RouteCreator.UI { }
@@ -90,7 +87,6 @@ namespace TellaDor.Configuration.Settings { }
 namespace TellaDor.Configuration.Versions { }
 namespace TellaDor.Container { }
 namespace TellaDor.Context { }
-namespace TellaDor.Core.Simulator { }
 namespace TellaDor.DB { }
 namespace TellaDor.DynamicObject.Services { }
 namespace TellaDor.Entities { }
@@ -170,11 +166,8 @@ namespace TrainingManager.Utils { }
 namespace Utils { }
 namespace VehicleDynamics.BlackBoxDiagnostics { }
 namespace VehicleDynamics.Breakdown.Configuration { }
-namespace VehicleDynamics.Descriptors.Algoryx { }
 namespace VehicleDynamics.DriveTrain { }
-namespace VehicleDynamics.Dumper { }
 namespace VehicleDynamics.SimpleModel { }
-namespace VehicleDynamics.Trailer { }
 namespace Weather { }
 namespace Wildcards { }
 namespace X2.Services.Configuration.ExerciseConfiguration { }

@@ -1,6 +1,7 @@
 using TellaDor;
 using TellaDor.Services;
 using TellaDor.Services.Infraction;
+using TellaDor.Factories;
 using System;
 
 // ReSharper disable once CheckNamespace

@@ -82,7 +82,7 @@ public class IsInsideTriggerLogSim : IsInsideTriggerHelper, Zenject.IInitializab
         _uvLocalBounds = GetVehicleBounds();
     }
 
-    public void IsInsideTriggerInit(Context context)
+    public void IsInsideTriggerInit(MojoSharp.Context.Context context)
     {
         // Do logsim trigger configuration
         SetTriggerInitInfo(context);

@@ -3,14 +3,14 @@ using UnityEngine;
 public class JALTALORTrafficAntiRollBar : MonoBehaviour
 {
     [SerializeField]
-    private Assets.platform.traffic.Core.iTS.Simple_Car_Physics.Scripts.JALTALORTrafficSimpleCar_Wheel _wheel1;
+    private Assets.platform.traffic.Core.iTS.Simple_Car_Physics.Scripts.SMKTrafficSimpleCar_Wheel _wheel1;
 
     [SerializeField]
-    private Assets.platform.traffic.Core.iTS.Simple_Car_Physics.Scripts.JALTALORTrafficSimpleCar_Wheel _wheel2;
+    private Assets.platform.traffic.Core.iTS.Simple_Car_Physics.Scripts.SMKTrafficSimpleCar_Wheel _wheel2;
 
     public float Coefficient = 6000f;
 
-    public Assets.platform.traffic.Core.iTS.Simple_Car_Physics.Scripts.JALTALORTrafficSimpleCar_Wheel Wheel2
+    public Assets.platform.traffic.Core.iTS.Simple_Car_Physics.Scripts.SMKTrafficSimpleCar_Wheel Wheel2
     {
         get
         {
@@ -23,7 +23,7 @@ public class JALTALORTrafficAntiRollBar : MonoBehaviour
         }
     }
 
-    public Assets.platform.traffic.Core.iTS.Simple_Car_Physics.Scripts.JALTALORTrafficSimpleCar_Wheel Wheel1
+    public Assets.platform.traffic.Core.iTS.Simple_Car_Physics.Scripts.SMKTrafficSimpleCar_Wheel Wheel1
     {
         get
         {
@@ -37,8 +37,8 @@ public class JALTALORTrafficAntiRollBar : MonoBehaviour
     }
 
     public JALTALORTrafficAntiRollBar(
-         Assets.platform.traffic.Core.iTS.Simple_Car_Physics.Scripts.JALTALORTrafficSimpleCar_Wheel wheel1,
-         Assets.platform.traffic.Core.iTS.Simple_Car_Physics.Scripts.JALTALORTrafficSimpleCar_Wheel wheel2,
+         Assets.platform.traffic.Core.iTS.Simple_Car_Physics.Scripts.SMKTrafficSimpleCar_Wheel wheel1,
+         Assets.platform.traffic.Core.iTS.Simple_Car_Physics.Scripts.SMKTrafficSimpleCar_Wheel wheel2,
          float coefficient)
     {
         _wheel1 = wheel1;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using AORTA.WithSteeringWheel.JALTALOR_Traffic.Scripts.NavigationSystem;
 using AORTA.WithSteeringWheel.JALTALOR_Traffic.Scripts.Perception;
+using Perception;
 using DigitalOpus.MB.Core;
 using Sirenix.OdinInspector;
 using Sirenix.Utilities;
@@ -428,7 +429,7 @@ public class JALTALORTrafficSimpleCar : TSSimpleCar
     {
         _mustEnabledLights = true;
 
-        if (environmentConfiguration.CurrentDaytime != EnvironmentParams.TDayTime.DAY)
+        if (environmentConfiguration.CurrentDaytime != EnvironmentParams.TDaytime.DAY)
         {
             EnableDipLights(true);
 

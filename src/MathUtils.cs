@@ -5,7 +5,7 @@ public static class MathUtils
     /// <summary>
     /// Maps value from the range [fromMin, fromMax] to the range [toMin, toMax] (not clamped).
     /// </summary>
-    public static float Scale(float value, float fromMin, float fromMax, float toMin, float toMax)
+    public static float Scale(this float value, float fromMin, float fromMax, float toMin, float toMax)
     {
         return toMin + (value - fromMin) * (toMax - toMin) / (fromMax - fromMin);
     }

@@ -4,6 +4,7 @@ using UnityEngine;
 public partial class OverHeatSmokeDescriptor : BaseVehicleDescriptor
 {
 	public GameObject smokePrefab;
+	public Vector3 smokePosition;
 
     public OverHeatSmokeDescriptor()
     {

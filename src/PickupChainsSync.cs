@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.Networking;
+using VehicleDynamics.ComponentBasedModel;
 
 public class PickupChainsSync : NetAuthorityBehaviour 
 {

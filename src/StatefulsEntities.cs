@@ -6,6 +6,23 @@ using Zenject;
 
 public partial class StatefulGODescriptor: MonoBehaviour
 {
+    /// <summary>
+    /// The initial state of the object, or of one of its children: its pose, its rigidbody and its fixed joint.
+    /// </summary>
+    public class GOState
+    {
+        public Rigidbody ownRigidbody;
+        public bool composedGO;
+        public Vector3 position;
+        public Quaternion rotarion;
+        public bool hasJoint;
+        public Rigidbody connectedBody;
+        public float breakforce;
+    }
+
+    private Vector3 m_initialPosition;
+    private Quaternion m_initialRotation;
+
     StatefulGODescriptor.GOState[] goStates;
     
     void Awake()

@@ -85,7 +85,7 @@ using agx;
 	    protected override bool CallInThread() { return true; }
 
 	    protected override string Request(string request) {
-		    this.systemcheck.CheckSimulatorInstallation(-1);
+		    SetInitialChecking(this.systemcheck.CheckSimulatorInstallation(-1));
 		    return "<Empty/>";
 	    }
 

@@ -39,6 +39,9 @@ public class TriggerController : ItemController
     private TrainingManager.TMTrigger _tr;
     private GameObject _halo;
     private const float _invisibleHaloAlpha = 0.25f;
+    private Color _imageActiveColor;
+    private Color _haloActiveColor;
+    private Color _inactiveColor;
     #endregion
 
     #region Accessors

@@ -1,6 +1,5 @@
 using System.Collections;
 using cerberus.core;
-using TellaDor.Core.Simulator;
 using TellaDor.Services;
 using UnityEngine;
 

@@ -22,7 +22,7 @@ public class WheelPivotCreator : DescriptorCreators<WheelsPivotDescriptor, Wheel
 
         int randomY = UnityEngine.Random.Range(0, MaxPos);
 
-        for (int i = 0; i < Descriptor.TransformPivots.Count; i++)
+        for (int i = 0; i < Descriptor.TransformPivots.Length; i++)
         {
             if (Descriptor.TransformPivots[i].RandomPositionEnable)
             {
@@ -51,7 +51,7 @@ public class WheelPivotCreator : DescriptorCreators<WheelsPivotDescriptor, Wheel
     public void SetSettings()
     {
         MaterialPropertyBlock _properties = new MaterialPropertyBlock();
-        for (int i = 0; i < Descriptor.TransformPivots.Count; i++)
+        for (int i = 0; i < Descriptor.TransformPivots.Length; i++)
         {
             Renderer _render = _gos[i].GetComponent<Renderer>();
             if (_render)

@@ -7,6 +7,7 @@ public partial class WindTunnel : MonoBehaviour
 
     public DragForceManager dragManager;
     public BaseDragForce dragTarget;
+    public Vector3 offset;
 
     private void Update()
     {

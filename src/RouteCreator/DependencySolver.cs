@@ -62,6 +62,11 @@ namespace RouteCreator
 			route = r;
 		}
 
+		public T Create<T>() where T : Node
+		{
+			return Create<T>(null);
+		}
+
 		public T Create<T>(Node parent) where T : Node
 		{
 			var original = dictionary[typeof(T)];

@@ -15,6 +15,8 @@ namespace RouteCreator
 
         float Frecuency { get; set; }
 
+        bool Collisionable { get; set; }
+
         void Edit();
 
         void Delete();

@@ -88,5 +88,9 @@ namespace RouteCreator
                 onRouteCompleted(newRoute);
             }
         }
+
+        public class Factory : Zenject.Factory<RouteCreatorManager>
+        {
+        }
     }
 }

@@ -16,6 +16,8 @@ namespace RouteCreator
         public bool drawEdges;
         public bool drawId;
         public bool drawDirection;
+        public Color nodeColor;
+        public Color edgeColor;
 
         public RouteGizmos()
         {

@@ -7,9 +7,6 @@ using UnityEngine;
 
 namespace RouteCreator
 {
-    using static TMLocutionCode;
-    using static ApplicationManager;
-    using static XMLData;
 
     [System.Serializable]
     public class TMFreeRouteData : ICustomArrayProvidable

@@ -58,6 +58,9 @@ namespace RouteCreator
 
         public event OnNodeToRenderPathEvent OnNodeToRendererPathEvent;
         private float _distance;
+        private Vector3 _nearestPoint;
+        private Vector3 mouseWorldPos;
+        private Vector3 pixelCoorsMousePosOnClick;
 
         [InjectOptional]
         private DistanceToNextNodeCanvas.DistanceToNextNodeCanvasFactory _distanceToNextNodeCanvasFactory;

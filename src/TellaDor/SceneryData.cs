@@ -22,6 +22,8 @@ namespace TellaDor
 
         public bool IsForestScene;
 
+        public Vector3 unusedAssetsPosition;
+
         public SceneryData()
         {
             unusedAssetsPosition = new Vector3(5000, 5000, 5000);

@@ -66,6 +66,7 @@ namespace TrainingManager
             SetCollisionable(collisionableToggle.isOn);
             collisionableToggle.GetComponent<ItemToggleController>().ChangeBackground();
         }
+        private void SetCollisionable(bool value) { RouteEditor.Collisionable = value; }
 
         protected override void UpdatePanelValues()
         {

@@ -7,6 +7,9 @@ namespace VehicleDynamics
     [SerializeField] private float positionCorrection;
     [SerializeField] private float maxTurnSpeed = 1;
     [SerializeField] private Vector2 turnLimits;
+    [SerializeField] private Vector3 size;
+
+    private Vector3 offset;
 
     private BoxCollider boxCollider;
     private float snowDiff;

@@ -54,8 +54,8 @@ namespace VehicleDynamics
 
         void GetMaxPowerEngineSpeed()
         {
-            Engine.EngineSpecs espec = new Engine.EngineSpecs();
-            (vehicle.GetInternalObject(typeof(Engine)) as Engine).GetEngineSpecifications(ref espec, -1f);
+            VehiclePhysics.Engine.EngineSpecs espec = new VehiclePhysics.Engine.EngineSpecs();
+            (vehicle.GetInternalObject(typeof(VehiclePhysics.Engine)) as VehiclePhysics.Engine).GetEngineSpecifications(ref espec, -1f);
             maxPowerEngineSpeed = espec.maxPowerRpm * (Mathf.PI / 30.0f);
         }
 

@@ -4,7 +4,7 @@ using VehiclePhysics;
 
 namespace VehicleDynamics{
 
-	public class FakeEngine : IEngine
+	public class FakeEngine : IEngine, IVehicleReliant
 	{
 
 		private IIgnitionController ignitionController;

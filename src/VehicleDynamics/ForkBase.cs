@@ -65,6 +65,11 @@ namespace VehicleDynamics {
 		private float lastY;
 		private Movement mov;
 		protected Light[] tinesLights;
+		protected Vector3 _initialRigidBodyPosition;
+		protected Vector3 _acumTranslation;
+		protected Vector3 _forkOffset;
+		protected Vector3 deltaYZ;
+		public float TiltSpeed => tiltSpeed;
 		public float LiftInCm => ((_forkRigidbody.transform.localPosition - _initialRigidBodyPosition).y);
 
 		protected void OnDestroy(){

@@ -4,10 +4,12 @@ using VehicleDynamics.Components;
 using VehicleDynamics.Sensor;
 using VehiclePhysics;
 using Zenject;
-using Input = VehiclePhysics.Input;
+using VehicleDynamics.ComponentBasedModel;
 
 namespace VehicleDynamics
 {
+    using Input = VehiclePhysics.Input;
+
 	public class MotorVehicle : Vehicle
 	{
 		[SerializeField] protected DoorCollection doors = null;

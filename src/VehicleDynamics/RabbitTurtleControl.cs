@@ -8,7 +8,8 @@ namespace VehicleDynamics
 		public enum Mode
 		{
 			Turtle,
-			Rabbit
+			Rabbit,
+			Normal = Rabbit
 		}
 
 		private VPVehicleController vehicleController;

@@ -25,6 +25,10 @@ namespace VehicleDynamics
 
 		private Transform rampTransform;
 
+		private Vector3 firstLocalPos;
+
+		private Quaternion firstLocalRot;
+
 		public State MainState { get; private set; }
 
 		[Range(-1f, 1f)]

@@ -48,6 +48,7 @@ namespace VehicleDynamics
       public float turnPercentage;
       public float range;
       public float turnFromMinimun;
+      public Vector3 position;
 
       public void SetBlade(IBlade blade)
       {

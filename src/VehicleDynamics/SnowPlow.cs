@@ -7,7 +7,8 @@ namespace VehicleDynamics
   public enum SnowPlowType
   {
     Spread,
-    Plow
+    Plow,
+    Wedge
   };
 
   public class SnowPlow : MonoBehaviour, ISnowPlow, IVehiclePhysicsReliant

@@ -31,7 +31,7 @@ namespace VehicleDynamics {
         
 		public static float GetMaxRpm(VehicleBase vehicle, float defaultValue)
 		{
-			var engine = (Engine)vehicle.GetInternalObject(typeof(Engine));
+			var engine = (VehiclePhysics.Engine)vehicle.GetInternalObject(typeof(VehiclePhysics.Engine));
 			if (engine != null)
 			{
 				if (!engine.settings.rpmLimiter)
@@ -51,7 +51,7 @@ namespace VehicleDynamics {
 
         public static float GetIdleRpm(VehicleBase vehicle, float defaultValue)
         {
-            var engine = (Engine)vehicle.GetInternalObject(typeof(Engine));
+            var engine = (VehiclePhysics.Engine)vehicle.GetInternalObject(typeof(VehiclePhysics.Engine));
             if (engine != null) {
                 return engine.settings.idleRpm;
             } else {
@@ -61,7 +61,7 @@ namespace VehicleDynamics {
 
         public static float GetMinRpm(VehicleBase vehicle, float defaultValue)
         {
-            var engine = (Engine)vehicle.GetInternalObject(typeof(Engine));
+            var engine = (VehiclePhysics.Engine)vehicle.GetInternalObject(typeof(VehiclePhysics.Engine));
             if (engine != null) {
                 return engine.settings.idleRpm * engine.settings.stallBias;
             } else {

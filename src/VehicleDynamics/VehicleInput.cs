@@ -2,10 +2,11 @@ using Autohand;
 using UnityEngine;
 using VehiclePhysics;
 using Zenject;
-using Input = VehiclePhysics.Input;
 
 namespace VehicleDynamics
 {
+    using Input = VehiclePhysics.Input;
+
     public class VehicleInput : IVehicleInput, IComponent, IVehiclePhysicsReliant
     {
         private float trailerBrake = 0;

@@ -366,6 +366,7 @@ namespace VehicleDynamics
         #region Private fields
 
         private SpawnRequestedSignalByTransform _spawnRequestedSignalByTransform;
+        private SpawnRequestedSignalByVectorQuaternion _spawnRequestedSignalByVectorQuaternion;
 
         private ICoroutineService _coroutineService;
         private VehicleFactory.IVehicleFactoryService _vehicleFactoryService;

@@ -42,6 +42,7 @@ namespace VehicleDynamics {
 
 		ColliderGroup colliderGroup;
 		VehicleBase vehicle;
+		Vector3 size;
 
 		public VehicleSize(VehicleBase v) : this(v, string.Empty) {
 		}

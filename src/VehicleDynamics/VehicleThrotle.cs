@@ -1,10 +1,11 @@
 using UnityEngine;
 using VehiclePhysics;
 using Zenject;
-using Input = VehiclePhysics.Input;
 
 namespace VehicleDynamics
 {
+    using Input = VehiclePhysics.Input;
+
     public class VehicleThrotle : IVehicleThrotle, IVehiclePhysicsReliant
     {
         private VehicleBase _vehicle;

@@ -20,6 +20,11 @@ namespace Zenject
         {
             throw new NotImplementedException("Installer '" + GetType().FullName + "' does not override InstallBindings.");
         }
+
+        // As Zenject's: defined so that installers may override it (Unity then shows their enabled box).
+        public virtual void Start()
+        {
+        }
     }
 
     public class ScriptableObjectInstaller : ScriptableObject, IInstaller

@@ -17,6 +17,7 @@ namespace Perception.Awareness
             size = new Vector3(12, 5, 100);
         }
         
+        public Vector3 size;
         public LayerMask layerMask;
         public Tags[] multiTags;
         

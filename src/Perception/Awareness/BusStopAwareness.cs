@@ -13,6 +13,7 @@ namespace Perception.Awareness
             size = new Vector3(12, 5, 100);
         }
         
+        public Vector3 size;
         public LayerMask layerMask;
         
         private void OnEnable()

@@ -7,6 +7,7 @@ namespace Perception.Sensor
     public class CeilingSensor : SensorBase
     {
         private GameObject origin;
+        private Vector3 offset;
 
         [SerializeField]
         public LayerMask layers = ~0; // Everything

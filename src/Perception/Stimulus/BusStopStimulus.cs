@@ -8,6 +8,7 @@ namespace Perception.Stimulus
     {
         public float distance;
         public float minDistance;
+        public Vector3 direction;
         public bool isVisible;
         private Transform t;
 

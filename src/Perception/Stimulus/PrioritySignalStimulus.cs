@@ -15,7 +15,8 @@ namespace Perception.Stimulus
             Seen,
             Doing,
             Finished,
-            None
+            None,
+            Possible
         }
 
         public IntersectionStatus Status { get; private set; }

@@ -10,6 +10,7 @@ namespace Perception.Stimulus
         public float minDistance;
         public float angle;
         public float positionAngle;
+        public Vector3 direction;
         public bool isVisible;
         protected Transform t;
 

@@ -11,6 +11,7 @@ namespace TellaDor.Avatar
         private Animator animator;
         private int runningMastStateHash;
         private float _initialForkHeight;
+        private Vector3 _forkOffset;
 
         public float ForkHeightInCms => (descriptor.Fork.position.y - _initialForkHeight) * 100 + 3;
 

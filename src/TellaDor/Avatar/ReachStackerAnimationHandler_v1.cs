@@ -14,6 +14,7 @@ namespace TellaDor.Avatar
         private Animator animator;
         private int runningMastStateHash;
         private float _initialForkHeight;
+        private Vector3 _forkOffset;
 
         public ReachStackerAnimationHandler(ISpreader spreader, ForkliftDescriptor descriptor)
         {

@@ -15,6 +15,6 @@ namespace TellaDor.HUD
         [SerializeField]
         public Selectable component;
         [SerializeField]
-        public EnvironmentService.EnvironmentParams.TWeather weather;
+        public TellaDor.Services.EnvironmentService.EnvironmentParams.TWeather weather;
     }
 }

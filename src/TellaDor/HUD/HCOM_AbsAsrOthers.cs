@@ -1,6 +1,7 @@
 using DataBus;
 using UnityEngine;
 using Zenject;
+using TellaDor.Vehicles;
 
 namespace TellaDor.HUD
 {

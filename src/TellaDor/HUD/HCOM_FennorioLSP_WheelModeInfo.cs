@@ -14,6 +14,7 @@ namespace TellaDor.HUD
         private HDES_FennorioLSP_WheelModeInfo _descWheelInfo;
         private GearboxAutomaticGear _previousGear;
         private IEnumerator<float> _coroutine;
+        private Vector3 _wheelIconRotation;
 
         public HCOM_FennorioLSP_WheelModeInfo()
         {

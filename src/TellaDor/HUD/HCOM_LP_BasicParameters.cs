@@ -7,6 +7,7 @@ using TellaDor.Vehicles;
 using UnityEngine.UI;
 using VehicleDatabase;
 using VehicleDynamics;
+using TellaDor.Avatar;
 
 namespace TellaDor.HUD
 {

@@ -8,7 +8,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using VehicleDynamics;
 using Zenject;
-using Timeline = TellaDor.Events.Timeline;
 
 namespace TellaDor.HUD
 {

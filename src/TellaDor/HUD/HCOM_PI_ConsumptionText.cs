@@ -11,7 +11,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using VehicleDynamics;
 using Zenject;
-using Timeline = TellaDor.Events.Timeline;
 
 namespace TellaDor.HUD
 {

@@ -3,7 +3,6 @@ using TellaDor.Services.Network.Messages;
 using TellaDor.Services.Training;
 using UnityEngine;
 using Zenject;
-using Timeline = TellaDor.Events.Timeline;
 
 namespace TellaDor.HUD
 {

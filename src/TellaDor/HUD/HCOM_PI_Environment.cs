@@ -10,7 +10,6 @@ using TellaDor.Services.Training;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
-using Timeline = TellaDor.Events.Timeline;
 
 namespace TellaDor.HUD
 {

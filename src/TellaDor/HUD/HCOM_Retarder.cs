@@ -1,5 +1,6 @@
 using TellaDor.Services;
 using Zenject;
+using TellaDor.Vehicles;
 
 namespace TellaDor.HUD
 {

@@ -11,6 +11,8 @@ namespace TellaDor.HUD
     public class InfractionPopup : SimplePopup
     {
         public Image InfractionCategoryIcon;
+        public Color InfractionCategoryColor;
+        public Color PraxisCategoryColor;
 
         public override void Show(IPopupData data, Func<string, bool> callback)
         {

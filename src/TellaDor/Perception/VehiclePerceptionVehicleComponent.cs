@@ -318,6 +318,11 @@ namespace TellaDor.Perception
             return false;
         }
 
+        public bool HasEntitiesOfTypesInLowerDistanceInLayer(List<Tags> entityTag, float distance, float offset, float entityOffset, string layer)
+        {
+            return proximitySensor.HasEntitiesOfTypesInLowerDistanceInLayer(entityTag, distance, offset, transform, entityOffset, layer);
+        }
+
         public event Action<bool> OnEmergencyArea
         {
             add => breakAreaSensor.OnVehicleDecelerating += value;

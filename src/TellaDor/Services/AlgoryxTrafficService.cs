@@ -274,11 +274,11 @@ namespace  TellaDor.Services   {
         }
 
         private void AddChildBoundsColliderAGX(GameObject physicGameObject, bool isTrigger, GameObject holder) {
-            Collide.Box[] boxColliders = physicGameObject.GetComponentsInChildren<Collide.Box>();
+            AGXUnity.Collide.Box[] boxColliders = physicGameObject.GetComponentsInChildren<AGXUnity.Collide.Box>();
             Bounds bounds = new Bounds(Vector3.zero, Vector3.zero);
             bounds.center = physicGameObject.transform.position;
             bounds.size = Vector3.zero;
-            foreach (Collide.Box singleCollider in boxColliders) {
+            foreach (AGXUnity.Collide.Box singleCollider in boxColliders) {
                 if (singleCollider.IsSensor == false) {
                     bounds.Encapsulate(new Bounds(singleCollider.gameObject.transform.position, singleCollider.HalfExtents * 2));
                 }

@@ -6,57 +6,12 @@ namespace TellaDor.Services.Simfleet
     /// <summary>
     /// Cerberus GetHWID call: reads the hardware id of this simulator (GET_HWID_RESPONSE)
     /// </summary>
-    public class GetHWIDWS : WS
+    public class GetHWIDWS : CerberusWS
     {
-        private const int CERBERUS_ERROR_GROUP = 32;
-
-        private readonly ICerberus cerberus;
-        private readonly ErrorResolver errorresolver;
-
         public GetHWIDWS(ICerberus cerberus, ErrorResolver errorresolver, IConfiguration configuration)
+            : base(cerberus, errorresolver, configuration)
         {
-            this.cerberus = cerberus;
-            this.errorresolver = errorresolver;
-            Configuration = configuration;
         }
-
-        #region WS
-        protected override void Init()
-        {
-            //No need to initialize
-        }
-
-        protected override bool IsEnabled()
-        {
-            //Always enabled: the Cerberus call is never skipped
-            return true;
-        }
-
-        public override bool IsError(int errorCode)
-        {
-            return !cerberus.isOKNoActive(errorCode);
-        }
-
-        protected override void GetError(int internalErrorCode,
-                                         string internalErrorMessage,
-                                         out string groupErrorCode,
-                                         out string errorCode,
-                                         out string errorMessage,
-                                         out bool hasToInterrupt)
-        {
-            ErrorDescriptor error = errorresolver.GetErrorDescriptor(CERBERUS_ERROR_GROUP, internalErrorCode, internalErrorMessage);
-            groupErrorCode = error.GroupCode.ToString();
-            errorCode = error.ErrorCode;
-            errorMessage = error.ErrorMessage;
-            hasToInterrupt = error.MustInterrupExecution;
-        }
-
-        protected override string GetFakeRequestKey() { return string.Empty; }
-        protected override string GetFakeResponseKey() { return string.Empty; }
-
-        protected override string WriteRequest() { return "<Empty/>"; }
-
-        protected override bool CallInThread() { return true; }
 
         protected override string Request(string request) { return cerberus.GetHWID(); }
 
@@ -64,12 +19,5 @@ namespace TellaDor.Services.Simfleet
         {
             return new WSResult(cerberus.ReadGetHWIDResponse(response), cerberus.GetReturnMessagefromHWID(), this);
         }
-
-        protected override string RequestSummary() { return string.Empty; }
-
-        protected override string ResponseSummary() { return string.Empty; }
-
-        protected override int ErrorOffset() { return 3200; }
-        #endregion
     }
 }

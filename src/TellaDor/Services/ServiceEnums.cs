@@ -22,6 +22,7 @@ namespace TellaDor.Services
         NONE = 0,
         LAST = 1,
         ALL = 2,
+        PREVIOUS_POPUPS = ALL,
     }
 
     public enum PlayerInput

@@ -94,6 +94,7 @@ namespace TellaDor.Services
                     return;
                 }
                 Debug.Log($"{logTag} Host started on port {networkPort}");
+                Connection = client.connection;
                 OnHostStarted?.Invoke();
             }
             else

@@ -50,5 +50,6 @@ namespace TellaDor.Services
     {
         UploadRequest = 0,
         StopRequest = 1,
+        StartRequest = UploadRequest,
     }
 }

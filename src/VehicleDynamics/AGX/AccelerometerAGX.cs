@@ -21,6 +21,10 @@ namespace VehicleDynamics.AGX
 
         private List<float> _accelerationValues = new List<float>();
 
+        private Vector3 velocity;
+        private Vector3 prevVelocity;
+        private Vector3 acceleration;
+
         private float _collisionAccelerationMagnitude;
         private bool _startedCheck;
 

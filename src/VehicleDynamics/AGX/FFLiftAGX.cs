@@ -15,7 +15,7 @@ using RigidBody = AGXUnity.RigidBody;
 
 namespace VehicleDynamics.AGX
 {
-    public class FFLiftAGX : BaseVehicleComponent , ILifterAGX
+    public class FFLiftAGX : BaseVehicleComponent , ILifterAGX, ILifter
     {
         public Constraint cons_lift;
         public Constraint cons_tilt;

@@ -7,7 +7,7 @@ using VehicleDynamics.ComponentBasedModel;
 using VehicleDynamics.Input;
 using agx;
 using agxCollide;
-using RabbitTurtleControl;
+using static VehicleDynamics.RabbitTurtleControl;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
 using Math = System.Math;
@@ -19,7 +19,7 @@ using RangeController = AGXUnity.RangeController;
 
 namespace VehicleDynamics.AGX
 {
-	public class FLLiftAGX : BaseVehicleComponent, ILifterAGX
+	public class FLLiftAGX : BaseVehicleComponent, ILifterAGX, ILifter
 	{
 		public event ForkCollision         OnForkCollision;
 		public event ForkTouchingGround    OnForkTouchingGround;

@@ -454,6 +454,26 @@ namespace VehicleDynamics.AGX
             return 0.45f;
         }
 
+        public void SetSideLocked(bool locked)
+        {
+            if (locked)
+            {
+                LockSide();
+            }
+        }
+
+        public void LockAnyMovement(bool islocked)
+        {
+            if (!islocked)
+            {
+                return;
+            }
+            LockSide();
+            LockColumn();
+            LockShift();
+            LockElevator();
+        }
+
         // Locks the elevator at its last position
         private void LockElevator()
         {

@@ -39,6 +39,7 @@ namespace VehicleDynamics.AGX
         public bool grounded { get; set; }
         public WheelHit hit { get; set; }
         public GroundMaterial groundMaterial { get; set; }
+        public GroundMaterialHit lastGroundHit { get; set; }
         public float contactDepth { get; set; }
         public float suspensionCompression { get; set; }
         public float downforce { get; set; }

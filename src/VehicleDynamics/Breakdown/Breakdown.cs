@@ -21,7 +21,16 @@ namespace VehicleDynamics.Breakdown
         /// </summary>
         public abstract string Locution { get; }
 
-        public bool IsBrokenDown { get; private set; }
+        /// <summary>
+        /// Whether the breakdown applies to the vehicle; Setup disables it when the vehicle lacks what it breaks.
+        /// </summary>
+        protected bool enabled = true;
+
+        public bool IsEnabled => enabled;
+
+        protected bool isBrokenDown;
+
+        public bool IsBrokenDown => isBrokenDown;
 
         public virtual void Setup(IUserVehicle userVehicle)
         {
@@ -30,12 +39,12 @@ namespace VehicleDynamics.Breakdown
 
         public virtual void Break()
         {
-            IsBrokenDown = true;
+            isBrokenDown = true;
         }
 
         public virtual void Repair()
         {
-            IsBrokenDown = false;
+            isBrokenDown = false;
         }
 
         public virtual void Dispose()

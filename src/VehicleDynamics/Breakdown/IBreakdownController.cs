@@ -22,5 +22,12 @@ namespace VehicleDynamics.Breakdown
         /// Ids of all the breakdowns the vehicle has.
         /// </summary>
         List<Id> GetAllIdVehicleBreakdowns();
+
+        /// <summary>
+        /// Breaks the breakdown of that id if it is repaired, repairs it if it is broken.
+        /// </summary>
+        void Toggle(Id id);
+
+        void RepairAll();
     }
 }

@@ -1,6 +1,7 @@
 using UnityEngine;
 using VehicleDynamics.Components;
 using VehiclePhysics;
+using TellaDor.Feedback;
 
 namespace VehicleDynamics.Breakdown
 {
@@ -14,6 +15,11 @@ namespace VehicleDynamics.Breakdown
         private float radiusPercentage = 0.75f;
         [Tooltip("Max Speed in m/s")]
         public float speedLimit = 27.7f; //100Km/h
+        [Tooltip("Lateral impulse at the speed limit")]
+        [SerializeField]
+        private float maxPushingForce;
+
+        private Vector3 blastPosition;
 
         [SerializeField]
         private readonly TireFriction blastFriction = new TireFriction

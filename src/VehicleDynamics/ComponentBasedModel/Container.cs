@@ -8,7 +8,7 @@ using VehicleDynamics;
 namespace VehicleDynamics.ComponentBasedModel
 {
     [Serializable]
-    public class Container : IContainer
+    public class Container : IContainer, IEnumerable<IVehicleComponent>
     {
         private readonly List<IVehicleComponent> list;
         public int Count { get; private set; }

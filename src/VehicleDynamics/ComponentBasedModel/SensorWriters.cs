@@ -46,13 +46,13 @@ namespace VehicleDynamics.ComponentBasedModel
     {
         public void Write()
         {
-            bus.Write(VehicleDynamics.DataBusKey.LiftDisplacement, component.LifterTotalDisplacement());
+            bus.Write(DataBusKey.LiftDisplacement, component.LifterTotalDisplacement());
 
-            bus.Write(VehicleDynamics.DataBusKey.WheelDeltaAngle, component.WheelTotalEuler());
+            bus.Write(DataBusKey.WheelDeltaAngle, component.WheelTotalEuler());
 
-            bus.Write(VehicleDynamics.DataBusKey.MotionWheelCurrentAngle, component.MotionWheelCurrentAngle());
+            bus.Write(DataBusKey.MotionWheelCurrentAngle, component.MotionWheelCurrentAngle());
 
-            bus.Write(VehicleDynamics.DataBusKey.FLWheelMode, component.FLWheelMode());
+            bus.Write(DataBusKey.FLWheelMode, component.FLWheelMode());
             
         }
 

@@ -17,6 +17,24 @@ namespace VehicleDynamics.Components
         private Constraint[] _allConstraint;
         private Transform _fakeVehicle;
 
+        /// <summary>
+        /// The local position and rotation of a part of the vehicle, as they were on creation.
+        /// </summary>
+        private struct LocalTransforms
+        {
+            public Vector3 position;
+            public Quaternion rotation;
+
+            public LocalTransforms(Vector3 position, Quaternion rotation)
+            {
+                this.position = position;
+                this.rotation = rotation;
+            }
+        }
+
+        private LocalTransforms[] _cachedRbTransforms;
+        private LocalTransforms[] _cachedConstraintsTransforms;
+
         public AlgoryxVehicleRigidbody (Transform vehicleRigidbodyTransform)
         {
             _vehicleRigidbodyTransform = vehicleRigidbodyTransform;

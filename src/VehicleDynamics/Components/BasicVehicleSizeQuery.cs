@@ -11,6 +11,7 @@ namespace VehicleDynamics.Components
         public float Width { get; }
         public float Length { get; }
         public float Height { get; }
+        public Bounds Bounds { get; }
 
         public Vector3 GetCenter()
         {

@@ -71,6 +71,11 @@ namespace VehicleDynamics.Components
             return SleepCriteria.Relaxed;
         }
 
+        public int GetNumAxis()
+        {
+            return _wheelsAgx.Axles.Count;
+        }
+
         public int GetWheelIndex(int axle, WheelPosition position = WheelPosition.Default)
         {
             return axle * ((position == WheelPosition.Right)  ? 2 : 1);
@@ -79,6 +84,10 @@ namespace VehicleDynamics.Components
         public VehiclePhysics.TireFriction GetAdherence(int index)
         {
             return null;
+        }
+
+        public void SetAdherence(int index, VehiclePhysics.TireFriction adherence)
+        {
         }
 
         public void ApplyBrakeTorqueToAllWheels(float torque)

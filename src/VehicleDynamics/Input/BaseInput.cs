@@ -3,6 +3,7 @@ using TellaDor.Vehicles;
 using System.Linq;
 using UnityEngine;
 using Zenject;
+using TellaDor;
 
 namespace VehicleDynamics.Input
 {

@@ -79,6 +79,8 @@ namespace VehicleDynamics.Input
         [SerializeField]
         [Header("Static Info")]
         private int _infractionSpeedLimit;
+        [SerializeField]
+        private Vector3 _AccThresholdLimit;
         private bool _automaticRTMode;
         public Vector3 MaxAccelerationInfractionThreshold { get { return this._AccThresholdLimit; } }
         public int MaxSpeedInfractionLimit { get { return this._infractionSpeedLimit; } }

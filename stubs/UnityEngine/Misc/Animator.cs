@@ -17,6 +17,11 @@ namespace UnityEngine
             get { return shortNameHashValue; }
         }
 
+        public int fullPathHash
+        {
+            get { return fullPathHashValue; }
+        }
+
         public float normalizedTime
         {
             get { return normalizedTimeValue; }
@@ -80,13 +85,28 @@ namespace UnityEngine
 
         public float GetFloat(string name)
         {
+            return GetFloat(StringToHash(name));
+        }
+
+        public void SetFloat(int id, float value)
+        {
+            floats[id] = value;
+        }
+
+        public float GetFloat(int id)
+        {
             float value;
-            return floats.TryGetValue(StringToHash(name), out value) ? value : 0f;
+            return floats.TryGetValue(id, out value) ? value : 0f;
         }
 
         public void SetBool(string name, bool value)
         {
             bools[StringToHash(name)] = value;
+        }
+
+        public void SetBool(int id, bool value)
+        {
+            bools[id] = value;
         }
 
         public bool GetBool(string name)
@@ -126,6 +146,14 @@ namespace UnityEngine
                 normalizedTime = current.shortNameHashValue == stateNameHash ? current.normalizedTimeValue : 0f;
             }
             states[index] = new AnimatorStateInfo { shortNameHashValue = stateNameHash, normalizedTimeValue = normalizedTime };
+        }
+
+        // Plays a state (by its full path hash or its name hash) from a time in seconds; with no clip here the
+        // length of the state is unknown, so its normalized time is 0.
+        public void PlayInFixedTime(int stateNameHash, int layer, float fixedTime)
+        {
+            var index = layer < 0 ? 0 : layer;
+            states[index] = new AnimatorStateInfo { shortNameHashValue = stateNameHash, fullPathHashValue = stateNameHash };
         }
 
         // Ends the playback of a recording; nothing is recorded here, so there is none to end.

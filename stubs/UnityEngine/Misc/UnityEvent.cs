@@ -81,4 +81,25 @@ namespace UnityEngine.Events
             }
         }
     }
+
+    public abstract class UnityEvent<T0, T1> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0, T1> call)
+        {
+            AddCall(call);
+        }
+
+        public void RemoveListener(UnityAction<T0, T1> call)
+        {
+            RemoveCall(call);
+        }
+
+        public void Invoke(T0 arg0, T1 arg1)
+        {
+            foreach (UnityAction<T0, T1> call in Calls.ToArray())
+            {
+                call(arg0, arg1);
+            }
+        }
+    }
 }

@@ -106,6 +106,11 @@ namespace UnityEngine
         {
         }
 
+        public void AddRelativeTorque(float x, float y, float z, ForceMode mode = ForceMode.Force)
+        {
+            AddRelativeTorque(new Vector3(x, y, z), mode);
+        }
+
         // No solver: there is no simulation to put the body out of.
         public void Sleep()
         {

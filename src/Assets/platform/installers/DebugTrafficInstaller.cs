@@ -25,7 +25,7 @@ namespace Assets.platform.installers
                 .FromPrefab(settings.encapsulateColliderPrefab.gameObject)
                 .WhenInjectedInto<DebugTrafficService>();
 
-            Container.BindFactory<SMKTrafficPlayerFinder, DebugTrafficService.PlayerFinderFactory>()
+            Container.BindFactory<JALTALORTrafficPlayerFinder, DebugTrafficService.PlayerFinderFactory>()
                 .FromPrefab(settings.PlayerFinder.gameObject)
                 .WhenInjectedInto<DebugTrafficService>();
         }
@@ -35,7 +35,7 @@ namespace Assets.platform.installers
         {
             public EncapsulateColliderUtility encapsulateColliderPrefab;
 
-            public SMKTrafficPlayerFinder PlayerFinder;
+            public JALTALORTrafficPlayerFinder PlayerFinder;
         }
     }
 }

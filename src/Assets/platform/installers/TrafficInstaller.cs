@@ -52,7 +52,7 @@ namespace Assets.platform.installers
                 .FromPrefab(settings.encapsulateColliderPrefab.gameObject)
                 .WhenInjectedInto(service.GetType());
 
-            Container.BindFactory<SMKTrafficPlayerFinder, TrafficService.PlayerFinderFactory>()
+            Container.BindFactory<JALTALORTrafficPlayerFinder, TrafficService.PlayerFinderFactory>()
                 .FromPrefab(settings.PlayerFinder.gameObject)
                 .WhenInjectedInto(service.GetType());
         }
@@ -62,7 +62,7 @@ namespace Assets.platform.installers
         {
             public EncapsulateColliderUtility encapsulateColliderPrefab;
 
-            public SMKTrafficPlayerFinder PlayerFinder;
+            public JALTALORTrafficPlayerFinder PlayerFinder;
         }
     }
 }

@@ -1,5 +1,5 @@
-using FENVENIA.PerformanceDebugger.Core.CullingSystem;
-using FENVENIA.PerformanceDebugger.Core.CullingSystem.Behaviours;
+using Core.CullingSystem;
+using Core.CullingSystem.Behaviours;
 using System.Collections.Generic;
 using UnityEngine;
 

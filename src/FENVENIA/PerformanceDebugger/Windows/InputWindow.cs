@@ -83,6 +83,20 @@ namespace FENVENIA.PerformanceDebugger.Windows
             time = 0;
         }
 
+        private void StopRecording()
+        {
+            isRecording = false;
+
+            FileWriterUtils.CreateFile(fileName, "pdir");
+            foreach (KeyTime keyTime in record)
+            {
+                FileWriterUtils.Write(keyTime.time);
+                FileWriterUtils.Write(keyTime.keyCode.ToString());
+                FileWriterUtils.Write(keyTime.state.ToString());
+            }
+            FileWriterUtils.CloseFile();
+        }
+
         private void Update()
         {
             if (!isRecording && !isPlaying) return;

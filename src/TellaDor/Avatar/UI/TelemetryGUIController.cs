@@ -1,6 +1,7 @@
 using TellaDor.Services;
 using UnityEngine;
 using Zenject;
+using VehicleDynamics;
 
 namespace TellaDor.Avatar.UI
 {

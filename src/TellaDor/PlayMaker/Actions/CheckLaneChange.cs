@@ -38,7 +38,7 @@ namespace TellaDor.PlayMaker.Actions
         private IDataBusService databus;
 
         private VehicleDynamics.IVehicleService vehicleService;
-        private Perception.IVehiclePerceptionController vehiclePerception;
+        private global::Perception.IVehiclePerceptionController vehiclePerception;
 
         private bool _activeLeftBlinkerLight;
         private bool _activeRightBlinkerLight;

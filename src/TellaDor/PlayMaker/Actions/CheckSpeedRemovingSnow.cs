@@ -38,7 +38,7 @@ namespace TellaDor.PlayMaker.Actions
         [RequiredField]
         public FsmEvent sendInfractionEvent;
 
-        private Perception.IVehiclePerceptionController _vehiclePerception;
+        private global::Perception.IVehiclePerceptionController _vehiclePerception;
         private IVehicleService _vehicleService;
         private TellaDor.Services.EnvironmentService.IEnvironmentComponents _environmentComponents;
         private ISnowPlow _snowPlow;

@@ -10,7 +10,6 @@ using SRNetwork.Networking;
 using UnityEngine;
 using VehicleDynamics;
 using ioc.Core;
-using AudioUtil = VehicleDynamics.AudioUtil;
 
 namespace TellaDor.Services.EnvironmentService
 {

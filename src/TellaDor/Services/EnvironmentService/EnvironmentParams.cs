@@ -12,7 +12,9 @@ namespace TellaDor.Services.EnvironmentService
             RAINY,
             ICY,
             HAIL,
-            SNOW
+            SNOW,
+            STORM,
+            THUNDERSTORM
         }
 
         public enum TIntensity

@@ -17,6 +17,7 @@ namespace TellaDor.Services.EnvironmentService
         event Action OnDSReady;
         void OnThicknessSnow(bool enable, ThicknessSnowMode thickness);
         void SetReplayVehicle(GameObject replayVehicle);
+        float GetCollisionOffset(Vector3 point);
     }
 
     public enum ThicknessSnowMode { Snow0, Snow15, Snow30, Snow40 }

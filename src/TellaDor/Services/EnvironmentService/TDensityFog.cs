@@ -7,5 +7,6 @@ namespace TellaDor.Services.EnvironmentService
         DIP = 2,
         BEAM = 3,
         ANTIFOG = 4,
+        FORCED_FOG = EVENT,
     }
 }

@@ -38,7 +38,7 @@ namespace TellaDor.Services.FrameRateService
             _inputService.OnServiceReady += InputServiceOnServiceReady;
         }
 
-        private void InputServiceOnServiceReady(ioc.Core.IService service)
+        private void InputServiceOnServiceReady(IService service)
         {
             _inputService.SubscribeButtonPressed(FPSCounterEnabled, actionFPSCounter);
         }

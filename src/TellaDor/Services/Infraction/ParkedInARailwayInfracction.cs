@@ -1,6 +1,6 @@
 namespace TellaDor.Services.Infraction
 {
-    using Perception;
+    using global::Perception;
     using UnityEngine;
     using VehicleDynamics;
     using Zenject;

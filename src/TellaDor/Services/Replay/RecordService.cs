@@ -10,6 +10,7 @@ using Zenject;
 using System.Collections;
 using TellaDor.Services.Orchestrator.Plugins;
 using TellaDor.Services.Registry;
+using VehicleDynamics;
 using static TellaDor.Services.Replay.GameObjectUtils;
 
 namespace TellaDor.Services.Replay

@@ -7,7 +7,7 @@ namespace TellaDor.Services.Replay
 {
     public class ReplayTrafficVehicleLightsPlayer : ReplayBasePlayer<ReplayMultipleBoolData>
     {
-        SMKTrafficVehicleGraphicsDescriptor descriptor;
+        JALTALORTrafficVehicleGraphicsDescriptor descriptor;
 
         Renderer _renderer;
         MaterialPropertyBlock _materialPropertyBlock;
@@ -16,7 +16,7 @@ namespace TellaDor.Services.Replay
 
         public override void InitPlayer()
         {
-            descriptor = GetComponent<SMKTrafficVehicleGraphicsDescriptor>();
+            descriptor = GetComponent<JALTALORTrafficVehicleGraphicsDescriptor>();
             _renderer = descriptor.ChasisRenderer;
             _materialPropertyBlock = new MaterialPropertyBlock();
         }

@@ -8,14 +8,14 @@ namespace TellaDor.Services.Replay
     {
         public override RecorderID ID => RecorderID.TRAFFICVEHICLE_LIGHTS;
 
-        private SMKTrafficVehicleGraphicsDescriptor descriptor;
+        private JALTALORTrafficVehicleGraphicsDescriptor descriptor;
         private DataTypes.ReplayMultipleBoolData currentStatus;
         private List<bool> tempData = new List<bool>(6);
         private MaterialPropertyBlock materialPropertyBlock;
 
         protected override void Init()
         {
-            descriptor = GetComponent<SMKTrafficVehicleGraphicsDescriptor>();
+            descriptor = GetComponent<JALTALORTrafficVehicleGraphicsDescriptor>();
             for (int i = 0; i < tempData.Capacity; i++)
             {
                 tempData.Add(false);
@@ -87,7 +87,7 @@ namespace TellaDor.Services.Replay
 
         public override bool ShouldAddRecorder()
         {
-            var smkTrafficVehicleGraphicsDescriptor = GetComponent<SMKTrafficVehicleGraphicsDescriptor>();
+            var smkTrafficVehicleGraphicsDescriptor = GetComponent<JALTALORTrafficVehicleGraphicsDescriptor>();
             return ObjectUtil.IsNotNull(smkTrafficVehicleGraphicsDescriptor) && ObjectUtil.IsNotNull(smkTrafficVehicleGraphicsDescriptor.DipLight);
         }
 

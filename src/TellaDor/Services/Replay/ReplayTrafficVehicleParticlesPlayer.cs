@@ -11,7 +11,7 @@ namespace TellaDor.Services.Replay
 
         public override void InitPlayer()
         {
-            particles = GetComponent<SMKTrafficVehicleGraphicsDescriptor>().DustParticleSystem;
+            particles = GetComponent<JALTALORTrafficVehicleGraphicsDescriptor>().DustParticleSystem;
         }
 
         public override void LoadDefaultData(BinaryReader reader)

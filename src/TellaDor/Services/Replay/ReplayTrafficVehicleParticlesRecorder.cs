@@ -13,7 +13,7 @@ namespace TellaDor.Services.Replay
 
         protected override void Init()
         {
-            particles = GetComponent<SMKTrafficVehicleGraphicsDescriptor>().DustParticleSystem;
+            particles = GetComponent<JALTALORTrafficVehicleGraphicsDescriptor>().DustParticleSystem;
             status = GetCurrentStatus();
             currentStatus = GetCurrentStatus();
         }
@@ -42,7 +42,7 @@ namespace TellaDor.Services.Replay
 
         public override bool ShouldAddRecorder()
         {
-            var smkTrafficVehicleGraphicsDescriptor = GetComponent<SMKTrafficVehicleGraphicsDescriptor>();
+            var smkTrafficVehicleGraphicsDescriptor = GetComponent<JALTALORTrafficVehicleGraphicsDescriptor>();
             return ObjectUtil.IsNotNull(smkTrafficVehicleGraphicsDescriptor) && ObjectUtil.IsNotNull(smkTrafficVehicleGraphicsDescriptor.DustParticleSystem);
         }
     }

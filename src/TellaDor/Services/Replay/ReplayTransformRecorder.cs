@@ -84,7 +84,7 @@ namespace TellaDor.Services.Replay
         {
             return !name.Contains("TrafficCrash")
                    && GetComponent<VehicleLightsDescriptor>() == null
-                   && GetComponent<TellaDor.Vehicles.PoliceLightHandler>() == null;
+                   && GetComponent<PoliceLightHandler>() == null;
         }
 
         public override void DefaultConfiguration()
@@ -92,7 +92,7 @@ namespace TellaDor.Services.Replay
             base.DefaultConfiguration();
             MemoryReservationInKiloBytes = 6000;
 
-            if (ObjectUtil.IsNotNull(GetComponent<SMKTrafficVehicleGraphicsDescriptor>()))
+            if (ObjectUtil.IsNotNull(GetComponent<JALTALORTrafficVehicleGraphicsDescriptor>()))
             {
                 Rate = 7;
                 MemoryReservationInKiloBytes = 2000;

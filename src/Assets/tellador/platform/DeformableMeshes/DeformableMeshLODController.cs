@@ -37,6 +37,8 @@ namespace Assets.tellador.platform.DeformableMeshes
         private DeformableMeshZone _deformableMeshZone;
         private MeshRenderer _lowMeshRenderer;
         private bool _initialized = false;
+        private Vector3 _fakeNullValue;
+        private Vector3 _previousPos;
 
         public List<MeshFilter> MeshFilters
         {

@@ -99,6 +99,8 @@ namespace TellaDor.Services.EnvironmentService.Shadow
 
         [SerializeField] public float _shadowCascade2Split;
 
+        [SerializeField] private Vector3 _shadowCascade4Split;
+
         public ShadowValue()
         {
             ShadowCascade4Split = Vector3.zero;

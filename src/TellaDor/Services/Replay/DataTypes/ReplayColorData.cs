@@ -7,6 +7,12 @@ namespace TellaDor.Services.Replay.DataTypes
     public partial class ReplayColorData : ReplayBaseData
     {
         // --------------------------------
+        // Properties
+        // --------------------------------
+
+        public Color Value { get; private set; }
+
+        // --------------------------------
         // Public methods
         // --------------------------------
 

@@ -11,7 +11,7 @@ namespace Assets.platform.traffic.Core.iTS.Simple_Car_Physics.Scripts
 
         private WheelCollider _wheelCollider;
 
-        private SMKTrafficSimpleCar _simpleCarScript;
+        private JALTALORTrafficSimpleCar _simpleCarScript;
 
         private float _suspensionTravel;
 
@@ -24,6 +24,10 @@ namespace Assets.platform.traffic.Core.iTS.Simple_Car_Physics.Scripts
         private bool _initialized;
 
         private float RotationMultiplier;
+
+        private Vector3 _visualTransformInitialPosition;
+
+        private Vector3 _newPosition;
 
         public float AntiRollBarForce
         {
@@ -68,7 +72,7 @@ namespace Assets.platform.traffic.Core.iTS.Simple_Car_Physics.Scripts
             _vehicleRigidbody = transform.GetComponentInParent<Rigidbody>();
             _wheelCollider = GetComponent<WheelCollider>();
             _wheelCollider.enabled = true;
-            _simpleCarScript = transform.GetComponentInParent<SMKTrafficSimpleCar>();
+            _simpleCarScript = transform.GetComponentInParent<JALTALORTrafficSimpleCar>();
 
             _suspensionTravel = _wheelCollider.suspensionDistance;
 

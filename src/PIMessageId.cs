@@ -1,0 +1,43 @@
+public static class PIMessageId
+{
+    public const int PI_CLEARTRAFFIC = RewiredActions.Traffic_Clean_Traffic;
+    public const int PI_CLEARCROSSING = RewiredActions.Traffic_CrossingEntityClean;
+    public const int PI_ACCIDENT = RewiredActions.Traffic_Accident;
+    public const int PI_BROKENCAR = RewiredActions.Traffic_Broken_Car;
+    public const int PI_EMCYCAR = RewiredActions.Traffic_Emcy_Car;
+    public const int PI_PEDESTRIAN = RewiredActions.Traffic_Pedestrian0;
+    public const int PI_ANIMAL = RewiredActions.Traffic_Animal;
+    public const int PI_DOG = RewiredActions.Traffic_Dog;
+    public const int PI_HORSE = RewiredActions.Traffic_Horse;
+    public const int PI_COW = RewiredActions.Traffic_Cow;
+    public const int PI_PIG = RewiredActions.Traffic_Pig;
+    public const int PI_BICYCLIST = RewiredActions.Traffic_Bicycle;
+    public const int PI_TWISTER = RewiredActions.Traffic_Twister;
+    public const int PI_TRAFFICNONE = RewiredActions.Traffic_TrafficIntensityNone;
+    public const int PI_TRAFFICFEW = RewiredActions.Traffic_TrafficIntensityLow;
+    public const int PI_TRAFFICMEDIUM = RewiredActions.Traffic_TrafficIntensityMid;
+    public const int PI_TRAFFICMANY = RewiredActions.Traffic_TrafficIntensityHigh;
+    public const int PI_TRAFFICOBSTACLEDIFFICULT = RewiredActions.Traffic_ObstacleDistanceDifficult;
+    public const int PI_TRAFFICOBSTACLEEASY = RewiredActions.Traffic_ObstacleDistanceEasy;
+    public const int PI_TRAFFICOBSTACLEIMMEDIATE = RewiredActions.Traffic_ObstacleDistanceImmediate;
+    public const int PI_TRAFFICOBSTACLEDOWN = RewiredActions.Traffic_ObstacleDistanceDown;
+    public const int PI_TRAFFICOBSTACLEUP = RewiredActions.Traffic_ObstacleDistanceUp;
+    public const int PI_TRAFFINTENSITYDOWN = RewiredActions.Traffic_TrafficIntensityDown;
+    public const int PI_TRAFFINTENSITYUP = RewiredActions.Traffic_TrafficIntensityUp;
+    public const int PI_TRAINCROSSING = RewiredActions.Traffic_Train;
+    public const int PI_TRAFFICOVERTAKING = RewiredActions.Traffic_TrafficOvertaking;
+    public const int PI_TRAFFICSLOWVEHICLE = RewiredActions.Traffic_SlowTraffic;
+    public const int PI_TRAFFICJAM = RewiredActions.Traffic_Traffic_Jam;
+    public const int PI_DEBUG_WIND = RewiredActions.Debug_WindDebug;
+    public const int PI_BREATHALYZERNONE = RewiredActions.User_BreathalyzerNoneLevel;
+    public const int PI_BREATHALYZERLOW = RewiredActions.User_BreathalyzerLowLevel;
+    public const int PI_BREATHALYZERMEDIUM = RewiredActions.User_BreathalyzerMediumLevel;
+    public const int PI_BREATHALYZERHIGH = RewiredActions.User_BreathalyzerHighLevel;
+    public const int PI_BREATHALYZERNEXT = RewiredActions.User_BreathalyzerLevelUp;
+    public const int PI_BREATHALYZERPREV = RewiredActions.User_BreathalyzerLevelDown;
+    public const int PI_TIREDNESSNONE = RewiredActions.User_TirednessNoneLevel;
+    public const int PI_TIREDNESSMEDIUM = RewiredActions.User_TirednessMediumLevel;
+    public const int PI_TIREDNESSHIGH = RewiredActions.User_TirednessHighLevel;
+    public const int PI_TIREDNESSNEXT = RewiredActions.User_TirednessLevelUp;
+    public const int PI_TIREDNESSPREV = RewiredActions.User_TirednessLevelDown;
+}

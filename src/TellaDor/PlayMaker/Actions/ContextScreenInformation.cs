@@ -1,0 +1,7 @@
+namespace TellaDor.PlayMaker.Actions
+{
+    public partial class ContextScreenInformation
+    {
+        public float posX;
+    }
+}

@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+
+namespace TellaDor.Services.EnvironmentService
+{
+    /// <summary>
+    /// Current environment of the scene: daytime, weather, intensities, wind and the modifiers applied.
+    /// A new configuration is a sunny day without wind nor modifiers.
+    /// </summary>
+    public class EnvironmentConfiguration : EnvironmentConfigurationParams, IEnvironmentConfiguration
+    {
+        public EnvironmentParams.TDaytime CurrentDaytime { get; set; }
+        public List<EnvironmentParams.TModifier> CurrentModifierEvents { get; } = new List<EnvironmentParams.TModifier>();
+        public Dictionary<EnvironmentParams.TModifier, bool> CurrentModifierEventsState { get; set; } = new Dictionary<EnvironmentParams.TModifier, bool>();
+        public List<IModifierEnvironment> ModifiersApplied { get; } = new List<IModifierEnvironment>();
+    }
+}

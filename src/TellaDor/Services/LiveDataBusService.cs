@@ -1,0 +1,61 @@
+using System;
+using System.Collections.Generic;
+
+namespace TellaDor.Services
+{
+    /// <summary>
+    /// Data bus of the simulation: the user vehicle and the scene services write their live values, the HUD and the
+    /// other services read them or subscribe to their writes and changes. A scene service of the scene's prefab.
+    /// </summary>
+    public class LiveDataBusService : MonoService, IDataBusService
+    {
+        private readonly DataBusTable _table = new DataBusTable();
+
+        public override event ServiceReady OnServiceReady;
+        public override event ServiceInitializationFailed OnServiceFailed;
+
+        public Dictionary<DataBusKey, DataBusObject> BusInfo
+        {
+            get { return _table.BusInfo; }
+        }
+
+        public void InitializeInScene(IExerciseConfiguration exerciseConfiguration)
+        {
+            if (CheckInstance())
+            {
+                if (OnServiceFailed != null)
+                {
+                    OnServiceFailed(this, 0x13, 1, string.Format("Service {0} has been instanced twice", ServiceName));
+                }
+                return;
+            }
+
+            IsServiceReady = true;
+            if (OnServiceReady != null)
+            {
+                OnServiceReady(this);
+            }
+        }
+
+        public void FinalizeInScene()
+        {
+            _table.Clear();
+            IsServiceReady = false;
+        }
+
+        public void OnExerciseEndInScene()
+        {
+        }
+
+        public DataBusObject Read(DataBusKey id) { return _table.Read(id); }
+        public T Read<T>(DataBusKey id) { return _table.Read<T>(id); }
+        public bool TryRead(DataBusKey id, out DataBusObject data) { return _table.TryRead(id, out data); }
+        public bool TryRead<T>(DataBusKey id, out T data) { return _table.TryRead(id, out data); }
+        public bool TryRead(string key, out DataBusObject data) { return _table.TryRead(key, out data); }
+        public void SubscribeOnWriteValue(DataBusKey id, Action<DataBusObject> callback) { _table.Subscribe(false, id, callback); }
+        public void UnsubscribeOnWriteValue(DataBusKey id, Action<DataBusObject> callback) { _table.Unsubscribe(false, id, callback); }
+        public void SubscribeOnChangeValue(DataBusKey id, Action<DataBusObject> callback) { _table.Subscribe(true, id, callback); }
+        public void UnsubscribeOnChangeValue(DataBusKey id, Action<DataBusObject> callback) { _table.Unsubscribe(true, id, callback); }
+        public void Write(DataBusKey id, object data) { _table.Write(id, data); }
+    }
+}

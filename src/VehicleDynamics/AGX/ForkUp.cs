@@ -1,0 +1,7 @@
+namespace VehicleDynamics.AGX
+{
+    /// <summary>
+    /// Handler of the forks leaving the ground.
+    /// </summary>
+    public delegate void ForkUp();
+}

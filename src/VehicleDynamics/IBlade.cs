@@ -1,0 +1,22 @@
+using UnityEngine;
+
+namespace VehicleDynamics
+{
+    /// <summary>
+    /// The blade of a machine.
+    /// </summary>
+    public interface IBlade
+    {
+        float AffectedArea { get; }
+        float AffectedHeight { get; }
+        Vector3 LimitPosition { get; }
+        float Range { get; }
+        float RemovingRate { get; }
+        float SnowRemovedAccumulated { get; }
+        float ThrowingDistance { get; }
+        float Turn { get; }
+        float TurnFromMinimum { get; }
+        float TurnInput { get; set; }
+        float TurnPercentage { get; }
+    }
+}

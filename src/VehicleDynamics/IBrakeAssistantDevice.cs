@@ -1,0 +1,9 @@
+namespace VehicleDynamics
+{
+    /// <summary>
+    /// The brake assistant device of a vehicle.
+    /// </summary>
+    public interface IBrakeAssistantDevice
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace VehicleDynamics
+{
+    /// <summary>
+    /// The actuator of an engine.
+    /// </summary>
+    public interface IEngineActuator
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace VehicleDynamics
+{
+    /// <summary>
+    /// The H-pattern gear lever of a vehicle.
+    /// </summary>
+    public interface IGearStateMachine
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace VehicleDynamics
+{
+    /// <summary>
+    /// The inching pedal of a forklift.
+    /// </summary>
+    public interface IInchingPedal
+    {
+        float InchingPedalValue { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace VehicleDynamics
+{
+    /// <summary>
+    /// The ripper of a machine.
+    /// </summary>
+    public interface IRipper : IWheelLoaderWrapperBase
+    {
+    }
+}

@@ -1,0 +1,17 @@
+namespace VehicleDynamics
+{
+    /// <summary>
+    /// The brakes of a vehicle.
+    /// </summary>
+    public interface IVehicleBrakes
+    {
+        void Block(object obj);
+        void ForceUnblock();
+        bool HandBrakeEngaged { get; set; }
+        float NormalizedBrakeTorque { get; set; }
+        float NormalizedHandBrakeTorque { get; set; }
+        int RetarderLevel();
+        int RetarderTorque();
+        void Unblock(object obj);
+    }
+}
