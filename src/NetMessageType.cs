@@ -37,4 +37,8 @@ public enum NetMessageType : short
     DEFORMABLESURFACE_INITIALSTATUS_REQUEST = 73,
     DEFORMABLESURFACE_INITIALSTATUS = 74,
     DEFORMABLESURFACE_THICKNESS_DEFAULT = 75,
+
+    // infractions and telemetry, simulator to instructor post
+    INFRACTION = 76,
+    TELEMETRY = 77,
 }

@@ -22,5 +22,7 @@ public enum Tags
     Metal_Collider,
     Wood_Collider,
     Plastic_Collider,
-    Meat_Collider
+    Meat_Collider,
+    PowerLine,
+    ExpansionJoint
 }

@@ -10,5 +10,6 @@ namespace TellaDor.Vehicles
     {
         int GetWiperStatus();
         event Action<Animator> OnPlayWiper;
+        event Action OnStopWiper;
     }
 }
