@@ -138,7 +138,7 @@ public class FreeRoutesInstaller : SMKMonoInstaller
 	public override void InstallBindings()
 	{
 		if(SimMode.IsTrainingManagerMode()) {
-			Container.BindAllInterfacesAndSelf<TrainingManagerEditorFreeRouteManager>().To<TrainingManagerEditorFreeRouteManager>().FromPrefabResource("Prefabs/tm_freeRouteManager").AsSingle();
+			Container.BindAllInterfacesAndSelf<TrainingManagerEditorFreeRouteManager>().To<TrainingManagerEditorFreeRouteManager>().FromPrefabResource("Prefabs/tm_freeRouteManager").AsSingle().NonLazy();
 			Container.BindFactory<FreeRouteLineRenderer, FreeRouteLineRenderer.FreeRouteLineRendererFactory>().FromPrefab(_settings.freeRouteLineRenderer).UnderTransformGroup("FreeRouteLineRenderers");
 			Container.BindFactory<Vector3, FreeRouteController, FreeRouteController.FreeRouteFactory>();
             Container.BindFactory<EditFreeRoutesCanvas, EditFreeRoutesCanvas.EditFreeRouteCanvasFactory>().FromPrefab(_settings.editFreeRoutesCanvas);
@@ -146,7 +146,7 @@ public class FreeRoutesInstaller : SMKMonoInstaller
             Container.BindInstance<RouteDefaultSettings>(_settings.routeDefaultSettings);
             Container.Inject(_settings.routeDefaultSettings);
         } else if(!SimMode.IsInstructorMode()) {
-			Container.Bind<FreeRouteRuntimeManager>().FromPrefab(_settings.freeRoutesRuntimeManager).AsSingle();
+			Container.Bind<FreeRouteRuntimeManager>().FromPrefab(_settings.freeRoutesRuntimeManager).AsSingle().NonLazy();
 		}
         Container.BindFactory<Vector3, int, int, FreeRouteNode, FreeRouteNode.NodeFactory>().FromPrefab(_settings.freeRouteNodePrefab).UnderTransformGroup("FreeRouteNodes");
 	}

@@ -53,6 +53,23 @@ public static class MathUtils
     }
 
     /// <summary>
+    /// Euler angles in degrees, each brought into (-180, 180].
+    /// </summary>
+    public static Vector3 ToNegativeAngle(Vector3 angles)
+    {
+        return new Vector3(ToNegativeAngle(angles.x), ToNegativeAngle(angles.y), ToNegativeAngle(angles.z));
+    }
+
+    /// <summary>
+    /// Value cut (toward zero) to that number of decimals.
+    /// </summary>
+    public static float Truncate(this float value, int decimals)
+    {
+        float factor = Mathf.Pow(10f, decimals);
+        return (float)System.Math.Truncate(value * factor) / factor;
+    }
+
+    /// <summary>
     /// Interpolates euler angles (degrees) the short way round each axis.
     /// </summary>
     public static Vector3 LerpRotation(Vector3 from, Vector3 to, float t)

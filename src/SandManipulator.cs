@@ -61,6 +61,11 @@ public partial class SandManipulator : MonoBehaviour {
     private float radius;
     private float d_x;
     private float d_y;
+    private Vector3 position;
+    private Vector3[] vertices;
+    private Vector3 pos;
+    private Vector3 m_tPos;
+    private Vector3 m_tPos2;
 
     void Start() {
         _sandContainer = GetComponentInParent<SandContainer>();

@@ -30,6 +30,12 @@ public partial class VehicleSteamroller : MonoBehaviour {
     private MeshFilter auxMeshFilter;
     private Mesh auxMesh;
     private int lenght;
+    private Vector3 position;
+    private Vector3[] vertices;
+    private Vector3 pos;
+    private Vector3 m_tPos;
+    private Vector3 m_tPos2;
+    private List<Vector3> vertexesToCrumble = new List<Vector3>();
 
     private void Start() {
         radius = (GetComponent<Collider>().bounds.max - transform.position).sqrMagnitude * 1.5f;

@@ -20,5 +20,8 @@ namespace RouteCreator
         /// <summary>The line is being edited</summary>
         [XmlIgnore]
         public bool EditionStatus { get; set; }
+
+        /// <summary>The line itself: its id, name, look, nodes and floor points</summary>
+        public TmCircuitLine lineData;
     }
 }

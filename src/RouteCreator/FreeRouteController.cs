@@ -24,6 +24,9 @@ namespace RouteCreator
         [XmlElement("position")]
         public Vector3 Position { get; set; }
 
+        /// <summary>The route itself: its character, nodes and settings</summary>
+        public TMFreeRouteData routeData;
+
         public class FreeRouteFactory : Factory<Vector3, FreeRouteController>
         {
         }

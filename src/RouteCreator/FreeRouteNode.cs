@@ -13,8 +13,9 @@ namespace RouteCreator
     /// </summary>
     public class FreeRouteNode : MonoBehaviour, INodeSettingsAccesible
     {
-        /// <summary> Serializable data of a free route node </summary>
+        /// <summary> Serializable data of a free route node (its own XML type name: RouteCreator.Settings is the circuit lines' node) </summary>
         [Serializable]
+        [XmlType("FreeRouteNodeSettings")]
         public class Settings
         {
             [XmlElement("id")]

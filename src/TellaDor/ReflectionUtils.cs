@@ -53,5 +53,25 @@ namespace TellaDor
                 .Where(field => field.FieldType == typeof(T))
                 .Select(field => (T)field.GetValue(null));
         }
+
+        /// <summary>
+        /// The values of the instance fields (public or not, its own and its base classes') of an object whose
+        /// type is T, leaving out the null ones.
+        /// </summary>
+        public static IEnumerable<T> GetAllFields<T>(object instance) where T : class
+        {
+            var values = new List<T>();
+            for (Type type = instance.GetType(); type != null; type = type.BaseType)
+            {
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (typeof(T).IsAssignableFrom(field.FieldType) && field.GetValue(instance) is T value)
+                    {
+                        values.Add(value);
+                    }
+                }
+            }
+            return values;
+        }
     }
 }

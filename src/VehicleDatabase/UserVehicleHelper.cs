@@ -62,6 +62,19 @@ namespace VehicleDatabase
             get { return ReadObject<VehicleAllowedLanes>(userData, userVehicle, "VehicleAllowedLanes"); }
         }
 
+        /// <summary>
+        /// Paths of the passengers inside the bus: the common one and the one of the handicapped passengers.
+        /// </summary>
+        public PathFinding.GraphAsset CommonGraph
+        {
+            get { return ReadObject<PathFinding.GraphAsset>(userData, userVehicle, "CommonGraph"); }
+        }
+
+        public PathFinding.GraphAsset HandicappedGraph
+        {
+            get { return ReadObject<PathFinding.GraphAsset>(userData, userVehicle, "HandicappedGraph"); }
+        }
+
         public bool IsBus()
         {
             return ReadBool(userData, userVehicle, "IsBus");

@@ -5,11 +5,10 @@ using VehicleDynamics.Sensor;
 using VehiclePhysics;
 using Zenject;
 using VehicleDynamics.ComponentBasedModel;
+using Input = VehiclePhysics.Input;
 
 namespace VehicleDynamics
 {
-    using Input = VehiclePhysics.Input;
-
 	public class MotorVehicle : Vehicle
 	{
 		[SerializeField] protected DoorCollection doors = null;
@@ -210,9 +209,9 @@ namespace VehicleDynamics
 			}
 
 			int brake = VehicleBase.data.Get(1, 3);
-			float throttle = VehicleBase.data.Get(Channels.Input, Input.Throttle) / 10000f;
+			float throttle = VehicleBase.data.Get(Channels.Input, VehiclePhysics.Input.Throttle) / 10000f;
 			int inmovilizer = VehicleBase.data.Get(1, 12);
-			float clutch = VehicleBase.data.Get(Channels.Input, Input.Clutch) / 10000f;
+			float clutch = VehicleBase.data.Get(Channels.Input, VehiclePhysics.Input.Clutch) / 10000f;
 
 			if ((brake != 0) && (throttle > 0.1f) && (inmovilizer != 0) && clutch < 0.9)
 			{

@@ -2,11 +2,10 @@ using Autohand;
 using UnityEngine;
 using VehiclePhysics;
 using Zenject;
+using Input = VehiclePhysics.Input;
 
 namespace VehicleDynamics
 {
-    using Input = VehiclePhysics.Input;
-
     public class VehicleInput : IVehicleInput, IComponent, IVehiclePhysicsReliant
     {
         private float trailerBrake = 0;
@@ -20,12 +19,12 @@ namespace VehicleDynamics
 
         public float Throttle()
         {
-            return Utils.ODBII2Float(GetData(Channels.Input, Input.Throttle), 10000f);
+            return Utils.ODBII2Float(GetData(Channels.Input, VehiclePhysics.Input.Throttle), 10000f);
         }
 
         public bool IsHandbrake()
         {
-            return GetData(Channels.Input, Input.Handbrake) > 0;
+            return GetData(Channels.Input, VehiclePhysics.Input.Handbrake) > 0;
         }
 
         public float Brake()
@@ -41,7 +40,7 @@ namespace VehicleDynamics
         public void SetClutchPedal(float value)
         {
             int pedalValue = Utils.Float2ODBII(value, 10000f);
-            vehicleBase.data.Set(Channels.Input, Input.Clutch, pedalValue);
+            vehicleBase.data.Set(Channels.Input, VehiclePhysics.Input.Clutch, pedalValue);
         }
 
         public bool IsBraking()
@@ -76,7 +75,7 @@ namespace VehicleDynamics
 
         public float Steer()
         {
-            return Utils.ODBII2Float(GetData(Channels.Input, Input.Steer), 10000f);
+            return Utils.ODBII2Float(GetData(Channels.Input, VehiclePhysics.Input.Steer), 10000f);
         }
 
         protected int GetData(int idChannel, int idValue)

@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using VehiclePhysics;
+using EdyCommonTools;
 
 namespace VehicleDynamics {
 	public partial class VehicleSize : IVehicleSizeQuery {

@@ -1,11 +1,10 @@
 using UnityEngine;
 using VehiclePhysics;
 using Zenject;
+using Input = VehiclePhysics.Input;
 
 namespace VehicleDynamics
 {
-    using Input = VehiclePhysics.Input;
-
     public class VehicleThrotle : IVehicleThrotle, IVehiclePhysicsReliant
     {
         private VehicleBase _vehicle;
@@ -47,12 +46,12 @@ namespace VehicleDynamics
         private void SetThrotle(float ratio)
         {
             int value = Utils.Float2ODBII(ratio, 10000);
-            _vehicle.data.Set(Channels.Input, Input.Throttle, value);
+            _vehicle.data.Set(Channels.Input, VehiclePhysics.Input.Throttle, value);
         }
 
         public int GetThrotle()
         {
-            return _vehicle.data.Get(Channels.Input, Input.Throttle);
+            return _vehicle.data.Get(Channels.Input, VehiclePhysics.Input.Throttle);
         }
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for DeformableSurface (the Deformable Surface asset: a snow or mud surface that objects sink
-// into). A plain stand-in without a solver: nothing presses into it here, so every offset stays 0 until a
-// Restore; its neighbours and its enabled state are held as the code sets them.
+// into). A plain stand-in without a solver: nothing presses into it here, so the collision offsets stay 0;
+// its offset map (a texture, one texel a point, 0..1 of Data.MaxOffsetValue), its neighbours and its enabled
+// state are held as the code sets them.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -9,6 +10,8 @@ public class DeformableSurface : MonoBehaviour
     public DeformableSurfaceData Data = new DeformableSurfaceData();
 
     public bool DeformEnabled = true;
+
+    public Texture2D OffsetMap = new Texture2D(64, 64);
 
     private readonly List<DeformableSurface> neighbours = new List<DeformableSurface>();
 

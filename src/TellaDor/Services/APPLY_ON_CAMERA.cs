@@ -4,6 +4,9 @@ namespace TellaDor.Services
 	{
 		PI_CAMERA,
 		PO_CAMERA,
-		BOTH
+		BOTH,
+		PI = PI_CAMERA,
+		PO = PO_CAMERA,
+		CLONE_IN_POS = BOTH
 	}
 }

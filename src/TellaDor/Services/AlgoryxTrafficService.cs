@@ -30,7 +30,7 @@ namespace  TellaDor.Services   {
         [Inject][UsedImplicitly] private IContextService _contextService;
         [Inject][UsedImplicitly] private ITrafficVehicleFactoryService _trafficVehicleFactoryService;
         [Inject][UsedImplicitly] protected IVehicleService _vehicleService;
-        [Inject][UsedImplicitly] protected ColliderFactory _encapsuleColliderFactory;
+        [Inject][UsedImplicitly] protected TrafficService.ColliderFactory _encapsuleColliderFactory;
         [Inject][UsedImplicitly] protected IAlgoryxCollisionsService _collisionsService;
 
         [Inject][UsedImplicitly] private IConfiguration _configuration;

@@ -12,6 +12,9 @@ namespace AGXUnity.Collide
 
         public agxCollide.Geometry NativeGeometry { get; private set; }
 
+        // A sensor shape reports contacts but is not solved (nothing is solved here).
+        public bool IsSensor { get; set; }
+
         protected abstract agxCollide.Shape CreateNative();
 
         protected override bool Initialize()

@@ -17,6 +17,7 @@ namespace UnityEngine
         private Vector3[] normalsValue = new Vector3[0];
         private Vector4[] tangentsValue = new Vector4[0];
         private Vector2[] uvValue = new Vector2[0];
+        private Color[] colorsValue = new Color[0];
         private int[] trianglesValue = new int[0];
 
         // The mesh filter whose own copy this is (made when its mesh was read), if any.
@@ -36,6 +37,7 @@ namespace UnityEngine
                 normalsValue = normalsValue,
                 tangentsValue = tangentsValue,
                 uvValue = uvValue,
+                colorsValue = colorsValue,
                 trianglesValue = trianglesValue,
                 bounds = bounds
             };
@@ -61,6 +63,12 @@ namespace UnityEngine
         {
             get { return (Vector4[])tangentsValue.Clone(); }
             set { tangentsValue = (Vector4[])value.Clone(); }
+        }
+
+        public Color[] colors
+        {
+            get { return (Color[])colorsValue.Clone(); }
+            set { colorsValue = (Color[])value.Clone(); }
         }
 
         public Vector2[] uv

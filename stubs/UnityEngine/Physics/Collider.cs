@@ -12,6 +12,8 @@ namespace UnityEngine
 
         public bool isTrigger { get; set; }
 
+        public PhysicMaterial sharedMaterial { get; set; }
+
         // The rigidbody the collider moves with: on its GameObject or the nearest parent.
         public Rigidbody attachedRigidbody
         {

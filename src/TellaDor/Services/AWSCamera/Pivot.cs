@@ -8,5 +8,6 @@ namespace TellaDor.Services.AWSCamera
     public class Pivot : MonoBehaviour
     {
         public string Id;
+        public PIVOT_TYPE Type;
     }
 }

@@ -1,5 +1,6 @@
 using TellaDor.Services.Replay.DataTypes;
 using System.IO;
+using VehicleDynamics.ComponentBasedModel;
 
 namespace TellaDor.Services.Replay
 {

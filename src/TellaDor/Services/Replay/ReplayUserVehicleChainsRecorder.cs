@@ -1,4 +1,5 @@
 using TellaDor.Services.Replay.DataTypes;
+using VehicleDynamics.ComponentBasedModel;
 
 namespace TellaDor.Services.Replay
 {

@@ -1,0 +1,708 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using TellaDor.Configuration;
+using TellaDor.Services.SceneryService;
+using TellaDor.SimulatorModes;
+using TellaDor.Vehicles;
+using UnityEngine;
+using VehicleDynamics;
+using VehicleFactory;
+using Zenject;
+using Random = UnityEngine.Random;
+
+namespace TellaDor.Services
+{
+    /// <summary>
+    /// Traffic service over the iTS road network: the spawner keeps the traffic cars (made by the traffic vehicle
+    /// factory) around the user vehicle, a player finder on the user vehicle follows its lane and point and raises the
+    /// lane events, and the PI places accidents, broken cars, emergency cars and crossing entities (from the traffic
+    /// setting's prefabs) on the user's lane ahead of it.
+    /// </summary>
+    public class TrafficService : MonoBehaviour, ITrafficService, IRebootable
+    {
+        private const string LogTag = "TrafficService";
+
+        // Lanes followed ahead of the user vehicle to find a spawn point
+        private const int MaxLanesAhead = 20;
+
+        // Distance from the lane at which crossing entities start to cross it
+        private const float CrossingSideDistance = 5f;
+
+        // Spawn distances of the obstacles by difficulty (the same as the PI's)
+        private static readonly Dictionary<TDifficulty, float> DistanceByDifficulty = new Dictionary<TDifficulty, float>
+        {
+            { TDifficulty.Easy, 100f },
+            { TDifficulty.Medium, 50f },
+            { TDifficulty.Hard, 30f }
+        };
+
+        public class ColliderFactory : Factory<EncapsulateColliderUtility>
+        {
+        }
+
+        public class PlayerFinderFactory : Factory<JALTALORTrafficPlayerFinder>
+        {
+        }
+
+        [Inject] protected ISimulatorModes simMode;
+        [Inject] protected IContextService _contextService;
+        [Inject] protected IConfiguration _configuration;
+        [Inject] protected IVehicleService _vehicleService;
+        [Inject] protected DiContainer _container;
+        [Inject] protected ColliderFactory _colliderFactory;
+        [Inject] protected PlayerFinderFactory _playerFinderFactory;
+
+        [Inject]
+        public ITrafficVehicleFactoryService FactoryService { get; set; }
+
+        public string ServiceName { get { return GetType().ToString(); } }
+        public bool IsServiceReady { get; private set; }
+
+        public event ServiceReady OnServiceReady;
+        public event ServiceInitializationFailed OnServiceFailed;
+
+        public event Action OnTrafficCleared;
+        public event Action OnCrossingEntityCleared;
+        public event Action<TCrossingEntityType> OnCrossingEntitySpawned;
+        public event Action OnSpawnAccident;
+        public event Action OnSpawnBrokenCar;
+        public event Action<TVehicleType> OnVehicledSpawned;
+        public event Action<float> OnTrafficIntensityChanged;
+        public event Action OnVehicleOvertakingSpawned;
+        public event Action OnTrafficJamCreated;
+
+        public event Action<TSLaneInfo> OnUserLaneChange;
+        public event Action<TSPoints> PlacedInPriorityNode;
+        public event Action<TSPoints> StopWatched;
+        public event Action<TSPoints> StopCrossed;
+        public event Action<TSPoints> StopFinished;
+        public event Action<TSTrafficLight> TrafficLightWatched;
+        public event Action<TSTrafficLight> TrafficLightCrossed;
+        public event Action<TSTrafficLight> TrafficLightFinished;
+        public event Action<LaneInfo> NewNodeReached;
+        public event Action<LaneInfo> UpdatedLaneInfo;
+        public event Action<VehicleAroundEventsArg> VehicleBehind;
+
+        private readonly List<GameObject> _trafficVehicles = new List<GameObject>();
+        private readonly List<GameObject> _spawnedVehicles = new List<GameObject>();
+        private readonly List<CrossingEntityMovement> _crossingEntities = new List<CrossingEntityMovement>();
+        private Dictionary<TrafficVehicleInfo.Id, int> _maxVehiclePerType;
+        private TrafficSetting _trafficSetting;
+        private SMKTrafficSpawner _trafficSpawner;
+        private GameObject _carsContainer;
+        private GameObject _spawnedEntitiesContainer;
+        private GameObject _crossingEntitiesPool;
+        private Vector3 _unusedPosition;
+        private int _totalCars;
+        private float _trafficIntensity;
+
+        private LaneInfo _currentLaneInfo;
+        private int _currentConnector = -1;
+        private int _currentPoint;
+
+        /// <summary> Follows the user vehicle on the road network </summary>
+        public JALTALORTrafficPlayerFinder PlayerFinder { get; private set; }
+
+        public SMKTrafficSpawner TrafficSpawner { get { return _trafficSpawner; } }
+
+        private TSMainManager _trafficNetworkManager;
+        public TSMainManager TsMainManager
+        {
+            get
+            {
+                if (_trafficNetworkManager) return _trafficNetworkManager;
+                return _trafficNetworkManager = FindObjectOfType<TSMainManager>();
+            }
+        }
+
+        public bool TrafficIntensityLocked { get; set; }
+
+        public float TrafficIntensity
+        {
+            get { return _trafficIntensity; }
+            set { SetTrafficIntensity(_trafficIntensity = value); }
+        }
+
+        #region Service
+
+        public void InitializeInScene(IExerciseConfiguration exerciseConfiguration)
+        {
+            if (!HasTraffic())
+            {
+                SetReady();
+                return;
+            }
+
+            _trafficSetting = _configuration.GetSetting<TrafficSetting>();
+            _unusedPosition = _configuration.GetSetting<BasicScenerySetting>().unusedAssetsPosition;
+
+            _trafficSpawner = new GameObject("TrafficSpawner").AddComponent<SMKTrafficSpawner>();
+            _trafficSpawner.manager = TsMainManager;
+            _trafficSpawner.SetSettings(_trafficSetting);
+            _trafficSpawner.unusedCarsPosition = _unusedPosition;
+            _trafficSpawner.Container = _container;
+
+            _spawnedEntitiesContainer = new GameObject("SpawnedEntitiesContainer");
+            _spawnedEntitiesContainer.transform.position = new Vector3(5000, 5000, 5000);
+            _crossingEntitiesPool = new GameObject("CrossingEntitiesPool");
+            _crossingEntitiesPool.SetActive(false);
+
+            if (!simMode.IsReplayMode())
+            {
+                SetVehicleComponents();
+            }
+
+            if (simMode.IsSimulationMode() && _trafficSpawner.Amount != 0)
+            {
+                CreateTrafficVehicles();
+                SetTrafficIntensity();
+            }
+            else
+            {
+                InitSpawner();
+            }
+
+            LocalizeSpeeds();
+            SetReady();
+        }
+
+        public void FinalizeInScene()
+        {
+            _vehicleService.OnCompletedSpawn -= OnCompletedVehicleSpawned;
+            if (PlayerFinder != null)
+            {
+                PlayerFinder.LaneChanged -= OnPlayerNodeReached;
+                PlayerFinder.ForcedLaneUpdating -= OnPlayerLaneUpdated;
+            }
+        }
+
+        public void OnExerciseEndInScene()
+        {
+            IsServiceReady = false;
+        }
+
+        public IEnumerator Reboot()
+        {
+            ClearTraffic();
+            ClearCrossingEntities();
+            yield break;
+        }
+
+        /// <summary> Whether the exercise's scenario has traffic (an exercise without scenario has) </summary>
+        protected virtual bool HasTraffic()
+        {
+            string scenery;
+            if (!_contextService.OriginalExerciseParameteres.TryGetValue("SCENARIO", out scenery))
+            {
+                return true;
+            }
+            return _configuration.OriginalSimParametersDB.GetParamByID("SCENARIO").Values.First(x => x.Value.Equals(scenery)).HasTraffic.Equals("1");
+        }
+
+        private void SetReady()
+        {
+            IsServiceReady = true;
+            if (OnServiceReady != null) OnServiceReady(this);
+        }
+
+        [Inject]
+        private void Inject()
+        {
+            _vehicleService.OnCompletedSpawn += OnCompletedVehicleSpawned;
+        }
+
+        private void OnCompletedVehicleSpawned()
+        {
+            if (PlayerFinder != null && TsMainManager.lanes.Length > 0)
+            {
+                PlayerFinder.VehicleRespawn();
+            }
+        }
+
+        #endregion
+
+        #region User vehicle
+
+        /// <summary>
+        /// Gives the user vehicle a trigger box around it (for the traffic to notice it from every side), the player
+        /// finder and the spawner.
+        /// </summary>
+        protected virtual void SetVehicleComponents()
+        {
+            IUserVehicle mainVehicle = _vehicleService.MainVehicle;
+
+            EncapsulateColliderUtility encapsulateCollider = _colliderFactory.Create();
+            mainVehicle.AddChild(encapsulateCollider.transform);
+            encapsulateCollider.AddChildBoundsCollider(mainVehicle.Dynamics.VehicleBase.gameObject, true);
+
+            PlayerFinder = _playerFinderFactory.Create();
+            mainVehicle.AddChild(PlayerFinder.transform);
+            PlayerFinder.LaneChanged += OnPlayerNodeReached;
+            PlayerFinder.ForcedLaneUpdating += OnPlayerLaneUpdated;
+            PlayerFinder.Initialize(TsMainManager);
+            if (TsMainManager.lanes.Length > 0)
+            {
+                PlayerFinder.VehicleRespawn();
+            }
+
+            _trafficSpawner.transform.position = Vector3.zero;
+            mainVehicle.AddChild(_trafficSpawner.transform);
+        }
+
+        private void OnPlayerNodeReached(object sender, LaneChangedEventArgs args)
+        {
+            SetCurrentLane(args);
+            if (args.Lane != args.PreviousLane && OnUserLaneChange != null) OnUserLaneChange(_currentLaneInfo.Lane);
+            if (NewNodeReached != null) NewNodeReached(_currentLaneInfo);
+        }
+
+        private void OnPlayerLaneUpdated(object sender, LaneChangedEventArgs args)
+        {
+            SetCurrentLane(args);
+            if (UpdatedLaneInfo != null) UpdatedLaneInfo(_currentLaneInfo);
+        }
+
+        private void SetCurrentLane(LaneChangedEventArgs args)
+        {
+            TSLaneInfo lane = TsMainManager.lanes[args.Lane];
+            _currentLaneInfo = new LaneInfo
+            {
+                Lane = lane,
+                Id = args.Lane,
+                LaneDirection = args.Direction,
+                Connector = args.Connector == -1 ? null : lane.connectors[args.Connector],
+                AllowedVehicleTypes = Enum.GetValues(typeof(TSLaneInfo.VehicleType)).Cast<TSLaneInfo.VehicleType>()
+                    .Where(type => (lane.vehicleType & type) != 0).ToList()
+            };
+            _currentConnector = args.Connector;
+            _currentPoint = args.Point;
+        }
+
+        public LaneInfo CurrentLaneInfo()
+        {
+            return _currentLaneInfo;
+        }
+
+        public float GetUserLaneSpeed()
+        {
+            return _currentLaneInfo == null ? 0f : _currentLaneInfo.Lane.localizedMaxSpeed;
+        }
+
+        public TSLaneConnector GetConnectorBetweenLanes(TSLaneInfo originLane, TSLaneInfo endLane)
+        {
+            int endLaneIndex = Array.IndexOf(TsMainManager.lanes, endLane);
+            return originLane.connectors.FirstOrDefault(connector => connector.nextLane == endLaneIndex);
+        }
+
+        /// <summary>
+        /// The point of the road network at that distance ahead of the user vehicle along its lane (following the
+        /// straight connectors), and the rotation along the road there; null if the network ends before.
+        /// </summary>
+        public void GetPositionRelativeToUserVehicle(float distance, out Vector3? position, out Quaternion? rotation)
+        {
+            position = null;
+            rotation = null;
+            if (_currentLaneInfo == null)
+            {
+                return;
+            }
+
+            Vector3 previous = _vehicleService.MainVehicle.Dynamics.GetInteriorComponent<IVehicleTransform>().Position;
+            float travelled = 0f;
+            foreach (Vector3 point in PointsAhead())
+            {
+                travelled += Vector3.Distance(previous, point);
+                if (travelled >= distance && point != previous)
+                {
+                    position = point;
+                    rotation = Quaternion.LookRotation(point - previous);
+                    return;
+                }
+                previous = point;
+            }
+        }
+
+        private IEnumerable<Vector3> PointsAhead()
+        {
+            TSLaneInfo[] lanes = TsMainManager.lanes;
+            int lane = _currentLaneInfo.Id;
+            int connector = _currentConnector;
+            int point = _currentPoint + 1;
+            for (int i = 0; i < MaxLanesAhead; i++)
+            {
+                TSPoints[] points = connector == -1 ? lanes[lane].points : lanes[lane].connectors[connector].points;
+                for (; point < points.Length; point++)
+                {
+                    yield return points[point].point;
+                }
+                point = 0;
+
+                if (connector != -1)
+                {
+                    lane = lanes[lane].connectors[connector].nextLane;
+                    connector = -1;
+                }
+                else if (lanes[lane].connectors.Length == 0)
+                {
+                    yield break;
+                }
+                else
+                {
+                    TSLaneConnector[] connectors = lanes[lane].connectors;
+                    connector = Math.Max(0, Array.FindIndex(connectors, c => c.direction == TSLaneConnector.Direction.Straight));
+                }
+            }
+        }
+
+        #endregion
+
+        #region Traffic cars
+
+        public void ClearTraffic()
+        {
+            if (_trafficSpawner == null) return;
+
+            _trafficSpawner.RemoveAllCars();
+            foreach (GameObject vehicle in _spawnedVehicles)
+            {
+                Destroy(vehicle);
+            }
+            _spawnedVehicles.Clear();
+            if (OnTrafficCleared != null) OnTrafficCleared();
+        }
+
+        private void SetTrafficIntensity(float intensity)
+        {
+            string scenery;
+            if (_trafficSpawner == null || !_contextService.OriginalExerciseParameteres.TryGetValue("SCENARIO", out scenery)) return;
+
+            var scenario = _configuration.OriginalSimParametersDB.GetParamByID("SCENARIO").Values.First(x => x.Value.Equals(scenery));
+            _trafficSpawner.Amount = scenario.HasTraffic.Equals("1") ? Mathf.RoundToInt(_trafficSpawner.totalAmountOfCars * Mathf.Clamp(intensity, 0, 1)) : 0;
+            if (intensity < 0.1f)
+            {
+                ClearTraffic();
+            }
+            if (OnTrafficIntensityChanged != null) OnTrafficIntensityChanged(intensity);
+            _contextService.ModifiedExerciseParameteres["TRAFFIC_INTENSITY"] = intensity.ToString("0.00");
+        }
+
+        private void SetTrafficIntensity()
+        {
+            string intensity;
+            string scenery;
+            if (_contextService.OriginalExerciseParameteres.TryGetValue("TRAFFIC_INTENSITY", out intensity)
+                && _contextService.OriginalExerciseParameteres.TryGetValue("SCENARIO", out scenery))
+            {
+                _trafficIntensity = float.Parse(intensity, CultureInfo.InvariantCulture);
+                _trafficSpawner.Amount = Mathf.RoundToInt(_trafficSpawner.Amount * _trafficIntensity);
+            }
+        }
+
+        private void InitSpawner()
+        {
+            _trafficSpawner.initializeOnStart = false;
+            _trafficSpawner.InitializeMe(_trafficVehicles);
+        }
+
+        private void CreateTrafficVehicles()
+        {
+            _carsContainer = new GameObject("TrafficCarsContainer");
+            _maxVehiclePerType = new Dictionary<TrafficVehicleInfo.Id, int>();
+            _totalCars = 0;
+            foreach (TrafficSetting.AIVehicleProportion proportion in _trafficSetting.VehiclesIds)
+            {
+                int cars = Mathf.FloorToInt((_trafficSpawner.Amount * proportion.Proportion) / 100f);
+                _maxVehiclePerType[proportion.Id] = cars;
+                _totalCars += cars;
+            }
+
+            if (_totalCars == 0)
+            {
+                InitSpawner();
+                return;
+            }
+
+            foreach (KeyValuePair<TrafficVehicleInfo.Id, int> vehicleType in _maxVehiclePerType)
+            {
+                for (int i = 0; i < vehicleType.Value; i++)
+                {
+                    FactoryService.Create(vehicleType.Key, OnVehicleCreated);
+                }
+            }
+        }
+
+        private void OnVehicleCreated(GameObject vehicle)
+        {
+            vehicle.SetActive(false);
+            vehicle.transform.parent = _carsContainer.transform;
+            _trafficVehicles.Add(vehicle);
+
+            TrafficParticleEmmiter particles = vehicle.GetComponentInChildren<TrafficParticleEmmiter>();
+            if (particles != null) particles.Initialize();
+
+            if (_totalCars == _trafficVehicles.Count)
+            {
+                InitSpawner();
+            }
+        }
+
+        private void LocalizeSpeeds()
+        {
+            TrafficSpeedsSetting trafficSpeeds = _configuration.GetSetting<TrafficSpeedsSetting>();
+            Dictionary<int, int> speedDictionary = new Dictionary<int, int>();
+            if (ObjectUtil.IsNotNull(trafficSpeeds))
+            {
+                foreach (var trafficSpeed in trafficSpeeds.speeds)
+                {
+                    speedDictionary.Add(trafficSpeed.id, trafficSpeed.speed);
+                }
+            }
+
+            foreach (TSLaneInfo lane in TsMainManager.lanes)
+            {
+                int speed;
+                lane.localizedMaxSpeed = speedDictionary.TryGetValue((int)lane.maxSpeed, out speed) ? speed : (int)lane.maxSpeed;
+            }
+        }
+
+        /// <summary> A traffic car waiting in the spawner's parking, of that lane vehicle type if given </summary>
+        private GameObject ParkedCar(TSLaneInfo.VehicleType? vehicleType = null)
+        {
+            return _trafficVehicles.FirstOrDefault(car => !car.activeSelf
+                && (!vehicleType.HasValue || (car.GetComponent<TSTrafficAI>().myVehicleType & vehicleType.Value) != 0));
+        }
+
+        private void PlaceOnLane(GameObject car, int laneIndex)
+        {
+            TSPoints[] points = TsMainManager.lanes[laneIndex].points;
+            car.transform.position = points[0].point;
+            if (points.Length > 1)
+            {
+                car.transform.rotation = Quaternion.LookRotation(points[1].point - points[0].point);
+            }
+            car.SetActive(true);
+        }
+
+        public void SpawnTrafficEntity(TSLaneInfo.VehicleType trafficentityType, int laneindex)
+        {
+            TSTrafficAI entity;
+            SpawnTrafficEntity(trafficentityType, laneindex, out entity);
+        }
+
+        public void SpawnTrafficEntity(TSLaneInfo.VehicleType trafficentityType, int laneindex, out TSTrafficAI entity)
+        {
+            entity = null;
+            GameObject car = ParkedCar(trafficentityType);
+            if (car == null)
+            {
+                Debug.LogWarning(LogTag + " No parked traffic car of type " + trafficentityType);
+                return;
+            }
+            PlaceOnLane(car, laneindex);
+            entity = car.GetComponent<TSTrafficAI>();
+        }
+
+        public void SpawnTrafficEntity(TSTrafficAI vehicleAi, int laneindex)
+        {
+            PlaceOnLane(vehicleAi.gameObject, laneindex);
+        }
+
+        public IEnumerator<float> SpawnTrafficEntity(TrafficVehicleInfo.Id trafficentityType, int laneindex, CoroutineResult<TSTrafficAI> output)
+        {
+            GameObject created = null;
+            FactoryService.Create(trafficentityType, vehicle => created = vehicle);
+            while (created == null)
+            {
+                yield return 0f;
+            }
+
+            created.transform.parent = _spawnedEntitiesContainer.transform;
+            _spawnedVehicles.Add(created);
+            PlaceOnLane(created, laneindex);
+            output.Result = created.GetComponent<TSTrafficAI>();
+        }
+
+        public void ReleaseTrafficEntity(TSTrafficAI entity)
+        {
+            entity.transform.position = _unusedPosition;
+            entity.gameObject.SetActive(false);
+        }
+
+        #endregion
+
+        #region Obstacles
+
+        public void SpawnAccidentByDifficulty(TDifficulty diff)
+        {
+            SpawnAccidentByDistance(DistanceByDifficulty[diff]);
+        }
+
+        public void SpawnBrokenCarByDifficulty(TDifficulty diff)
+        {
+            SpawnBrokenCarByDistance(DistanceByDifficulty[diff]);
+        }
+
+        public void SpawnAccidentByDistance(float distance)
+        {
+            if (!IsUserOnNetwork()) return;
+            if (SpawnAhead(_trafficSetting.CrashPrefab, distance) && OnSpawnAccident != null) OnSpawnAccident();
+        }
+
+        public void SpawnBrokenCarByDistance(float distance)
+        {
+            if (!IsUserOnNetwork()) return;
+            if (SpawnAhead(_trafficSetting.BrokenCarPrefab, distance) && OnSpawnBrokenCar != null) OnSpawnBrokenCar();
+        }
+
+        public void SpawnVehicleByDistance(TVehicleType vType = TVehicleType.car, float distance = 10f)
+        {
+            if (!IsUserOnNetwork()) return;
+            bool spawned;
+            if (vType == TVehicleType.emergency)
+            {
+                List<GameObject> emergencyCars = _trafficSetting.EmergencyCars;
+                spawned = emergencyCars.Count > 0 && SpawnAhead(emergencyCars[Random.Range(0, emergencyCars.Count)], distance);
+            }
+            else
+            {
+                spawned = PlaceAhead(ParkedCar(), distance);
+            }
+
+            if (spawned && OnVehicledSpawned != null) OnVehicledSpawned(vType);
+        }
+
+        /// <summary> Spawns the vehicle where the user vehicle will be in that time at its speed </summary>
+        public bool SpawnVehicleByTime(TVehicleType vType = TVehicleType.car, float time = 5f)
+        {
+            float speed = _vehicleService.MainVehicle.Dynamics.GetInteriorComponent<IVehicleRigidbody>().SpeedInMeterPerSecond();
+            if (speed <= 0f)
+            {
+                return false;
+            }
+            SpawnVehicleByDistance(vType, speed * time);
+            return true;
+        }
+
+        public void SpawnCrossingEntityByDifficulty(TCrossingEntityType cType = TCrossingEntityType.pedestrian, TDifficulty diff = TDifficulty.Easy)
+        {
+            SpawnCrossingEntityByDistance(cType, DistanceByDifficulty[diff]);
+        }
+
+        /// <summary> The entity starts beside the user's lane ahead of it, facing across the lane </summary>
+        public void SpawnCrossingEntityByDistance(TCrossingEntityType cType = TCrossingEntityType.pedestrian, float distance = 50f)
+        {
+            if (!IsUserOnNetwork()) return;
+            Vector3? position;
+            Quaternion? rotation;
+            GetPositionRelativeToUserVehicle(distance, out position, out rotation);
+            CrossingEntityMovement entity = position.HasValue ? TakeCrossingEntity(cType) : null;
+            if (entity == null)
+            {
+                Debug.LogWarning(LogTag + " Cannot spawn a crossing " + cType + " at " + distance + " m");
+                return;
+            }
+
+            entity.transform.SetParent(null);
+            entity.transform.SetPositionAndRotation(position.Value + rotation.Value * Vector3.right * CrossingSideDistance, rotation.Value * Quaternion.Euler(0f, -90f, 0f));
+            entity.Active(_crossingEntitiesPool);
+            if (OnCrossingEntitySpawned != null) OnCrossingEntitySpawned(cType);
+        }
+
+        /// <summary> A pooled crossing entity of that type, or a new one from the traffic setting's prefabs </summary>
+        private CrossingEntityMovement TakeCrossingEntity(TCrossingEntityType cType)
+        {
+            CrossingEntityMovement entity = _crossingEntities.FirstOrDefault(e => e.Type == cType && e.transform.parent == _crossingEntitiesPool.transform);
+            if (entity != null)
+            {
+                return entity;
+            }
+
+            GameObject prefab = _trafficSetting.CrossingEntities.FirstOrDefault(p => p.GetComponent<CrossingEntityMovement>().Type == cType);
+            if (prefab == null)
+            {
+                return null;
+            }
+            entity = _container.InstantiatePrefab(prefab).GetComponent<CrossingEntityMovement>();
+            _crossingEntities.Add(entity);
+            return entity;
+        }
+
+        public void ClearCrossingEntities()
+        {
+            foreach (CrossingEntityMovement entity in _crossingEntities)
+            {
+                if (entity.transform.parent != _crossingEntitiesPool.transform)
+                {
+                    entity.DestroyEntity();
+                }
+            }
+            if (OnCrossingEntityCleared != null) OnCrossingEntityCleared();
+        }
+
+        /// <summary> Obstacles spawn on the user's lane: none while the user vehicle is not on the road network </summary>
+        private bool IsUserOnNetwork()
+        {
+            if (_currentLaneInfo == null)
+            {
+                Debug.LogWarning(LogTag + " The user vehicle is not on the road network: nothing spawned");
+                return false;
+            }
+            return true;
+        }
+
+        private bool SpawnAhead(GameObject prefab, float distance)
+        {
+            if (prefab == null)
+            {
+                return false;
+            }
+            GameObject spawned = _container.InstantiatePrefab(prefab);
+            spawned.transform.SetParent(_spawnedEntitiesContainer.transform, false);
+            if (!PlaceAhead(spawned, distance))
+            {
+                Destroy(spawned);
+                return false;
+            }
+            _spawnedVehicles.Add(spawned);
+            return true;
+        }
+
+        private bool PlaceAhead(GameObject vehicle, float distance)
+        {
+            Vector3? position;
+            Quaternion? rotation;
+            GetPositionRelativeToUserVehicle(distance, out position, out rotation);
+            if (vehicle == null || !position.HasValue)
+            {
+                Debug.LogWarning(LogTag + " Nothing to place at " + distance + " m ahead of the user vehicle");
+                return false;
+            }
+            vehicle.transform.SetPositionAndRotation(position.Value, rotation.Value);
+            vehicle.SetActive(true);
+            return true;
+        }
+
+        // The train, the overtaking and slow vehicles and the traffic jam have nothing in the scene or the settings
+        // to make them from in this service.
+        public void SpawnTrainInLevelCrossing()
+        {
+        }
+
+        public void SpawnVehicleForOvertaking(float obstacleDistance)
+        {
+        }
+
+        public void SpawnSlowVehicle(float obstacleDistance)
+        {
+        }
+
+        public void CreateTrafficJam()
+        {
+        }
+
+        #endregion
+    }
+}
