@@ -11,22 +11,22 @@ namespace VehicleDynamics.Input
         public int brakePedal;
 
         [Rewired.ActionIdProperty(typeof(RewiredActions))]
-        public int throttlePedal = (int)RewiredActions.Axis_Throttle;
+        public int throttlePedal = (int)RewiredActions.Vehicle_Throttle;
 
         [Rewired.ActionIdProperty(typeof(RewiredActions))]
-        public int clutchPedal = (int)RewiredActions.Axis_Clutch;
+        public int clutchPedal = (int)RewiredActions.Vehicle_Clutch;
 
         [Rewired.ActionIdProperty(typeof(RewiredActions))]
-        public int retarerLever0 = (int)RewiredActions.Button_RetarderLever_0;
+        public int retarerLever0 = (int)RewiredActions.Vehicle_Retarder0;
 
         [Rewired.ActionIdProperty(typeof(RewiredActions))]
-        public int leverButton = (int)RewiredActions.Button_Preselect;
+        public int leverButton = (int)RewiredActions.Multifunction_Lever_Lever_Button;
         [Rewired.ActionIdProperty(typeof(RewiredActions))]
-        public int leverFront = (int)RewiredActions.Button_ForwardCruiseSpeed;
+        public int leverFront = (int)RewiredActions.Multifunction_Lever_Lever_Front;
         [Rewired.ActionIdProperty(typeof(RewiredActions))]
-        public int leverBack = (int)RewiredActions.Button_BackwardCruiseSpeed;
+        public int leverBack = (int)RewiredActions.Multifunction_Lever_Lever_Back;
         [Rewired.ActionIdProperty(typeof(RewiredActions))]
-        public int leverUp = (int)RewiredActions.Button_Deactivate;
+        public int leverUp = (int)RewiredActions.Multifunction_Lever_Lever_Up;
 
         private ISpeedControlDevice speedControl;
         private SignalTime backLeverPressedTime;
