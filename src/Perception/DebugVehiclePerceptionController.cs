@@ -20,12 +20,12 @@ namespace Perception
             consciousnessController = GetComponent<ConsciousnessController>();
             perceptionController = GetComponent<IVehiclePerceptionController>();
             
-            inputService.SubscribeButtonPressed(OnButtonPressed, InputEventType.CONTROLLER_CONNECTED);
+            inputService.SubscribeButtonPressed(OnButtonPressed, RewiredActions.Debug_PerceptionDebug);
         }
         
         private void OnDestroy()
         {
-            inputService.UnsubscribeButtonPressed(OnButtonPressed, InputEventType.CONTROLLER_CONNECTED);
+            inputService.UnsubscribeButtonPressed(OnButtonPressed, RewiredActions.Debug_PerceptionDebug);
         }
         
         private void OnButtonPressed(InputEventData inputEventData)

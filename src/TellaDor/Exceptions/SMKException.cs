@@ -30,6 +30,11 @@ namespace TellaDor.Exceptions
             this.code = code;
         }
 
+        public SMKException(ExceptionType type, ErrorCode code, string message) : base(type + ": " + message)
+        {
+            this.code = code.ToString();
+        }
+
         public string FullErrorCode { get => group.ToString() + "_" + code; }
 
     }

@@ -27,7 +27,7 @@ namespace TellaDor.HUD {
     }
 
     void HandleOnInfraction(InfractionEventData infractionEventData) {
-      UpdateCounterData(infractionEventData.Category == InfractionCategory.EXAM
+      UpdateCounterData(infractionEventData.Category == Category.EXAM
         ? _descriptor.InfractionsSlot
         : _descriptor.PraxisSlot, _infractionService.Count(infractionEventData.Category));
 

@@ -5,6 +5,7 @@ using VehicleDynamics.AGX;
 using VehicleDynamics.Input;
 using Zenject;
 using TellaDor.Services;
+using TellaDor.Feedback;
 
 namespace FENVENIA.PerformanceDebugger.Windows
 {
@@ -117,7 +118,7 @@ namespace FENVENIA.PerformanceDebugger.Windows
             if (service != null)
                 inputService.OnServiceReady -= InitSystem;
 
-            inputService.SubscribeButtonPressed(ShowWindow, TellaDor.Input.Input.Keyboard.F);
+            inputService.SubscribeButtonPressed(ShowWindow, RewiredActions.Debug_ShowDynamicsInfo);
         }
 
         bool show = false;

@@ -8,7 +8,10 @@ namespace TellaDor.Services.Infraction
     public enum Category
     {
         Security = 0,
-        Efficiency = 1
+        Efficiency = 1,
+        // The rule infractions of the licence exam, which the HUD shows apart from the praxis ones.
+        Norma = 2,
+        EXAM = Norma
     }
 
     /// <summary>
