@@ -24,6 +24,8 @@ namespace TellaDor.Host
     {
         public const string StartingScene = "StartingScene";
 
+        private static bool behindLicenceChecks;
+
         // The data folder shipped in the repo: <repo>/data, found upwards from the working folder or the program.
         public static string FindDataFolder()
         {
@@ -42,8 +44,11 @@ namespace TellaDor.Host
         }
 
         // Sets up the engine as the player does and loads the starting scene (it is built on the next frame).
-        public static void Start(string dataPath)
+        // Behind the licence checks (only a caller in code, such as a test, asks for it) the product's FSM starts
+        // in the first state after them.
+        public static void Start(string dataPath, bool behindLicenceChecks = false)
         {
+            TellaDorHost.behindLicenceChecks = behindLicenceChecks;
             UnityHost.DataPath = dataPath;
             Application.productName = "TellaDor";
 
@@ -61,7 +66,8 @@ namespace TellaDor.Host
             DefineInput();
 
             UnityHost.AddScene(StartingScene, BuildStartingScene);
-            SceneManager.sceneLoaded += AddFsmPlaceholders;
+            SimulationScene.Define();
+            SceneManager.sceneLoaded += AddProductFsm;
             SceneManager.LoadScene(StartingScene);
         }
 
@@ -134,39 +140,39 @@ namespace TellaDor.Host
             new GameObject("ProductConfigurator").AddComponent<ProductConfigurator>();
         }
 
-        // The product's simulator FSM is a PlayMaker asset that the sources don't hold: a blank placeholder
-        // (a PlayMakerFSM without states) stands under the prefab names that the configuration gives, once
-        // the project context has read it (the starting scene's load made the project context).
-        private static void AddFsmPlaceholders(Scene scene, LoadSceneMode mode)
+        // The product's simulator FSM is a PlayMaker asset that the sources don't hold: ProductFsms builds it under
+        // the prefab name that the configuration gives, once the project context has read it (the starting scene's
+        // load made the project context). Without a product model (an unknown Configuration_ProductModel) there is
+        // no FSM to build: logged, as the player logs a missing prefab; the project's code goes on as it does.
+        private static void AddProductFsm(Scene scene, LoadSceneMode mode)
         {
-            SceneManager.sceneLoaded -= AddFsmPlaceholders;
+            SceneManager.sceneLoaded -= AddProductFsm;
             var configuration = JALTALORMonoInstaller.Configuration;
+            if (configuration == null || configuration.ProductModel == null)
+            {
+                Debug.LogError("TellaDor host: no product model, no product FSM");
+                return;
+            }
             Debug.Log("TellaDor host: product " + configuration.ProductModel.ProductKey + ", mode " + JALTALORMonoInstaller.SimMode.Mode);
             var prefabName = configuration.ProductModel.ProductSimulatorFsmPrefabName;
-            AddFsmPlaceholder(string.IsNullOrEmpty(prefabName) ? configuration.GetStrValue("Configuration_DefaultInitialFSM") : prefabName);
+            prefabName = string.IsNullOrEmpty(prefabName) ? configuration.GetStrValue("Configuration_DefaultInitialFSM") : prefabName;
+            UnityHost.AddResource(prefabName, ProductFsms.ProductFsmPrefab(prefabName, behindLicenceChecks));
         }
 
-        private static void AddFsmPlaceholder(string prefabName)
-        {
-            var prefab = UnityHost.CreatePrefab(prefabName);
-            prefab.AddComponent<PlayMakerFSM>().Fsm = new Fsm { Name = prefabName };
-            UnityHost.AddResource(prefabName, prefab);
-        }
-
-        private static GameObject Prefab<T>(string name) where T : Component
+        internal static GameObject Prefab<T>(string name) where T : Component
         {
             var prefab = UnityHost.CreatePrefab(name);
             prefab.AddComponent<T>();
             return prefab;
         }
 
-        private static void AddPrefabResource<T>(string path) where T : Component
+        internal static void AddPrefabResource<T>(string path) where T : Component
         {
             UnityHost.AddResource(path, Prefab<T>(path));
         }
 
         // What Unity's serializer does for a private [SerializeField] set in the scene.
-        private static void SetSerializedField(object target, string field, object value)
+        internal static void SetSerializedField(object target, string field, object value)
         {
             target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
         }

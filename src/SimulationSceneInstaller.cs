@@ -56,6 +56,8 @@ public class SimulationSceneInstaller : JALTALORMonoInstaller
     public GameObject recorderService;
     public GameObject replayService;
     public GameObject specialScreenService;
+    public GameObject physicEnvironmentService;
+    public GameObject frameRateService;
 
     public Settings settings;
 
@@ -72,6 +74,10 @@ public class SimulationSceneInstaller : JALTALORMonoInstaller
 
         InstallSceneSignals();
         InstallSceneGuiService();
+        InstallSceneAudioService();
+        InstallPhysicEnvironmentService();
+        InstallRearviewService();
+        InstallFrameRateService();
         InstallSpawnPointService();
         InstallSpawnService();
         InstallHistoryLog();
@@ -95,6 +101,26 @@ public class SimulationSceneInstaller : JALTALORMonoInstaller
     private void InstallSceneGuiService()
     {
         Container.BindAllInterfaces<SceneGUIService>().To<SceneGUIService>().AsSingle();
+    }
+
+    private void InstallSceneAudioService()
+    {
+        Container.BindAllInterfaces<SceneAudioService>().To<SceneAudioService>().AsSingle();
+    }
+
+    private void InstallPhysicEnvironmentService()
+    {
+        Container.BindAllInterfaces<PhysicEnvironmentService>().To<PhysicEnvironmentService>().FromPrefab(physicEnvironmentService).AsSingle();
+    }
+
+    private void InstallRearviewService()
+    {
+        Container.BindAllInterfaces<RearviewService>().To<RearviewService>().AsSingle();
+    }
+
+    private void InstallFrameRateService()
+    {
+        Container.BindAllInterfaces<TellaDor.Services.FrameRateService.FrameRateService>().To<TellaDor.Services.FrameRateService.FrameRateService>().FromPrefab(frameRateService).AsSingle();
     }
 
     private void InstallOrchestrator()

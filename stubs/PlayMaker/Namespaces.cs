@@ -1,6 +1,6 @@
-// Stand-in for the PlayMaker namespaces HutongGames.Utility and HutongGames.PlayMaker.Actions (the latter holds
-// PlayMaker's own actions, which src/ does not use): src/ names them in `using` lines and calls nothing in them,
-// so each holds only an empty internal class that makes the namespace exist.
+// Stand-in for the PlayMaker namespaces HutongGames.Utility and HutongGames.PlayMaker.Actions. src/ names them in
+// `using` lines and calls nothing in them; HutongGames.Utility holds only an empty internal class that makes the
+// namespace exist. HutongGames.PlayMaker.Actions holds PlayMaker's own actions that the FSMs the host builds use.
 namespace HutongGames.Utility
 {
     internal static class Namespace
@@ -10,7 +10,17 @@ namespace HutongGames.Utility
 
 namespace HutongGames.PlayMaker.Actions
 {
-    internal static class Namespace
+    // PlayMaker's Send Event: sends an event to the FSMs of its target, then finishes.
+    public class SendEvent : FsmStateAction
     {
+        public FsmEventTarget eventTarget;
+
+        public FsmEvent sendEvent;
+
+        public override void OnEnter()
+        {
+            Fsm.Event(eventTarget, sendEvent);
+            Finish();
+        }
     }
 }

@@ -1,5 +1,4 @@
 using System.Linq;
-using HutongGames.PlayMaker;
 using TellaDor.Exceptions;
 using TellaDor.HUD;
 using Xunit;
@@ -15,13 +14,11 @@ namespace TellaDor.Tests
             using (var program = new RunningProgram())
             {
                 var fsm = program.Resolve<ProductFsmFactory>().CreateSimulatorFsm().GetComponent<PlayMakerFSM>();
-                // The FSM asset declares the popup variable; the blank placeholder has none.
-                fsm.Fsm.Variables.ObjectVariables = new[] { new FsmObject { Name = "gLoginError" } };
                 var errors = program.Resolve<IErrorHandler>();
 
                 errors.RaiseError(43, 1, "Service [IFoo] is not bound");
 
-                Assert.Contains("PlayMakerFSM [STSimulatorFSM(Clone)] STSimulatorFSM: event gOnError", program.Log);
+                Assert.Contains(program.Log, l => l.StartsWith("PlayMakerFSM [STSimulatorFSM(Clone)] STSimulatorFSM: event gOnError"));
                 var known = Assert.IsType<PopUpData>(fsm.FsmVariables.GetFsmObject("gLoginError").Value);
                 Assert.Equal("Error", known.title);
                 Assert.StartsWith("Código de error [43.1]", known.message);
@@ -31,7 +28,7 @@ namespace TellaDor.Tests
 
                 errors.RaiseError(99, 7, "Something unexpected");
 
-                Assert.Equal(2, program.Log.Count(l => l.EndsWith("STSimulatorFSM: event gOnError")));
+                Assert.Equal(2, program.Log.Count(l => l.Contains("STSimulatorFSM: event gOnError")));
                 var unknown = Assert.IsType<PopUpData>(fsm.FsmVariables.GetFsmObject("gLoginError").Value);
                 Assert.StartsWith("Código de error [99.7]", unknown.message);
                 Assert.Contains("Error description not found in errors file", unknown.message);

@@ -13,13 +13,13 @@ namespace TellaDor.Tests
     {
         public readonly List<string> Log = new List<string>();
 
-        public RunningProgram()
+        public RunningProgram(bool behindLicenceChecks = false)
         {
             UnityHost.Reset();
             Application.logMessageReceived += Record;
             try
             {
-                TellaDorHost.Start(TellaDorHost.FindDataFolder());
+                TellaDorHost.Start(TellaDorHost.FindDataFolder(), behindLicenceChecks);
                 Assert.True(UnityHost.RunUntil(() => Log.Any(l => l.Contains(": event StartSimulator")), 600));
             }
             catch

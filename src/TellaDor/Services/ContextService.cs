@@ -43,6 +43,9 @@ namespace TellaDor.Services
 
         public void GlobalInitialization()
         {
+            // No simulator info until the simulator's check (CheckSimAction) gives it: the interop requests send
+            // their placeholders for its empty values.
+            CurrentSimulatorInfo = ScriptableObject.CreateInstance<SimulatorInfo>();
             IsServiceReady = true;
             OnServiceReady?.Invoke(this);
         }

@@ -2,6 +2,7 @@ using TellaDor.Exceptions;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Zenject;
 
 namespace TellaDor.Services
@@ -21,6 +22,8 @@ namespace TellaDor.Services
         [Inject] private List<IGlobalService> services;
         [Inject(Id = "globalInitializationOrder")] private List<Type> initializationOrder;
         [Inject] private IErrorHandler errorHandler;
+
+        private const string SimulationScene = "SimulationScene";
 
         private readonly string logTag = "GlobalOrchestratorFromList";
 
@@ -50,14 +53,26 @@ namespace TellaDor.Services
             InitializeNextService();
         }
 
+        /// <summary>
+        /// The product's FSM goes to the exercise: the simulation scene is loaded beside the current one (as
+        /// LoadSimScene does); its scene orchestrator loads the exercise.
+        /// </summary>
         public void OnGoToSimulation()
         {
             Debug.Log(logTag + " Going to simulation");
+            SceneManager.LoadScene(SimulationScene, LoadSceneMode.Additive);
         }
 
+        /// <summary>
+        /// The exercise has been finalized: the simulation scene is unloaded and the product's FSM goes on in the menus.
+        /// </summary>
         public void OnBackFromSimulation()
         {
             Debug.Log(logTag + " Back from simulation");
+            if (SceneManager.GetSceneByName(SimulationScene).isLoaded)
+            {
+                SceneManager.UnloadSceneAsync(SimulationScene);
+            }
         }
 
         void ServicesToMap()

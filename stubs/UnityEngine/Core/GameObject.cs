@@ -136,6 +136,8 @@ namespace UnityEngine
             return (T)AddComponent(typeof(T));
         }
 
+        private readonly HashSet<Type> addingComponents = new HashSet<Type>();
+
         public Component AddComponent(Type componentType)
         {
             if (typeof(Transform).IsAssignableFrom(componentType))
@@ -147,15 +149,24 @@ namespace UnityEngine
                 ReplaceTransform((Transform)Activator.CreateInstance(componentType, true));
                 return transformValue;
             }
-            foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+            // Components that require each other (A requires B, B requires A) are each added once.
+            addingComponents.Add(componentType);
+            try
             {
-                foreach (var required in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
+                foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
                 {
-                    if (required != null && !required.IsAbstract && GetComponent(required) == null)
+                    foreach (var required in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
                     {
-                        AddComponent(required);
+                        if (required != null && !required.IsAbstract && GetComponent(required) == null && !addingComponents.Contains(required))
+                        {
+                            AddComponent(required);
+                        }
                     }
                 }
+            }
+            finally
+            {
+                addingComponents.Remove(componentType);
             }
             var component = (Component)Activator.CreateInstance(componentType, true);
             ObjectCloner.FillSerializedDefaults(component);

@@ -1,0 +1,231 @@
+// The PlayMaker FSMs of the product and of its simulation scene, built in code as the host builds the scenes and
+// prefabs: the FSM assets are not in the sources. Each state holds the project's own actions, with the events,
+// variables and transitions that the actions' fields, comments and callers imply; a PlayMakerFsmInjector beside each
+// FSM injects its actions with the container that instantiates the FSM (ProductFsmFactory's) or holds its scene.
+//
+// The product's FSM (the prefab that ProductFsmFactory instantiates, "StartSimulator" from ProductConfigurator):
+//   Start -StartSimulator-> SystemCheck -FINISHED-> CheckSim -CONTINUE-> InitialLogin            (the start-up checks)
+//   SystemCheck, CheckSim -CHECK_FAILED-> CheckFailed: the refusal's popup; the FSM stops there.
+//   InitialLogin -LOGIN-> LoginScreen -Login-> Login                     (the user's identity is in the context)
+//   InitialLogin, Login -MAIN_MENU-> MainMenu; -CONFIRMATION-> Confirmation (a scheduled exercise)
+//   MainMenu -AcceptExercise-> Simulation        (the free practice: the menu put the exercise in the context)
+//   MainMenu -SelectExercise-> ExerciseInfo -CONFIRMATION-> Confirmation; -CONFIGURATION-> Configuration
+//   Confirmation, Configuration -AcceptExercise-> Simulation -FINISHED-> InSimulation (the simulation scene loads)
+//   InSimulation -BackToMenu-> BackFromSimulation -FINISHED-> InitialLogin (the simulation scene unloads; the
+//   backend still has the student logged in, so InitialLogin leads to the main menu); LOGOUT -> Logout -> InitialLogin.
+// ErrorHandler's "gOnError" (its popup in gLoginError): before the checks, Start -> StartError, a popup without
+// buttons where the FSM stops; after them, each state -> Error (the name that ErrorHandler looks for), a popup whose
+// ACCEPT leads to BackFromSimulation. The check states take no gOnError: nothing leads past a refusal.
+// The simulation scene's FSM (in "SimulationScene", injected by its scene context):
+//   LoadExercise -START_EXERCISE-> BeginExercise -CONTINUE-> Exercise -EndExercise-> EndExercise
+//   -CONTINUE-> Finalize -FINISHED-> BackToMenu (sends BackToMenu to the product's FSM)
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using HutongGames.PlayMaker;
+using HutongGames.PlayMaker.Actions;
+using TellaDor.PlayMaker;
+using TellaDor.PlayMaker.Actions;
+using UnityEngine;
+
+namespace TellaDor.Host
+{
+    public static class ProductFsms
+    {
+        public const string SimulationFsmName = "SimulationFSM";
+
+        // The product's FSM prefab under its name. Behind the licence checks (a caller in code only), StartSimulator
+        // leads to the first state after them.
+        public static GameObject ProductFsmPrefab(string prefabName, bool behindLicenceChecks)
+        {
+            var fsm = new FsmBuilder();
+            fsm.State("Start", new FsmStateAction[0],
+                "StartSimulator", behindLicenceChecks ? "InitialLogin" : "SystemCheck", "gOnError", "StartError");
+            fsm.State("StartError", new FsmStateAction[] { Popup(fsm, false, null) });
+            fsm.State("SystemCheck", new FsmStateAction[] { Action<SystemCheckAction>(a =>
+                {
+                    a.eventError = Event("CHECK_FAILED");
+                    a.storeInteropResultsIn = fsm.Object("gLoginError");
+                }) },
+                "FINISHED", "CheckSim", "CHECK_FAILED", "CheckFailed");
+            fsm.State("CheckSim", new FsmStateAction[] { Action<CheckSimAction>(a =>
+                {
+                    a.eventContinue = Event("CONTINUE");
+                    a.eventError = Event("CHECK_FAILED");
+                    a.storeSimulatorInfo = fsm.Object("gSimulatorInfo");
+                    a.storeInteropResultsIn = fsm.Object("gLoginError");
+                }) },
+                "CONTINUE", "InitialLogin", "CHECK_FAILED", "CheckFailed");
+            fsm.State("CheckFailed", new FsmStateAction[] { Popup(fsm, true, null) });
+            fsm.State("InitialLogin", new FsmStateAction[] { Action<InitialLoginAction>(a =>
+                {
+                    a.eventSendToLogin = Event("LOGIN");
+                    a.eventSendToMainMenu = Event("MAIN_MENU");
+                    a.eventSendToConfirmation = Event("CONFIRMATION");
+                    a.eventSendToLogout = Event("LOGOUT");
+                    a.eventError = Event("ERROR");
+                    a.LoginResponse = fsm.Object("gLoginResponse");
+                    a.storeInteropResultsIn = fsm.Object("gLoginError");
+                }) },
+                "LOGIN", "LoginScreen", "MAIN_MENU", "MainMenu", "CONFIRMATION", "Confirmation", "LOGOUT", "Logout", "ERROR", "Error", "gOnError", "Error");
+            fsm.State("LoginScreen", new FsmStateAction[0], "Login", "Login", "gOnError", "Error");
+            fsm.State("Login", new FsmStateAction[] { Action<LoginAction>(a =>
+                {
+                    a.SuccessEvent = Event("MAIN_MENU");
+                    a.ScheduledEvent = Event("CONFIRMATION");
+                    a.LoginErrorEvent = Event("ERROR");
+                    a.LoginResponse = fsm.Object("gLoginResponse");
+                    a.LoginError = fsm.Object("gLoginError");
+                }) },
+                "MAIN_MENU", "MainMenu", "CONFIRMATION", "Confirmation", "ERROR", "Error", "gOnError", "Error");
+            fsm.State("Logout", new FsmStateAction[] { Action<LogoutAction>(a =>
+                {
+                    a.eventContinue = Event("CONTINUE");
+                    a.eventError = Event("ERROR");
+                    a.storeInteropResultsIn = fsm.Object("gLoginError");
+                }) },
+                "CONTINUE", "InitialLogin", "ERROR", "Error", "gOnError", "Error");
+            fsm.State("MainMenu", new FsmStateAction[0], "AcceptExercise", "Simulation", "SelectExercise", "ExerciseInfo", "gOnError", "Error");
+            fsm.State("ExerciseInfo", new FsmStateAction[] { Action<ExerciseInfoAction>(a =>
+                {
+                    a.eventSendToConfirmation = Event("CONFIRMATION");
+                    a.eventSendToConfiguration = Event("CONFIGURATION");
+                    a.eventError = Event("ERROR");
+                    a.eventDownloadTMError = Event("ERROR");
+                    a.ExerciseMultivalueResponse = fsm.Object("gLoginResponse");
+                    a.storeInteropResultsIn = fsm.Object("gLoginError");
+                }) },
+                "CONFIRMATION", "Confirmation", "CONFIGURATION", "Configuration", "ERROR", "Error", "gOnError", "Error");
+            fsm.State("Confirmation", new FsmStateAction[0], "AcceptExercise", "Simulation", "gOnError", "Error");
+            fsm.State("Configuration", new FsmStateAction[0], "AcceptExercise", "Simulation", "gOnError", "Error");
+            fsm.State("Simulation", new FsmStateAction[] { new OrchestratorOnSimulationAction() }, "FINISHED", "InSimulation", "gOnError", "Error");
+            fsm.State("InSimulation", new FsmStateAction[0], "BackToMenu", "BackFromSimulation", "gOnError", "Error");
+            fsm.State("BackFromSimulation", new FsmStateAction[] { new OrchestratorOnMenuAction() }, "FINISHED", "InitialLogin", "gOnError", "Error");
+            fsm.State("Error", new FsmStateAction[] { Popup(fsm, true, "ACCEPT") }, "ACCEPT", "BackFromSimulation");
+
+            return FsmPrefab(prefabName, fsm.Build(prefabName, "Start"));
+        }
+
+        // The simulation scene's FSM, which drives the scene orchestrator through the exercise.
+        public static GameObject SimulationFsm()
+        {
+            var fsm = new FsmBuilder();
+            fsm.State("LoadExercise", new FsmStateAction[] { Action<OrchestratorLoadExerciseAction>(a => a.StartExerciseEvent = Event("START_EXERCISE")) },
+                "START_EXERCISE", "BeginExercise");
+            fsm.State("BeginExercise", new FsmStateAction[] { Action<BeginExerciseAction>(a =>
+                {
+                    a.EventContinue = Event("CONTINUE");
+                    a.EventError = Event("ERROR");
+                    a.StoreInteropResultsIn = fsm.Object("gLoginError");
+                }) },
+                "CONTINUE", "Exercise", "ERROR", "Finalize");
+            fsm.State("Exercise", new FsmStateAction[0], "EndExercise", "EndExercise");
+            fsm.State("EndExercise", new FsmStateAction[] { new OnExerciseEnd(), Action<EndExerciseAction>(a =>
+                {
+                    a.EventContinue = Event("CONTINUE");
+                    a.EventError = Event("ERROR");
+                    a.storeInteropResultsIn = fsm.Object("gLoginError");
+                    a.ExerciseResult = fsm.Object("gExerciseResult");
+                }) },
+                "CONTINUE", "Finalize", "ERROR", "Finalize");
+            fsm.State("Finalize", new FsmStateAction[] { new OrchestratorFinalizeExerciseAction() }, "FINISHED", "BackToMenu");
+            fsm.State("BackToMenu", new FsmStateAction[] { Action<SendEvent>(a =>
+                {
+                    a.eventTarget = new FsmEventTarget { target = FsmEventTarget.EventTarget.BroadcastAll, excludeSelf = new FsmBool { Value = true } };
+                    a.sendEvent = Event("BackToMenu");
+                }) });
+
+            var gameObject = new GameObject(SimulationFsmName);
+            gameObject.AddComponent<PlayMakerFSM>().Fsm = fsm.Build(SimulationFsmName, "LoadExercise");
+            gameObject.AddComponent<PlayMakerFsmInjector>();
+            return gameObject;
+        }
+
+        private static GameObject FsmPrefab(string name, Fsm fsm)
+        {
+            var prefab = UnityHost.CreatePrefab(name);
+            prefab.AddComponent<PlayMakerFSM>().Fsm = fsm;
+            prefab.AddComponent<PlayMakerFsmInjector>();
+            return prefab;
+        }
+
+        // The popup of the error that an action (or ErrorHandler) stored in gLoginError.
+        private static GUIServiceShowPopupAction Popup(FsmBuilder fsm, bool acceptButton, string acceptEvent)
+        {
+            fsm.Object("gLoginError");
+            return Action<GUIServiceShowPopupAction>(a =>
+            {
+                a.popupData = new FsmVar { variableName = "gLoginError" };
+                a.showAcceptButton = acceptButton;
+                a.closeOnClick = true;
+                a.acceptEvent = acceptEvent == null ? null : Event(acceptEvent);
+            });
+        }
+
+        private static FsmEvent Event(string name)
+        {
+            return FsmEvent.GetFsmEvent(name);
+        }
+
+        // An action as PlayMaker's editor makes it: its variable fields are never null (a field that names no FSM
+        // variable holds a value of its own), then set as the asset sets them.
+        private static T Action<T>(Action<T> set) where T : FsmStateAction, new()
+        {
+            var action = new T();
+            for (var type = typeof(T); type != typeof(FsmStateAction); type = type.BaseType)
+            {
+                foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (typeof(NamedVariable).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract && field.GetValue(action) == null)
+                    {
+                        field.SetValue(action, Activator.CreateInstance(field.FieldType));
+                    }
+                }
+            }
+            set(action);
+            return action;
+        }
+
+        private sealed class FsmBuilder
+        {
+            private readonly List<FsmState> states = new List<FsmState>();
+            private readonly List<FsmObject> objects = new List<FsmObject>();
+
+            // The FSM's object variable of that name.
+            public FsmObject Object(string name)
+            {
+                var variable = objects.FirstOrDefault(v => v.Name == name);
+                if (variable == null)
+                {
+                    variable = new FsmObject { Name = name };
+                    objects.Add(variable);
+                }
+                return variable;
+            }
+
+            // A state with its actions and its transitions, given as pairs: event, next state.
+            public void State(string name, FsmStateAction[] actions, params string[] transitions)
+            {
+                states.Add(new FsmState(name) { Actions = actions, Transitions = Transitions(transitions) });
+            }
+
+            public Fsm Build(string name, string startState)
+            {
+                var fsm = new Fsm { Name = name, States = states.ToArray(), StartState = startState };
+                fsm.Variables.ObjectVariables = objects.ToArray();
+                return fsm;
+            }
+
+            private static FsmTransition[] Transitions(string[] pairs)
+            {
+                var transitions = new FsmTransition[pairs.Length / 2];
+                for (var i = 0; i < transitions.Length; i++)
+                {
+                    transitions[i] = new FsmTransition { FsmEvent = Event(pairs[2 * i]), ToState = pairs[2 * i + 1] };
+                }
+                return transitions;
+            }
+        }
+    }
+}
