@@ -115,7 +115,6 @@ namespace TellaDor.Pause { }
 namespace TellaDor.Services.ConfigurationService { }
 namespace TellaDor.Services.ConfigurationService.Impl { }
 namespace TellaDor.Services.DrivingReplay { }
-namespace TellaDor.Services.EnvironmentService.EnvironmentService { }
 namespace TellaDor.Services.Event { }
 namespace TellaDor.Services.GameMode { }
 namespace TellaDor.Services.Input { }

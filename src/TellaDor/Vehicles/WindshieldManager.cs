@@ -4,7 +4,7 @@ using TellaDor;
 using TellaDor.Configuration;
 using TellaDor.Services;
 using TellaDor.Services.EnvironmentService;
-using TellaDor.Services.EnvironmentService.EnvironmentService;
+using static TellaDor.Services.EnvironmentService.EnvironmentService;
 using System;
 using System.Text.RegularExpressions;
 using UnityEngine;
