@@ -1,19 +1,22 @@
 using System;
+using UnityEngine;
 
 namespace TellaDor.Services.EnvironmentService
 {
     /// <summary>
     /// Scene installer of the environment: binds the kind of environment of the scenery (its settings'
     /// EnvironmentType), which the scene services read to configure themselves for it (with Unity the rearview
-    /// service sets up the Enviro sky on its cameras).
+    /// service sets up the Enviro sky on its cameras), and the environment service from its prefab.
     /// </summary>
     public class EnvironmentInstaller : SMKMonoInstaller
     {
         public Settings settings;
+        public GameObject environmentService;
 
         public override void InstallBindings()
         {
             Container.BindInstance(settings.environmentType);
+            Container.BindAllInterfaces<EnvironmentService>().To<EnvironmentService>().FromPrefab(environmentService).AsSingle();
         }
 
         [Serializable]
