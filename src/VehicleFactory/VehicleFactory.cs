@@ -1,5 +1,6 @@
 using System.Reflection;
 using UnityEngine;
+using Zenject;
 
 namespace VehicleFactory
 {
@@ -7,6 +8,7 @@ namespace VehicleFactory
     /// Factory of the motor vehicle of the user vehicle: it instantiates the pieces of the vehicle, the prefab fields
     /// of its piece collections (the user vehicle's, which come first, then its motor vehicle's), by field name.
     /// A piece that no collection holds (a missing prefab) is logged as a vehicle factory error and gives null.
+    /// The pieces are instantiated with the scene's container (the factory service injects it), so they are injected.
     /// </summary>
     public class VehicleFactory
     {
@@ -17,6 +19,8 @@ namespace VehicleFactory
         private const string RearviewPivotsPiece = "rearviewPivotsPrefab";
 
         private readonly BaseVehiclePieceCollection[] pieceCollections;
+
+        [Inject] private DiContainer container;
 
         public VehicleFactory(UserVehiclePieceCollection userVehiclePieces, MotorVehiclePieceCollection motorVehiclePieces)
             : this(motorVehiclePieces.id, userVehiclePieces, motorVehiclePieces)
@@ -80,7 +84,7 @@ namespace VehicleFactory
                 T prefab = field == null ? null : field.GetValue(pieces) as T;
                 if (prefab != null)
                 {
-                    return Object.Instantiate(prefab);
+                    return container.InstantiatePrefab(prefab) as T;
                 }
             }
 
