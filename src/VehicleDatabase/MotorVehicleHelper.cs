@@ -14,6 +14,11 @@ namespace VehicleDatabase
             this.motorVehicle = motorVehicle;
         }
 
+        public int Id
+        {
+            get { return motorVehicle.id; }
+        }
+
         /// <summary>
         /// Physics, speed, rpm and dashboard settings of the motor vehicle.
         /// </summary>

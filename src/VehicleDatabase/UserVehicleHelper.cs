@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using TellaDor.Services;
 using TellaDor.Services.Telemetry;
 using VehicleDatabase.DataModel;
@@ -31,6 +32,14 @@ namespace VehicleDatabase
         }
 
         public MotorVehicleHelper MotorVehicle { get; private set; }
+
+        /// <summary>
+        /// Database ids of its trailers, from the one hitched to the motor vehicle to the last one.
+        /// </summary>
+        public IEnumerable<int> TrailerIds
+        {
+            get { return userVehicle.trailersId; }
+        }
 
         public HUDVehicleData HudData
         {
