@@ -52,6 +52,7 @@ public class SimulationSceneInstaller : JALTALORMonoInstaller
 
     public GameObject spawnService;
     public GameObject spawnPointService;
+    public GameObject vehicleService;
     public GameObject eventHistoryLog;
     public GameObject recorderService;
     public GameObject replayService;
@@ -74,6 +75,7 @@ public class SimulationSceneInstaller : JALTALORMonoInstaller
         InstallSceneGuiService();
         InstallSpawnPointService();
         InstallSpawnService();
+        InstallVehicleServices();
         InstallHistoryLog();
         InstallOrchestrator();
         InstallReplay();
@@ -240,6 +242,12 @@ public class SimulationSceneInstaller : JALTALORMonoInstaller
     {
         Container.BindAllInterfaces<GameObjectCreationService>().To<GameObjectCreationService>().FromPrefab(spawnService).AsSingle();
         Container.BindAllInterfaces<VehicleSpawnerService>().To<VehicleSpawnerService>().AsSingle();
+    }
+    private void InstallVehicleServices()
+    {
+        Container.BindAllInterfaces<VehicleConfigurationParserService>().To<VehicleConfigurationParserService>().AsSingle();
+        Container.BindAllInterfaces<VehicleFactory.VehicleFactoryService>().To<VehicleFactory.VehicleFactoryService>().AsSingle();
+        Container.BindAllInterfaces<VehicleDynamics.VehicleService>().To<VehicleDynamics.VehicleService>().FromPrefab(vehicleService).AsSingle();
     }
     private void InstallSpawnPointService()
     {
