@@ -68,7 +68,8 @@ public class BaseUserVehicle : MonoBehaviour, IUserVehicle
     }
 
     /// <summary>
-    /// Initializes the behaviours and calls onReady once the vehicle is ready.
+    /// Initializes the behaviours, hands the vehicle to the components of the physics vehicle that work on it (its
+    /// input) and calls onReady once the vehicle is ready.
     /// </summary>
     public void Initialize(Action onReady)
     {
@@ -76,6 +77,10 @@ public class BaseUserVehicle : MonoBehaviour, IUserVehicle
         orderedBehaviours.ForEach(behaviour => behaviour.InitWithDependencies(behaviours));
         orderedBehaviours.ForEach(behaviour => behaviour.ApplySerializedSettings());
         orderedBehaviours.ForEach(behaviour => behaviour.ApplyParsedSettings());
+        foreach (IUserVehicleReliant reliant in GetComponentsInChildren<IUserVehicleReliant>())
+        {
+            reliant.SetUserVehicle(this);
+        }
 
         IsReady = true;
         onReady();
