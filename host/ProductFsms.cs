@@ -16,6 +16,8 @@
 // ErrorHandler's "gOnError" (its popup in gLoginError): before the checks, Start -> StartError, a popup without
 // buttons where the FSM stops; after them, each state -> Error (the name that ErrorHandler looks for), a popup whose
 // ACCEPT leads to BackFromSimulation. The check states take no gOnError: nothing leads past a refusal.
+// The exercise's FSM (the product's Product_FreeExercisePrefabName, which ExerciseInstantiatorPlugin instantiates in
+// the simulation scene while the orchestrator loads): Ready -START_EXERCISE-> Exercise.
 // The simulation scene's FSM (in "SimulationScene", injected by its scene context):
 //   LoadExercise -START_EXERCISE-> BeginExercise -CONTINUE-> Exercise -EndExercise-> EndExercise
 //   -CONTINUE-> Finalize -FINISHED-> BackToMenu (sends BackToMenu to the product's FSM)
@@ -105,6 +107,16 @@ namespace TellaDor.Host
             fsm.State("Error", new FsmStateAction[] { Popup(fsm, true, "ACCEPT") }, "ACCEPT", "BackFromSimulation");
 
             return FsmPrefab(prefabName, fsm.Build(prefabName, "Start"));
+        }
+
+        // The exercise's FSM prefab: it waits until the scene is loaded; the exercise runs in its Exercise state.
+        public static GameObject ExerciseFsmPrefab(string prefabName)
+        {
+            var fsm = new FsmBuilder();
+            fsm.State("Ready", new FsmStateAction[] { Action<OrchestratorReadyAction>(a => a.StartExerciseEvent = Event("START_EXERCISE")) },
+                "START_EXERCISE", "Exercise");
+            fsm.State("Exercise", new FsmStateAction[0]);
+            return FsmPrefab(prefabName, fsm.Build(prefabName, "Ready"));
         }
 
         // The simulation scene's FSM, which drives the scene orchestrator through the exercise.

@@ -19,6 +19,9 @@ namespace TellaDor.Host
     {
         public const string Name = "SimulationScene";
 
+        // The scenery of the free practice (its SCENARIO parameter).
+        public const string Scenery = "Testland";
+
         // The scene under its name, and the Resources prefabs that its installers load.
         public static void Define()
         {
@@ -26,6 +29,42 @@ namespace TellaDor.Host
             TellaDorHost.AddPrefabResource<Core.CullingSystem.CullingManager>("CullingManager");
             TellaDorHost.AddPrefabResource<TrainingManagerSceneService>("Prefabs/TrainingManagerRuntimeService");
             UnityHost.AddScene(Name, Build);
+            UnityHost.AddScene(Scenery, BuildScenery);
+        }
+
+        // A scenery scene (a bundle scene, not in the sources): its spawn zone with two spawn points, which the spawn
+        // point service finds at the exercise's start.
+        private static void BuildScenery()
+        {
+            var zone = new GameObject("SpawnZone").AddComponent<SpawnZoneDescriptor>();
+            for (var i = 1; i <= 2; i++)
+            {
+                var point = new GameObject("SpawnPoint" + i).AddComponent<SpawnPointDescriptor>();
+                point.transform.SetParent(zone.transform, false);
+                point.transform.position = new Vector3(0f, 0f, 100f * (i - 1));
+            }
+        }
+
+        // The product's camera settings (a VehicleCameraSettings asset): the main logic camera, one environment camera
+        // on the main screen.
+        private static VehicleCameraSettings CameraSettings()
+        {
+            var settings = ScriptableObject.CreateInstance<VehicleCameraSettings>();
+            var main = ScriptableObject.CreateInstance<LogicCameraSetting>();
+            main.CameraType = LOGIC_CAMERAS.MAIN;
+            main.Layers = new[] { new LogicCameraLayer { LayerType = LOGIC_CAMERA_LAYER_TYPE.LAYER_ENVIRONMENT, ScreenPosition = ScreenConfiguration.ScreenPosition.Main } };
+            settings.CameraSettings.Add(main);
+            return settings;
+        }
+
+        // The frame rate service with its FPS counter and its (default) setting.
+        private static GameObject FrameRateServicePrefab()
+        {
+            var prefab = TellaDorHost.Prefab<TellaDor.Services.FrameRateService.FrameRateService>("FrameRateService");
+            var service = prefab.GetComponent<TellaDor.Services.FrameRateService.FrameRateService>();
+            service.FpsCounter = prefab.AddComponent<TellaDor.Services.FrameRateService.FPSCounter>();
+            service.FrameRateSetting = ScriptableObject.CreateInstance<TellaDor.Services.FrameRateService.FrameRateSetting>();
+            return prefab;
         }
 
         private static void Build()
@@ -37,12 +76,14 @@ namespace TellaDor.Host
             simulation.settings = new SimulationSceneInstaller.Settings();
             simulation.spawnService = TellaDorHost.Prefab<GameObjectCreationService>("GameObjectCreationService");
             simulation.spawnPointService = TellaDorHost.Prefab<SpawnPointService>("SpawnPointService");
+            simulation.vehicleService = TellaDorHost.Prefab<VehicleDynamics.VehicleService>("VehicleService");
             simulation.eventHistoryLog = TellaDorHost.Prefab<EventHistoryLogger>("EventHistoryLogger");
             simulation.recorderService = TellaDorHost.Prefab<RecordService>("RecordService");
+            simulation.recorderService.GetComponent<RecordService>().serviceRecorder = UnityHost.CreatePrefab("ServiceRecorder");
             simulation.replayService = TellaDorHost.Prefab<ReplaySceneService>("ReplaySceneService");
             simulation.specialScreenService = TellaDorHost.Prefab<SpecialScreenService>("SpecialScreenService");
             simulation.physicEnvironmentService = TellaDorHost.Prefab<PhysicEnvironmentService>("PhysicEnvironmentService");
-            simulation.frameRateService = TellaDorHost.Prefab<TellaDor.Services.FrameRateService.FrameRateService>("FrameRateService");
+            simulation.frameRateService = FrameRateServicePrefab();
 
             var scenery = contextObject.AddComponent<SceneryServiceInstaller>();
             scenery.ScenesData = ScriptableObject.CreateInstance<ScenesDataSetting>();
@@ -74,17 +115,19 @@ namespace TellaDor.Host
 
             var cameras = contextObject.AddComponent<AWSCameraInstaller>();
             cameras.installSettings = new AWSCameraInstaller.InstallSettings();
-            cameras.cameraSettings = ScriptableObject.CreateInstance<VehicleCameraSettings>();
+            cameras.cameraSettings = CameraSettings();
             cameras.cameraService = TellaDorHost.Prefab<AWSCameraService>("AWSCameraService");
             cameras.piCameraService = TellaDorHost.Prefab<AWSPIPOCameraService>("AWSPIPOCameraService");
             cameras.replayCameraService = TellaDorHost.Prefab<AWSReplayCameraService>("AWSReplayCameraService");
-            cameras.logicCameraTemplate = UnityHost.CreatePrefab("LogicCamera");
-            cameras.environmentCameraTemplate = UnityHost.CreatePrefab("EnvironmentCamera");
-            cameras.globalCameraTemplate = UnityHost.CreatePrefab("GlobalCamera");
-            cameras.passengerCameraTemplate = UnityHost.CreatePrefab("PassengerCamera");
+            cameras.logicCameraTemplate = TellaDorHost.Prefab<LogicCamera>("LogicCamera");
+            cameras.environmentCameraTemplate = TellaDorHost.Prefab<Camera>("EnvironmentCamera");
+            cameras.globalCameraTemplate = TellaDorHost.Prefab<Camera>("GlobalCamera");
+            cameras.passengerCameraTemplate = TellaDorHost.Prefab<Camera>("PassengerCamera");
+            cameras.passengerCamTexture = new RenderTexture(512, 512, 24);
 
             var environment = contextObject.AddComponent<TellaDor.Services.EnvironmentService.EnvironmentInstaller>();
             environment.settings = new TellaDor.Services.EnvironmentService.EnvironmentInstaller.Settings();
+            environment.environmentService = TellaDorHost.Prefab<TellaDor.Services.EnvironmentService.EnvironmentService>("EnvironmentService");
 
             var vegetation = contextObject.AddComponent<VegetationInstaller>();
             TellaDorHost.SetSerializedField(vegetation, "_vegetationServicePrefab", TellaDorHost.Prefab<VegetationService>("VegetationService"));
@@ -93,6 +136,9 @@ namespace TellaDor.Host
             statistics.StatisticServicePrefab = TellaDorHost.Prefab<StatisticsService>("StatisticsService");
 
             context.Installers.AddRange(new MonoInstaller[] { simulation, scenery, dataBus, infractions, telemetry, traffic, cameras, environment, vegetation, statistics });
+
+            // The sky of the scene (Enviro's manager, the Lite version).
+            new GameObject("EnviroSkyMgr").AddComponent<EnviroSkyMgr>().currentEnviroSkyVersion = EnviroSkyMgr.EnviroSkyVersion.LW;
 
             ProductFsms.SimulationFsm();
         }

@@ -103,11 +103,15 @@ namespace TellaDor.Host
             return prefab;
         }
 
-        // The vehicle database asset (DataModelManager) holds the product's vehicles: none are in the sources.
+        // The vehicle database asset (DataModelManager and the vehicles' pieces) holds the product's vehicles; the
+        // vehicle assets are not in the sources: UserVehicles builds the product's truck.
         private static GameObject VehicleDatabasePrefab()
         {
             var prefab = Prefab<VehicleDatabaseService>("VehicleDatabaseService");
-            SetSerializedField(prefab.GetComponent<VehicleDatabaseService>(), "dataModelManager", prefab.AddComponent<DataModelManager>());
+            var service = prefab.GetComponent<VehicleDatabaseService>();
+            SetSerializedField(service, "dataModelManager", prefab.AddComponent<DataModelManager>());
+            SetSerializedField(service, "piecesCollection", prefab.AddComponent<VehicleFactory.VehiclePiecesCollection>());
+            UserVehicles.AddRigidTruck(prefab);
             return prefab;
         }
 
@@ -157,6 +161,15 @@ namespace TellaDor.Host
             var prefabName = configuration.ProductModel.ProductSimulatorFsmPrefabName;
             prefabName = string.IsNullOrEmpty(prefabName) ? configuration.GetStrValue("Configuration_DefaultInitialFSM") : prefabName;
             UnityHost.AddResource(prefabName, ProductFsms.ProductFsmPrefab(prefabName, behindLicenceChecks));
+            // The exercise's FSM, under the name the product gives (a product that names none has none).
+            try
+            {
+                var exercisePrefabName = configuration.ProductModel.FreeExercisePrefabName;
+                UnityHost.AddResource(exercisePrefabName, ProductFsms.ExerciseFsmPrefab(exercisePrefabName));
+            }
+            catch (System.Collections.Generic.KeyNotFoundException)
+            {
+            }
         }
 
         internal static GameObject Prefab<T>(string name) where T : Component
@@ -171,10 +184,19 @@ namespace TellaDor.Host
             UnityHost.AddResource(path, Prefab<T>(path));
         }
 
-        // What Unity's serializer does for a private [SerializeField] set in the scene.
+        // What Unity's serializer does for a private [SerializeField] set in the scene (declared by the type or a base).
         internal static void SetSerializedField(object target, string field, object value)
         {
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+            for (var type = target.GetType(); type != null; type = type.BaseType)
+            {
+                var info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+                if (info != null)
+                {
+                    info.SetValue(target, value);
+                    return;
+                }
+            }
+            throw new MissingFieldException(target.GetType().Name, field);
         }
     }
 }

@@ -1,0 +1,96 @@
+// The user vehicles of the vehicle database asset, built in code (the vehicle assets, prefabs and 3D models, are not
+// in the sources): the entry of the database (DataModelManager's user data) under the menu key that the exercise's
+// VEHICLE_TYPE names, and its pieces (VehiclePiecesCollection): the root prefab of its physics vehicle with the
+// project's vehicle components on Vehicle Physics Pro's controller, and a blank 3D model.
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Networking;
+using VehicleDatabase.DataModel;
+using VehicleFactory;
+
+namespace TellaDor.Host
+{
+    public static class UserVehicles
+    {
+        public const string RigidTruck = "RIGID_TRUCK";
+
+        // The rigid truck (ParamHelper's default VEHICLE_TYPE): a two-axle motor vehicle without trailers.
+        public static void AddRigidTruck(GameObject databasePrefab)
+        {
+            var userData = databasePrefab.GetComponent<DataModelManager>().userData = new UserData();
+            var motor = userData.motorVehicles.Create();
+            motor.name = "RigidTruck";
+            var user = userData.userVehicles.Create();
+            user.name = "RigidTruck";
+            user.key = RigidTruck;
+            user.motorVehicleId = motor.id;
+            // The telemetry that the force-feedback device (Babel) gets: none for this truck.
+            var toBabel = ScriptableObject.CreateInstance<TellaDor.Services.Telemetry.TelemetryToBabel>();
+            toBabel.idsToSend = new List<int>();
+            ObjectVariable(userData, user, "TelemetryToBabel", toBabel);
+
+            var model = UnityHost.CreatePrefab("RigidTruckModel3D");
+            model.AddComponent<NetworkIdentity>();
+            var pieces = databasePrefab.GetComponent<VehiclePiecesCollection>();
+            pieces.UserVehicles = new List<UserVehiclePieceCollection> { new UserVehiclePieceCollection { id = user.id } };
+            pieces.MotorVehicles = new List<MotorVehiclePieceCollection>
+            {
+                new MotorVehiclePieceCollection { id = motor.id, rootPrefab = MotorVehicleRoot("RigidTruck"), model3DPrefab = model, rearviewPivotsPrefab = UnityHost.CreatePrefab("RigidTruckRearviewPivots") }
+            };
+            pieces.Trailers = new List<TrailerPieceCollection>();
+        }
+
+        // The root of a motor vehicle: the user vehicle (its behaviours find the vehicle's components), its network
+        // identity and breakdowns, and the physics vehicle: VPP's controller with two axles, the project's
+        // integration of it, the motor vehicle and its solver, fuel tank, sensors and input.
+        private static GameObject MotorVehicleRoot(string name)
+        {
+            var root = UnityHost.CreatePrefab(name);
+            var userVehicle = root.AddComponent<UserVehicleMotor>();
+            var wrapper = root.AddComponent<GetComponentWrapper>();
+            var behaviours = new global::Container();
+            TellaDorHost.SetSerializedField(behaviours, "behavioursList", new BaseUserVehicleBehaviour[] { wrapper });
+            TellaDorHost.SetSerializedField(userVehicle, "behaviours", behaviours);
+            root.AddComponent<NetworkIdentity>();
+            root.AddComponent<VehicleDynamics.Breakdown.BaseBreakdownController>();
+
+            var controller = root.AddComponent<VehiclePhysics.VPVehicleController>();
+            var axles = new List<VehiclePhysics.VPAxle>();
+            for (var i = 0; i < 2; i++)
+            {
+                var axle = new VehiclePhysics.VPAxle();
+                axle.leftWheel = Wheel(root, "Wheel" + i + "L");
+                axle.rightWheel = Wheel(root, "Wheel" + i + "R");
+                axles.Add(axle);
+            }
+            controller.axles = axles.ToArray();
+            root.AddComponent<Rigidbody>();
+            root.AddComponent<VPPIntegration>().vehicle = controller;
+            root.AddComponent<VehicleSolver>().vehicleWrapper = root.AddComponent<VehicleDynamics.MotorVehicle>();
+            TellaDorHost.SetSerializedField(root.AddComponent<VehicleDynamics.FuelTank>(), "fuel", ScriptableObject.CreateInstance<VehicleDynamics.Fuel>());
+            root.AddComponent<VehicleDynamics.Sensor.SensorController>();
+            root.AddComponent<VehicleDynamics.Input.MotorVehicleInput>();
+            root.AddComponent<SelectionRearviewsDescriptor>();
+            return root;
+        }
+
+        // A database variable of kind Object, defined once, and its value for the item.
+        private static void ObjectVariable(UserData userData, ItemWithVariables item, string name, Object value)
+        {
+            var definition = userData.variables.GetByName(name);
+            if (definition == null)
+            {
+                definition = userData.variables.Create(VariableDefinition.VariableType.Object);
+                definition.name = name;
+            }
+            item.values.Write(definition, value);
+        }
+
+        private static VehiclePhysics.VPWheelCollider Wheel(GameObject root, string name)
+        {
+            var wheel = new GameObject(name);
+            wheel.transform.SetParent(root.transform, false);
+            return wheel.AddComponent<VehiclePhysics.VPWheelCollider>();
+        }
+    }
+}
