@@ -17,7 +17,8 @@
 // buttons where the FSM stops; after them, each state -> Error (the name that ErrorHandler looks for), a popup whose
 // ACCEPT leads to BackFromSimulation. The check states take no gOnError: nothing leads past a refusal.
 // The exercise's FSM (the product's Product_FreeExercisePrefabName, which ExerciseInstantiatorPlugin instantiates in
-// the simulation scene while the orchestrator loads): Ready -START_EXERCISE-> Exercise.
+// the simulation scene while the orchestrator loads, injected by the scene's container): its Exercise state holds
+// what the exercise checks (nothing for the free practice).
 // The simulation scene's FSM (in "SimulationScene", injected by its scene context):
 //   LoadExercise -START_EXERCISE-> BeginExercise -CONTINUE-> Exercise -EndExercise-> EndExercise
 //   -CONTINUE-> Finalize -FINISHED-> BackToMenu (sends BackToMenu to the product's FSM)
@@ -109,14 +110,12 @@ namespace TellaDor.Host
             return FsmPrefab(prefabName, fsm.Build(prefabName, "Start"));
         }
 
-        // The exercise's FSM prefab: it waits until the scene is loaded; the exercise runs in its Exercise state.
+        // The exercise's FSM prefab: the exercise runs in its Exercise state.
         public static GameObject ExerciseFsmPrefab(string prefabName)
         {
             var fsm = new FsmBuilder();
-            fsm.State("Ready", new FsmStateAction[] { Action<OrchestratorReadyAction>(a => a.StartExerciseEvent = Event("START_EXERCISE")) },
-                "START_EXERCISE", "Exercise");
             fsm.State("Exercise", new FsmStateAction[0]);
-            return FsmPrefab(prefabName, fsm.Build(prefabName, "Ready"));
+            return FsmPrefab(prefabName, fsm.Build(prefabName, "Exercise"));
         }
 
         // The simulation scene's FSM, which drives the scene orchestrator through the exercise.

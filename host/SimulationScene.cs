@@ -41,7 +41,7 @@ namespace TellaDor.Host
             {
                 var point = new GameObject("SpawnPoint" + i).AddComponent<SpawnPointDescriptor>();
                 point.transform.SetParent(zone.transform, false);
-                point.transform.position = new Vector3(0f, 0f, 100f * (i - 1));
+                point.transform.SetPositionAndRotation(new Vector3(120f, 2f, -45f + 100f * (i - 1)), Quaternion.Euler(0f, 90f, 0f));
             }
         }
 

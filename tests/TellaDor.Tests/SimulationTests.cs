@@ -1,10 +1,13 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using HutongGames.PlayMaker;
 using SMKsocratesCOMDLL;
 using TellaDor.HUD;
 using TellaDor.Services;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
+using Zenject;
 
 namespace TellaDor.Tests
 {
@@ -28,6 +31,52 @@ namespace TellaDor.Tests
                 Assert.Contains("no licence", popup.message);
                 Assert.Contains(program.Log, l => l.StartsWith("PseudoSimescarGUIService Popup [DefaultBlockPopupPrefab] ERROR: ") && l.Contains("no licence"));
                 Assert.Empty(SocratesServer.Requests);
+            }
+        }
+
+        // Behind the checks: the student logs in, accepts the free practice, the simulation scene's services are
+        // initialized in the list's order, the truck is spawned, the exercise runs and ends, and the FSM is back in the menu.
+        [Fact]
+        public void BehindTheChecksTheFreePracticeRunsInTheSimulationSceneAndEnds()
+        {
+            using (var program = new RunningProgram(true))
+            {
+                SocratesServer.Reset();
+                var fsm = program.Resolve<ProductFsmFactory>().CreateSimulatorFsm().GetComponent<PlayMakerFSM>();
+                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 60));
+                var context = program.Resolve<IContextService>();
+                context.CurrentStudent.CPF = "12345678901";
+                fsm.SendEvent("Login");
+                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 60));
+
+                // What the free practice's accept button does: the exercise and its parameters go to the context.
+                var freePractice = (FreePracticeScreenData)fsm.FsmVariables.GetFsmObject("gLoginResponse").Value;
+                context.CurrentExerciseConfiguration = freePractice.ExerciseConfiguration;
+                context.ValidateParameters(freePractice.ExerciseConfiguration.ExerciseTemplate.Parameters.ToDictionary(p => p.key, p => p.value));
+                fsm.SendEvent("AcceptExercise");
+                Assert.True(UnityHost.RunUntil(() => GameObject.Find("STFreePracticeFSM(Clone)") != null
+                    && GameObject.Find("STFreePracticeFSM(Clone)").GetComponent<PlayMakerFSM>().ActiveStateName == "Exercise", 600));
+
+                var list = ServicesInitializationList.SceneInitializationOrder;
+                var initialized = program.Log
+                    .Select(l => Regex.Match(l, @"^ServicesLoaderPlugin Initializing service \[.*\] \((\d+)/(\d+)\)$"))
+                    .Where(m => m.Success).Select(m => int.Parse(m.Groups[1].Value)).ToList();
+                Assert.Equal(Enumerable.Range(1, list.Count), initialized);
+                Assert.Equal(list.Count, program.Log.Count(l => Regex.IsMatch(l, @"^ServicesLoaderPlugin Service \[.*\] ready$")));
+                var scene = Object.FindObjectsOfType<SceneContext>().Single(c => c.gameObject.scene.name == "SimulationScene").Container;
+                var vehicle = ((MonoBehaviour)scene.Resolve<VehicleDynamics.IVehicleService>().MainVehicle).transform;
+                Assert.True(UnityHost.RunUntil(() => vehicle.position == new Vector3(120f, 2f, -45f), 60));
+                Assert.Contains(SocratesServer.Requests, r => r.StartsWith("<SESSION_BEGIN_REQUEST>"));
+
+                UnityHost.Run(60);
+                var simulationFsm = GameObject.Find("SimulationFSM").GetComponent<PlayMakerFSM>();
+                Assert.Equal("Exercise", simulationFsm.ActiveStateName);
+                simulationFsm.SendEvent("EndExercise");
+
+                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 1200));
+                Assert.Contains(SocratesServer.Requests, r => r.StartsWith("<SESSION_END_REQUEST>"));
+                Assert.Contains(program.Log, l => l.StartsWith("OrchestratorFromListDispose Scene Orchestrator"));
+                Assert.False(SceneManager.GetSceneByName("SimulationScene").isLoaded);
             }
         }
     }

@@ -6,17 +6,24 @@ namespace TellaDor.Services.EnvironmentService
     /// <summary>
     /// Scene installer of the environment: binds the kind of environment of the scenery (its settings'
     /// EnvironmentType), which the scene services read to configure themselves for it (with Unity the rearview
-    /// service sets up the Enviro sky on its cameras), and the environment service from its prefab.
+    /// service sets up the Enviro sky on its cameras), the environment service from its prefab, and the environment
+    /// components with the scenery's environment events prefab (if it has one).
     /// </summary>
     public class EnvironmentInstaller : SMKMonoInstaller
     {
         public Settings settings;
         public GameObject environmentService;
+        public GameObject environmentEvents;
 
         public override void InstallBindings()
         {
             Container.BindInstance(settings.environmentType);
             Container.BindAllInterfaces<EnvironmentService>().To<EnvironmentService>().FromPrefab(environmentService).AsSingle();
+            Container.Bind<IEnvironmentComponents>().To<EnvironmentComponents>().AsSingle();
+            if (environmentEvents != null)
+            {
+                Container.BindInstance(environmentEvents).WithId("environmentEvents").WhenInjectedInto<EnvironmentComponents>();
+            }
         }
 
         [Serializable]

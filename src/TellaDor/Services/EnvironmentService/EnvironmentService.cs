@@ -75,6 +75,7 @@ namespace TellaDor.Services.EnvironmentService
         [Inject] private IConfiguration _configuration;
         [Inject] private IContextService _contextService;
         [Inject] private DiContainer _container;
+        [Inject] private IEnvironmentComponents _environmentComponents;
 
         private readonly string logTag = typeof(EnvironmentService).Name;
 
@@ -113,6 +114,7 @@ namespace TellaDor.Services.EnvironmentService
                 Debug.LogWarning(logTag + " No EnvironmentSetting in the scenery: the environment has no presets to apply");
             }
 
+            _environmentComponents.Initialize(transform);
             CreateModifiersManagers();
             CreateBridgeManagers();
 
