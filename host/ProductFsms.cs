@@ -8,9 +8,10 @@
 //   SystemCheck, CheckSim -CHECK_FAILED-> CheckFailed: the refusal's popup; the FSM stops there.
 //   InitialLogin -LOGIN-> LoginScreen -Login-> Login                     (the user's identity is in the context)
 //   InitialLogin, Login -MAIN_MENU-> MainMenu; -CONFIRMATION-> Confirmation (a scheduled exercise)
-//   MainMenu -AcceptExercise-> Simulation        (the free practice: the menu put the exercise in the context)
+//   MainMenu -AcceptExercise-> SetOcclusionScene (the free practice: the menu put the exercise in the context)
 //   MainMenu -SelectExercise-> ExerciseInfo -CONFIRMATION-> Confirmation; -CONFIGURATION-> Configuration
-//   Confirmation, Configuration -AcceptExercise-> Simulation -FINISHED-> InSimulation (the simulation scene loads)
+//   Confirmation, Configuration -AcceptExercise-> SetOcclusionScene (the scenery's occlusion scene, if it has one,
+//   else "SimulationScene", is the simulation's scene) -FINISHED-> Simulation -FINISHED-> InSimulation (it loads)
 //   InSimulation -BackToMenu-> BackFromSimulation -FINISHED-> InitialLogin (the simulation scene unloads; the
 //   backend still has the student logged in, so InitialLogin leads to the main menu); LOGOUT -> Logout -> InitialLogin.
 // ErrorHandler's "gOnError" (its popup in gLoginError): before the checks, Start -> StartError, a popup without
@@ -89,7 +90,7 @@ namespace TellaDor.Host
                     a.storeInteropResultsIn = fsm.Object("gLoginError");
                 }) },
                 "CONTINUE", "InitialLogin", "ERROR", "Error", "gOnError", "Error");
-            fsm.State("MainMenu", new FsmStateAction[0], "AcceptExercise", "Simulation", "SelectExercise", "ExerciseInfo", "gOnError", "Error");
+            fsm.State("MainMenu", new FsmStateAction[0], "AcceptExercise", "SetOcclusionScene", "SelectExercise", "ExerciseInfo", "gOnError", "Error");
             fsm.State("ExerciseInfo", new FsmStateAction[] { Action<ExerciseInfoAction>(a =>
                 {
                     a.eventSendToConfirmation = Event("CONFIRMATION");
@@ -100,8 +101,9 @@ namespace TellaDor.Host
                     a.storeInteropResultsIn = fsm.Object("gLoginError");
                 }) },
                 "CONFIRMATION", "Confirmation", "CONFIGURATION", "Configuration", "ERROR", "Error", "gOnError", "Error");
-            fsm.State("Confirmation", new FsmStateAction[0], "AcceptExercise", "Simulation", "gOnError", "Error");
-            fsm.State("Configuration", new FsmStateAction[0], "AcceptExercise", "Simulation", "gOnError", "Error");
+            fsm.State("Confirmation", new FsmStateAction[0], "AcceptExercise", "SetOcclusionScene", "gOnError", "Error");
+            fsm.State("Configuration", new FsmStateAction[0], "AcceptExercise", "SetOcclusionScene", "gOnError", "Error");
+            fsm.State("SetOcclusionScene", new FsmStateAction[] { Action<SetOcclusionScene>(a => { }) }, "FINISHED", "Simulation", "gOnError", "Error");
             fsm.State("Simulation", new FsmStateAction[] { new OrchestratorOnSimulationAction() }, "FINISHED", "InSimulation", "gOnError", "Error");
             fsm.State("InSimulation", new FsmStateAction[0], "BackToMenu", "BackFromSimulation", "gOnError", "Error");
             fsm.State("BackFromSimulation", new FsmStateAction[] { new OrchestratorOnMenuAction() }, "FINISHED", "InitialLogin", "gOnError", "Error");
