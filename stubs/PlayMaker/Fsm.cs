@@ -130,7 +130,7 @@ namespace HutongGames.PlayMaker
             {
                 case FsmEventTarget.EventTarget.GameObject:
                 case FsmEventTarget.EventTarget.GameObjectFSM:
-                    var gameObject = OwnerDefaultTarget(eventTarget.gameObject);
+                    var gameObject = GetOwnerDefaultTarget(eventTarget.gameObject);
                     if (gameObject == null)
                     {
                         break;
@@ -160,7 +160,8 @@ namespace HutongGames.PlayMaker
             return targets;
         }
 
-        private GameObject OwnerDefaultTarget(FsmOwnerDefault ownerDefault)
+        // The GameObject that an action's FsmOwnerDefault names: the FSM's owner, or the one it specifies.
+        public GameObject GetOwnerDefaultTarget(FsmOwnerDefault ownerDefault)
         {
             if (ownerDefault == null || ownerDefault.OwnerOption == OwnerDefaultOption.UseOwner)
             {

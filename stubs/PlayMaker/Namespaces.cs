@@ -23,4 +23,23 @@ namespace HutongGames.PlayMaker.Actions
             Finish();
         }
     }
+
+    // PlayMaker's Activate Game Object: activates or deactivates its GameObject (the owner or the one it
+    // specifies), then finishes.
+    public class ActivateGameObject : FsmStateAction
+    {
+        public FsmOwnerDefault gameObject;
+
+        public FsmBool activate;
+
+        public override void OnEnter()
+        {
+            var target = Fsm.GetOwnerDefaultTarget(gameObject);
+            if (target != null)
+            {
+                target.SetActive(activate.Value);
+            }
+            Finish();
+        }
+    }
 }
