@@ -237,6 +237,7 @@ namespace UnityEngine
                 Lifecycle.Send(behaviour, "OnApplicationQuit");
             }
             QuitRequested = true;
+            SceneManagement.SceneManager.UnloadAllAtQuit();
         }
     }
 }

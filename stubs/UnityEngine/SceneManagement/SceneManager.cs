@@ -305,6 +305,21 @@ namespace UnityEngine.SceneManagement
             sceneLoaded?.Invoke(scene, mode);
         }
 
+        // What the player does when the application quits: every loaded scene goes, the last loaded first and the
+        // DontDestroyOnLoad objects last, its objects disabled and destroyed (OnDisable, OnDestroy).
+        internal static void UnloadAllAtQuit()
+        {
+            foreach (var handle in scenes.Where(s => s.Value.Loaded).Select(s => s.Key).OrderByDescending(h => h).ToList())
+            {
+                foreach (var root in new Scene { handleValue = handle }.GetRootGameObjects())
+                {
+                    root.DestroyNow();
+                }
+                scenes[handle].Loaded = false;
+            }
+            pending.Clear();
+        }
+
         private static void Unload(Scene scene)
         {
             foreach (var root in scene.GetRootGameObjects())
