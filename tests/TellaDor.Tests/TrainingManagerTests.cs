@@ -14,18 +14,13 @@ namespace TellaDor.Tests
     // The Training Manager editor (TrainingManagerEditorGlobalService): creates, saves and loads back a .tm exercise, and its item rules.
     public class TrainingManagerTests
     {
-        // Starts the program as the Training Manager (a product whose root is TM, on the base product ST) with its
-        // working folder in a temporary folder (the editor saves under ./TrainingManager), and runs body with the editor.
+        // Starts the program as the Training Manager (the shipped product TM, whose root is TM, on the base product ST) with
+        // its working folder in a temporary folder (the editor saves under ./TrainingManager), and runs body with the editor.
         private static void WithEditor(System.Action<TrainingManagerEditorGlobalService> body)
         {
             var data = TempDataFolder.CopyOfData();
             var application = Path.Combine(data, "configuration", "Application.xml");
             File.WriteAllText(application, File.ReadAllText(application).Replace("key=\"Configuration_ProductModel\" value=\"ST\"", "key=\"Configuration_ProductModel\" value=\"TM\""));
-            TempDataFolder.WriteParams(data, "products/product_config_TM.xml", "product",
-                "<Param key='Configuration_ProductRoot' value='TM' /><Param key='Configuration_NetMode' value='HOST' />" +
-                "<Param key='Configuration_TMBaseProduct' value='ST' /><Param key='Product_Key' value='TM' />" +
-                "<Param key='Product_SimulatorFsmPrefabName' value='TMSimulatorFSM' /><Param key='Product_Input_PlayerName' value='Default' />" +
-                "<Param key='Product_AvailableExercises' /><Param key='Configuration_Compatible_Bundle_Products' />");
             var workingFolder = Directory.GetCurrentDirectory();
             Directory.SetCurrentDirectory(Directory.CreateTempSubdirectory().FullName);
             try
