@@ -140,6 +140,13 @@ namespace TellaDor.Host
             // The sky of the scene (Enviro's manager, the Lite version).
             new GameObject("EnviroSkyMgr").AddComponent<EnviroSkyMgr>().currentEnviroSkyVersion = EnviroSkyMgr.EnviroSkyVersion.LW;
 
+            // The Training Manager's editor scene: its installers, and no exercise session (TrainingManager.cs).
+            if (JALTALORMonoInstaller.SimMode.IsTrainingManagerMode())
+            {
+                TrainingManagerEditor.AddInstallers(contextObject, context);
+                return;
+            }
+
             ProductFsms.SimulationFsm();
         }
     }
