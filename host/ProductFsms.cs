@@ -4,7 +4,8 @@
 // FSM injects its actions with the container that instantiates the FSM (ProductFsmFactory's) or holds its scene.
 //
 // The product's FSM (the prefab that ProductFsmFactory instantiates, "StartSimulator" from ProductConfigurator):
-//   Start -StartSimulator-> SystemCheck -FINISHED-> CheckSim -CONTINUE-> InitialLogin            (the start-up checks)
+//   Start -StartSimulator (or StartTMSimulator, sent when ./TrainingManager holds .tm files)-> SystemCheck
+//   -FINISHED-> CheckSim -CONTINUE-> InitialLogin                                        (the start-up checks)
 //   SystemCheck, CheckSim -CHECK_FAILED-> CheckFailed: the refusal's popup; the FSM stops there.
 //   InitialLogin -LOGIN-> LoginScreen -Login-> Login                     (the user's identity is in the context)
 //   InitialLogin, Login -MAIN_MENU-> MainMenu; -CONFIRMATION-> Confirmation (a scheduled exercise)
@@ -45,7 +46,8 @@ namespace TellaDor.Host
         {
             var fsm = new FsmBuilder();
             fsm.State("Start", new FsmStateAction[0],
-                "StartSimulator", behindLicenceChecks ? "InitialLogin" : "SystemCheck", "gOnError", "StartError");
+                "StartSimulator", behindLicenceChecks ? "InitialLogin" : "SystemCheck",
+                "StartTMSimulator", behindLicenceChecks ? "InitialLogin" : "SystemCheck", "gOnError", "StartError");
             fsm.State("StartError", new FsmStateAction[] { Popup(fsm, false, null) });
             fsm.State("SystemCheck", new FsmStateAction[] { Action<SystemCheckAction>(a =>
                 {
