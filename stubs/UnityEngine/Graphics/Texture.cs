@@ -1,6 +1,8 @@
 // Stand-in for UnityEngine.Texture, Texture2D, Cubemap and their enums (Unity engine): textures as
-// holders of their size and settings; Texture2D keeps real pixels and encodes/decodes PNG (PngCodec.cs).
+// holders of their size and settings; Texture2D keeps real pixels and encodes/decodes PNG (handed on to the
+// BigGustave package).
 using System;
+using BigGustave;
 
 namespace UnityEngine
 {
@@ -106,46 +108,39 @@ namespace UnityEngine
         public byte[] EncodeToPNG()
         {
             var hasAlpha = format != TextureFormat.RGB24;
-            var channels = hasAlpha ? 4 : 3;
-            var rows = new byte[heightValue][];
+            var builder = PngBuilder.Create(widthValue, heightValue, hasAlpha);
             for (var y = 0; y < heightValue; y++)
             {
-                var row = new byte[widthValue * channels];
                 for (var x = 0; x < widthValue; x++)
                 {
                     Color32 c = pixels[y * widthValue + x];
-                    row[x * channels] = c.r;
-                    row[x * channels + 1] = c.g;
-                    row[x * channels + 2] = c.b;
-                    if (hasAlpha)
-                    {
-                        row[x * channels + 3] = c.a;
-                    }
+                    builder.SetPixel(new Pixel(c.r, c.g, c.b, hasAlpha ? c.a : (byte)255, false), x, heightValue - 1 - y);
                 }
-                rows[heightValue - 1 - y] = row;
             }
-            return PngCodec.Encode(widthValue, heightValue, hasAlpha, rows);
+            return builder.Save();
         }
 
-        // Replaces size, format and pixels with the image's; false (texture unchanged) if the data is not
-        // a PNG this stand-in decodes (8-bit gray/RGB/RGBA, non-interlaced). JPG is not supported.
+        // Replaces size, format and pixels with the image's; false (texture unchanged) if the data is not a PNG.
+        // JPG is not supported.
         public bool LoadImage(byte[] data)
         {
-            int width;
-            int height;
-            bool hasAlpha;
-            var decoded = PngCodec.Decode(data, out width, out height, out hasAlpha);
-            if (decoded == null)
+            Png png;
+            try
+            {
+                png = Png.Open(data);
+            }
+            catch (Exception)
             {
                 return false;
             }
-            format = hasAlpha ? TextureFormat.RGBA32 : TextureFormat.RGB24;
-            Reinitialize(width, height);
-            for (var y = 0; y < height; y++)
+            format = png.HasAlphaChannel ? TextureFormat.RGBA32 : TextureFormat.RGB24;
+            Reinitialize(png.Width, png.Height);
+            for (var y = 0; y < png.Height; y++)
             {
-                for (var x = 0; x < width; x++)
+                for (var x = 0; x < png.Width; x++)
                 {
-                    pixels[y * width + x] = decoded[(height - 1 - y) * width + x];
+                    var p = png.GetPixel(x, png.Height - 1 - y);
+                    pixels[y * png.Width + x] = new Color32(p.R, p.G, p.B, png.HasAlphaChannel ? p.A : (byte)255);
                 }
             }
             return true;
