@@ -37,7 +37,7 @@ public class GlobalOutputInstaller : JALTALORMonoInstaller
             InstallBabelError();
         }
 
-        if (JALTALOR3DOFHandler.Exists(0))
+        if (SMK3DOFHandler.Exists(0))
         {
             Install3DOFOutput();
         }

@@ -1,9 +1,14 @@
 // Stand-in for SMK3DOFHandler (the maker's 3DOF motion platform library): a plain stand-in for the platform.
-// Start3DOF opens the link if the host set Platform3DOFDevice.Connected (1, else 0); a command sent to the
+// Exists answers what the host set in Platform3DOFDevice.Connected; Start3DOF opens the link if the host set Platform3DOFDevice.Connected (1, else 0); a command sent to the
 // open platform becomes its status (GetStatus3DOF), so command 1 starts it; Close3DOF closes the link.
 // Motion and rumble commands are recorded in Platform3DOFDevice.Sent.
 public static class SMK3DOFHandler
 {
+    public static bool Exists(int platform)
+    {
+        return Platform3DOFDevice.Connected;
+    }
+
     public static int Start3DOF()
     {
         Platform3DOFDevice.Record("Start3DOF");
