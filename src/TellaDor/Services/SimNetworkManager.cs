@@ -106,7 +106,7 @@ namespace TellaDor.Services
 
         public void StopNetwork()
         {
-            if (NetworkServer.active)
+            if (IsHost())
             {
                 StopHost();
                 OnHostStopped?.Invoke();
@@ -122,17 +122,17 @@ namespace TellaDor.Services
 
         public bool IsConnected()
         {
-            return NetworkServer.active || (client != null && client.isConnected);
+            return Connection != null && (IsHost() || (client != null && client.isConnected));
         }
 
         public bool IsClient()
         {
-            return !NetworkServer.active && client != null && client.isConnected;
+            return !IsHost() && client != null && client.isConnected;
         }
 
         public bool IsHost()
         {
-            return NetworkServer.active;
+            return NetworkMode == NETWORK_MODE.HOST && NetworkServer.active;
         }
 
         public override void OnServerConnect(NetworkConnection conn)
@@ -191,7 +191,7 @@ namespace TellaDor.Services
 
         public void SpawnSceneObjects()
         {
-            if (!NetworkServer.active)
+            if (!IsHost())
             {
                 return;
             }
