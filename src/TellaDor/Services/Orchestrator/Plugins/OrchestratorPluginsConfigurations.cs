@@ -15,10 +15,10 @@ namespace TellaDor.Services.Orchestrator.Plugins
             {
                 return new List<Type>()
                 {
+                    typeof( INetInitializeFirstStepPlugin ),
                     typeof( IExerciseConfigurationPlugin ),
                     typeof( IScenesLoaderPlugin ),
                     typeof( ISceneInjectPlugin ),
-                    typeof( INetInitializeFirstStepPlugin ),
                     typeof( IServicesLoaderPlugin ),
                     typeof( INetInitializeSecondStepPlugin ),
                     typeof( IExerciseInstantiatorPlugin ),
