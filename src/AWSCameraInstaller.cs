@@ -27,6 +27,7 @@ public class AWSCameraInstaller : SMKMonoInstaller
 
     public GameObject cameraService;
     public GameObject piCameraService;
+    public GameObject miniMapService;
     public GameObject replayCameraService;
 
     [Space]
@@ -84,6 +85,7 @@ public class AWSCameraInstaller : SMKMonoInstaller
             Container.Bind<IAWSPIPOCameraService>().To<AWSPIPOCameraService>().FromPrefab(piCameraService).AsSingle();
             Container.Bind<ISceneService>().To<AWSPIPOCameraService>().FromPrefab(piCameraService).AsSingle();
             Container.Bind<IDisposable>().To<AWSPIPOCameraService>().FromPrefab(piCameraService).AsSingle();
+            Container.BindAllInterfaces<MiniMapService>().To<MiniMapService>().FromPrefab(miniMapService).AsSingle();
         }
         else if (SimMode.IsReplayMode())
         {
