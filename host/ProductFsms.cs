@@ -34,7 +34,7 @@ using UnityEngine;
 
 namespace TellaDor.Host
 {
-    public static class ProductFsms
+    public static partial class ProductFsms
     {
         public const string SimulationFsmName = "SimulationFSM";
 

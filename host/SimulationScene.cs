@@ -118,6 +118,7 @@ namespace TellaDor.Host
             cameras.cameraSettings = CameraSettings();
             cameras.cameraService = TellaDorHost.Prefab<AWSCameraService>("AWSCameraService");
             cameras.piCameraService = TellaDorHost.Prefab<AWSPIPOCameraService>("AWSPIPOCameraService");
+            cameras.miniMapService = InstructorStation.MiniMapServicePrefab();
             cameras.replayCameraService = TellaDorHost.Prefab<AWSReplayCameraService>("AWSReplayCameraService");
             cameras.logicCameraTemplate = TellaDorHost.Prefab<LogicCamera>("LogicCamera");
             cameras.environmentCameraTemplate = TellaDorHost.Prefab<Camera>("EnvironmentCamera");
@@ -140,7 +141,14 @@ namespace TellaDor.Host
             // The sky of the scene (Enviro's manager, the Lite version).
             new GameObject("EnviroSkyMgr").AddComponent<EnviroSkyMgr>().currentEnviroSkyVersion = EnviroSkyMgr.EnviroSkyVersion.LW;
 
-            ProductFsms.SimulationFsm();
+            if (JALTALORMonoInstaller.SimMode.IsInstructorMode())
+            {
+                ProductFsms.InstructorSimulationFsm();
+            }
+            else
+            {
+                ProductFsms.SimulationFsm();
+            }
         }
     }
 }

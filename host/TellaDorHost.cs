@@ -67,6 +67,7 @@ namespace TellaDor.Host
 
             UnityHost.AddScene(StartingScene, BuildStartingScene);
             SimulationScene.Define();
+            InstructorStation.Define();
             SceneManager.sceneLoaded += AddProductFsm;
             SceneManager.LoadScene(StartingScene);
         }
@@ -160,7 +161,9 @@ namespace TellaDor.Host
             Debug.Log("TellaDor host: product " + configuration.ProductModel.ProductKey + ", mode " + JALTALORMonoInstaller.SimMode.Mode);
             var prefabName = configuration.ProductModel.ProductSimulatorFsmPrefabName;
             prefabName = string.IsNullOrEmpty(prefabName) ? configuration.GetStrValue("Configuration_DefaultInitialFSM") : prefabName;
-            UnityHost.AddResource(prefabName, ProductFsms.ProductFsmPrefab(prefabName, behindLicenceChecks));
+            UnityHost.AddResource(prefabName, JALTALORMonoInstaller.SimMode.IsInstructorMode()
+                ? ProductFsms.InstructorFsmPrefab(prefabName, behindLicenceChecks)
+                : ProductFsms.ProductFsmPrefab(prefabName, behindLicenceChecks));
             // The exercise's FSM, under the name the product gives (a product that names none has none).
             try
             {

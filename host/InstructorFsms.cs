@@ -1,0 +1,83 @@
+// The PlayMaker FSMs of the instructor post (PI), built as ProductFsms builds the simulator's (see its header).
+//
+// The PI's product FSM (the prefab of the PI product's Product_SimulatorFsmPrefabName, "StartSimulator" from
+// ProductConfigurator):
+//   Start -StartSimulator-> SystemCheck -FINISHED-> CheckSim -CONTINUE-> Sessions    (the same start-up checks)
+//   SystemCheck, CheckSim -CHECK_FAILED-> CheckFailed: the refusal's popup; the FSM stops there.
+//   Sessions: the network discovery (StartDiscovery) lists the simulators that announce themselves; the user picks the
+//   one to follow (the session list sets its address with INetworkService.SetSimulationAddress) -SelectSimulator->
+//   Connect: the discovery stops and the PI joins the simulator as a client (StopDiscovery, StartNetAction)
+//   -FINISHED-> Simulation -FINISHED-> InSimulation (the simulation scene loads and takes its exercise from the simulator)
+//   InSimulation -BackToMenu-> BackFromSimulation: the simulation scene unloads and the PI leaves the simulator
+//   (OrchestratorOnMenuAction, StopNetAction) -FINISHED-> Sessions.
+// ErrorHandler's "gOnError": before the checks, Start -> StartError (where the FSM stops); after them, each state ->
+// Error, a popup whose ACCEPT leads to BackFromSimulation. The check states take no gOnError.
+// The PI's simulation scene FSM: the session (its begin and end at the training server) is the simulator's, so the
+// PI only loads, follows and finalizes the exercise (OrchestratorFinalizeExerciseAction tells the simulator that the
+// evaluation is finished):
+//   LoadExercise -START_EXERCISE-> Exercise -EndExercise-> EndExercise -FINISHED-> Finalize -FINISHED-> BackToMenu
+using HutongGames.PlayMaker;
+using HutongGames.PlayMaker.Actions;
+using TellaDor.PlayMaker;
+using TellaDor.PlayMaker.Actions;
+using UnityEngine;
+
+namespace TellaDor.Host
+{
+    public static partial class ProductFsms
+    {
+        // The PI's product FSM prefab under its name. Behind the licence checks (a caller in code only), StartSimulator
+        // leads to the first state after them.
+        public static GameObject InstructorFsmPrefab(string prefabName, bool behindLicenceChecks)
+        {
+            var fsm = new FsmBuilder();
+            fsm.State("Start", new FsmStateAction[0],
+                "StartSimulator", behindLicenceChecks ? "Sessions" : "SystemCheck", "gOnError", "StartError");
+            fsm.State("StartError", new FsmStateAction[] { Popup(fsm, false, null) });
+            fsm.State("SystemCheck", new FsmStateAction[] { Action<SystemCheckAction>(a =>
+                {
+                    a.eventError = Event("CHECK_FAILED");
+                    a.storeInteropResultsIn = fsm.Object("gLoginError");
+                }) },
+                "FINISHED", "CheckSim", "CHECK_FAILED", "CheckFailed");
+            fsm.State("CheckSim", new FsmStateAction[] { Action<CheckSimAction>(a =>
+                {
+                    a.eventContinue = Event("CONTINUE");
+                    a.eventError = Event("CHECK_FAILED");
+                    a.storeSimulatorInfo = fsm.Object("gSimulatorInfo");
+                    a.storeInteropResultsIn = fsm.Object("gLoginError");
+                }) },
+                "CONTINUE", "Sessions", "CHECK_FAILED", "CheckFailed");
+            fsm.State("CheckFailed", new FsmStateAction[] { Popup(fsm, true, null) });
+            fsm.State("Sessions", new FsmStateAction[] { new StartDiscovery() }, "SelectSimulator", "Connect", "gOnError", "Error");
+            fsm.State("Connect", new FsmStateAction[] { new StopDiscovery(), new StartNetAction() }, "FINISHED", "Simulation", "gOnError", "Error");
+            fsm.State("Simulation", new FsmStateAction[] { new OrchestratorOnSimulationAction() }, "FINISHED", "InSimulation", "gOnError", "Error");
+            fsm.State("InSimulation", new FsmStateAction[0], "BackToMenu", "BackFromSimulation", "gOnError", "Error");
+            fsm.State("BackFromSimulation", new FsmStateAction[] { new OrchestratorOnMenuAction(), new StopNetAction() }, "FINISHED", "Sessions", "gOnError", "Error");
+            fsm.State("Error", new FsmStateAction[] { Popup(fsm, true, "ACCEPT") }, "ACCEPT", "BackFromSimulation");
+
+            return FsmPrefab(prefabName, fsm.Build(prefabName, "Start"));
+        }
+
+        // The PI's simulation scene FSM, which drives the scene orchestrator through the exercise that it follows.
+        public static GameObject InstructorSimulationFsm()
+        {
+            var fsm = new FsmBuilder();
+            fsm.State("LoadExercise", new FsmStateAction[] { Action<OrchestratorLoadExerciseAction>(a => a.StartExerciseEvent = Event("START_EXERCISE")) },
+                "START_EXERCISE", "Exercise");
+            fsm.State("Exercise", new FsmStateAction[0], "EndExercise", "EndExercise");
+            fsm.State("EndExercise", new FsmStateAction[] { new OnExerciseEnd() }, "FINISHED", "Finalize");
+            fsm.State("Finalize", new FsmStateAction[] { new OrchestratorFinalizeExerciseAction() }, "FINISHED", "BackToMenu");
+            fsm.State("BackToMenu", new FsmStateAction[] { Action<SendEvent>(a =>
+                {
+                    a.eventTarget = new FsmEventTarget { target = FsmEventTarget.EventTarget.BroadcastAll, excludeSelf = new FsmBool { Value = true } };
+                    a.sendEvent = Event("BackToMenu");
+                }) });
+
+            var gameObject = new GameObject(SimulationFsmName);
+            gameObject.AddComponent<PlayMakerFSM>().Fsm = fsm.Build(SimulationFsmName, "LoadExercise");
+            gameObject.AddComponent<PlayMakerFsmInjector>();
+            return gameObject;
+        }
+    }
+}
