@@ -89,7 +89,7 @@ namespace TellaDor.Tests
         }
 
         // Messages cross a loopback socket on background threads: frames run until the condition holds, for up to 10 s.
-        private static bool RunUntil(System.Func<bool> condition)
+        internal static bool RunUntil(System.Func<bool> condition)
         {
             var clock = System.Diagnostics.Stopwatch.StartNew();
             while (!condition() && clock.Elapsed.TotalSeconds < 10)
@@ -100,7 +100,7 @@ namespace TellaDor.Tests
             return condition();
         }
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

@@ -13,13 +13,13 @@ namespace TellaDor.Tests
     {
         public readonly List<string> Log = new List<string>();
 
-        public RunningProgram(bool behindLicenceChecks = false)
+        public RunningProgram(bool behindLicenceChecks = false, string dataPath = null)
         {
             UnityHost.Reset();
             Application.logMessageReceived += Record;
             try
             {
-                TellaDorHost.Start(TellaDorHost.FindDataFolder(), behindLicenceChecks);
+                TellaDorHost.Start(dataPath ?? TellaDorHost.FindDataFolder(), behindLicenceChecks);
                 Assert.True(UnityHost.RunUntil(() => Log.Any(l => l.Contains(": event StartSimulator")), 600));
             }
             catch
