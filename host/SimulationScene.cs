@@ -118,6 +118,7 @@ namespace TellaDor.Host
             cameras.cameraSettings = CameraSettings();
             cameras.cameraService = TellaDorHost.Prefab<AWSCameraService>("AWSCameraService");
             cameras.piCameraService = TellaDorHost.Prefab<AWSPIPOCameraService>("AWSPIPOCameraService");
+            cameras.miniMapService = InstructorStation.MiniMapServicePrefab();
             cameras.replayCameraService = TellaDorHost.Prefab<AWSReplayCameraService>("AWSReplayCameraService");
             cameras.logicCameraTemplate = TellaDorHost.Prefab<LogicCamera>("LogicCamera");
             cameras.environmentCameraTemplate = TellaDorHost.Prefab<Camera>("EnvironmentCamera");
@@ -147,7 +148,14 @@ namespace TellaDor.Host
                 return;
             }
 
-            ProductFsms.SimulationFsm();
+            if (JALTALORMonoInstaller.SimMode.IsInstructorMode())
+            {
+                ProductFsms.InstructorSimulationFsm();
+            }
+            else
+            {
+                ProductFsms.SimulationFsm();
+            }
         }
     }
 }

@@ -67,6 +67,7 @@ namespace TellaDor.Host
 
             UnityHost.AddScene(StartingScene, BuildStartingScene);
             SimulationScene.Define();
+            InstructorStation.Define();
             SceneManager.sceneLoaded += AddProductFsm;
             SceneManager.LoadScene(StartingScene);
         }
@@ -162,6 +163,8 @@ namespace TellaDor.Host
             prefabName = string.IsNullOrEmpty(prefabName) ? configuration.GetStrValue("Configuration_DefaultInitialFSM") : prefabName;
             UnityHost.AddResource(prefabName, JALTALORMonoInstaller.SimMode.IsTrainingManagerMode()
                 ? ProductFsms.TrainingManagerFsmPrefab(prefabName, behindLicenceChecks)
+                : JALTALORMonoInstaller.SimMode.IsInstructorMode()
+                ? ProductFsms.InstructorFsmPrefab(prefabName, behindLicenceChecks)
                 : ProductFsms.ProductFsmPrefab(prefabName, behindLicenceChecks));
             // The exercise's FSM, under the name the product gives (a product that names none has none).
             try
