@@ -17,8 +17,6 @@
 // evaluation is finished):
 //   LoadExercise -START_EXERCISE-> Exercise -EndExercise-> EndExercise -FINISHED-> Finalize -FINISHED-> BackToMenu
 using HutongGames.PlayMaker;
-using HutongGames.PlayMaker.Actions;
-using TellaDor.PlayMaker;
 using TellaDor.PlayMaker.Actions;
 using UnityEngine;
 
@@ -31,24 +29,7 @@ namespace TellaDor.Host
         public static GameObject InstructorFsmPrefab(string prefabName, bool behindLicenceChecks)
         {
             var fsm = new FsmBuilder();
-            fsm.State("Start", new FsmStateAction[0],
-                "StartSimulator", behindLicenceChecks ? "Sessions" : "SystemCheck", "gOnError", "StartError");
-            fsm.State("StartError", new FsmStateAction[] { Popup(fsm, false, null) });
-            fsm.State("SystemCheck", new FsmStateAction[] { Action<SystemCheckAction>(a =>
-                {
-                    a.eventError = Event("CHECK_FAILED");
-                    a.storeInteropResultsIn = fsm.Object("gLoginError");
-                }) },
-                "FINISHED", "CheckSim", "CHECK_FAILED", "CheckFailed");
-            fsm.State("CheckSim", new FsmStateAction[] { Action<CheckSimAction>(a =>
-                {
-                    a.eventContinue = Event("CONTINUE");
-                    a.eventError = Event("CHECK_FAILED");
-                    a.storeSimulatorInfo = fsm.Object("gSimulatorInfo");
-                    a.storeInteropResultsIn = fsm.Object("gLoginError");
-                }) },
-                "CONTINUE", "Sessions", "CHECK_FAILED", "CheckFailed");
-            fsm.State("CheckFailed", new FsmStateAction[] { Popup(fsm, true, null) });
+            StartAndChecks(fsm, behindLicenceChecks, "Sessions");
             fsm.State("Sessions", new FsmStateAction[] { new StartDiscovery() }, "SelectSimulator", "Connect", "gOnError", "Error");
             fsm.State("Connect", new FsmStateAction[] { new StopDiscovery(), new StartNetAction() }, "FINISHED", "Simulation", "gOnError", "Error");
             fsm.State("Simulation", new FsmStateAction[] { new OrchestratorOnSimulationAction() }, "FINISHED", "InSimulation", "gOnError", "Error");
@@ -68,16 +49,8 @@ namespace TellaDor.Host
             fsm.State("Exercise", new FsmStateAction[0], "EndExercise", "EndExercise");
             fsm.State("EndExercise", new FsmStateAction[] { new OnExerciseEnd() }, "FINISHED", "Finalize");
             fsm.State("Finalize", new FsmStateAction[] { new OrchestratorFinalizeExerciseAction() }, "FINISHED", "BackToMenu");
-            fsm.State("BackToMenu", new FsmStateAction[] { Action<SendEvent>(a =>
-                {
-                    a.eventTarget = new FsmEventTarget { target = FsmEventTarget.EventTarget.BroadcastAll, excludeSelf = new FsmBool { Value = true } };
-                    a.sendEvent = Event("BackToMenu");
-                }) });
-
-            var gameObject = new GameObject(SimulationFsmName);
-            gameObject.AddComponent<PlayMakerFSM>().Fsm = fsm.Build(SimulationFsmName, "LoadExercise");
-            gameObject.AddComponent<PlayMakerFsmInjector>();
-            return gameObject;
+            BackToMenu(fsm);
+            return SceneFsm(fsm, "LoadExercise");
         }
     }
 }

@@ -45,25 +45,7 @@ namespace TellaDor.Host
         public static GameObject ProductFsmPrefab(string prefabName, bool behindLicenceChecks)
         {
             var fsm = new FsmBuilder();
-            fsm.State("Start", new FsmStateAction[0],
-                "StartSimulator", behindLicenceChecks ? "InitialLogin" : "SystemCheck",
-                "StartTMSimulator", behindLicenceChecks ? "InitialLogin" : "SystemCheck", "gOnError", "StartError");
-            fsm.State("StartError", new FsmStateAction[] { Popup(fsm, false, null) });
-            fsm.State("SystemCheck", new FsmStateAction[] { Action<SystemCheckAction>(a =>
-                {
-                    a.eventError = Event("CHECK_FAILED");
-                    a.storeInteropResultsIn = fsm.Object("gLoginError");
-                }) },
-                "FINISHED", "CheckSim", "CHECK_FAILED", "CheckFailed");
-            fsm.State("CheckSim", new FsmStateAction[] { Action<CheckSimAction>(a =>
-                {
-                    a.eventContinue = Event("CONTINUE");
-                    a.eventError = Event("CHECK_FAILED");
-                    a.storeSimulatorInfo = fsm.Object("gSimulatorInfo");
-                    a.storeInteropResultsIn = fsm.Object("gLoginError");
-                }) },
-                "CONTINUE", "InitialLogin", "CHECK_FAILED", "CheckFailed");
-            fsm.State("CheckFailed", new FsmStateAction[] { Popup(fsm, true, null) });
+            StartAndChecks(fsm, behindLicenceChecks, "InitialLogin");
             fsm.State("InitialLogin", new FsmStateAction[] { Action<InitialLoginAction>(a =>
                 {
                     a.eventSendToLogin = Event("LOGIN");
@@ -145,14 +127,52 @@ namespace TellaDor.Host
                 }) },
                 "CONTINUE", "Finalize", "ERROR", "Finalize");
             fsm.State("Finalize", new FsmStateAction[] { new OrchestratorFinalizeExerciseAction() }, "FINISHED", "BackToMenu");
+            BackToMenu(fsm);
+            return SceneFsm(fsm, "LoadExercise");
+        }
+
+        // The start and the start-up checks that every product's FSM begins with: Start -StartSimulator,
+        // StartTMSimulator-> SystemCheck -FINISHED-> CheckSim -CONTINUE-> the product's first state (straight to it
+        // behind the checks); a refusal leads to CheckFailed, where the FSM stops, and an error before the checks to
+        // StartError. The check states take no gOnError: nothing leads past a refusal.
+        private static void StartAndChecks(FsmBuilder fsm, bool behindLicenceChecks, string firstState)
+        {
+            var afterStart = behindLicenceChecks ? firstState : "SystemCheck";
+            fsm.State("Start", new FsmStateAction[0],
+                "StartSimulator", afterStart, "StartTMSimulator", afterStart, "gOnError", "StartError");
+            fsm.State("StartError", new FsmStateAction[] { Popup(fsm, false, null) });
+            fsm.State("SystemCheck", new FsmStateAction[] { Action<SystemCheckAction>(a =>
+                {
+                    a.eventError = Event("CHECK_FAILED");
+                    a.storeInteropResultsIn = fsm.Object("gLoginError");
+                }) },
+                "FINISHED", "CheckSim", "CHECK_FAILED", "CheckFailed");
+            fsm.State("CheckSim", new FsmStateAction[] { Action<CheckSimAction>(a =>
+                {
+                    a.eventContinue = Event("CONTINUE");
+                    a.eventError = Event("CHECK_FAILED");
+                    a.storeSimulatorInfo = fsm.Object("gSimulatorInfo");
+                    a.storeInteropResultsIn = fsm.Object("gLoginError");
+                }) },
+                "CONTINUE", firstState, "CHECK_FAILED", "CheckFailed");
+            fsm.State("CheckFailed", new FsmStateAction[] { Popup(fsm, true, null) });
+        }
+
+        // The last state of a simulation scene's FSM: it tells the product's FSM that the exercise is over.
+        private static void BackToMenu(FsmBuilder fsm)
+        {
             fsm.State("BackToMenu", new FsmStateAction[] { Action<SendEvent>(a =>
                 {
                     a.eventTarget = new FsmEventTarget { target = FsmEventTarget.EventTarget.BroadcastAll, excludeSelf = new FsmBool { Value = true } };
                     a.sendEvent = Event("BackToMenu");
                 }) });
+        }
 
+        // A simulation scene's FSM: a GameObject of the scene with the FSM and its injector.
+        private static GameObject SceneFsm(FsmBuilder fsm, string startState)
+        {
             var gameObject = new GameObject(SimulationFsmName);
-            gameObject.AddComponent<PlayMakerFSM>().Fsm = fsm.Build(SimulationFsmName, "LoadExercise");
+            gameObject.AddComponent<PlayMakerFSM>().Fsm = fsm.Build(SimulationFsmName, startState);
             gameObject.AddComponent<PlayMakerFsmInjector>();
             return gameObject;
         }

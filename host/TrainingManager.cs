@@ -44,25 +44,7 @@ namespace TellaDor.Host
             var configMenu = TrainingManagerEditor.ConfigMenu(prefab.transform);
 
             var fsm = new FsmBuilder();
-            var afterStart = behindLicenceChecks ? "ConfigMenu" : "SystemCheck";
-            fsm.State("Start", new FsmStateAction[0],
-                "StartSimulator", afterStart, "StartTMSimulator", afterStart, "gOnError", "StartError");
-            fsm.State("StartError", new FsmStateAction[] { Popup(fsm, false, null) });
-            fsm.State("SystemCheck", new FsmStateAction[] { Action<SystemCheckAction>(a =>
-                {
-                    a.eventError = Event("CHECK_FAILED");
-                    a.storeInteropResultsIn = fsm.Object("gLoginError");
-                }) },
-                "FINISHED", "CheckSim", "CHECK_FAILED", "CheckFailed");
-            fsm.State("CheckSim", new FsmStateAction[] { Action<CheckSimAction>(a =>
-                {
-                    a.eventContinue = Event("CONTINUE");
-                    a.eventError = Event("CHECK_FAILED");
-                    a.storeSimulatorInfo = fsm.Object("gSimulatorInfo");
-                    a.storeInteropResultsIn = fsm.Object("gLoginError");
-                }) },
-                "CONTINUE", "ConfigMenu", "CHECK_FAILED", "CheckFailed");
-            fsm.State("CheckFailed", new FsmStateAction[] { Popup(fsm, true, null) });
+            StartAndChecks(fsm, behindLicenceChecks, "ConfigMenu");
             fsm.State("ConfigMenu", new FsmStateAction[] { Action<ActivateGameObject>(a =>
                 {
                     a.gameObject = new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject, GameObject = new FsmGameObject { Value = configMenu } };
