@@ -64,57 +64,6 @@ namespace UnityEngine.Networking
             get { return clientAuthorityOwner; }
         }
 
-        // Server: the client of conn gets authority over this object (it must have localPlayerAuthority).
-        public bool AssignClientAuthority(NetworkConnection conn)
-        {
-            if (!isServer)
-            {
-                Debug.LogError("AssignClientAuthority can only be call on the server for spawned objects.");
-                return false;
-            }
-            if (!localPlayerAuthority)
-            {
-                Debug.LogError("AssignClientAuthority can only be used for NetworkIdentity component with LocalPlayerAuthority set.");
-                return false;
-            }
-            if (clientAuthorityOwner != null && conn != clientAuthorityOwner)
-            {
-                Debug.LogError("AssignClientAuthority for " + gameObject + " already has an owner. Use RemoveClientAuthority() first.");
-                return false;
-            }
-            if (conn == null)
-            {
-                Debug.LogError("AssignClientAuthority for " + gameObject + " owner cannot be null. Use RemoveClientAuthority() instead.");
-                return false;
-            }
-            clientAuthorityOwner = conn;
-            if (conn.isReady)
-            {
-                NetworkServer.SendAuthority(this, conn, true);
-            }
-            return true;
-        }
-
-        public bool RemoveClientAuthority(NetworkConnection conn)
-        {
-            if (!isServer)
-            {
-                Debug.LogError("RemoveClientAuthority can only be call on the server for spawned objects.");
-                return false;
-            }
-            if (clientAuthorityOwner == null || conn != clientAuthorityOwner)
-            {
-                Debug.LogError("RemoveClientAuthority for " + gameObject + " has different owner.");
-                return false;
-            }
-            clientAuthorityOwner = null;
-            if (conn.isConnected)
-            {
-                NetworkServer.SendAuthority(this, conn, false);
-            }
-            return true;
-        }
-
         // A prefab without an asset id gets one from its name, in place of the asset's GUID.
         internal void EnsureAssetId()
         {

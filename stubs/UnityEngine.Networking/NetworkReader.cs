@@ -45,19 +45,9 @@ namespace UnityEngine.Networking
             return Take(1)[0];
         }
 
-        public sbyte ReadSByte()
-        {
-            return (sbyte)Take(1)[0];
-        }
-
         public bool ReadBoolean()
         {
             return Take(1)[0] != 0;
-        }
-
-        public char ReadChar()
-        {
-            return (char)BinaryPrimitives.ReadUInt16LittleEndian(Take(2));
         }
 
         public short ReadInt16()
@@ -85,19 +75,9 @@ namespace UnityEngine.Networking
             return BinaryPrimitives.ReadInt64LittleEndian(Take(8));
         }
 
-        public ulong ReadUInt64()
-        {
-            return BinaryPrimitives.ReadUInt64LittleEndian(Take(8));
-        }
-
         public float ReadSingle()
         {
             return BinaryPrimitives.ReadSingleLittleEndian(Take(4));
-        }
-
-        public double ReadDouble()
-        {
-            return BinaryPrimitives.ReadDoubleLittleEndian(Take(8));
         }
 
         public string ReadString()
@@ -152,11 +132,6 @@ namespace UnityEngine.Networking
             return new Vector3(ReadSingle(), ReadSingle(), ReadSingle());
         }
 
-        public Vector4 ReadVector4()
-        {
-            return new Vector4(ReadSingle(), ReadSingle(), ReadSingle(), ReadSingle());
-        }
-
         public Quaternion ReadQuaternion()
         {
             return new Quaternion(ReadSingle(), ReadSingle(), ReadSingle(), ReadSingle());
@@ -191,12 +166,6 @@ namespace UnityEngine.Networking
                 Debug.LogWarning("NetworkReader: no object with netId " + netId);
             }
             return identity;
-        }
-
-        public GameObject ReadGameObject()
-        {
-            var identity = ReadNetworkIdentity();
-            return identity == null ? null : identity.gameObject;
         }
 
         public TMsg ReadMessage<TMsg>() where TMsg : MessageBase, new()

@@ -132,13 +132,6 @@ namespace Zenject
             return ResolveDependency(DirectContext(contractType, false), out found);
         }
 
-        // The bound object, or null when nothing is bound (several matches still throw).
-        public TContract TryResolve<TContract>() where TContract : class
-        {
-            bool found;
-            return (TContract)ResolveDependency(DirectContext(typeof(TContract), true), out found);
-        }
-
         // Every object bound to the contract, in this container and its parents (this one's first).
         public List<TContract> ResolveAll<TContract>()
         {

@@ -47,11 +47,6 @@ namespace UnityEngine
             get { return dataPathValue; }
         }
 
-        public static string persistentDataPath
-        {
-            get { return Path.Combine(dataPathValue, "persistent"); }
-        }
-
         public static string streamingAssetsPath
         {
             get { return Path.Combine(dataPathValue, "StreamingAssets"); }
@@ -62,16 +57,12 @@ namespace UnityEngine
             get { return Path.Combine(Path.GetTempPath(), productName); }
         }
 
-        public static string productName { get; set; } = "TellaDor";
-        public static string companyName { get; set; } = "TellaDor";
+        // The player's product name: the host sets it.
+        public static string productName { get; set; } = "";
         public static string version { get; set; } = "1.0";
         public static string unityVersion
         {
             get { return "2019.4"; }
-        }
-        public static string identifier
-        {
-            get { return companyName + "." + productName; }
         }
 
         public static RuntimePlatform platform
@@ -97,11 +88,6 @@ namespace UnityEngine
         public static bool runInBackground { get; set; }
         public static int targetFrameRate { get; set; } = -1;
 
-        public static SystemLanguage systemLanguage
-        {
-            get { return SystemLanguage.English; }
-        }
-
         // The Unity editor's Pro skin licence: this stand-in is no Unity Pro editor.
         public static bool HasProLicense()
         {
@@ -111,11 +97,6 @@ namespace UnityEngine
         public static bool CanStreamedLevelBeLoaded(string levelName)
         {
             return SceneManagement.SceneManager.HasScene(levelName);
-        }
-
-        public static void OpenURL(string url)
-        {
-            Debug.Log("Application.OpenURL " + url);
         }
 
         public static void Quit()

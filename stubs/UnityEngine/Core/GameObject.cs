@@ -384,11 +384,6 @@ namespace UnityEngine
             return AllGameObjects.FirstOrDefault(g => g.LiveInScene && g.activeInHierarchy && g.name == name);
         }
 
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
-        }
-
         public static GameObject FindGameObjectWithTag(string tag)
         {
             return FindGameObjectsWithTag(tag).FirstOrDefault();
@@ -402,11 +397,6 @@ namespace UnityEngine
         internal bool LiveInScene
         {
             get { return IsAlive && !isAsset; }
-        }
-
-        public static GameObject CreatePrimitive(PrimitiveType type)
-        {
-            return new GameObject(type.ToString());
         }
 
         internal override void DestroyNow()

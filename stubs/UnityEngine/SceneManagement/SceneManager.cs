@@ -119,11 +119,6 @@ namespace UnityEngine.SceneManagement
 
         internal static Scene DontDestroyOnLoadScene { get; private set; }
 
-        public static int sceneCount
-        {
-            get { return scenes.Count(s => s.Key > 0 && s.Value.Loaded); }
-        }
-
         public static int sceneCountInBuildSettings
         {
             get { return buildOrder.Count; }
@@ -172,27 +167,10 @@ namespace UnityEngine.SceneManagement
             return activeScene;
         }
 
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (!scene.isLoaded || scene.handleValue <= 0)
-            {
-                return false;
-            }
-            var previous = activeScene;
-            activeScene = scene;
-            activeSceneChanged?.Invoke(previous, scene);
-            return true;
-        }
-
         public static Scene GetSceneByName(string name)
         {
             return scenes.Where(s => s.Key > 0 && s.Value.Loaded && s.Value.Name == name)
                 .Select(s => new Scene { handleValue = s.Key }).FirstOrDefault();
-        }
-
-        public static Scene GetSceneAt(int index)
-        {
-            return scenes.Where(s => s.Key > 0 && s.Value.Loaded).Select(s => new Scene { handleValue = s.Key }).ElementAt(index);
         }
 
         public static void LoadScene(string sceneName)

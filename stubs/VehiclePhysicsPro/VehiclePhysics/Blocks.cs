@@ -17,14 +17,6 @@ namespace VehiclePhysics
         // The block that drives this one (toward the power source).
         public Block input { get; private set; }
 
-        // The block driven from an output slot (toward the wheels).
-        public Block GetOutput(int slot)
-        {
-            Block output;
-            outputs.TryGetValue(slot, out output);
-            return output;
-        }
-
         // Connects driven (wheel side) to the output slot of driver (power side).
         public static void Connect(Block driven, Block driver, int outputSlot = 0)
         {
