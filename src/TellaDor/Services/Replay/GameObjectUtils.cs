@@ -1,3 +1,4 @@
+using TellaDor.Services.Registry;
 using UnityEngine;
 
 namespace TellaDor.Services.Replay
@@ -5,11 +6,11 @@ namespace TellaDor.Services.Replay
     public static class GameObjectUtils
     {
         /// <summary>
-        /// Whether the object can be recorded in a replay (it carries a ReplayIdentity).
+        /// Whether the object can be recorded in a replay (it carries a RegistrableIdentity, the obsolete ReplayIdentity's successor).
         /// </summary>
         public static bool IsReplayObject(GameObject gameObject)
         {
-            return gameObject.GetComponent<ReplayIdentity>() != null;
+            return gameObject.GetComponent<RegistrableIdentity>() != null;
         }
     }
 }
