@@ -28,6 +28,9 @@ namespace VehicleDynamics
         [Inject]
         private IVehicleService vehicleService;
 
+        [Inject]
+        private TellaDor.SimulatorModes.ISimulatorModes simMode;
+
         private GameObject remoteMotorVehicle;
         private GameObject remoteGraphicVehicle;
         public event Action OnRemoteVehicle;
@@ -397,6 +400,16 @@ namespace VehicleDynamics
                 if (this.OnServiceFailed != null)
                 {
                     this.OnServiceFailed(this, 0x13, 1, string.Format("Service {0} has been instanced twice", this.ServiceName));
+                }
+            }
+            else if (this.simMode.IsReplayMode())
+            {
+                // The replay's vehicle is the recorded graphic vehicle that the replay service spawns: none is built here.
+                this.vehicles = new List<BaseUserVehicle>();
+                this.IsServiceReady = true;
+                if (this.OnServiceReady != null)
+                {
+                    this.OnServiceReady(this);
                 }
             }
             else
