@@ -20,10 +20,10 @@ namespace TellaDor.Services.Replay
         [Inject]
         private IRegistryService registryService;
 
-        [Inject]
+        [InjectOptional]
         private PlayReplaySignal _playReplaySignal;
 
-        [Inject]
+        [InjectOptional]
         private PauseReplaySignal _pauseReplaySignal;
 
         private Dictionary<int, ReplayPlayerController> replayControllers = new Dictionary<int, ReplayPlayerController>();
