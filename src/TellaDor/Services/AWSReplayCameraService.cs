@@ -1,15 +1,18 @@
 using TellaDor.Services.AWSCamera;
 using UnityEngine;
+using Zenject;
 
 namespace TellaDor.Services
 {
     /// <summary>
     /// Camera service of the replay: the PI and PO cameras of the instructor post over the replayed user vehicle (the
-    /// student's one, so local and remote pivots are both its own). On the driving pivot each camera renders with its
-    /// driving replay setting, elsewhere with its own one.
+    /// replay's graphic vehicle, the student's one, so local and remote pivots are both its own). On the driving pivot
+    /// each camera renders with its driving replay setting, elsewhere with its own one.
     /// </summary>
     public class AWSReplayCameraService : AWSPIPOCameraService
     {
+        [Inject] private ISceneReplayService replayService;
+
         private LogicCameraSetting piSetting;
         private LogicCameraSetting poSetting;
         private LogicCameraSetting piDrivingSetting;
@@ -39,7 +42,7 @@ namespace TellaDor.Services
 
         protected override GameObject VehicleRoot(PIVOT_SOURCE source)
         {
-            return base.VehicleRoot(PIVOT_SOURCE.LOCAL);
+            return replayService.GraphicVehicles[0];
         }
     }
 }
