@@ -59,6 +59,8 @@ public class SimulationSceneInstaller : JALTALORMonoInstaller
     public GameObject specialScreenService;
     public GameObject physicEnvironmentService;
     public GameObject frameRateService;
+    public GameObject rearviewCamera;
+    public GameObject vehicleLightsController;
 
     public Settings settings;
 
@@ -118,6 +120,7 @@ public class SimulationSceneInstaller : JALTALORMonoInstaller
     private void InstallRearviewService()
     {
         Container.BindAllInterfaces<RearviewService>().To<RearviewService>().AsSingle();
+        Container.Bind<RearviewCameras>().FromPrefab(rearviewCamera).AsTransient();
     }
 
     private void InstallFrameRateService()
@@ -274,6 +277,7 @@ public class SimulationSceneInstaller : JALTALORMonoInstaller
         Container.BindAllInterfaces<VehicleConfigurationParserService>().To<VehicleConfigurationParserService>().AsSingle();
         Container.BindAllInterfaces<VehicleFactory.VehicleFactoryService>().To<VehicleFactory.VehicleFactoryService>().AsSingle();
         Container.BindAllInterfaces<VehicleDynamics.VehicleService>().To<VehicleDynamics.VehicleService>().FromPrefab(vehicleService).AsSingle();
+        Container.Bind<IVehicleLightsController>().To<VehicleLightsController>().FromPrefab(vehicleLightsController).AsSingle();
     }
     private void InstallSpawnPointService()
     {
