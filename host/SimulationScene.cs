@@ -46,7 +46,7 @@ namespace TellaDor.Host
         }
 
         // The product's camera settings (a VehicleCameraSettings asset): the main logic camera, one environment camera
-        // on the main screen.
+        // on the main screen; the replay's cameras alike.
         private static VehicleCameraSettings CameraSettings()
         {
             var settings = ScriptableObject.CreateInstance<VehicleCameraSettings>();
@@ -54,6 +54,14 @@ namespace TellaDor.Host
             main.CameraType = LOGIC_CAMERAS.MAIN;
             main.Layers = new[] { new LogicCameraLayer { LayerType = LOGIC_CAMERA_LAYER_TYPE.LAYER_ENVIRONMENT, ScreenPosition = ScreenConfiguration.ScreenPosition.Main } };
             settings.CameraSettings.Add(main);
+            // The replay's (AWSReplayCameraService): the PI and PO cameras and their settings on the driving pivot.
+            foreach (var type in new[] { LOGIC_CAMERAS.PI, LOGIC_CAMERAS.PO, LOGIC_CAMERAS.PI_DRIVING_REPLAY, LOGIC_CAMERAS.PO_DRIVING_REPLAY })
+            {
+                var replay = ScriptableObject.CreateInstance<LogicCameraSetting>();
+                replay.CameraType = type;
+                replay.Layers = main.Layers;
+                settings.CameraSettings.Add(replay);
+            }
             return settings;
         }
 
@@ -84,10 +92,15 @@ namespace TellaDor.Host
             simulation.specialScreenService = TellaDorHost.Prefab<SpecialScreenService>("SpecialScreenService");
             simulation.physicEnvironmentService = TellaDorHost.Prefab<PhysicEnvironmentService>("PhysicEnvironmentService");
             simulation.frameRateService = FrameRateServicePrefab();
+            simulation.rearviewCamera = ReplayObjects.RearviewCamera();
+            simulation.vehicleLightsController = ReplayObjects.VehicleLightsController();
 
             var scenery = contextObject.AddComponent<SceneryServiceInstaller>();
             scenery.ScenesData = ScriptableObject.CreateInstance<ScenesDataSetting>();
             scenery.ScenesDataVR = scenery.ScenesData;
+            // Testland's basic settings (the defaults: where the scenery keeps the assets out of use).
+            TellaDorHost.SetSerializedField(scenery.ScenesData.Setting[new ScenesDataKey(SceneryParams.TScenery.TESTLAND)], "_settings",
+                new System.Collections.Generic.List<ScenerySetting> { ScriptableObject.CreateInstance<BasicScenerySetting>() });
 
             var dataBus = contextObject.AddComponent<DataBusInstaller>();
             dataBus.dataBusService = TellaDorHost.Prefab<LiveDataBusService>("DataBusService");

@@ -1,7 +1,8 @@
 // The user vehicles of the vehicle database asset, built in code (the vehicle assets, prefabs and 3D models, are not
 // in the sources): the entry of the database (DataModelManager's user data) under the menu key that the exercise's
 // VEHICLE_TYPE names, and its pieces (VehiclePiecesCollection): the root prefab of its physics vehicle with the
-// project's vehicle components on Vehicle Physics Pro's controller, and a blank 3D model.
+// project's vehicle components on Vehicle Physics Pro's controller, and a blank 3D model; its replay objects and its
+// left mirror (ReplayObjects).
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -31,11 +32,12 @@ namespace TellaDor.Host
 
             var model = UnityHost.CreatePrefab("RigidTruckModel3D");
             model.AddComponent<NetworkIdentity>();
+            ReplayObjects.RigidTruckModel(model);
             var pieces = databasePrefab.GetComponent<VehiclePiecesCollection>();
             pieces.UserVehicles = new List<UserVehiclePieceCollection> { new UserVehiclePieceCollection { id = user.id } };
             pieces.MotorVehicles = new List<MotorVehiclePieceCollection>
             {
-                new MotorVehiclePieceCollection { id = motor.id, rootPrefab = MotorVehicleRoot("RigidTruck"), model3DPrefab = model, rearviewPivotsPrefab = UnityHost.CreatePrefab("RigidTruckRearviewPivots") }
+                new MotorVehiclePieceCollection { id = motor.id, rootPrefab = MotorVehicleRoot("RigidTruck"), model3DPrefab = model, rearviewPivotsPrefab = ReplayObjects.RigidTruckRearviewPivots() }
             };
             pieces.Trailers = new List<TrailerPieceCollection>();
         }
@@ -70,7 +72,7 @@ namespace TellaDor.Host
             TellaDorHost.SetSerializedField(root.AddComponent<VehicleDynamics.FuelTank>(), "fuel", ScriptableObject.CreateInstance<VehicleDynamics.Fuel>());
             root.AddComponent<VehicleDynamics.Sensor.SensorController>();
             root.AddComponent<VehicleDynamics.Input.MotorVehicleInput>();
-            root.AddComponent<SelectionRearviewsDescriptor>();
+            ReplayObjects.RigidTruckInterior(root);
             return root;
         }
 

@@ -1,0 +1,88 @@
+// What the project's assets hold for a replay of the free practice's truck, built in code as the host builds the
+// other assets. A prefab that a replay records and plays back carries a RegistrableIdentity registered for the replay
+// under its GUID and stands in Resources, where the registry service finds it at the start
+// (Resources.LoadAll<RegistrableIdentity>), so that a replay spawns its copy by GUID: the truck's graphic model (its
+// mesh descriptor makes it the replay's graphic vehicle), the interior of its physics vehicle (the descriptors of its
+// rearview mirrors) and its rearview pivots. The truck has one mirror, the left one: its pivot (RearviewDescriptor),
+// the mirror camera that each pivot gets (RearviewCameras, with Enviro's effects), the mirror's render texture and
+// the rearview configurations (Resources "RearviewsConfigurations"). The truck's lights: an empty lights descriptor in
+// the model, and the lights controller that the scene binds.
+using TellaDor.Services.Registry;
+using UnityEngine;
+
+namespace TellaDor.Host
+{
+    public static class ReplayObjects
+    {
+        private const string LeftRearview = "RearviewLeft";
+        private const string LeftConfiguration = "Left";
+
+        // Makes the prefab a replay object under the GUID and puts it in Resources under the path.
+        public static void Register(GameObject prefab, string guid, string path)
+        {
+            var identity = prefab.AddComponent<RegistrableIdentity>();
+            identity.GUID = guid;
+            identity.Types.Add(RegistryType.Replay);
+            UnityHost.AddResource(path, prefab);
+        }
+
+        // The truck's graphic model: its main mesh, its lights, and a replay object.
+        public static void RigidTruckModel(GameObject model)
+        {
+            model.AddComponent<VehicleMeshDescriptor>().mainSkinnedMesh = model.AddComponent<SkinnedMeshRenderer>();
+            UnityHost.BuildAsset(() => new GameObject("Lights")).AddComponent<VehicleLightsDescriptor>().transform.SetParent(model.transform, false);
+            Register(model, "5d0c3f1e8a7b4c2d9e6f0a1b2c3d4e5f", "Vehicles/RigidTruckModel3D");
+        }
+
+        // The interior of the truck's physics vehicle (a replay object, a prefab nested in its root): its mirrors'
+        // render texture and meshes.
+        public static void RigidTruckInterior(GameObject root)
+        {
+            var interior = UnityHost.CreatePrefab("RigidTruckInterior");
+            interior.transform.SetParent(root.transform, false);
+            interior.AddComponent<VehicleRearviewsDescriptor>().rearviews.Add(new RenderTexture(512, 256, 24) { name = LeftRearview });
+            interior.AddComponent<SelectionRearviewsDescriptor>();
+            Register(interior, "8e1f2a3b4c5d4e6f8a9b0c1d2e3f4a5b", "Vehicles/RigidTruckInterior");
+        }
+
+        // The truck's rearview pivots (a replay object): the left mirror's.
+        public static GameObject RigidTruckRearviewPivots()
+        {
+            var pivots = UnityHost.CreatePrefab("RigidTruckRearviewPivots");
+            var left = UnityHost.BuildAsset(() => new GameObject(LeftRearview)).AddComponent<RearviewDescriptor>();
+            left.transform.SetParent(pivots.transform, false);
+            left.transform.localPosition = new Vector3(-1.2f, 2.1f, 2.4f);
+            TellaDorHost.SetSerializedField(left, "idConfig", LeftConfiguration);
+            left.targetRenderTexture = new RenderTexture(512, 256, 24) { name = LeftRearview };
+            Register(pivots, "2c3d4e5f6a7b4c8d9e0f1a2b3c4d5e6f", "Vehicles/RigidTruckRearviewPivots");
+            return pivots;
+        }
+
+        // The camera of a mirror (a prefab that the scene binds for RearviewCameras), and the configurations of the
+        // mirrors in Resources.
+        public static GameObject RearviewCamera()
+        {
+            var camera = UnityHost.CreatePrefab("RearviewCamera");
+            camera.AddComponent<Camera>();
+            camera.AddComponent<EnviroPostProcessing>();
+            camera.AddComponent<RearviewCameras>();
+
+            var configurations = ScriptableObject.CreateInstance<RearviewConfiguration>();
+            var left = new RearviewConfiguration.Sets();
+            TellaDorHost.SetSerializedField(left, "_configurationId", LeftConfiguration);
+            TellaDorHost.SetSerializedField(left, "_FOV", 30);
+            TellaDorHost.SetSerializedField(left, "_near", 0.3f);
+            TellaDorHost.SetSerializedField(left, "_far", 500f);
+            TellaDorHost.SetSerializedField(left, "_cullDistances", new LogicCameraLayerCullDistances { cullDistances = new float[32] });
+            configurations.SetsRearviews.Add(left);
+            UnityHost.AddResource("RearviewsConfigurations", configurations);
+            return camera;
+        }
+
+        // The lights controller of the user vehicle (a prefab that the scene binds for IVehicleLightsController).
+        public static GameObject VehicleLightsController()
+        {
+            return TellaDorHost.Prefab<VehicleLightsController>("VehicleLightsController");
+        }
+    }
+}
