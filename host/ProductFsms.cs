@@ -10,10 +10,13 @@
 //   InitialLogin -LOGIN-> LoginScreen -Login-> Login                     (the user's identity is in the context)
 //   InitialLogin, Login -MAIN_MENU-> MainMenu; -CONFIRMATION-> Confirmation (a scheduled exercise)
 //   MainMenu -AcceptExercise-> SetOcclusionScene (the free practice: the menu put the exercise in the context)
+//   MainMenu -SelectReplay-> ReplayMode -FINISHED-> SetOcclusionScene (the replay list put the file in "ReplayFilePath";
+//   the mode is Replay, and the replay's scenery names the simulation's scene)
 //   MainMenu -SelectExercise-> ExerciseInfo -CONFIRMATION-> Confirmation; -CONFIGURATION-> Configuration
 //   Confirmation, Configuration -AcceptExercise-> SetOcclusionScene (the scenery's occlusion scene, if it has one,
 //   else "SimulationScene", is the simulation's scene) -FINISHED-> Simulation -FINISHED-> InSimulation (it loads)
-//   InSimulation -BackToMenu-> BackFromSimulation -FINISHED-> InitialLogin (the simulation scene unloads; the
+//   InSimulation -BackToMenu-> BackFromSimulation -FINISHED-> SimulationMode -FINISHED-> InitialLogin (the simulation
+//   scene unloads; the mode is Simulation again after a replay; the
 //   backend still has the student logged in, so InitialLogin leads to the main menu); LOGOUT -> Logout -> InitialLogin.
 // ErrorHandler's "gOnError" (its popup in gLoginError): before the checks, Start -> StartError, a popup without
 // buttons where the FSM stops; after them, each state -> Error (the name that ErrorHandler looks for), a popup whose
@@ -22,8 +25,10 @@
 // the simulation scene while the orchestrator loads, injected by the scene's container): its Exercise state holds
 // what the exercise checks (nothing for the free practice).
 // The simulation scene's FSM (in "SimulationScene", injected by its scene context):
-//   LoadExercise -START_EXERCISE-> BeginExercise -CONTINUE-> Exercise -EndExercise-> EndExercise
+//   LoadExercise -START_EXERCISE-> IsReplay -EXERCISE-> BeginExercise -CONTINUE-> Exercise -EndExercise-> EndExercise
 //   -CONTINUE-> Finalize -FINISHED-> BackToMenu (sends BackToMenu to the product's FSM)
+//   IsReplay -REPLAY-> Replay -EndExercise-> EndReplay -FINISHED-> Finalize (a replay: no session with the training
+//   server; the replay HUD plays it, and its exit sends EndExercise)
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -92,7 +97,8 @@ namespace TellaDor.Host
                     a.storeInteropResultsIn = fsm.Object("gLoginError");
                 }) },
                 "CONTINUE", "InitialLogin", "ERROR", "Error", "gOnError", "Error");
-            fsm.State("MainMenu", new FsmStateAction[0], "AcceptExercise", "SetOcclusionScene", "SelectExercise", "ExerciseInfo", "gOnError", "Error");
+            fsm.State("MainMenu", new FsmStateAction[0], "AcceptExercise", "SetOcclusionScene", "SelectExercise", "ExerciseInfo", "SelectReplay", "ReplayMode", "gOnError", "Error");
+            fsm.State("ReplayMode", new FsmStateAction[] { new SetSimulatorModeAction { modeSelected = TellaDor.SimulatorModes.Mode.Replay } }, "FINISHED", "SetOcclusionScene");
             fsm.State("ExerciseInfo", new FsmStateAction[] { Action<ExerciseInfoAction>(a =>
                 {
                     a.eventSendToConfirmation = Event("CONFIRMATION");
@@ -108,7 +114,8 @@ namespace TellaDor.Host
             fsm.State("SetOcclusionScene", new FsmStateAction[] { Action<SetOcclusionScene>(a => { }) }, "FINISHED", "Simulation", "gOnError", "Error");
             fsm.State("Simulation", new FsmStateAction[] { new OrchestratorOnSimulationAction() }, "FINISHED", "InSimulation", "gOnError", "Error");
             fsm.State("InSimulation", new FsmStateAction[0], "BackToMenu", "BackFromSimulation", "gOnError", "Error");
-            fsm.State("BackFromSimulation", new FsmStateAction[] { new OrchestratorOnMenuAction() }, "FINISHED", "InitialLogin", "gOnError", "Error");
+            fsm.State("BackFromSimulation", new FsmStateAction[] { new OrchestratorOnMenuAction() }, "FINISHED", "SimulationMode", "gOnError", "Error");
+            fsm.State("SimulationMode", new FsmStateAction[] { new SetSimulatorModeAction { modeSelected = TellaDor.SimulatorModes.Mode.Simulation } }, "FINISHED", "InitialLogin");
             fsm.State("Error", new FsmStateAction[] { Popup(fsm, true, "ACCEPT") }, "ACCEPT", "BackFromSimulation");
 
             return FsmPrefab(prefabName, fsm.Build(prefabName, "Start"));
@@ -127,7 +134,15 @@ namespace TellaDor.Host
         {
             var fsm = new FsmBuilder();
             fsm.State("LoadExercise", new FsmStateAction[] { Action<OrchestratorLoadExerciseAction>(a => a.StartExerciseEvent = Event("START_EXERCISE")) },
-                "START_EXERCISE", "BeginExercise");
+                "START_EXERCISE", "IsReplay");
+            fsm.State("IsReplay", new FsmStateAction[] { Action<IsReplayAction>(a =>
+                {
+                    a.IsReplayEvent = Event("REPLAY");
+                    a.IsNotReplayEvent = Event("EXERCISE");
+                }) },
+                "EXERCISE", "BeginExercise", "REPLAY", "Replay");
+            fsm.State("Replay", new FsmStateAction[0], "EndExercise", "EndReplay");
+            fsm.State("EndReplay", new FsmStateAction[] { new OnExerciseEnd() }, "FINISHED", "Finalize");
             fsm.State("BeginExercise", new FsmStateAction[] { Action<BeginExerciseAction>(a =>
                 {
                     a.EventContinue = Event("CONTINUE");
