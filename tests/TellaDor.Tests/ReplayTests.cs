@@ -1,0 +1,114 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using HutongGames.PlayMaker;
+using SMKsocratesCOMDLL;
+using TellaDor.HUD;
+using TellaDor.Services;
+using TellaDor.SimulatorModes;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Zenject;
+
+namespace TellaDor.Tests
+{
+    public class ReplayTests
+    {
+        private static DiContainer SceneContainer()
+        {
+            return UnityEngine.Object.FindObjectsOfType<SceneContext>().Single(c => c.gameObject.scene.name == "SimulationScene").Container;
+        }
+
+        // Behind the checks: a free practice in simulation mode is recorded by RecordService when it ends; the replay
+        // list's entry puts the file in the context and selects it: the simulation scene loads in Replay mode, the
+        // replay list's services are initialized in order, the replay plays the recorded frames to their end, then
+        // the replay ends and finalizes and the FSM is back in the menu in Simulation mode.
+        [Fact]
+        public void BehindTheChecksAFreePracticeIsRecordedThenReplayedAndTheMenuIsBackInSimulationMode()
+        {
+            var previousTemp = Environment.GetEnvironmentVariable("Temp");
+            // ReplayFileManager decompresses into the folder of the environment variable Temp (set on Windows).
+            Environment.SetEnvironmentVariable("Temp", Directory.CreateTempSubdirectory().FullName);
+            using (var program = new RunningProgram(true))
+            {
+                try
+                {
+                    SocratesServer.Reset();
+                    var fsm = program.Resolve<ProductFsmFactory>().CreateSimulatorFsm().GetComponent<PlayMakerFSM>();
+                    Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 60));
+                    var context = program.Resolve<IContextService>();
+                    var modes = program.Resolve<ISimulatorModes>();
+                    context.CurrentStudent.CPF = "12345678901";
+                    fsm.SendEvent("Login");
+                    Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 60));
+
+                    // The free practice, recorded.
+                    var freePractice = (FreePracticeScreenData)fsm.FsmVariables.GetFsmObject("gLoginResponse").Value;
+                    context.CurrentExerciseConfiguration = freePractice.ExerciseConfiguration;
+                    context.ValidateParameters(freePractice.ExerciseConfiguration.ExerciseTemplate.Parameters.ToDictionary(p => p.key, p => p.value));
+                    fsm.SendEvent("AcceptExercise");
+                    Assert.True(UnityHost.RunUntil(() => GameObject.Find("SimulationFSM") != null
+                        && GameObject.Find("SimulationFSM").GetComponent<PlayMakerFSM>().ActiveStateName == "Exercise", 600));
+                    UnityHost.Run(120);
+                    GameObject.Find("SimulationFSM").GetComponent<PlayMakerFSM>().SendEvent("EndExercise");
+                    Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 1200));
+                    var replayFile = Path.GetFullPath("Temp/replay_" + context.GetVariableValue<string>("SessionID") + ".smkrz");
+                    Assert.True(File.Exists(replayFile));
+                    var recorded = program.Log.Count;
+
+                    // The replay list's entry: the file in the context, then the replay selected.
+                    context.SetVariableValue("ReplayFilePath", replayFile);
+                    fsm.SendEvent("SelectReplay");
+                    Assert.True(UnityHost.RunUntil(() => GameObject.Find("SimulationFSM") != null
+                        && GameObject.Find("SimulationFSM").GetComponent<PlayMakerFSM>().ActiveStateName == "Replay", 600));
+                    Assert.Equal(Mode.Replay, modes.Mode);
+
+                    var log = program.Log.Skip(recorded).ToList();
+                    var list = ServicesInitializationList.ReplaySceneInitializationOrder;
+                    var initialized = log
+                        .Select(l => Regex.Match(l, @"^ServicesLoaderPlugin Initializing service \[.*\] \((\d+)/(\d+)\)$"))
+                        .Where(m => m.Success).Select(m => int.Parse(m.Groups[1].Value)).ToList();
+                    Assert.Equal(Enumerable.Range(1, list.Count), initialized);
+                    Assert.Equal(list.Count, log.Count(l => Regex.IsMatch(l, @"^ServicesLoaderPlugin Service \[.*\] ready$")));
+
+                    // The replay plays (what the replay HUD's play button does): its frames advance to the last recorded
+                    // one, and the recorded truck (its copy, moved away here) is put back where the free practice had it.
+                    var replay = SceneContainer().Resolve<ISceneReplayService>();
+                    var truck = replay.GraphicVehicles.Single().transform;
+                    Assert.True(replay.LastReplayIndex >= 120);
+                    truck.position = Vector3.zero;
+                    replay.StartReplay(0f);
+                    var indexes = new System.Collections.Generic.List<int>();
+                    Assert.True(UnityHost.RunUntil(() =>
+                    {
+                        indexes.Add(replay.CurrentReplayIndex);
+                        return !replay.IsPlaying;
+                    }, 600));
+                    Assert.True(indexes.Distinct().Count() >= 100);
+                    Assert.Equal(indexes.OrderBy(i => i), indexes);
+                    Assert.True(replay.CurrentReplayIndex >= replay.LastReplayIndex);
+                    Assert.Equal(new Vector3(120f, 2f, -45f), truck.position);
+
+                    // The replay's exit: the end and the finalize of the replay scene, back to the menu in Simulation mode.
+                    GameObject.Find("SimulationFSM").GetComponent<PlayMakerFSM>().SendEvent("EndExercise");
+                    Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 1200));
+                    log = program.Log.Skip(recorded).ToList();
+                    Assert.Contains("PlayMakerFSM [SimulationFSM] SimulationFSM: event EndExercise in state Replay", log);
+                    Assert.Contains("ReplayExerciseConfigurationPlugin Plugin disposed", log);
+                    Assert.Contains(log, l => l.StartsWith("OrchestratorFromListDispose Scene Orchestrator"));
+                    Assert.False(program.Resolve<TellaDor.Services.Replay.ReplayFileManager>().IsOpen);
+                    Assert.Equal(Mode.Simulation, modes.Mode);
+                    Assert.False(SceneManager.GetSceneByName("SimulationScene").isLoaded);
+                }
+                finally
+                {
+                    Environment.SetEnvironmentVariable("Temp", previousTemp);
+                    // The training server forgets the student, whom the next program would find logged in.
+                    SocratesServer.Reset();
+                }
+            }
+        }
+    }
+}
