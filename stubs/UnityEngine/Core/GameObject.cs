@@ -409,16 +409,17 @@ namespace UnityEngine
             {
                 Lifecycle.HierarchyDeactivating(this);
             }
-            foreach (Transform child in transformValue.Children.ToList())
-            {
-                child.gameObject.DestroyNow();
-            }
+            // As Unity does, the object's own components are destroyed (OnDestroy) before its children's.
             foreach (var component in components.ToList())
             {
                 if (component != transformValue)
                 {
                     component.DestroyNow();
                 }
+            }
+            foreach (Transform child in transformValue.Children.ToList())
+            {
+                child.gameObject.DestroyNow();
             }
             transformValue.DetachFromParent();
             transformValue.destroyed = true;
