@@ -61,11 +61,6 @@ namespace agx
             this.enable = enable;
         }
 
-        public bool getEnable()
-        {
-            return enable;
-        }
-
         public void setPosition(Vec3 position)
         {
             this.position = position;
@@ -170,11 +165,6 @@ namespace agx
             computeForces = enable;
         }
 
-        public bool getEnableComputeForces()
-        {
-            return computeForces;
-        }
-
         // The last force and torque on a body of the constraint; false when forces are not computed.
         public bool getLastForce(uint bodyIndex, ref Vec3 force, ref Vec3 torque)
         {
@@ -240,11 +230,6 @@ namespace agx
         public void setForceRange(RangeReal forceRange)
         {
             this.forceRange = forceRange;
-        }
-
-        public RangeReal getForceRange()
-        {
-            return forceRange;
         }
 
         public double getCurrentForce()

@@ -36,11 +36,6 @@ namespace agxCollide
             return name;
         }
 
-        public Shape getShape()
-        {
-            return shape;
-        }
-
         public agx.RigidBody getRigidBody()
         {
             return rigidBody;
@@ -70,11 +65,6 @@ namespace agxCollide
         public void setSensor(bool sensor)
         {
             this.sensor = sensor;
-        }
-
-        public bool isSensor()
-        {
-            return sensor;
         }
 
         public void setLocalTransform(agx.AffineMatrix4x4 transform)

@@ -41,10 +41,6 @@ namespace agx
             this.frictionType = frictionType;
         }
 
-        public FrictionType getFrictionType()
-        {
-            return frictionType;
-        }
     }
 
     public class SurfaceMaterial
@@ -58,19 +54,9 @@ namespace agx
             frictionEnabled = enabled;
         }
 
-        public bool getFrictionEnabled()
-        {
-            return frictionEnabled;
-        }
-
         public void setRoughness(double roughness)
         {
             this.roughness = roughness;
-        }
-
-        public double getRoughness()
-        {
-            return roughness;
         }
 
         public void setViscosity(double viscosity)
@@ -78,10 +64,6 @@ namespace agx
             this.viscosity = viscosity;
         }
 
-        public double getViscosity()
-        {
-            return viscosity;
-        }
     }
 
     public class ContactMaterial
@@ -95,15 +77,6 @@ namespace agx
             this.second = second;
         }
 
-        public Material getMaterial1()
-        {
-            return first;
-        }
-
-        public Material getMaterial2()
-        {
-            return second;
-        }
     }
 
     public class FrictionModel
@@ -123,10 +96,6 @@ namespace agx
             this.solveType = solveType;
         }
 
-        public SolveType getSolveType()
-        {
-            return solveType;
-        }
     }
 
     public class IterativeProjectedConeFriction : FrictionModel

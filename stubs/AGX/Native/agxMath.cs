@@ -82,11 +82,6 @@ namespace agx
             this.translation = translation;
         }
 
-        public Quat getRotate()
-        {
-            return rotation;
-        }
-
         public Vec3 getTranslate()
         {
             return translation;

@@ -67,10 +67,6 @@ namespace agx
             contactWarmstarting = enable;
         }
 
-        public bool getEnableContactWarmstarting()
-        {
-            return contactWarmstarting;
-        }
     }
 
     public class Solver
@@ -83,19 +79,10 @@ namespace agx
             numRestingIterations = iterations;
         }
 
-        public ulong getNumRestingIterations()
-        {
-            return numRestingIterations;
-        }
-
         public void setNumDryFrictionIterations(ulong iterations)
         {
             numDryFrictionIterations = iterations;
         }
 
-        public ulong getNumDryFrictionIterations()
-        {
-            return numDryFrictionIterations;
-        }
     }
 }

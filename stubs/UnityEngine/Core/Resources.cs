@@ -55,10 +55,6 @@ namespace UnityEngine
             return Object.FindLoaded(typeof(T), true, true).Concat(Registry.Values.Where(a => a is T)).Distinct().Cast<T>().ToArray();
         }
 
-        public static void UnloadAsset(Object assetToUnload)
-        {
-        }
-
         public static AsyncOperation UnloadUnusedAssets()
         {
             var operation = new AsyncOperation();

@@ -4,17 +4,15 @@ namespace UnityEngine
 {
     public static class Time
     {
-        private static float timeScaleValue = 1f;
+        // Unity's default maximum frame time.
+        private const float MaximumDeltaTime = 0.3333333f;
 
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float fixedTime { get; private set; }
-        public static float fixedUnscaledTime { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
-        public static float smoothDeltaTime { get; private set; }
         public static float timeSinceLevelLoad
         {
             get { return time - levelLoadTime; }
@@ -24,29 +22,20 @@ namespace UnityEngine
             get { return unscaledTime; }
         }
         public static int frameCount { get; private set; }
-        public static bool inFixedTimeStep { get; private set; }
 
         private static float levelLoadTime;
-
-        public static float timeScale
-        {
-            get { return timeScaleValue; }
-            set { timeScaleValue = value < 0f ? 0f : value; }
-        }
 
         internal static void Advance(float unscaledDelta)
         {
             unscaledDeltaTime = unscaledDelta;
             unscaledTime += unscaledDelta;
-            deltaTime = Mathf.Min(unscaledDelta, maximumDeltaTime) * timeScaleValue;
+            deltaTime = Mathf.Min(unscaledDelta, MaximumDeltaTime);
             time += deltaTime;
-            smoothDeltaTime = frameCount == 0 ? deltaTime : Mathf.Lerp(smoothDeltaTime, deltaTime, 0.2f);
         }
 
         internal static void StepFixed()
         {
             fixedTime += fixedDeltaTime;
-            fixedUnscaledTime += fixedDeltaTime;
         }
 
         internal static void EndFrame()
@@ -61,10 +50,9 @@ namespace UnityEngine
 
         internal static void ResetTime()
         {
-            time = deltaTime = unscaledTime = unscaledDeltaTime = fixedTime = fixedUnscaledTime = smoothDeltaTime = 0f;
+            time = deltaTime = unscaledTime = unscaledDeltaTime = fixedTime = 0f;
             levelLoadTime = 0f;
             frameCount = 0;
-            timeScaleValue = 1f;
             fixedDeltaTime = 0.02f;
         }
     }

@@ -127,19 +127,9 @@ namespace UnityEngine
             properties.Set(name, (float)value);
         }
 
-        public int GetInt(string name)
-        {
-            return (int)properties.GetFloat(name);
-        }
-
         public void SetVector(string name, Vector4 value)
         {
             properties.Set(name, value);
-        }
-
-        public Vector4 GetVector(string name)
-        {
-            return properties.GetVector(name);
         }
 
         public void EnableKeyword(string keyword)
@@ -155,19 +145,9 @@ namespace UnityEngine
             keywords.Remove(keyword);
         }
 
-        public bool IsKeywordEnabled(string keyword)
-        {
-            return keywords.Contains(keyword);
-        }
-
         public void SetOverrideTag(string tag, string val)
         {
             tags.Set(tag, val);
-        }
-
-        public string GetTag(string tag, bool searchFallbacks)
-        {
-            return tags.Get(tag) as string ?? string.Empty;
         }
 
         // Activates a pass for immediate drawing in Unity; here there is nothing to draw with.

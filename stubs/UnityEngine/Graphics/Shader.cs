@@ -40,11 +40,6 @@ namespace UnityEngine
             Globals.Set(name, (Vector4)value);
         }
 
-        public static Color GetGlobalColor(string name)
-        {
-            return Globals.GetVector(name);
-        }
-
         public static void SetGlobalVector(string name, Vector4 value)
         {
             Globals.Set(name, value);

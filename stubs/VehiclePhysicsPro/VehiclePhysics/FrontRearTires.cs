@@ -1,5 +1,5 @@
 // Stand-in for VehiclePhysics.FrontRearTires (Vehicle Physics Pro): a component holding the tire friction of the
-// front and rear axles, as the vehicle's inspector sets them.
+// front axle, as the vehicle's inspector sets them.
 using UnityEngine;
 
 namespace VehiclePhysics
@@ -7,6 +7,5 @@ namespace VehiclePhysics
     public class FrontRearTires : MonoBehaviour
     {
         public TireFriction frontTires = new TireFriction();
-        public TireFriction rearTires = new TireFriction();
     }
 }
