@@ -4,23 +4,16 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using HutongGames.PlayMaker;
 using SMKsocratesCOMDLL;
-using TellaDor.HUD;
 using TellaDor.Services;
 using TellaDor.SimulatorModes;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
-using Zenject;
 
 namespace TellaDor.Tests
 {
     public class ReplayTests
     {
-        private static DiContainer SceneContainer()
-        {
-            return UnityEngine.Object.FindObjectsOfType<SceneContext>().Single(c => c.gameObject.scene.name == "SimulationScene").Container;
-        }
-
         // Behind the checks: a free practice in simulation mode is recorded by RecordService when it ends; the replay
         // list's entry puts the file in the context and selects it: the simulation scene loads in Replay mode, the
         // replay list's services are initialized in order, the replay plays the recorded frames to their end, then
@@ -36,24 +29,14 @@ namespace TellaDor.Tests
                 try
                 {
                     SocratesServer.Reset();
-                    var fsm = program.Resolve<ProductFsmFactory>().CreateSimulatorFsm().GetComponent<PlayMakerFSM>();
-                    Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 60));
+                    var fsm = program.ProductFsm;
                     var context = program.Resolve<IContextService>();
                     var modes = program.Resolve<ISimulatorModes>();
-                    context.CurrentStudent.CPF = "12345678901";
-                    fsm.SendEvent("Login");
-                    Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 60));
 
                     // The free practice, recorded.
-                    var freePractice = (FreePracticeScreenData)fsm.FsmVariables.GetFsmObject("gLoginResponse").Value;
-                    context.CurrentExerciseConfiguration = freePractice.ExerciseConfiguration;
-                    context.ValidateParameters(freePractice.ExerciseConfiguration.ExerciseTemplate.Parameters.ToDictionary(p => p.key, p => p.value));
-                    fsm.SendEvent("AcceptExercise");
-                    Assert.True(UnityHost.RunUntil(() => GameObject.Find("SimulationFSM") != null
-                        && GameObject.Find("SimulationFSM").GetComponent<PlayMakerFSM>().ActiveStateName == "Exercise", 600));
+                    program.StartFreePractice();
                     UnityHost.Run(120);
-                    GameObject.Find("SimulationFSM").GetComponent<PlayMakerFSM>().SendEvent("EndExercise");
-                    Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 1200));
+                    program.EndExercise();
                     var replayFile = Path.GetFullPath("Temp/replay_" + context.GetVariableValue<string>("SessionID") + ".smkrz");
                     Assert.True(File.Exists(replayFile));
                     var recorded = program.Log.Count;
@@ -75,7 +58,7 @@ namespace TellaDor.Tests
 
                     // The replay plays (what the replay HUD's play button does): its frames advance to the last recorded
                     // one, and the recorded truck (its copy, moved away here) is put back where the free practice had it.
-                    var replay = SceneContainer().Resolve<ISceneReplayService>();
+                    var replay = program.Scene.Resolve<ISceneReplayService>();
                     var truck = replay.GraphicVehicles.Single().transform;
                     Assert.True(replay.LastReplayIndex >= 120);
                     truck.position = Vector3.zero;

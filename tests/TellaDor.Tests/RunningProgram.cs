@@ -1,10 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using HutongGames.PlayMaker;
+using TellaDor.HUD;
 using TellaDor.Host;
+using TellaDor.Services;
 using UnityEngine;
 using Xunit;
 using Zenject;
+using Object = UnityEngine.Object;
 
 namespace TellaDor.Tests
 {
@@ -32,6 +36,57 @@ namespace TellaDor.Tests
         public T Resolve<T>()
         {
             return ProjectContext.Instance.Container.Resolve<T>();
+        }
+
+        // The product's FSM.
+        public PlayMakerFSM ProductFsm
+        {
+            get { return Resolve<ProductFsmFactory>().CreateSimulatorFsm().GetComponent<PlayMakerFSM>(); }
+        }
+
+        // The container of the simulation scene, while it is loaded.
+        public DiContainer Scene
+        {
+            get { return Object.FindObjectsOfType<SceneContext>().Single(c => c.gameObject.scene.name == "SimulationScene").Container; }
+        }
+
+        // The simulation scene's FSM, while it is loaded.
+        public PlayMakerFSM SimulationFsm
+        {
+            get { return GameObject.Find("SimulationFSM").GetComponent<PlayMakerFSM>(); }
+        }
+
+        // Behind the checks, as a user does it: the student logs in (what the login screen does) if none is, then
+        // accepts the free practice with the given parameters changed (what its screen's accept button does); returns
+        // when the exercise runs in the simulation scene.
+        public void StartFreePractice(params (string Key, string Value)[] changed)
+        {
+            var fsm = ProductFsm;
+            var context = Resolve<IContextService>();
+            Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen" || fsm.ActiveStateName == "MainMenu", 60));
+            if (fsm.ActiveStateName == "LoginScreen")
+            {
+                context.CurrentStudent.CPF = "12345678901";
+                fsm.SendEvent("Login");
+                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 60));
+            }
+            var freePractice = (FreePracticeScreenData)fsm.FsmVariables.GetFsmObject("gLoginResponse").Value;
+            var parameters = freePractice.ExerciseConfiguration.ExerciseTemplate.Parameters.ToDictionary(p => p.key, p => p.value);
+            foreach (var parameter in changed)
+            {
+                parameters[parameter.Key] = parameter.Value;
+            }
+            context.CurrentExerciseConfiguration = freePractice.ExerciseConfiguration;
+            context.ValidateParameters(parameters);
+            fsm.SendEvent("AcceptExercise");
+            Assert.True(UnityHost.RunUntil(() => GameObject.Find("SimulationFSM") != null && SimulationFsm.ActiveStateName == "Exercise", 600));
+        }
+
+        // What the pause menu's end button sends: the exercise ends, and the product's FSM is back in the main menu.
+        public void EndExercise()
+        {
+            SimulationFsm.SendEvent("EndExercise");
+            Assert.True(UnityHost.RunUntil(() => ProductFsm.ActiveStateName == "MainMenu", 1200));
         }
 
         public void Dispose()

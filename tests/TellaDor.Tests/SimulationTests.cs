@@ -7,7 +7,6 @@ using TellaDor.Services;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
-using Zenject;
 
 namespace TellaDor.Tests
 {
@@ -42,20 +41,8 @@ namespace TellaDor.Tests
             using (var program = new RunningProgram(true))
             {
                 SocratesServer.Reset();
-                var fsm = program.Resolve<ProductFsmFactory>().CreateSimulatorFsm().GetComponent<PlayMakerFSM>();
-                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 60));
-                var context = program.Resolve<IContextService>();
-                context.CurrentStudent.CPF = "12345678901";
-                fsm.SendEvent("Login");
-                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 60));
-
-                // What the free practice's accept button does: the exercise and its parameters go to the context.
-                var freePractice = (FreePracticeScreenData)fsm.FsmVariables.GetFsmObject("gLoginResponse").Value;
-                context.CurrentExerciseConfiguration = freePractice.ExerciseConfiguration;
-                context.ValidateParameters(freePractice.ExerciseConfiguration.ExerciseTemplate.Parameters.ToDictionary(p => p.key, p => p.value));
-                fsm.SendEvent("AcceptExercise");
-                Assert.True(UnityHost.RunUntil(() => GameObject.Find("STFreePracticeFSM(Clone)") != null
-                    && GameObject.Find("STFreePracticeFSM(Clone)").GetComponent<PlayMakerFSM>().ActiveStateName == "Exercise", 600));
+                program.StartFreePractice();
+                Assert.Equal("Exercise", GameObject.Find("STFreePracticeFSM(Clone)").GetComponent<PlayMakerFSM>().ActiveStateName);
 
                 var list = ServicesInitializationList.SceneInitializationOrder;
                 var initialized = program.Log
@@ -63,17 +50,14 @@ namespace TellaDor.Tests
                     .Where(m => m.Success).Select(m => int.Parse(m.Groups[1].Value)).ToList();
                 Assert.Equal(Enumerable.Range(1, list.Count), initialized);
                 Assert.Equal(list.Count, program.Log.Count(l => Regex.IsMatch(l, @"^ServicesLoaderPlugin Service \[.*\] ready$")));
-                var scene = Object.FindObjectsOfType<SceneContext>().Single(c => c.gameObject.scene.name == "SimulationScene").Container;
-                var vehicle = ((MonoBehaviour)scene.Resolve<VehicleDynamics.IVehicleService>().MainVehicle).transform;
+                var vehicle = ((MonoBehaviour)program.Scene.Resolve<VehicleDynamics.IVehicleService>().MainVehicle).transform;
                 Assert.True(UnityHost.RunUntil(() => vehicle.position == new Vector3(120f, 2f, -45f), 60));
                 Assert.Contains(SocratesServer.Requests, r => r.StartsWith("<SESSION_BEGIN_REQUEST>"));
 
                 UnityHost.Run(60);
-                var simulationFsm = GameObject.Find("SimulationFSM").GetComponent<PlayMakerFSM>();
-                Assert.Equal("Exercise", simulationFsm.ActiveStateName);
-                simulationFsm.SendEvent("EndExercise");
+                Assert.Equal("Exercise", program.SimulationFsm.ActiveStateName);
+                program.EndExercise();
 
-                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 1200));
                 Assert.Contains(SocratesServer.Requests, r => r.StartsWith("<SESSION_END_REQUEST>"));
                 Assert.Contains(program.Log, l => l.StartsWith("OrchestratorFromListDispose Scene Orchestrator"));
                 Assert.False(SceneManager.GetSceneByName("SimulationScene").isLoaded);
