@@ -3,15 +3,18 @@
 // carries and from what earlier requests left (registered students, the logged-in student, open sessions):
 // - LOGIN_REQUEST naming a student (STUDENT_FINGERPRINT, _CPF, _CIP or _EMAIL): registers the student on
 //   first sight (a new STUDENT_ID), logs them in with a new SESSION_ID; RETURN_CODE 0, the STUDENT_PROFILE
-//   (and INSTRUCTOR_PROFILE if the request names an instructor) and FREE_EXERCISE state 0 (free practice;
-//   the server holds no schedule). Naming no student (the initial login): RETURN_CODE 0 with the logged-in
-//   student's profile and session if one is logged in, else RETURN_CODE 106 (ask for login).
+//   (and INSTRUCTOR_PROFILE if the request names an instructor) and FREE_EXERCISE state 0 (free practice),
+//   or, when the host scheduled an exercise for that identifier in Schedules, SCHEDULED_EXERCISE with its
+//   EXERCISE_CONFIG until a session of that exercise ends. Naming no student (the initial login): RETURN_CODE 0
+//   with the logged-in student's profile, session and schedule if one is logged in, else RETURN_CODE 106 (ask
+//   for login).
 // - LOGOUT_REQUEST: logs the student out; RETURN_CODE 0.
 // - SESSION_BEGIN_REQUEST: opens the request's SESSION_ID (a new one if it has none) for its EXERCISE_ID;
 //   RETURN_CODE 0 and the SESSION_ID, or 1 if it names no student.
 // - SESSION_END_REQUEST: closes the request's SESSION_ID; RETURN_CODE 0, or 1 if that session is not open.
-// - EXERCISE_INFO_REQUEST: RETURN_CODE 0 and the TM_FILEPATH the host registered for the EXERCISE_ID in
-//   Exercises, or 1 if it registered none.
+// - EXERCISE_INFO_REQUEST: RETURN_CODE 0 with the exercise the host registered for the EXERCISE_ID in
+//   Exercises: EXERCISE_TYPE 1 and its TM_FILEPATH (a teaching plan) if it has one, else EXERCISE_TYPE 0, and
+//   its EXERCISE_CONFIG; or 1 if it registered none.
 // - PRODUCT_INFRACTIONS_REQUEST: RETURN_CODE 0 and no INFRACTIONS (the server holds no catalogue).
 // - any other X_REQUEST, or a request that is not XML: X_RESPONSE (ERROR_RESPONSE) with RETURN_CODE 1.
 // Requests keeps every request received; Logs the lines sent by SMKCOM.LOG.
@@ -30,6 +33,7 @@ namespace SMKsocratesCOMDLL
         private static readonly Dictionary<string, string> openSessions = new Dictionary<string, string>();
         private static string loggedStudentId;
         private static string loggedInstructorId;
+        private static string loggedIdentifier;
         private static string loginSessionId;
         private static int lastSession;
 
@@ -37,8 +41,13 @@ namespace SMKsocratesCOMDLL
 
         public static readonly List<string> Logs = new List<string>();
 
-        // Exercise id -> the path of its training-manager file, as the host registers them.
-        public static readonly Dictionary<string, string> Exercises = new Dictionary<string, string>();
+        // Exercise id -> its EXERCISE_CONFIG's elements in the backend's values (SCENARIO "2", DAYTIME "19" ...),
+        // and TM_FILEPATH, the path of its training-manager file, for a teaching plan; as the host registers them.
+        public static readonly Dictionary<string, Dictionary<string, string>> Exercises = new Dictionary<string, Dictionary<string, string>>();
+
+        // A student's identifier (the CPF, CIP, e-mail or fingerprint that the login names) -> the id of the
+        // exercise of Exercises scheduled for them, as the host registers them.
+        public static readonly Dictionary<string, string> Schedules = new Dictionary<string, string>();
 
         public static void Reset()
         {
@@ -48,11 +57,13 @@ namespace SMKsocratesCOMDLL
                 openSessions.Clear();
                 loggedStudentId = null;
                 loggedInstructorId = null;
+                loggedIdentifier = null;
                 loginSessionId = null;
                 lastSession = 0;
                 Requests.Clear();
                 Logs.Clear();
                 Exercises.Clear();
+                Schedules.Clear();
             }
         }
 
@@ -111,6 +122,7 @@ namespace SMKsocratesCOMDLL
                 return LoginResponse("Student " + loggedStudentId + " is logged in");
             }
             loggedStudentId = Register(student);
+            loggedIdentifier = student.Substring(student.IndexOf(':') + 1);
             var instructor = Identity(request, "INSTRUCTOR");
             loggedInstructorId = instructor == null ? null : Register(instructor);
             loginSessionId = NewSession();
@@ -125,6 +137,12 @@ namespace SMKsocratesCOMDLL
             {
                 response.Add(new XElement("INSTRUCTOR_PROFILE", new XElement("STUDENT_ID", loggedInstructorId)));
             }
+            string scheduled;
+            if (Schedules.TryGetValue(loggedIdentifier, out scheduled) && Exercises.ContainsKey(scheduled))
+            {
+                response.Add(new XElement("SCHEDULED_EXERCISE", ExerciseConfig(scheduled)));
+                return response;
+            }
             response.Add(new XElement("FREE_EXERCISE", new XElement("FREE_EXERCISE_STATE", "0")));
             return response;
         }
@@ -134,6 +152,7 @@ namespace SMKsocratesCOMDLL
             var message = loggedStudentId == null ? "No student was logged in" : "Student " + loggedStudentId + " logged out";
             loggedStudentId = null;
             loggedInstructorId = null;
+            loggedIdentifier = null;
             loginSessionId = null;
             return Response("LOGOUT_RESPONSE", 0, message);
         }
@@ -153,9 +172,16 @@ namespace SMKsocratesCOMDLL
         private static XElement SessionEnd(XElement request)
         {
             var session = Value(request, "SESSION_ID");
-            if (session == null || !openSessions.Remove(session))
+            string exercise;
+            if (session == null || !openSessions.TryGetValue(session, out exercise))
             {
                 return Response("SESSION_END_RESPONSE", 1, "Session " + session + " is not open");
+            }
+            openSessions.Remove(session);
+            string scheduled;
+            if (loggedIdentifier != null && Schedules.TryGetValue(loggedIdentifier, out scheduled) && scheduled == exercise)
+            {
+                Schedules.Remove(loggedIdentifier);
             }
             return Response("SESSION_END_RESPONSE", 0, "Session " + session + " ended with status " + Value(request, "STATUS"));
         }
@@ -163,12 +189,22 @@ namespace SMKsocratesCOMDLL
         private static XElement ExerciseInfo(XElement request)
         {
             var exercise = Value(request, "EXERCISE_ID");
-            string path;
-            if (exercise == null || !Exercises.TryGetValue(exercise, out path))
+            Dictionary<string, string> values;
+            if (exercise == null || !Exercises.TryGetValue(exercise, out values))
             {
                 return Response("EXERCISE_INFO_RESPONSE", 1, "Exercise " + exercise + " is not known to this server");
             }
-            return Response("EXERCISE_INFO_RESPONSE", 0, "Exercise " + exercise, new XElement("TM_FILEPATH", path));
+            string path;
+            return values.TryGetValue("TM_FILEPATH", out path)
+                ? Response("EXERCISE_INFO_RESPONSE", 0, "Exercise " + exercise, new XElement("EXERCISE_TYPE", "1"), new XElement("TM_FILEPATH", path), ExerciseConfig(exercise))
+                : Response("EXERCISE_INFO_RESPONSE", 0, "Exercise " + exercise, new XElement("EXERCISE_TYPE", "0"), ExerciseConfig(exercise));
+        }
+
+        // The EXERCISE_CONFIG of a registered exercise: its id and its values.
+        private static XElement ExerciseConfig(string exercise)
+        {
+            return new XElement("EXERCISE_CONFIG", new XElement("EXERCISE_ID", exercise),
+                Exercises[exercise].Where(v => v.Key != "TM_FILEPATH").Select(v => new XElement(v.Key, v.Value)));
         }
 
         // The first identifier the request gives for the person (STUDENT or INSTRUCTOR), as "KIND:value".
