@@ -107,6 +107,18 @@ namespace HutongGames.PlayMaker
             RunTransitions();
         }
 
+        // Goes to the named state of a started FSM, as a transition to it does (PlayMaker's Fsm.SetState).
+        public void SetState(string stateName)
+        {
+            var next = States.FirstOrDefault(s => s.Name == stateName);
+            if (!started || next == null)
+            {
+                return;
+            }
+            pendingState = next;
+            RunTransitions();
+        }
+
         public void Event(FsmEventTarget eventTarget, FsmEvent fsmEvent)
         {
             if (eventTarget == null || eventTarget.target == FsmEventTarget.EventTarget.Self)
