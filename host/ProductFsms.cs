@@ -13,6 +13,7 @@
 //   MainMenu -SelectReplay-> ReplayMode -FINISHED-> SetOcclusionScene (the replay list put the file in "ReplayFilePath";
 //   the mode is Replay, and the replay's scenery names the simulation's scene)
 //   MainMenu -SelectExercise-> ExerciseInfo -CONFIRMATION-> Confirmation; -CONFIGURATION-> Configuration
+//   MainMenu -LOGOUT-> Logout (the menu's logout button) -CONTINUE-> InitialLogin
 //   Confirmation, Configuration -AcceptExercise-> SetOcclusionScene (the scenery's occlusion scene, if it has one,
 //   else "SimulationScene", is the simulation's scene) -FINISHED-> Simulation -FINISHED-> InSimulation (it loads)
 //   InSimulation -BackToMenu-> BackFromSimulation -FINISHED-> SimulationMode -FINISHED-> InitialLogin (the simulation
@@ -79,7 +80,7 @@ namespace TellaDor.Host
                     a.storeInteropResultsIn = fsm.Object("gLoginError");
                 }) },
                 "CONTINUE", "InitialLogin", "ERROR", "Error", "gOnError", "Error");
-            fsm.State("MainMenu", new FsmStateAction[0], "AcceptExercise", "SetOcclusionScene", "SelectExercise", "ExerciseInfo", "SelectReplay", "ReplayMode", "gOnError", "Error");
+            fsm.State("MainMenu", new FsmStateAction[0], "AcceptExercise", "SetOcclusionScene", "SelectExercise", "ExerciseInfo", "SelectReplay", "ReplayMode", "LOGOUT", "Logout", "gOnError", "Error");
             fsm.State("ReplayMode", new FsmStateAction[] { new SetSimulatorModeAction { modeSelected = TellaDor.SimulatorModes.Mode.Replay } }, "FINISHED", "SetOcclusionScene");
             fsm.State("ExerciseInfo", new FsmStateAction[] { Action<ExerciseInfoAction>(a =>
                 {
