@@ -73,6 +73,7 @@ namespace TellaDor.Host
             root.AddComponent<VehicleDynamics.Sensor.SensorController>();
             root.AddComponent<VehicleDynamics.Input.MotorVehicleInput>();
             ReplayObjects.RigidTruckInterior(root);
+            Vehicles.EquipTruck(root, controller);
             return root;
         }
 
