@@ -101,6 +101,10 @@ namespace VehicleDynamics
 			InjectVehiclePhysics(rabbitTurtleControl, true);
 			this.rabbitTurtleControl = rabbitTurtleControl;
 
+			RabbitTurtleControl rabbitTurtleModeControl = GetComponentInChildren<RabbitTurtleControl>(true);
+			AddInteriorComponent(typeof(IRabbitTurtleControl), rabbitTurtleModeControl);
+			InjectVehiclePhysics(rabbitTurtleModeControl, true);
+
 			SnowPlow snowPlowController = GetComponentInChildren<SnowPlow>(true);
             AddInteriorComponent(typeof(ISnowPlow), snowPlowController);
 			InjectVehiclePhysics(snowPlowController, true);
