@@ -11,6 +11,7 @@ namespace VehicleDynamics
         float NormalizedBrakeTorque { get; set; }
         float NormalizedHandBrakeTorque { get; set; }
         int RetarderLevel();
+        void SetRetarderLevel(int value);
         int RetarderTorque();
         void Unblock(object obj);
     }
