@@ -16,6 +16,8 @@ namespace VehicleDynamics
         bool IsEspEnabled { get; }
         bool IsEspEngaged { get; }
         void SetAbsActive(bool active);
+        void SetAbsEnabled(bool enabled);
+        void SetAsrEnabled(bool enabled);
         void SetAsrActive(bool active);
         void SetDifferentialLockActive(bool activated);
         void SetEspActive(bool active);

@@ -32,6 +32,8 @@ namespace VehicleDynamics
         event Action OnModeChanged;
         event Action OnStatusChanged;
         void Preselect();
+        void SetCruiseControlEnabled(bool e);
+        void SetSpeedLimiterEnabled(bool e);
         void SetOtherSystemsInput(float throttlePedal, float brakePedal, float clutchPedal, bool retarderLever);
         float SpeedLimit { get; }
         float TargetSpeedInKmH { get; }

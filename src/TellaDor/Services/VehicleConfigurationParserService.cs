@@ -1,12 +1,26 @@
+using System.Collections.Generic;
+using System.Linq;
+using TellaDor.Configuration;
+using VehicleDynamics;
+using Zenject;
+
 namespace TellaDor.Services
 {
     /// <summary>
-    /// Comes before the vehicles are created. Nothing in the sources reads a parsed vehicle configuration (the vehicle
-    /// factory finds the user vehicle by the exercise parameter VEHICLE_TYPE itself, and no vehicle behaviour applies
-    /// parsed settings), so it has nothing to parse: it reports ready.
+    /// Comes before the vehicles are created: it reads the on-board systems that the exercise's parameters switch on
+    /// (ABS, ASR, ESP, SPEED_LIMITER and CRUISE_SPEED, "ACTIVATE" or not; of the context, else of the exercise
+    /// configuration) and, once the user vehicle is ready, enables them in it: its aids (active as enabled) and the
+    /// modes of its speed control device, where it has them.
     /// </summary>
     public class VehicleConfigurationParserService : IVehicleConfigurationParserService
     {
+        private const string Activate = "ACTIVATE";
+
+        [Inject] private IContextService context;
+        [Inject] private IVehicleService vehicleService;
+
+        private Dictionary<string, bool> onBoardSystems;
+
         public string ServiceName { get { return GetType().ToString(); } }
         public bool IsServiceReady { get; private set; }
 
@@ -15,6 +29,10 @@ namespace TellaDor.Services
 
         public void InitializeInScene(IExerciseConfiguration exerciseConfiguration)
         {
+            onBoardSystems = new[] { "ABS", "ASR", "ESP", "SPEED_LIMITER", "CRUISE_SPEED" }
+                .ToDictionary(key => key, key => ParameterValue(exerciseConfiguration, key) == Activate);
+            vehicleService.SubscribeVehicleReady(ApplyToUserVehicle);
+
             IsServiceReady = true;
             if (ObjectUtil.IsNotNull(OnServiceReady))
             {
@@ -29,6 +47,38 @@ namespace TellaDor.Services
 
         public void OnExerciseEndInScene()
         {
+        }
+
+        private string ParameterValue(IExerciseConfiguration exerciseConfiguration, string key)
+        {
+            string value;
+            if (!context.OriginalExerciseParameteres.TryGetValue(key, out value) && ObjectUtil.IsNotNull(exerciseConfiguration))
+            {
+                Param parameter = exerciseConfiguration.Parameters.FirstOrDefault(param => param.key == key);
+                value = ObjectUtil.IsNull(parameter) ? null : parameter.value;
+            }
+            return value;
+        }
+
+        private void ApplyToUserVehicle()
+        {
+            IAids aids = vehicleService.MainVehicle.Dynamics.GetInteriorComponent<IAids>();
+            if (ObjectUtil.IsNotNull(aids))
+            {
+                aids.SetAbsEnabled(onBoardSystems["ABS"]);
+                aids.SetAbsActive(onBoardSystems["ABS"]);
+                aids.SetAsrEnabled(onBoardSystems["ASR"]);
+                aids.SetAsrActive(onBoardSystems["ASR"]);
+                aids.SetEspEnabled(onBoardSystems["ESP"]);
+                aids.SetEspActive(onBoardSystems["ESP"]);
+            }
+
+            ISpeedControlDevice speedControl = vehicleService.MainVehicle.Dynamics.GetInteriorComponent<ISpeedControlDevice>();
+            if (ObjectUtil.IsNotNull(speedControl))
+            {
+                speedControl.SetSpeedLimiterEnabled(onBoardSystems["SPEED_LIMITER"]);
+                speedControl.SetCruiseControlEnabled(onBoardSystems["CRUISE_SPEED"]);
+            }
         }
     }
 }
