@@ -91,7 +91,7 @@ namespace TellaDor.Tests
         }
 
         // The controls of the input player ("Default", Product_Input_PlayerName), set between frames.
-        private static class Device
+        internal static class Device
         {
             private static int Player
             {

@@ -1,0 +1,150 @@
+using System.Collections.Generic;
+using System.Linq;
+using Rewired;
+using TellaDor.Services;
+using TellaDor.Services.Network.Messages;
+using UnityEngine;
+using UnityEngine.Networking;
+using VehicleDynamics;
+using VehicleDynamics.Breakdown;
+using VehiclePhysics;
+using Xunit;
+using Device = TellaDor.Tests.InputTests.Device;
+
+namespace TellaDor.Tests
+{
+    // The user vehicle of a free practice behind the checks: the rigid truck that the vehicle service builds from the
+    // vehicle database, driven through the Rewired device as a user drives it; what Vehicle Physics Pro would compute
+    // (engine speed, fuel rate, speed ...) is set on its data bus, as the engine would report it.
+    public class VehicleTests
+    {
+        // The vehicle service builds the exercise's vehicle (VEHICLE_TYPE) through the factory, reports it ready, tells
+        // the network peer (a UNet client that the test plays, on the host that StartNetAction starts) its menu key and
+        // breakdowns, and respawns it on the spawn signal (what the spawn keys and the minimap fire).
+        [Fact]
+        public void TheVehicleServiceBuildsTheTruckTellsThePeerAndRespawnsItOnTheSignal()
+        {
+            var port = NetworkTests.FreePort();
+            using (var program = new RunningProgram(true))
+            {
+                var network = program.Resolve<INetworkService>();
+                var peer = new NetworkClient();
+                try
+                {
+                    MotorVehicleInitNetMessage info = null;
+                    peer.RegisterHandler((short)NetMessageType.VEHICLE_INFO, m => info = m.ReadMessage<MotorVehicleInitNetMessage>());
+                    network.SetSimulationAddress("127.0.0.1", port.ToString());
+                    network.StartNetwork(NETWORK_MODE.HOST);
+                    peer.Connect("127.0.0.1", port);
+                    Assert.True(NetworkTests.RunUntil(() => peer.isConnected));
+
+                    program.StartFreePractice();
+                    var service = program.Scene.Resolve<IVehicleService>();
+                    Assert.True(service.IsServiceReady);
+                    Assert.Contains("User Vehicle loaded", program.Log);
+                    Assert.Equal("RIGID_TRUCK", service.StaticInfo.MenuKey);
+                    Assert.False(service.HasTrailers);
+                    Assert.IsType<MotorVehicle>(service.MainVehicle.Dynamics);
+                    Assert.Same(service.MainVehicle, service.Single());
+
+                    Assert.True(NetworkTests.RunUntil(() => info != null));
+                    Assert.Equal("RIGID_TRUCK", info.MenuKey);
+                    Assert.Equal(new[] { Id.Puncture, Id.BlowoutLeftTire, Id.SuspensionFailure, Id.NoFuel, Id.EngineFailure, Id.ClutchBroken, Id.LeftMirrorBroken, Id.LightsFailure }, info.VehicleBreakdownsList);
+
+                    var truck = ((MonoBehaviour)service.MainVehicle).transform;
+                    Assert.True(UnityHost.RunUntil(() => truck.position == new Vector3(120f, 2f, -45f), 60));
+                    var spawns = new List<string>();
+                    service.OnStartSpawn += () => spawns.Add("start");
+                    service.OnCompletedSpawn += () => spawns.Add("completed");
+                    program.Scene.Resolve<IVehicleSpawnerService>().RequestSpawnAt(1);
+                    Assert.True(((VehicleService)service).IsSpawning);
+                    Assert.True(UnityHost.RunUntil(() => !((VehicleService)service).IsSpawning, 60));
+                    Assert.Equal(new[] { "start", "completed" }, spawns);
+                    Assert.Equal(new Vector3(120f, 2f, 55f), truck.position);
+                    Assert.Equal(truck.position, service.MainVehicle.Model3D.transform.position);
+                    Assert.Same(service.MainVehicle, ((VehicleService)service).GetUserVehicleWithChild(truck.Find("Wheel0L")));
+                }
+                finally
+                {
+                    peer.Disconnect();
+                    network.StopNetwork();
+                    NetworkServer.Shutdown();
+                }
+            }
+        }
+
+        // The driver's controls reach the truck's VPP bus through its input modules, and its typed parts read back what
+        // the engine reports: the key turns to contact and start, and off; the pedals and the wheel; the fuel tank
+        // burns what the engine's fuel rate says and counts the CO2; an empty tank cuts the fuel and stops the engine.
+        [Fact]
+        public void TheControlsDriveTheTruckAndItsPartsReadTheEngine()
+        {
+            using (var program = new RunningProgram(true))
+            {
+                try
+                {
+                    program.StartFreePractice();
+                    var truck = (MotorVehicle)program.Scene.Resolve<IVehicleService>().MainVehicle.Dynamics;
+                    var bus = truck.VehicleBase.data;
+                    var ignition = truck.GetInteriorComponent<IIgnitionController>();
+                    var engine = truck.GetInteriorComponent<IEngine>();
+                    var input = (VehicleInput)truck.GetInteriorComponent<IVehicleInput>();
+                    var tank = (FuelTank)truck.GetInteriorComponent<IFuelTank>();
+                    Assert.Equal(IgnitionState.Off, ignition.Status);
+
+                    Device.SetButton(RewiredActions.Vehicle_Key, true);
+                    UnityHost.Run(3);
+                    Assert.Equal(IgnitionState.Ignite, ignition.Status);
+                    Assert.Equal((int)IgnitionState.Ignite, bus.Get(Channel.Input, InputData.Key));
+                    Engine(bus, rpm: 600f, fuelRate: 0f, speed: 0f);
+                    Device.SetButton(RewiredActions.Vehicle_Key, false);
+                    UnityHost.Run(2);
+                    Assert.Equal(IgnitionState.Drive, ignition.Status);
+                    Assert.True(engine.IsWorking());
+                    Assert.Equal((600f, 300f, 2300f), (engine.Rpm(), engine.MinRpm, engine.MaxRpm));
+
+                    Device.SetAxis(RewiredActions.Vehicle_Throttle, 0.5f);
+                    Device.SetAxis(RewiredActions.Vehicle_Brake, 0.25f);
+                    Device.SetAxis(RewiredActions.Vehicle_Clutch, 1f);
+                    Device.SetAxis(RewiredActions.Vehicle_Wheel, -0.5f);
+                    UnityHost.Run(2);
+                    Assert.Equal((0.5f, 0.25f, 1f), (input.Throttle(), input.Brake(), input.ClutchPedal()));
+                    Assert.True(input.IsBraking());
+                    Assert.True(input.Steer() < 0f);
+
+                    // Driving at 20 m/s, the engine burns 5 g/s of diesel (a rate of 261 on the bus, over the fuel's
+                    // air/fuel ratio 14.5 and the tank's factor 3.6): 21.63 l/h, 30.05 l/100 km, 2.64 kg of CO2 a litre.
+                    Engine(bus, rpm: 1400f, fuelRate: 261f, speed: 20f);
+                    var before = tank.Quantity;
+                    UnityHost.Run(60);
+                    Assert.Equal(21.63f, tank.ConsumptionInLitersPerHour, 2);
+                    Assert.Equal(30.05f, tank.Consumption, 2);
+                    Assert.InRange(tank.AccumulatedConsumption, 0.004f, 0.007f);
+                    Assert.Equal(before - tank.Quantity, tank.AccumulatedConsumption, 3);
+                    Assert.Equal(tank.AccumulatedConsumption * 2.64f, tank.AccumulateEmissionsCo2InKg, 5);
+                    Assert.Equal(793.3f, tank.EmissionsInGramsPerKm, 0);
+                    Assert.False(tank.IsReserve());
+
+                    // An empty tank cuts the fuel: the engine's key goes off.
+                    tank.SetEmpty();
+                    UnityHost.Run(2);
+                    Assert.Equal((int)IgnitionState.Off, bus.Get(Channel.Input, InputData.Key));
+                    Assert.True(tank.IsReserve());
+                }
+                finally
+                {
+                    ReInput.Reset();
+                }
+            }
+        }
+
+        // What Vehicle Physics Pro's engine reports on the bus: engine speed, working, fuel rate, vehicle speed.
+        private static void Engine(DataBus bus, float rpm, float fuelRate, float speed)
+        {
+            bus.Set(Channel.Vehicle, VehicleData.EngineRpm, (int)(rpm * 1000f));
+            bus.Set(Channel.Vehicle, VehicleData.EngineWorking, rpm > 0f ? 1 : 0);
+            bus.Set(Channel.Vehicle, VehicleData.EngineFuelRate, (int)(fuelRate * 1000f));
+            bus.Set(Channel.Vehicle, VehicleData.Speed, (int)(speed * 1000f));
+        }
+    }
+}
