@@ -138,6 +138,77 @@ namespace TellaDor.Tests
             }
         }
 
+        // The driver aids and speed devices: the exercise's ABS, ASR and ESP are on (its parameters say ACTIVATE) and
+        // their buttons switch them; the speed-control lever preselects the speed limiter, then cruise control, and
+        // sets the current speed (not under 20 km/h); the retarder lever brakes only off the throttle; the turtle
+        // switch limits the speed to 25 km/h.
+        [Fact]
+        public void TheAidsAndSpeedDevicesFollowTheExerciseAndTheirControls()
+        {
+            using (var program = new RunningProgram(true))
+            {
+                try
+                {
+                    program.StartFreePractice(("ESP", "DEACTIVATE"));
+                    var truck = (MotorVehicle)program.Scene.Resolve<IVehicleService>().MainVehicle.Dynamics;
+                    var controller = (VPVehicleController)truck.VehicleBase;
+                    var bus = controller.data;
+                    var aids = truck.GetInteriorComponent<IAids>();
+                    Assert.Equal((true, true, false), (aids.IsAbsActive, aids.IsAsrActive, aids.IsEspActive));
+
+                    Device.SetButton(RewiredActions.Special_Systems_ABS, true);
+                    Device.SetButton(RewiredActions.Special_Systems_ESP, true);
+                    Device.SetButton(RewiredActions.Special_Systems_DifferentialLock, true);
+                    UnityHost.Run(2);
+                    Assert.Equal((false, false, true), (aids.IsAbsActive, aids.IsEspActive, aids.IsDifferentialLockActive));
+                    Assert.False(controller.antiLock.enabled);
+                    Device.SetButton(RewiredActions.Special_Systems_ABS, false);
+                    UnityHost.Run(2);
+                    Assert.True(controller.antiLock.enabled);
+
+                    Engine(bus, rpm: 1200f, fuelRate: 0f, speed: 15f);
+                    var speedControl = truck.GetInteriorComponent<ISpeedControlDevice>();
+                    Device.Press(RewiredActions.Multifunction_Lever_Lever_Button);
+                    Assert.Equal((SpeedControlDevice.Mode.SpeedLimiter, true), (speedControl.CurrentMode, speedControl.IsPreselected));
+                    Device.Press(RewiredActions.Multifunction_Lever_Lever_Button);
+                    Assert.Equal(SpeedControlDevice.Mode.CruiseControl, speedControl.CurrentMode);
+                    Device.Press(RewiredActions.Multifunction_Lever_Lever_Back);
+                    Assert.True(speedControl.IsActive);
+                    Assert.True(controller.speedControl.cruiseControl);
+                    Assert.Equal(54f, speedControl.TargetSpeedInKmH, 1);
+                    Device.Press(RewiredActions.Multifunction_Lever_Lever_Up);
+                    Assert.False(controller.speedControl.cruiseControl);
+                    // Below 20 km/h the current speed is not taken.
+                    Engine(bus, rpm: 700f, fuelRate: 0f, speed: 4f);
+                    Device.Press(RewiredActions.Multifunction_Lever_Lever_Button);
+                    Device.Press(RewiredActions.Multifunction_Lever_Lever_Back);
+                    Assert.False(controller.speedControl.speedLimiter);
+
+                    // In fourth gear (as the gearbox reports it), off the throttle.
+                    bus.Set(Channel.Vehicle, VehicleData.GearboxGear, 4);
+                    Device.SetButton(RewiredActions.Vehicle_Retarder3, true);
+                    UnityHost.Run(2);
+                    Assert.Equal(3, truck.GetInteriorComponent<IRetarderController>().RealRetarderLevel);
+                    Assert.Equal(3, bus.Get(Channel.Input, 8));
+                    Device.SetAxis(RewiredActions.Vehicle_Throttle, 0.5f);
+                    UnityHost.Run(2);
+                    Assert.Equal(0, bus.Get(Channel.Input, 8));
+
+                    Device.SetButton(RewiredActions.Machinery_TurtleMode, true);
+                    UnityHost.Run(2);
+                    Assert.True(controller.speedControl.speedLimiter);
+                    Assert.Equal(25f, controller.speedControl.speedLimit * 3.6f, 3);
+                    Device.SetButton(RewiredActions.Machinery_TurtleMode, false);
+                    UnityHost.Run(2);
+                    Assert.False(controller.speedControl.speedLimiter);
+                }
+                finally
+                {
+                    ReInput.Reset();
+                }
+            }
+        }
+
         // What Vehicle Physics Pro's engine reports on the bus: engine speed, working, fuel rate, vehicle speed.
         private static void Engine(DataBus bus, float rpm, float fuelRate, float speed)
         {
