@@ -209,6 +209,61 @@ namespace TellaDor.Tests
             }
         }
 
+        // The breakdown buttons (the instructor's failures) break what the truck has and its breakdown controller tells
+        // of each: a punctured tyre runs flat, a broken suspension loses its spring, a left mirror goes dark, an engine
+        // failure cuts the fuel and stops the engine; a clutch failure on an automatic gearbox is refused (the error goes
+        // to the instructor over the network), and the repair-all button repairs the rest.
+        [Fact]
+        public void TheBreakdownButtonsBreakTheTruckAndItsControllerTellsOfThem()
+        {
+            using (var program = new RunningProgram(true))
+            {
+                try
+                {
+                    program.StartFreePractice();
+                    var userVehicle = program.Scene.Resolve<IVehicleService>().MainVehicle;
+                    var truck = (MotorVehicle)userVehicle.Dynamics;
+                    var controller = (VPVehicleController)truck.VehicleBase;
+                    var breakdowns = userVehicle.BreakdownController;
+                    var told = new List<string>();
+                    breakdowns.OnBrokendown += b => told.Add("broken " + b.Id);
+                    breakdowns.OnRepaired += b => told.Add("repaired " + b.Id);
+                    var leftMirror = new List<bool>();
+                    program.Scene.Resolve<IRearviewService>().OnLeftSwitched += on => leftMirror.Add(on);
+                    Device.SetButton(RewiredActions.Vehicle_Key, true);
+                    UnityHost.Run(3);
+                    Device.SetButton(RewiredActions.Vehicle_Key, false);
+                    Engine(controller.data, rpm: 800f, fuelRate: 0f, speed: 0f);
+                    UnityHost.Run(2);
+
+                    Device.Press(RewiredActions.Breakdown_Wheel_Puncture);
+                    Device.Press(RewiredActions.Breakdown_Break_Suspension);
+                    Device.Press(RewiredActions.Breakdown_Break_Left_Mirror);
+                    Assert.Equal((0.375f, 0.45f), (controller.GetWheelRadius(0), controller.GetWheelTireFriction(0).settings.adherentFriction));
+                    Assert.Equal((0.5f, 1f), (controller.GetWheelRadius(1), controller.GetWheelTireFriction(1).settings.adherentFriction));
+                    Assert.Equal(0f, controller.axles[0].leftWheel.springRate);
+                    Assert.Equal(new[] { false }, leftMirror);
+                    Assert.Equal((int)IgnitionState.Drive, controller.data.Get(Channel.Input, InputData.Key));
+                    Device.Press(RewiredActions.Breakdown_Break_Motor);
+                    Assert.Equal((int)IgnitionState.Off, controller.data.Get(Channel.Input, InputData.Key));
+
+                    Device.Press(RewiredActions.Breakdown_Break_Clutch);
+                    Assert.False(breakdowns.GetBrokendowns().Single(b => b.Id == Id.ClutchBroken).IsBrokenDown);
+
+                    Device.Press(RewiredActions.Breakdown_FixAll);
+                    Assert.Equal(new[] { "broken Puncture", "broken SuspensionFailure", "broken LeftMirrorBroken", "broken EngineFailure",
+                        "repaired Puncture", "repaired SuspensionFailure", "repaired EngineFailure", "repaired LeftMirrorBroken" }, told);
+                    Assert.Equal((0.5f, 1f), (controller.GetWheelRadius(0), controller.GetWheelTireFriction(0).settings.adherentFriction));
+                    Assert.Equal(40000f, controller.axles[0].leftWheel.springRate);
+                    Assert.Equal(new[] { false, true }, leftMirror);
+                }
+                finally
+                {
+                    ReInput.Reset();
+                }
+            }
+        }
+
         // What Vehicle Physics Pro's engine reports on the bus: engine speed, working, fuel rate, vehicle speed.
         private static void Engine(DataBus bus, float rpm, float fuelRate, float speed)
         {
