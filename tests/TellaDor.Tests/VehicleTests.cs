@@ -264,6 +264,63 @@ namespace TellaDor.Tests
             }
         }
 
+        // The gear lever of the automatic gearbox: the P R N D buttons and the mode shift set its mode; a sequential shift
+        // in D switches to the temporary manual mode (M) and back to D after 10 s; the auto/manual button switches
+        // to M and back; a manual gear button does nothing on an automatic gearbox.
+        [Fact]
+        public void TheGearLeverShiftsTheAutomaticGearboxInItsModes()
+        {
+            using (var program = new RunningProgram(true))
+            {
+                try
+                {
+                    program.StartFreePractice();
+                    var truck = (MotorVehicle)program.Scene.Resolve<IVehicleService>().MainVehicle.Dynamics;
+                    var bus = truck.VehicleBase.data;
+                    var gearbox = truck.GetInteriorComponent<IGearbox>();
+                    Assert.True(gearbox.IsAutomatic());
+                    Assert.Equal((6, 1), (gearbox.ForwardGearCount, gearbox.ReverseGearCount));
+
+                    Device.Press(RewiredActions.Gearbox_Reverse);
+                    Assert.Equal((int)Gearbox.AutomaticGear.R, bus.Get(Channel.Input, 6));
+                    // The gearbox takes the mode (as VPP reports it); one mode up is N.
+                    bus.Set(Channel.Vehicle, 13, (int)Gearbox.AutomaticGear.R);
+                    Device.Press(RewiredActions.Gearbox_AutomaticModeUp);
+                    Assert.Equal((int)Gearbox.AutomaticGear.N, bus.Get(Channel.Input, 6));
+                    Device.Press(RewiredActions.Gearbox_Gear3);
+                    Assert.Equal((int)Gearbox.AutomaticGear.N, bus.Get(Channel.Input, 6));
+                    Assert.Equal(0, bus.Get(Channel.Input, 5));
+
+                    Device.Press(RewiredActions.Gearbox_Drive);
+                    bus.Set(Channel.Vehicle, 13, (int)Gearbox.AutomaticGear.D);
+                    UnityHost.Frame();
+                    Device.SetButton(RewiredActions.Gearbox_SecuencialGearDown, true);
+                    UnityHost.Frame();
+                    Assert.Equal(((int)Gearbox.AutomaticGear.M, -1), (bus.Get(Channel.Input, 6), bus.Get(Channel.Input, 7)));
+                    bus.Set(Channel.Vehicle, 13, (int)Gearbox.AutomaticGear.M);
+                    Device.SetButton(RewiredActions.Gearbox_SecuencialGearDown, false);
+                    UnityHost.Run(2);
+                    Assert.True(gearbox.IsTemporalMode);
+                    Device.Press(RewiredActions.Gearbox_Drive);
+                    Assert.Equal((int)Gearbox.AutomaticGear.M, bus.Get(Channel.Input, 6));
+                    UnityHost.Run(11 * 60);
+                    Assert.False(gearbox.IsTemporalMode);
+                    Assert.Equal((int)Gearbox.AutomaticGear.D, bus.Get(Channel.Input, 6));
+
+                    bus.Set(Channel.Vehicle, 13, (int)Gearbox.AutomaticGear.D);
+                    Device.Press(RewiredActions.Gearbox_AutoManual);
+                    Assert.Equal((int)Gearbox.AutomaticGear.M, bus.Get(Channel.Input, 6));
+                    bus.Set(Channel.Vehicle, 13, (int)Gearbox.AutomaticGear.M);
+                    Device.Press(RewiredActions.Gearbox_AutoManual);
+                    Assert.Equal((int)Gearbox.AutomaticGear.D, bus.Get(Channel.Input, 6));
+                }
+                finally
+                {
+                    ReInput.Reset();
+                }
+            }
+        }
+
         // What Vehicle Physics Pro's engine reports on the bus: engine speed, working, fuel rate, vehicle speed.
         private static void Engine(DataBus bus, float rpm, float fuelRate, float speed)
         {
