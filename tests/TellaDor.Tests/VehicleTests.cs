@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Rewired;
+using SMKsocratesCOMDLL;
 using TellaDor.Services;
 using TellaDor.Services.Network.Messages;
 using UnityEngine;
@@ -18,6 +19,12 @@ namespace TellaDor.Tests
     // (engine speed, fuel rate, speed ...) is set on its data bus, as the engine would report it.
     public class VehicleTests
     {
+        // Each test logs a new student in: the training server forgets the last one's session.
+        public VehicleTests()
+        {
+            SocratesServer.Reset();
+        }
+
         // The vehicle service builds the exercise's vehicle (VEHICLE_TYPE) through the factory, reports it ready, tells
         // the network peer (a UNet client that the test plays, on the host that StartNetAction starts) its menu key and
         // breakdowns, and respawns it on the spawn signal (what the spawn keys and the minimap fire).
@@ -52,7 +59,8 @@ namespace TellaDor.Tests
                     Assert.Equal(new[] { Id.Puncture, Id.BlowoutLeftTire, Id.SuspensionFailure, Id.NoFuel, Id.EngineFailure, Id.ClutchBroken, Id.LeftMirrorBroken, Id.LightsFailure }, info.VehicleBreakdownsList);
 
                     var truck = ((MonoBehaviour)service.MainVehicle).transform;
-                    Assert.True(UnityHost.RunUntil(() => truck.position == new Vector3(120f, 2f, -45f), 60));
+                    Assert.True(UnityHost.RunUntil(() => !((VehicleService)service).IsSpawning, 60));
+                    Assert.Equal(new Vector3(120f, 2f, -45f), truck.position);
                     var spawns = new List<string>();
                     service.OnStartSpawn += () => spawns.Add("start");
                     service.OnCompletedSpawn += () => spawns.Add("completed");
@@ -63,6 +71,12 @@ namespace TellaDor.Tests
                     Assert.Equal(new Vector3(120f, 2f, 55f), truck.position);
                     Assert.Equal(truck.position, service.MainVehicle.Model3D.transform.position);
                     Assert.Same(service.MainVehicle, ((VehicleService)service).GetUserVehicleWithChild(truck.Find("Wheel0L")));
+                    // A spawn point that the scenery lacks: nothing is signalled, the truck stays.
+                    program.Scene.Resolve<IVehicleSpawnerService>().RequestSpawnAt(5);
+                    UnityHost.Run(5);
+                    Assert.Contains("VehicleSpawnerService No spawn point to spawn the vehicle at", program.Log);
+                    Assert.Equal(new[] { "start", "completed" }, spawns);
+                    Assert.Equal(new Vector3(120f, 2f, 55f), truck.position);
                 }
                 finally
                 {
@@ -70,6 +84,26 @@ namespace TellaDor.Tests
                     network.StopNetwork();
                     NetworkServer.Shutdown();
                 }
+            }
+        }
+
+        // The vehicle database (the asset that the global services hold): its user vehicles by menu key and id, with
+        // their motor vehicle, trailers and typed variables; a key or id that it lacks finds nothing.
+        [Fact]
+        public void TheVehicleDatabaseFindsItsVehiclesByMenuKeyAndId()
+        {
+            using (var program = new RunningProgram(true))
+            {
+                var database = program.Resolve<IVehicleDatabaseService>();
+                var truck = Assert.Single(database.UserVehicles);
+                Assert.Same(truck, database.GetByMenuKey("RIGID_TRUCK"));
+                Assert.Same(truck, database.GetById(truck.Id));
+                Assert.Equal("RIGID_TRUCK", database.GetMenuKeyFromId(truck.Id));
+                Assert.Empty(truck.TrailerIds);
+                Assert.Empty(truck.TelemetryToBabel.idsToSend);
+                Assert.NotNull(database.PiecesCollection.GetMotorVehiclePieceCollection(truck.MotorVehicle.Id).rootPrefab.GetComponent<UserVehicleMotor>());
+                Assert.Null(database.GetByMenuKey("CITY_BUS"));
+                Assert.Null(database.GetMenuKeyFromId(truck.Id + 1));
             }
         }
 
