@@ -27,6 +27,7 @@ namespace TellaDor.Host
         {
             TellaDorHost.AddPrefabResource<OrchestratorFromList>("Orchestrator");
             TellaDorHost.AddPrefabResource<Core.CullingSystem.CullingManager>("CullingManager");
+            TellaDorHost.AddPrefabResource<Legacy.Culling.CullingManager>("DeformableSurfaceCullingManager");
             TellaDorHost.AddPrefabResource<TrainingManagerSceneService>("Prefabs/TrainingManagerRuntimeService");
             UnityHost.AddScene(Name, Build);
             UnityHost.AddScene(Scenery, BuildScenery);
@@ -43,6 +44,7 @@ namespace TellaDor.Host
                 point.transform.SetParent(zone.transform, false);
                 point.transform.SetPositionAndRotation(new Vector3(120f, 2f, -45f + 100f * (i - 1)), Quaternion.Euler(0f, 90f, 0f));
             }
+            SceneEnvironment.BuildSceneryObjects();
         }
 
         // The product's camera settings (a VehicleCameraSettings asset): the main logic camera, one environment camera
@@ -153,6 +155,8 @@ namespace TellaDor.Host
 
             // The sky of the scene (Enviro's manager, the Lite version).
             new GameObject("EnviroSkyMgr").AddComponent<EnviroSkyMgr>().currentEnviroSkyVersion = EnviroSkyMgr.EnviroSkyVersion.LW;
+            // The environment's settings of Testland, the sky's weather, the environment events and the instructor's proxies.
+            SceneEnvironment.Build(contextObject, context, environment, scenery.ScenesData);
 
             // The Training Manager's editor scene: its installers, and no exercise session (TrainingManager.cs).
             if (JALTALORMonoInstaller.SimMode.IsTrainingManagerMode())

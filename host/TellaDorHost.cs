@@ -113,6 +113,7 @@ namespace TellaDor.Host
             SetSerializedField(service, "dataModelManager", prefab.AddComponent<DataModelManager>());
             SetSerializedField(service, "piecesCollection", prefab.AddComponent<VehicleFactory.VehiclePiecesCollection>());
             UserVehicles.AddRigidTruck(prefab);
+            SceneEnvironment.AddSnowPlow(prefab);
             return prefab;
         }
 

@@ -45,7 +45,7 @@ namespace TellaDor.Host
         // The root of a motor vehicle: the user vehicle (its behaviours find the vehicle's components), its network
         // identity and breakdowns, and the physics vehicle: VPP's controller with two axles, the project's
         // integration of it, the motor vehicle and its solver, fuel tank, sensors and input.
-        private static GameObject MotorVehicleRoot(string name)
+        internal static GameObject MotorVehicleRoot(string name)
         {
             var root = UnityHost.CreatePrefab(name);
             var userVehicle = root.AddComponent<UserVehicleMotor>();
@@ -77,7 +77,7 @@ namespace TellaDor.Host
         }
 
         // A database variable of kind Object, defined once, and its value for the item.
-        private static void ObjectVariable(UserData userData, ItemWithVariables item, string name, Object value)
+        internal static void ObjectVariable(UserData userData, ItemWithVariables item, string name, Object value)
         {
             var definition = userData.variables.GetByName(name);
             if (definition == null)

@@ -316,6 +316,7 @@ public class SimulationSceneInstaller : JALTALORMonoInstaller
     private void InstallCullingService()
     {
         Container.Bind<CullingManager>().FromPrefabResource("CullingManager").AsSingle();
+        Container.Bind<Legacy.Culling.CullingManager>().FromPrefabResource("DeformableSurfaceCullingManager").AsSingle();
         Container.Bind<ICullingService>().To<CullingService>().AsSingle();
         Container.Bind<ISceneService>().To<CullingService>().AsSingle();
     }

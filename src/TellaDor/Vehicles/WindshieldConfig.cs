@@ -21,7 +21,7 @@ namespace TellaDor.Vehicles
 
         public WindshieldConfig()
         {
-            var weathers = System.Enum.GetNames(typeof(EnvironmentParams.TWeather)).Length;
+            var weathers = EnvironmentConditions.IntensityDefault.Count;
 
             for (var weatherIndex = 0; weatherIndex < weathers; weatherIndex++)
             {

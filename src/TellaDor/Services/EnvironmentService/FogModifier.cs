@@ -52,7 +52,7 @@ namespace TellaDor.Services.EnvironmentService {
             _modifierType = TModifiers.FOG;
 
             var values = Enum.GetNames(typeof(TWeather));
-            for(int i = 0; i < values.Length; i++) {                
+            for(int i = 0; i < EnvironmentConditions.IntensityDefault.Count; i++) {                
                 var weather = (TWeather)i;
                 var intensityList = EnvironmentConditions.IntensityDefault[weather];
                 for(int j = 0; j < intensityList.Count; j++) {

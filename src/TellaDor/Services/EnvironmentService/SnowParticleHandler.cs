@@ -6,26 +6,33 @@ namespace TellaDor.Services.EnvironmentService
 {
     /// <summary>
     /// Snow thrown by the blades of the user snowplow: the particle systems spawned on each blade play while that
-    /// blade removes snow, their particles leaving at the speed that throws them the blade's throwing distance.
+    /// blade removes snow, their particles leaving at the speed that throws them the blade's throwing distance; their
+    /// environment configurations (their material by daytime and weather) follow the environment.
     /// </summary>
     public class SnowParticleHandler
     {
         private readonly IVehicleService vehicleService;
         private readonly ICoroutineService coroutineService;
+        private readonly IEnvironmentService environmentService;
         private readonly List<KeyValuePair<ParticleSystem[], BladeParticleSystem.BladePosition>> particleSystems =
             new List<KeyValuePair<ParticleSystem[], BladeParticleSystem.BladePosition>>();
+        private readonly List<ParticleSystemEnvironmentConfiguration> configurations = new List<ParticleSystemEnvironmentConfiguration>();
         private IEnumerator<float> update;
 
         public SnowParticleHandler(IVehicleService vehicleService, ICoroutineService coroutineService, IEnvironmentService environmentService)
         {
             this.vehicleService = vehicleService;
             this.coroutineService = coroutineService;
+            this.environmentService = environmentService;
+            environmentService.OnEnvConfiguration += OnEnvConfiguration;
         }
 
         public void AddParticleSystem(GameObject particleSystemGO, BladeParticleSystem.BladePosition bladePosition)
         {
             particleSystems.Add(new KeyValuePair<ParticleSystem[], BladeParticleSystem.BladePosition>(
                 particleSystemGO.GetComponentsInChildren<ParticleSystem>(), bladePosition));
+            configurations.AddRange(particleSystemGO.GetComponentsInChildren<ParticleSystemEnvironmentConfiguration>());
+            OnEnvConfiguration(environmentService.EnvironmentConfig);
 
             if (update == null)
             {
@@ -35,12 +42,22 @@ namespace TellaDor.Services.EnvironmentService
 
         public void Clear()
         {
+            environmentService.OnEnvConfiguration -= OnEnvConfiguration;
             if (update != null)
             {
                 coroutineService.StopCoroutine(this, update);
                 update = null;
             }
             particleSystems.Clear();
+            configurations.Clear();
+        }
+
+        private void OnEnvConfiguration(IEnvironmentConfiguration environmentConfiguration)
+        {
+            foreach (ParticleSystemEnvironmentConfiguration configuration in configurations)
+            {
+                configuration.OnEnvConfiguration(environmentConfiguration);
+            }
         }
 
         private IEnumerator<float> UpdateParticles()
