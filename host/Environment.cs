@@ -1,16 +1,18 @@
 // What the project's assets hold for the environment of the simulation scene, built in code as the host builds the
 // other assets: Testland's environment settings in its scenery settings (ScenesDataSetting), which the scenery service
-// makes the scene's (EnvironmentSetting with one preset a modifier type: daytime, the weathers with their sets a
+// makes the scene's (EnvironmentSetting with one preset a modifier type: daytime, the weathers with one set an
 // intensity, fog, oil, icy adherence, aquaplaning, degraded asphalt and wind; PostProcessingSetting with the profiles
 // of each daytime; ShadowSetting with the shadow quality of each daytime); Enviro's sky as its asset holds it (the
 // weather preset that it starts with, its wind zone); the environment events prefab that EnvironmentInstaller binds
-// (the dust cloud that the instructor switches on); the scene objects of Testland that react to the environment (its
-// street lights, objects shown by a weather or an effect, ground pieces tagged "IcyLateral"); and the installer of the
-// instructor's input proxies (PIInputProxyInstaller), whose EnvironmentInput and LocalWindInput turn the instructor's
-// environment actions (Rewired's Environment and side-wind actions, which the instructor post sends to the simulator)
-// into the environment service's and the physic environment service's commands. The scene's EnvironmentInstaller
-// setting is the Unity environment; a scene with the Debug one (Type, set by a caller in code before the scene loads)
-// has the debug environment service's prefab.
+// (the dust cloud that the instructor switches on, and with a snowplow the deformable snow's environment); a snowplow
+// among the user vehicles (its SnowPlowDescriptor: one blade with the snow cleaner and the snow particles spawned on
+// it, whose material follows the daytime and the weather); the scene objects of Testland that react to the
+// environment (its street lights, objects shown by a weather or an effect, ground pieces tagged "IcyLateral"); and the
+// installer of the instructor's input proxies (PIInputProxyInstaller), whose EnvironmentInput and LocalWindInput turn
+// the instructor's environment actions (Rewired's Environment and side-wind actions, which the instructor post sends
+// to the simulator) into the environment service's and the physic environment service's commands. The scene's
+// EnvironmentInstaller setting is the Unity environment; a scene with the Debug one (Type, set by a caller in code
+// before the scene loads) has the debug environment service's prefab.
 using System.Collections.Generic;
 using System.Reflection;
 using TellaDor.Services;

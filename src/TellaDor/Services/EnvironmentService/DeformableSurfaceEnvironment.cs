@@ -171,6 +171,12 @@ namespace TellaDor.Services.EnvironmentService
 
 			InitializeValueThickness();
 
+			// Particles manager
+			if (_simulatorModes.IsSimulationMode())
+			{
+				_snowParticleHandler = new SnowParticleHandler(_vehicleService, _coroutineService, _envService);
+			}
+
 			InitializeSystemsInVehicle();			
 
 			_inputService.SubscribeButtonPressed(OnThicknessSnow0, _thicknessSnow0Input);
@@ -193,12 +199,6 @@ namespace TellaDor.Services.EnvironmentService
 				_textureManager.OnFilesInPI += OnFilesInPI;
 			}
 
-			// Particles manager
-			if (_simulatorModes.IsSimulationMode())
-			{
-				_snowParticleHandler = new SnowParticleHandler(_vehicleService, _coroutineService, _envService);
-			}
-			
 			_deformableSurfaceController.InitEnabledDeformableSurfaces();
 			CurrentDeformableSurfaces();
 			InitializeDeformableSurfaces();
