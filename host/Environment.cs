@@ -315,16 +315,7 @@ namespace TellaDor.Host
         // or the snowfall's (while it snows).
         public static void AddSnowPlow(GameObject databasePrefab)
         {
-            var userData = databasePrefab.GetComponent<DataModelManager>().userData;
-            var motor = userData.motorVehicles.Create();
-            motor.name = "SnowPlow";
-            var user = userData.userVehicles.Create();
-            user.name = "SnowPlow";
-            user.key = SnowPlow;
-            user.motorVehicleId = motor.id;
-            var toBabel = ScriptableObject.CreateInstance<TellaDor.Services.Telemetry.TelemetryToBabel>();
-            toBabel.idsToSend = new List<int>();
-            UserVehicles.ObjectVariable(userData, user, "TelemetryToBabel", toBabel);
+            var user = UserVehicles.AddUserVehicle(databasePrefab, "SnowPlow", SnowPlow);
 
             var root = UserVehicles.MotorVehicleRoot("SnowPlow");
             var descriptor = UnityHost.BuildAsset(() => new GameObject("SnowPlowParts")).AddComponent<SnowPlowDescriptor>();
@@ -353,7 +344,7 @@ namespace TellaDor.Host
             UnityHost.BuildAsset(() => new GameObject("Lights")).AddComponent<VehicleLightsDescriptor>().transform.SetParent(model.transform, false);
             var pieces = databasePrefab.GetComponent<VehiclePiecesCollection>();
             pieces.UserVehicles.Add(new UserVehiclePieceCollection { id = user.id });
-            pieces.MotorVehicles.Add(new MotorVehiclePieceCollection { id = motor.id, rootPrefab = root, model3DPrefab = model, rearviewPivotsPrefab = ReplayObjects.RigidTruckRearviewPivots() });
+            pieces.MotorVehicles.Add(new MotorVehiclePieceCollection { id = user.motorVehicleId, rootPrefab = root, model3DPrefab = model, rearviewPivotsPrefab = ReplayObjects.RigidTruckRearviewPivots() });
         }
 
         // A material of the particles for a daytime or a weather.

@@ -18,17 +18,8 @@ namespace TellaDor.Host
         // The rigid truck (ParamHelper's default VEHICLE_TYPE): a two-axle motor vehicle without trailers.
         public static void AddRigidTruck(GameObject databasePrefab)
         {
-            var userData = databasePrefab.GetComponent<DataModelManager>().userData = new UserData();
-            var motor = userData.motorVehicles.Create();
-            motor.name = "RigidTruck";
-            var user = userData.userVehicles.Create();
-            user.name = "RigidTruck";
-            user.key = RigidTruck;
-            user.motorVehicleId = motor.id;
-            // The telemetry that the force-feedback device (Babel) gets: none for this truck.
-            var toBabel = ScriptableObject.CreateInstance<TellaDor.Services.Telemetry.TelemetryToBabel>();
-            toBabel.idsToSend = new List<int>();
-            ObjectVariable(userData, user, "TelemetryToBabel", toBabel);
+            databasePrefab.GetComponent<DataModelManager>().userData = new UserData();
+            var user = AddUserVehicle(databasePrefab, "RigidTruck", RigidTruck);
 
             var model = UnityHost.CreatePrefab("RigidTruckModel3D");
             model.AddComponent<NetworkIdentity>();
@@ -37,7 +28,7 @@ namespace TellaDor.Host
             pieces.UserVehicles = new List<UserVehiclePieceCollection> { new UserVehiclePieceCollection { id = user.id } };
             pieces.MotorVehicles = new List<MotorVehiclePieceCollection>
             {
-                new MotorVehiclePieceCollection { id = motor.id, rootPrefab = MotorVehicleRoot("RigidTruck"), model3DPrefab = model, rearviewPivotsPrefab = ReplayObjects.RigidTruckRearviewPivots() }
+                new MotorVehiclePieceCollection { id = user.motorVehicleId, rootPrefab = MotorVehicleRoot("RigidTruck"), model3DPrefab = model, rearviewPivotsPrefab = ReplayObjects.RigidTruckRearviewPivots() }
             };
             pieces.Trailers = new List<TrailerPieceCollection>();
         }
@@ -77,8 +68,25 @@ namespace TellaDor.Host
             return root;
         }
 
+        // A user vehicle of the database under its menu key, with its motor vehicle (without trailers) and the telemetry
+        // that the force-feedback device (Babel) gets: none.
+        internal static UserVehicle AddUserVehicle(GameObject databasePrefab, string name, string menuKey)
+        {
+            var userData = databasePrefab.GetComponent<DataModelManager>().userData;
+            var motor = userData.motorVehicles.Create();
+            motor.name = name;
+            var user = userData.userVehicles.Create();
+            user.name = name;
+            user.key = menuKey;
+            user.motorVehicleId = motor.id;
+            var toBabel = ScriptableObject.CreateInstance<TellaDor.Services.Telemetry.TelemetryToBabel>();
+            toBabel.idsToSend = new List<int>();
+            ObjectVariable(userData, user, "TelemetryToBabel", toBabel);
+            return user;
+        }
+
         // A database variable of kind Object, defined once, and its value for the item.
-        internal static void ObjectVariable(UserData userData, ItemWithVariables item, string name, Object value)
+        private static void ObjectVariable(UserData userData, ItemWithVariables item, string name, Object value)
         {
             var definition = userData.variables.GetByName(name);
             if (definition == null)

@@ -95,15 +95,16 @@ namespace TellaDor.Tests
             using (var program = new RunningProgram(true))
             {
                 var database = program.Resolve<IVehicleDatabaseService>();
-                var truck = Assert.Single(database.UserVehicles);
-                Assert.Same(truck, database.GetByMenuKey("RIGID_TRUCK"));
+                Assert.Equal(new[] { "RIGID_TRUCK", "SNOWPLOW" }, database.UserVehicles.Select(v => v.MenuKey));
+                var truck = database.GetByMenuKey("RIGID_TRUCK");
                 Assert.Same(truck, database.GetById(truck.Id));
                 Assert.Equal("RIGID_TRUCK", database.GetMenuKeyFromId(truck.Id));
+                Assert.Equal("SNOWPLOW", database.GetMenuKeyFromId(database.GetByMenuKey("SNOWPLOW").Id));
                 Assert.Empty(truck.TrailerIds);
                 Assert.Empty(truck.TelemetryToBabel.idsToSend);
                 Assert.NotNull(database.PiecesCollection.GetMotorVehiclePieceCollection(truck.MotorVehicle.Id).rootPrefab.GetComponent<UserVehicleMotor>());
                 Assert.Null(database.GetByMenuKey("CITY_BUS"));
-                Assert.Null(database.GetMenuKeyFromId(truck.Id + 1));
+                Assert.Null(database.GetMenuKeyFromId(99));
             }
         }
 
