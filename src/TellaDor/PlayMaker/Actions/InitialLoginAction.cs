@@ -58,8 +58,8 @@ namespace TellaDor.PlayMaker.Actions
 
         public override void OnEnter()
         {
-            base.OnEnter();
             fpsd = ScriptableObject.CreateInstance<FreePracticeScreenData>();
+            base.OnEnter();
         }
 
         public override void OnUpdate()

@@ -99,6 +99,7 @@ namespace TellaDor.PlayMaker.Actions
             {
                 AddScheduledValuesToContext(fec);
             }
+            ContextService.CurrentExerciseConfiguration = new ExerciseConfiguration(tmExercise);
         }
 
         protected void FillValuesFromTrainingManagerExercise(IExerciseTemplate tmExercise)
@@ -107,6 +108,7 @@ namespace TellaDor.PlayMaker.Actions
             {
                 AddParameterToContext(p.key, p.value);
             }
+            ContextService.CurrentExerciseConfiguration = new ExerciseConfiguration(tmExercise);
         }
 
         private void AddParameterToContext(string key, string value)
