@@ -30,6 +30,8 @@
 //   -CONTINUE-> Finalize -FINISHED-> BackToMenu (sends BackToMenu to the product's FSM)
 //   IsReplay -REPLAY-> Replay -EndExercise-> EndReplay -FINISHED-> Finalize (a replay: no session with the training
 //   server; the replay HUD plays it, and its exit sends EndExercise)
+// The states of the checks that are not licence checks, the TM start, the registration, the TM file, the update,
+// restart and exit, the exercise's cancel, the loading screen's FSM and the login FSM: host/SessionFsms.cs (its header).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -51,7 +53,8 @@ namespace TellaDor.Host
         public static GameObject ProductFsmPrefab(string prefabName, bool behindLicenceChecks)
         {
             var fsm = new FsmBuilder();
-            StartAndChecks(fsm, behindLicenceChecks, "InitialLogin");
+            StartAndChecks(fsm, behindLicenceChecks, "InitialLogin", "EditorLogin");
+            SessionStates(fsm);
             fsm.State("InitialLogin", new FsmStateAction[] { Action<InitialLoginAction>(a =>
                 {
                     a.eventSendToLogin = Event("LOGIN");
@@ -63,7 +66,7 @@ namespace TellaDor.Host
                     a.storeInteropResultsIn = fsm.Object("gLoginError");
                 }) },
                 "LOGIN", "LoginScreen", "MAIN_MENU", "MainMenu", "CONFIRMATION", "Confirmation", "LOGOUT", "Logout", "ERROR", "Error", "gOnError", "Error");
-            fsm.State("LoginScreen", new FsmStateAction[0], "Login", "Login", "gOnError", "Error");
+            fsm.State("LoginScreen", new FsmStateAction[0], "Login", "Login", "Exit", "Exit", "gOnError", "Error");
             fsm.State("Login", new FsmStateAction[] { Action<LoginAction>(a =>
                 {
                     a.SuccessEvent = Event("MAIN_MENU");
@@ -71,18 +74,19 @@ namespace TellaDor.Host
                     a.LoginErrorEvent = Event("ERROR");
                     a.LoginResponse = fsm.Object("gLoginResponse");
                     a.LoginError = fsm.Object("gLoginError");
-                }) },
-                "MAIN_MENU", "MainMenu", "CONFIRMATION", "Confirmation", "ERROR", "Error", "gOnError", "Error");
-            fsm.State("Logout", new FsmStateAction[] { Action<LogoutAction>(a =>
+                }), new SessionBatchAction() },
+                "MAIN_MENU", "CheckStudent", "CONFIRMATION", "Confirmation", "ERROR", "Error", "gOnError", "Error");
+            fsm.State("Logout", new FsmStateAction[] { new GUIServiceShowMessageAction { messageLocKey = "ws_generic_waitingforresponse" }, Action<LogoutAction>(a =>
                 {
                     a.eventContinue = Event("CONTINUE");
                     a.eventError = Event("ERROR");
                     a.storeInteropResultsIn = fsm.Object("gLoginError");
                 }) },
-                "CONTINUE", "InitialLogin", "ERROR", "Error", "gOnError", "Error");
-            fsm.State("MainMenu", new FsmStateAction[0], "AcceptExercise", "SetOcclusionScene", "SelectExercise", "ExerciseInfo", "SelectReplay", "ReplayMode", "LOGOUT", "Logout", "gOnError", "Error");
+                "CONTINUE", "ClearContext", "ERROR", "Error", "gOnError", "Error");
+            fsm.State("MainMenu", new FsmStateAction[0], "AcceptExercise", "SetOcclusionScene", "SelectExercise", "ExerciseInfo", "SelectReplay", "ReplayMode", "LOGOUT", "Logout",
+                "SelectTMExercise", "TMExercise", "Update", "Update", "Restart", "Restart", "Exit", "Exit", "gOnError", "Error");
             fsm.State("ReplayMode", new FsmStateAction[] { new SetSimulatorModeAction { modeSelected = TellaDor.SimulatorModes.Mode.Replay } }, "FINISHED", "SetOcclusionScene");
-            fsm.State("ExerciseInfo", new FsmStateAction[] { Action<ExerciseInfoAction>(a =>
+            fsm.State("ExerciseInfo", new FsmStateAction[] { new GUIServiceShowProgressPopupAction(), Action<ExerciseInfoAction>(a =>
                 {
                     a.eventSendToConfirmation = Event("CONFIRMATION");
                     a.eventSendToConfiguration = Event("CONFIGURATION");
@@ -92,13 +96,13 @@ namespace TellaDor.Host
                     a.storeInteropResultsIn = fsm.Object("gLoginError");
                 }) },
                 "CONFIRMATION", "Confirmation", "CONFIGURATION", "Configuration", "ERROR", "Error", "gOnError", "Error");
-            fsm.State("Confirmation", new FsmStateAction[0], "AcceptExercise", "SetOcclusionScene", "gOnError", "Error");
+            fsm.State("Confirmation", ConfirmationActions(fsm), "AcceptExercise", "SetOcclusionScene", "gOnError", "Error");
             fsm.State("Configuration", new FsmStateAction[0], "AcceptExercise", "SetOcclusionScene", "gOnError", "Error");
             fsm.State("SetOcclusionScene", new FsmStateAction[] { Action<SetOcclusionScene>(a => { }) }, "FINISHED", "Simulation", "gOnError", "Error");
             fsm.State("Simulation", new FsmStateAction[] { new OrchestratorOnSimulationAction() }, "FINISHED", "InSimulation", "gOnError", "Error");
             fsm.State("InSimulation", new FsmStateAction[0], "BackToMenu", "BackFromSimulation", "gOnError", "Error");
             fsm.State("BackFromSimulation", new FsmStateAction[] { new OrchestratorOnMenuAction() }, "FINISHED", "SimulationMode", "gOnError", "Error");
-            fsm.State("SimulationMode", new FsmStateAction[] { new SetSimulatorModeAction { modeSelected = TellaDor.SimulatorModes.Mode.Simulation } }, "FINISHED", "InitialLogin");
+            fsm.State("SimulationMode", new FsmStateAction[] { new SetSimulatorModeAction { modeSelected = TellaDor.SimulatorModes.Mode.Simulation }, new ContextExerciseClear() }, "FINISHED", "InitialLogin");
             fsm.State("Error", new FsmStateAction[] { Popup(fsm, true, "ACCEPT") }, "ACCEPT", "BackFromSimulation");
 
             return FsmPrefab(prefabName, fsm.Build(prefabName, "Start"));
@@ -108,8 +112,9 @@ namespace TellaDor.Host
         public static GameObject ExerciseFsmPrefab(string prefabName)
         {
             var fsm = new FsmBuilder();
+            ExerciseStart(fsm, "Exercise");
             fsm.State("Exercise", new FsmStateAction[0]);
-            return FsmPrefab(prefabName, fsm.Build(prefabName, "Exercise"));
+            return FsmPrefab(prefabName, fsm.Build(prefabName, "Mode"));
         }
 
         // The simulation scene's FSM, which drives the scene orchestrator through the exercise.
@@ -133,7 +138,8 @@ namespace TellaDor.Host
                     a.StoreInteropResultsIn = fsm.Object("gLoginError");
                 }) },
                 "CONTINUE", "Exercise", "ERROR", "Finalize");
-            fsm.State("Exercise", new FsmStateAction[0], "EndExercise", "EndExercise");
+            fsm.State("Exercise", new FsmStateAction[0], "EndExercise", "EndExercise", "CancelExercise", "ConfirmCancel");
+            CancelExerciseStates(fsm, "Exercise", "Finalize");
             fsm.State("EndExercise", new FsmStateAction[] { new OnExerciseEnd(), Action<EndExerciseAction>(a =>
                 {
                     a.EventContinue = Event("CONTINUE");
@@ -148,22 +154,31 @@ namespace TellaDor.Host
         }
 
         // The start and the start-up checks that every product's FSM begins with: Start -StartSimulator,
-        // StartTMSimulator-> SystemCheck -FINISHED-> CheckSim -CONTINUE-> the product's first state (straight to it
-        // behind the checks); a refusal leads to CheckFailed, where the FSM stops, and an error before the checks to
-        // StartError. The check states take no gOnError: nothing leads past a refusal.
-        private static void StartAndChecks(FsmBuilder fsm, bool behindLicenceChecks, string firstState)
+        // StartTMSimulator-> the checks that are not licence checks (SessionFsms.StartUpChecks) -> SystemCheck
+        // -FINISHED-> CheckSim -CONTINUE-> the product's first state (behind the licence checks, straight from the
+        // other checks to it); a refusal leads to CheckFailed, where the FSM stops, and an error before the checks to
+        // StartError. A product whose TM start (StartTMSimulator) leads elsewhere has its own chain of the same checks,
+        // their states prefixed with TM. The check states take no gOnError: nothing leads past a refusal.
+        private static void StartAndChecks(FsmBuilder fsm, bool behindLicenceChecks, string firstState, string tmFirstState = null)
         {
-            var afterStart = behindLicenceChecks ? firstState : "SystemCheck";
-            fsm.State("Start", new FsmStateAction[0],
-                "StartSimulator", afterStart, "StartTMSimulator", afterStart, "gOnError", "StartError");
+            var afterStart = Checks(fsm, string.Empty, behindLicenceChecks, firstState);
+            var afterTMStart = tmFirstState == null ? afterStart : Checks(fsm, "TM", behindLicenceChecks, tmFirstState);
+            fsm.State("Start", new FsmStateAction[] { new CloseLogAction() },
+                "StartSimulator", afterStart, "StartTMSimulator", afterTMStart, "gOnError", "StartError");
             fsm.State("StartError", new FsmStateAction[] { Popup(fsm, false, null) });
-            fsm.State("SystemCheck", new FsmStateAction[] { Action<SystemCheckAction>(a =>
+            fsm.State("CheckFailed", new FsmStateAction[] { Popup(fsm, true, null) });
+        }
+
+        // The chain of checks before firstState, its states' names prefixed; returns the name of its first state.
+        private static string Checks(FsmBuilder fsm, string prefix, bool behindLicenceChecks, string firstState)
+        {
+            fsm.State(prefix + "SystemCheck", new FsmStateAction[] { Action<SystemCheckAction>(a =>
                 {
                     a.eventError = Event("CHECK_FAILED");
                     a.storeInteropResultsIn = fsm.Object("gLoginError");
                 }) },
-                "FINISHED", "CheckSim", "CHECK_FAILED", "CheckFailed");
-            fsm.State("CheckSim", new FsmStateAction[] { Action<CheckSimAction>(a =>
+                "FINISHED", prefix + "CheckSim", "CHECK_FAILED", "CheckFailed");
+            fsm.State(prefix + "CheckSim", new FsmStateAction[] { Action<CheckSimAction>(a =>
                 {
                     a.eventContinue = Event("CONTINUE");
                     a.eventError = Event("CHECK_FAILED");
@@ -171,7 +186,7 @@ namespace TellaDor.Host
                     a.storeInteropResultsIn = fsm.Object("gLoginError");
                 }) },
                 "CONTINUE", firstState, "CHECK_FAILED", "CheckFailed");
-            fsm.State("CheckFailed", new FsmStateAction[] { Popup(fsm, true, null) });
+            return StartUpChecks(fsm, prefix, behindLicenceChecks ? firstState : prefix + "SystemCheck");
         }
 
         // The last state of a simulation scene's FSM: it tells the product's FSM that the exercise is over.

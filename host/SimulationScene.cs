@@ -161,6 +161,7 @@ namespace TellaDor.Host
                 return;
             }
 
+            ProductFsms.LoadingFsm();
             if (JALTALORMonoInstaller.SimMode.IsInstructorMode())
             {
                 ProductFsms.InstructorSimulationFsm();

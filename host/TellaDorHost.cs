@@ -63,6 +63,7 @@ namespace TellaDor.Host
             AddPrefabResource<GlobalSceneryService>("SceneryService");
             UnityHost.AddResource("TrackedDevicesRoot", UnityHost.CreatePrefab("TrackedDevicesRoot"));
             UnityHost.AddResource("Default", DefaultScreensConfiguration());
+            SessionPopups.Define();
             DefineInput();
 
             UnityHost.AddScene(StartingScene, BuildStartingScene);
@@ -175,6 +176,7 @@ namespace TellaDor.Host
             catch (System.Collections.Generic.KeyNotFoundException)
             {
             }
+            ProductFsms.AddLoginFsm(configuration.ProductModel);
         }
 
         internal static GameObject Prefab<T>(string name) where T : Component
