@@ -17,14 +17,16 @@ namespace TellaDor.Tests
     {
         public readonly List<string> Log = new List<string>();
 
-        public RunningProgram(bool behindLicenceChecks = false, string dataPath = null)
+        // setUp runs after the host's start, before the first frame (what the player's build settings and assets hold).
+        public RunningProgram(bool behindLicenceChecks = false, string dataPath = null, Action setUp = null)
         {
             UnityHost.Reset();
             Application.logMessageReceived += Record;
             try
             {
                 TellaDorHost.Start(dataPath ?? TellaDorHost.FindDataFolder(), behindLicenceChecks);
-                Assert.True(UnityHost.RunUntil(() => Log.Any(l => l.Contains(": event StartSimulator")), 600));
+                setUp?.Invoke();
+                Assert.True(UnityHost.RunUntil(() => Log.Any(l => l.Contains(": event StartSimulator") || l.Contains(": event StartTMSimulator")), 600));
             }
             catch
             {
