@@ -5,7 +5,8 @@
 //
 // The product's FSM (the prefab that ProductFsmFactory instantiates, "StartSimulator" from ProductConfigurator):
 //   Start -StartSimulator (or StartTMSimulator, sent when ./TrainingManager holds .tm files)-> SystemCheck
-//   -FINISHED-> CheckSim -CONTINUE-> InitialLogin                                        (the start-up checks)
+//   -FINISHED-> CheckSim -CONTINUE-> StartNet -FINISHED-> InitialLogin (the start-up checks, then the simulator
+//   hosts its network session: host/Network.cs)
 //   SystemCheck, CheckSim -CHECK_FAILED-> CheckFailed: the refusal's popup; the FSM stops there.
 //   InitialLogin -LOGIN-> LoginScreen -Login-> Login                     (the user's identity is in the context)
 //   InitialLogin, Login -MAIN_MENU-> MainMenu; -CONFIRMATION-> Confirmation (a scheduled exercise)
@@ -15,7 +16,8 @@
 //   MainMenu -SelectExercise-> ExerciseInfo -CONFIRMATION-> Confirmation; -CONFIGURATION-> Configuration
 //   MainMenu -LOGOUT-> Logout (the menu's logout button) -CONTINUE-> InitialLogin
 //   Confirmation, Configuration -AcceptExercise-> SetOcclusionScene (the scenery's occlusion scene, if it has one,
-//   else "SimulationScene", is the simulation's scene) -FINISHED-> Simulation -FINISHED-> InSimulation (it loads)
+//   else "SimulationScene", is the simulation's scene) -FINISHED-> Simulation -FINISHED-> InSimulation (it loads; the simulator
+//   announces itself and its student to the instructor posts: StartDiscovery)
 //   InSimulation -BackToMenu-> BackFromSimulation -FINISHED-> SimulationMode -FINISHED-> InitialLogin (the simulation
 //   scene unloads; the mode is Simulation again after a replay; the
 //   backend still has the student logged in, so InitialLogin leads to the main menu); LOGOUT -> Logout -> InitialLogin.
@@ -51,7 +53,8 @@ namespace TellaDor.Host
         public static GameObject ProductFsmPrefab(string prefabName, bool behindLicenceChecks)
         {
             var fsm = new FsmBuilder();
-            StartAndChecks(fsm, behindLicenceChecks, "InitialLogin");
+            StartAndChecks(fsm, behindLicenceChecks, "StartNet");
+            fsm.State("StartNet", new FsmStateAction[] { new StartNetAction() }, "FINISHED", "InitialLogin", "gOnError", "Error");
             fsm.State("InitialLogin", new FsmStateAction[] { Action<InitialLoginAction>(a =>
                 {
                     a.eventSendToLogin = Event("LOGIN");
@@ -96,7 +99,7 @@ namespace TellaDor.Host
             fsm.State("Configuration", new FsmStateAction[0], "AcceptExercise", "SetOcclusionScene", "gOnError", "Error");
             fsm.State("SetOcclusionScene", new FsmStateAction[] { Action<SetOcclusionScene>(a => { }) }, "FINISHED", "Simulation", "gOnError", "Error");
             fsm.State("Simulation", new FsmStateAction[] { new OrchestratorOnSimulationAction() }, "FINISHED", "InSimulation", "gOnError", "Error");
-            fsm.State("InSimulation", new FsmStateAction[0], "BackToMenu", "BackFromSimulation", "gOnError", "Error");
+            fsm.State("InSimulation", new FsmStateAction[] { new StartDiscovery() }, "BackToMenu", "BackFromSimulation", "gOnError", "Error");
             fsm.State("BackFromSimulation", new FsmStateAction[] { new OrchestratorOnMenuAction() }, "FINISHED", "SimulationMode", "gOnError", "Error");
             fsm.State("SimulationMode", new FsmStateAction[] { new SetSimulatorModeAction { modeSelected = TellaDor.SimulatorModes.Mode.Simulation } }, "FINISHED", "InitialLogin");
             fsm.State("Error", new FsmStateAction[] { Popup(fsm, true, "ACCEPT") }, "ACCEPT", "BackFromSimulation");

@@ -55,7 +55,7 @@ namespace TellaDor.Host
             UnityHost.AddResource(ProjectContext.ProjectContextResourcePath, BuildProjectContextPrefab());
             AddPrefabResource<PseudoSimescarGUIService>("ObrirexCarGUIManager");
             AddPrefabResource<PseudoSimescarGUIService>("TMGUIManager");
-            AddPrefabResource<SimNetworkManager>("NetworkManager");
+            UnityHost.AddResource("NetworkManager", SimulatorNetwork.ManagerPrefab());
             AddPrefabResource<NetworkMessageService>("NetworkMessages");
             AddPrefabResource<RegistryService>("RegistryService");
             AddPrefabResource<GlobalLocutionService>("GlobalLocutionService");

@@ -344,9 +344,10 @@ namespace TellaDor.Services
 
         #endregion
 
+        // The network session goes with the manager, as with the player that holds it.
         private void OnDestroy()
         {
-            StopUdp();
+            StopNetwork();
         }
     }
 }
