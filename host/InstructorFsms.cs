@@ -15,7 +15,8 @@
 // The PI's simulation scene FSM: the session (its begin and end at the training server) is the simulator's, so the
 // PI only loads, follows and finalizes the exercise (OrchestratorFinalizeExerciseAction tells the simulator that the
 // evaluation is finished):
-//   LoadExercise -START_EXERCISE-> Exercise -EndExercise-> EndExercise -FINISHED-> Finalize -FINISHED-> BackToMenu
+//   LoadExercise -START_EXERCISE-> Exercise (the exercise's clock starts and asks the simulator for its time)
+//   -EndExercise-> EndExercise -FINISHED-> Finalize (the clock stops) -FINISHED-> BackToMenu
 using HutongGames.PlayMaker;
 using TellaDor.PlayMaker.Actions;
 using UnityEngine;
@@ -46,9 +47,9 @@ namespace TellaDor.Host
             var fsm = new FsmBuilder();
             fsm.State("LoadExercise", new FsmStateAction[] { Action<OrchestratorLoadExerciseAction>(a => a.StartExerciseEvent = Event("START_EXERCISE")) },
                 "START_EXERCISE", "Exercise");
-            fsm.State("Exercise", new FsmStateAction[0], "EndExercise", "EndExercise");
+            fsm.State("Exercise", new FsmStateAction[] { SimulatorNetwork.ExerciseClock("InitializeExercise") }, "EndExercise", "EndExercise");
             fsm.State("EndExercise", new FsmStateAction[] { new OnExerciseEnd() }, "FINISHED", "Finalize");
-            fsm.State("Finalize", new FsmStateAction[] { new OrchestratorFinalizeExerciseAction() }, "FINISHED", "BackToMenu");
+            fsm.State("Finalize", new FsmStateAction[] { new OrchestratorFinalizeExerciseAction(), SimulatorNetwork.ExerciseClock("FinalizeExercise") }, "FINISHED", "BackToMenu");
             BackToMenu(fsm);
             return SceneFsm(fsm, "LoadExercise");
         }

@@ -3,12 +3,20 @@
 // UDP port of the scenario requests and the discovery. Its values are the prefab's; a caller in code (a test) may
 // set other ports on this machine before the start.
 //
-// In the simulator's product FSM (ProductFsms), the state that these imply after the start-up checks:
-//   StartNet: the simulator hosts its network session (StartNetAction, Configuration_NetMode HOST) -FINISHED->
-//   InitialLogin. The session stays up across exercises. In InSimulation, StartDiscovery announces the simulator in
-//   its exercise, with its student, to the instructor posts, which join it from their session list.
+// In the simulator's product FSM (ProductFsms), each exercise has its network session, as the instructor post's FSM
+// has (the scene orchestrator drops the session's connection at the exercise's end): Simulation hosts it
+// (StartNetAction, Configuration_NetMode HOST) before the simulation scene loads, InSimulation announces the simulator
+// in its exercise, with its student, to the instructor posts (StartDiscovery), which join it from their session list,
+// and BackFromSimulation ends it (StopNetAction) once the scene unloads.
+// In the simulation scene's FSM of both (ProductFsms.SimulationFsm, InstructorSimulationFsm), the exercise's clock
+// (SMKTimeManager, the project's JALTALORTimeManager) starts when the exercise does (Exercise) and stops at its end
+// (Finalize): PlayMaker's Call Method on the time manager. The simulator's clock counts down its SESSION_TIME and
+// answers the instructor post's requests for it; the instructor post's asks the simulator for it.
+using HutongGames.PlayMaker;
+using HutongGames.PlayMaker.Actions;
 using TellaDor.Services;
 using UnityEngine;
+using Zenject;
 
 namespace TellaDor.Host
 {
@@ -28,6 +36,13 @@ namespace TellaDor.Host
             manager.networkPort = Port;
             manager.udpPort = UdpPort;
             return prefab;
+        }
+
+        // Call Method on the exercise's clock (the one that the project context holds).
+        internal static FsmStateAction ExerciseClock(string method)
+        {
+            var clock = ProjectContext.Instance.Container.Resolve<SMKTimeManager>();
+            return new CallMethod { behaviour = new FsmObject { Value = clock }, methodName = new FsmString { Value = method } };
         }
     }
 }

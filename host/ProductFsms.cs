@@ -5,8 +5,7 @@
 //
 // The product's FSM (the prefab that ProductFsmFactory instantiates, "StartSimulator" from ProductConfigurator):
 //   Start -StartSimulator (or StartTMSimulator, sent when ./TrainingManager holds .tm files)-> SystemCheck
-//   -FINISHED-> CheckSim -CONTINUE-> StartNet -FINISHED-> InitialLogin (the start-up checks, then the simulator
-//   hosts its network session: host/Network.cs)
+//   -FINISHED-> CheckSim -CONTINUE-> InitialLogin                                        (the start-up checks)
 //   SystemCheck, CheckSim -CHECK_FAILED-> CheckFailed: the refusal's popup; the FSM stops there.
 //   InitialLogin -LOGIN-> LoginScreen -Login-> Login                     (the user's identity is in the context)
 //   InitialLogin, Login -MAIN_MENU-> MainMenu; -CONFIRMATION-> Confirmation (a scheduled exercise)
@@ -16,10 +15,11 @@
 //   MainMenu -SelectExercise-> ExerciseInfo -CONFIRMATION-> Confirmation; -CONFIGURATION-> Configuration
 //   MainMenu -LOGOUT-> Logout (the menu's logout button) -CONTINUE-> InitialLogin
 //   Confirmation, Configuration -AcceptExercise-> SetOcclusionScene (the scenery's occlusion scene, if it has one,
-//   else "SimulationScene", is the simulation's scene) -FINISHED-> Simulation -FINISHED-> InSimulation (it loads; the simulator
-//   announces itself and its student to the instructor posts: StartDiscovery)
+//   else "SimulationScene", is the simulation's scene) -FINISHED-> Simulation (the simulator hosts the exercise's
+//   network session: host/Network.cs) -FINISHED-> InSimulation (it loads; the simulator announces itself and its
+//   student to the instructor posts: StartDiscovery)
 //   InSimulation -BackToMenu-> BackFromSimulation -FINISHED-> SimulationMode -FINISHED-> InitialLogin (the simulation
-//   scene unloads; the mode is Simulation again after a replay; the
+//   scene unloads and its network session ends; the mode is Simulation again after a replay; the
 //   backend still has the student logged in, so InitialLogin leads to the main menu); LOGOUT -> Logout -> InitialLogin.
 // ErrorHandler's "gOnError" (its popup in gLoginError): before the checks, Start -> StartError, a popup without
 // buttons where the FSM stops; after them, each state -> Error (the name that ErrorHandler looks for), a popup whose
@@ -28,8 +28,9 @@
 // the simulation scene while the orchestrator loads, injected by the scene's container): its Exercise state holds
 // what the exercise checks (nothing for the free practice).
 // The simulation scene's FSM (in "SimulationScene", injected by its scene context):
-//   LoadExercise -START_EXERCISE-> IsReplay -EXERCISE-> BeginExercise -CONTINUE-> Exercise -EndExercise-> EndExercise
-//   -CONTINUE-> Finalize -FINISHED-> BackToMenu (sends BackToMenu to the product's FSM)
+//   LoadExercise -START_EXERCISE-> IsReplay -EXERCISE-> BeginExercise -CONTINUE-> Exercise (the exercise's clock
+//   starts) -EndExercise-> EndExercise -CONTINUE-> Finalize (the clock stops) -FINISHED-> BackToMenu (sends BackToMenu
+//   to the product's FSM)
 //   IsReplay -REPLAY-> Replay -EndExercise-> EndReplay -FINISHED-> Finalize (a replay: no session with the training
 //   server; the replay HUD plays it, and its exit sends EndExercise)
 using System;
@@ -53,8 +54,7 @@ namespace TellaDor.Host
         public static GameObject ProductFsmPrefab(string prefabName, bool behindLicenceChecks)
         {
             var fsm = new FsmBuilder();
-            StartAndChecks(fsm, behindLicenceChecks, "StartNet");
-            fsm.State("StartNet", new FsmStateAction[] { new StartNetAction() }, "FINISHED", "InitialLogin", "gOnError", "Error");
+            StartAndChecks(fsm, behindLicenceChecks, "InitialLogin");
             fsm.State("InitialLogin", new FsmStateAction[] { Action<InitialLoginAction>(a =>
                 {
                     a.eventSendToLogin = Event("LOGIN");
@@ -98,9 +98,9 @@ namespace TellaDor.Host
             fsm.State("Confirmation", new FsmStateAction[0], "AcceptExercise", "SetOcclusionScene", "gOnError", "Error");
             fsm.State("Configuration", new FsmStateAction[0], "AcceptExercise", "SetOcclusionScene", "gOnError", "Error");
             fsm.State("SetOcclusionScene", new FsmStateAction[] { Action<SetOcclusionScene>(a => { }) }, "FINISHED", "Simulation", "gOnError", "Error");
-            fsm.State("Simulation", new FsmStateAction[] { new OrchestratorOnSimulationAction() }, "FINISHED", "InSimulation", "gOnError", "Error");
+            fsm.State("Simulation", new FsmStateAction[] { new StartNetAction(), new OrchestratorOnSimulationAction() }, "FINISHED", "InSimulation", "gOnError", "Error");
             fsm.State("InSimulation", new FsmStateAction[] { new StartDiscovery() }, "BackToMenu", "BackFromSimulation", "gOnError", "Error");
-            fsm.State("BackFromSimulation", new FsmStateAction[] { new OrchestratorOnMenuAction() }, "FINISHED", "SimulationMode", "gOnError", "Error");
+            fsm.State("BackFromSimulation", new FsmStateAction[] { new OrchestratorOnMenuAction(), new StopNetAction() }, "FINISHED", "SimulationMode", "gOnError", "Error");
             fsm.State("SimulationMode", new FsmStateAction[] { new SetSimulatorModeAction { modeSelected = TellaDor.SimulatorModes.Mode.Simulation } }, "FINISHED", "InitialLogin");
             fsm.State("Error", new FsmStateAction[] { Popup(fsm, true, "ACCEPT") }, "ACCEPT", "BackFromSimulation");
 
@@ -136,7 +136,7 @@ namespace TellaDor.Host
                     a.StoreInteropResultsIn = fsm.Object("gLoginError");
                 }) },
                 "CONTINUE", "Exercise", "ERROR", "Finalize");
-            fsm.State("Exercise", new FsmStateAction[0], "EndExercise", "EndExercise");
+            fsm.State("Exercise", new FsmStateAction[] { SimulatorNetwork.ExerciseClock("InitializeExercise") }, "EndExercise", "EndExercise");
             fsm.State("EndExercise", new FsmStateAction[] { new OnExerciseEnd(), Action<EndExerciseAction>(a =>
                 {
                     a.EventContinue = Event("CONTINUE");
@@ -145,7 +145,7 @@ namespace TellaDor.Host
                     a.ExerciseResult = fsm.Object("gExerciseResult");
                 }) },
                 "CONTINUE", "Finalize", "ERROR", "Finalize");
-            fsm.State("Finalize", new FsmStateAction[] { new OrchestratorFinalizeExerciseAction() }, "FINISHED", "BackToMenu");
+            fsm.State("Finalize", new FsmStateAction[] { new OrchestratorFinalizeExerciseAction(), SimulatorNetwork.ExerciseClock("FinalizeExercise") }, "FINISHED", "BackToMenu");
             BackToMenu(fsm);
             return SceneFsm(fsm, "LoadExercise");
         }

@@ -8,16 +8,21 @@ public enum NetMessageType : short
     EXERCISE_PARAMETERS_REQUEST = 48,
     EXERCISE_PARAMETERS = 49,
     CLIENT_NOT_READY = 50,
+    // What one side sends and the host relays to the other side is one message under two names: an error that one
+    // side could not act on (ClientSendErrorMessage) reaches the other (NetworkMessageService relays PI_ERROR); the
+    // simulator's end of the exercise (OrchestratorFinalizeExerciseAction) reaches the PI (NetworkSessionManager relays
+    // SIM_CLOSE_SESSION); the PI's end of its evaluation and of its scene reach the simulator, which waits for them
+    // (PI_LEAVING_SESSION, PI_CLOSED).
     ERROR = 51,
-    PI_ERROR = 52,
+    PI_ERROR = ERROR,
     SESSIONTIME_REQUEST = 53,
     SESSIONTIME_RESPONSE = 54,
     SIM_CLOSE_SESSION = 55,
     PI_CLOSED = 56,
     PI_LEAVING_SESSION = 57,
-    OnSimFinished = 58,
-    OnEvaluationFinished = 59,
-    ST_RESTART_SCN = 60,
+    OnSimFinished = SIM_CLOSE_SESSION,
+    OnEvaluationFinished = PI_LEAVING_SESSION,
+    ST_RESTART_SCN = PI_CLOSED,
 
     // vehicle
     VEHICLE_INFO = 61,

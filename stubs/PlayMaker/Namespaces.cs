@@ -1,6 +1,7 @@
 // Stand-in for the PlayMaker namespaces HutongGames.Utility and HutongGames.PlayMaker.Actions. src/ names them in
 // `using` lines and calls nothing in them; HutongGames.Utility holds only an empty internal class that makes the
-// namespace exist. HutongGames.PlayMaker.Actions holds PlayMaker's own actions that the FSMs the host builds use.
+// namespace exist. HutongGames.PlayMaker.Actions holds PlayMaker's own actions that the FSMs the host builds use (Send Event,
+// Activate Game Object, Call Method).
 namespace HutongGames.Utility
 {
     internal static class Namespace
@@ -38,6 +39,29 @@ namespace HutongGames.PlayMaker.Actions
             if (target != null)
             {
                 target.SetActive(activate.Value);
+            }
+            Finish();
+        }
+    }
+
+    // PlayMaker's Call Method: calls a method without parameters of its behaviour by name, then finishes.
+    public class CallMethod : FsmStateAction
+    {
+        public FsmObject behaviour;
+
+        public FsmString methodName;
+
+        public override void OnEnter()
+        {
+            var target = behaviour.Value;
+            var method = target == null ? null : target.GetType().GetMethod(methodName.Value, System.Type.EmptyTypes);
+            if (method == null)
+            {
+                UnityEngine.Debug.LogError("CallMethod: no method " + methodName.Value + " on " + target);
+            }
+            else
+            {
+                method.Invoke(target, null);
             }
             Finish();
         }
