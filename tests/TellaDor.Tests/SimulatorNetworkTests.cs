@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -157,6 +158,166 @@ namespace TellaDor.Tests
                 Assert.False(receive.IsCompleted);
                 Assert.Equal(new[] { "Testland" }, answers);
             }
+        }
+
+        // The exercise's clock counts down the exercise's SESSION_TIME and tells the instructor post, which asks for
+        // it, what remains; an exercise without a time limit (SESSION_TIME 0) tells it 0.
+        [Fact]
+        public void TheSimulatorTellsTheInstructorPostTheExercisesRemainingTime()
+        {
+            using (var program = new SimulatorProgram())
+            {
+                var remaining = new List<float>();
+                foreach (var sessionTime in new[] { "600", "0" })
+                {
+                    program.StartFreePractice(("SESSION_TIME", sessionTime));
+                    var pi = program.Join();
+                    try
+                    {
+                        pi.RegisterHandler((short)NetMessageType.SESSIONTIME_RESPONSE, m => remaining.Add(m.ReadMessage<FloatNetMessage>().value));
+                        for (var request = 0; request < 2; request++)
+                        {
+                            UnityHost.Run(120);
+                            var count = remaining.Count;
+                            pi.Send((short)NetMessageType.SESSIONTIME_REQUEST, new EmptyNetMessage());
+                            Assert.True(NetworkTests.RunUntil(() => remaining.Count == count + 1));
+                        }
+                    }
+                    finally
+                    {
+                        pi.Shutdown();
+                    }
+                    program.SimulationFsm.SendEvent("EndExercise");
+                    Assert.True(NetworkTests.RunUntil(() => program.ProductFsm.ActiveStateName == "MainMenu"));
+                }
+
+                Assert.InRange(remaining[0], 597.5f, 598.5f);
+                Assert.InRange(remaining[0] - remaining[1], 1.9f, 2.1f);
+                Assert.Equal(new[] { 0f, 0f }, remaining.Skip(2));
+            }
+        }
+
+        // A net object of the scene (a prop that the scene's creation service spawns, as the scene services spawn
+        // theirs) whose transform syncs by itself: the simulator, which has authority over it, sends its transform
+        // to the instructor post at its send rate; over one whose authority is a client's it sends nothing.
+        [Fact]
+        public void ANetObjectOfTheSimulatorSendsAtItsRateWhereItHasAuthority()
+        {
+            using (var program = new SimulatorProgram())
+            {
+                program.StartFreePractice();
+                var pi = program.Join();
+                try
+                {
+                    var streams = new Dictionary<NetworkInstanceId, int>();
+                    pi.RegisterHandler(MsgType.ObjectSpawn, m => { });
+                    pi.RegisterHandler(MsgType.UpdateVars, m => { });
+                    pi.RegisterHandler(MsgType.Rpc, m =>
+                    {
+                        m.reader.ReadPackedUInt32();
+                        var netId = m.reader.ReadNetworkId();
+                        streams[netId] = (streams.TryGetValue(netId, out var count) ? count : 0) + 1;
+                    });
+                    pi.Send(MsgType.Ready, new EmptyNetMessage());
+                    Assert.True(NetworkTests.RunUntil(() => NetworkServer.connections.Last().isReady));
+
+                    var props = new List<NetworkIdentity>();
+                    foreach (var (rate, clientAuthority) in new[] { (9, false), (20, false), (9, true) })
+                    {
+                        var prefab = UnityHost.CreatePrefab("Prop" + props.Count);
+                        prefab.AddComponent<NetworkIdentity>().localPlayerAuthority = clientAuthority;
+                        NetAuthorityBehaviour.AddBehaviour<TransformSync>(prefab).sendRate = rate;
+                        program.Scene.Resolve<IGameObjectCreationService>().NetCreate(prefab, go => props.Add(go.GetComponent<NetworkIdentity>()));
+                    }
+                    Assert.True(NetworkTests.RunUntil(() => streams.Count > 0));
+                    streams.Clear();
+                    // One second: frames of 1/60 s, each leaving the loopback time to carry what it sent.
+                    for (var frame = 0; frame < 60; frame++)
+                    {
+                        UnityHost.Frame();
+                        System.Threading.Thread.Sleep(2);
+                    }
+                    System.Threading.Thread.Sleep(100);
+                    UnityHost.Frame();
+
+                    // Each send is the transform and the end of its stream; the waits between sends end on frames of 1/60 s.
+                    var sends = props.Select(p => (streams.TryGetValue(p.netId, out var count) ? count : 0) / 2).ToList();
+                    Assert.InRange(sends[0], 7, 9);
+                    Assert.InRange(sends[1], 15, 20);
+                    Assert.Equal(0, sends[2]);
+                }
+                finally
+                {
+                    pi.Shutdown();
+                }
+            }
+        }
+
+        // The instructor post's side (product STPI; the test plays the simulator): its exercise's clock asks the
+        // simulator for the remaining time until it gets it, then counts it down; the simulator's end of the exercise
+        // fires its SimClosingNetSessionSignal.
+        [Fact]
+        public void TheInstructorPostTakesTheSimulatorsTimeAndHearsItClose()
+        {
+            var port = NetworkTests.FreePort();
+            var data = InstructorData();
+            using (var program = new RunningProgram(true, data))
+            {
+                var network = program.Resolve<INetworkService>();
+                try
+                {
+                    var configuration = program.Resolve<TellaDor.Configuration.IConfiguration>();
+                    var requests = 0;
+                    Assert.True(NetworkServer.Listen(port));
+                    NetworkServer.RegisterHandler((short)NetMessageType.EXERCISE_PARAMETERS_REQUEST, request =>
+                    {
+                        var template = configuration.ExerciseTemplatesDB["FreePractice"];
+                        NetworkServer.SendToClient(request.conn.connectionId, (short)NetMessageType.EXERCISE_PARAMETERS,
+                            new ExerciseParametersNetMessage(new ExerciseConfiguration(template) { Id = "7" }, template.Parameters.ToDictionary(p => p.key, p => p.value)));
+                    });
+                    NetworkServer.RegisterHandler((short)NetMessageType.SESSIONTIME_REQUEST, request =>
+                    {
+                        if (++requests == 3)
+                        {
+                            NetworkServer.SendToClient(request.conn.connectionId, (short)NetMessageType.SESSIONTIME_RESPONSE, new FloatNetMessage(250f));
+                        }
+                    });
+                    var fsm = GameObject.Find("STPISimulatorFSM(Clone)").GetComponent<PlayMakerFSM>();
+                    Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Sessions", 60));
+                    network.SetSimulationAddress("127.0.0.1", port.ToString());
+                    fsm.SendEvent("SelectSimulator");
+                    Assert.True(NetworkTests.RunUntil(() => GameObject.Find(ProductFsms.SimulationFsmName) != null
+                        && program.SimulationFsm.ActiveStateName == "Exercise"));
+
+                    var clock = program.Resolve<SMKTimeManager>();
+                    Assert.True(NetworkTests.RunUntil(() => requests >= 3 && clock.GetRemainingTime() < 250f));
+                    UnityHost.Run(60);
+                    Assert.InRange(clock.GetRemainingTime(), 248.8f, 249.1f);
+                    Assert.Equal(3, requests);
+
+                    var closing = 0;
+                    program.Scene.Resolve<SimClosingNetSessionSignal>().Listen(() => closing++);
+                    NetworkServer.SendToAll((short)NetMessageType.SIM_CLOSE_SESSION, new EmptyNetMessage());
+                    Assert.True(NetworkTests.RunUntil(() => closing == 1));
+                }
+                finally
+                {
+                    network.StopNetwork();
+                    NetworkServer.Shutdown();
+                }
+            }
+        }
+
+        // A copy of the data whose Application.xml names the product STPI (as InstructorTests makes it).
+        private static string InstructorData()
+        {
+            var data = Path.Combine(Directory.CreateTempSubdirectory().FullName, "data");
+            Directory.Move(TempDataFolder.CopyOfData(), data);
+            var application = Path.Combine(data, "configuration", "Application.xml");
+            File.WriteAllText(application, File.ReadAllText(application).Replace("key=\"Configuration_ProductModel\" value=\"ST\"", "key=\"Configuration_ProductModel\" value=\"STPI\""));
+            UnityHost.DataPath = data;
+            Directory.CreateDirectory(TellaDor.Services.RemoteFile.RemoteFileConstants.COPY_PATH);
+            return data;
         }
 
         // The program's start behind the checks, its network on free ports of this machine.
