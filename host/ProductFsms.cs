@@ -15,9 +15,11 @@
 //   MainMenu -SelectExercise-> ExerciseInfo -CONFIRMATION-> Confirmation; -CONFIGURATION-> Configuration
 //   MainMenu -LOGOUT-> Logout (the menu's logout button) -CONTINUE-> InitialLogin
 //   Confirmation, Configuration -AcceptExercise-> SetOcclusionScene (the scenery's occlusion scene, if it has one,
-//   else "SimulationScene", is the simulation's scene) -FINISHED-> Simulation -FINISHED-> InSimulation (it loads)
+//   else "SimulationScene", is the simulation's scene) -FINISHED-> Simulation (the simulator hosts the exercise's
+//   network session: host/Network.cs) -FINISHED-> InSimulation (it loads; the simulator announces itself and its
+//   student to the instructor posts: StartDiscovery)
 //   InSimulation -BackToMenu-> BackFromSimulation -FINISHED-> SimulationMode -FINISHED-> InitialLogin (the simulation
-//   scene unloads; the mode is Simulation again after a replay; the
+//   scene unloads and its network session ends; the mode is Simulation again after a replay; the
 //   backend still has the student logged in, so InitialLogin leads to the main menu); LOGOUT -> Logout -> InitialLogin.
 // ErrorHandler's "gOnError" (its popup in gLoginError): before the checks, Start -> StartError, a popup without
 // buttons where the FSM stops; after them, each state -> Error (the name that ErrorHandler looks for), a popup whose
@@ -26,8 +28,9 @@
 // the simulation scene while the orchestrator loads, injected by the scene's container): its Exercise state holds
 // what the exercise checks (nothing for the free practice).
 // The simulation scene's FSM (in "SimulationScene", injected by its scene context):
-//   LoadExercise -START_EXERCISE-> IsReplay -EXERCISE-> BeginExercise -CONTINUE-> Exercise -EndExercise-> EndExercise
-//   -CONTINUE-> Finalize -FINISHED-> BackToMenu (sends BackToMenu to the product's FSM)
+//   LoadExercise -START_EXERCISE-> IsReplay -EXERCISE-> BeginExercise -CONTINUE-> StartClock -> Exercise (the clock
+//   starts) -EndExercise-> EndExercise -CONTINUE-> Finalize (the clock stops) -FINISHED-> BackToMenu (sends BackToMenu
+//   to the product's FSM)
 //   IsReplay -REPLAY-> Replay -EndExercise-> EndReplay -FINISHED-> Finalize (a replay: no session with the training
 //   server; the replay HUD plays it, and its exit sends EndExercise)
 // The states of the checks that are not licence checks, the TM start, the registration, the TM file, the update,
@@ -99,9 +102,9 @@ namespace TellaDor.Host
             fsm.State("Confirmation", ConfirmationActions(fsm), "AcceptExercise", "SetOcclusionScene", "gOnError", "Error");
             fsm.State("Configuration", new FsmStateAction[0], "AcceptExercise", "SetOcclusionScene", "gOnError", "Error");
             fsm.State("SetOcclusionScene", new FsmStateAction[] { Action<SetOcclusionScene>(a => { }) }, "FINISHED", "Simulation", "gOnError", "Error");
-            fsm.State("Simulation", new FsmStateAction[] { new OrchestratorOnSimulationAction() }, "FINISHED", "InSimulation", "gOnError", "Error");
-            fsm.State("InSimulation", new FsmStateAction[0], "BackToMenu", "BackFromSimulation", "gOnError", "Error");
-            fsm.State("BackFromSimulation", new FsmStateAction[] { new OrchestratorOnMenuAction() }, "FINISHED", "SimulationMode", "gOnError", "Error");
+            fsm.State("Simulation", new FsmStateAction[] { new StartNetAction(), new OrchestratorOnSimulationAction() }, "FINISHED", "InSimulation", "gOnError", "Error");
+            fsm.State("InSimulation", new FsmStateAction[] { new StartDiscovery() }, "BackToMenu", "BackFromSimulation", "gOnError", "Error");
+            fsm.State("BackFromSimulation", new FsmStateAction[] { new OrchestratorOnMenuAction(), new StopNetAction() }, "FINISHED", "SimulationMode", "gOnError", "Error");
             fsm.State("SimulationMode", new FsmStateAction[] { new SetSimulatorModeAction { modeSelected = TellaDor.SimulatorModes.Mode.Simulation }, new ContextExerciseClear() }, "FINISHED", "InitialLogin");
             fsm.State("Error", new FsmStateAction[] { Popup(fsm, true, "ACCEPT") }, "ACCEPT", "BackFromSimulation");
 
@@ -137,7 +140,8 @@ namespace TellaDor.Host
                     a.EventError = Event("ERROR");
                     a.StoreInteropResultsIn = fsm.Object("gLoginError");
                 }) },
-                "CONTINUE", "Exercise", "ERROR", "Finalize");
+                "CONTINUE", "StartClock", "ERROR", "Finalize");
+            fsm.State("StartClock", new FsmStateAction[] { SimulatorNetwork.ExerciseClock("InitializeExercise") }, "FINISHED", "Exercise");
             fsm.State("Exercise", new FsmStateAction[0], "EndExercise", "EndExercise", "CancelExercise", "ConfirmCancel");
             CancelExerciseStates(fsm, "Exercise", "Finalize");
             fsm.State("EndExercise", new FsmStateAction[] { new OnExerciseEnd(), Action<EndExerciseAction>(a =>
@@ -148,7 +152,7 @@ namespace TellaDor.Host
                     a.ExerciseResult = fsm.Object("gExerciseResult");
                 }) },
                 "CONTINUE", "Finalize", "ERROR", "Finalize");
-            fsm.State("Finalize", new FsmStateAction[] { new OrchestratorFinalizeExerciseAction() }, "FINISHED", "BackToMenu");
+            fsm.State("Finalize", new FsmStateAction[] { new OrchestratorFinalizeExerciseAction(), SimulatorNetwork.ExerciseClock("FinalizeExercise") }, "FINISHED", "BackToMenu");
             BackToMenu(fsm);
             return SceneFsm(fsm, "LoadExercise");
         }
