@@ -42,4 +42,25 @@ namespace HutongGames.PlayMaker.Actions
             Finish();
         }
     }
+
+    // PlayMaker's Wait: waits its time in seconds (game time), then finishes.
+    public class Wait : FsmStateAction
+    {
+        public FsmFloat time;
+
+        private float startTime;
+
+        public override void OnEnter()
+        {
+            startTime = UnityEngine.Time.time;
+        }
+
+        public override void OnUpdate()
+        {
+            if (UnityEngine.Time.time - startTime >= time.Value)
+            {
+                Finish();
+            }
+        }
+    }
 }

@@ -12,10 +12,14 @@ public class TSMainManager : MonoBehaviour
 [Serializable]
 public class TSLaneInfo
 {
-    // A mask of the vehicles allowed in the lane (Pedestrians is 128).
+    // A mask of the vehicles allowed in the lane, one bit a kind of vehicle (iTS's bits).
     [Flags]
     public enum VehicleType
     {
+        Bus = 2,
+        Light = 4,
+        Medium = 8,
+        Heavy = 16,
         Pedestrians = 128
     }
 
