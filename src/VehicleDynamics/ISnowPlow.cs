@@ -1,7 +1,7 @@
 namespace VehicleDynamics
 {
   /// <summary>
-  /// The snowplow of a vehicle: the lift of its two blades and its salt spreader.
+  /// The snowplow of a vehicle: the lift of its two blades (moved once their control is enabled) and its salt spreader.
   /// </summary>
   public interface ISnowPlow
   {
@@ -17,6 +17,7 @@ namespace VehicleDynamics
     float Force { get; }
 
     bool IsInFloatingMode { get; }
+    bool BladeControlEnabled { get; }
 
     ISaltSpreader SaltSpreader { get; }
 
@@ -25,5 +26,6 @@ namespace VehicleDynamics
     void SetSnowHeight(float snowHeight);
     void SetHydraulicFailure(bool isFailure);
     void SetFloatingMode(bool isInFloatingMode);
+    void EnableBladeControl(bool bladeControlEnabled);
   }
 }

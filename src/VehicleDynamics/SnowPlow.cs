@@ -75,7 +75,7 @@ namespace VehicleDynamics
 
     private void Awake()
     {
-      this.enabled = false;
+      this.enabled = vehicle != null;
 
       currentLimits.x = liftLimits.x;
       currentLimits.y = liftLimits.y;

@@ -4,8 +4,8 @@ using Rewired;
 namespace VehicleDynamics.Input
 {
     /// <summary>
-    /// The controls of a snow plow: blade up and down, the turn of each blade, the floating mode, the salt spreader
-    /// switch and its spreading level.
+    /// The controls of a snow plow: the blade control switch, blade up and down, the turn of each blade, the floating
+    /// mode, the salt spreader switch and its spreading level.
     /// </summary>
     [Serializable]
     public class SnowPlowInput : VehicleComponentInput<ISnowPlow>
@@ -29,6 +29,9 @@ namespace VehicleDynamics.Input
         public int rightBladeToTheRightButton = RewiredActions.SnowPlow_Turn_Right_Blade_To_The_Right;
 
         [ActionIdProperty(typeof(RewiredActions))]
+        public int bladeControlButton = RewiredActions.SnowPlow_Blade_Control;
+
+        [ActionIdProperty(typeof(RewiredActions))]
         public int floatingModeButton = RewiredActions.SnowPlow_Floating_Mode;
 
         [ActionIdProperty(typeof(RewiredActions))]
@@ -44,6 +47,10 @@ namespace VehicleDynamics.Input
                 return;
             }
 
+            if (IsButtonDown(bladeControlButton))
+            {
+                component.EnableBladeControl(!component.BladeControlEnabled);
+            }
             component.SetLiftInput(GetInput(bladeUpButton, bladeDownButton));
             component.SetTurnInput(GetInput(leftBladeToTheRightButton, leftBladeToTheLeftButton),
                 GetInput(rightBladeToTheRightButton, rightBladeToTheLeftButton));
