@@ -31,6 +31,7 @@ namespace TellaDor.Host
             TellaDorHost.AddPrefabResource<TrainingManagerSceneService>("Prefabs/TrainingManagerRuntimeService");
             UnityHost.AddScene(Name, Build);
             UnityHost.AddScene(Scenery, BuildScenery);
+            ExerciseChecks.Define();
         }
 
         // A scenery scene (a bundle scene, not in the sources): its spawn zone with two spawn points, which the spawn
@@ -114,6 +115,7 @@ namespace TellaDor.Host
                 algoryxInfractionServicePrefab = TellaDorHost.Prefab<Infractions>("AlgoryxInfractions").GetComponent<Infractions>(),
                 emptyInfractionServicePrefab = TellaDorHost.Prefab<Infractions>("EmptyInfractions").GetComponent<Infractions>()
             };
+            ProductFsms.AddInfractionChecks(infractions.settings.infractionServicePrefab.gameObject);
 
             var telemetry = contextObject.AddComponent<TelemetryInstaller>();
             telemetry.telemetryService = TellaDorHost.Prefab<TelemetryService>("TelemetryService");
@@ -157,6 +159,7 @@ namespace TellaDor.Host
             new GameObject("EnviroSkyMgr").AddComponent<EnviroSkyMgr>().currentEnviroSkyVersion = EnviroSkyMgr.EnviroSkyVersion.LW;
             // The environment's settings of Testland, the sky's weather, the environment events and the instructor's proxies.
             SceneEnvironment.Build(contextObject, context, environment, scenery.ScenesData);
+            ExerciseChecks.SceneSettings(scenery.ScenesData);
 
             // The Training Manager's editor scene: its installers, and no exercise session (TrainingManager.cs).
             if (JALTALORMonoInstaller.SimMode.IsTrainingManagerMode())

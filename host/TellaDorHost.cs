@@ -114,6 +114,7 @@ namespace TellaDor.Host
             SetSerializedField(service, "piecesCollection", prefab.AddComponent<VehicleFactory.VehiclePiecesCollection>());
             UserVehicles.AddRigidTruck(prefab);
             SceneEnvironment.AddSnowPlow(prefab);
+            ExerciseChecks.AddVehicleParts(prefab);
             return prefab;
         }
 
@@ -172,6 +173,7 @@ namespace TellaDor.Host
             {
                 var exercisePrefabName = configuration.ProductModel.FreeExercisePrefabName;
                 UnityHost.AddResource(exercisePrefabName, ProductFsms.ExerciseFsmPrefab(exercisePrefabName));
+                ProductFsms.AddSensorFsms(Resources.Load<GameObject>(exercisePrefabName));
             }
             catch (System.Collections.Generic.KeyNotFoundException)
             {

@@ -86,7 +86,7 @@ namespace TellaDor.Host
         }
 
         // A database variable of kind Object, defined once, and its value for the item.
-        private static void ObjectVariable(UserData userData, ItemWithVariables item, string name, Object value)
+        internal static void ObjectVariable(UserData userData, ItemWithVariables item, string name, Object value)
         {
             var definition = userData.variables.GetByName(name);
             if (definition == null)
