@@ -115,6 +115,7 @@ namespace TellaDor.Host
             SetSerializedField(service, "piecesCollection", prefab.AddComponent<VehicleFactory.VehiclePiecesCollection>());
             UserVehicles.AddRigidTruck(prefab);
             SceneEnvironment.AddSnowPlow(prefab);
+            ExerciseChecks.AddVehicleParts(prefab);
             return prefab;
         }
 
@@ -173,6 +174,7 @@ namespace TellaDor.Host
             {
                 var exercisePrefabName = configuration.ProductModel.FreeExercisePrefabName;
                 UnityHost.AddResource(exercisePrefabName, ProductFsms.ExerciseFsmPrefab(exercisePrefabName));
+                ProductFsms.AddSensorFsms(Resources.Load<GameObject>(exercisePrefabName));
             }
             catch (System.Collections.Generic.KeyNotFoundException)
             {
