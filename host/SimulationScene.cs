@@ -100,7 +100,7 @@ namespace TellaDor.Host
             scenery.ScenesDataVR = scenery.ScenesData;
             // Testland's basic settings (the defaults: where the scenery keeps the assets out of use).
             TellaDorHost.SetSerializedField(scenery.ScenesData.Setting[new ScenesDataKey(SceneryParams.TScenery.TESTLAND)], "_settings",
-                new System.Collections.Generic.List<ScenerySetting> { ScriptableObject.CreateInstance<BasicScenerySetting>() });
+                new System.Collections.Generic.List<ScenerySetting> { InfractionObjects.AllowedGrounds(ScriptableObject.CreateInstance<BasicScenerySetting>()) });
 
             var dataBus = contextObject.AddComponent<DataBusInstaller>();
             dataBus.dataBusService = TellaDorHost.Prefab<LiveDataBusService>("DataBusService");
@@ -108,7 +108,7 @@ namespace TellaDor.Host
             var infractions = contextObject.AddComponent<InfractionInstaller>();
             infractions.settings = new InfractionInstaller.Settings
             {
-                infractionServicePrefab = TellaDorHost.Prefab<Infractions>("Infractions").GetComponent<Infractions>(),
+                infractionServicePrefab = InfractionObjects.InfractionsPrefab(),
                 algoryxInfractionServicePrefab = TellaDorHost.Prefab<Infractions>("AlgoryxInfractions").GetComponent<Infractions>(),
                 emptyInfractionServicePrefab = TellaDorHost.Prefab<Infractions>("EmptyInfractions").GetComponent<Infractions>()
             };

@@ -29,6 +29,7 @@ namespace TellaDor.Host
             var toBabel = ScriptableObject.CreateInstance<TellaDor.Services.Telemetry.TelemetryToBabel>();
             toBabel.idsToSend = new List<int>();
             ObjectVariable(userData, user, "TelemetryToBabel", toBabel);
+            InfractionObjects.RigidTruckVariables(userData, user);
 
             var model = UnityHost.CreatePrefab("RigidTruckModel3D");
             model.AddComponent<NetworkIdentity>();
@@ -73,11 +74,13 @@ namespace TellaDor.Host
             root.AddComponent<VehicleDynamics.Sensor.SensorController>();
             root.AddComponent<VehicleDynamics.Input.MotorVehicleInput>();
             ReplayObjects.RigidTruckInterior(root);
+            InfractionObjects.RigidTruckParts(root);
+            EventLogObjects.RigidTruckBreakdowns(root);
             return root;
         }
 
         // A database variable of kind Object, defined once, and its value for the item.
-        private static void ObjectVariable(UserData userData, ItemWithVariables item, string name, Object value)
+        internal static void ObjectVariable(UserData userData, ItemWithVariables item, string name, Object value)
         {
             var definition = userData.variables.GetByName(name);
             if (definition == null)

@@ -1,0 +1,100 @@
+// What the project's assets hold for the infractions of the free practice, built in code as the host builds the other
+// assets: the Infractions prefab that InfractionInstaller binds (InfractionFactory instantiates it under "Events" when
+// the infraction service initializes), one child a detector (an InfractionMonobehaviour with its infraction id,
+// category and thresholds), those that a truck can commit; and the parts of the truck's physics vehicle that the
+// detectors read (its inclinometer and off-road controller, its HUD configuration's vehicle type).
+using Perception;
+using Perception.Awareness;
+using Perception.Sensor;
+using TellaDor.Services;
+using TellaDor.Services.Infraction;
+using TellaDor.Services.SceneryService;
+using UnityEngine;
+using VehicleDatabase.DataModel;
+
+namespace TellaDor.Host
+{
+    public static class InfractionObjects
+    {
+        // The Infractions prefab of the product's truck: its detectors.
+        public static Infractions InfractionsPrefab()
+        {
+            var prefab = TellaDorHost.Prefab<Infractions>("Infractions");
+            Detector<ExtremeWeatherSpeedLimitInfraction>(prefab, InfractionId.SpeedLimitExtremeWeather, Category.Security);
+            Detector<ModerateWeatherSpeedLimitInfraction>(prefab, InfractionId.SpeedLimitModerateWeather, Category.Security);
+            Detector<FreeAccelerationInfraction>(prefab, InfractionId.FreeAcceleration, Category.Efficiency);
+            Detector<GearShiftAccelerationInfraction>(prefab, InfractionId.GearShiftAcceleration, Category.Efficiency);
+            // Coasting in neutral above 10 km/h.
+            Detector<NeutralGearDrivingInfraction>(prefab, InfractionId.NeutralGearDriving, Category.Security).SpeedInMetersPerSec = 10f / 3.6f;
+            Detector<InclinationInfraction>(prefab, InfractionId.Inclination, Category.Security);
+            // Rolled over: pitch or roll of 60 degrees or more.
+            TellaDorHost.SetSerializedField(Detector<OverturnInfraction>(prefab, InfractionId.Overturn, Category.Security), "inclinationForInfraction", 60f);
+            // A truck has no kickstand: the detector disables itself.
+            Detector<KickstandInfracction>(prefab, InfractionId.IgnitionWithKickstand, Category.Security);
+            Detector<OffroadInfraction>(prefab, InfractionId.Offroad, Category.Security);
+            Detector<ParkedInARailwayInfracction>(prefab, InfractionId.ParkedInRailway, Category.Security);
+            Detector<PowerLineCollisionInfraction>(prefab, InfractionId.PowerLineCollisionInfraction, Category.Security);
+            return prefab.GetComponent<Infractions>();
+        }
+
+        // The layer of the user vehicle's colliders (the project's TagManager).
+        public const int UserVehicleLayer = 8;
+
+        // The parts of the truck's physics vehicle that the detectors read: its inclinometer and off-road controller,
+        // its body's collider (on the user vehicle's layer) and its perception: the sensors of the railways and power
+        // lines it touches, fed by the objects that come within 30 m of it (a trigger sphere that makes them sight
+        // stimuli).
+        public static void RigidTruckParts(GameObject root)
+        {
+            UnityHost.AddLayer(UserVehicleLayer, "P_UserVehicle");
+            root.AddComponent<VehicleDynamics.InclinometerController>();
+            root.AddComponent<VehicleDynamics.OffroadController>();
+            root.AddComponent<BoxCollider>().size = new Vector3(2.5f, 3.5f, 8f);
+            root.layer = UserVehicleLayer;
+
+            root.AddComponent<ConsciousnessController>();
+            var perception = root.AddComponent<VehiclePerceptionController>();
+            foreach (var sensor in new[] { "blindSpotSensor", "prioritySensor", "parkingSensor", "roadSensor", "proximitySensor", "expansionJointSensor",
+                "stopTriggerSensor", "breakAreaSensor", "coneSensor", "busStopSensor", "ceilingSensor", "proximityRadarSensor" })
+            {
+                ((SensorBase)typeof(VehiclePerceptionController)
+                    .GetField(sensor, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(perception)).enabled = false;
+            }
+            var awareness = UnityHost.BuildAsset(() => new GameObject("SightAwareness")).AddComponent<ColliderAwareness>();
+            awareness.transform.SetParent(root.transform, false);
+            awareness.radius = 30f;
+            awareness.layerMask = 1 << 0;
+        }
+
+        // The ground of Testland's roads, the one that its basic settings allow (off it, a wheel is off-road).
+        public static PhysicMaterial Asphalt { get; private set; }
+
+        // Testland's basic settings: the grounds that its roads allow.
+        public static BasicScenerySetting AllowedGrounds(BasicScenerySetting setting)
+        {
+            Asphalt = new PhysicMaterial { name = "Asphalt" };
+            setting.allowedGrounds = new[] { Asphalt };
+            return setting;
+        }
+
+        // The truck's variables in the vehicle database that the detectors and its perception read: its HUD
+        // configuration parameters (a heavy vehicle, for the off-road detector) and the lanes it may drive in (none).
+        public static void RigidTruckVariables(UserData userData, UserVehicle user)
+        {
+            var parameters = ScriptableObject.CreateInstance<HUDConfigurationParametersData>();
+            TellaDorHost.SetSerializedField(parameters, "_userVehicleType", UserVehicleType.Heavy);
+            UserVehicles.ObjectVariable(userData, user, "HudConfigurationParameters", parameters);
+            UserVehicles.ObjectVariable(userData, user, "VehicleAllowedLanes", ScriptableObject.CreateInstance<VehicleAllowedLanes>());
+        }
+
+        // A child of the prefab with the detector of the infraction.
+        private static T Detector<T>(GameObject prefab, InfractionId id, Category category) where T : InfractionMonobehaviour
+        {
+            var detector = UnityHost.BuildAsset(() => new GameObject(typeof(T).Name)).AddComponent<T>();
+            detector.transform.SetParent(prefab.transform, false);
+            TellaDorHost.SetSerializedField(detector, "id", id);
+            TellaDorHost.SetSerializedField(detector, "category", category);
+            return detector;
+        }
+    }
+}
