@@ -138,7 +138,7 @@ namespace TellaDor.Host
                     a.EventContinue = Event("CONTINUE");
                     a.EventError = Event("ERROR");
                     a.storeInteropResultsIn = fsm.Object("gLoginError");
-                    a.ExerciseResult = fsm.Object("gExerciseResult");
+                    a.ExerciseResult = EventLogObjects.ExerciseResult();
                 }) },
                 "CONTINUE", "Finalize", "ERROR", "Finalize");
             fsm.State("Finalize", new FsmStateAction[] { new OrchestratorFinalizeExerciseAction() }, "FINISHED", "BackToMenu");

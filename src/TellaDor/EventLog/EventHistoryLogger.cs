@@ -1,29 +1,47 @@
 using System;
 using System.Collections.Generic;
+using HutongGames.PlayMaker;
 using TellaDor.Services;
 using UnityEngine;
+using VehicleDynamics;
+using VehicleDynamics.Breakdown;
 using Zenject;
 
 namespace TellaDor.EventLog
 {
     /// <summary>
     /// Keeps the history of the events of the exercise: once the scene is loaded, the initial event, then every
-    /// event that its event factories (the environment's) raise.
+    /// event that its event factories (the environment's) raise and every breakdown of the user vehicle. At the end of
+    /// the exercise it hands the history to the exercise's result (the global FSM variable gExerciseResult, which
+    /// EndExerciseAction sends in the session end report).
     /// </summary>
-    public class EventHistoryLogger : MonoBehaviour, IDisposable
+    public class EventHistoryLogger : MonoBehaviour, IDisposable, IFinalizeInExercise
     {
+        private const string ExerciseResultVariable = "gExerciseResult";
+
         [Inject] private IOrchestrator orchestrator;
         [Inject] private DiContainer container;
+        [Inject] private IVehicleService vehicleService;
+        [Inject] private IContextService contextService;
+        [Inject] private ILocalizationService localizationService;
+        [Inject] private SMKTimeManager timeManager;
 
         private readonly List<IEventFactory> factories = new List<IEventFactory>();
+        private IBreakdownController breakdownController;
 
         private readonly string logTag = typeof(EventHistoryLogger).Name;
 
-        public List<EventHistoryLog> Events { get; } = new List<EventHistoryLog>();
+        public List<EventHistory> Events { get; } = new List<EventHistory>();
 
         private void Start()
         {
             orchestrator.OnLoadComplete += OnLoadComplete;
+            SubscribeToFlow(orchestrator);
+        }
+
+        public void SubscribeToFlow(IOrchestrator orchestrator)
+        {
+            orchestrator.SubscribeFinalizeInExercise(this);
         }
 
         private void OnLoadComplete()
@@ -32,6 +50,13 @@ namespace TellaDor.EventLog
 
             Events.Add(new EventHistoryLog((int)OrchestratorEventID.INITIAL_EVENT, 0f));
             AddFactory(container.Instantiate<EnvironmentEventFactory>());
+
+            // The user vehicle's breakdowns (a replay or the Training Manager's editor has no user vehicle).
+            breakdownController = ObjectUtil.IsNotNull(vehicleService.MainVehicle) ? vehicleService.MainVehicle.BreakdownController : null;
+            if (ObjectUtil.IsNotNull(breakdownController))
+            {
+                breakdownController.OnBrokendown += OnBreakdown;
+            }
         }
 
         private void AddFactory(IEventFactory factory)
@@ -40,10 +65,27 @@ namespace TellaDor.EventLog
             factory.OnEvent += OnEvent;
         }
 
-        private void OnEvent(EventHistoryLog eventLog)
+        private void OnBreakdown(Breakdown breakdown)
+        {
+            OnEvent(new BreakdownHistoryLog(breakdown, timeManager.GetCurrentTime(), localizationService));
+        }
+
+        private void OnEvent(EventHistory eventLog)
         {
             Debug.Log(logTag + " " + eventLog);
             Events.Add(eventLog);
+        }
+
+        /// <summary>
+        /// The exercise is over: its result gets the history (and the statistics that the context holds).
+        /// </summary>
+        public void FinalizeInExercise()
+        {
+            ExerciseResult result = ScriptableObject.CreateInstance<ExerciseResult>();
+            result.Statistics = contextService.CurrentExerciseStatistics ?? new Dictionary<string, string>();
+            result.Events = new List<EventHistory>(Events);
+            FsmVariables.GlobalVariables.GetFsmObject(ExerciseResultVariable).Value = result;
+            Debug.Log(logTag + " " + Events.Count + " events in the exercise's result");
         }
 
         public void Dispose()
@@ -54,6 +96,11 @@ namespace TellaDor.EventLog
                 factory.Dispose();
             }
             factories.Clear();
+
+            if (ObjectUtil.IsNotNull(breakdownController))
+            {
+                breakdownController.OnBrokendown -= OnBreakdown;
+            }
         }
     }
 }

@@ -1,0 +1,36 @@
+// What the project's assets hold for the exercise's event history, built in code as the host builds the other assets:
+// PlayMaker's global variable that holds the exercise's result (EventHistoryLogger writes it at the end of the
+// exercise, the simulation scene's EndExerciseAction sends it in the session end report), and the breakdowns that the
+// truck can suffer (on its breakdown controller) with the breakdown buttons of its input.
+using System.Linq;
+using HutongGames.PlayMaker;
+using UnityEngine;
+using VehicleDynamics.Breakdown;
+
+namespace TellaDor.Host
+{
+    public static class EventLogObjects
+    {
+        public const string ExerciseResultVariable = "gExerciseResult";
+
+        // The global variable of the exercise's result (PlayMaker's globals asset), defined once.
+        public static FsmObject ExerciseResult()
+        {
+            var variable = FsmVariables.GlobalVariables.ObjectVariables.FirstOrDefault(v => v.Name == ExerciseResultVariable);
+            if (variable == null)
+            {
+                variable = new FsmObject { Name = ExerciseResultVariable };
+                FsmVariables.GlobalVariables.ObjectVariables = FsmVariables.GlobalVariables.ObjectVariables.Concat(new[] { variable }).ToArray();
+            }
+            return variable;
+        }
+
+        // The truck's breakdowns (a puncture and running out of fuel) and the input that breaks and repairs them.
+        public static void RigidTruckBreakdowns(GameObject root)
+        {
+            TellaDorHost.SetSerializedField(root.GetComponent<BaseBreakdownController>(), "breakdowns",
+                new System.Collections.Generic.List<Breakdown> { new Puncture(), new NoFuel() });
+            root.AddComponent<VehicleDynamics.Input.CommonInput>().breakdownInput.enabled = true;
+        }
+    }
+}
