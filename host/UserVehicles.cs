@@ -20,6 +20,7 @@ namespace TellaDor.Host
         {
             databasePrefab.GetComponent<DataModelManager>().userData = new UserData();
             var user = AddUserVehicle(databasePrefab, "RigidTruck", RigidTruck);
+            InfractionObjects.RigidTruckVariables(databasePrefab.GetComponent<DataModelManager>().userData, user);
 
             var model = UnityHost.CreatePrefab("RigidTruckModel3D");
             model.AddComponent<NetworkIdentity>();
@@ -65,6 +66,7 @@ namespace TellaDor.Host
             root.AddComponent<VehicleDynamics.Input.MotorVehicleInput>();
             ReplayObjects.RigidTruckInterior(root);
             Vehicles.EquipTruck(root, controller);
+            InfractionObjects.RigidTruckParts(root);
             return root;
         }
 
@@ -86,7 +88,7 @@ namespace TellaDor.Host
         }
 
         // A database variable of kind Object, defined once, and its value for the item.
-        private static void ObjectVariable(UserData userData, ItemWithVariables item, string name, Object value)
+        internal static void ObjectVariable(UserData userData, ItemWithVariables item, string name, Object value)
         {
             var definition = userData.variables.GetByName(name);
             if (definition == null)
