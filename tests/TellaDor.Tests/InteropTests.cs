@@ -15,7 +15,6 @@ namespace TellaDor.Tests
         {
             using (var program = new RunningProgram())
             {
-                SocratesServer.Reset();
                 var context = program.Resolve<IContextService>();
                 var interop = program.Resolve<IInteropService>();
                 var results = new List<IInterOpResult>();
@@ -64,7 +63,6 @@ namespace TellaDor.Tests
         {
             using (var program = new RunningProgram())
             {
-                SocratesServer.Reset();
                 var interop = program.Resolve<IInteropService>();
                 var results = new List<IInterOpResult>();
                 interop.OnInteropResult += results.Add;

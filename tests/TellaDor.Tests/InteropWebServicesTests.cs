@@ -25,7 +25,6 @@ namespace TellaDor.Tests
         [Fact]
         public void TheFsmsInteropStatesSendTheirRequestsAndFollowTheAnswers()
         {
-            SocratesServer.Reset();
             using (var program = new RunningProgram(true))
             {
                 var fsm = program.ProductFsm;
@@ -74,7 +73,6 @@ namespace TellaDor.Tests
             var loginFake = Path.Combine(data, "configuration", "fakes", "loginResponse.xml");
             var login = File.ReadAllText(loginFake);
             File.WriteAllText(loginFake, login.Replace("LOGIN_RESPONSE>", "LOGIN_ANSWER>"));
-            SocratesServer.Reset();
             using (var program = new RunningProgram(true, data))
             {
                 var fsm = program.ProductFsm;
@@ -110,7 +108,6 @@ namespace TellaDor.Tests
         [Fact]
         public void TheStartUpChecksRefuseThroughTheRunnerAndCerberusAndStopTheFsm()
         {
-            SocratesServer.Reset();
             using (var program = new RunningProgram())
             {
                 var fsm = program.ProductFsm;
@@ -194,7 +191,6 @@ namespace TellaDor.Tests
         {
             var data = TempDataFolder.CopyOfData();
             var folder = Path.Combine(data, "Fingerprint");
-            SocratesServer.Reset();
             using (var program = new RunningProgram(true, data))
             {
                 var fsm = program.ProductFsm;
@@ -240,18 +236,17 @@ namespace TellaDor.Tests
         [Fact]
         public void TheBackendsExerciseParametersAreTranslatedToTheSimulators()
         {
-            SocratesServer.Reset();
-            SocratesServer.Exercises["S1"] = new Dictionary<string, string>
-            {
-                { "SCENARIO", "9" }, { "DAYTIME", "19" }, { "WEATHER_TYPE", "1" }, { "VEHICLE_TYPE", "RIGID_TRUCK" }, { "TRANSMISSION_TYPE", "2" }, { "WEIGHT_CHARGE", "50" }
-            };
-            SocratesServer.Exercises["E2"] = new Dictionary<string, string>
-            {
-                { "SCENARIO", "2" }, { "DAYTIME", "7" }, { "WEATHER_TYPE", "0" }, { "VEHICLE_TYPE", "4" }, { "TRANSMISSION_TYPE", "1" }, { "CHARGE_TYPE", "2" }
-            };
-            SocratesServer.Schedules[Cpf] = "S1";
             using (var program = new RunningProgram(true))
             {
+                SocratesServer.Exercises["S1"] = new Dictionary<string, string>
+                {
+                    { "SCENARIO", "9" }, { "DAYTIME", "19" }, { "WEATHER_TYPE", "1" }, { "VEHICLE_TYPE", "RIGID_TRUCK" }, { "TRANSMISSION_TYPE", "2" }, { "WEIGHT_CHARGE", "50" }
+                };
+                SocratesServer.Exercises["E2"] = new Dictionary<string, string>
+                {
+                    { "SCENARIO", "2" }, { "DAYTIME", "7" }, { "WEATHER_TYPE", "0" }, { "VEHICLE_TYPE", "4" }, { "TRANSMISSION_TYPE", "1" }, { "CHARGE_TYPE", "2" }
+                };
+                SocratesServer.Schedules[Cpf] = "S1";
                 var fsm = program.ProductFsm;
                 var context = program.Resolve<IContextService>();
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 60));

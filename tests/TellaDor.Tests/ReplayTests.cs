@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using HutongGames.PlayMaker;
-using SMKsocratesCOMDLL;
 using TellaDor.Services;
 using TellaDor.SimulatorModes;
 using UnityEngine;
@@ -28,7 +27,6 @@ namespace TellaDor.Tests
             {
                 try
                 {
-                    SocratesServer.Reset();
                     var fsm = program.ProductFsm;
                     var context = program.Resolve<IContextService>();
                     var modes = program.Resolve<ISimulatorModes>();
@@ -88,8 +86,6 @@ namespace TellaDor.Tests
                 finally
                 {
                     Environment.SetEnvironmentVariable("Temp", previousTemp);
-                    // The training server forgets the student, whom the next program would find logged in.
-                    SocratesServer.Reset();
                 }
             }
         }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using HutongGames.PlayMaker;
+using SMKsocratesCOMDLL;
 using TellaDor.HUD;
 using TellaDor.Host;
 using TellaDor.Services;
@@ -19,6 +20,9 @@ namespace TellaDor.Tests
 
         public RunningProgram(bool behindLicenceChecks = false, string dataPath = null)
         {
+            // The training server forgets the student that an earlier program logged in, who would stop this one's
+            // InitialLogin.
+            SocratesServer.Reset();
             UnityHost.Reset();
             Application.logMessageReceived += Record;
             try

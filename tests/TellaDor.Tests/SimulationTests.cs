@@ -18,7 +18,6 @@ namespace TellaDor.Tests
         {
             using (var program = new RunningProgram())
             {
-                SocratesServer.Reset();
                 var fsm = program.Resolve<ProductFsmFactory>().CreateSimulatorFsm().GetComponent<PlayMakerFSM>();
 
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "CheckFailed", 60));
@@ -40,7 +39,6 @@ namespace TellaDor.Tests
         {
             using (var program = new RunningProgram(true))
             {
-                SocratesServer.Reset();
                 program.StartFreePractice();
                 Assert.Equal("Exercise", GameObject.Find("STFreePracticeFSM(Clone)").GetComponent<PlayMakerFSM>().ActiveStateName);
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Rewired;
-using SMKsocratesCOMDLL;
 using TellaDor.Services;
 using TellaDor.Services.Network.Messages;
 using UnityEngine;
@@ -19,12 +18,6 @@ namespace TellaDor.Tests
     // (engine speed, fuel rate, speed ...) is set on its data bus, as the engine would report it.
     public class VehicleTests
     {
-        // Each test logs a new student in: the training server forgets the last one's session.
-        public VehicleTests()
-        {
-            SocratesServer.Reset();
-        }
-
         // The vehicle service builds the exercise's vehicle (VEHICLE_TYPE) through the factory, reports it ready, tells
         // the network peer (a UNet client that the test plays, on the host that StartNetAction starts) its menu key and
         // breakdowns, and respawns it on the spawn signal (what the spawn keys and the minimap fire).
