@@ -200,8 +200,9 @@ namespace TellaDor.Tests
                 reader.ReadFingerprintDone += done.Add;
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 60));
 
+                // The program's end comes on a thread of its own (Process.Exited): frames run for up to 10 s of real time.
                 reader.ReadFingerPrint();
-                Assert.True(UnityHost.RunUntil(() => done.Count == 1, 600));
+                Assert.True(NetworkTests.RunUntil(() => done.Count == 1));
                 Assert.False(done[0]);
 
                 var people = new IFingerPrintInfo[] { context.CurrentStudent, context.CurrentInstructor };
@@ -210,7 +211,7 @@ namespace TellaDor.Tests
                     var finger = person == people[0] ? "student" : "instructor";
                     File.WriteAllText(Path.Combine(folder, "finger.txt"), "FIR-" + finger + "\nJPG-" + finger + "\nWSQ-" + finger + "\n");
                     reader.ReadFingerPrint();
-                    Assert.True(UnityHost.RunUntil(() => done.Count == (person == people[0] ? 2 : 3), 600));
+                    Assert.True(NetworkTests.RunUntil(() => done.Count == (person == people[0] ? 2 : 3)));
                     Assert.True(done.Last());
                     person.FingerprintTextFIR = reader.SocratesFingerprint;
                     person.FingerprintBase64JPG = reader.ProSimuladorFingerprint;
