@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Rewired;
-using SMKsocratesCOMDLL;
 using TellaDor.Host;
 using TellaDor.Services;
 using TellaDor.Services.EnvironmentService;
@@ -16,19 +15,8 @@ namespace TellaDor.Tests
     // The environment of the simulation scene (Testland's presets, host/Environment.cs) behind the checks: the instructor's
     // environment actions reach the simulator as Rewired actions (what the instructor post sends), which its input
     // proxies (EnvironmentInput, LocalWindInput) turn into the environment services' commands.
-    public class EnvironmentTests : IDisposable
+    public class EnvironmentTests
     {
-        // The training server forgets the student that a program logged in, whom the next program would find logged in.
-        public EnvironmentTests()
-        {
-            SocratesServer.Reset();
-        }
-
-        public void Dispose()
-        {
-            SocratesServer.Reset();
-        }
-
         // Daytime, weather and intensity, and the effects: the presets' shader values, the wind on Enviro's weather
         // and its wind zone, the fog on Enviro's weather, with the event and the user vehicle's lights (as the vehicle
         // writes them on the data bus); an intensity that the weather doesn't have is refused.
@@ -78,7 +66,7 @@ namespace TellaDor.Tests
 
                 var parameters = program.Resolve<IContextService>().ModifiedExerciseParameteres;
                 Assert.Equal(("SUNNY", "NONE", "HIGH"), (parameters["WEATHER_TYPE"], parameters["WEATHER_INTENSITY"], parameters["WIND_INTENSITY"]));
-                Assert.Contains("EventHistoryLogger [EnvironmentHistoryLog: Id=226, Time=00:00, Body=Locution_0560]", program.Log);
+                Assert.Contains("EventHistoryLogger [EnvironmentHistoryLog: Id=226, Time=00:00, Body=Nieve]", program.Log);
                 program.EndExercise();
                 Assert.Equal((0f, SceneEnvironment.SkyWindStrength), (Shader.GetGlobalFloat("_IcyLateralIntensity"), sky.WindStrenght));
             }
@@ -215,7 +203,7 @@ namespace TellaDor.Tests
                 Assert.True(particles.isPlaying);
                 Assert.True(NetworkTests.RunUntil(() => visible.Count == 3));
                 Assert.Equal(new[] { true, false, true }, visible);
-                Assert.Contains("EventHistoryLogger [EnvironmentHistoryLog: Id=227, Time=00:00, Body=Locution_1341]", program.Log);
+                Assert.Contains("EventHistoryLogger [EnvironmentHistoryLog: Id=227, Time=00:00, Body=Nube de polvo desactivada]", program.Log);
             }, ("DAYTIME", "NIGHT"));
         }
 

@@ -21,65 +21,50 @@ namespace TellaDor.Tests
         {
             using (var program = new RunningProgram(true))
             {
-                try
-                {
-                    SocratesServer.Reset();
-                    program.StartFreePractice();
-                    var environment = program.Scene.Resolve<IEnvironmentService>();
+                program.StartFreePractice();
+                var environment = program.Scene.Resolve<IEnvironmentService>();
 
-                    environment.SetModifier(EnvironmentParams.TWeather.RAINY);
-                    environment.SetIntensity(EnvironmentParams.TIntensity.HIGH);
-                    environment.SetModifier(EnvironmentParams.TDaytime.NIGHT);
-                    Press(RewiredActions.Breakdown_Wheel_Puncture);
-                    Press(RewiredActions.Breakdown_No_Fuel);
-                    program.EndExercise();
+                environment.SetModifier(EnvironmentParams.TWeather.RAINY);
+                environment.SetIntensity(EnvironmentParams.TIntensity.HIGH);
+                environment.SetModifier(EnvironmentParams.TDaytime.NIGHT);
+                Press(RewiredActions.Breakdown_Wheel_Puncture);
+                Press(RewiredActions.Breakdown_No_Fuel);
+                program.EndExercise();
 
-                    Assert.Equal(new[]
-                    {
-                        "999 ", "226 Lluvia", "228 Intensidad baja", "228 Intensidad alta", "225 Noche", "016 Pinchazo", "013 Sin combustible"
-                    }, ReportedEvents());
-                    Assert.Contains("EventHistoryLogger [BreakdownHistoryLog: Id=016, Time=00:00, Body=Pinchazo]", program.Log);
-                }
-                finally
+                Assert.Equal(new[]
                 {
-                    SocratesServer.Reset();
-                }
+                    "999 ", "226 Lluvia", "228 Intensidad baja", "228 Intensidad alta", "225 Noche", "016 Pinchazo", "013 Sin combustible"
+                }, ReportedEvents());
+                Assert.Contains("EventHistoryLogger [BreakdownHistoryLog: Id=016, Time=00:00, Body=Pinchazo]", program.Log);
             }
         }
 
         // Only what happened is logged: back to sunny weather has no intensity to log; an intensity that the weather
-        // does not have and a fog without preset are refused by the environment; a repair and the button of a breakdown
-        // that the truck does not have log nothing. Each exercise's report holds its own events only.
+        // does not have and a weather that the conditions don't have (STORM) are refused by the environment; a repair
+        // and the button of a breakdown that the truck does not have (the right mirror) log nothing. Each exercise's
+        // report holds its own events only.
         [Fact]
         public void RefusedChangesAndRepairsAreNotLoggedAndEachReportHoldsItsOwnExercise()
         {
             using (var program = new RunningProgram(true))
             {
-                try
-                {
-                    SocratesServer.Reset();
-                    program.StartFreePractice();
-                    var environment = program.Scene.Resolve<IEnvironmentService>();
-                    environment.SetModifier(EnvironmentParams.TWeather.SNOW);
-                    environment.SetModifier(EnvironmentParams.TWeather.SUNNY);
-                    environment.SetIntensity(EnvironmentParams.TIntensity.HIGH);
-                    environment.SetModifier(EnvironmentParams.TModifier.FOG, true);
-                    Press(RewiredActions.Breakdown_Wheel_Puncture);
-                    Press(RewiredActions.Breakdown_Wheel_Puncture);
-                    Press(RewiredActions.Breakdown_Break_Clutch);
-                    program.EndExercise();
-                    Assert.Equal(new[] { "999 ", "226 Nieve", "228 Intensidad baja", "226 Soleado", "016 Pinchazo" }, ReportedEvents());
+                program.StartFreePractice();
+                var environment = program.Scene.Resolve<IEnvironmentService>();
+                environment.SetModifier(EnvironmentParams.TWeather.SNOW);
+                environment.SetModifier(EnvironmentParams.TWeather.SUNNY);
+                environment.SetIntensity(EnvironmentParams.TIntensity.HIGH);
+                environment.SetModifier(EnvironmentParams.TWeather.STORM);
+                Press(RewiredActions.Breakdown_Wheel_Puncture);
+                Press(RewiredActions.Breakdown_Wheel_Puncture);
+                Press(RewiredActions.Breakdown_Break_Right_Mirror);
+                program.EndExercise();
+                Assert.Equal(new[] { "999 ", "226 Nieve", "228 Intensidad baja", "226 Soleado", "016 Pinchazo" }, ReportedEvents());
 
-                    SocratesServer.Requests.Clear();
-                    program.StartFreePractice();
-                    Press(RewiredActions.Breakdown_No_Fuel);
-                    program.EndExercise();
-                    Assert.Equal(new[] { "999 ", "013 Sin combustible" }, ReportedEvents());
-                }
-                finally
-                {
-                    SocratesServer.Reset();
-                }
+                SocratesServer.Requests.Clear();
+                program.StartFreePractice();
+                Press(RewiredActions.Breakdown_No_Fuel);
+                program.EndExercise();
+                Assert.Equal(new[] { "999 ", "013 Sin combustible" }, ReportedEvents());
             }
         }
 

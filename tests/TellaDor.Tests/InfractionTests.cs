@@ -1,18 +1,20 @@
 using System.Collections.Generic;
 using System.Linq;
-using SMKsocratesCOMDLL;
+using Rewired;
 using TellaDor.Services.EnvironmentService;
 using TellaDor.Services.Infraction;
 using UnityEngine;
 using VehiclePhysics;
 using Xunit;
+using Device = TellaDor.Tests.InputTests.Device;
 using Object = UnityEngine.Object;
 
 namespace TellaDor.Tests
 {
     // The infractions of the free practice's truck: the detectors of the Infractions prefab that InfractionInstaller
-    // binds, initialized by the infraction service, find their infraction from the truck's state (what the engine,
-    // the physics and the instructor's weather report, set through their stand-ins), and the service counts them.
+    // binds, initialized by the infraction service, find their infraction from the truck's state (the driver's
+    // throttle and handbrake through the Rewired device, which the truck's input modules write on its bus; what the
+    // engine, the physics and the instructor's weather report, set through their stand-ins), and the service counts them.
     public class InfractionTests
     {
         // Behind the checks: each detector finds its infraction, and the service counts it by id and by category and
@@ -24,7 +26,6 @@ namespace TellaDor.Tests
             {
                 try
                 {
-                    SocratesServer.Reset();
                     program.StartFreePractice();
                     Assert.Contains("[InfractionService] 11 infraction detectors", program.Log);
                     var infractions = program.Scene.Resolve<IInfractionService>();
@@ -38,13 +39,13 @@ namespace TellaDor.Tests
 
                     // The engine runs; the throttle in neutral, then while the gears shift.
                     truck.data.Set(Channel.Vehicle, VehicleData.EngineWorking, 1);
-                    truck.data.Set(Channel.Input, InputData.Throttle, 5000);
+                    Device.SetAxis(RewiredActions.Vehicle_Throttle, 0.5f);
                     UnityHost.Run(30);
                     truck.data.Set(Channel.Vehicle, VehicleData.GearboxGear, 1);
                     truck.data.Set(Channel.Vehicle, VehicleData.GearboxShifting, 1);
                     UnityHost.Run(30);
                     truck.data.Set(Channel.Vehicle, VehicleData.GearboxShifting, 0);
-                    truck.data.Set(Channel.Input, InputData.Throttle, 0);
+                    Device.SetAxis(RewiredActions.Vehicle_Throttle, 0f);
                     // Coasting in neutral at 18 km/h for more than a second.
                     truck.data.Set(Channel.Vehicle, VehicleData.GearboxGear, 0);
                     Speed(truck, 18f);
@@ -67,7 +68,7 @@ namespace TellaDor.Tests
                     // Stopped with the handbrake on: the truck touches a power line, then a railway.
                     var powerLine = Touched(truck, Tags.PowerLine, truck.GetComponent<BoxCollider>());
                     UnityHost.Run(30);
-                    truck.data.Set(Channel.Input, InputData.Handbrake, 1);
+                    Device.SetAxis(RewiredActions.Vehicle_Handbrake, 1f);
                     Touched(truck, Tags.Railway, truck.GetComponent<BoxCollider>());
                     UnityHost.Run(30);
 
@@ -89,7 +90,7 @@ namespace TellaDor.Tests
                 }
                 finally
                 {
-                    SocratesServer.Reset();
+                    ReInput.Reset();
                 }
             }
         }
@@ -104,7 +105,6 @@ namespace TellaDor.Tests
             {
                 try
                 {
-                    SocratesServer.Reset();
                     program.StartFreePractice();
                     var infractions = program.Scene.Resolve<IInfractionService>();
                     var truck = Truck(program);
@@ -114,12 +114,12 @@ namespace TellaDor.Tests
                     truck.data.Set(Channel.Vehicle, VehicleData.EngineWorking, 1);
 
                     // Free acceleration: a glitch of 3 frames, then a second of it, then again while hidden.
-                    Throttle(truck, 3);
+                    Throttle(3);
                     Assert.Equal(0, infractions.Count(InfractionId.FreeAcceleration));
-                    Throttle(truck, 60);
+                    Throttle(60);
                     Assert.Equal(1, infractions.Count(InfractionId.FreeAcceleration));
                     infractions.SetDisplayInfractions(false);
-                    Throttle(truck, 12);
+                    Throttle(12);
                     Assert.Equal(2, infractions.Count(InfractionId.FreeAcceleration));
                     Assert.False(infractions.GetDisplayInfractions());
                     infractions.SetDisplayInfractions(true);
@@ -139,7 +139,7 @@ namespace TellaDor.Tests
                 }
                 finally
                 {
-                    SocratesServer.Reset();
+                    ReInput.Reset();
                 }
             }
         }
@@ -154,7 +154,6 @@ namespace TellaDor.Tests
             {
                 try
                 {
-                    SocratesServer.Reset();
                     program.StartFreePractice();
                     var infractions = program.Scene.Resolve<IInfractionService>();
                     var truck = Truck(program);
@@ -173,21 +172,21 @@ namespace TellaDor.Tests
                     Assert.Equal(1, infractions.Count(InfractionId.PowerLineCollisionInfraction));
 
                     Speed(truck, 18f);
-                    truck.data.Set(Channel.Input, InputData.Handbrake, 1);
+                    Device.SetAxis(RewiredActions.Vehicle_Handbrake, 1f);
                     var railway = Touched(truck, Tags.Railway, body);
                     UnityHost.Run(30);
                     Speed(truck, 0f);
-                    truck.data.Set(Channel.Input, InputData.Handbrake, 0);
+                    Device.SetAxis(RewiredActions.Vehicle_Handbrake, 0f);
                     UnityHost.Run(30);
                     Assert.Equal(0, infractions.Count(InfractionId.ParkedInRailway));
-                    truck.data.Set(Channel.Input, InputData.Handbrake, 1);
+                    Device.SetAxis(RewiredActions.Vehicle_Handbrake, 1f);
                     UnityHost.Run(30);
                     Assert.Equal(1, infractions.Count(InfractionId.ParkedInRailway));
                     program.EndExercise();
                 }
                 finally
                 {
-                    SocratesServer.Reset();
+                    ReInput.Reset();
                 }
             }
         }
@@ -204,12 +203,12 @@ namespace TellaDor.Tests
             truck.data.Set(Channel.Vehicle, VehicleData.Speed, (int)(kilometersPerHour / 3.6f * 1000f));
         }
 
-        // The throttle pressed for some frames in neutral, then released for 12.
-        private static void Throttle(VehicleBase truck, int frames)
+        // The throttle pedal (the Rewired device) pressed for some frames in neutral, then released for 12.
+        private static void Throttle(int frames)
         {
-            truck.data.Set(Channel.Input, InputData.Throttle, 5000);
+            Device.SetAxis(RewiredActions.Vehicle_Throttle, 0.5f);
             UnityHost.Run(frames);
-            truck.data.Set(Channel.Input, InputData.Throttle, 0);
+            Device.SetAxis(RewiredActions.Vehicle_Throttle, 0f);
             UnityHost.Run(12);
         }
 
