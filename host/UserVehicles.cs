@@ -20,6 +20,7 @@ namespace TellaDor.Host
         {
             databasePrefab.GetComponent<DataModelManager>().userData = new UserData();
             var user = AddUserVehicle(databasePrefab, "RigidTruck", RigidTruck);
+            InfractionObjects.RigidTruckVariables(databasePrefab.GetComponent<DataModelManager>().userData, user);
 
             var model = UnityHost.CreatePrefab("RigidTruckModel3D");
             model.AddComponent<NetworkIdentity>();
@@ -65,6 +66,7 @@ namespace TellaDor.Host
             root.AddComponent<VehicleDynamics.Input.MotorVehicleInput>();
             ReplayObjects.RigidTruckInterior(root);
             Vehicles.EquipTruck(root, controller);
+            InfractionObjects.RigidTruckParts(root);
             return root;
         }
 
