@@ -281,9 +281,10 @@ namespace TellaDor.Host
 
     // The scenery and the vehicle parts that the exercise checks read: Cityland (a scenery with traffic: a straight
     // road of two lanes, the left one a bus lane, a cyclist by the road, a bridge's expansion joint across the road);
-    // the snowplow's plow and salt spreader; the truck's and the snowplow's perception (the road sensor fed by the
-    // traffic service's lane events, the proximity and expansion joint sensors fed by what comes within 30 m of the
-    // vehicle) and the lanes they may drive in.
+    // the snowplow's plow and salt spreader; the perception of a motor vehicle's root, built once for each root (the
+    // truck's and the snowplow's, from InfractionObjects.RigidTruckParts) (the road sensor fed by the traffic service's
+    // lane events, the proximity, railway, power line and, on the snowplow, expansion joint sensors fed by what comes
+    // within 30 m of the vehicle), and the lanes they may drive in.
     public static class ExerciseChecks
     {
         public const string Cityland = "Cityland";
@@ -375,15 +376,18 @@ namespace TellaDor.Host
             var allowed = ScriptableObject.CreateInstance<VehicleAllowedLanes>();
             allowed.allowedLanes = new List<TSLaneInfo.VehicleType> { TSLaneInfo.VehicleType.Heavy };
             UserVehicles.ObjectVariable(database, truck, "VehicleAllowedLanes", allowed);
-            var root = pieces.GetMotorVehiclePieceCollection(truck.motorVehicleId).rootPrefab;
-            Perception(root, "roadSensor", "proximitySensor");
 
             var snowPlow = database.userVehicles.First(u => u.key == SceneEnvironment.SnowPlow);
             UserVehicles.ObjectVariable(database, snowPlow, "VehicleAllowedLanes", allowed);
             var snowPlowRoot = pieces.GetMotorVehiclePieceCollection(snowPlow.motorVehicleId).rootPrefab;
             SnowPlowParts(snowPlowRoot);
-            Perception(snowPlowRoot, "roadSensor", "proximitySensor", "expansionJointSensor");
+            SwitchSensors(snowPlowRoot.GetComponent<VehiclePerceptionController>(), TruckSensors.Concat(new[] { "expansionJointSensor" }).ToArray());
         }
+
+        // The sensors on in the perception of each motor vehicle's root (the truck's, which the snowplow's shares): the
+        // road and proximity sensors that the checks read, the railway and power line sensors that the infraction
+        // detectors read (InfractionObjects).
+        public static readonly string[] TruckSensors = { "roadSensor", "proximitySensor", "railwaySensor", "powerLineSensor" };
 
         // The snowplow's plow (a front plow of two blades, up at the start, 0.6 m of lift) and salt spreader (10 units
         // at full level), and their controls.
@@ -412,22 +416,27 @@ namespace TellaDor.Host
         // The perception of a vehicle's root, with those sensors on: its consciousness, the traffic's awareness and
         // the sight of what comes within 30 m (a trigger sphere on the default and traffic layers); the root's body
         // on the user vehicle's layer.
-        private static void Perception(GameObject root, params string[] sensors)
+        public static void Perception(GameObject root, params string[] sensors)
         {
             root.layer = UserVehicleLayer;
             root.AddComponent<BoxCollider>().size = new Vector3(2.5f, 3.5f, 8f);
             root.AddComponent<ConsciousnessController>();
-            var perception = root.AddComponent<VehiclePerceptionController>();
-            foreach (var field in typeof(VehiclePerceptionController).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                .Where(f => typeof(SensorBase).IsAssignableFrom(f.FieldType)))
-            {
-                ((SensorBase)field.GetValue(perception)).enabled = sensors.Contains(field.Name);
-            }
+            SwitchSensors(root.AddComponent<VehiclePerceptionController>(), sensors);
             root.AddComponent<TrafficAwareness>();
             var sight = UnityHost.BuildAsset(() => new GameObject("SightAwareness")).AddComponent<ColliderAwareness>();
             sight.transform.SetParent(root.transform, false);
             sight.radius = 30f;
             sight.layerMask = (1 << 0) | (1 << TrafficLayer);
+        }
+
+        // Those sensors of the perception on, the others off.
+        private static void SwitchSensors(VehiclePerceptionController perception, params string[] sensors)
+        {
+            foreach (var field in typeof(VehiclePerceptionController).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Where(f => typeof(SensorBase).IsAssignableFrom(f.FieldType)))
+            {
+                ((SensorBase)field.GetValue(perception)).enabled = sensors.Contains(field.Name);
+            }
         }
     }
 }

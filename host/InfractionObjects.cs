@@ -3,9 +3,6 @@
 // the infraction service initializes), one child a detector (an InfractionMonobehaviour with its infraction id,
 // category and thresholds), those that a truck can commit; and the parts of the truck's physics vehicle that the
 // detectors read (its inclinometer and off-road controller, its HUD configuration's vehicle type).
-using Perception;
-using Perception.Awareness;
-using Perception.Sensor;
 using TellaDor.Services;
 using TellaDor.Services.Infraction;
 using TellaDor.Services.SceneryService;
@@ -37,33 +34,14 @@ namespace TellaDor.Host
             return prefab.GetComponent<Infractions>();
         }
 
-        // The layer of the user vehicle's colliders (the project's TagManager).
-        public const int UserVehicleLayer = 8;
-
         // The parts of the truck's physics vehicle that the detectors read: its inclinometer and off-road controller,
-        // its body's collider (on the user vehicle's layer) and its perception: the sensors of the railways and power
-        // lines it touches, fed by the objects that come within 30 m of it (a trigger sphere that makes them sight
-        // stimuli).
+        // and its body and perception (ExerciseChecks.Perception, the one perception of each motor vehicle's root): the
+        // sensors of the railways and power lines it touches, fed by the objects that come within 30 m of it.
         public static void RigidTruckParts(GameObject root)
         {
-            UnityHost.AddLayer(UserVehicleLayer, "P_UserVehicle");
             root.AddComponent<VehicleDynamics.InclinometerController>();
             root.AddComponent<VehicleDynamics.OffroadController>();
-            root.AddComponent<BoxCollider>().size = new Vector3(2.5f, 3.5f, 8f);
-            root.layer = UserVehicleLayer;
-
-            root.AddComponent<ConsciousnessController>();
-            var perception = root.AddComponent<VehiclePerceptionController>();
-            foreach (var sensor in new[] { "blindSpotSensor", "prioritySensor", "parkingSensor", "roadSensor", "proximitySensor", "expansionJointSensor",
-                "stopTriggerSensor", "breakAreaSensor", "coneSensor", "busStopSensor", "ceilingSensor", "proximityRadarSensor" })
-            {
-                ((SensorBase)typeof(VehiclePerceptionController)
-                    .GetField(sensor, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(perception)).enabled = false;
-            }
-            var awareness = UnityHost.BuildAsset(() => new GameObject("SightAwareness")).AddComponent<ColliderAwareness>();
-            awareness.transform.SetParent(root.transform, false);
-            awareness.radius = 30f;
-            awareness.layerMask = 1 << 0;
+            ExerciseChecks.Perception(root, ExerciseChecks.TruckSensors);
         }
 
         // The ground of Testland's roads, the one that its basic settings allow (off it, a wheel is off-road).
@@ -77,14 +55,13 @@ namespace TellaDor.Host
             return setting;
         }
 
-        // The truck's variables in the vehicle database that the detectors and its perception read: its HUD
-        // configuration parameters (a heavy vehicle, for the off-road detector) and the lanes it may drive in (none).
+        // The truck's variables in the vehicle database that the detectors read: its HUD configuration parameters (a
+        // heavy vehicle, for the off-road detector). The lanes it may drive in are ExerciseChecks'.
         public static void RigidTruckVariables(UserData userData, UserVehicle user)
         {
             var parameters = ScriptableObject.CreateInstance<HUDConfigurationParametersData>();
             TellaDorHost.SetSerializedField(parameters, "_userVehicleType", UserVehicleType.Heavy);
             UserVehicles.ObjectVariable(userData, user, "HudConfigurationParameters", parameters);
-            UserVehicles.ObjectVariable(userData, user, "VehicleAllowedLanes", ScriptableObject.CreateInstance<VehicleAllowedLanes>());
         }
 
         // A child of the prefab with the detector of the infraction.
