@@ -3,7 +3,6 @@ using System.Linq;
 using HutongGames.PlayMaker;
 using Perception.Awareness;
 using Rewired;
-using SMKsocratesCOMDLL;
 using TellaDor.Host;
 using TellaDor.PlayMaker.Actions;
 using TellaDor.Services;
@@ -21,15 +20,8 @@ namespace TellaDor.Tests
     // speed it reports on its data bus, the body it moves, the trigger contacts of its physics) is played by the test.
     public class ExerciseChecksTests : IDisposable
     {
-        // The training server forgets the student that a program logged in, whom the next program would find logged in.
-        public ExerciseChecksTests()
-        {
-            SocratesServer.Reset();
-        }
-
         public void Dispose()
         {
-            SocratesServer.Reset();
             ReInput.Reset();
         }
 

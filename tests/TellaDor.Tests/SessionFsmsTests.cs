@@ -17,15 +17,9 @@ namespace TellaDor.Tests
 {
     // The PlayMaker actions of the session, the start-up checks, the scene orchestrator, the context, the GUI, the
     // network discovery and the lifecycle, in the FSM states that the host builds for them (host/SessionFsms.cs).
-    public class SessionFsmsTests : IDisposable
+    public class SessionFsmsTests
     {
         private const string Cpf = "12345678901";
-
-        // The training server forgets the students that the test logged in (the next test's program starts anew).
-        public void Dispose()
-        {
-            SocratesServer.Reset();
-        }
 
         // The single-instance check: with two processes of the product's name running (the product is built under a
         // name of the test's, its "other instances" are copies of sleep under that name), the FSM stops at the check's
@@ -75,7 +69,6 @@ namespace TellaDor.Tests
         [Fact]
         public void TheExercisesCancelIsConfirmedByThePopupAndEndsTheSession()
         {
-            SocratesServer.Reset();
             using (var program = new RunningProgram(true))
             {
                 program.StartFreePractice();
@@ -151,15 +144,14 @@ namespace TellaDor.Tests
         [Fact]
         public void AnExerciseIsLoadedFromATmFileOfTheServerOrOfTheConfigurationMenu()
         {
-            SocratesServer.Reset();
             var folder = Directory.CreateTempSubdirectory().FullName;
             var single = Path.Combine(folder, "Dusk.tm");
             File.WriteAllText(single, TmExercise("Dusk", ("DAYTIME", new[] { "DUSK" }), ("WEATHER_TYPE", new[] { "CLOUDY" })));
             var multiple = Path.Combine(folder, "Choose.tm");
             File.WriteAllText(multiple, TmExercise("Choose", ("DAYTIME", new[] { "DAY", "NIGHT" })));
-            SocratesServer.Exercises["T1"] = new Dictionary<string, string> { { "TM_FILEPATH", Path.Combine(folder, "Missing.tm") }, { "SCENARIO", "2" } };
             using (var program = new RunningProgram(true))
             {
+                SocratesServer.Exercises["T1"] = new Dictionary<string, string> { { "TM_FILEPATH", Path.Combine(folder, "Missing.tm") }, { "SCENARIO", "2" } };
                 var fsm = LogIn(program);
                 var context = program.Resolve<IContextService>();
 
@@ -200,7 +192,6 @@ namespace TellaDor.Tests
         [Fact]
         public void TheLoadingScreenWaitsForTheOrchestratorAndTheFinalizeForTheInstructor()
         {
-            SocratesServer.Reset();
             using (var program = new RunningProgram(true))
             {
                 var fsm = LogIn(program);
@@ -337,7 +328,6 @@ namespace TellaDor.Tests
         [Fact]
         public void TheUpdatePopupsCancelGoesBackAndItsAcceptQuitsForTheUpdate()
         {
-            SocratesServer.Reset();
             using (var program = new RunningProgram(true))
             {
                 var fsm = LogIn(program);
@@ -366,7 +356,6 @@ namespace TellaDor.Tests
         [Fact]
         public void TheLogsAreClosedTheBatchesRunAndTheRestartQuits()
         {
-            SocratesServer.Reset();
             var product = "TellaDor" + Guid.NewGuid().ToString("N").Substring(0, 6);
             var root = Directory.CreateTempSubdirectory().FullName;
             var data = Path.Combine(root, "data");
@@ -399,7 +388,9 @@ namespace TellaDor.Tests
                     Assert.True(NetworkTests.RunUntil(() => File.ReadAllText(batches) == "SessionBatch\nFinalBatch\n"));
                 }
 
-                using (var program = new RunningProgram(true, data))
+                // The student is still logged in at the training server, whose stand-in forgets them at each program's
+                // start: it is told the login again before the first frame.
+                using (var program = new RunningProgram(true, data, () => SocratesServer.Answer("<LOGIN_REQUEST><STUDENT_CPF>" + Cpf + "</STUDENT_CPF></LOGIN_REQUEST>")))
                 {
                     var fsm = program.ProductFsm;
                     Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 60));
