@@ -168,13 +168,32 @@ namespace UnityEngine
             {
                 addingComponents.Remove(componentType);
             }
-            var component = (Component)Activator.CreateInstance(componentType, true);
+            var component = NewComponent(componentType);
             ObjectCloner.FillSerializedDefaults(component);
             AttachComponent(component);
             if (RunsLifecycle && activeInHierarchy)
             {
                 Lifecycle.ComponentActivated(component);
             }
+            return component;
+        }
+
+        // As Unity makes a script: by its parameterless constructor; a script that declares none (only constructors with
+        // parameters, which Unity never calls) is made without one, its bases' constructors run.
+        internal static Component NewComponent(Type componentType)
+        {
+            const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+            if (componentType.GetConstructor(flags, null, Type.EmptyTypes, null) != null)
+            {
+                return (Component)Activator.CreateInstance(componentType, true);
+            }
+            var component = (Component)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(componentType);
+            var type = componentType.BaseType;
+            while (type.GetConstructor(flags, null, Type.EmptyTypes, null) == null)
+            {
+                type = type.BaseType;
+            }
+            type.GetConstructor(flags, null, Type.EmptyTypes, null).Invoke(component, null);
             return component;
         }
 

@@ -78,7 +78,7 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                var copy = (Component)Activator.CreateInstance(component.GetType(), true);
+                var copy = GameObject.NewComponent(component.GetType());
                 clone.AttachComponent(copy);
                 var behaviour = component as Behaviour;
                 if (behaviour != null && !behaviour.enabled)
