@@ -6,6 +6,7 @@ using TellaDor.Vehicles;
 using UnityEngine;
 using VehicleDynamics;
 using VehicleDynamics.Breakdown;
+using VehicleDynamics.ComponentBasedModel;
 using VehicleFactory;
 
 /// <summary>
@@ -73,6 +74,13 @@ public class BaseUserVehicle : MonoBehaviour, IUserVehicle
     /// </summary>
     public void Initialize(Action onReady)
     {
+        // A vehicle of the component-based model (an AGX forklift) has no physics engine that initializes it on
+        // enabling, as VPP does its vehicle: it is initialized here, before the behaviours look up its components.
+        ConfigurableVehicle configurableVehicle = Dynamics as ConfigurableVehicle;
+        if (configurableVehicle != null && !configurableVehicle.IsReady())
+        {
+            configurableVehicle.Init();
+        }
         orderedBehaviours.ForEach(behaviour => behaviour.InitMyself());
         orderedBehaviours.ForEach(behaviour => behaviour.InitWithDependencies(behaviours));
         orderedBehaviours.ForEach(behaviour => behaviour.ApplySerializedSettings());

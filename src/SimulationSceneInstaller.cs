@@ -95,6 +95,7 @@ public class SimulationSceneInstaller : JALTALORMonoInstaller
         InstallTrainingManagerRuntimeService();
         InstallSpecialScreenService();
         InstallDriverLicenseService();
+        InstallAlgoryxServices();
     }
     private void InstallSceneSignals()
     {
@@ -354,6 +355,16 @@ public class SimulationSceneInstaller : JALTALORMonoInstaller
     {
         Container.Bind<IDriverTargetService>().To<DriverTargetService>().AsSingle();
         Container.Bind<ISceneService>().To<DriverTargetService>().AsSingle();
+    }
+
+    private void InstallAlgoryxServices()
+    {
+        if (Configuration.ProductModel.EnableAlgoryx)
+        {
+            Container.BindAllInterfaces<TellaDor.Services.Algoryx.AlgoryxCollisionsService>().To<TellaDor.Services.Algoryx.AlgoryxCollisionsService>().AsSingle();
+            Container.BindAllInterfaces<Tellador.DynamicObject.Services.SceneObjectsService>().To<Tellador.DynamicObject.Services.SceneObjectsService>().AsSingle();
+            Container.Bind<Tellador.DynamicObject.Services.AGXDynamicObjectsManager>().FromPrefabResource("AGXDynamicObjectsManager").AsSingle();
+        }
     }
 
     [ContextMenu("Fill All Enabled Services")]

@@ -1,10 +1,15 @@
 namespace VehicleDynamics
 {
     /// <summary>
-    /// The lifting mast of a forklift: lift, tilt, side shift and reach.
+    /// The lifting mast of a forklift: lift, tilt, side shift and reach, moved at the normalized speeds its levers
+    /// command (-1..1).
     /// </summary>
     public interface ILifter
     {
+        float NormalizedLifterSpeedCmd { get; set; }
+        float NormalizedTiltSpeedCmd { get; set; }
+        float NormalizedSideSpeedCmd { get; set; }
+        float NormalizedShiftSpeedCmd { get; set; }
         float HydraulicEffectiveness { get; set; }
         bool IsLifting { get; }
         bool IsMoving { get; }
