@@ -32,6 +32,7 @@ namespace TellaDor.Host
             UnityHost.AddScene(Name, Build);
             UnityHost.AddScene(Scenery, BuildScenery);
             ExerciseChecks.Define();
+            LogSim.Define();
         }
 
         // A scenery scene (a bundle scene, not in the sources): its spawn zone with two spawn points, which the spawn
@@ -160,6 +161,7 @@ namespace TellaDor.Host
             // The environment's settings of Testland, the sky's weather, the environment events and the instructor's proxies.
             SceneEnvironment.Build(contextObject, context, environment, scenery.ScenesData);
             ExerciseChecks.SceneSettings(scenery.ScenesData);
+            LogSim.SceneSettings(scenery.ScenesData);
 
             // The Training Manager's editor scene: its installers, and no exercise session (TrainingManager.cs).
             if (JALTALORMonoInstaller.SimMode.IsTrainingManagerMode())

@@ -116,6 +116,7 @@ namespace TellaDor.Host
             UserVehicles.AddRigidTruck(prefab);
             SceneEnvironment.AddSnowPlow(prefab);
             ExerciseChecks.AddVehicleParts(prefab);
+            LogSim.AddForklift(prefab);
             return prefab;
         }
 
@@ -174,7 +175,11 @@ namespace TellaDor.Host
             {
                 var exercisePrefabName = configuration.ProductModel.FreeExercisePrefabName;
                 UnityHost.AddResource(exercisePrefabName, ProductFsms.ExerciseFsmPrefab(exercisePrefabName));
-                ProductFsms.AddSensorFsms(Resources.Load<GameObject>(exercisePrefabName));
+                if (configuration.ProductModel.ProductRoot != LogSim.Product)
+                {
+                    // The truck's sensors (LOGSIM's forklift is not a truck).
+                    ProductFsms.AddSensorFsms(Resources.Load<GameObject>(exercisePrefabName));
+                }
             }
             catch (System.Collections.Generic.KeyNotFoundException)
             {

@@ -1,0 +1,148 @@
+using System;
+using System.IO;
+using System.Linq;
+using AGXUnity;
+using AGXUnity.Collide;
+using SMKsocratesCOMDLL;
+using TellaDor.Host;
+using TellaDor.Services;
+using UnityEngine;
+using VehicleDynamics;
+using VehicleDynamics.AGX;
+using VehicleDynamics.ComponentBasedModel;
+using VehicleDynamics.Input;
+using Xunit;
+using Device = TellaDor.Tests.InputTests.Device;
+
+namespace TellaDor.Tests
+{
+    public class MachineryTests : IDisposable
+    {
+        public MachineryTests()
+        {
+            SocratesServer.Reset();
+        }
+
+        public void Dispose()
+        {
+            SocratesServer.Reset();
+        }
+
+        // A copy of the data whose Application.xml names the product.
+        internal static string ProductData(string product)
+        {
+            var data = TempDataFolder.CopyOfData();
+            var application = Path.Combine(data, "configuration", "Application.xml");
+            File.WriteAllText(application, File.ReadAllText(application).Replace("key=\"Configuration_ProductModel\" value=\"ST\"", "key=\"Configuration_ProductModel\" value=\"" + product + "\""));
+            return data;
+        }
+
+        private static T Part<T>(string name) where T : Component
+        {
+            return GameObject.Find(name).GetComponent<T>();
+        }
+
+        private static void SetAngle(string constraint, double angle)
+        {
+            ((agx.Constraint1DOF)Part<AGXUnity.Constraint>(constraint).Native).Angle = angle;
+        }
+
+        // LOGSIM's free practice: the AGX forklift in the Warehouse, driven through the Rewired device. The key starts
+        // its power train; forward gear and throttle set the drive axle's target speed (slow while the mast is down);
+        // the mast levers move the lift, tilt and side shift (the lift locks at the top of its travel); the steering
+        // wheel turns the drive wheel; the brake pedal (or no throttle) brakes the drive axle.
+        [Fact]
+        public void TheForkliftsPowerTrainMastSteeringAndBrakesRespondToItsControls()
+        {
+            using (var program = new RunningProgram(true, ProductData(LogSim.Product)))
+            {
+                program.StartFreePractice();
+                var vehicle = program.Scene.Resolve<IVehicleService>().MainVehicle.Dynamics;
+                Assert.IsType<ConfigurableVehicle>(vehicle);
+                var powerTrain = vehicle.GetInteriorComponent<PowerTrainAGX>();
+                var lifter = vehicle.GetInteriorComponent<ILifter>();
+                var drive = Part<TargetSpeedController>("DriveAxle");
+                var brake = Part<LockController>("DriveAxle");
+
+                Assert.False(powerTrain.IsWorking());
+                Device.SetAxis(RewiredActions.LogSim_Lift, 1f);
+                UnityHost.Run(2);
+                Assert.Equal(0f, Part<TargetSpeedController>("LiftConstraint").Speed);
+                Assert.True(Part<LockController>("LiftConstraint").Enable);
+                Device.SetAxis(RewiredActions.LogSim_Lift, 0f);
+
+                Device.SetButton(RewiredActions.Vehicle_Key1, true);
+                UnityHost.Run(2);
+                Assert.True(powerTrain.IsWorking());
+                Assert.Equal(600f, powerTrain.Rpm());
+                Assert.True(brake.Enable);
+                Assert.Equal(0.3f * LogSim.MaxBrakeTorque, brake.ForceRange.Max, 3);
+
+                Device.Press(RewiredActions.LogSim_GearboxModeF);
+                Assert.Equal(GearboxAutomaticGear.D, vehicle.GetInteriorComponent<IGearboxExtended>().GetAutomaticMode());
+                Device.SetAxis(RewiredActions.Vehicle_Throttle, 1f);
+                UnityHost.Run(2);
+                Assert.False(brake.Enable);
+                Assert.Equal(LogSim.TurtleSpeed / 3.6f / LogSim.WheelRadius, drive.Speed, 3);
+                ((agx.Constraint1DOF)Part<AGXUnity.Constraint>("DriveAxle").Native).CurrentSpeed = 6.0;
+                UnityHost.Run(2);
+                Assert.Equal(Mathf.Floor(6f * 60f / (2f * Mathf.PI)) * 20f, powerTrain.Rpm());
+
+                Device.SetAxis(RewiredActions.LogSim_Lift, 0.5f);
+                Device.SetAxis(RewiredActions.LogSim_Tilt, -1f);
+                Device.SetAxis(RewiredActions.LogSim_SideShift, 1f);
+                UnityHost.Run(2);
+                Assert.Equal(0.15f, Part<TargetSpeedController>("LiftConstraint").Speed, 3);
+                Assert.False(Part<LockController>("LiftConstraint").Enable);
+                Assert.Equal(-0.2f, Part<TargetSpeedController>("TiltConstraint").Speed, 3);
+                Assert.Equal(0.2f, Part<TargetSpeedController>("SideShiftConstraint").Speed, 3);
+                Assert.True(lifter.IsLifting);
+                SetAngle("LiftConstraint", LogSim.MaxLift);
+                UnityHost.Run(2);
+                Assert.Equal(0f, Part<TargetSpeedController>("LiftConstraint").Speed);
+                Assert.Equal((true, LogSim.MaxLift), (Part<LockController>("LiftConstraint").Enable, Part<LockController>("LiftConstraint").Position));
+                Assert.Equal(LogSim.MaxSpeed / 3.6f / LogSim.WheelRadius, drive.Speed, 3);
+
+                Device.SetAxis(RewiredActions.Vehicle_Wheel, 0.5f);
+                UnityHost.Run(2);
+                Assert.Equal(-45f * Mathf.Deg2Rad, Part<LockController>("Steering").Position, 3);
+
+                Device.SetAxis(RewiredActions.Vehicle_Brake, 1f);
+                UnityHost.Run(2);
+                Assert.True(brake.Enable);
+                Assert.Equal(LogSim.MaxBrakeTorque, brake.ForceRange.Max, 3);
+
+                // The contacts that AGX reports: the chassis against the shelving is a collision of the vehicle with
+                // furniture; the tines on the floor touch the ground; on a pallet, the pallet is loaded once the lifter
+                // holds its mass (as the lifter's value on the data bus) and unloaded when they part. A contact of two
+                // other objects is none of the forklift's.
+                var simulation = Simulation.Instance.Native;
+                var fork = (FLLiftAGX)lifter;
+                var pallet = GameObject.Find("Pallet Empty AGX(Clone)");
+                Tags[] collision = null;
+                GameObject loaded = null, unloaded = null;
+                ((VehicleDynamics.Components.AlgoryxVehicleRigidbody)vehicle.GetInteriorComponent<IVehicleRigidbody>()).OnAlgoryxCollision += (c, tags) => collision = tags;
+                fork.OnPalletLoad += p => loaded = p;
+                fork.OnPalletUnload += p => unloaded = p;
+                Func<string, agxCollide.Geometry> geometry = name => GameObject.Find(name).GetComponent<Shape>().NativeGeometry;
+                simulation.ReportImpact(1.0, new agxCollide.GeometryContact(geometry("Floor"), geometry("Shelving")));
+                Assert.Null(collision);
+                simulation.ReportImpact(1.0, new agxCollide.GeometryContact(geometry("Chassis"), geometry("Shelving")));
+                Assert.Equal(new[] { Tags.Furniture }, collision);
+                simulation.ReportImpact(2.0, new agxCollide.GeometryContact(geometry("Floor"), geometry("RightTine")));
+                Assert.True(fork.IsTouchingGround);
+                simulation.ReportSeparation(2.5, new agxCollide.GeometryPair(geometry("RightTine"), geometry("Floor")));
+                Assert.False(fork.IsTouchingGround);
+                var tine = new agxCollide.GeometryPair(geometry("Fork"), pallet.GetComponent<Shape>().NativeGeometry);
+                simulation.ReportImpact(3.0, new agxCollide.GeometryContact(tine.first, tine.second));
+                var bus = program.Scene.Resolve<IDataBusService>();
+                bus.Write(DataBusKey.MassLoaded, 10f);
+                Assert.Null(loaded);
+                bus.Write(DataBusKey.MassLoaded, 350f);
+                Assert.Same(pallet, loaded);
+                simulation.ReportSeparation(4.0, tine);
+                Assert.Same(pallet, unloaded);
+            }
+        }
+    }
+}
