@@ -144,5 +144,76 @@ namespace TellaDor.Tests
                 Assert.Same(pallet, unloaded);
             }
         }
+    
+        // The Warehouse's AGX objects: the scene objects service has its dynamic objects manager create the pallets
+        // and the cone that the scene's descriptors place (at their places, each pallet with its descriptor's way of
+        // telling that it was moved; the icons hidden). A loading area tells a pallet that it is in it: the first is
+        // its loading area, another one its unloading area, which a pallet placed to tell it (LOADING_UNLOADING_ZONE_MODE)
+        // tells the service; a pallet placed to tell when moved far (the default ZONE_MODE) does not. A contact of
+        // a loading area with the floor is no pallet's.
+        [Fact]
+        public void ThePalletsAndTheConeArePlacedAndTheLoadingAreasTellThePalletsWhereTheyAre()
+        {
+            using (var program = new RunningProgram(true, ProductData(LogSim.Product)))
+            {
+                program.StartFreePractice();
+                UnityHost.Run(5);
+                var pallets = UnityEngine.Object.FindObjectsOfType<Tellador.DynamicObject.AGX.PalletSet>().OrderBy(p => p.transform.position.x).ToArray();
+                Assert.Equal(new[] { LogSim.LoadingAreaA + new Vector3(-1f, 0.1f, 0f), LogSim.LoadingAreaA + new Vector3(1f, 0.1f, 0f) }, pallets.Select(p => p.transform.position));
+                Assert.Equal(new[] { TellaDor.Cargo.CargoMovedNotificationMode.ZONE_MODE, TellaDor.Cargo.CargoMovedNotificationMode.LOADING_UNLOADING_ZONE_MODE }, pallets.Select(p => p.NotificationMode));
+                Assert.Equal(new Vector3(0f, 0f, 15f), GameObject.Find("ConeAGX_PF(Clone)").transform.position);
+                Assert.False(GameObject.Find("PalletPlace1").transform.GetChild(0).gameObject.activeSelf);
+
+                var simulation = Simulation.Instance.Native;
+                Func<GameObject, agxCollide.Geometry> geometry = o => o.GetComponent<Shape>().NativeGeometry;
+                var areaA = geometry(GameObject.Find("LoadingAreaA"));
+                var areaB = geometry(GameObject.Find("LoadingAreaB"));
+                simulation.ReportImpact(1.0, new agxCollide.GeometryContact(geometry(GameObject.Find("Floor")), areaA));
+                foreach (var pallet in pallets)
+                {
+                    var own = geometry(pallet.gameObject);
+                    simulation.ReportImpact(1.0, new agxCollide.GeometryContact(own, areaA));
+                    simulation.ReportSeparation(2.0, new agxCollide.GeometryPair(own, areaA));
+                    simulation.ReportImpact(3.0, new agxCollide.GeometryContact(own, areaB));
+                }
+                Assert.Equal(new[] { ("A", "B"), ("A", "B") }, pallets.Select(p => (p.LoadingArea, p.UnloadingArea)));
+                Assert.Single(program.Log, l => l.StartsWith("SceneObjectsService Pallet"));
+                Assert.Contains("SceneObjectsService Pallet [Pallet Empty AGX(Clone)] unloaded: loaded in [A], unloaded in [B]", program.Log);
+                simulation.ReportSeparation(4.0, new agxCollide.GeometryPair(geometry(pallets[1].gameObject), areaB));
+                Assert.Equal("", pallets[1].UnloadingArea);
+            }
+        }
+
+        // The AGX simulation's settings that the Warehouse's components apply: the solver's iterations and warm
+        // starting (SimulationSettings), the surfaces' friction and roughness (MaterialPropertiesAGX), and, when its
+        // values are to be updated, their roughness and viscosity again.
+        [Fact]
+        public void TheWarehouseAppliesTheSolverAndMaterialSettingsToTheAgxSimulation()
+        {
+            using (var program = new RunningProgram(true, ProductData(LogSim.Product)))
+            {
+                program.StartFreePractice();
+                var simulation = Simulation.Instance.Native;
+                Assert.Equal(((ulong)LogSim.RestingIterations, (ulong)LogSim.DryFrictionIterations, true),
+                    (simulation.getSolver().getNumRestingIterations(), simulation.getSolver().getNumDryFrictionIterations(), simulation.getDynamicsSystem().getEnableContactWarmstarting()));
+                var materials = UnityEngine.Object.FindObjectOfType<MaterialPropertiesAGX>();
+                var surfaces = new[] { materials.wood, materials.steel, materials.box, materials.ground, materials.rearTire, materials.frontTire }.Select(m => m.Native.getSurfaceMaterial()).ToArray();
+                Assert.All(surfaces, surface => Assert.True(surface.getFrictionEnabled()));
+                Assert.Equal(LogSim.Roughness.Select(r => (double)r), surfaces.Select(surface => surface.getRoughness()), new DoubleComparer());
+                Assert.Equal(0.0, surfaces[0].getViscosity());
+
+                materials.roughnessWood = 0.6f;
+                materials.updateValues = true;
+                UnityHost.Frame();
+                Assert.Equal((0.6, Math.Round(LogSim.WoodViscosity, 3), Math.Round(LogSim.SteelViscosity, 3)), (Math.Round(surfaces[0].getRoughness(), 3), Math.Round(surfaces[0].getViscosity(), 3), Math.Round(surfaces[1].getViscosity(), 3)));
+                Assert.False(materials.updateValues);
+            }
+        }
+
+        private class DoubleComparer : System.Collections.Generic.IEqualityComparer<double>
+        {
+            public bool Equals(double x, double y) => Math.Abs(x - y) < 1e-5;
+            public int GetHashCode(double obj) => 0;
+        }
     }
 }

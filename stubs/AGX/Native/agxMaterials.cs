@@ -64,6 +64,21 @@ namespace agx
             this.viscosity = viscosity;
         }
 
+        public bool getFrictionEnabled()
+        {
+            return frictionEnabled;
+        }
+
+        public double getRoughness()
+        {
+            return roughness;
+        }
+
+        public double getViscosity()
+        {
+            return viscosity;
+        }
+
     }
 
     public class ContactMaterial

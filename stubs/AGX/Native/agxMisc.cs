@@ -67,6 +67,11 @@ namespace agx
             contactWarmstarting = enable;
         }
 
+        public bool getEnableContactWarmstarting()
+        {
+            return contactWarmstarting;
+        }
+
     }
 
     public class Solver
@@ -82,6 +87,16 @@ namespace agx
         public void setNumDryFrictionIterations(ulong iterations)
         {
             numDryFrictionIterations = iterations;
+        }
+
+        public ulong getNumRestingIterations()
+        {
+            return numRestingIterations;
+        }
+
+        public ulong getNumDryFrictionIterations()
+        {
+            return numDryFrictionIterations;
         }
 
     }
