@@ -178,9 +178,13 @@ namespace UnityEngine
             return FindObjectsOfType(type, false);
         }
 
+        // As in Unity, the array's element type is the type asked for (callers cast it: "as T[]").
         public static Object[] FindObjectsOfType(Type type, bool includeInactive)
         {
-            return FindLoaded(type, includeInactive, false).ToArray();
+            var found = FindLoaded(type, includeInactive, false).ToList();
+            var array = (Object[])Array.CreateInstance(type, found.Count);
+            found.CopyTo(array);
+            return array;
         }
 
         internal static IEnumerable<Object> FindLoaded(Type type, bool includeInactive, bool includeAssets)
