@@ -18,6 +18,9 @@ namespace Assets.platform.installers
                     .FromPrefab(_miningOperationsServicePrefab).AsSingle();
                 Container.Bind<ISceneService>().To<MiningOperationsService>().FromPrefab(_miningOperationsServicePrefab)
                     .AsSingle();
+                // The unload zones' checkers ask for the network physics of the machines (nothing else bound it).
+                Container.Bind<NetworkPhysicsManager>().FromPrefabResource("NetworkPhysicsManager").AsSingle();
+                Container.Bind<Zenject.IInitializable>().To<NetworkPhysicsManager>().FromPrefabResource("NetworkPhysicsManager").AsSingle();
             }
         }
         
