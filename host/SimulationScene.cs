@@ -33,6 +33,7 @@ namespace TellaDor.Host
             UnityHost.AddScene(Scenery, BuildScenery);
             ExerciseChecks.Define();
             LogSim.Define();
+            Mining.Define();
         }
 
         // A scenery scene (a bundle scene, not in the sources): its spawn zone with two spawn points, which the spawn
@@ -162,6 +163,8 @@ namespace TellaDor.Host
             SceneEnvironment.Build(contextObject, context, environment, scenery.ScenesData);
             ExerciseChecks.SceneSettings(scenery.ScenesData);
             LogSim.SceneSettings(scenery.ScenesData);
+            Mining.SceneSettings(scenery.ScenesData);
+            Mining.AddInstaller(contextObject, context);
 
             // The Training Manager's editor scene: its installers, and no exercise session (TrainingManager.cs).
             if (JALTALORMonoInstaller.SimMode.IsTrainingManagerMode())

@@ -117,6 +117,7 @@ namespace TellaDor.Host
             SceneEnvironment.AddSnowPlow(prefab);
             ExerciseChecks.AddVehicleParts(prefab);
             LogSim.AddForklift(prefab);
+            Machinery.AddMachines(prefab);
             return prefab;
         }
 
@@ -175,9 +176,9 @@ namespace TellaDor.Host
             {
                 var exercisePrefabName = configuration.ProductModel.FreeExercisePrefabName;
                 UnityHost.AddResource(exercisePrefabName, ProductFsms.ExerciseFsmPrefab(exercisePrefabName));
-                if (configuration.ProductModel.ProductRoot != LogSim.Product)
+                if (configuration.ProductModel.ProductRoot != LogSim.Product && configuration.ProductModel.ProductRoot != Mining.Product)
                 {
-                    // The truck's sensors (LOGSIM's forklift is not a truck).
+                    // The truck's sensors (LOGSIM's forklift and MS's machines are not trucks).
                     ProductFsms.AddSensorFsms(Resources.Load<GameObject>(exercisePrefabName));
                 }
             }

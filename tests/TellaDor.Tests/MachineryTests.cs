@@ -11,6 +11,8 @@ using VehicleDynamics;
 using VehicleDynamics.AGX;
 using VehicleDynamics.ComponentBasedModel;
 using VehicleDynamics.Input;
+using VehiclePhysics;
+using VehiclePhysics.Specialized;
 using Xunit;
 using Device = TellaDor.Tests.InputTests.Device;
 
@@ -214,6 +216,101 @@ namespace TellaDor.Tests
         {
             public bool Equals(double x, double y) => Math.Abs(x - y) < 1e-5;
             public int GetHashCode(double obj) => 0;
+        }
+    
+        // MS's machines, one free practice each (VEHICLE_TYPE), driven through the Rewired device; VPP's machinery
+        // controls get the levers' inputs once the engine works (the wheel loader's bucket lock holds the bucket), and
+        // where VPP would move the joints (set here on their transforms) the animation handlers turn the graphic
+        // axes and point the cylinders. The wheel loader's and dumper's engines are VPP's (their state set on its data
+        // bus, as it reports it); the tracked machines' starts after the key is held 1.5 s at ignition.
+        [Fact]
+        public void TheMachinesControlsReachVppAndTheirPartsFollowTheJoints()
+        {
+            using (var program = new RunningProgram(true, ProductData(Mining.Product)))
+            {
+                program.StartFreePractice(("VEHICLE_TYPE", Machinery.WheelLoader));
+                var vehicle = program.Scene.Resolve<IVehicleService>().MainVehicle.Dynamics;
+                var loader = vehicle.VehicleBase.GetComponent<WheelLoaderControl>();
+                Device.SetAxis(RewiredActions.Machinery_Boom, 0.5f);
+                Device.SetAxis(RewiredActions.Machinery_Bucket, -1f);
+                UnityHost.Run(2);
+                Assert.Equal((0f, 0f), (loader.boomInput, loader.bucketInput));
+                vehicle.VehicleBase.data.Set(Channel.Vehicle, VehicleData.EngineWorking, 1);
+                UnityHost.Run(2);
+                Assert.Equal((0.5f, -1f), (loader.boomInput, loader.bucketInput));
+                Device.SetButton(RewiredActions.Machinery_BucketLocked, true);
+                UnityHost.Run(2);
+                Assert.Equal((0.5f, 0f), (loader.boomInput, loader.bucketInput));
+                Device.SetButton(RewiredActions.Machinery_BucketLocked, false);
+                Device.SetAxis(RewiredActions.Machinery_Boom, 0f);
+                Device.SetAxis(RewiredActions.Machinery_Bucket, 0f);
+                program.EndExercise();
+
+                program.StartFreePractice(("VEHICLE_TYPE", Machinery.Dumper));
+                vehicle = program.Scene.Resolve<IVehicleService>().MainVehicle.Dynamics;
+                var dumper = vehicle.VehicleBase.GetComponent<DumperControl>();
+                vehicle.VehicleBase.data.Set(Channel.Vehicle, VehicleData.EngineWorking, 1);
+                Device.SetAxis(RewiredActions.Machinery_Dump, 1f);
+                dumper.dumpBodyJoint.localRotation = Quaternion.Euler(-40f, 0f, 0f);
+                UnityHost.Run(2);
+                Assert.Equal(1f, dumper.input);
+                var body = UnityEngine.Object.FindObjectOfType<DumperDescriptor>();
+                Assert.Equal(-40f, body.dumpAxis.localEulerAngles.x - 360f, 2);
+                var cylinder = body.telescopicCylinder;
+                Assert.Equal(1f, Vector3.Distance(cylinder.axis.position, cylinder.pistons[0].t.position), 3);
+                Assert.Equal(0f, Vector3.Distance(cylinder.axis.position + cylinder.axis.forward, cylinder.pistons[0].t.position), 4);
+                Device.SetAxis(RewiredActions.Machinery_Dump, 0f);
+                program.EndExercise();
+
+                program.StartFreePractice(("VEHICLE_TYPE", Machinery.Excavator));
+                vehicle = program.Scene.Resolve<IVehicleService>().MainVehicle.Dynamics;
+                var tracks = (VPTrackedVehicleController)vehicle.VehicleBase;
+                var excavator = tracks.GetComponent<ExcavatorControl>();
+                Device.SetButton(RewiredActions.Vehicle_Key1, true);
+                Device.SetButton(RewiredActions.Vehicle_Key2, true);
+                Device.SetAxis(RewiredActions.Machinery_LeftTrack, 1f);
+                Device.SetAxis(RewiredActions.Machinery_Swing, 0.5f);
+                UnityHost.Run(30);
+                Assert.Equal((0f, 0f), (tracks.leftTrackInput, excavator.swingInput));
+                UnityHost.Run(90);
+                Device.SetButton(RewiredActions.Vehicle_Key2, false);
+                Device.SetAxis(RewiredActions.Machinery_RightTrack, -0.5f);
+                Device.SetAxis(RewiredActions.Machinery_Stick, -1f);
+                excavator.boomJoint.localRotation = Quaternion.Euler(-30f, 0f, 0f);
+                UnityHost.Run(3);
+                Assert.True(vehicle.GetInteriorComponent<IEngine>().IsWorking());
+                Assert.Equal((1f, -1f, 0.5f, -1f), (tracks.leftTrackInput, tracks.rightTrackInput, excavator.swingInput, excavator.stickInput));
+                var arm = UnityEngine.Object.FindObjectOfType<ExcavatorDescriptor>();
+                Assert.Equal(-30f, arm.boomAxis.localEulerAngles.x - 360f, 2);
+                Assert.Equal(0f, Vector3.Distance(arm.boomCylinder.link.position, arm.boomCylinder.piston.position), 4);
+                Assert.Equal(0f, Vector3.Angle(arm.boomCylinder.axis.forward, arm.boomCylinder.link.position - arm.boomCylinder.axis.position), 1);
+                foreach (var action in new[] { RewiredActions.Vehicle_Key1, RewiredActions.Machinery_LeftTrack, RewiredActions.Machinery_RightTrack, RewiredActions.Machinery_Swing, RewiredActions.Machinery_Stick })
+                {
+                    Device.SetAxis(action, 0f);
+                }
+                program.EndExercise();
+
+                program.StartFreePractice(("VEHICLE_TYPE", Machinery.Bulldozer));
+                vehicle = program.Scene.Resolve<IVehicleService>().MainVehicle.Dynamics;
+                var blade = vehicle.VehicleBase.GetComponents<WheelLoaderControl>().Single(c => c.boomJoint.localPosition.z > 0f);
+                var ripper = vehicle.VehicleBase.GetComponents<WheelLoaderControl>().Single(c => c.boomJoint.localPosition.z < 0f);
+                Device.SetButton(RewiredActions.Vehicle_Key1, true);
+                Device.SetButton(RewiredActions.Vehicle_Key2, true);
+                UnityHost.Run(120);
+                Device.SetButton(RewiredActions.Vehicle_Key2, false);
+                Device.SetAxis(RewiredActions.Machinery_BladeLift, 1f);
+                Device.SetAxis(RewiredActions.Machinery_BladeTilt, -0.5f);
+                Device.SetAxis(RewiredActions.Machinery_RipperLift, -1f);
+                blade.boomJoint.localRotation = Quaternion.Euler(15f, 0f, 0f);
+                ripper.boomJoint.localRotation = Quaternion.Euler(-20f, 0f, 0f);
+                UnityHost.Run(3);
+                Assert.Equal((1f, -0.5f, -1f), (blade.boomInput, blade.bucketInput, ripper.boomInput));
+                Assert.Equal(15f, UnityEngine.Object.FindObjectOfType<MachineryBladeDescriptor>().liftAngle.localEulerAngles.x, 2);
+                var ripperParts = UnityEngine.Object.FindObjectOfType<RipperDescriptor>();
+                Assert.Equal(-20f, ripperParts.liftAngle.localEulerAngles.x - 360f, 2);
+                Assert.Equal(0f, Vector3.Distance(ripperParts.liftCylinder.link.position, ripperParts.liftCylinder.piston.position), 4);
+                program.EndExercise();
+            }
         }
     }
 }

@@ -1,0 +1,216 @@
+// The work machines of the vehicle database, built in code as the host builds the other vehicle assets (their prefabs
+// and 3D models are not in the sources), each under its menu key (VEHICLE_TYPE):
+//   WHEEL_LOADER: the truck's physics vehicle (UserVehicles.MotorVehicleRoot) with VPP's WheelLoaderControl (boom,
+//   bucket, steering joints), the wheel loader's levers (MachineryInput.wheelLoaderInput) and its bucket's cargo
+//   (host/Mining.cs).
+//   DUMPER: the truck's physics vehicle with VPP's DumperControl (the dump body's joint), its lever
+//   (MachineryInput.dumperInput) and its animation: the dump body and its telescopic cylinder (DumperDescriptor,
+//   DumperAnimationHandler).
+//   EXCAVATOR: a tracked vehicle (VPP's tracked controller, TrackVehicle) with VPP's ExcavatorControl (swing, boom,
+//   stick, bucket, side shift joints), its tracks' and arm's joysticks (MachineryInput.tracksInput, excavatorInput)
+//   and its arm's animation (ExcavatorDescriptor: the axes, the boom, stick and bucket cylinders and the bucket's
+//   bellcrank; ExcavatorAnimationHandler).
+//   BULLDOZER: a tracked vehicle with a blade in front and a ripper behind (two WheelLoaderControls, the front one
+//   the blade's, the back one the ripper's), their joysticks (machineryBladeInput, ripperInput) and their animation
+//   (MachineryBladeDescriptor, RipperDescriptor with their lift and tilt cylinders; MachineryBladeAnimatoinHandler,
+//   RipperAnimationHandler).
+// The animation handlers are behaviours of the user vehicle (its container); the descriptors stand under its
+// physics vehicle, where the behaviours' container finds them.
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Networking;
+using VehicleDynamics.Input;
+using VehicleFactory;
+using VehiclePhysics.Specialized;
+
+namespace TellaDor.Host
+{
+    public static class Machinery
+    {
+        public const string WheelLoader = "WHEEL_LOADER";
+        public const string Dumper = "DUMPER";
+        public const string Excavator = "EXCAVATOR";
+        public const string Bulldozer = "BULLDOZER";
+
+        public static void AddMachines(GameObject databasePrefab)
+        {
+            Add(databasePrefab, "WheelLoader", WheelLoader, WheelLoaderRoot());
+            Add(databasePrefab, "Dumper", Dumper, DumperRoot());
+            Add(databasePrefab, "Excavator", Excavator, ExcavatorRoot());
+            Add(databasePrefab, "Bulldozer", Bulldozer, BulldozerRoot());
+        }
+
+        // A machine of the vehicle database: its entry, its root and a blank graphic model (its mesh and lights).
+        private static void Add(GameObject databasePrefab, string name, string menuKey, GameObject root)
+        {
+            var user = UserVehicles.AddUserVehicle(databasePrefab, name, menuKey);
+            var model = UnityHost.CreatePrefab(name + "Model3D");
+            model.AddComponent<NetworkIdentity>();
+            model.AddComponent<VehicleMeshDescriptor>().mainSkinnedMesh = model.AddComponent<SkinnedMeshRenderer>();
+            UnityHost.BuildAsset(() => new GameObject("Lights")).AddComponent<VehicleLightsDescriptor>().transform.SetParent(model.transform, false);
+            var pieces = databasePrefab.GetComponent<VehiclePiecesCollection>();
+            pieces.UserVehicles.Add(new UserVehiclePieceCollection { id = user.id });
+            pieces.MotorVehicles.Add(new MotorVehiclePieceCollection { id = user.motorVehicleId, rootPrefab = root, model3DPrefab = model, rearviewPivotsPrefab = ReplayObjects.RigidTruckRearviewPivots() });
+        }
+
+        // The wheel loader: its arm's joints 2.5 m ahead of the truck's centre, the steering joint at it.
+        internal static GameObject WheelLoaderRoot()
+        {
+            var root = UserVehicles.MotorVehicleRoot("WheelLoader");
+            var control = root.AddComponent<WheelLoaderControl>();
+            control.steeringJoint = Part(root.transform, "SteeringJoint", new Vector3(0f, 1f, 0f));
+            control.boomJoint = Part(root.transform, "BoomJoint", new Vector3(0f, 2f, 2.5f));
+            control.bucketJoint = Part(control.boomJoint, "BucketJoint", new Vector3(0f, 0f, 2.5f));
+            root.GetComponent<MachineryInput>().wheelLoaderInput.enabled = true;
+            Mining.Bucket(root, control.bucketJoint);
+            return root;
+        }
+
+        // The dumper: its dump body's joint at the back, the body's axis and its telescopic cylinder of two pistons.
+        private static GameObject DumperRoot()
+        {
+            var root = UserVehicles.MotorVehicleRoot("Dumper");
+            root.AddComponent<DumperControl>().dumpBodyJoint = Part(root.transform, "DumpBodyJoint", new Vector3(0f, 1.5f, -3f));
+            root.GetComponent<MachineryInput>().dumperInput.enabled = true;
+            var descriptor = Child<DumperDescriptor>(root.transform, "DumperParts", Vector3.zero);
+            descriptor.dumpAxis = Part(descriptor.transform, "DumpAxis", new Vector3(0f, 1.5f, -3f));
+            descriptor.telescopicCylinder = new MachineryDescriptor.TelescopicCylinder
+            {
+                axis = Part(descriptor.transform, "CylinderAxis", new Vector3(0f, 1f, 0f)),
+                link = Part(descriptor.dumpAxis, "CylinderLink", new Vector3(0f, 0.5f, 3f)),
+                pistons = new[] { Piston(descriptor.transform, "Piston1", 1f), Piston(descriptor.transform, "Piston2", 1f) }
+            };
+            Behaviours(root, (BaseUserVehicleBehaviour)root.AddComponent(typeof(DumperDescriptor).Assembly.GetType("TellaDor.Avatar.DumperAnimationHandler")));
+            return root;
+        }
+
+        // The excavator: its arm's joints (swing on top, boom, stick and bucket along it, side shift) and its
+        // animation's axes and cylinders.
+        private static GameObject ExcavatorRoot()
+        {
+            var root = TrackedRoot("Excavator");
+            var control = root.AddComponent<ExcavatorControl>();
+            control.swingJoint = Part(root.transform, "SwingJoint", new Vector3(0f, 1.5f, 0f));
+            control.boomJoint = Part(control.swingJoint, "BoomJoint", new Vector3(0f, 0.5f, 1f));
+            control.stickJoint = Part(control.boomJoint, "StickJoint", new Vector3(0f, 2f, 4f));
+            control.bucketJoint = Part(control.stickJoint, "BucketJoint", new Vector3(0f, -2.5f, 1f));
+            control.sideshiftJoint = Part(control.swingJoint, "SideshiftJoint", Vector3.zero);
+            var input = root.GetComponent<MachineryInput>();
+            input.tracksInput.enabled = true;
+            input.excavatorInput.enabled = true;
+
+            var descriptor = Child<ExcavatorDescriptor>(root.transform, "ExcavatorParts", Vector3.zero);
+            descriptor.swingAxis = Part(descriptor.transform, "SwingAxis", new Vector3(0f, 1.5f, 0f));
+            descriptor.boomAxis = Part(descriptor.swingAxis, "BoomAxis", new Vector3(0f, 0.5f, 1f));
+            descriptor.stickAxis = Part(descriptor.boomAxis, "StickAxis", new Vector3(0f, 2f, 4f));
+            descriptor.bucketAxis = Part(descriptor.stickAxis, "BucketAxis", new Vector3(0f, -2.5f, 1f));
+            descriptor.boomCylinder = Cylinder(descriptor.swingAxis, descriptor.boomAxis, new Vector3(0f, 1.5f, 2f), "Boom");
+            descriptor.stickCylinder = Cylinder(descriptor.boomAxis, descriptor.stickAxis, new Vector3(0f, 0.8f, 0f), "Stick");
+            descriptor.bucketCylinder = Cylinder(descriptor.stickAxis, descriptor.bucketAxis, new Vector3(0f, 0.3f, 0.3f), "Bucket");
+            descriptor.bellcrank = new MachineryDescriptor.Bellcrank
+            {
+                axis = Part(descriptor.stickAxis, "BellcrankAxis", new Vector3(0f, -2f, 0.8f)),
+                front = Part(descriptor.stickAxis, "BellcrankFront", new Vector3(0f, -2.2f, 0.9f)),
+                bucketAxis = Part(descriptor.bucketAxis, "BellcrankBucketAxis", new Vector3(0f, 0.2f, 0.3f)),
+                bucketLink = Part(descriptor.bucketAxis, "BellcrankBucketLink", new Vector3(0f, 0.3f, 0.4f)),
+                bellcrankLength = 0.4f,
+                bellcrankBucketLength = 0.4f
+            };
+            Behaviours(root, root.AddComponent<ExcavatorAnimationHandler>());
+            return root;
+        }
+
+        // The bulldozer: its blade's joints in front, its ripper's behind, and their animation.
+        private static GameObject BulldozerRoot()
+        {
+            var root = TrackedRoot("Bulldozer");
+            var blade = root.AddComponent<WheelLoaderControl>();
+            blade.boomJoint = Part(root.transform, "BladeLiftJoint", new Vector3(0f, 1f, 2.5f));
+            blade.bucketJoint = Part(blade.boomJoint, "BladeTiltJoint", new Vector3(0f, 0f, 1f));
+            var ripper = root.AddComponent<WheelLoaderControl>();
+            ripper.boomJoint = Part(root.transform, "RipperLiftJoint", new Vector3(0f, 1f, -2.5f));
+            ripper.bucketJoint = Part(ripper.boomJoint, "RipperTiltJoint", new Vector3(0f, 0f, -1f));
+            var input = root.GetComponent<MachineryInput>();
+            input.tracksInput.enabled = true;
+            input.machineryBladeInput.enabled = true;
+            input.ripperInput.enabled = true;
+
+            var bladeParts = Child<MachineryBladeDescriptor>(root.transform, "BladeParts", Vector3.zero);
+            bladeParts.liftAngle = Part(bladeParts.transform, "BladeLiftAngle", new Vector3(0f, 1f, 2.5f));
+            bladeParts.tiltAngle = Part(bladeParts.liftAngle, "BladeTiltAngle", new Vector3(0f, 0f, 1f));
+            bladeParts.liftCylinder = Cylinder(bladeParts.transform, bladeParts.liftAngle, new Vector3(0f, 0.5f, 0.5f), "BladeLift");
+            bladeParts.tiltCylinder = Cylinder(bladeParts.liftAngle, bladeParts.tiltAngle, new Vector3(0f, 0.5f, 0f), "BladeTilt");
+            var ripperParts = Child<RipperDescriptor>(root.transform, "RipperParts", Vector3.zero);
+            ripperParts.liftAngle = Part(ripperParts.transform, "RipperLiftAngle", new Vector3(0f, 1f, -2.5f));
+            ripperParts.tiltAngle = Part(ripperParts.liftAngle, "RipperTiltAngle", new Vector3(0f, 0f, -1f));
+            ripperParts.liftCylinder = Cylinder(ripperParts.transform, ripperParts.liftAngle, new Vector3(0f, 0.5f, -0.5f), "RipperLift");
+            ripperParts.tiltCylinder = Cylinder(ripperParts.liftAngle, ripperParts.tiltAngle, new Vector3(0f, 0.5f, 0f), "RipperTilt");
+            Behaviours(root, root.AddComponent<MachineryBladeAnimatoinHandler>(), root.AddComponent<RipperAnimationHandler>());
+            return root;
+        }
+
+        // The root of a tracked machine: the user vehicle, and the physics vehicle: VPP's tracked controller, the
+        // project's integration of it, the tracked vehicle and its solver, fuel tank (no engine), sensors and input (the key).
+        private static GameObject TrackedRoot(string name)
+        {
+            var root = UnityHost.CreatePrefab(name);
+            var userVehicle = root.AddComponent<UserVehicleMotor>();
+            TellaDorHost.SetSerializedField(userVehicle, "behaviours", new global::Container());
+            root.AddComponent<NetworkIdentity>();
+            TellaDorHost.SetSerializedField(root.AddComponent<VehicleDynamics.Breakdown.BaseBreakdownController>(), "breakdowns", new List<VehicleDynamics.Breakdown.Breakdown>());
+            var controller = root.AddComponent<VPTrackedVehicleController>();
+            root.AddComponent<Rigidbody>();
+            root.AddComponent<VPPIntegration>().vehicle = controller;
+            root.AddComponent<VehicleSolver>().vehicleWrapper = root.AddComponent<VehicleDynamics.TrackVehicle>();
+            // A diesel tank of 200 l, full.
+            var diesel = ScriptableObject.CreateInstance<VehicleDynamics.Fuel>();
+            TellaDorHost.SetSerializedField(diesel, "density", 0.832f);
+            TellaDorHost.SetSerializedField(diesel, "airFuelRatio", 14.5f);
+            TellaDorHost.SetSerializedField(diesel, "co2", 2.64f);
+            var tank = root.AddComponent<VehicleDynamics.NoEngineFuelTank>();
+            TellaDorHost.SetSerializedField(tank, "fuel", diesel);
+            TellaDorHost.SetSerializedField(tank, "capacity", 200f);
+            TellaDorHost.SetSerializedField(tank, "quantity", 200f);
+            root.AddComponent<VehicleDynamics.Sensor.SensorController>();
+            var input = root.AddComponent<MachineryInput>();
+            input.ignitionInput.enabled = true;
+            ReplayObjects.RigidTruckInterior(root);
+            return root;
+        }
+
+        // The user vehicle's behaviours: the component wrapper (finds the vehicle's components) and those given.
+        private static void Behaviours(GameObject root, params BaseUserVehicleBehaviour[] behaviours)
+        {
+            var container = new global::Container();
+            var all = new List<BaseUserVehicleBehaviour> { root.GetComponent<GetComponentWrapper>() ?? root.AddComponent<GetComponentWrapper>() };
+            all.AddRange(behaviours);
+            TellaDorHost.SetSerializedField(container, "behavioursList", all.ToArray());
+            TellaDorHost.SetSerializedField(root.GetComponent<BaseUserVehicle>(), "behaviours", container);
+        }
+
+        // A hydraulic cylinder from an axis on one part to a link on the next.
+        private static MachineryDescriptor.Cylinder Cylinder(Transform from, Transform to, Vector3 axisPosition, string name)
+        {
+            var axis = Part(from, name + "CylinderAxis", axisPosition);
+            return new MachineryDescriptor.Cylinder { axis = axis, piston = Part(axis, name + "Piston", Vector3.zero), link = Part(to, name + "CylinderLink", Vector3.zero) };
+        }
+
+        private static MachineryDescriptor.Piston Piston(Transform parent, string name, float length)
+        {
+            return new MachineryDescriptor.Piston { t = Part(parent, name, Vector3.zero), length = length };
+        }
+
+        private static Transform Part(Transform parent, string name, Vector3 localPosition)
+        {
+            return Child<Transform>(parent, name, localPosition);
+        }
+
+        private static T Child<T>(Transform parent, string name, Vector3 localPosition) where T : Component
+        {
+            var child = UnityHost.BuildAsset(() => new GameObject(name));
+            child.transform.SetParent(parent, false);
+            child.transform.localPosition = localPosition;
+            return typeof(T) == typeof(Transform) ? (T)(Component)child.transform : child.AddComponent<T>();
+        }
+    }
+}
