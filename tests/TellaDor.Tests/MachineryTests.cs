@@ -312,5 +312,54 @@ namespace TellaDor.Tests
                 program.EndExercise();
             }
         }
+    
+        // MS's free practice: the wheel loader in Mineland. The instructor's cargo buttons (what the instructor post
+        // sends as Rewired actions) fill the bucket's sand; the user's cargo container sets the vehicle's load to the
+        // bucket's share. Unloading over an unload zone (the zones the bucket's trigger is in, as the engine reports
+        // its trigger messages) counts the tonnes unloaded on it in the scenery's cargo accounting: sand on the sand
+        // pile, anything in the crusher, a dumper's body up to its capacity; sand over the rock pile is not counted.
+        [Fact]
+        public void TheBucketsCargoSetsTheLoadAndTheTonnesUnloadedAreCountedPerZone()
+        {
+            using (var program = new RunningProgram(true, ProductData(Mining.Product)))
+            {
+                program.StartFreePractice();
+                UnityHost.Run(2);
+                var vehicle = program.Scene.Resolve<IVehicleService>().MainVehicle;
+                var cargo = vehicle.Dynamics.GetInteriorComponent<ICargo>();
+                var accounting = program.Scene.Resolve<IMiningOperationsService>().GetCargoManager();
+                var checker = vehicle.GetComponentInVehicle<UnloadZoneChecker>();
+                Action<string> enter = zone => checker.SendMessage("OnTriggerEnter", GameObject.Find(zone).GetComponent<Collider>());
+                Action<string> exit = zone => checker.SendMessage("OnTriggerExit", GameObject.Find(zone).GetComponent<Collider>());
+
+                Device.Press(RewiredActions.Cargo_Weight100);
+                UnityHost.Run(150);
+                Assert.Equal(1f, cargo.FillLevel(), 3);
+                Assert.Equal(Mining.BucketPayload, cargo.LoadWeight, 1);
+
+                enter("SandPile");
+                Device.Press(RewiredActions.Cargo_Weight25);
+                UnityHost.Run(150);
+                Assert.Equal(0.25f, cargo.FillLevel(), 3);
+                Assert.Equal(2.25f, accounting.SandUnloadedOnGround, 3);
+                exit("SandPile");
+
+                enter("RockPile");
+                Device.Press(RewiredActions.Cargo_Weight0);
+                Assert.Equal(0f, accounting.RocksUnloadedOnGround);
+                exit("RockPile");
+
+                Device.Press(RewiredActions.Cargo_Weight100);
+                enter("Crusher");
+                Device.Press(RewiredActions.Cargo_Weight50);
+                Assert.Equal(1.5f, accounting.MaterialUnloadedOnCrusher, 3);
+                exit("Crusher");
+                Device.Press(RewiredActions.Cargo_Weight100);
+                enter("SandDumperBody");
+                Device.Press(RewiredActions.Cargo_Weight0);
+                Assert.Equal(Mining.DumperCapacity / 1000f, accounting.SandUnloadedOnDumper, 3);
+                Assert.Equal(2.25f, accounting.SandUnloadedOnGround, 3);
+            }
+        }
     }
 }
