@@ -14,6 +14,10 @@
 //   the blade's, the back one the ripper's), their joysticks (machineryBladeInput, ripperInput) and their animation
 //   (MachineryBladeDescriptor, RipperDescriptor with their lift and tilt cylinders; MachineryBladeAnimatoinHandler,
 //   RipperAnimationHandler).
+//   BACKHOE_LOADER: the truck's physics vehicle with a wheel loader's arm in front and an excavator's behind, their
+//   cargo anchors and two stabilizers (VPP's StabilizersControl); its seat button turns the seat between the arms
+//   (MachineryInput.backhoeLoaderInput), and its animation moves both arms and the stabilizers (BackhoeLoaderDescriptor,
+//   BackhoeLoaderAnimationHandler).
 // The animation handlers are behaviours of the user vehicle (its container); the descriptors stand under its
 // physics vehicle, where the behaviours' container finds them.
 using System.Collections.Generic;
@@ -31,6 +35,7 @@ namespace TellaDor.Host
         public const string Dumper = "DUMPER";
         public const string Excavator = "EXCAVATOR";
         public const string Bulldozer = "BULLDOZER";
+        public const string BackhoeLoader = "BACKHOE_LOADER";
 
         public static void AddMachines(GameObject databasePrefab)
         {
@@ -38,6 +43,7 @@ namespace TellaDor.Host
             Add(databasePrefab, "Dumper", Dumper, DumperRoot());
             Add(databasePrefab, "Excavator", Excavator, ExcavatorRoot());
             Add(databasePrefab, "Bulldozer", Bulldozer, BulldozerRoot());
+            Add(databasePrefab, "BackhoeLoader", BackhoeLoader, BackhoeLoaderRoot());
         }
 
         // A machine of the vehicle database: its entry, its root and a blank graphic model (its mesh and lights).
@@ -147,6 +153,70 @@ namespace TellaDor.Host
             ripperParts.tiltCylinder = Cylinder(ripperParts.liftAngle, ripperParts.tiltAngle, new Vector3(0f, 0.5f, 0f), "RipperTilt");
             Behaviours(root, root.AddComponent<MachineryBladeAnimatoinHandler>(), root.AddComponent<RipperAnimationHandler>());
             return root;
+        }
+
+        // The backhoe loader: a wheel loader's arm in front (its bucket the cargo's front anchor), an excavator's arm
+        // behind (its bucket the back anchor of 0.5 t), two stabilizers; the seat button, the levers of both arms and
+        // the stabilizers'; its animation (BackhoeLoaderDescriptor, BackhoeLoaderAnimationHandler).
+        private static GameObject BackhoeLoaderRoot()
+        {
+            var root = UserVehicles.MotorVehicleRoot("BackhoeLoader");
+            var loader = root.AddComponent<WheelLoaderControl>();
+            loader.steeringJoint = Part(root.transform, "SteeringJoint", new Vector3(0f, 1f, 0f));
+            loader.boomJoint = Part(root.transform, "LoaderBoomJoint", new Vector3(0f, 1.5f, 2f));
+            loader.bucketJoint = Part(loader.boomJoint, "LoaderBucketJoint", new Vector3(0f, 0f, 2f));
+            Mining.Bucket(root, loader.bucketJoint);
+            var excavator = root.AddComponent<ExcavatorControl>();
+            excavator.sideshiftJoint = Part(root.transform, "SideshiftJoint", new Vector3(0f, 1.2f, -2.5f));
+            excavator.swingJoint = Part(excavator.sideshiftJoint, "SwingJoint", Vector3.zero);
+            excavator.boomJoint = Part(excavator.swingJoint, "BoomJoint", new Vector3(0f, 0.3f, -0.5f));
+            excavator.stickJoint = Part(excavator.boomJoint, "StickJoint", new Vector3(0f, 1.5f, -2.5f));
+            excavator.bucketJoint = Part(excavator.stickJoint, "BucketJoint", new Vector3(0f, -2f, -0.5f));
+            TellaDorHost.SetSerializedField(Child<VehicleDynamics.CargoAnchorSwitcher>(excavator.bucketJoint, "BackBucket", Vector3.zero), "payload", 500f);
+            var stabilizers = root.AddComponent<StabilizersControl>();
+            stabilizers.leftStabilizer.joint = Part(root.transform, "LeftStabilizerJoint", new Vector3(-1.2f, 0.8f, -2.2f));
+            stabilizers.rightStabilizer.joint = Part(root.transform, "RightStabilizerJoint", new Vector3(1.2f, 0.8f, -2.2f));
+            var input = root.GetComponent<MachineryInput>();
+            input.wheelLoaderInput.enabled = true;
+            input.excavatorInput.enabled = true;
+            input.backhoeLoaderInput.enabled = true;
+            input.stabilizersInput.enabled = true;
+
+            var parts = Child<BackhoeLoaderDescriptor>(root.transform, "BackhoeParts", Vector3.zero);
+            parts.ExcavatorSideshiftAxis = Part(parts.transform, "ExcavatorSideshiftAxis", new Vector3(0f, 1.2f, -2.5f));
+            parts.ExcavatorSwingAxis = Part(parts.ExcavatorSideshiftAxis, "ExcavatorSwingAxis", Vector3.zero);
+            parts.ExcavatorBoomAxis = Part(parts.ExcavatorSwingAxis, "ExcavatorBoomAxis", new Vector3(0f, 0.3f, -0.5f));
+            parts.ExcavatorStickAxis = Part(parts.ExcavatorBoomAxis, "ExcavatorStickAxis", new Vector3(0f, 1.5f, -2.5f));
+            parts.ExcavatorBucketAxis = Part(parts.ExcavatorStickAxis, "ExcavatorBucketAxis", new Vector3(0f, -2f, -0.5f));
+            parts.LoaderBoomAxis = Part(parts.transform, "LoaderBoomAxis", new Vector3(0f, 1.5f, 2f));
+            parts.LoaderBucketAxis = Part(parts.LoaderBoomAxis, "LoaderBucketAxis", new Vector3(0f, 0f, 2f));
+            parts.LeftStabilizerAxis = Part(parts.transform, "LeftStabilizerAxis", new Vector3(-1.2f, 0.8f, -2.2f));
+            parts.RightStabilizerAxis = Part(parts.transform, "RightStabilizerAxis", new Vector3(1.2f, 0.8f, -2.2f));
+            parts.ExcavatorSwingCylinder = Cylinder(parts.ExcavatorSideshiftAxis, parts.ExcavatorSwingAxis, new Vector3(0.5f, 0f, 0.3f), "ExcavatorSwing");
+            parts.ExcavatorStickCylinder = Cylinder(parts.ExcavatorBoomAxis, parts.ExcavatorStickAxis, new Vector3(0f, 0.8f, -1f), "ExcavatorStick");
+            parts.ExcavatorBucketCylinder = Cylinder(parts.ExcavatorStickAxis, parts.ExcavatorBucketAxis, new Vector3(0f, -0.3f, -0.3f), "ExcavatorBucket");
+            parts.LoaderBoomCylinder = Cylinder(parts.transform, parts.LoaderBoomAxis, new Vector3(0f, 1f, 1f), "LoaderBoom");
+            parts.LoaderBucketCylinder = Cylinder(parts.LoaderBoomAxis, parts.LoaderBucketAxis, new Vector3(0f, 0.4f, 1f), "LoaderBucket");
+            parts.ExcavatorBellcrank = Bellcrank(parts.ExcavatorStickAxis, parts.ExcavatorBucketAxis, new Vector3(0f, -1.6f, -0.4f), "Excavator");
+            parts.LoaderBoomBellcrank = Bellcrank(parts.LoaderBoomAxis, parts.LoaderBucketAxis, new Vector3(0f, 0.5f, 1.2f), "LoaderBoom");
+            parts.LoaderShovelBellcrank = Bellcrank(parts.LoaderBoomAxis, parts.LoaderBucketAxis, new Vector3(0f, 0.3f, 1.6f), "LoaderShovel");
+            parts.RotatingSeat = Part(parts.transform, "RotatingSeat", new Vector3(0f, 1.5f, 0f));
+            Behaviours(root, root.AddComponent<BackhoeLoaderAnimationHandler>());
+            return root;
+        }
+
+        // A bellcrank between an arm and its bucket: its axes 0.4 m from each other.
+        private static MachineryDescriptor.Bellcrank Bellcrank(Transform arm, Transform bucket, Vector3 axisPosition, string name)
+        {
+            return new MachineryDescriptor.Bellcrank
+            {
+                axis = Part(arm, name + "BellcrankAxis", axisPosition),
+                front = Part(arm, name + "BellcrankFront", axisPosition + new Vector3(0f, -0.2f, 0.1f)),
+                bucketAxis = Part(bucket, name + "BellcrankBucketAxis", new Vector3(0f, 0.2f, 0.3f)),
+                bucketLink = Part(bucket, name + "BellcrankBucketLink", new Vector3(0f, 0.3f, 0.4f)),
+                bellcrankLength = 0.4f,
+                bellcrankBucketLength = 0.4f
+            };
         }
 
         // The root of a tracked machine: the user vehicle, and the physics vehicle: VPP's tracked controller, the

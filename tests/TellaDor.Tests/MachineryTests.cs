@@ -309,6 +309,35 @@ namespace TellaDor.Tests
                 var ripperParts = UnityEngine.Object.FindObjectOfType<RipperDescriptor>();
                 Assert.Equal(-20f, ripperParts.liftAngle.localEulerAngles.x - 360f, 2);
                 Assert.Equal(0f, Vector3.Distance(ripperParts.liftCylinder.link.position, ripperParts.liftCylinder.piston.position), 4);
+                foreach (var action in new[] { RewiredActions.Vehicle_Key1, RewiredActions.Machinery_BladeLift, RewiredActions.Machinery_BladeTilt, RewiredActions.Machinery_RipperLift })
+                {
+                    Device.SetAxis(action, 0f);
+                }
+                program.EndExercise();
+
+                // The backhoe loader: the boom lever moves the arm of the seat's side; the seat button turns the seat
+                // and takes the cargo to the back bucket.
+                program.StartFreePractice(("VEHICLE_TYPE", Machinery.BackhoeLoader));
+                vehicle = program.Scene.Resolve<IVehicleService>().MainVehicle.Dynamics;
+                loader = vehicle.VehicleBase.GetComponent<WheelLoaderControl>();
+                excavator = vehicle.VehicleBase.GetComponent<ExcavatorControl>();
+                vehicle.VehicleBase.data.Set(Channel.Vehicle, VehicleData.EngineWorking, 1);
+                Device.SetAxis(RewiredActions.Machinery_Boom, 0.5f);
+                UnityHost.Run(2);
+                Assert.Equal((0.5f, 0f), (loader.boomInput, excavator.boomInput));
+                Device.Press(RewiredActions.Machinery_BackhoeMode);
+                Assert.Equal(BackhoeLoader.SeatPositionType.back, vehicle.GetInteriorComponent<IBackhoeLoader>().SeatPosition);
+                Assert.Equal((0f, 0.5f), (loader.boomInput, excavator.boomInput));
+                var load = (CargoManager)vehicle.GetInteriorComponent<ICargo>();
+                Assert.Equal(("BackBucket", 500f), (load.Cargo.transform.parent.name, load.Payload));
+                var stabilizers = vehicle.VehicleBase.GetComponent<StabilizersControl>();
+                stabilizers.rightStabilizer.joint.position += Vector3.down * 0.5f;
+                excavator.stickJoint.localRotation = Quaternion.Euler(25f, 0f, 0f);
+                UnityHost.Run(2);
+                var backhoe = UnityEngine.Object.FindObjectOfType<BackhoeLoaderDescriptor>();
+                Assert.Equal(0f, Vector3.Distance(stabilizers.rightStabilizer.joint.position, backhoe.RightStabilizerAxis.position), 4);
+                Assert.Equal(25f, backhoe.ExcavatorStickAxis.localEulerAngles.x, 2);
+                Device.SetAxis(RewiredActions.Machinery_Boom, 0f);
                 program.EndExercise();
             }
         }
