@@ -18,6 +18,7 @@
 //   cargo anchors and two stabilizers (VPP's StabilizersControl); its seat button turns the seat between the arms
 //   (MachineryInput.backhoeLoaderInput), and its animation moves both arms and the stabilizers (BackhoeLoaderDescriptor,
 //   BackhoeLoaderAnimationHandler).
+//   RAMP_TRUCK: the truck with a loading ramp (RampControl) at its back doors, which the secondary doors' button opens.
 // The animation handlers are behaviours of the user vehicle (its container); the descriptors stand under its
 // physics vehicle, where the behaviours' container finds them.
 using System.Collections.Generic;
@@ -36,6 +37,12 @@ namespace TellaDor.Host
         public const string Excavator = "EXCAVATOR";
         public const string Bulldozer = "BULLDOZER";
         public const string BackhoeLoader = "BACKHOE_LOADER";
+        public const string RampTruck = "RAMP_TRUCK";
+
+        // The ramp's travel: 2 m out and 30 degrees down when extended, in 2 s.
+        public const float RampLength = 2f;
+        public const float RampAngle = 30f;
+        public const float RampRate = 0.5f;
 
         public static void AddMachines(GameObject databasePrefab)
         {
@@ -44,6 +51,7 @@ namespace TellaDor.Host
             Add(databasePrefab, "Excavator", Excavator, ExcavatorRoot());
             Add(databasePrefab, "Bulldozer", Bulldozer, BulldozerRoot());
             Add(databasePrefab, "BackhoeLoader", BackhoeLoader, BackhoeLoaderRoot());
+            Add(databasePrefab, "RampTruck", RampTruck, RampTruckRoot());
         }
 
         // A machine of the vehicle database: its entry, its root and a blank graphic model (its mesh and lights).
@@ -202,6 +210,30 @@ namespace TellaDor.Host
             parts.LoaderShovelBellcrank = Bellcrank(parts.LoaderBoomAxis, parts.LoaderBucketAxis, new Vector3(0f, 0.3f, 1.6f), "LoaderShovel");
             parts.RotatingSeat = Part(parts.transform, "RotatingSeat", new Vector3(0f, 1.5f, 0f));
             Behaviours(root, root.AddComponent<BackhoeLoaderAnimationHandler>());
+            return root;
+        }
+
+        // The truck with a loading ramp at its back doors: its doors (the main one and the back ones), the ramp (its
+        // trigger collider and the ramp's transform), which extends when the back doors open and retracts when they
+        // close (MotorVehicleInput.doorsWithramp).
+        private static GameObject RampTruckRoot()
+        {
+            var root = UserVehicles.MotorVehicleRoot("RampTruck");
+            var doors = new VehicleDynamics.DoorCollection();
+            var main = new VehicleDynamics.Door();
+            TellaDorHost.SetSerializedField(main, "doorTransform", Part(root.transform, "MainDoor", new Vector3(-1.2f, 1f, 3f)));
+            var back = new VehicleDynamics.Door();
+            TellaDorHost.SetSerializedField(back, "doorTransform", Part(root.transform, "BackDoors", new Vector3(0f, 1f, -4f)));
+            TellaDorHost.SetSerializedField(doors, "doors", new[] { main, back });
+            TellaDorHost.SetSerializedField(root.GetComponent<VehicleDynamics.MotorVehicle>(), "doors", doors);
+            var rampCollider = Child<VehicleDynamics.RampCollider>(root.transform, "RampCollider", new Vector3(0f, 0.5f, -4.5f));
+            rampCollider.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+            TellaDorHost.SetSerializedField(rampCollider, "rampTransform", Part(root.transform, "Ramp", new Vector3(0f, 0.5f, -4.2f)));
+            var ramp = root.AddComponent<VehicleDynamics.RampControl>();
+            ramp.inputControl = new InputControl { min = 0f, max = 1f, rate = RampRate };
+            ramp.position = new CurveControl { min = 0f, max = RampLength, normalizedCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f) };
+            ramp.rotation = new CurveControl { min = 0f, max = RampAngle, normalizedCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f) };
+            root.GetComponent<VehicleDynamics.Input.MotorVehicleInput>().doorsWithramp.enabled = true;
             return root;
         }
 

@@ -390,5 +390,42 @@ namespace TellaDor.Tests
                 Assert.Equal(2.25f, accounting.SandUnloadedOnGround, 3);
             }
         }
+    
+        // The ramp truck (ST's free practice with VEHICLE_TYPE RAMP_TRUCK): the secondary doors' button opens its back
+        // doors and the ramp extends (out and down, the brakes held while it is out); the button closes them and the
+        // ramp retracts. A ramp that touches something while extending (its trigger's message, as the engine sends
+        // it) goes back in.
+        [Fact]
+        public void TheRampExtendsWithTheBackDoorsAndRetractsWhenItTouchesSomething()
+        {
+            using (var program = new RunningProgram(true))
+            {
+                program.StartFreePractice(("VEHICLE_TYPE", Machinery.RampTruck));
+                var vehicle = program.Scene.Resolve<IVehicleService>().MainVehicle.Dynamics;
+                var ramp = (RampControl)vehicle.GetInteriorComponent<IRampControl>();
+                var doors = vehicle.GetInteriorComponent<IDoorCollection>();
+                var brakes = (VehicleBrakes)vehicle.GetInteriorComponent<IVehicleBrakes>();
+                var start = ramp.LocalPosition;
+
+                Device.Press(RewiredActions.Special_Systems_SecondaryDoors);
+                Assert.True(doors.IsSecondaryDoorsOpen());
+                UnityHost.Run(150);
+                Assert.Equal((RampControl.State.Extended, true), (ramp.MainState, brakes.IsBlocked));
+                Assert.Equal(Machinery.RampLength, Vector3.Distance(start, ramp.LocalPosition), 3);
+                Assert.Equal(Machinery.RampAngle, ramp.LocalRotation.eulerAngles.x, 2);
+
+                Device.Press(RewiredActions.Special_Systems_SecondaryDoors);
+                UnityHost.Run(150);
+                Assert.Equal((RampControl.State.Retracted, false, false), (ramp.MainState, brakes.IsBlocked, doors.IsSecondaryDoorsOpen()));
+
+                Device.Press(RewiredActions.Special_Systems_SecondaryDoors);
+                UnityHost.Run(60);
+                Assert.Equal(RampControl.State.Extending, ramp.MainState);
+                var obstacle = new GameObject("Bollard").AddComponent<BoxCollider>();
+                GameObject.Find("RampCollider").SendMessage("OnTriggerEnter", obstacle);
+                UnityHost.Run(2);
+                Assert.Equal(RampControl.State.Retracting, ramp.MainState);
+            }
+        }
     }
 }

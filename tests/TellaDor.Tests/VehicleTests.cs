@@ -95,7 +95,7 @@ namespace TellaDor.Tests
             using (var program = new RunningProgram(true))
             {
                 var database = program.Resolve<IVehicleDatabaseService>();
-                Assert.Equal(new[] { "RIGID_TRUCK", "SNOWPLOW", "FORKLIFT", "WHEEL_LOADER", "DUMPER", "EXCAVATOR", "BULLDOZER", "BACKHOE_LOADER" }, database.UserVehicles.Select(v => v.MenuKey));
+                Assert.Equal(new[] { "RIGID_TRUCK", "SNOWPLOW", "FORKLIFT", "WHEEL_LOADER", "DUMPER", "EXCAVATOR", "BULLDOZER", "BACKHOE_LOADER", "RAMP_TRUCK" }, database.UserVehicles.Select(v => v.MenuKey));
                 var truck = database.GetByMenuKey("RIGID_TRUCK");
                 Assert.Same(truck, database.GetById(truck.Id));
                 Assert.Equal("RIGID_TRUCK", database.GetMenuKeyFromId(truck.Id));
