@@ -76,9 +76,7 @@ namespace TellaDor.Host
         // The Warehouse's settings: Testland's.
         public static void SceneSettings(ScenesDataSetting scenesData)
         {
-            var settingsField = typeof(ScenesDataModifier).GetField("_settings", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-            settingsField.SetValue(scenesData.Setting[new ScenesDataKey(SceneryParams.TScenery.WAREHOUSE)],
-                new List<ScenerySetting>((List<ScenerySetting>)settingsField.GetValue(scenesData.Setting[new ScenesDataKey(SceneryParams.TScenery.TESTLAND)])));
+            Machinery.TestlandSettings(scenesData, SceneryParams.TScenery.WAREHOUSE);
         }
 
         // The Warehouse: its spawn zone (two points along its aisle) and its floor.
@@ -196,17 +194,10 @@ namespace TellaDor.Host
             return cone;
         }
 
-        // The forklift in the vehicle database: its entry, its root prefab and a blank graphic model (its mesh and lights).
+        // The forklift in the vehicle database (no mirrors).
         public static void AddForklift(GameObject databasePrefab)
         {
-            var user = UserVehicles.AddUserVehicle(databasePrefab, "Forklift", Forklift);
-            var model = UnityHost.CreatePrefab("ForkliftModel3D");
-            model.AddComponent<NetworkIdentity>();
-            model.AddComponent<VehicleMeshDescriptor>().mainSkinnedMesh = model.AddComponent<SkinnedMeshRenderer>();
-            UnityHost.BuildAsset(() => new GameObject("Lights")).AddComponent<VehicleLightsDescriptor>().transform.SetParent(model.transform, false);
-            var pieces = databasePrefab.GetComponent<VehiclePiecesCollection>();
-            pieces.UserVehicles.Add(new UserVehiclePieceCollection { id = user.id });
-            pieces.MotorVehicles.Add(new MotorVehiclePieceCollection { id = user.motorVehicleId, rootPrefab = ForkliftRoot(), model3DPrefab = model });
+            Machinery.Add(databasePrefab, "Forklift", Forklift, ForkliftRoot(), null);
         }
 
         private static GameObject ForkliftRoot()

@@ -22,6 +22,7 @@
 // The animation handlers are behaviours of the user vehicle (its container); the descriptors stand under its
 // physics vehicle, where the behaviours' container finds them.
 using System.Collections.Generic;
+using TellaDor.Services.SceneryService;
 using UnityEngine;
 using UnityEngine.Networking;
 using VehicleDynamics.Input;
@@ -54,8 +55,14 @@ namespace TellaDor.Host
             Add(databasePrefab, "RampTruck", RampTruck, RampTruckRoot());
         }
 
-        // A machine of the vehicle database: its entry, its root and a blank graphic model (its mesh and lights).
+        // A machine of the vehicle database: its entry, its root and a blank graphic model (its mesh and lights), and
+        // the truck's rearview pivots.
         private static void Add(GameObject databasePrefab, string name, string menuKey, GameObject root)
+        {
+            Add(databasePrefab, name, menuKey, root, ReplayObjects.RigidTruckRearviewPivots());
+        }
+
+        internal static void Add(GameObject databasePrefab, string name, string menuKey, GameObject root, GameObject rearviewPivots)
         {
             var user = UserVehicles.AddUserVehicle(databasePrefab, name, menuKey);
             var model = UnityHost.CreatePrefab(name + "Model3D");
@@ -64,7 +71,15 @@ namespace TellaDor.Host
             UnityHost.BuildAsset(() => new GameObject("Lights")).AddComponent<VehicleLightsDescriptor>().transform.SetParent(model.transform, false);
             var pieces = databasePrefab.GetComponent<VehiclePiecesCollection>();
             pieces.UserVehicles.Add(new UserVehiclePieceCollection { id = user.id });
-            pieces.MotorVehicles.Add(new MotorVehiclePieceCollection { id = user.motorVehicleId, rootPrefab = root, model3DPrefab = model, rearviewPivotsPrefab = ReplayObjects.RigidTruckRearviewPivots() });
+            pieces.MotorVehicles.Add(new MotorVehiclePieceCollection { id = user.motorVehicleId, rootPrefab = root, model3DPrefab = model, rearviewPivotsPrefab = rearviewPivots });
+        }
+
+        // A scenery's settings: Testland's.
+        internal static void TestlandSettings(ScenesDataSetting scenesData, SceneryParams.TScenery scenery)
+        {
+            var settingsField = typeof(ScenesDataModifier).GetField("_settings", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            settingsField.SetValue(scenesData.Setting[new ScenesDataKey(scenery)],
+                new List<ScenerySetting>((List<ScenerySetting>)settingsField.GetValue(scenesData.Setting[new ScenesDataKey(SceneryParams.TScenery.TESTLAND)])));
         }
 
         // The wheel loader: its arm's joints 2.5 m ahead of the truck's centre, the steering joint at it.

@@ -10,8 +10,6 @@
 // with a sand and a rock container, and the unload zone checker (a trigger box) that tells them which unload zones
 // are under the bucket; the vehicle's cargo (CargoManager) holds a solid load of the bucket's payload, whose fill level
 // the container sets.
-using System.Collections.Generic;
-using System.Reflection;
 using Assets.platform.installers;
 using TellaDor.Services;
 using TellaDor.Services.SceneryService;
@@ -41,9 +39,7 @@ namespace TellaDor.Host
         // Mineland's settings: Testland's.
         public static void SceneSettings(ScenesDataSetting scenesData)
         {
-            var settingsField = typeof(ScenesDataModifier).GetField("_settings", BindingFlags.Instance | BindingFlags.NonPublic);
-            settingsField.SetValue(scenesData.Setting[new ScenesDataKey(SceneryParams.TScenery.MINELAND)],
-                new List<ScenerySetting>((List<ScenerySetting>)settingsField.GetValue(scenesData.Setting[new ScenesDataKey(SceneryParams.TScenery.TESTLAND)])));
+            Machinery.TestlandSettings(scenesData, SceneryParams.TScenery.MINELAND);
         }
 
         // The simulation scene's mining installer and the mining operations service's prefab.

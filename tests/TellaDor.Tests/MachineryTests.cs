@@ -18,8 +18,12 @@ using Device = TellaDor.Tests.InputTests.Device;
 
 namespace TellaDor.Tests
 {
+    // The machinery products behind the checks: LOGSIM's AGX forklift and Warehouse (host/LogSim.cs), MS's machines and
+    // Mineland (host/Machinery.cs, host/Mining.cs), ST's ramp truck. AGX and VPP have no solver: what they would compute
+    // (constraint angles and speeds, joints, engine state) and report (contacts, trigger messages) is set or sent here.
     public class MachineryTests : IDisposable
     {
+        // Each test logs a new student in: the training server forgets the last one's session.
         public MachineryTests()
         {
             SocratesServer.Reset();
