@@ -116,6 +116,8 @@ namespace TellaDor.Host
             UserVehicles.AddRigidTruck(prefab);
             SceneEnvironment.AddSnowPlow(prefab);
             ExerciseChecks.AddVehicleParts(prefab);
+            LogSim.AddForklift(prefab);
+            Machinery.AddMachines(prefab);
             return prefab;
         }
 
@@ -174,7 +176,11 @@ namespace TellaDor.Host
             {
                 var exercisePrefabName = configuration.ProductModel.FreeExercisePrefabName;
                 UnityHost.AddResource(exercisePrefabName, ProductFsms.ExerciseFsmPrefab(exercisePrefabName));
-                ProductFsms.AddSensorFsms(Resources.Load<GameObject>(exercisePrefabName));
+                if (configuration.ProductModel.ProductRoot != LogSim.Product && configuration.ProductModel.ProductRoot != Mining.Product)
+                {
+                    // The truck's sensors (LOGSIM's forklift and MS's machines are not trucks).
+                    ProductFsms.AddSensorFsms(Resources.Load<GameObject>(exercisePrefabName));
+                }
             }
             catch (System.Collections.Generic.KeyNotFoundException)
             {
