@@ -309,14 +309,13 @@ namespace TellaDor.Host
             return events;
         }
 
-        // The snowplow (a user vehicle of the database under the key SNOWPLOW): the truck's physics vehicle, with the
-        // truck's variables that its parts read (InfractionObjects), and the snowplow's parts: one blade (its bones, the snow cleaner and the snow particles spawned on them), the point
+        // The snowplow (a user vehicle of the database under the key SNOWPLOW): the truck's physics vehicle and the
+        // snowplow's parts: one blade (its bones, the snow cleaner and the snow particles spawned on them), the point
         // that the deformable surface is cast from. Its snow particles' material is the day's, the night's (at night)
         // or the snowfall's (while it snows).
         public static void AddSnowPlow(GameObject databasePrefab)
         {
             var user = UserVehicles.AddUserVehicle(databasePrefab, "SnowPlow", SnowPlow);
-            InfractionObjects.RigidTruckVariables(databasePrefab.GetComponent<DataModelManager>().userData, user);
 
             var root = UserVehicles.MotorVehicleRoot("SnowPlow");
             var descriptor = UnityHost.BuildAsset(() => new GameObject("SnowPlowParts")).AddComponent<SnowPlowDescriptor>();

@@ -372,13 +372,7 @@ namespace TellaDor.Host
         {
             var database = databasePrefab.GetComponent<DataModelManager>().userData;
             var pieces = databasePrefab.GetComponent<VehiclePiecesCollection>();
-            var truck = database.userVehicles.First(u => u.key == UserVehicles.RigidTruck);
-            var allowed = ScriptableObject.CreateInstance<VehicleAllowedLanes>();
-            allowed.allowedLanes = new List<TSLaneInfo.VehicleType> { TSLaneInfo.VehicleType.Heavy };
-            UserVehicles.ObjectVariable(database, truck, "VehicleAllowedLanes", allowed);
-
             var snowPlow = database.userVehicles.First(u => u.key == SceneEnvironment.SnowPlow);
-            UserVehicles.ObjectVariable(database, snowPlow, "VehicleAllowedLanes", allowed);
             var snowPlowRoot = pieces.GetMotorVehiclePieceCollection(snowPlow.motorVehicleId).rootPrefab;
             SnowPlowParts(snowPlowRoot);
             SwitchSensors(snowPlowRoot.GetComponent<VehiclePerceptionController>(), TruckSensors.Concat(new[] { "expansionJointSensor" }).ToArray());

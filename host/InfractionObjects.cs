@@ -55,15 +55,6 @@ namespace TellaDor.Host
             return setting;
         }
 
-        // The truck's variables in the vehicle database that the detectors read: its HUD configuration parameters (a
-        // heavy vehicle, for the off-road detector). The lanes it may drive in are ExerciseChecks'.
-        public static void RigidTruckVariables(UserData userData, UserVehicle user)
-        {
-            var parameters = ScriptableObject.CreateInstance<HUDConfigurationParametersData>();
-            TellaDorHost.SetSerializedField(parameters, "_userVehicleType", UserVehicleType.Heavy);
-            UserVehicles.ObjectVariable(userData, user, "HudConfigurationParameters", parameters);
-        }
-
         // A child of the prefab with the detector of the infraction.
         private static T Detector<T>(GameObject prefab, InfractionId id, Category category) where T : InfractionMonobehaviour
         {

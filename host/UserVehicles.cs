@@ -20,7 +20,6 @@ namespace TellaDor.Host
         {
             databasePrefab.GetComponent<DataModelManager>().userData = new UserData();
             var user = AddUserVehicle(databasePrefab, "RigidTruck", RigidTruck);
-            InfractionObjects.RigidTruckVariables(databasePrefab.GetComponent<DataModelManager>().userData, user);
 
             var model = UnityHost.CreatePrefab("RigidTruckModel3D");
             model.AddComponent<NetworkIdentity>();
@@ -70,8 +69,8 @@ namespace TellaDor.Host
             return root;
         }
 
-        // A user vehicle of the database under its menu key, with its motor vehicle (without trailers) and the telemetry
-        // that the force-feedback device (Babel) gets: none.
+        // A user vehicle of the database under its menu key, with its motor vehicle (without trailers), the telemetry
+        // that the force-feedback device (Babel) gets (none), its HUD parameters and its allowed lanes.
         internal static UserVehicle AddUserVehicle(GameObject databasePrefab, string name, string menuKey)
         {
             var userData = databasePrefab.GetComponent<DataModelManager>().userData;
@@ -84,6 +83,14 @@ namespace TellaDor.Host
             var toBabel = ScriptableObject.CreateInstance<TellaDor.Services.Telemetry.TelemetryToBabel>();
             toBabel.idsToSend = new List<int>();
             ObjectVariable(userData, user, "TelemetryToBabel", toBabel);
+            // Its HUD configuration parameters (a heavy vehicle, for the off-road detector) and the lanes it may drive in
+            // (its road sensor reads them): the heavy vehicles'.
+            var parameters = ScriptableObject.CreateInstance<HUDConfigurationParametersData>();
+            TellaDorHost.SetSerializedField(parameters, "_userVehicleType", TellaDor.Services.Infraction.UserVehicleType.Heavy);
+            ObjectVariable(userData, user, "HudConfigurationParameters", parameters);
+            var allowed = ScriptableObject.CreateInstance<VehicleAllowedLanes>();
+            allowed.allowedLanes = new List<TSLaneInfo.VehicleType> { TSLaneInfo.VehicleType.Heavy };
+            ObjectVariable(userData, user, "VehicleAllowedLanes", allowed);
             return user;
         }
 
