@@ -1,15 +1,27 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using TellaDor.Services.Bus;
+using VehicleDynamics;
+using VehicleDynamics.ComponentBasedModel;
+using Zenject;
 
 namespace TellaDor.Services
 {
     /// <summary>
     /// Data bus of the simulation: the user vehicle and the scene services write their live values, the HUD and the
     /// other services read them or subscribe to their writes and changes. A scene service of the scene's prefab.
+    /// Once the user vehicle is ready, the bus writers of its components (those it has) copy their state into the bus
+    /// every frame.
     /// </summary>
     public class LiveDataBusService : MonoService, IDataBusService
     {
         private readonly DataBusTable _table = new DataBusTable();
+        private readonly List<IBusWriter> _writers = new List<IBusWriter>();
+
+        [Inject] private IVehicleService _vehicleService;
+        [InjectOptional] private IInputService _inputService;
+        [InjectOptional] private IMiningOperationsService _miningOperationsService;
 
         public override event ServiceReady OnServiceReady;
         public override event ServiceInitializationFailed OnServiceFailed;
@@ -30,6 +42,7 @@ namespace TellaDor.Services
                 return;
             }
 
+            _vehicleService.SubscribeVehicleReady(CreateWriters);
             IsServiceReady = true;
             if (OnServiceReady != null)
             {
@@ -37,8 +50,38 @@ namespace TellaDor.Services
             }
         }
 
+        // The writers of the user vehicle's components; a component that the vehicle lacks has none.
+        private void CreateWriters()
+        {
+            IVehicle vehicle = _vehicleService.MainVehicle.Dynamics;
+            _writers.AddRange(new IBusWriter[]
+            {
+                VehicleInputWriter.Create(this, _vehicleService, _inputService),
+                SensorControllerWriter.Create(this, vehicle),
+                SpeedControlDeviceWriter.Create(this, vehicle),
+                WindWriter.Create(this, vehicle),
+                TransferWriter.Create(this, vehicle),
+                StabilizersWriter.Create(this, vehicle),
+                SnowPlowWriter.Create(this, vehicle),
+                WheelLoaderWriter.Create(this, vehicle),
+                AccelerometerWriter.Create(this, vehicle),
+                LiftAGXSensorWriter.Create(this, vehicle),
+                SceneryCargoManagerWriter.Create(this, _miningOperationsService)
+            }.Where(writer => writer != null));
+        }
+
+        private void Update()
+        {
+            foreach (IBusWriter writer in _writers)
+            {
+                writer.Write();
+            }
+        }
+
         public void FinalizeInScene()
         {
+            _writers.ForEach(writer => writer.Dispose());
+            _writers.Clear();
             _table.Clear();
             IsServiceReady = false;
         }
