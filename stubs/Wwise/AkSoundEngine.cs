@@ -1,13 +1,51 @@
 // Stand-in for AkSoundEngine (Wwise, Audiokinetic): a sound engine that plays nothing. Each call is logged
 // with UnityEngine.Debug.Log; PostEvent returns a new playing id, and since no sound plays, the event ends at
 // once: an AK_EndOfEvent callback asked for is queued and delivered by AkCallbackManager on the next frame.
+// LoadBank loads a bank by name (there is no bank file to read): it answers its id, the same for the same name;
+// the auxiliary sends of a game object (AkAuxSendArray: aux bus ids and levels) are logged.
 using System.Collections.Generic;
 using UnityEngine;
+
+public enum AKRESULT
+{
+    AK_Success = 1
+}
+
+public class AkAuxSendArray
+{
+    internal readonly List<KeyValuePair<uint, float>> sends = new List<KeyValuePair<uint, float>>();
+
+    public void Add(uint in_AuxBusID, float in_fValue)
+    {
+        sends.Add(new KeyValuePair<uint, float>(in_AuxBusID, in_fValue));
+    }
+}
 
 public static class AkSoundEngine
 {
     private static uint lastPlayingId;
     private static readonly HashSet<uint> playing = new HashSet<uint>();
+    private static readonly List<string> banks = new List<string>();
+
+    public static AKRESULT LoadBank(string in_pszString, out uint out_bankID)
+    {
+        if (!banks.Contains(in_pszString))
+        {
+            banks.Add(in_pszString);
+        }
+        out_bankID = (uint)banks.IndexOf(in_pszString) + 1;
+        Debug.Log("Wwise: LoadBank " + in_pszString + " (bank id " + out_bankID + ")");
+        return AKRESULT.AK_Success;
+    }
+
+    public static AKRESULT SetGameObjectAuxSendValues(GameObject in_gameObjectID, AkAuxSendArray in_aAuxSendValues, uint in_uNumSendValues)
+    {
+        for (var i = 0; i < in_uNumSendValues && i < in_aAuxSendValues.sends.Count; i++)
+        {
+            Debug.Log("Wwise: SetGameObjectAuxSendValues aux bus " + in_aAuxSendValues.sends[i].Key + " = " + in_aAuxSendValues.sends[i].Value + " on " + Name(in_gameObjectID));
+        }
+        return AKRESULT.AK_Success;
+    }
 
     public static uint PostEvent(string in_pszEventName, GameObject in_gameObjectID)
     {

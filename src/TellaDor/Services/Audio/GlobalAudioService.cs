@@ -33,14 +33,15 @@ namespace TellaDor.Services.Audio
             OnServiceReady?.Invoke(this);
         }
 
-        // The bank stays loaded for the whole run: the stand-in sound engine has no banks to read, so loading
-        // one is recording its name.
+        // The bank stays loaded for the whole run.
         private void LoadBank(string bank)
         {
             if (string.IsNullOrEmpty(bank) || bank.Equals(AudioConstants.Bank.None.Name))
             {
                 return;
             }
+            uint bankId;
+            AkSoundEngine.LoadBank(bank, out bankId);
             currentBank = bank;
             bankLoaded = true;
             Debug.Log($"{logTag} Sound bank loaded: {bank}");
@@ -106,10 +107,12 @@ namespace TellaDor.Services.Audio
             AkSoundEngine.SetRTPCValue(variable.Name, value, go);
         }
 
-        // The auxiliary sends of a game object: the stand-in sound engine has no auxiliary buses.
+        // The auxiliary send of a game object to one auxiliary bus (given by its id).
         public void SetAuxiliarySend(AudioGroupID auxiliary, float setValue, GameObject go)
         {
-            Debug.Log($"{logTag} Auxiliary send {auxiliary.Name} = {setValue} on {(go == null ? "(global)" : go.name)}");
+            AkAuxSendArray sends = new AkAuxSendArray();
+            sends.Add(uint.Parse(auxiliary.Name), setValue);
+            AkSoundEngine.SetGameObjectAuxSendValues(go, sends, 1);
         }
     }
 }
