@@ -34,6 +34,10 @@ public class PIInputProxyInstaller : JALTALORMonoInstaller {
         Container.Bind<ITickable>().To<LocalWindInput>().AsSingle();
         Container.Bind<IInitializable>().To<LocalWindInput>().AsSingle();
 
+        Container.Bind<PassengersInput>().AsSingle();
+        Container.Bind<ITickable>().To<PassengersInput>().AsSingle();
+        Container.Bind<IInitializable>().To<PassengersInput>().AsSingle();
+
         if (Configuration.ProductModel.ProductKey == "MS") {
             Container.Bind<MineSimCargoInput>().AsSingle();
             Container.Bind<ITickable>().To<MineSimCargoInput>().AsSingle();

@@ -1,6 +1,7 @@
 using UnityEngine;
 using Zenject;
 using TellaDor.Services.Passengers;
+using TellaDor.Services.Passengers.Managers;
 using TellaDor.Services;
 using TellaDor;
 using TellaDor.SimulatorModes;
@@ -19,11 +20,19 @@ public class PassengerFactoryInstaller : JALTALORMonoInstaller
         {
             Container.Bind<IPassengerFactoryService>().To<PassengerFactoryService>().FromPrefab(_passengerFactoryService).AsSingle();
             Container.Bind<ISceneService>().To<PassengerFactoryService>().FromPrefab(_passengerFactoryService).AsSingle();
+            // The passengers service and its managers, on the same prefab.
+            Container.Bind<IPassengersService>().To<BasicPassengersService>().FromPrefab(_passengerFactoryService).AsSingle();
+            Container.Bind<ISceneService>().To<BasicPassengersService>().FromPrefab(_passengerFactoryService).AsSingle();
+            Container.BindAllInterfaces<BusStopManager>().To<BusStopManager>().FromPrefab(_passengerFactoryService).AsSingle();
+            Container.BindAllInterfaces<BusPassengers>().To<BusPassengers>().FromPrefab(_passengerFactoryService).AsSingle();
+            Container.Bind<IBusStopPassengersManager>().To<BusStopPassengersManager>().FromPrefab(_passengerFactoryService).AsSingle();
+            Container.Bind<IBusTransformParent>().To<BusTransformParent>().AsSingle();
         }
         else
         {
             Container.Bind<IPassengerFactoryService>().To<DummyPassengerFactoryService>().AsSingle();
             Container.Bind<ISceneService>().To<DummyPassengerFactoryService>().AsSingle();
+            Container.Bind<IPassengersService>().To<DummyPassengersService>().AsSingle();
         }
     }
 

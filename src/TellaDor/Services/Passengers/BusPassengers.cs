@@ -5,7 +5,7 @@ using Zenject;
 
 namespace TellaDor.Services.Passengers
 {
-    public class BusPassengers : BaseMonoPassengers, IBusPassengers
+    public class BusPassengers : BaseMonoPassengers, IBusPassengers, IPassengersServiceManager
     {
         VehicleDynamics.IVehicleService vehicleService;
         IBusTransformParent transformParent;

@@ -29,6 +29,7 @@ namespace TellaDor.Services.Passengers
             get { return GetComponentInChildren<PassengerAnimationController>(); }
         }
 
+        // The passenger goes with its place (a place of the bus moves with it).
         public void ReservePlace(Place place)
         {
             ReleasePlace();
@@ -36,6 +37,7 @@ namespace TellaDor.Services.Passengers
             if (currentPlace != null)
             {
                 currentPlace.Reserve(this);
+                transform.SetParent(currentPlace.transform, true);
             }
         }
 

@@ -2,9 +2,9 @@ namespace TellaDor.Services.Passengers.Managers
 {
     /// <summary>
     /// The passengers waiting at the bus stops: set up on the stops found in the scene, told which stop is the next
-    /// one and when the bus is near a stop, with the stop requests of each kind of passenger.
+    /// one and when the bus is near a stop; the stop requests are those of the passengers waiting at the next stop.
     /// </summary>
-    public interface IBusStopPassengersManager
+    public interface IBusStopPassengersManager : IPassengersWithHandicapped
     {
         void Init(BusStopPassengersDescriptor[] busStops);
 
@@ -13,11 +13,5 @@ namespace TellaDor.Services.Passengers.Managers
         void ForgetBusStop();
 
         void Near(BusStopPassengersDescriptor busStop);
-
-        void RequestStop(PassengerType type);
-
-        bool IsStopRequested(PassengerType type);
-
-        void ClearRequest(PassengerType type);
     }
 }
