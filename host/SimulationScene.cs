@@ -32,6 +32,8 @@ namespace TellaDor.Host
             UnityHost.AddScene(Name, Build);
             UnityHost.AddScene(Scenery, BuildScenery);
             ExerciseChecks.Define();
+            VehicleAudio.Define();
+            BusStops.Define();
         }
 
         // A scenery scene (a bundle scene, not in the sources): its spawn zone with two spawn points, which the spawn
@@ -46,6 +48,7 @@ namespace TellaDor.Host
                 point.transform.SetPositionAndRotation(new Vector3(120f, 2f, -45f + 100f * (i - 1)), Quaternion.Euler(0f, 90f, 0f));
             }
             SceneEnvironment.BuildSceneryObjects();
+            BusStops.Build();
         }
 
         // The product's camera settings (a VehicleCameraSettings asset): the main logic camera, one environment camera
@@ -154,6 +157,7 @@ namespace TellaDor.Host
             statistics.StatisticServicePrefab = TellaDorHost.Prefab<StatisticsService>("StatisticsService");
 
             context.Installers.AddRange(new MonoInstaller[] { simulation, scenery, dataBus, infractions, telemetry, traffic, cameras, environment, vegetation, statistics });
+            BusStops.AddInstaller(contextObject, context);
 
             // The sky of the scene (Enviro's manager, the Lite version).
             new GameObject("EnviroSkyMgr").AddComponent<EnviroSkyMgr>().currentEnviroSkyVersion = EnviroSkyMgr.EnviroSkyVersion.LW;

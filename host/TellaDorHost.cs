@@ -116,6 +116,7 @@ namespace TellaDor.Host
             UserVehicles.AddRigidTruck(prefab);
             SceneEnvironment.AddSnowPlow(prefab);
             ExerciseChecks.AddVehicleParts(prefab);
+            ProductFsms.AddCityBus(prefab);
             return prefab;
         }
 
@@ -175,6 +176,7 @@ namespace TellaDor.Host
                 var exercisePrefabName = configuration.ProductModel.FreeExercisePrefabName;
                 UnityHost.AddResource(exercisePrefabName, ProductFsms.ExerciseFsmPrefab(exercisePrefabName));
                 ProductFsms.AddSensorFsms(Resources.Load<GameObject>(exercisePrefabName));
+                ProductFsms.AddBusStopsFsm(configuration.ProductModel, Resources.Load<GameObject>(exercisePrefabName));
             }
             catch (System.Collections.Generic.KeyNotFoundException)
             {

@@ -62,6 +62,7 @@ namespace TellaDor.Host
             input.speedControl.brakePedal = RewiredActions.Vehicle_Brake;
             root.AddComponent<CommonInput>().breakdownInput.enabled = true;
             root.AddComponent<MachineryInput>().rabbitTurtleInput.enabled = true;
+            VehicleAudio.EquipTruck(root);
         }
     }
 }

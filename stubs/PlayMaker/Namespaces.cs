@@ -1,7 +1,7 @@
 // Stand-in for the PlayMaker namespaces HutongGames.Utility and HutongGames.PlayMaker.Actions. src/ names them in
 // `using` lines and calls nothing in them; HutongGames.Utility holds only an empty internal class that makes the
 // namespace exist. HutongGames.PlayMaker.Actions holds PlayMaker's own actions that the FSMs the host builds use (Send Event,
-// Activate Game Object, Call Method).
+// Activate Game Object, Call Method, Wait, Bool Test).
 namespace HutongGames.Utility
 {
     internal static class Namespace
@@ -85,6 +85,32 @@ namespace HutongGames.PlayMaker.Actions
             {
                 Finish();
             }
+        }
+    }
+
+    // PlayMaker's Bool Test: sends isTrue or isFalse after the value of its variable, once or every frame.
+    public class BoolTest : FsmStateAction
+    {
+        public FsmBool boolVariable;
+
+        public FsmEvent isTrue;
+
+        public FsmEvent isFalse;
+
+        public bool everyFrame;
+
+        public override void OnEnter()
+        {
+            Fsm.Event(boolVariable.Value ? isTrue : isFalse);
+            if (!everyFrame)
+            {
+                Finish();
+            }
+        }
+
+        public override void OnUpdate()
+        {
+            Fsm.Event(boolVariable.Value ? isTrue : isFalse);
         }
     }
 }
