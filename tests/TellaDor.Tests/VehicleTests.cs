@@ -88,7 +88,7 @@ namespace TellaDor.Tests
             using (var program = new RunningProgram(true))
             {
                 var database = program.Resolve<IVehicleDatabaseService>();
-                Assert.Equal(new[] { "RIGID_TRUCK", "SNOWPLOW" }, database.UserVehicles.Select(v => v.MenuKey));
+                Assert.Equal(new[] { "RIGID_TRUCK", "SNOWPLOW", "CITY_BUS" }, database.UserVehicles.Select(v => v.MenuKey));
                 var truck = database.GetByMenuKey("RIGID_TRUCK");
                 Assert.Same(truck, database.GetById(truck.Id));
                 Assert.Equal("RIGID_TRUCK", database.GetMenuKeyFromId(truck.Id));
@@ -96,7 +96,7 @@ namespace TellaDor.Tests
                 Assert.Empty(truck.TrailerIds);
                 Assert.Empty(truck.TelemetryToBabel.idsToSend);
                 Assert.NotNull(database.PiecesCollection.GetMotorVehiclePieceCollection(truck.MotorVehicle.Id).rootPrefab.GetComponent<UserVehicleMotor>());
-                Assert.Null(database.GetByMenuKey("CITY_BUS"));
+                Assert.Null(database.GetByMenuKey("TRACTOR"));
                 Assert.Null(database.GetMenuKeyFromId(99));
             }
         }
