@@ -20,9 +20,9 @@
 //     Driving; Requested -CLEARED (the requests are released)-> Driving.
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
-using System.Reflection;
 using Perception;
 using Perception.Awareness;
 using Perception.Sensor;
@@ -170,12 +170,15 @@ namespace TellaDor.Host
     {
         public const string CityBus = "CITY_BUS";
 
-        // The city bus: a user vehicle of the database that is a bus, with the truck's physics vehicle.
+        // The city bus: a user vehicle of the database that is a bus (in the bus lanes), with the truck's physics vehicle.
         public static void AddCityBus(GameObject databasePrefab)
         {
             var userData = databasePrefab.GetComponent<DataModelManager>().userData;
             var user = UserVehicles.AddUserVehicle(databasePrefab, "CityBus", CityBus);
             InfractionObjects.RigidTruckVariables(userData, user);
+            var allowed = ScriptableObject.CreateInstance<VehicleAllowedLanes>();
+            allowed.allowedLanes = new List<TSLaneInfo.VehicleType> { TSLaneInfo.VehicleType.Bus };
+            UserVehicles.ObjectVariable(userData, user, "VehicleAllowedLanes", allowed);
             var isBus = userData.variables.Create(VariableDefinition.VariableType.Bool);
             isBus.name = "IsBus";
             user.values.Write(isBus, true);
