@@ -83,6 +83,8 @@ namespace TellaDor.Services
                 StartFlow();
         }
 
+        public void OnExerciseEndInScene() { }
+
         #endregion
 
         #region FLOW
@@ -154,8 +156,6 @@ namespace TellaDor.Services
             if (flowing && !busStopPassengers.AnyStopRequest())
                 FinishFlow();
         }
-
-        public void OnExerciseEndInScene() { }
 
         #endregion
 
