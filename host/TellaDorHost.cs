@@ -118,6 +118,7 @@ namespace TellaDor.Host
             ExerciseChecks.AddVehicleParts(prefab);
             LogSim.AddForklift(prefab);
             Machinery.AddMachines(prefab);
+            ProductFsms.AddCityBus(prefab);
             return prefab;
         }
 
@@ -181,6 +182,7 @@ namespace TellaDor.Host
                     // The truck's sensors (LOGSIM's forklift and MS's machines are not trucks).
                     ProductFsms.AddSensorFsms(Resources.Load<GameObject>(exercisePrefabName));
                 }
+                ProductFsms.AddBusStopsFsm(configuration.ProductModel, Resources.Load<GameObject>(exercisePrefabName));
             }
             catch (System.Collections.Generic.KeyNotFoundException)
             {
