@@ -183,7 +183,11 @@ namespace UnityEngine.Networking
             NetworkMessageDelegate handler;
             if (!handlers.TryGetValue(msgType, out handler))
             {
-                Debug.LogError("Unknown message ID " + msgType + " connId:" + connectionId);
+                // UNet's local client and server (a host's) drop a message that has no handler without a word.
+                if (!isLocal)
+                {
+                    Debug.LogError("Unknown message ID " + msgType + " connId:" + connectionId);
+                }
                 return;
             }
             handler(new NetworkMessage { msgType = msgType, conn = this, reader = reader });
