@@ -10,7 +10,7 @@ using Zenject;
 
 namespace TellaDor.Services
 {
-    public class RearviewService : AbstractService, IRearviewService
+    public class RearviewService : AbstractService, IRearviewService, ITickable
     {
         [Range(1.0f, 5.0f)] public float rearviewConfigurationPopupTimeout = 5f;
 
