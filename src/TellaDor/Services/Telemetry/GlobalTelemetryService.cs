@@ -6,13 +6,15 @@ namespace TellaDor.Services.Telemetry
 {
     /// <summary>
     /// Global access to the telemetry of the scene: the scene telemetry service subscribes itself while
-    /// its scene runs, and the values are read through it. On the instructor post, the replay's pause and
+    /// its scene runs, and the values are read through it, with the HUD data of the exercise's vehicle. On the instructor post, the replay's pause and
     /// play signals pause and resume the telemetry graphs.
     /// </summary>
     public class GlobalTelemetryService : IGlobalTelemetryService
     {
         [InjectOptional] private PauseReplaySignal pauseReplaySignal;
         [InjectOptional] private PlayReplaySignal playReplaySignal;
+        [Inject] private IContextService contextService;
+        [Inject] private IVehicleDatabaseService vehicleDatabaseService;
 
         private readonly string logTag = typeof(GlobalTelemetryService).Name;
         private ITelemetryService sceneTelemetryService;
@@ -80,6 +82,9 @@ namespace TellaDor.Services.Telemetry
         public void SubscribeTelemetryService(ITelemetryService telemetryService)
         {
             sceneTelemetryService = telemetryService;
+            string menuKey;
+            VehicleInfo = contextService.OriginalExerciseParameteres.TryGetValue("VEHICLE_TYPE", out menuKey) && ObjectUtil.IsNotNull(vehicleDatabaseService.GetByMenuKey(menuKey))
+                ? vehicleDatabaseService.GetByMenuKey(menuKey).HudData : null;
             Debug.Log($"{logTag} Scene telemetry service subscribed");
             OnSceneTelemetryServiceReady?.Invoke();
         }
