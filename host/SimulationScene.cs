@@ -46,6 +46,7 @@ namespace TellaDor.Host
                 point.transform.SetPositionAndRotation(new Vector3(120f, 2f, -45f + 100f * (i - 1)), Quaternion.Euler(0f, 90f, 0f));
             }
             SceneEnvironment.BuildSceneryObjects();
+            SceneServices.SceneryPivots();
         }
 
         // The product's camera settings (a VehicleCameraSettings asset): the main logic camera, one environment camera
@@ -65,6 +66,7 @@ namespace TellaDor.Host
                 replay.Layers = main.Layers;
                 settings.CameraSettings.Add(replay);
             }
+            SceneServices.Cameras(settings);
             return settings;
         }
 
@@ -95,7 +97,9 @@ namespace TellaDor.Host
             simulation.specialScreenService = TellaDorHost.Prefab<SpecialScreenService>("SpecialScreenService");
             simulation.physicEnvironmentService = TellaDorHost.Prefab<PhysicEnvironmentService>("PhysicEnvironmentService");
             simulation.frameRateService = FrameRateServicePrefab();
+            SceneServices.FrameRate(simulation.frameRateService);
             simulation.rearviewCamera = ReplayObjects.RearviewCamera();
+            SceneServices.Rearviews(simulation.rearviewCamera);
             simulation.vehicleLightsController = ReplayObjects.VehicleLightsController();
 
             var scenery = contextObject.AddComponent<SceneryServiceInstaller>();

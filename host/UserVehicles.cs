@@ -20,16 +20,19 @@ namespace TellaDor.Host
         {
             databasePrefab.GetComponent<DataModelManager>().userData = new UserData();
             var user = AddUserVehicle(databasePrefab, "RigidTruck", RigidTruck);
+            SceneServices.RigidTruckTelemetry(databasePrefab, user);
 
             var model = UnityHost.CreatePrefab("RigidTruckModel3D");
             model.AddComponent<NetworkIdentity>();
             ReplayObjects.RigidTruckModel(model);
+            SceneServices.RigidTruckPivots(model);
             var pieces = databasePrefab.GetComponent<VehiclePiecesCollection>();
             pieces.UserVehicles = new List<UserVehiclePieceCollection> { new UserVehiclePieceCollection { id = user.id } };
             pieces.MotorVehicles = new List<MotorVehiclePieceCollection>
             {
                 new MotorVehiclePieceCollection { id = user.motorVehicleId, rootPrefab = MotorVehicleRoot("RigidTruck"), model3DPrefab = model, rearviewPivotsPrefab = ReplayObjects.RigidTruckRearviewPivots() }
             };
+            SceneServices.RigidTruckRightRearview(pieces.MotorVehicles[0].rootPrefab, pieces.MotorVehicles[0].rearviewPivotsPrefab);
             pieces.Trailers = new List<TrailerPieceCollection>();
         }
 

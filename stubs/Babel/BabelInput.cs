@@ -1,6 +1,7 @@
 // Stand-in for BabelInput (the maker's Babel library): a plain stand-in for the Babel board. Exists and
 // InitBabel answer what the host set in BabelDevice.Connected; initStatusCode is 0 once the board is found,
-// -1 when it is not; SetButtonValue records the signal's value.
+// -1 when it is not; SetButtonValue records the signal's value. The board's signals: the force feedback's, and the
+// telemetry channels that it takes, named as the telemetry file's headers (TelemetryData.ToBabelSignal parses them).
 public enum BabelSignal
 {
     WheelVibration,
@@ -8,7 +9,10 @@ public enum BabelSignal
     BrakeVibration,
     ClutchVibration,
     RPMVibration,
-    GearLock
+    GearLock,
+    Speed,
+    MotorRotation,
+    GearShift
 }
 
 public static class BabelInput

@@ -3,6 +3,7 @@ using System.Linq;
 using Rewired;
 using SMKsocratesCOMDLL;
 using TellaDor.Services;
+using TellaDor.Services.Telemetry;
 using TellaDor.Services.Network.Messages;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -101,7 +102,7 @@ namespace TellaDor.Tests
                 Assert.Equal("RIGID_TRUCK", database.GetMenuKeyFromId(truck.Id));
                 Assert.Equal("SNOWPLOW", database.GetMenuKeyFromId(database.GetByMenuKey("SNOWPLOW").Id));
                 Assert.Empty(truck.TrailerIds);
-                Assert.Empty(truck.TelemetryToBabel.idsToSend);
+                Assert.Equal(new[] { TelemetryId.Velocity.Id, TelemetryId.MotorRotation.Id, TelemetryId.GearShift.Id }, truck.TelemetryToBabel.idsToSend);
                 Assert.NotNull(database.PiecesCollection.GetMotorVehiclePieceCollection(truck.MotorVehicle.Id).rootPrefab.GetComponent<UserVehicleMotor>());
                 Assert.Null(database.GetByMenuKey("CITY_BUS"));
                 Assert.Null(database.GetMenuKeyFromId(99));
