@@ -1,0 +1,188 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Rewired;
+using SMKsocratesCOMDLL;
+using TellaDor.Host;
+using TellaDor.Services;
+using TellaDor.Services.AWSCamera;
+using TellaDor.Services.Network.Messages;
+using TellaDor.Services.Telemetry;
+using UnityEngine;
+using UnityEngine.Networking;
+using VehicleDynamics;
+using VehiclePhysics;
+using Xunit;
+using Device = TellaDor.Tests.InputTests.Device;
+
+namespace TellaDor.Tests
+{
+    // The scene services of a free practice behind the checks (host/SceneServices.cs): the cameras, the rearview mirrors,
+    // the frame rate service and the telemetry. The engine's part (the speed it reports on its data bus) and the frame
+    // rate of the machine (the frames' length) are played by the test, as are the values of the live data bus, which the
+    // vehicle's bus writers would write.
+    public class SceneServicesTests : IDisposable
+    {
+        // The training server forgets the student that a program logged in, whom the next program would find logged in.
+        public SceneServicesTests()
+        {
+            SocratesServer.Reset();
+        }
+
+        public void Dispose()
+        {
+            SocratesServer.Reset();
+            ReInput.Reset();
+        }
+
+        // The camera service puts the driver's camera on the truck's driving pivot; the camera buttons take it to the
+        // truck's external cameras in turn (back to the first after the last), to a scene camera, and back to the driving
+        // pivot; a pivot type that has no pivots (traffic) leaves it where it is.
+        [Fact]
+        public void TheCameraButtonsTakeTheDriversCameraFromPivotToPivot()
+        {
+            using (var program = new RunningProgram(true))
+            {
+                program.StartFreePractice();
+                var cameras = program.Scene.Resolve<IAWSCameraService>();
+                var changes = new List<PIVOT_TYPE>();
+                cameras.OnCameraPivotChanged += (camera, pivot, type) => changes.Add(type);
+                Assert.Equal(("DrivingPivot", "DrivingPivot"), (cameras.CurrentPivot.name, cameras.MainCamera.parent.name));
+
+                var pivots = new List<string>();
+                foreach (var button in new[] { RewiredActions.Camera_External, RewiredActions.Camera_External, RewiredActions.Camera_External, RewiredActions.Camera_Scene, RewiredActions.Camera_Traffic })
+                {
+                    Device.Press(button);
+                    pivots.Add(cameras.CurrentPivot.name);
+                }
+                Assert.Equal(new[] { "ExternalPivotRear", "ExternalPivotRight", "ExternalPivotRear", "ScenePivot1", "ScenePivot1" }, pivots);
+                Assert.Equal(new Vector3(100f, 15f, -60f), cameras.MainCamera.position);
+                Assert.Contains("AWSCameraService No TRAFFIC pivot for MAIN", program.Log);
+
+                Device.Press(RewiredActions.Camera_Driving);
+                Assert.Same(cameras.CurrentPivot.transform, cameras.MainCamera.parent);
+                Assert.Equal(new[] { PIVOT_TYPE.EXTERNAL, PIVOT_TYPE.EXTERNAL, PIVOT_TYPE.EXTERNAL, PIVOT_TYPE.SCENE, PIVOT_TYPE.DRIVING }, changes);
+            }
+        }
+
+        // The mirror button selects the left mirror, then the right one (their descriptions pop up), whose camera the
+        // adjustment axes turn at 1.5 degrees a second; the mirror check finds the primary (left) mirror in place, then,
+        // after the random regulation has put it out, not.
+        [Fact]
+        public void TheMirrorsAreSelectedAdjustedAndChecked()
+        {
+            using (var program = new RunningProgram(true))
+            {
+                program.StartFreePractice();
+                var mirrors = program.Scene.Resolve<IRearviewService>().GetRearviewCameras();
+                Assert.Equal(new[] { "RearviewLeft", "RearviewRight" }, mirrors.Select(camera => camera.transform.parent.name));
+                Assert.Equal("RearviewRight", mirrors[1].targetTexture.name);
+
+                Device.Press(RewiredActions.Vehicle_ChangeRearview);
+                Assert.Contains("PseudoSimescarGUIService Popup [DefaultBlockSmallPopupPrefab] : Locution_RearviewLeft", program.Log);
+                Device.SetAxis(RewiredActions.Rearviews_HorizontalAdjustment, 1f);
+                UnityHost.Run(60);
+                Device.SetAxis(RewiredActions.Rearviews_HorizontalAdjustment, 0f);
+                Device.Press(RewiredActions.Vehicle_ChangeRearview);
+                Assert.Contains("RearviewCamera Activating rearview[RearviewRight]", program.Log);
+                Device.SetAxis(RewiredActions.Rearviews_VerticalAdjustment, -1f);
+                UnityHost.Run(120);
+                Device.SetAxis(RewiredActions.Rearviews_VerticalAdjustment, 0f);
+                UnityHost.Run(2);
+                Assert.Equal(1.5f, mirrors[0].transform.localEulerAngles.y, 1);
+                Assert.Equal(357f, mirrors[1].transform.localEulerAngles.x, 1);
+
+                Device.Press(RewiredActions.Rearviews_CheckMirrorRegulation);
+                Device.Press(RewiredActions.Rearviews_RandomMirrorRegulation);
+                Device.Press(RewiredActions.Rearviews_CheckMirrorRegulation);
+                Assert.Equal(new[] { "TRUE", "FALSE" }, program.Log.Where(l => l == "TRUE" || l == "FALSE"));
+            }
+        }
+
+        // The mirrors' cameras render through the frame rate service: the primary (left) one at the interval of its
+        // priority, the secondary (right) one only while the truck is slow. At 60 frames a second both render in each
+        // frame (the service's two loops each render the left one); at 25 the left one renders every 0.1 s and the right
+        // one every 0.25 s; at speed the right one stops.
+        [Fact]
+        public void TheFrameRateServiceRendersTheMirrorsAtIntervalsThatFollowTheFrameRate()
+        {
+            using (var program = new RunningProgram(true))
+            {
+                program.StartFreePractice();
+                var frameRate = program.Scene.Resolve<IFrameRateService>();
+                var mirrors = program.Scene.Resolve<IRearviewService>().GetRearviewCameras();
+                var bus = ((MotorVehicle)program.Scene.Resolve<IVehicleService>().MainVehicle.Dynamics).VehicleBase.data;
+                Func<int, int, int[]> renders = (framesPerSecond, frames) =>
+                {
+                    var before = mirrors.Select(camera => camera.renderCount).ToArray();
+                    for (var i = 0; i < frames; i++)
+                    {
+                        UnityHost.Frame(1f / framesPerSecond);
+                    }
+                    return mirrors.Select((camera, i) => camera.renderCount - before[i]).ToArray();
+                };
+
+                renders(60, 120);
+                Assert.Equal(new[] { 120, 60 }, renders(60, 60));
+                Assert.Equal(60, frameRate.CurrentFps);
+                renders(25, 25);
+                var slow = renders(25, 50);
+                Assert.Equal(24, frameRate.CurrentFps);
+                Assert.InRange(slow[0], 30, 36);
+                Assert.InRange(slow[1], 7, 8);
+
+                bus.Set(Channel.Vehicle, VehicleData.Speed, 20000);
+                Assert.Equal(0, renders(60, 60)[1]);
+            }
+        }
+
+        // The telemetry of the truck is written once a second to Temp/telemetry_<SessionID>.smkt, read from the data
+        // bus (a channel that it doesn't hold reads -1, and is no value), and sent on: the channels that the truck's
+        // Babel board takes (speed, engine speed, gear) to the board, and all of them to the instructor post.
+        [Fact]
+        public void TheTelemetryIsWrittenEachSecondAndSentToTheBoardAndTheInstructorPost()
+        {
+            BabelDevice.Connected = true;
+            BabelDevice.Values.Clear();
+            SimulatorNetwork.Port = NetworkTests.FreePort();
+            var pi = new NetworkClient();
+            try
+            {
+                using (var program = new RunningProgram(true))
+                {
+                    program.StartFreePractice();
+                    var received = new List<TelemetryNetMessage>();
+                    pi.RegisterHandler((short)NetMessageType.TELEMETRY, m => received.Add(m.ReadMessage<TelemetryNetMessage>()));
+                    pi.Connect("127.0.0.1", SimulatorNetwork.Port);
+                    Assert.True(NetworkTests.RunUntil(() => pi.isConnected));
+                    var bus = program.Scene.Resolve<IDataBusService>();
+                    bus.Write(DataBusKey.Velocity, 72f);
+                    bus.Write(DataBusKey.RPM, 1400f);
+                    bus.Write(DataBusKey.Gear, 3);
+                    UnityHost.Run(150);
+
+                    var lines = File.ReadAllLines("Temp/telemetry_" + program.Resolve<IContextService>().GetVariableValue<string>("SessionID") + ".smkt");
+                    var header = lines[0].Split(';').ToList();
+                    Assert.Equal(("Timestamp", "Replay"), (header.First(), header.Last()));
+                    var second = lines[2].Split(';');
+                    Assert.Equal(("1", "72", "1400", "3", "-1"), (second[0], second[header.IndexOf("Speed")], second[header.IndexOf("MotorRotation")], second[header.IndexOf("GearShift")], second[header.IndexOf("Pedal2Pos")]));
+                    Assert.Equal(new Dictionary<BabelSignal, float> { { BabelSignal.Speed, 72f }, { BabelSignal.MotorRotation, 1400f }, { BabelSignal.GearShift, 3f } }, BabelDevice.Values);
+                    var last = received.Last();
+                    Assert.Equal(72f, last.values[Array.IndexOf(last.ids, TelemetryId.Velocity.Id)]);
+
+                    var global = program.Resolve<IGlobalTelemetryService>();
+                    float brake;
+                    Assert.Equal((1400f, false), (global.GetValue(TelemetryId.RPM), global.TryGetValue(TelemetryId.BrakePedal, out brake)));
+                    Assert.NotNull(global.VehicleInfo);
+                }
+            }
+            finally
+            {
+                pi.Shutdown();
+                BabelDevice.Connected = false;
+                SimulatorNetwork.Port = SimulatorNetwork.DefaultPort;
+            }
+        }
+    }
+}
