@@ -30,6 +30,21 @@ namespace TellaDor.Host
             settings.BehaviourData.Add(Behaviour<SmoothFollowCameraBehaviourData>("Traffic", PIVOT_TYPE.TRAFFIC, BEHAVIOUR_TARGET.PIVOT_GAMEOBJECT));
         }
 
+        // The driver's view effects of the environment cameras (UserBehavior and its presets): the alcohol levels shift the
+        // colours more as they rise, the tiredness levels close the eyes more.
+        public static void DriverViewEffects(GameObject environmentCameraTemplate)
+        {
+            var effects = environmentCameraTemplate.AddComponent<UserBehavior>();
+            effects.m_Mat = new Material(Shader.Find("CustomShaders/UserBehavior")) { name = "UserBehavior" };
+            effects.BreathalyerNoneLevel = ViewPreset(0f, 0.5f);
+            effects.BreathalyerLowLevel = ViewPreset(0.01f, 0.5f);
+            effects.BreathalyerMediumLevel = ViewPreset(0.025f, 0.5f);
+            effects.BreathalyerHighLevel = ViewPreset(0.05f, 0.5f);
+            effects.TirednessNoneLevel = ViewPreset(0f, 0.5f);
+            effects.TirednessMediumLevel = ViewPreset(0f, 0.35f);
+            effects.TirednessHighLevel = ViewPreset(0f, 0.2f);
+        }
+
         // The truck's telemetry that the Babel board takes (its speed, engine speed and gear) and its HUD data.
         public static void RigidTruckTelemetry(GameObject databasePrefab, UserVehicle user)
         {
@@ -114,6 +129,15 @@ namespace TellaDor.Host
             mesh.transform.SetParent(parent.transform, false);
             mesh.sharedMaterials = new[] { material };
             return mesh;
+        }
+
+        private static UserBehaviorPreset ViewPreset(float rgbShift, float eyeClose)
+        {
+            var preset = ScriptableObject.CreateInstance<UserBehaviorPreset>();
+            preset.m_RGBShiftFactor = rgbShift;
+            preset.m_EyeClose = eyeClose;
+            preset.m_SleepyEye = eyeClose < 0.5f;
+            return preset;
         }
 
         private static T Behaviour<T>(string id, PIVOT_TYPE pivotType, BEHAVIOUR_TARGET target) where T : AbstractCameraBehaviourData

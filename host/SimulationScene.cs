@@ -143,6 +143,7 @@ namespace TellaDor.Host
             cameras.replayCameraService = TellaDorHost.Prefab<AWSReplayCameraService>("AWSReplayCameraService");
             cameras.logicCameraTemplate = TellaDorHost.Prefab<LogicCamera>("LogicCamera");
             cameras.environmentCameraTemplate = TellaDorHost.Prefab<Camera>("EnvironmentCamera");
+            SceneServices.DriverViewEffects(cameras.environmentCameraTemplate);
             cameras.globalCameraTemplate = TellaDorHost.Prefab<Camera>("GlobalCamera");
             cameras.passengerCameraTemplate = TellaDorHost.Prefab<Camera>("PassengerCamera");
             cameras.passengerCamTexture = new RenderTexture(512, 512, 24);

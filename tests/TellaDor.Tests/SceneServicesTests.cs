@@ -24,6 +24,9 @@ namespace TellaDor.Tests
     // vehicle's bus writers would write.
     public class SceneServicesTests : IDisposable
     {
+        // The Rewired action that switches the map layout (MapSystemInput's).
+        private const int MapLayoutAction = 358;
+
         // The training server forgets the student that a program logged in, whom the next program would find logged in.
         public SceneServicesTests()
         {
@@ -182,6 +185,82 @@ namespace TellaDor.Tests
                 pi.Shutdown();
                 BabelDevice.Connected = false;
                 SimulatorNetwork.Port = SimulatorNetwork.DefaultPort;
+            }
+        }
+        // The instructor's actions reach the simulator as Rewired actions, which its proxies (PIInputProxyInstaller) turn
+        // into commands: in Cityland, the traffic's intensity (the exercise's modified parameter; up from the highest it
+        // stays), the obstacles' distance (told to the instructor post) and a pedestrian that finds no road ahead; the
+        // map layout between the driving and the instructor's one; with a product that has the alcohol and tiredness
+        // levels, those of the driver's view (its effect's material and the modified parameters).
+        [Fact]
+        public void TheInstructorsActionsBecomeTrafficLayoutAndDriversViewCommands()
+        {
+            var data = TempDataFolder.CopyOfData();
+            TempDataFolder.AddParams(data, "products/product_config_ST.xml", "<Param key=\"Product_Has_BreathalyzerLevel\" value=\"true\" /><Param key=\"Product_Has_TirednessLevel\" value=\"true\" />");
+            SimulatorNetwork.Port = NetworkTests.FreePort();
+            var pi = new NetworkClient();
+            try
+            {
+                using (var program = new RunningProgram(true, data))
+                {
+                    program.StartFreePractice(("SCENARIO", ExerciseChecks.Cityland));
+                    var distances = new List<float>();
+                    pi.RegisterHandler((short)NetMessageType.PI_SPAWNDISTANCE, m => distances.Add(m.ReadMessage<CrossingSpawnDistanceNetMessage>().distance));
+                    pi.Connect("127.0.0.1", SimulatorNetwork.Port);
+                    Assert.True(NetworkTests.RunUntil(() => pi.isConnected));
+                    var parameters = program.Resolve<IContextService>().ModifiedExerciseParameteres;
+
+                    Device.Press(PIMessageId.PI_TRAFFICMANY);
+                    Device.Press(PIMessageId.PI_TRAFFINTENSITYUP);
+                    Assert.Equal("1.00", parameters["TRAFFIC_INTENSITY"]);
+                    Device.Press(PIMessageId.PI_TRAFFINTENSITYDOWN);
+                    Assert.Equal("0.66", parameters["TRAFFIC_INTENSITY"]);
+                    Device.Press(PIMessageId.PI_TRAFFICOBSTACLEEASY);
+                    Device.Press(PIMessageId.PI_TRAFFICOBSTACLEUP);
+                    Assert.True(NetworkTests.RunUntil(() => distances.Count == 2));
+                    Assert.Equal(new[] { 100f, 50f }, distances);
+                    Device.Press(PIMessageId.PI_PEDESTRIAN);
+                    Assert.Contains("TrafficService Cannot spawn a crossing pedestrian at 50 m", program.Log);
+
+                    Device.Press(MapLayoutAction);
+                    Device.Press(MapLayoutAction);
+                    Assert.Equal(new[] { "InputMapSystem Layout enabled: Driving", "InputMapSystem Layout enabled: Instructor" }, program.Log.Where(l => l.StartsWith("InputMapSystem Layout")));
+
+                    var view = program.Scene.Resolve<IAWSCameraService>().MainLogicCamera.EnvironmentCameras[0].GetComponent<UserBehavior>().m_Mat;
+                    Device.Press(PIMessageId.PI_BREATHALYZERHIGH);
+                    Assert.Equal(("HIGH", 0.05f), (parameters["BREATHALYZER_LEVEL"], view.GetFloat("_RGBShiftFactor")));
+                    Device.Press(PIMessageId.PI_BREATHALYZERPREV);
+                    Device.Press(PIMessageId.PI_TIREDNESSMEDIUM);
+                    Assert.Equal(("MEDIUM", "MEDIUM", 0.025f), (parameters["BREATHALYZER_LEVEL"], parameters["TIREDNESS_LEVEL"], view.GetFloat("_RGBShiftFactor")));
+                }
+            }
+            finally
+            {
+                pi.Shutdown();
+                SimulatorNetwork.Port = SimulatorNetwork.DefaultPort;
+            }
+        }
+
+        // The spawn buttons respawn the truck in Testland: at its second spawn point (the buttons count from the first,
+        // the default one), not at a third that Testland lacks, then 50 m ahead of it and 30 m behind.
+        [Fact]
+        public void TheSpawnButtonsRespawnTheTruckAtAPointOrADistance()
+        {
+            using (var program = new RunningProgram(true))
+            {
+                program.StartFreePractice();
+                var truck = ((MonoBehaviour)program.Scene.Resolve<IVehicleService>().MainVehicle).transform;
+                Assert.True(UnityHost.RunUntil(() => truck.position == new Vector3(120f, 2f, -45f), 60));
+
+                Device.Press(RewiredActions.Debug_SpawnStudentOn1);
+                Assert.True(UnityHost.RunUntil(() => truck.position == new Vector3(120f, 2f, 55f), 10));
+                Device.Press(RewiredActions.Debug_SpawnStudentOn2);
+                Assert.Contains("VehicleSpawnerService No spawn point to spawn the vehicle at", program.Log);
+                Device.Press(RewiredActions.Debug_SpawnInFrontStudent);
+                Assert.True(UnityHost.RunUntil(() => truck.position == new Vector3(170f, 2f, 55f), 10));
+                Device.Press(RewiredActions.Debug_SpawnBehindStudent);
+                Assert.True(UnityHost.RunUntil(() => truck.position == new Vector3(140f, 2f, 55f), 10));
+                Assert.Equal(90f, truck.eulerAngles.y, 3);
             }
         }
     }
