@@ -45,6 +45,13 @@ namespace TellaDor.Host
             effects.TirednessHighLevel = ViewPreset(0f, 0.2f);
         }
 
+        // The force feedback and motion platform feedback of a motor vehicle (its prefab's component): it drives the output
+        // service from the vehicle's sensors.
+        public static void Feedback(GameObject root)
+        {
+            root.AddComponent<TellaDor.Feedback.ForcefeedbackHardwareConnection>();
+        }
+
         // The truck's telemetry that the Babel board takes (its speed, engine speed and gear) and its HUD data.
         public static void RigidTruckTelemetry(GameObject databasePrefab, UserVehicle user)
         {

@@ -68,6 +68,7 @@ namespace TellaDor.Host
             root.AddComponent<VehicleDynamics.Input.MotorVehicleInput>();
             ReplayObjects.RigidTruckInterior(root);
             Vehicles.EquipTruck(root, controller);
+            SceneServices.Feedback(root);
             return root;
         }
 

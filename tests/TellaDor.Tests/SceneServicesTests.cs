@@ -147,14 +147,14 @@ namespace TellaDor.Tests
         public void TheTelemetryIsWrittenEachSecondAndSentToTheBoardAndTheInstructorPost()
         {
             BabelDevice.Connected = true;
-            BabelDevice.Values.Clear();
             SimulatorNetwork.Port = NetworkTests.FreePort();
-            var pi = new NetworkClient();
+            NetworkClient pi = null;
             try
             {
-                using (var program = new RunningProgram(true))
+                using (var program = new RunningProgram(true, setUp: ForgetTheDevicesCommands))
                 {
                     program.StartFreePractice();
+                    pi = new NetworkClient();
                     var received = new List<TelemetryNetMessage>();
                     pi.RegisterHandler((short)NetMessageType.TELEMETRY, m => received.Add(m.ReadMessage<TelemetryNetMessage>()));
                     pi.Connect("127.0.0.1", SimulatorNetwork.Port);
@@ -170,7 +170,7 @@ namespace TellaDor.Tests
                     Assert.Equal(("Timestamp", "Replay"), (header.First(), header.Last()));
                     var second = lines[2].Split(';');
                     Assert.Equal(("1", "72", "1400", "3", "-1"), (second[0], second[header.IndexOf("Speed")], second[header.IndexOf("MotorRotation")], second[header.IndexOf("GearShift")], second[header.IndexOf("Pedal2Pos")]));
-                    Assert.Equal(new Dictionary<BabelSignal, float> { { BabelSignal.Speed, 72f }, { BabelSignal.MotorRotation, 1400f }, { BabelSignal.GearShift, 3f } }, BabelDevice.Values);
+                    Assert.Equal((72f, 1400f, 3f), (BabelDevice.Values[BabelSignal.Speed], BabelDevice.Values[BabelSignal.MotorRotation], BabelDevice.Values[BabelSignal.GearShift]));
                     var last = received.Last();
                     Assert.Equal(72f, last.values[Array.IndexOf(last.ids, TelemetryId.Velocity.Id)]);
 
@@ -182,7 +182,7 @@ namespace TellaDor.Tests
             }
             finally
             {
-                pi.Shutdown();
+                pi?.Shutdown();
                 BabelDevice.Connected = false;
                 SimulatorNetwork.Port = SimulatorNetwork.DefaultPort;
             }
@@ -198,12 +198,13 @@ namespace TellaDor.Tests
             var data = TempDataFolder.CopyOfData();
             TempDataFolder.AddParams(data, "products/product_config_ST.xml", "<Param key=\"Product_Has_BreathalyzerLevel\" value=\"true\" /><Param key=\"Product_Has_TirednessLevel\" value=\"true\" />");
             SimulatorNetwork.Port = NetworkTests.FreePort();
-            var pi = new NetworkClient();
+            NetworkClient pi = null;
             try
             {
                 using (var program = new RunningProgram(true, data))
                 {
                     program.StartFreePractice(("SCENARIO", ExerciseChecks.Cityland));
+                    pi = new NetworkClient();
                     var distances = new List<float>();
                     pi.RegisterHandler((short)NetMessageType.PI_SPAWNDISTANCE, m => distances.Add(m.ReadMessage<CrossingSpawnDistanceNetMessage>().distance));
                     pi.Connect("127.0.0.1", SimulatorNetwork.Port);
@@ -236,7 +237,7 @@ namespace TellaDor.Tests
             }
             finally
             {
-                pi.Shutdown();
+                pi?.Shutdown();
                 SimulatorNetwork.Port = SimulatorNetwork.DefaultPort;
             }
         }
@@ -262,6 +263,86 @@ namespace TellaDor.Tests
                 Assert.True(UnityHost.RunUntil(() => truck.position == new Vector3(140f, 2f, 55f), 10));
                 Assert.Equal(90f, truck.eulerAngles.y, 3);
             }
+        }
+        // With the Babel board and the 3DOF platform plugged in, the output service starts the platform (command 1 until
+        // it answers) and the force feedback; in the exercise the truck's feedback drives them from its sensors: the
+        // wheel's self-aligning torque follows the speed (72 km/h of 200: 0.36), the platform takes the accelerations
+        // and rotation, and starts from its initial position.
+        [Fact]
+        public void TheOutputServiceDrivesTheMotionPlatformAndTheForceFeedbackFromTheTruck()
+        {
+            BabelDevice.Connected = Platform3DOFDevice.Connected = true;
+            try
+            {
+                using (var program = new RunningProgram(true, setUp: ForgetTheDevicesCommands))
+                {
+                    Assert.Contains("Output Installer Babel Found. Status 0. Installing Output for 3DOF. Platform Controller: PlatformService", program.Log);
+                    Assert.Equal(new[] { "Start3DOF", "SendCommand3DOF 1 0" }, Platform3DOFDevice.Sent);
+                    Assert.Equal(1, Platform3DOFDevice.Status);
+                    program.StartFreePractice();
+                    UnityHost.Run(10);
+                    Assert.Equal(new[] { "FFB_setActive 1", "FFB_setLock 0", "FFB_setVehicleStarted 1", "FFB_updateWheelParameters 0.5 0.5 0.5" },
+                        BabelDevice.Sent.Where(c => c.StartsWith("FFB_set") || c.StartsWith("FFB_updateWheel")));
+                    Assert.Contains("UpdateMotion3DOF 0.5 0.5 0.5 0.5 0.5", Platform3DOFDevice.Sent);
+
+                    BabelDevice.Sent.Clear();
+                    Platform3DOFDevice.Sent.Clear();
+                    var truck = (MotorVehicle)program.Scene.Resolve<IVehicleService>().MainVehicle.Dynamics;
+                    truck.VehicleBase.data.Set(Channel.Vehicle, VehicleData.Speed, 20000);
+                    UnityHost.Run(10);
+                    Assert.Equal("FFB_updateDynamicParameters 0.36 0 0 0 0", BabelDevice.Sent.Last(c => c.StartsWith("FFB_updateDynamicParameters")));
+                    Assert.Contains(Platform3DOFDevice.Sent, c => c.StartsWith("UpdateMotion3DOF"));
+                    Assert.Contains("StopRumble3DOF", Platform3DOFDevice.Sent);
+                }
+            }
+            finally
+            {
+                BabelDevice.Connected = Platform3DOFDevice.Connected = false;
+            }
+        }
+
+        // The product's platform controller can be the Babel board's bike platform: it starts through the board and
+        // takes the pitch and the longitudinal acceleration. Without devices the output goes to the fake services: no
+        // force feedback or platform command reaches a device.
+        [Fact]
+        public void TheBikePlatformIsTheProductsChoiceAndWithoutDevicesTheOutputIsFake()
+        {
+            var data = TempDataFolder.CopyOfData();
+            TempDataFolder.AddParams(data, "products/product_config_ST.xml", "<Param key=\"Product_Platform_Controller\" value=\"ObrirexBikePlatform\" />");
+            BabelDevice.Connected = Platform3DOFDevice.Connected = true;
+            try
+            {
+                using (var program = new RunningProgram(true, data, ForgetTheDevicesCommands))
+                {
+                    Assert.Contains("Output Installer Babel Found. Status 0. Installing Output for 3DOF. Platform Controller: ObrirexBikePlatform", program.Log);
+                    Assert.Contains("MP_sendCommand 1", BabelDevice.Sent);
+                    program.StartFreePractice();
+                    UnityHost.Run(10);
+                    Assert.Contains(BabelDevice.Sent, c => c.StartsWith("MP_updateDynamicParameters"));
+                    Assert.Empty(Platform3DOFDevice.Sent);
+                }
+            }
+            finally
+            {
+                BabelDevice.Connected = Platform3DOFDevice.Connected = false;
+            }
+
+            using (var program = new RunningProgram(true, setUp: ForgetTheDevicesCommands))
+            {
+                Assert.Contains("Output Installer Output Editor Installer. Platform Output will be fake", program.Log);
+                program.StartFreePractice();
+                UnityHost.Run(10);
+                Assert.DoesNotContain(BabelDevice.Sent, c => c.StartsWith("FFB_") || c.StartsWith("MP_"));
+                Assert.Empty(Platform3DOFDevice.Sent);
+            }
+        }
+
+        // What the devices got from the last program, which left as the next one started, is forgotten.
+        private static void ForgetTheDevicesCommands()
+        {
+            BabelDevice.Sent.Clear();
+            BabelDevice.Values.Clear();
+            Platform3DOFDevice.Sent.Clear();
         }
     }
 }
