@@ -10,12 +10,16 @@ namespace Rewired
 
     public sealed class InputAction
     {
-        internal InputAction(int id, string name, InputActionType type)
+        internal InputAction(int id, string name, InputActionType type, string categoryName)
         {
             this.id = id;
             this.name = name;
             this.type = type;
+            this.categoryName = categoryName;
         }
+
+        // Not a Rewired member: the action's category, whose controller maps (the maps of that category) read it.
+        internal string categoryName { get; }
 
         public int id { get; }
         public string name { get; }

@@ -1,5 +1,6 @@
 // Stand-in for Rewired.Player (Rewired): a player's actions read the values that the host or a test sets
-// (ReInput.Device); with its maps disabled a player reads nothing, as in Rewired.
+// (ReInput.Device) or that its custom controllers hold; with its maps disabled a player reads nothing, as in Rewired,
+// and with the maps of a category disabled, nothing of that category's actions.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -55,38 +56,52 @@ namespace Rewired
             public sealed class MapHelper
             {
                 internal bool Enabled = true;
+                internal readonly HashSet<string> DisabledCategories = new HashSet<string>();
 
                 public void SetAllMapsEnabled(bool state)
                 {
                     Enabled = state;
+                    DisabledCategories.Clear();
+                }
+
+                public void SetMapsEnabled(bool state, string categoryName)
+                {
+                    if (state)
+                    {
+                        DisabledCategories.Remove(categoryName);
+                    }
+                    else
+                    {
+                        DisabledCategories.Add(categoryName);
+                    }
                 }
             }
         }
 
         public bool GetAnyButton()
         {
-            return Reads && states.Values.Any(s => s.Pressed);
+            return states.Any(s => Reads(s.Key) && s.Value.Pressed);
         }
 
         public bool GetButton(int actionId)
         {
-            return Reads && State(actionId).Pressed;
+            return Reads(actionId) && State(actionId).Pressed;
         }
 
         public bool GetButtonDown(int actionId)
         {
-            return Reads && State(actionId).DownFrame == Time.frameCount;
+            return Reads(actionId) && State(actionId).DownFrame == Time.frameCount;
         }
 
         public bool GetButtonUp(int actionId)
         {
-            return Reads && State(actionId).UpFrame == Time.frameCount;
+            return Reads(actionId) && State(actionId).UpFrame == Time.frameCount;
         }
 
         public float GetButtonTimePressed(int actionId)
         {
             var state = State(actionId);
-            return Reads && state.Pressed ? Time.unscaledTime - state.PressTime : 0f;
+            return Reads(actionId) && state.Pressed ? Time.unscaledTime - state.PressTime : 0f;
         }
 
         public bool GetButtonTimedPress(int actionId, float time)
@@ -111,12 +126,13 @@ namespace Rewired
 
         public float GetAxis(int actionId)
         {
-            return Reads ? State(actionId).Value : 0f;
+            return Reads(actionId) ? State(actionId).Value : 0f;
         }
 
-        private bool Reads
+        private bool Reads(int actionId)
         {
-            get { return controllers.maps.Enabled; }
+            var action = ReInput.FindAction(actionId);
+            return controllers.maps.Enabled && (action == null || !controllers.maps.DisabledCategories.Contains(action.categoryName));
         }
 
         internal ActionState State(int actionId)

@@ -43,6 +43,12 @@ namespace Rewired
             {
                 return allPlayers.Any(p => p.controllers.HasController(joystick));
             }
+
+            // A virtual controller whose element values the code sets; the players it is given read them.
+            public CustomController CreateCustomController(int sourceId)
+            {
+                return new CustomController(sourceId, "Custom Controller " + sourceId);
+            }
         }
 
         public sealed class MappingHelper
@@ -61,15 +67,16 @@ namespace Rewired
             return player;
         }
 
-        public static InputAction AddAction(int id, string name, InputActionType type)
+        public static InputAction AddAction(int id, string name, InputActionType type, string categoryName = "Default")
         {
-            var action = new InputAction(id, name, type);
+            var action = new InputAction(id, name, type, categoryName);
             allActions.Add(action);
             return action;
         }
 
         // Adds an action for each [ActionIdFieldInfo] constant of a class such as the project's RewiredActions:
-        // the id is the constant, the name what follows the category prefix ("Vehicle_Throttle" -> "Throttle").
+        // the id is the constant, the name what follows the category prefix ("Vehicle_Throttle" -> "Throttle"), the
+        // category the attribute's.
         public static void AddActions(Type actionIdConstants, Func<string, InputActionType> typeOfAction)
         {
             foreach (var field in actionIdConstants.GetFields(BindingFlags.Public | BindingFlags.Static))
@@ -79,7 +86,7 @@ namespace Rewired
                     continue;
                 }
                 var name = field.Name.Substring(field.Name.IndexOf('_') + 1);
-                AddAction((int)field.GetRawConstantValue(), name, typeOfAction(name));
+                AddAction((int)field.GetRawConstantValue(), name, typeOfAction(name), field.GetCustomAttribute<ActionIdFieldInfoAttribute>().categoryName);
             }
         }
 

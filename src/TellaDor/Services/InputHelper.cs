@@ -14,13 +14,22 @@ namespace TellaDor.Services
         private string inputPlayerName;
 
         /// <summary>
+        /// The virtual controller of the input player (a Rewired custom controller, whose map gives each element the
+        /// action of its id)
+        /// </summary>
+        private CustomController controller;
+
+        /// <summary>
         /// Presses or releases the button of the action for the input player, as a virtual controller.
-        /// In this build the value goes in through the Rewired stand-in's device side (ReInput.Device).
         /// </summary>
         public void SetButton(int actionId, bool pressed)
         {
-            var player = ReInput.players.AllPlayers.First(p => string.Equals(p.name, inputPlayerName));
-            ReInput.Device.SetButton(player.id, actionId, pressed);
+            if (ObjectUtil.IsNull(controller))
+            {
+                controller = ReInput.controllers.CreateCustomController(0);
+                ReInput.players.AllPlayers.First(p => string.Equals(p.name, inputPlayerName)).controllers.AddController(controller, false);
+            }
+            controller.SetButtonValueById(actionId, pressed);
         }
     }
 }

@@ -10,8 +10,8 @@ namespace TellaDor.Services
     /// Keeps which input maps of the input player are enabled: one layout (the maps of a way of using the
     /// simulator: "Driving", "Instructor", "Menu" ...), the maps by category ("Camera", "Rearviews" ...) and the
     /// keyboard and mouse maps. Lives on the input system's prefab, beside RewiredInputSystem.
-    /// The Rewired stand-in has no maps by layout, category or controller: the state is kept here and does not
-    /// change what the actions read.
+    /// The maps of a category are enabled or disabled on the input player's controllers; the layouts and the
+    /// keyboard and mouse maps are kept here only.
     /// </summary>
     public class InputMapSystem : MonoBehaviour, IInputMapService
     {
@@ -66,6 +66,7 @@ namespace TellaDor.Services
         public void SetMapEnabled(string map, bool isEnabled)
         {
             maps[map] = isEnabled;
+            ReInput.players.AllPlayers.First(p => string.Equals(p.name, inputPlayerName)).controllers.maps.SetMapsEnabled(isEnabled, map);
             Debug.Log(LogTag + " Map " + map + (isEnabled ? " enabled" : " disabled"));
         }
 
