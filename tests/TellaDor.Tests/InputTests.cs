@@ -12,7 +12,7 @@ namespace TellaDor.Tests
         [Fact]
         public void DeviceValuesAreReadThroughTheFilters()
         {
-            using (var program = new RunningProgram())
+            using (var program = new RunningProgram(true))
             {
                 try
                 {
@@ -35,7 +35,7 @@ namespace TellaDor.Tests
         [Fact]
         public void PushButtonsWorkAsTheBeltSwitchAndTheWiperDial()
         {
-            using (var program = new RunningProgram())
+            using (var program = new RunningProgram(true))
             {
                 try
                 {
@@ -64,7 +64,7 @@ namespace TellaDor.Tests
         [Fact]
         public void IgnitionKeyTurnsToContactThenStartWhileHeldAndOffAtTheNextPress()
         {
-            using (var program = new RunningProgram())
+            using (var program = new RunningProgram(true))
             {
                 try
                 {

@@ -69,6 +69,41 @@ namespace TellaDor.Tests
             }
         }
 
+        // The input service reads the controls through its filters and mappers: the belt's push button works as a
+        // switch, the key button turns the key to contact and, held, to start, which the truck's ignition follows (the
+        // key mapper's virtual controller). While the driver adjusts a mirror the camera maps are off, so the camera
+        // buttons do nothing until the mirror's popup closes (5 s).
+        [Fact]
+        public void TheInputServiceReadsTheControlsThroughItsFiltersMappersAndMaps()
+        {
+            using (var program = new RunningProgram(true))
+            {
+                program.StartFreePractice();
+                var input = program.Resolve<IInputService>();
+                var truck = (MotorVehicle)program.Scene.Resolve<IVehicleService>().MainVehicle.Dynamics;
+                var ignition = truck.GetInteriorComponent<IIgnitionController>();
+
+                Device.Press(RewiredActions.Vehicle_Belt);
+                Assert.True(input.GetButton(RewiredActions.Vehicle_Belt));
+                Device.SetButton(RewiredActions.Vehicle_Key, true);
+                UnityHost.Run(3);
+                Assert.Equal((true, true), (input.GetButton(RewiredActions.Vehicle_Key1), input.GetButton(RewiredActions.Vehicle_Key2)));
+                Assert.NotEqual(IgnitionState.Off, ignition.Status);
+                Device.SetButton(RewiredActions.Vehicle_Key, false);
+                UnityHost.Run(2);
+                Assert.Equal((true, false), (input.GetButton(RewiredActions.Vehicle_Key1), input.GetButton(RewiredActions.Vehicle_Key2)));
+
+                var cameras = program.Scene.Resolve<IAWSCameraService>();
+                Device.Press(RewiredActions.Vehicle_ChangeRearview);
+                Device.Press(RewiredActions.Camera_External);
+                Assert.Equal("DrivingPivot", cameras.CurrentPivot.name);
+                UnityHost.Run(300);
+                Device.Press(RewiredActions.Camera_External);
+                Assert.Equal("ExternalPivotRear", cameras.CurrentPivot.name);
+                Assert.Equal(new[] { "InputMapSystem Map Camera disabled", "InputMapSystem Map Camera enabled" }, program.Log.Where(l => l.StartsWith("InputMapSystem Map")));
+            }
+        }
+
         // The mirror button selects the left mirror, then the right one (their descriptions pop up), whose camera the
         // adjustment axes turn at 1.5 degrees a second; the mirror check finds the primary (left) mirror in place, then,
         // after the random regulation has put it out, not.
