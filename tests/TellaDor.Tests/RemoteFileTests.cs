@@ -61,7 +61,7 @@ namespace TellaDor.Tests
                 Directory.SetCurrentDirectory(Path.GetDirectoryName(TellaDorHost.FindDataFolder()));
                 try
                 {
-                    program = new RunningProgram();
+                    program = new RunningProgram(true);
                     var workingFolder = Directory.CreateTempSubdirectory().FullName;
                     Directory.SetCurrentDirectory(workingFolder);
                     Folder = Directory.CreateDirectory(Path.Combine(workingFolder, "C:", "\\Telemetry")).FullName;

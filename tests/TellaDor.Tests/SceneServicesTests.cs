@@ -8,6 +8,7 @@ using TellaDor.Host;
 using TellaDor.Services;
 using TellaDor.Services.AWSCamera;
 using TellaDor.Services.Network.Messages;
+using TellaDor.Services.RemoteFile;
 using TellaDor.Services.Telemetry;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -370,6 +371,78 @@ namespace TellaDor.Tests
                 Assert.DoesNotContain(BabelDevice.Sent, c => c.StartsWith("FFB_") || c.StartsWith("MP_"));
                 Assert.Empty(Platform3DOFDevice.Sent);
             }
+        }
+
+        // The remote file service of the instructor post (product STPI) behind the checks: at its start it deletes the
+        // last sessions' downloads from Temp/ and indexes its share (Info.txt, a line for each replay whose header it
+        // reads: a file that is no replay is left out). The replay list (not in the sources: the test does what it does)
+        // lists the sessions of a simulator's share (this machine's, C:/\Telemetry under the working folder) and downloads
+        // a session's replay and telemetry into Temp/; a session that the share lacks downloads nothing. The replays are
+        // compressed, as the recorder leaves them; a header is read from a copy in the machine's temporary folder (%Temp%)
+        // named after the path's last backslash, which here is that of C:/\Telemetry: the copy goes to %Temp%\Telemetry/.
+        [Fact]
+        public void TheInstructorPostIndexesListsAndDownloadsTheSessionsOfAShare()
+        {
+            var previousFolder = Directory.GetCurrentDirectory();
+            var previousTemp = Environment.GetEnvironmentVariable("Temp");
+            var data = Path.Combine(Directory.CreateTempSubdirectory().FullName, "data");
+            Directory.Move(TempDataFolder.CopyOfData(), data);
+            var application = Path.Combine(data, "configuration", "Application.xml");
+            File.WriteAllText(application, File.ReadAllText(application).Replace("key=\"Configuration_ProductModel\" value=\"ST\"", "key=\"Configuration_ProductModel\" value=\"STPI\""));
+            Directory.SetCurrentDirectory(Path.GetDirectoryName(data));
+            var temp = Path.Combine(Directory.CreateTempSubdirectory().FullName, "Temp");
+            Directory.CreateDirectory(temp + "\\Telemetry");
+            Environment.SetEnvironmentVariable("Temp", temp);
+            try
+            {
+                var share = Directory.CreateDirectory(Path.Combine("C:", "\\Telemetry")).FullName;
+                var sid = "9" + DateTime.Now.Ticks.ToString().Substring(8);
+                WriteReplay(Path.Combine(share, "replay_" + sid + ".smkrz"), "2024/05/06", "10:30", "Ana Ruiz", "Cityland", "RIGID_TRUCK");
+                File.WriteAllText(Path.Combine(share, "telemetry_" + sid + ".smkt"), "Timestamp;Speed;Replay");
+                WriteReplay(Path.Combine(share, "replay_8" + sid.Substring(1) + ".smkrz"), "2024/05/07", "11:00", "Luis Paz", "Testland", "SNOWPLOW");
+                File.WriteAllText(Path.Combine(share, "replay_7" + sid.Substring(1) + ".smkrz"), "x");
+                UnityHost.DataPath = data;
+                Directory.CreateDirectory(RemoteFileConstants.COPY_PATH);
+                var lastDownload = RemoteFileConstants.COPY_PATH + "replay_6" + sid.Substring(1) + ".smkrz";
+                File.WriteAllText(lastDownload, "last session");
+
+                using (var program = new RunningProgram(true, data))
+                {
+                    Assert.False(File.Exists(lastDownload));
+                    Assert.Equal(new[] { "8" + sid.Substring(1) + ";2024/05/07;11:00;Luis Paz;Testland;SNOWPLOW", sid + ";2024/05/06;10:30;Ana Ruiz;Cityland;RIGID_TRUCK" },
+                        File.ReadAllLines(Path.Combine(share, "Info.txt")).OrderBy(l => l));
+
+                    var files = program.Resolve<IRemoteFileService>();
+                    var sessions = files.GetAllRemoteReplays(RemoteFileConstants.LOCAL_DIRECTORY);
+                    Assert.Equal(new[] { "Ana Ruiz", "Luis Paz" }, sessions.Select(session => session.StudentName).OrderBy(n => n));
+                    var paths = files.DownloadRemoteReplay(RemoteFileConstants.LOCAL_DIRECTORY, sid);
+                    Assert.Equal(File.ReadAllBytes(Path.Combine(share, "replay_" + sid + ".smkrz")), File.ReadAllBytes(paths.ReplayPath));
+                    Assert.Equal("Timestamp;Speed;Replay", File.ReadAllText(paths.TelemetryPath));
+                    var none = files.DownloadRemoteReplay(RemoteFileConstants.LOCAL_DIRECTORY, "5" + sid.Substring(1));
+                    Assert.Equal((null, null), (none.ReplayPath, none.TelemetryPath));
+                }
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(previousFolder);
+                Environment.SetEnvironmentVariable("Temp", previousTemp);
+            }
+        }
+
+        // A replay as the recorder leaves it (.smkrz, LZMA): its version, then the session's header.
+        private static void WriteReplay(string path, string date, string hour, string student, string scenery, string vehicle)
+        {
+            var plain = Path.Combine(Directory.CreateTempSubdirectory().FullName, "replay.smkr");
+            using (var writer = new BinaryWriter(File.Create(plain)))
+            {
+                writer.Write(0);
+                writer.Write(-3);
+                foreach (var field in new[] { date, hour, student, scenery, vehicle })
+                {
+                    writer.Write(field);
+                }
+            }
+            Assert.Equal(1, lzma.LzmaUtilEncode(plain, path));
         }
 
         // What the devices got from the last program, which left as the next one started, is forgotten.
