@@ -334,6 +334,7 @@ namespace TellaDor.Host
             right.laneLinkLeft = 1;
             bus.laneLinkRight = 0;
             network.lanes = new[] { right, bus };
+            SceneServices.Cityland(network);
             var points = network.lanes.SelectMany((lane, l) => lane.points.Select((p, i) => (Lane: l, Index: i, Point: p))).ToList();
             foreach (var point in points)
             {

@@ -1,11 +1,18 @@
-// What the project's assets hold for the scene services of the simulation scene, built in code as the host builds the
-// other assets: the camera behaviours of the product's camera settings (the driving and external pivots put the camera
-// on the pivot, the scene pivots too, and a traffic pivot is followed from behind), the camera pivots of the truck's 3D
-// model (the driver's seat and two external cameras) and of Testland (two scene cameras); the truck's right rearview
-// mirror beside the left one of its replay objects (ReplayObjects): its pivot, its render texture and configuration,
-// the mirrors' meshes (lit by the unlit shader, whose state the mirror breakdowns switch) and their selection meshes
-// (shown while the driver adjusts that mirror), and the frame rate subscriber of each mirror's camera.
+// What the project's assets hold for the scene services, built in code as the host builds the other assets:
+// - cameras: the camera behaviours of the simulator's and the instructor post's camera settings (the driving, external
+//   and scene pivots put the camera on the pivot, a traffic pivot is followed from behind), the camera pivots of the
+//   truck's 3D model (the driver's seat, two external cameras) and of Testland (two scene cameras), and the driver's
+//   view effects of the environment cameras (UserBehavior: the alcohol and tiredness presets);
+// - mirrors: the truck's right mirror beside the left one of its replay objects (ReplayObjects): its pivot, render
+//   texture and configuration (a secondary mirror), the mirrors' meshes (the unlit shader whose state the mirror
+//   breakdowns switch) and selection meshes (shown while the driver adjusts that mirror), and each mirror camera's frame
+//   rate subscriber; the frame rate setting's update intervals;
+// - telemetry and output: the truck's telemetry that its Babel board takes, its HUD data, and its force feedback and
+//   platform feedback (ForcefeedbackHardwareConnection);
+// - the minimap's relocation: the layer its clicks find, and in Cityland the ground under the road and the lanes'
+//   middle points.
 using System.Collections.Generic;
+using System.Linq;
 using TellaDor.Services.AWSCamera;
 using TellaDor.Services.FrameRateService;
 using TellaDor.Services.Telemetry;
@@ -20,6 +27,13 @@ namespace TellaDor.Host
         private const string RightRearview = "RearviewRight";
         private const string RightConfiguration = "Right";
         private const string UnlitShader = "CustomShaders/DefaultUnlit";
+        private const int DefaultLayer = 0;
+
+        // The instructor post's camera settings (a Resource of InstructorStation) take the same camera behaviours.
+        public static void Define()
+        {
+            Cameras(Resources.Load<VehicleCameraSettings>(InstructorStation.CameraSettings));
+        }
 
         // The camera behaviours of the product's camera settings, one for each pivot type that has pivots.
         public static void Cameras(VehicleCameraSettings settings)
@@ -50,6 +64,25 @@ namespace TellaDor.Host
         public static void Feedback(GameObject root)
         {
             root.AddComponent<TellaDor.Feedback.ForcefeedbackHardwareConnection>();
+        }
+
+        // The minimap's relocation of the user vehicle: its clicks find the scenery's ground (the Default layer).
+        public static void MinimapRelocation(GameObject miniMapService)
+        {
+            miniMapService.GetComponent<MinimapUserVehicleRelocation>().layerMask = 1 << DefaultLayer;
+        }
+
+        // What Cityland's road network holds for the minimap: its lanes' middle points (those between the start and the
+        // end), and the ground under the road, which the minimap's clicks find.
+        public static void Cityland(TSMainManager network)
+        {
+            foreach (var lane in network.lanes)
+            {
+                lane.middlePoints = lane.points.Skip(1).Take(lane.points.Length - 2).Select(p => p.point).ToList();
+            }
+            var ground = new GameObject("Ground") { layer = DefaultLayer };
+            ground.transform.position = new Vector3(175f, -0.5f, 0f);
+            ground.AddComponent<BoxCollider>().size = new Vector3(500f, 1f, 100f);
         }
 
         // The truck's telemetry that the Babel board takes (its speed, engine speed and gear) and its HUD data.

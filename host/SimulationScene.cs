@@ -140,6 +140,7 @@ namespace TellaDor.Host
             cameras.cameraService = TellaDorHost.Prefab<AWSCameraService>("AWSCameraService");
             cameras.piCameraService = TellaDorHost.Prefab<AWSPIPOCameraService>("AWSPIPOCameraService");
             cameras.miniMapService = InstructorStation.MiniMapServicePrefab();
+            SceneServices.MinimapRelocation(cameras.miniMapService);
             cameras.replayCameraService = TellaDorHost.Prefab<AWSReplayCameraService>("AWSReplayCameraService");
             cameras.logicCameraTemplate = TellaDorHost.Prefab<LogicCamera>("LogicCamera");
             cameras.environmentCameraTemplate = TellaDorHost.Prefab<Camera>("EnvironmentCamera");

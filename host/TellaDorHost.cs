@@ -69,6 +69,7 @@ namespace TellaDor.Host
             UnityHost.AddScene(StartingScene, BuildStartingScene);
             SimulationScene.Define();
             InstructorStation.Define();
+            SceneServices.Define();
             SceneManager.sceneLoaded += AddProductFsm;
             SceneManager.LoadScene(StartingScene);
         }

@@ -6,6 +6,7 @@ using Rewired;
 using SMKsocratesCOMDLL;
 using TellaDor.Host;
 using TellaDor.Services;
+using TellaDor.HUD;
 using TellaDor.Services.AWSCamera;
 using TellaDor.Services.Network.Messages;
 using TellaDor.Services.RemoteFile;
@@ -16,6 +17,7 @@ using VehicleDynamics;
 using VehiclePhysics;
 using Xunit;
 using Device = TellaDor.Tests.InputTests.Device;
+using Object = UnityEngine.Object;
 
 namespace TellaDor.Tests
 {
@@ -371,6 +373,80 @@ namespace TellaDor.Tests
                 Assert.DoesNotContain(BabelDevice.Sent, c => c.StartsWith("FFB_") || c.StartsWith("MP_"));
                 Assert.Empty(Platform3DOFDevice.Sent);
             }
+        }
+
+        // The instructor post (product STPI) following a simulator's exercise in Cityland (the test plays the simulator, a
+        // UNet server on a loopback port): its camera service makes the instructor's camera (PI) and the observation one
+        // (PO), both on its truck's driving pivot. On the observation screen's minimap, a Ctrl+click on the road asks to
+        // relocate the truck there, heading along the nearest lane: cancelled, the truck stays; accepted, it goes.
+        [Fact]
+        public void TheInstructorPostsCamerasAndMinimapRelocateItsTruck()
+        {
+            var data = Path.Combine(Directory.CreateTempSubdirectory().FullName, "data");
+            Directory.Move(TempDataFolder.CopyOfData(), data);
+            var application = Path.Combine(data, "configuration", "Application.xml");
+            File.WriteAllText(application, File.ReadAllText(application).Replace("key=\"Configuration_ProductModel\" value=\"ST\"", "key=\"Configuration_ProductModel\" value=\"STPI\""));
+            UnityHost.DataPath = data;
+            Directory.CreateDirectory(RemoteFileConstants.COPY_PATH);
+            var port = NetworkTests.FreePort();
+            using (var program = new RunningProgram(true, data))
+            {
+                var network = program.Resolve<INetworkService>();
+                try
+                {
+                    var configuration = program.Resolve<TellaDor.Configuration.IConfiguration>();
+                    Assert.True(NetworkServer.Listen(port));
+                    NetworkServer.RegisterHandler((short)NetMessageType.EXERCISE_PARAMETERS_REQUEST, request =>
+                    {
+                        var template = configuration.ExerciseTemplatesDB["FreePractice"];
+                        var parameters = template.Parameters.ToDictionary(p => p.key, p => p.value);
+                        parameters["SCENARIO"] = ExerciseChecks.Cityland;
+                        NetworkServer.SendToClient(request.conn.connectionId, (short)NetMessageType.EXERCISE_PARAMETERS,
+                            new ExerciseParametersNetMessage(new ExerciseConfiguration(template) { Id = "7", Title = "Free practice", Description = "-" }, parameters));
+                    });
+                    var fsm = GameObject.Find("STPISimulatorFSM(Clone)").GetComponent<PlayMakerFSM>();
+                    Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Sessions", 60));
+                    network.SetSimulationAddress("127.0.0.1", port.ToString());
+                    fsm.SendEvent("SelectSimulator");
+                    Assert.True(NetworkTests.RunUntil(() => GameObject.Find(ProductFsms.SimulationFsmName) != null
+                        && GameObject.Find(ProductFsms.SimulationFsmName).GetComponent<PlayMakerFSM>().ActiveStateName == "Exercise"));
+
+                    var cameras = program.Scene.Resolve<IAWSPIPOCameraService>();
+                    Assert.Equal(("DrivingPivot", "DrivingPivot"), (cameras.PICamera.parent.name, cameras.POCamera.parent.name));
+
+                    var truck = ((MonoBehaviour)program.Scene.Resolve<IVehicleService>().MainVehicle).transform;
+                    Assert.Equal(Vector3.zero, truck.position);
+                    foreach (var answer in new[] { DIALOG_SIGNAL.CANCEL, DIALOG_SIGNAL.ACCEPT })
+                    {
+                        CtrlClickOnTheMinimap(program.Scene.Resolve<IMiniMapService>().MiniMap.MinimapCamera, new Vector3(100f, 0f, 2f));
+                        Assert.Contains("PseudoSimescarGUIService Popup [DefaultBlockPopupPrefab] Locution_0045: Locution_2057", program.Log);
+                        Object.FindObjectsOfType<HDialogButton>().Single(b => b.DialogSignal == answer && b.gameObject.activeSelf).OnPointerClick(null);
+                        UnityHost.Run(10);
+                        Assert.InRange(Vector3.Distance(answer == DIALOG_SIGNAL.ACCEPT ? new Vector3(100f, 0f, 2f) : Vector3.zero, truck.position), 0f, 0.01f);
+                    }
+                    Assert.Equal(90f, truck.eulerAngles.y, 3);
+                }
+                finally
+                {
+                    network.StopNetwork();
+                    NetworkServer.Shutdown();
+                }
+            }
+        }
+
+        // Ctrl+click on the minimap, on the observation screen (the second HUD monitor, right of the first), at the
+        // point of the scenery.
+        private static void CtrlClickOnTheMinimap(Camera minimap, Vector3 point)
+        {
+            var viewport = minimap.WorldToViewportPoint(point);
+            InputDevice.SetMousePosition(new Vector2(Screen.width + viewport.x * minimap.pixelRect.width, viewport.y * minimap.pixelRect.height));
+            InputDevice.SetKey(KeyCode.LeftControl, true);
+            UnityHost.Frame();
+            InputDevice.SetMouseButton(0, true);
+            UnityHost.Frame();
+            InputDevice.SetMouseButton(0, false);
+            InputDevice.SetKey(KeyCode.LeftControl, false);
+            UnityHost.Frame();
         }
 
         // The remote file service of the instructor post (product STPI) behind the checks: at its start it deletes the
