@@ -51,6 +51,7 @@ namespace TellaDor.Host
             }
             SceneEnvironment.BuildSceneryObjects();
             BusStops.Build();
+            SceneServices.SceneryPivots();
         }
 
         // The product's camera settings (a VehicleCameraSettings asset): the main logic camera, one environment camera
@@ -70,6 +71,7 @@ namespace TellaDor.Host
                 replay.Layers = main.Layers;
                 settings.CameraSettings.Add(replay);
             }
+            SceneServices.Cameras(settings);
             return settings;
         }
 
@@ -100,7 +102,9 @@ namespace TellaDor.Host
             simulation.specialScreenService = TellaDorHost.Prefab<SpecialScreenService>("SpecialScreenService");
             simulation.physicEnvironmentService = TellaDorHost.Prefab<PhysicEnvironmentService>("PhysicEnvironmentService");
             simulation.frameRateService = FrameRateServicePrefab();
+            SceneServices.FrameRate(simulation.frameRateService);
             simulation.rearviewCamera = ReplayObjects.RearviewCamera();
+            SceneServices.Rearviews(simulation.rearviewCamera);
             simulation.vehicleLightsController = ReplayObjects.VehicleLightsController();
 
             var scenery = contextObject.AddComponent<SceneryServiceInstaller>();
@@ -141,9 +145,11 @@ namespace TellaDor.Host
             cameras.cameraService = TellaDorHost.Prefab<AWSCameraService>("AWSCameraService");
             cameras.piCameraService = TellaDorHost.Prefab<AWSPIPOCameraService>("AWSPIPOCameraService");
             cameras.miniMapService = InstructorStation.MiniMapServicePrefab();
+            SceneServices.MinimapRelocation(cameras.miniMapService);
             cameras.replayCameraService = TellaDorHost.Prefab<AWSReplayCameraService>("AWSReplayCameraService");
             cameras.logicCameraTemplate = TellaDorHost.Prefab<LogicCamera>("LogicCamera");
             cameras.environmentCameraTemplate = TellaDorHost.Prefab<Camera>("EnvironmentCamera");
+            SceneServices.DriverViewEffects(cameras.environmentCameraTemplate);
             cameras.globalCameraTemplate = TellaDorHost.Prefab<Camera>("GlobalCamera");
             cameras.passengerCameraTemplate = TellaDorHost.Prefab<Camera>("PassengerCamera");
             cameras.passengerCamTexture = new RenderTexture(512, 512, 24);
