@@ -335,6 +335,7 @@ namespace TellaDor.Host
             right.laneLinkLeft = 1;
             bus.laneLinkRight = 0;
             network.lanes = new[] { right, bus };
+            Traffic.Cityland(network);
             SceneServices.Cityland(network);
             var points = network.lanes.SelectMany((lane, l) => lane.points.Select((p, i) => (Lane: l, Index: i, Point: p))).ToList();
             foreach (var point in points)
@@ -381,8 +382,8 @@ namespace TellaDor.Host
 
         // The sensors on in the perception of each motor vehicle's root (the truck's, which the snowplow's shares): the
         // road and proximity sensors that the checks read, the railway and power line sensors that the infraction
-        // detectors read (InfractionObjects).
-        public static readonly string[] TruckSensors = { "roadSensor", "proximitySensor", "railwaySensor", "powerLineSensor" };
+        // detectors read (InfractionObjects), the priority sensor fed by the traffic service's signals (Traffic).
+        public static readonly string[] TruckSensors = { "roadSensor", "proximitySensor", "railwaySensor", "powerLineSensor", "prioritySensor" };
 
         // The snowplow's plow (a front plow of two blades, up at the start, 0.6 m of lift) and salt spreader (10 units
         // at full level), and their controls.

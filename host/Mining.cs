@@ -66,6 +66,7 @@ namespace TellaDor.Host
             UnloadZone("RockPile", global::UnloadZone.Rocks, PileCapacity, new Vector3(20f, 0f, 20f));
             UnloadZone("Crusher", global::UnloadZone.Crusher, 0f, new Vector3(30f, 0f, 20f));
             UnloadZone("SandDumperBody", global::UnloadZone.SandDumper, DumperCapacity, new Vector3(40f, 1.5f, 20f));
+            Traffic.Mineland();
         }
 
         private static void UnloadZone(string name, global::UnloadZone kind, float capacity, Vector3 position)

@@ -36,6 +36,7 @@ namespace TellaDor.Host
             Mining.Define();
             VehicleAudio.Define();
             BusStops.Define();
+            Traffic.Define();
         }
 
         // A scenery scene (a bundle scene, not in the sources): its spawn zone with two spawn points, which the spawn
@@ -137,7 +138,8 @@ namespace TellaDor.Host
                 PlayerFinder = TellaDorHost.Prefab<JALTALORTrafficPlayerFinder>("PlayerFinder").GetComponent<JALTALORTrafficPlayerFinder>()
             };
             TellaDorHost.SetSerializedField(traffic, "_trafficService", TellaDorHost.Prefab<TrafficService>("TrafficService"));
-            TellaDorHost.SetSerializedField(traffic, "_trafficVehiclesFactory", TellaDorHost.Prefab<TrafficVehicleFactoryService>("TrafficVehiclesFactory"));
+            TellaDorHost.SetSerializedField(traffic, "_trafficVehiclesFactory", Traffic.VehiclesFactory(TellaDorHost.Prefab<TrafficVehicleFactoryService>("TrafficVehiclesFactory")));
+            Traffic.PlayerCollider(traffic.settings.encapsulateColliderPrefab);
 
             var cameras = contextObject.AddComponent<AWSCameraInstaller>();
             cameras.installSettings = new AWSCameraInstaller.InstallSettings();
@@ -172,6 +174,7 @@ namespace TellaDor.Host
             // The environment's settings of Testland, the sky's weather, the environment events and the instructor's proxies.
             SceneEnvironment.Build(contextObject, context, environment, scenery.ScenesData);
             ExerciseChecks.SceneSettings(scenery.ScenesData);
+            Traffic.SceneSettings(scenery.ScenesData);
             LogSim.SceneSettings(scenery.ScenesData);
             Mining.SceneSettings(scenery.ScenesData);
             Mining.AddInstaller(contextObject, context);

@@ -118,6 +118,7 @@ namespace TellaDor.Host
             SceneEnvironment.AddSnowPlow(prefab);
             ExerciseChecks.AddVehicleParts(prefab);
             LogSim.AddForklift(prefab);
+            Traffic.AddAgxTraffic(prefab);
             Machinery.AddMachines(prefab);
             ProductFsms.AddCityBus(prefab);
             return prefab;

@@ -92,15 +92,17 @@ public class SMKTrafficSpawner : MonoBehaviour
         car.SetActive(false);
     }
 
-    /// <summary>Places the car on a random lane point in range, heading along the lane</summary>
+    /// <summary>Places the car on a random point in range of a lane that its kind of vehicle may drive, heading along the lane</summary>
     private bool Place(GameObject car)
     {
         if (manager.lanes.Length == 0) return false;
 
+        TSTrafficAI ai = car.GetComponent<TSTrafficAI>();
         for (int i = 0; i < PlacementTries; i++)
         {
-            TSLaneInfo lane = manager.lanes[Random.Range(0, manager.lanes.Length)];
-            if (lane.points.Length < 2) continue;
+            int laneIndex = Random.Range(0, manager.lanes.Length);
+            TSLaneInfo lane = manager.lanes[laneIndex];
+            if (lane.points.Length < 2 || (ai != null && (lane.vehicleType & ai.myVehicleType) == 0)) continue;
 
             int index = Random.Range(0, lane.points.Length - 1);
             Vector3 point = lane.points[index].point;
@@ -109,9 +111,28 @@ public class SMKTrafficSpawner : MonoBehaviour
 
             car.transform.position = point;
             car.transform.rotation = Quaternion.LookRotation(lane.points[index + 1].point - point);
+            SetOnLane(car, laneIndex, index);
             car.SetActive(true);
             return true;
         }
         return false;
+    }
+
+    /// <summary>
+    /// Gives a traffic car placed on a point of a lane its place in the network (the lane is the first track of its
+    /// navigation's path, which follows the lane from that point) and lets its AI drive.
+    /// </summary>
+    public static void SetOnLane(GameObject car, int lane, int point)
+    {
+        TSNavigation navigation = car.GetComponent<TSNavigation>();
+        if (navigation != null)
+        {
+            navigation.currentLane = lane;
+            navigation.currentWaypoint = point;
+            navigation.AddNextTrackToPath();
+        }
+
+        TSTrafficAI ai = car.GetComponent<TSTrafficAI>();
+        if (ai != null) ai.Resume();
     }
 }

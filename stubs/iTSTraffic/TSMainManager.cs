@@ -1,5 +1,6 @@
 // Stand-in for the road network of iTS (Intelligent Traffic System): TSMainManager holds the lanes; lanes,
-// connectors and points are plain data (positions, links, types) that the scene or the host fills in.
+// connectors and points are plain data (positions, links, types, the light or stop sign at a point, the car that
+// reserved it) that the scene or the host fills in.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -76,4 +77,9 @@ public class TSPoints
     public Vector3 point;
     public NearbyPoint[] nearbyPoints = new NearbyPoint[0];
     public TSTrafficAI carwhoReserved;
+
+    // The traffic light that rules the point (a car waits before it while the light is not green), and whether a
+    // stop sign stands at it.
+    public TSTrafficLight trafficLight;
+    public bool stop;
 }

@@ -1,7 +1,11 @@
 // Stand-in for TSTrafficAI (iTS, Intelligent Traffic System): the traffic car's state, sizes and events that
 // the project's subclass reads and sets. No driving AI: iTS steers cars through rigidbody forces and there is
-// no physics solver here, so the AI's step (controllerAI) asks the car to hold its place: it raises OnUpdateAI
-// with no steering, full brake and no throttle. With no path planned, it never turns (OnTurnLeft/OnTurnRight).
+// no physics solver here, so nothing moves the car. The AI's step still tells the car what to do: its general
+// calculations read the next point of its lane (its navigation's) and whether a light that is not green rules it,
+// and controllerAI raises OnUpdateAI with no steering and either full brake (paused, a car or the player in its
+// sensor, that light) or full throttle. The sensor's report (fullStop, set by the subclass's OnTriggerStay) holds
+// for one step, as the physics engine reports the stay again at each step. With no path planned, it never turns
+// (OnTurnLeft/OnTurnRight).
 using System;
 using UnityEngine;
 
@@ -48,6 +52,7 @@ public class TSTrafficAI : MonoBehaviour
     protected float c;
     protected bool artificiallyStoppped;
     protected bool fullStop;
+    private bool lightAhead;
 
     public float CarSpeed
     {
@@ -82,13 +87,18 @@ public class TSTrafficAI : MonoBehaviour
 
     protected void GeneralCalculations()
     {
+        var next = _navigateToWaypoints != null ? _navigateToWaypoints.NextPoint : null;
+        lightAhead = next != null && next.trafficLight != null && next.trafficLight.currentLight != null
+            && next.trafficLight.currentLight.lightType != TSTrafficLight.LightType.Green;
     }
 
     protected void controllerAI()
     {
+        var stop = artificiallyStoppped || fullStop || lightAhead;
+        fullStop = false;
         if (OnUpdateAI != null)
         {
-            OnUpdateAI(0f, 1f, 0f);
+            OnUpdateAI(0f, stop ? 1f : 0f, stop ? 0f : 1f);
         }
     }
 

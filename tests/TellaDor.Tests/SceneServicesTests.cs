@@ -227,7 +227,7 @@ namespace TellaDor.Tests
         }
         // The instructor's actions reach the simulator as Rewired actions, which its proxies (PIInputProxyInstaller) turn
         // into commands: in Cityland, the traffic's intensity (the exercise's modified parameter; up from the highest it
-        // stays), the obstacles' distance (told to the instructor post) and a pedestrian that finds no road ahead; the
+        // stays), the obstacles' distance (told to the instructor post) and a pedestrian there ahead (Traffic's); the
         // map layout between the driving and the instructor's one; with a product that has the alcohol and tiredness
         // levels, those of the driver's view (its effect's material and the modified parameters).
         [Fact]
@@ -259,7 +259,8 @@ namespace TellaDor.Tests
                     Assert.True(NetworkTests.RunUntil(() => distances.Count == 2));
                     Assert.Equal(new[] { 100f, 50f }, distances);
                     Device.Press(PIMessageId.PI_PEDESTRIAN);
-                    Assert.Contains("TrafficService Cannot spawn a crossing pedestrian at 50 m", program.Log);
+                    var pedestrian = Object.FindObjectOfType<CrossingEntityMovement>();
+                    Assert.Equal((TCrossingEntityType.pedestrian, 50f), (pedestrian.Type, pedestrian.transform.position.x));
 
                     Device.Press(MapLayoutAction);
                     Device.Press(MapLayoutAction);

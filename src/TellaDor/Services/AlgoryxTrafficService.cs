@@ -349,13 +349,13 @@ namespace  TellaDor.Services   {
         }
 
         private void OnVehicleCreated(GameObject vehicle) {
+            _collisionsService.RegisterDynamicRigidBody(vehicle.GetComponentInChildren<RigidBody>(), vehicle.GetComponentInChildren<MultiTag>());
             vehicle.SetActive(false);
             vehicle.transform.parent = _carsContainer.transform;
 
             _trafficVehicles.Add(vehicle);
             TrafficParticleEmmiter particles = vehicle.GetComponentInChildren<TrafficParticleEmmiter>();
             if(particles!=null)particles.Initialize();
-            _collisionsService.RegisterDynamicRigidBody(vehicle.GetComponentInChildren<RigidBody>(), vehicle.GetComponentInChildren<MultiTag>());
 
             if (_totalcars == _trafficVehicles.Count) {
                 InitSpawner();

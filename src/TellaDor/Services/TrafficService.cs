@@ -18,8 +18,11 @@ namespace TellaDor.Services
     /// <summary>
     /// Traffic service over the iTS road network: the spawner keeps the traffic cars (made by the traffic vehicle
     /// factory) around the user vehicle, a player finder on the user vehicle follows its lane and point and raises the
-    /// lane events, and the PI places accidents, broken cars, emergency cars and crossing entities (from the traffic
-    /// setting's prefabs) on the user's lane ahead of it.
+    /// lane events, and the PI places accidents, broken cars, crossing entities (from the traffic setting's prefabs),
+    /// traffic cars to overtake, slow ones and jams on the user's lane ahead of it, emergency cars behind it and a train
+    /// on the nearest level crossing's lane. From the user's nodes it tells the stop sign or traffic light ahead (seen,
+    /// crossed, left), the nodes a traffic entity reserved that the user steps on, and every frame the traffic vehicles
+    /// behind the user on its lane. The network's traffic lights are paired with their graphic lights.
     /// </summary>
     public class TrafficService : MonoBehaviour, ITrafficService, IRebootable
     {
@@ -30,6 +33,18 @@ namespace TellaDor.Services
 
         // Distance from the lane at which crossing entities start to cross it
         private const float CrossingSideDistance = 5f;
+
+        // Distance ahead of the user vehicle within which it sees a stop sign or a traffic light
+        private const float SignalWatchDistance = 50f;
+
+        // Distance behind the user vehicle, and away from its lane, within which a traffic vehicle is behind it
+        private const float VehicleBehindDistance = 100f;
+        private const float VehicleBehindLaneWidth = 2f;
+
+        // Where a traffic jam starts ahead of the user vehicle, its cars' gap and how many they are
+        private const float JamDistance = 50f;
+        private const float JamGap = 10f;
+        private const int JamCars = 3;
 
         // Spawn distances of the obstacles by difficulty (the same as the PI's)
         private static readonly Dictionary<TDifficulty, float> DistanceByDifficulty = new Dictionary<TDifficulty, float>
@@ -89,6 +104,7 @@ namespace TellaDor.Services
         private readonly List<GameObject> _trafficVehicles = new List<GameObject>();
         private readonly List<GameObject> _spawnedVehicles = new List<GameObject>();
         private readonly List<CrossingEntityMovement> _crossingEntities = new List<CrossingEntityMovement>();
+        private readonly List<GameObject> _emergencyCars = new List<GameObject>();
         private Dictionary<TrafficVehicleInfo.Id, int> _maxVehiclePerType;
         private TrafficSetting _trafficSetting;
         private SMKTrafficSpawner _trafficSpawner;
@@ -102,6 +118,10 @@ namespace TellaDor.Services
         private LaneInfo _currentLaneInfo;
         private int _currentConnector = -1;
         private int _currentPoint;
+
+        // The stop sign or traffic light point ahead that the user vehicle watches, and whether it crossed it
+        private TSPoints _signalPoint;
+        private bool _signalCrossed;
 
         /// <summary> Follows the user vehicle on the road network </summary>
         public JALTALORTrafficPlayerFinder PlayerFinder { get; private set; }
@@ -138,6 +158,7 @@ namespace TellaDor.Services
 
             _trafficSetting = _configuration.GetSetting<TrafficSetting>();
             _unusedPosition = _configuration.GetSetting<BasicScenerySetting>().unusedAssetsPosition;
+            InitializeTrafficLights();
 
             _trafficSpawner = new GameObject("TrafficSpawner").AddComponent<SMKTrafficSpawner>();
             _trafficSpawner.manager = TsMainManager;
@@ -189,6 +210,17 @@ namespace TellaDor.Services
             ClearTraffic();
             ClearCrossingEntities();
             yield break;
+        }
+
+        /// <summary> Pairs each traffic light of the network with the graphic light of the scenery that has its id </summary>
+        private void InitializeTrafficLights()
+        {
+            GraphicTrafficLight[] graphics = FindObjectsOfType<GraphicTrafficLight>();
+            foreach (LogicTrafficLight trafficLight in FindObjectsOfType<LogicTrafficLight>())
+            {
+                GraphicTrafficLight graphic = graphics.FirstOrDefault(g => g.ID == trafficLight._id);
+                if (graphic != null) trafficLight.InitializeTrafficLight(graphic);
+            }
         }
 
         /// <summary> Whether the exercise's scenario has traffic (an exercise without scenario has) </summary>
@@ -257,6 +289,84 @@ namespace TellaDor.Services
             SetCurrentLane(args);
             if (args.Lane != args.PreviousLane && OnUserLaneChange != null) OnUserLaneChange(_currentLaneInfo.Lane);
             if (NewNodeReached != null) NewNodeReached(_currentLaneInfo);
+
+            TSPoints node = CurrentPoints()[_currentPoint];
+            if (node.carwhoReserved != null && PlacedInPriorityNode != null) PlacedInPriorityNode(node);
+            FollowSignal(node);
+        }
+
+        /// <summary>
+        /// The stop sign or traffic light ahead: seen when it comes within the watch distance, crossed when the user
+        /// vehicle is on its node, left once it is no longer the one ahead (passed, or the user took another way).
+        /// </summary>
+        private void FollowSignal(TSPoints node)
+        {
+            TSPoints ahead = SignalAhead(node);
+            if (_signalPoint != null && ahead != _signalPoint)
+            {
+                RaiseSignal(_signalPoint, StopFinished, TrafficLightFinished);
+                _signalPoint = null;
+                _signalCrossed = false;
+            }
+            if (ahead != null && _signalPoint == null)
+            {
+                _signalPoint = ahead;
+                RaiseSignal(ahead, StopWatched, TrafficLightWatched);
+            }
+            if (ahead != null && ahead == node && !_signalCrossed)
+            {
+                _signalCrossed = true;
+                RaiseSignal(ahead, StopCrossed, TrafficLightCrossed);
+            }
+        }
+
+        private static void RaiseSignal(TSPoints node, Action<TSPoints> stopEvent, Action<TSTrafficLight> lightEvent)
+        {
+            if (node.trafficLight != null)
+            {
+                if (lightEvent != null) lightEvent(node.trafficLight);
+            }
+            else if (stopEvent != null)
+            {
+                stopEvent(node);
+            }
+        }
+
+        /// <summary> The first node from the user's, within the watch distance, with a stop sign or a traffic light </summary>
+        private TSPoints SignalAhead(TSPoints node)
+        {
+            Vector3 previous = node.point;
+            float travelled = 0f;
+            foreach (TSPoints next in new[] { node }.Concat(PointsAhead()))
+            {
+                travelled += Vector3.Distance(previous, next.point);
+                if (travelled > SignalWatchDistance) return null;
+                if (next.stop || next.trafficLight != null) return next;
+                previous = next.point;
+            }
+            return null;
+        }
+
+        /// <summary> Tells the traffic vehicles on the road behind the user vehicle, along its lane </summary>
+        private void Update()
+        {
+            if (_currentLaneInfo == null || VehicleBehind == null) return;
+
+            Vector3 user = _vehicleService.MainVehicle.Dynamics.GetInteriorComponent<IVehicleTransform>().Position;
+            Vector3 direction = _currentLaneInfo.LaneDirection.normalized;
+            foreach (GameObject vehicle in _trafficVehicles.Concat(_spawnedVehicles))
+            {
+                TSTrafficAI ai = vehicle.GetComponent<TSTrafficAI>();
+                if (!vehicle.activeInHierarchy || ai == null) continue;
+
+                Vector3 toUser = user - vehicle.transform.position;
+                float distance = Vector3.Dot(toUser, direction);
+                if (distance <= 0f || distance > VehicleBehindDistance || (toUser - direction * distance).magnitude > VehicleBehindLaneWidth) continue;
+
+                Collider body = vehicle.GetComponent<Collider>();
+                TrafficVehicleData data = new TrafficVehicleData(ai.myVehicleType, ai.CarSpeed, ai.carDepth, body != null ? body.bounds.size.y : 0f);
+                VehicleBehind(new VehicleAroundEventsArg(data, distance, CurrentPoints()[_currentPoint], _emergencyCars.Contains(vehicle)));
+            }
         }
 
         private void OnPlayerLaneUpdated(object sender, LaneChangedEventArgs args)
@@ -286,6 +396,13 @@ namespace TellaDor.Services
             return _currentLaneInfo;
         }
 
+        /// <summary> The points of the user's lane or connector </summary>
+        private TSPoints[] CurrentPoints()
+        {
+            TSLaneInfo lane = TsMainManager.lanes[_currentLaneInfo.Id];
+            return _currentConnector == -1 ? lane.points : lane.connectors[_currentConnector].points;
+        }
+
         public float GetUserLaneSpeed()
         {
             return _currentLaneInfo == null ? 0f : _currentLaneInfo.Lane.localizedMaxSpeed;
@@ -303,29 +420,49 @@ namespace TellaDor.Services
         /// </summary>
         public void GetPositionRelativeToUserVehicle(float distance, out Vector3? position, out Quaternion? rotation)
         {
-            position = null;
-            rotation = null;
+            Quaternion nodeRotation;
+            TSPoints node = NodeAtDistance(distance, out nodeRotation);
+            position = node == null ? (Vector3?)null : node.point;
+            rotation = node == null ? (Quaternion?)null : nodeRotation;
+        }
+
+        /// <summary>
+        /// The node of the road network at that distance along the user's lane, ahead of the user vehicle (behind it on its
+        /// lane for a negative distance), and the rotation along the road there; null if the network ends before.
+        /// </summary>
+        private TSPoints NodeAtDistance(float distance, out Quaternion rotation)
+        {
+            rotation = Quaternion.identity;
             if (_currentLaneInfo == null)
             {
-                return;
+                return null;
             }
 
             Vector3 previous = _vehicleService.MainVehicle.Dynamics.GetInteriorComponent<IVehicleTransform>().Position;
             float travelled = 0f;
-            foreach (Vector3 point in PointsAhead())
+            foreach (TSPoints node in distance < 0f ? PointsBehind() : PointsAhead())
             {
-                travelled += Vector3.Distance(previous, point);
-                if (travelled >= distance && point != previous)
+                travelled += Vector3.Distance(previous, node.point);
+                if (travelled >= Mathf.Abs(distance) && node.point != previous)
                 {
-                    position = point;
-                    rotation = Quaternion.LookRotation(point - previous);
-                    return;
+                    rotation = Quaternion.LookRotation(distance < 0f ? previous - node.point : node.point - previous);
+                    return node;
                 }
-                previous = point;
+                previous = node.point;
+            }
+            return null;
+        }
+
+        private IEnumerable<TSPoints> PointsBehind()
+        {
+            TSPoints[] points = CurrentPoints();
+            for (int point = _currentPoint - 1; point >= 0; point--)
+            {
+                yield return points[point];
             }
         }
 
-        private IEnumerable<Vector3> PointsAhead()
+        private IEnumerable<TSPoints> PointsAhead()
         {
             TSLaneInfo[] lanes = TsMainManager.lanes;
             int lane = _currentLaneInfo.Id;
@@ -336,7 +473,7 @@ namespace TellaDor.Services
                 TSPoints[] points = connector == -1 ? lanes[lane].points : lanes[lane].connectors[connector].points;
                 for (; point < points.Length; point++)
                 {
-                    yield return points[point].point;
+                    yield return points[point];
                 }
                 point = 0;
 
@@ -483,6 +620,7 @@ namespace TellaDor.Services
             {
                 car.transform.rotation = Quaternion.LookRotation(points[1].point - points[0].point);
             }
+            SMKTrafficSpawner.SetOnLane(car, laneIndex, 0);
             car.SetActive(true);
         }
 
@@ -563,8 +701,10 @@ namespace TellaDor.Services
             bool spawned;
             if (vType == TVehicleType.emergency)
             {
+                // It comes behind the user vehicle, which has to give way to it.
                 List<GameObject> emergencyCars = _trafficSetting.EmergencyCars;
-                spawned = emergencyCars.Count > 0 && SpawnAhead(emergencyCars[Random.Range(0, emergencyCars.Count)], distance);
+                spawned = emergencyCars.Count > 0 && SpawnAhead(emergencyCars[Random.Range(0, emergencyCars.Count)], -distance);
+                if (spawned) _emergencyCars.Add(_spawnedVehicles[_spawnedVehicles.Count - 1]);
             }
             else
             {
@@ -670,37 +810,65 @@ namespace TellaDor.Services
             return true;
         }
 
+        /// <summary> Places the vehicle on the user's lane at that distance (behind it if negative), a traffic car on its node </summary>
         private bool PlaceAhead(GameObject vehicle, float distance)
         {
-            Vector3? position;
-            Quaternion? rotation;
-            GetPositionRelativeToUserVehicle(distance, out position, out rotation);
-            if (vehicle == null || !position.HasValue)
+            Quaternion rotation;
+            TSPoints node = NodeAtDistance(distance, out rotation);
+            if (vehicle == null || node == null)
             {
                 Debug.LogWarning(LogTag + " Nothing to place at " + distance + " m ahead of the user vehicle");
                 return false;
             }
-            vehicle.transform.SetPositionAndRotation(position.Value, rotation.Value);
+            vehicle.transform.SetPositionAndRotation(node.point, rotation);
+            for (int lane = 0; lane < TsMainManager.lanes.Length; lane++)
+            {
+                int point = Array.IndexOf(TsMainManager.lanes[lane].points, node);
+                if (point >= 0) SMKTrafficSpawner.SetOnLane(vehicle, lane, point);
+            }
             vehicle.SetActive(true);
             return true;
         }
 
-        // The train, the overtaking and slow vehicles and the traffic jam have nothing in the scene or the settings
-        // to make them from in this service.
+        /// <summary> A traffic car of the kind that the lane of the level crossing nearest to the user vehicle takes, on that lane </summary>
         public void SpawnTrainInLevelCrossing()
         {
+            Vector3 user = _vehicleService.MainVehicle.Dynamics.GetInteriorComponent<IVehicleTransform>().Position;
+            LevelCrossingDescriptor crossing = FindObjectsOfType<LevelCrossingDescriptor>().OrderBy(c => Vector3.Distance(c.transform.position, user)).FirstOrDefault();
+            if (crossing == null)
+            {
+                Debug.LogWarning(LogTag + " No level crossing to spawn a train at");
+                return;
+            }
+            SpawnTrafficEntity(TsMainManager.lanes[crossing.lane].vehicleType, crossing.lane);
         }
 
+        /// <summary> A traffic car on the user's lane ahead, to overtake </summary>
         public void SpawnVehicleForOvertaking(float obstacleDistance)
         {
+            if (!IsUserOnNetwork()) return;
+            if (PlaceAhead(ParkedCar(), obstacleDistance) && OnVehicleOvertakingSpawned != null) OnVehicleOvertakingSpawned();
         }
 
+        /// <summary> A heavy traffic vehicle, a slow one, on the user's lane ahead </summary>
         public void SpawnSlowVehicle(float obstacleDistance)
         {
+            if (!IsUserOnNetwork()) return;
+            PlaceAhead(ParkedCar(TSLaneInfo.VehicleType.Heavy), obstacleDistance);
         }
 
+        /// <summary> A row of traffic cars standing on the user's lane ahead </summary>
         public void CreateTrafficJam()
         {
+            if (!IsUserOnNetwork()) return;
+            int jammed = 0;
+            for (; jammed < JamCars; jammed++)
+            {
+                GameObject car = ParkedCar();
+                if (!PlaceAhead(car, JamDistance + jammed * JamGap)) break;
+                car.GetComponent<TSTrafficAI>().Pause();
+            }
+            if (jammed > 0 && OnTrafficJamCreated != null) OnTrafficJamCreated();
         }
 
         #endregion

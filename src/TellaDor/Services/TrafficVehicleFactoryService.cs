@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Assets.platform.traffic.Core.iTS.Simple_Car_Physics.Scripts;
 using UnityEngine;
 using VehicleFactory;
 using Zenject;
@@ -11,7 +12,7 @@ namespace TellaDor.Services
     /// Creates the traffic vehicles from their piece collections: the physics root, injected with the scene's
     /// container, and the graphic model, loaded by its name from the bundles and put under the root. It hands the
     /// descriptors to the iTS car, clones the model's pivot pieces (minimap icon, dust, dip light) and initializes
-    /// the car, its AI and its navigator.
+    /// the car, its wheels, its AI and its navigator.
     /// </summary>
     public class TrafficVehicleFactoryService : MonoBehaviour, ITrafficVehicleFactoryService
     {
@@ -87,6 +88,11 @@ namespace TellaDor.Services
                     car.BackWheels = physics.BackWheels.ToArray();
                 }
                 car.Initialize();
+            }
+
+            foreach (SMKTrafficSimpleCar_Wheel wheel in vehicle.GetComponentsInChildren<SMKTrafficSimpleCar_Wheel>())
+            {
+                wheel.Initialize();
             }
 
             JALTALORTrafficAI ai = vehicle.GetComponent<JALTALORTrafficAI>();
