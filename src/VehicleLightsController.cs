@@ -7,9 +7,9 @@ using Zenject;
 
 /// <summary>
 /// The lights of the user vehicle (those of its lights descriptor). Each frame every light follows what switches it:
-/// its light switch (side lights, dipped and full beams, fog lights, hazard lights, rotating lights, work lights), the
-/// brake (brake lights) or the reverse gear (reversing lights); the hazard lights blink. A light that is disabled (a
-/// lights breakdown) stays off. It is ready, and tells so, once the vehicle is.
+/// its light switch (side lights, dipped and full beams, fog lights, hazard lights, rotating lights, work lights, turn
+/// signals), the brake (brake lights) or the reverse gear (reversing lights); the hazard lights and the turn signals
+/// blink. A light that is disabled (a lights breakdown) stays off. It is ready, and tells so, once the vehicle is.
 /// </summary>
 public class VehicleLightsController : MonoBehaviour, IVehicleLightsController
 {
@@ -25,7 +25,9 @@ public class VehicleLightsController : MonoBehaviour, IVehicleLightsController
         RearGear,
         Rotary,
         FrontWorkLight,
-        BackWorkLight
+        BackWorkLight,
+        LeftBlinker,
+        RightBlinker
     }
 
     [SerializeField] private float blinkPeriod = 1f;
@@ -40,7 +42,9 @@ public class VehicleLightsController : MonoBehaviour, IVehicleLightsController
         { LightID.Emergency, RewiredActions.Lights_Emergency_Lights },
         { LightID.Rotary, RewiredActions.Lights_RotaryLights },
         { LightID.FrontWorkLight, RewiredActions.Lights_FrontWorkLights },
-        { LightID.BackWorkLight, RewiredActions.Lights_BackWorkLights }
+        { LightID.BackWorkLight, RewiredActions.Lights_BackWorkLights },
+        { LightID.LeftBlinker, RewiredActions.Lights_Turn_Left_Signal },
+        { LightID.RightBlinker, RewiredActions.Lights_Turn_Right_Signal }
     };
 
     private readonly Dictionary<LightID, bool> status = new Dictionary<LightID, bool>();
@@ -82,6 +86,8 @@ public class VehicleLightsController : MonoBehaviour, IVehicleLightsController
         lights[LightID.Rotary] = descriptor.RotatingLights;
         lights[LightID.FrontWorkLight] = descriptor.FrontWorkLights;
         lights[LightID.BackWorkLight] = descriptor.BackWorkLights;
+        lights[LightID.LeftBlinker] = descriptor.LeftBlinkerLights;
+        lights[LightID.RightBlinker] = descriptor.RightBlinkerLights;
 
         foreach (LightID light in Enum.GetValues(typeof(LightID)))
         {
@@ -126,7 +132,7 @@ public class VehicleLightsController : MonoBehaviour, IVehicleLightsController
         bool blinkOn = Time.time % blinkPeriod < blinkPeriod * 0.5f;
         foreach (KeyValuePair<LightID, Light[]> group in lights)
         {
-            bool on = status[group.Key] && (group.Key != LightID.Emergency || blinkOn);
+            bool on = status[group.Key] && (group.Key != LightID.Emergency && group.Key < LightID.LeftBlinker || blinkOn);
             foreach (Light light in group.Value)
             {
                 light.enabled = on;

@@ -1,15 +1,25 @@
 using System;
 using System.Collections.Generic;
+using TellaDor.Services.Bus;
+using VehicleDynamics;
+using VehicleDynamics.ComponentBasedModel;
+using Zenject;
 
 namespace TellaDor.Services
 {
     /// <summary>
     /// Data bus of the simulation: the user vehicle and the scene services write their live values, the HUD and the
-    /// other services read them or subscribe to their writes and changes. A scene service of the scene's prefab.
+    /// other services read them or subscribe to their writes and changes. A scene service of the scene's prefab. Once
+    /// the user vehicle is ready, the bus writers of its parts, its input and its lights write its values each frame.
     /// </summary>
     public class LiveDataBusService : MonoService, IDataBusService
     {
         private readonly DataBusTable _table = new DataBusTable();
+        private readonly List<IBusWriter> _writers = new List<IBusWriter>();
+
+        [Inject] private IVehicleService _vehicleService;
+        [Inject] private IInputService _inputService;
+        [Inject] private IVehicleLightsController _lightsController;
 
         public override event ServiceReady OnServiceReady;
         public override event ServiceInitializationFailed OnServiceFailed;
@@ -30,6 +40,8 @@ namespace TellaDor.Services
                 return;
             }
 
+            _vehicleService.SubscribeVehicleReady(CreateWriters);
+
             IsServiceReady = true;
             if (OnServiceReady != null)
             {
@@ -37,8 +49,34 @@ namespace TellaDor.Services
             }
         }
 
+        private void CreateWriters()
+        {
+            IVehicle vehicle = _vehicleService.MainVehicle.Dynamics;
+            IBusWriter[] writers =
+            {
+                EngineWriter.Create(this, vehicle), IgnitionWriter.Create(this, vehicle), GearboxWriter.Create(this, vehicle),
+                FuelTankWriter.Create(this, vehicle), AidsWriter.Create(this, vehicle), BrakesWriter.Create(this, vehicle),
+                SensorControllerWriter.Create(this, vehicle), SpeedControlDeviceWriter.Create(this, vehicle),
+                TransferWriter.Create(this, vehicle), StabilizersWriter.Create(this, vehicle), WheelLoaderWriter.Create(this, vehicle),
+                SnowPlowWriter.Create(this, vehicle), WindWriter.Create(this, vehicle), AccelerometerWriter.Create(this, vehicle),
+                LiftAGXSensorWriter.Create(this, vehicle), VehicleInputWriter.Create(this, _vehicleService, _inputService),
+                LightsWriter.Create(this, _lightsController)
+            };
+            _writers.AddRange(Array.FindAll(writers, writer => writer != null));
+        }
+
+        private void Update()
+        {
+            foreach (IBusWriter writer in _writers)
+            {
+                writer.Write();
+            }
+        }
+
         public void FinalizeInScene()
         {
+            _writers.ForEach(writer => writer.Dispose());
+            _writers.Clear();
             _table.Clear();
             IsServiceReady = false;
         }

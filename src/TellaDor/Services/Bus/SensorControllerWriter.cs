@@ -7,6 +7,7 @@ namespace TellaDor.Services.Bus
 	{
 		public void Write()
 		{
+			bus.Write(DataBusKey.Velocity, (float)System.Math.Round(component.SpeedInKmPerHour, 2));
 			bus.Write(DataBusKey.RpmNormalized, (float)System.Math.Round(component.RpmNormalized, 2));
 			bus.Write(DataBusKey.VelocityNormalized, (float)System.Math.Round(component.SpeedNormalized, 2));
 			bus.Write(DataBusKey.MotorOilTem, (float)System.Math.Round(component.OilTemperature, 2));
