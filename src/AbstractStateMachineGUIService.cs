@@ -16,8 +16,8 @@ using Zenject;
 /// the screens (a trigger names a screen reference, whose prefabs a ProxyScreen shows together) and the stack
 /// of popups (a key names a popup prefab, shown through a ProxyPopup); it shows and hides them, passes the HUD
 /// messages to the current screen, and creates the HUD prefabs and elements, with the container of the scene
-/// GUI while one is subscribed. A HUD prefab that is not in Resources is logged, and an empty object with the
-/// component that its callers expect stands in for it.
+/// GUI while one is subscribed (the screens made with it go when it unsubscribes). A HUD prefab that is not in
+/// Resources is logged, and an empty object with the component that its callers expect stands in for it.
 /// The concrete services give the UI root and report their initialization and GUI event messages.
 /// </summary>
 public abstract class AbstractStateMachineGUIService : MonoBehaviour, IGUIService
@@ -58,6 +58,7 @@ public abstract class AbstractStateMachineGUIService : MonoBehaviour, IGUIServic
 
     private readonly Dictionary<string, string> hudElementPrefabs = new Dictionary<string, string>();
     private readonly Dictionary<string, ProxyScreen> screens = new Dictionary<string, ProxyScreen>();
+    private readonly List<string> sceneScreens = new List<string>();
     private readonly Stack<IPopupPanel> popups = new Stack<IPopupPanel>();
     private readonly Dictionary<string, SMKSpriteAtlasManager> atlasManagers = new Dictionary<string, SMKSpriteAtlasManager>();
     private ISceneGUIService sceneGUIService;
@@ -217,6 +218,10 @@ public abstract class AbstractStateMachineGUIService : MonoBehaviour, IGUIServic
         {
             screen = new ProxyScreen(this, reference.prefabPath);
             screens.Add(trigger, screen);
+            if (sceneGUIService != null)
+            {
+                sceneScreens.Add(trigger);
+            }
         }
 
         if (CurrentScreen != null && CurrentScreen != screen && !CurrentScreen.StaticScreen)
@@ -278,8 +283,24 @@ public abstract class AbstractStateMachineGUIService : MonoBehaviour, IGUIServic
         return InstantiateHUDPrefab(prefabName, parent.transform, typeof(Button), widgetType).GetComponent<HWidget>();
     }
 
+    /// <summary>
+    /// The screens made with the last scene's container (its services) go with it.
+    /// </summary>
     public void SubscribeSceneGUI(ISceneGUIService sceneGuiService)
     {
+        foreach (var trigger in sceneScreens)
+        {
+            foreach (var screen in screens[trigger].screens)
+            {
+                Destroy(screen.gameObject);
+            }
+            if (CurrentScreen == screens[trigger])
+            {
+                CurrentScreen = null;
+            }
+            screens.Remove(trigger);
+        }
+        sceneScreens.Clear();
         sceneGUIService = sceneGuiService;
     }
 

@@ -10,9 +10,10 @@ namespace TellaDor.HUD
     /// <summary>
     /// A screen of the HUD (a prefab that the GUI service creates through ProxyScreen). Each descriptor of its
     /// hierarchy gets the component that DescriptorsToHandler.xml pairs with it ("descriptorsToComponents"),
-    /// initialized with the screen; showing or hiding the screen shows or hides its components.
+    /// initialized with the screen; showing or hiding the screen shows or hides its components. The HUD messages
+    /// that it is given go to its components that show messages.
     /// </summary>
-    public abstract class AbstractHScreen : MonoBehaviour, IHScreen
+    public abstract class AbstractHScreen : MonoBehaviour, IHScreen, ICanShowMessages
     {
         [Inject]
         protected IConfiguration _configuration;
@@ -120,6 +121,43 @@ namespace TellaDor.HUD
         public void HideComponent(string id)
         {
             components[id].HideComponent();
+        }
+
+        public void ShowMessage(IHUDMessage message)
+        {
+            ForEachMessagesComponent(component => component.ShowMessage(message));
+        }
+
+        [Obsolete("Usar ShowMessage(IHUDMessage)")]
+        public void ShowMessage()
+        {
+        }
+
+        [Obsolete("Usar ShowMessage(IHUDMessage)")]
+        public void ShowMessage(string message)
+        {
+        }
+
+        public void HideMessage()
+        {
+            ForEachMessagesComponent(component => component.HideMessage());
+        }
+
+        public void HideMessage(IHUDMessage message)
+        {
+            ForEachMessagesComponent(component => component.HideMessage(message));
+        }
+
+        private void ForEachMessagesComponent(Action<ICanShowMessages> action)
+        {
+            foreach (var component in components.Values)
+            {
+                var messagesComponent = component as ICanShowMessages;
+                if (messagesComponent != null)
+                {
+                    action(messagesComponent);
+                }
+            }
         }
 
         // Behind a popup the screen is dimmed, as the popups are.
