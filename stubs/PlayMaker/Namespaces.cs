@@ -44,24 +44,34 @@ namespace HutongGames.PlayMaker.Actions
         }
     }
 
-    // PlayMaker's Call Method: calls a method without parameters of its behaviour by name, then finishes.
+    // PlayMaker's Call Method: calls a method of its behaviour by name with its parameters, then finishes.
     public class CallMethod : FsmStateAction
     {
         public FsmObject behaviour;
 
         public FsmString methodName;
 
+        public FsmVar[] parameters = new FsmVar[0];
+
         public override void OnEnter()
         {
             var target = behaviour.Value;
-            var method = target == null ? null : target.GetType().GetMethod(methodName.Value, System.Type.EmptyTypes);
+            var arguments = System.Array.ConvertAll(parameters, p => p.GetValue());
+            var method = target == null ? null : target.GetType().GetMethod(methodName.Value, System.Array.ConvertAll(arguments, a => a.GetType()));
             if (method == null)
             {
                 UnityEngine.Debug.LogError("CallMethod: no method " + methodName.Value + " on " + target);
             }
             else
             {
-                method.Invoke(target, null);
+                try
+                {
+                    method.Invoke(target, arguments);
+                }
+                catch (System.Reflection.TargetInvocationException e)
+                {
+                    System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                }
             }
             Finish();
         }

@@ -77,10 +77,18 @@ namespace HutongGames.PlayMaker
         }
     }
 
-    // A reference to a variable of any kind by its name (an action's "variable" field).
+    // A reference to a variable of any kind by its name (an action's "variable" field), or a string value set in the
+    // editor (a parameter of Call Method).
     public class FsmVar
     {
         public string variableName;
+
+        public string stringValue;
+
+        public object GetValue()
+        {
+            return stringValue;
+        }
     }
 
     public class FsmVariables
