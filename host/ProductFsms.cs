@@ -29,8 +29,8 @@
 // what the exercise checks (nothing for the free practice).
 // The simulation scene's FSM (in "SimulationScene", injected by its scene context):
 //   LoadExercise -START_EXERCISE-> IsReplay -EXERCISE-> BeginExercise -CONTINUE-> StartClock -> Exercise (the clock
-//   starts) -EndExercise-> EndExercise -CONTINUE-> Finalize (the clock stops) -FINISHED-> BackToMenu (sends BackToMenu
-//   to the product's FSM)
+//   starts, the dashboard shows: host/Hud.cs) -EndExercise-> EndExercise -CONTINUE-> Finalize (the clock stops, the HUD
+//   hides) -FINISHED-> BackToMenu (sends BackToMenu to the product's FSM)
 //   IsReplay -REPLAY-> Replay -EndExercise-> EndReplay -FINISHED-> Finalize (a replay: no session with the training
 //   server; the replay HUD plays it, and its exit sends EndExercise)
 // The states of the checks that are not licence checks, the TM start, the registration, the TM file, the update,
@@ -141,7 +141,7 @@ namespace TellaDor.Host
                     a.StoreInteropResultsIn = fsm.Object("gLoginError");
                 }) },
                 "CONTINUE", "StartClock", "ERROR", "Finalize");
-            fsm.State("StartClock", new FsmStateAction[] { SimulatorNetwork.ExerciseClock("InitializeExercise") }, "FINISHED", "Exercise");
+            fsm.State("StartClock", new FsmStateAction[] { SimulatorNetwork.ExerciseClock("InitializeExercise"), Hud.ChangeScreen(Hud.DashboardScreen) }, "FINISHED", "Exercise");
             fsm.State("Exercise", new FsmStateAction[0], "EndExercise", "EndExercise", "CancelExercise", "ConfirmCancel");
             CancelExerciseStates(fsm, "Exercise", "Finalize");
             fsm.State("EndExercise", new FsmStateAction[] { new OnExerciseEnd(), Action<EndExerciseAction>(a =>
@@ -152,7 +152,7 @@ namespace TellaDor.Host
                     a.ExerciseResult = EventLogObjects.ExerciseResult();
                 }) },
                 "CONTINUE", "Finalize", "ERROR", "Finalize");
-            fsm.State("Finalize", new FsmStateAction[] { new OrchestratorFinalizeExerciseAction(), SimulatorNetwork.ExerciseClock("FinalizeExercise") }, "FINISHED", "BackToMenu");
+            fsm.State("Finalize", new FsmStateAction[] { new OrchestratorFinalizeExerciseAction(), SimulatorNetwork.ExerciseClock("FinalizeExercise"), Hud.HideAllScreens() }, "FINISHED", "BackToMenu");
             BackToMenu(fsm);
             return SceneFsm(fsm, "LoadExercise");
         }

@@ -64,6 +64,7 @@ namespace TellaDor.Host
             UnityHost.AddResource("TrackedDevicesRoot", UnityHost.CreatePrefab("TrackedDevicesRoot"));
             UnityHost.AddResource("Default", DefaultScreensConfiguration());
             SessionPopups.Define();
+            Hud.Define();
             DefineInput();
 
             UnityHost.AddScene(StartingScene, BuildStartingScene);
@@ -116,6 +117,7 @@ namespace TellaDor.Host
             UserVehicles.AddRigidTruck(prefab);
             SceneEnvironment.AddSnowPlow(prefab);
             ExerciseChecks.AddVehicleParts(prefab);
+            Hud.AddDashboards(prefab);
             return prefab;
         }
 
