@@ -42,6 +42,7 @@ namespace TellaDor.HUD
             var lineObject = new GameObject("GraphChannel_" + id);
             lineObject.transform.SetParent(transform, false);
             var line = lineObject.AddComponent<LineRenderer>();
+            line.material = new Material(Shader.Find("Sprites/Default"));
             line.material.color = color;
             line.positionCount = 0;
 

@@ -4,10 +4,12 @@ namespace TellaDor.Services.Telemetry
 {
     /// <summary>
     /// Telemetry of the instructor post: the values of the student's vehicle that the simulator sends over the network.
+    /// It is the scene's telemetry of the global telemetry service (the instructor's graphs) while the scene lives.
     /// </summary>
     public class PITelemetryService : MonoService, ITelemetryService
     {
         [Inject] private INetworkMessageService netMessageService;
+        [Inject] private IGlobalTelemetryService _globalTelemetryService;
 
         public override event ServiceReady OnServiceReady;
         public override event ServiceInitializationFailed OnServiceFailed;
@@ -22,6 +24,8 @@ namespace TellaDor.Services.Telemetry
                 return;
             }
 
+            _globalTelemetryService.SubscribeTelemetryService(this);
+
             netTelemetry = new NetTelemetryManager();
             netTelemetry.InitReceiveMode(netMessageService);
 
@@ -31,6 +35,8 @@ namespace TellaDor.Services.Telemetry
 
         public void FinalizeInScene()
         {
+            _globalTelemetryService.UnsubscribeTelemetryService();
+
             netTelemetry?.Close();
             netTelemetry = null;
             IsServiceReady = false;
