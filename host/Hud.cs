@@ -9,7 +9,8 @@
 // temperature needles, lights and turn signals, gear, the vehicle's image, the exercise's clock, its infraction
 // counters, weather and daytime icons, and the pedal indication panel. The snowplow's dashboard is a machinery panel:
 // its light indicators follow the seat belt, turtle, low gas and rotary buttons; fuel and water temperature bars;
-// driving time and km/h.
+// driving time and km/h. The instructor's telemetry panels of the vehicles (HUDVehicleData.telemetryPanel): the
+// truck's pedals, consumption and emissions graphs, the snowplow's snow volume graph.
 // In the simulation scene's FSM the dashboard screen shows when the exercise starts (StartClock) and the screens hide
 // at its end (Finalize): PlayMaker's Call Method on the GUI service (the project context's).
 using HutongGames.PlayMaker;
@@ -68,15 +69,16 @@ namespace TellaDor.Host
             var database = databasePrefab.GetComponent<DataModelManager>().userData;
             foreach (var user in database.userVehicles)
             {
-                var dashboard = user.key == UserVehicles.RigidTruck ? TruckDashboard() : user.key == SceneEnvironment.SnowPlow ? MachineryDashboard() : null;
-                if (dashboard == null)
+                var isTruck = user.key == UserVehicles.RigidTruck;
+                if (!isTruck && user.key != SceneEnvironment.SnowPlow)
                 {
                     continue;
                 }
                 var hudData = ScriptableObject.CreateInstance<HUDVehicleData>();
                 TellaDorHost.SetSerializedField(hudData, "_multiplier", 1);
                 TellaDorHost.SetSerializedField(hudData, "_keepGasolineAngleInBounds", true);
-                TellaDorHost.SetSerializedField(hudData, "_vehicleDashboard", dashboard);
+                TellaDorHost.SetSerializedField(hudData, "_vehicleDashboard", isTruck ? TruckDashboard() : MachineryDashboard());
+                TellaDorHost.SetSerializedField(hudData, "_telemetryPanel", isTruck ? TruckTelemetryPanel() : SnowPlowTelemetryPanel());
                 UserVehicles.ObjectVariable(database, user, "HudData", hudData);
                 UserVehicles.ObjectVariable(database, database.motorVehicles.GetById(user.motorVehicleId), "SerializedSettings", DialSettings());
             }
@@ -211,6 +213,48 @@ namespace TellaDor.Host
             drivingTime.SpeedSlot = Texts(drivingTime.gameObject, "Speed", 4);
             drivingTime.SpeedLabel = Ui<Text>(drivingTime.gameObject, "SpeedLabel");
             return dashboard;
+        }
+
+        // The instructor's telemetry panel of the truck: the pedals' graph and the consumption and emissions' graph, each
+        // with the toggles of its channels (on), and the average consumption's value.
+        private static GameObject TruckTelemetryPanel()
+        {
+            var panel = Panel(null, "TruckTelemetry");
+            var pedals = Graph(panel, "CarPedalsGraphManager");
+            foreach (var channel in new[] { "Brake", "Accelerator", "Clutch" })
+            {
+                TellaDorHost.SetSerializedField(pedals, channel + "Toggle", ChannelToggle(pedals.gameObject, channel));
+            }
+            var consumption = Graph(panel, "ConsumptionEmissionsGraphManager");
+            foreach (var channel in new[] { "AverageFuel", "Fuel", "Emission" })
+            {
+                TellaDorHost.SetSerializedField(consumption, channel + "Toggle", ChannelToggle(consumption.gameObject, channel));
+            }
+            TellaDorHost.SetSerializedField(consumption, "AverageFuelText", Ui<Text>(consumption.gameObject, "AverageFuelText"));
+            return panel;
+        }
+
+        // The snowplow's: the snow volume's graph.
+        private static GameObject SnowPlowTelemetryPanel()
+        {
+            var panel = Panel(null, "SnowPlowTelemetry");
+            Graph(panel, "SnowVolumeGraphManager");
+            return panel;
+        }
+
+        // A graph of the panel and its manager, a class of the project's assembly that only the prefab names (the
+        // serializer reaches it as Unity's does).
+        private static TelemetryGraphManager Graph(GameObject panel, string manager)
+        {
+            var type = typeof(TelemetryGraphManager).Assembly.GetType(typeof(TelemetryGraphManager).Namespace + "." + manager);
+            return (TelemetryGraphManager)Panel(panel, manager).AddComponent(type);
+        }
+
+        private static Toggle ChannelToggle(GameObject graph, string name)
+        {
+            var toggle = Ui<Toggle>(graph, name + "Toggle");
+            toggle.isOn = true;
+            return toggle;
         }
 
         // A dial's needle; its values and angles are the vehicle's settings.

@@ -5,7 +5,10 @@ using TellaDor.HUD;
 using TellaDor.Services;
 using TellaDor.Services.EnvironmentService;
 using TellaDor.Services.Infraction;
+using TellaDor.Services.Network.Messages;
+using TellaDor.Services.Telemetry;
 using UnityEngine;
+using UnityEngine.Networking;
 using UnityEngine.UI;
 using VehicleDynamics;
 using VehiclePhysics;
@@ -301,6 +304,98 @@ namespace TellaDor.Tests
                     ReInput.Reset();
                 }
             }
+        }
+
+        // The instructor post (STPI) behind the checks follows a simulator (the test plays it: a UNet server on a loopback
+        // port, which sends the student's telemetry); its scene's telemetry is the global telemetry's. The truck's
+        // telemetry panel, opened in the exercise (what the PI's telemetry screen, not in the sources, does), draws the
+        // pedals, consumption and emissions as the simulator sends them, the snowplow's its snow volume: each channel a
+        // point every third of a second,
+        // a toggle hides its channel, the average consumption shows as text; the replay's pause stops the points.
+        [Fact]
+        public void TheInstructorsGraphsDrawTheTelemetryOfTheSimulator()
+        {
+            var data = InstructorTests.InstructorData();
+            var port = NetworkTests.FreePort();
+            using (var program = new RunningProgram(true, data))
+            {
+                var network = program.Resolve<INetworkService>();
+                try
+                {
+                    var configuration = program.Resolve<TellaDor.Configuration.IConfiguration>();
+                    Assert.True(NetworkServer.Listen(port));
+                    NetworkServer.RegisterHandler((short)NetMessageType.EXERCISE_PARAMETERS_REQUEST, request =>
+                    {
+                        var template = configuration.ExerciseTemplatesDB["FreePractice"];
+                        NetworkServer.SendToClient(request.conn.connectionId, (short)NetMessageType.EXERCISE_PARAMETERS,
+                            new ExerciseParametersNetMessage(new ExerciseConfiguration(template) { Id = "7" }, template.Parameters.ToDictionary(p => p.key, p => p.value)));
+                    });
+                    var fsm = GameObject.Find("STPISimulatorFSM(Clone)").GetComponent<PlayMakerFSM>();
+                    Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Sessions", 60));
+                    network.SetSimulationAddress("127.0.0.1", port.ToString());
+                    fsm.SendEvent("SelectSimulator");
+                    Assert.True(NetworkTests.RunUntil(() => GameObject.Find(Host.ProductFsms.SimulationFsmName) != null
+                        && GameObject.Find(Host.ProductFsms.SimulationFsmName).GetComponent<PlayMakerFSM>().ActiveStateName == "Exercise"));
+                    Assert.True(program.Resolve<IGlobalTelemetryService>().AmSubscribedToService());
+
+                    var database = program.Resolve<IVehicleDatabaseService>();
+                    var panel = program.Scene.InstantiatePrefab(database.GetByMenuKey("RIGID_TRUCK").HudData.telemetryPanel);
+                    var pedals = panel.transform.Find("CarPedalsGraphManager");
+                    var consumption = panel.transform.Find("ConsumptionEmissionsGraphManager");
+                    var snow = program.Scene.InstantiatePrefab(database.GetByMenuKey(Host.SceneEnvironment.SnowPlow).HudData.telemetryPanel).transform.Find("SnowVolumeGraphManager");
+                    Telemetry((TelemetryId.BrakePedal, 0.25f), (TelemetryId.GasPedal, 0.5f), (TelemetryId.ClutchPedal, 1f),
+                        (TelemetryId.AverageFuelConsumption, 30.5f), (TelemetryId.FuelConsumption, 32f), (TelemetryId.Emissions, 790f), (TelemetryId.SnowVolume, 2f));
+                    Assert.Equal(new[] { 3, 3, 3 }, Points(pedals));
+                    Assert.Equal(new[] { 3, 3, 3 }, Points(consumption));
+                    Assert.Equal(3, Line(snow, 0).positionCount);
+                    Assert.Equal("30.50", consumption.Find("AverageFuelText").GetComponent<Text>().text);
+                    // The pedals' values in the channels' range (the brake, the lowest, at the bottom; the clutch at the top).
+                    var brake = Line(pedals, 0);
+                    var clutch = Line(pedals, 2);
+                    Assert.True(brake.GetPosition(brake.positionCount - 1).y < clutch.GetPosition(clutch.positionCount - 1).y);
+
+                    pedals.Find("ClutchToggle").GetComponent<Toggle>().isOn = false;
+                    Assert.False(Line(pedals, 2).gameObject.activeSelf);
+
+                    program.Resolve<PauseReplaySignal>().Fire();
+                    var paused = Points(consumption);
+                    Telemetry((TelemetryId.FuelConsumption, 40f));
+                    Assert.Equal(paused, Points(consumption));
+                    program.Resolve<PlayReplaySignal>().Fire();
+                    Telemetry((TelemetryId.FuelConsumption, 40f));
+                    Assert.True(Points(consumption)[1] > paused[1]);
+
+                    GameObject.Find(Host.ProductFsms.SimulationFsmName).GetComponent<PlayMakerFSM>().SendEvent("EndExercise");
+                    Assert.True(NetworkTests.RunUntil(() => fsm.ActiveStateName == "Sessions"));
+                    Assert.False(program.Resolve<IGlobalTelemetryService>().AmSubscribedToService());
+                }
+                finally
+                {
+                    network.StopNetwork();
+                    NetworkServer.Shutdown();
+                }
+            }
+        }
+
+        // The simulator's telemetry message, then a second of frames.
+        private static void Telemetry(params (TelemetryId Id, float Value)[] values)
+        {
+            NetworkServer.SendToAll((short)NetMessageType.TELEMETRY, new TelemetryNetMessage(values.Select(v => v.Id.Id).ToArray(), values.Select(v => v.Value).ToArray()));
+            for (var i = 0; i < 60; i++)
+            {
+                UnityHost.Frame();
+                System.Threading.Thread.Sleep(1);
+            }
+        }
+
+        private static LineRenderer Line(Transform graph, int channel)
+        {
+            return graph.Find("GraphChannel_" + channel).GetComponent<LineRenderer>();
+        }
+
+        private static int[] Points(Transform graph)
+        {
+            return Enumerable.Range(0, 3).Select(channel => Line(graph, channel).positionCount).ToArray();
         }
 
         // A needle's angle, rounded to the degree.

@@ -84,7 +84,7 @@ namespace TellaDor.Tests
         // A copy of the data whose Application.xml names the product STPI. At its start the PI deletes the downloads of
         // the last sessions from Temp/ beside the data folder (RemoteFileConstants.COPY_PATH, fixed at its first use in
         // the process), which in the player is its working folder's Temp/, made at the start: it is made here.
-        private static string InstructorData()
+        internal static string InstructorData()
         {
             var data = Path.Combine(Directory.CreateTempSubdirectory().FullName, "data");
             Directory.Move(TempDataFolder.CopyOfData(), data);
