@@ -39,17 +39,14 @@ namespace TellaDor.Host
 
         public const string DashboardAtlas = "HUD_VehicleDashboardAtlas.spriteatlas";
 
-        // The GUI services' screens, the HUD positions, the dashboard screen and the atlas.
+        // The GUI service's screens, the HUD positions, the dashboard screen and the atlas.
         public static void Define()
         {
-            foreach (var guiManager in new[] { "ObrirexCarGUIManager", "TMGUIManager" })
+            var service = Resources.Load<GameObject>("ObrirexCarGUIManager").GetComponent<PseudoSimescarGUIService>();
+            TellaDorHost.SetSerializedField(service, "screenReferences", new System.Collections.Generic.List<ScreenReference>
             {
-                var service = Resources.Load<GameObject>(guiManager).GetComponent<PseudoSimescarGUIService>();
-                TellaDorHost.SetSerializedField(service, "screenReferences", new System.Collections.Generic.List<ScreenReference>
-                {
-                    new ScreenReference { id = DashboardScreen, prefabPath = new[] { DashboardScreenPrefab } }
-                });
-            }
+                new ScreenReference { id = DashboardScreen, prefabPath = new[] { DashboardScreenPrefab } }
+            });
 
             var hud = ScriptableObject.CreateInstance<HudScreenConfiguration>();
             hud.name = HudPositions;

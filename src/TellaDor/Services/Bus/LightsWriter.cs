@@ -9,7 +9,7 @@ namespace TellaDor.Services.Bus
 
         public static LightsWriter Create(IDataBusService bus, IVehicleLightsController lightsController)
         {
-            return lightsController != null ? new LightsWriter(bus, lightsController) : null;
+            return new LightsWriter(bus, lightsController);
         }
 
         public LightsWriter(IDataBusService bus, IVehicleLightsController lightsController)
