@@ -59,7 +59,8 @@ namespace TellaDor.Services
                 SensorControllerWriter.Create(this, vehicle), SpeedControlDeviceWriter.Create(this, vehicle),
                 TransferWriter.Create(this, vehicle), StabilizersWriter.Create(this, vehicle), WheelLoaderWriter.Create(this, vehicle),
                 SnowPlowWriter.Create(this, vehicle), WindWriter.Create(this, vehicle), AccelerometerWriter.Create(this, vehicle),
-                LiftAGXSensorWriter.Create(this, vehicle), VehicleInputWriter.Create(this, _vehicleService, _inputService),
+                LiftAGXSensorWriter.Create(this, vehicle), LifterWriter.Create(this, vehicle),
+                VehicleInputWriter.Create(this, _vehicleService, _inputService),
                 LightsWriter.Create(this, _lightsController)
             };
             _writers.AddRange(Array.FindAll(writers, writer => writer != null));
