@@ -7,9 +7,10 @@
 //
 // The truck's dashboard: speedometer and tachometer (needles, the driver's target, the rpm ranges), fuel and engine
 // temperature needles, lights and turn signals, gear, the vehicle's image, the exercise's clock, its infraction
-// counters, weather and daytime icons, and the pedal indication panel. The snowplow's dashboard is a machinery panel:
-// its light indicators follow the seat belt, turtle, low gas and rotary buttons; fuel and water temperature bars;
-// driving time and km/h. The instructor's telemetry panels of the vehicles (HUDVehicleData.telemetryPanel): the
+// counters, weather and daytime icons, and the pedal indication panel; the ramp truck has it too. The forklift's panel:
+// its light indicators (seat belt, turtle, low gas and rotary switches), the fork's height, load and loads moved, and
+// its wheel mode. The other machines (the snowplow, the work machines) have a machinery panel: the light indicators,
+// fuel and water temperature bars, driving time and km/h. The instructor's telemetry panels of the vehicles (HUDVehicleData.telemetryPanel): the
 // truck's pedals, consumption and emissions graphs, the snowplow's snow volume graph.
 // In the simulation scene's FSM the dashboard screen shows when the exercise starts (StartClock) and the screens hide
 // at its end (Finalize): PlayMaker's Call Method on the GUI service (the project context's).
@@ -56,26 +57,24 @@ namespace TellaDor.Host
             TellaDorHost.AddPrefabResource<HSCR_VehicleDashboard>(DashboardScreenPrefab);
 
             var atlas = new SpriteAtlas();
-            atlas.Add(new[] { Sprite("TP_RigidTruck_icon"), Sprite("TP_SnowPlow_icon") });
+            atlas.Add(new[] { Sprite("TP_RigidTruck_icon"), Sprite("TP_RampTruck_icon") });
             UnityHost.AddResource(DashboardAtlas, atlas);
         }
 
-        // The HUD data and the dials' settings of the truck and the snowplow in the vehicle database.
+        // The HUD data of each vehicle of the database and the dials' settings of its motor vehicle: the trucks' dashboard
+        // and telemetry panel, the forklift's panel, the machinery panel of the others (the snowplow's with its telemetry
+        // panel).
         public static void AddDashboards(GameObject databasePrefab)
         {
             var database = databasePrefab.GetComponent<DataModelManager>().userData;
             foreach (var user in database.userVehicles)
             {
-                var isTruck = user.key == UserVehicles.RigidTruck;
-                if (!isTruck && user.key != SceneEnvironment.SnowPlow)
-                {
-                    continue;
-                }
+                var isTruck = user.key == UserVehicles.RigidTruck || user.key == Machinery.RampTruck;
                 var hudData = ScriptableObject.CreateInstance<HUDVehicleData>();
                 TellaDorHost.SetSerializedField(hudData, "_multiplier", 1);
                 TellaDorHost.SetSerializedField(hudData, "_keepGasolineAngleInBounds", true);
-                TellaDorHost.SetSerializedField(hudData, "_vehicleDashboard", isTruck ? TruckDashboard() : MachineryDashboard());
-                TellaDorHost.SetSerializedField(hudData, "_telemetryPanel", isTruck ? TruckTelemetryPanel() : SnowPlowTelemetryPanel());
+                TellaDorHost.SetSerializedField(hudData, "_vehicleDashboard", isTruck ? TruckDashboard() : user.key == LogSim.Forklift ? ForkliftDashboard() : MachineryDashboard());
+                TellaDorHost.SetSerializedField(hudData, "_telemetryPanel", isTruck ? TruckTelemetryPanel() : user.key == SceneEnvironment.SnowPlow ? SnowPlowTelemetryPanel() : null);
                 UserVehicles.ObjectVariable(database, user, "HudData", hudData);
                 UserVehicles.ObjectVariable(database, database.motorVehicles.GetById(user.motorVehicleId), "SerializedSettings", DialSettings());
             }
@@ -181,19 +180,33 @@ namespace TellaDor.Host
             return dashboard;
         }
 
+        // The forklift's panel: its light indicators, the fork's height, load and loads moved, and its wheel mode.
+        private static GameObject ForkliftDashboard()
+        {
+            var dashboard = Panel(null, "ForkliftDashboard");
+            LightIndicators(dashboard);
+
+            var fork = Panel(dashboard, "ForkInfo").AddComponent<HDES_LSP_ForkInfo>();
+            fork.SuccessLoads = Ui<Text>(fork.gameObject, "SuccessLoads");
+            fork.MassIcon = Ui<Image>(fork.gameObject, "MassIcon");
+            fork.MassNumbers = Texts(fork.gameObject, "Mass", 4);
+            fork.MassKgs = Ui<Text>(fork.gameObject, "MassKgs");
+            fork.HeightIcon = Ui<Image>(fork.gameObject, "HeightIcon");
+            fork.HeightNumbers = Texts(fork.gameObject, "Height", 4);
+            fork.HeightCms = Ui<Text>(fork.gameObject, "HeightCms");
+
+            var wheelMode = Panel(dashboard, "WheelModeInfo").AddComponent<HDES_FennorioLSP_WheelModeInfo>();
+            wheelMode.Wheel180Forward = Ui<Image>(wheelMode.gameObject, "Wheel180Forward");
+            wheelMode.Wheel180Reverse = Ui<Image>(wheelMode.gameObject, "Wheel180Reverse");
+            wheelMode.Wheel360 = Ui<Image>(wheelMode.gameObject, "Wheel360");
+            wheelMode.RotationDial = Ui<Image>(wheelMode.gameObject, "RotationDial");
+            return dashboard;
+        }
+
         private static GameObject MachineryDashboard()
         {
             var dashboard = Panel(null, "MachineryDashboard");
-
-            var indicators = Panel(dashboard, "LightIndicators").AddComponent<HDES_LP_LightIndicators>();
-            indicators.ParkingBreak = Ui<Image>(indicators.gameObject, "ParkingBrake");
-            indicators.Warning = Ui<Image>(indicators.gameObject, "Warning");
-            indicators.MotorFailure = Ui<Image>(indicators.gameObject, "MotorFailure");
-            indicators.HighTemperature = Ui<Image>(indicators.gameObject, "HighTemperature");
-            indicators.OilPressure = Ui<Image>(indicators.gameObject, "OilPressure");
-            indicators.FootSwitchRequired = Ui<Image>(indicators.gameObject, "FootSwitchRequired");
-            indicators.SlowSpeedMode = Ui<Image>(indicators.gameObject, "SlowSpeedMode");
-            indicators.SeatBelt = Ui<Image>(indicators.gameObject, "SeatBelt");
+            LightIndicators(dashboard);
 
             var waterAndFuel = Panel(dashboard, "WaterHeatAndFuel").AddComponent<HDES_LSP_WaterHeatAndFuel>();
             waterAndFuel.WaterTemperatureBar = Ui<Image>(waterAndFuel.gameObject, "WaterTemperatureBar");
@@ -252,6 +265,20 @@ namespace TellaDor.Host
             var toggle = Ui<Toggle>(graph, name + "Toggle");
             toggle.isOn = true;
             return toggle;
+        }
+
+        // A machine's light indicators: parking brake, rotary lights, engine, temperature, oil, low gas, turtle, seat belt.
+        private static void LightIndicators(GameObject dashboard)
+        {
+            var indicators = Panel(dashboard, "LightIndicators").AddComponent<HDES_LP_LightIndicators>();
+            indicators.ParkingBreak = Ui<Image>(indicators.gameObject, "ParkingBrake");
+            indicators.Warning = Ui<Image>(indicators.gameObject, "Warning");
+            indicators.MotorFailure = Ui<Image>(indicators.gameObject, "MotorFailure");
+            indicators.HighTemperature = Ui<Image>(indicators.gameObject, "HighTemperature");
+            indicators.OilPressure = Ui<Image>(indicators.gameObject, "OilPressure");
+            indicators.FootSwitchRequired = Ui<Image>(indicators.gameObject, "FootSwitchRequired");
+            indicators.SlowSpeedMode = Ui<Image>(indicators.gameObject, "SlowSpeedMode");
+            indicators.SeatBelt = Ui<Image>(indicators.gameObject, "SeatBelt");
         }
 
         // A dial's needle; its values and angles are the vehicle's settings.

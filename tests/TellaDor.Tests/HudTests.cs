@@ -256,6 +256,40 @@ namespace TellaDor.Tests
             }
         }
 
+        // LOGSIM's forklift: its panel shows the fork's height in cm and its load in kg as its lifter reports them (the
+        // mast's constraint, as AGX reports it), and its drive direction and wheel dial in F with the engine running; a
+        // gear with no drive direction (N) puts them out.
+        [Fact]
+        public void TheForkliftPanelFollowsTheMastAndTheGear()
+        {
+            using (var program = new RunningProgram(true, MachineryTests.ProductData(Host.LogSim.Product)))
+            {
+                try
+                {
+                    program.StartFreePractice();
+                    var fork = Object.FindObjectOfType<HDES_LSP_ForkInfo>();
+                    var wheelMode = Object.FindObjectOfType<HDES_FennorioLSP_WheelModeInfo>();
+                    Device.SetButton(RewiredActions.Vehicle_Key1, true);
+                    UnityHost.Run(2);
+                    Assert.True(Lit(fork.MassIcon));
+
+                    ((agx.Constraint1DOF)GameObject.Find("LiftConstraint").GetComponent<AGXUnity.Constraint>().Native).Angle = 1.25;
+                    UnityHost.Run(2);
+                    Assert.Equal(new[] { "5", "2", "1", "0" }, fork.HeightNumbers.Select(t => t.text));
+                    Assert.Equal(new[] { "0", "0", "0", "0" }, fork.MassNumbers.Select(t => t.text));
+
+                    Device.Press(RewiredActions.LogSim_GearboxModeF);
+                    Assert.Equal((true, false, true), (Lit(wheelMode.Wheel180Forward), Lit(wheelMode.Wheel180Reverse), Lit(wheelMode.RotationDial)));
+                    Device.Press(RewiredActions.LogSim_GearboxModeN);
+                    Assert.Equal((false, false, false), (Lit(wheelMode.Wheel180Forward), Lit(wheelMode.Wheel180Reverse), Lit(wheelMode.RotationDial)));
+                }
+                finally
+                {
+                    ReInput.Reset();
+                }
+            }
+        }
+
         // The pedal indication panel (what a tutorial sets, as a caller in code here: the driver's targets and the
         // panel's message): hidden until its message, it shows each pedal's position from the data bus and marks its
         // target; a target past the pedal's travel marks its end; a speed target goes to the speedometer, not the panel.
