@@ -21,8 +21,9 @@ namespace TellaDor.Tests
     // The HUD of a free practice behind the checks: the simulation scene's FSM has the GUI service show the vehicle
     // dashboard's screen when the exercise starts (host/Hud.cs builds the screens and the dashboards that the assets
     // hold); the screen spawns the truck's dashboard and gives each descriptor the component that DescriptorsToHandler
-    // pairs with it. The truck is driven through the Rewired device; what its engine computes is set on its VPP data bus,
-    // and the data bus service publishes its values.
+    // pairs with it. The vehicle is driven through the Rewired device; what its engine computes is set on its VPP data bus
+    // (the forklift's mast on its AGX constraint), and the data bus service publishes its values. The instructor post's
+    // graphs take the telemetry that the simulator (played by the test) sends.
     public class HudTests
     {
         // The GUI service shows the dashboard's screen at the exercise's start: each descriptor of the truck's dashboard
