@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using TellaDor.Services.Bus;
 using VehicleDynamics;
 using VehicleDynamics.ComponentBasedModel;
@@ -10,9 +9,8 @@ namespace TellaDor.Services
 {
     /// <summary>
     /// Data bus of the simulation: the user vehicle and the scene services write their live values, the HUD and the
-    /// other services read them or subscribe to their writes and changes. A scene service of the scene's prefab.
-    /// Once the user vehicle is ready, the bus writers of its components (those it has) copy their state into the bus
-    /// every frame.
+    /// other services read them or subscribe to their writes and changes. A scene service of the scene's prefab. Once
+    /// the user vehicle is ready, the bus writers of its parts, its input and its lights write its values each frame.
     /// </summary>
     public class LiveDataBusService : MonoService, IDataBusService
     {
@@ -22,6 +20,7 @@ namespace TellaDor.Services
         [Inject] private IVehicleService _vehicleService;
         [InjectOptional] private IInputService _inputService;
         [InjectOptional] private IMiningOperationsService _miningOperationsService;
+        [Inject] private IVehicleLightsController _lightsController;
 
         public override event ServiceReady OnServiceReady;
         public override event ServiceInitializationFailed OnServiceFailed;
@@ -50,24 +49,22 @@ namespace TellaDor.Services
             }
         }
 
-        // The writers of the user vehicle's components; a component that the vehicle lacks has none.
         private void CreateWriters()
         {
             IVehicle vehicle = _vehicleService.MainVehicle.Dynamics;
-            _writers.AddRange(new IBusWriter[]
+            IBusWriter[] writers =
             {
+                EngineWriter.Create(this, vehicle), IgnitionWriter.Create(this, vehicle), GearboxWriter.Create(this, vehicle),
+                FuelTankWriter.Create(this, vehicle), AidsWriter.Create(this, vehicle), BrakesWriter.Create(this, vehicle),
+                SensorControllerWriter.Create(this, vehicle), SpeedControlDeviceWriter.Create(this, vehicle),
+                TransferWriter.Create(this, vehicle), StabilizersWriter.Create(this, vehicle), WheelLoaderWriter.Create(this, vehicle),
+                SnowPlowWriter.Create(this, vehicle), WindWriter.Create(this, vehicle), AccelerometerWriter.Create(this, vehicle),
+                LiftAGXSensorWriter.Create(this, vehicle), LifterWriter.Create(this, vehicle),
                 VehicleInputWriter.Create(this, _vehicleService, _inputService),
-                SensorControllerWriter.Create(this, vehicle),
-                SpeedControlDeviceWriter.Create(this, vehicle),
-                WindWriter.Create(this, vehicle),
-                TransferWriter.Create(this, vehicle),
-                StabilizersWriter.Create(this, vehicle),
-                SnowPlowWriter.Create(this, vehicle),
-                WheelLoaderWriter.Create(this, vehicle),
-                AccelerometerWriter.Create(this, vehicle),
-                LiftAGXSensorWriter.Create(this, vehicle),
+                LightsWriter.Create(this, _lightsController),
                 SceneryCargoManagerWriter.Create(this, _miningOperationsService)
-            }.Where(writer => writer != null));
+            };
+            _writers.AddRange(Array.FindAll(writers, writer => writer != null));
         }
 
         private void Update()
