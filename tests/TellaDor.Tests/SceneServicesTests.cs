@@ -197,10 +197,12 @@ namespace TellaDor.Tests
                     pi.RegisterHandler((short)NetMessageType.TELEMETRY, m => received.Add(m.ReadMessage<TelemetryNetMessage>()));
                     pi.Connect("127.0.0.1", SimulatorNetwork.Port);
                     Assert.True(NetworkTests.RunUntil(() => pi.isConnected));
-                    var bus = program.Scene.Resolve<IDataBusService>();
-                    bus.Write(DataBusKey.Velocity, 72f);
-                    bus.Write(DataBusKey.RPM, 1400f);
-                    bus.Write(DataBusKey.Gear, 3);
+                    // What the engine reports on the truck's bus (72 km/h, 1400 rpm, third gear), which the bus writers
+                    // put on the data bus.
+                    var bus = ((MotorVehicle)program.Scene.Resolve<IVehicleService>().MainVehicle.Dynamics).VehicleBase.data;
+                    bus.Set(Channel.Vehicle, VehicleData.Speed, 20000);
+                    bus.Set(Channel.Vehicle, VehicleData.EngineRpm, 1400000);
+                    bus.Set(Channel.Vehicle, VehicleData.GearboxGear, 3);
                     UnityHost.Run(150);
 
                     var lines = File.ReadAllLines("Temp/telemetry_" + program.Resolve<IContextService>().GetVariableValue<string>("SessionID") + ".smkt");
