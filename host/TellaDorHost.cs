@@ -64,6 +64,7 @@ namespace TellaDor.Host
             UnityHost.AddResource("TrackedDevicesRoot", UnityHost.CreatePrefab("TrackedDevicesRoot"));
             UnityHost.AddResource("Default", DefaultScreensConfiguration());
             SessionPopups.Define();
+            Hud.Define();
             DefineInput();
 
             UnityHost.AddScene(StartingScene, BuildStartingScene);
@@ -121,6 +122,7 @@ namespace TellaDor.Host
             Traffic.AddAgxTraffic(prefab);
             Machinery.AddMachines(prefab);
             ProductFsms.AddCityBus(prefab);
+            Hud.AddDashboards(prefab);
             return prefab;
         }
 
