@@ -2,8 +2,9 @@
 // training server, in process (it never connects anywhere). It answers each request from what the request
 // carries and from what earlier requests left (registered students, the logged-in student, open sessions):
 // - LOGIN_REQUEST naming a student (STUDENT_FINGERPRINT, _CPF, _CIP or _EMAIL): registers the student on
-//   first sight (a new STUDENT_ID), logs them in with a new SESSION_ID; RETURN_CODE 0, the STUDENT_PROFILE
-//   (and INSTRUCTOR_PROFILE if the request names an instructor) and FREE_EXERCISE state 0 (free practice),
+//   first sight (a new STUDENT_ID), logs them in with a new SESSION_ID; RETURN_CODE 0, the STUDENT_PROFILE (its
+//   STUDENT_ID, and what the host registered in Profiles for that identifier) (and INSTRUCTOR_PROFILE if the
+//   request names an instructor) and FREE_EXERCISE state 0 (free practice),
 //   or, when the host scheduled an exercise for that identifier in Schedules, SCHEDULED_EXERCISE with its
 //   EXERCISE_CONFIG until a session of that exercise ends. Naming no student (the initial login): RETURN_CODE 0
 //   with the logged-in student's profile, session and schedule if one is logged in, else RETURN_CODE 106 (ask
@@ -49,6 +50,10 @@ namespace SMKsocratesCOMDLL
         // exercise of Exercises scheduled for them, as the host registers them.
         public static readonly Dictionary<string, string> Schedules = new Dictionary<string, string>();
 
+        // A student's identifier -> the rest of their STUDENT_PROFILE (STUDENT_NAME, STUDENT_GENDER, STUDENT_AGE,
+        // STUDENT_POSTAL_CODE, STUDENT_PICTURE ...), as the host registers them.
+        public static readonly Dictionary<string, Dictionary<string, string>> Profiles = new Dictionary<string, Dictionary<string, string>>();
+
         public static void Reset()
         {
             lock (sync)
@@ -64,6 +69,7 @@ namespace SMKsocratesCOMDLL
                 Logs.Clear();
                 Exercises.Clear();
                 Schedules.Clear();
+                Profiles.Clear();
             }
         }
 
@@ -131,8 +137,11 @@ namespace SMKsocratesCOMDLL
 
         private static XElement LoginResponse(string message)
         {
+            Dictionary<string, string> profile;
+            Profiles.TryGetValue(loggedIdentifier, out profile);
             var response = Response("LOGIN_RESPONSE", 0, message, new XElement("SESSION_ID", loginSessionId),
-                new XElement("STUDENT_PROFILE", new XElement("STUDENT_ID", loggedStudentId)));
+                new XElement("STUDENT_PROFILE", new XElement("STUDENT_ID", loggedStudentId),
+                    (profile ?? new Dictionary<string, string>()).Select(v => new XElement(v.Key, v.Value))));
             if (loggedInstructorId != null)
             {
                 response.Add(new XElement("INSTRUCTOR_PROFILE", new XElement("STUDENT_ID", loggedInstructorId)));

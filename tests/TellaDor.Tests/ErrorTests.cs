@@ -1,40 +1,65 @@
 using System.Linq;
-using TellaDor.Exceptions;
+using SMKsocratesCOMDLL;
 using TellaDor.HUD;
+using TellaDor.Services;
+using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace TellaDor.Tests
 {
-    // Error reporting: ErrorHandler.RaiseError resolves the error with ErrorResolver (error_codes.xml) and hands it to the product FSM.
+    // Error reporting: an error that the program raises (ErrorHandler.RaiseError) is looked up in error_codes.xml
+    // (ErrorResolver), shown by the product FSM's error popup and logged to the maker's server (SMKCOM.LOG).
     public class ErrorTests
     {
+        // Behind the checks, a free practice on a scenery that this installation lacks: the scene orchestrator's scenes
+        // loader raises 43.3, which the file describes (its reason in the popup, one button: it does not interrupt);
+        // its accept leaves the simulation scene for the main menu. A second such exercise shows its own scenery. An
+        // exercise without scenery raises 30.1, which the file lacks: the default description, with the reason.
         [Fact]
-        public void RaisedErrorReachesTheProductFsmWithItsDescriptorOrTheDefaultOne()
+        public void BehindTheChecksAnExerciseOnAMissingSceneryShowsItsErrorAndGoesBackToTheMenu()
         {
-            using (var program = new RunningProgram())
+            using (var program = new RunningProgram(true))
             {
-                var fsm = program.Resolve<ProductFsmFactory>().CreateSimulatorFsm().GetComponent<PlayMakerFSM>();
-                var errors = program.Resolve<IErrorHandler>();
+                var fsm = program.ProductFsm;
+                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 60));
+                program.Resolve<IContextService>().CurrentStudent.CPF = "12345678901";
+                fsm.SendEvent("Login");
+                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 60));
 
-                errors.RaiseError(43, 1, "Service [IFoo] is not bound");
+                var first = AcceptOn(program, fsm, "Nowhere");
+                Assert.Equal(("Error", 1), (first.title, first.buttons));
+                Assert.Equal("Código de error [43.3] \n No scenes for the scenery [Nowhere] \n ScenesLoaderPlugin: the exercise's scenery has no scenes in this installation.", first.message);
+                Assert.Contains("PseudoSimescarGUIService Popup [DefaultBlockPopupPrefab] Error: " + first.message, program.Log);
+                var logged = SocratesServer.Logs.Single().Split(';');
+                Assert.Equal(("Exception", first.message, "43"), (logged[2], logged[3], logged[5]));
+                fsm.SendEvent("ACCEPT");
+                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 120));
+                Assert.False(SceneManager.GetSceneByName("SimulationScene").isLoaded);
 
-                Assert.Contains(program.Log, l => l.StartsWith("PlayMakerFSM [STSimulatorFSM(Clone)] STSimulatorFSM: event gOnError"));
-                var known = Assert.IsType<PopUpData>(fsm.FsmVariables.GetFsmObject("gLoginError").Value);
-                Assert.Equal("Error", known.title);
-                Assert.StartsWith("Código de error [43.1]", known.message);
-                Assert.Contains("Service [IFoo] is not bound", known.message);
-                Assert.Contains("a service of the global initialization list is not bound", known.message);
-                Assert.Equal(0, known.buttons);
+                Assert.Contains("No scenes for the scenery [Elsewhere]", AcceptOn(program, fsm, "Elsewhere").message);
+                fsm.SendEvent("ACCEPT");
+                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 120));
 
-                errors.RaiseError(99, 7, "Something unexpected");
-
-                Assert.Equal(2, program.Log.Count(l => l.Contains("STSimulatorFSM: event gOnError")));
-                var unknown = Assert.IsType<PopUpData>(fsm.FsmVariables.GetFsmObject("gLoginError").Value);
-                Assert.StartsWith("Código de error [99.7]", unknown.message);
-                Assert.Contains("Error description not found in errors file", unknown.message);
-                Assert.Contains("Something unexpected", unknown.message);
+                var unknown = AcceptOn(program, fsm, string.Empty);
+                Assert.Equal("Código de error [30.1] \n Error description not found in errors file \n The exercise has no scenery", unknown.message);
                 Assert.Equal(1, unknown.buttons);
+                Assert.Equal(3, SocratesServer.Logs.Count);
             }
+        }
+
+        // What the free practice screen's accept does with the scenery chosen; returns the popup of the error it leads to.
+        private static PopUpData AcceptOn(RunningProgram program, PlayMakerFSM fsm, string scenery)
+        {
+            var context = program.Resolve<IContextService>();
+            var freePractice = (FreePracticeScreenData)fsm.FsmVariables.GetFsmObject("gLoginResponse").Value;
+            var parameters = freePractice.ExerciseConfiguration.ExerciseTemplate.Parameters.ToDictionary(p => p.key, p => p.value);
+            parameters["SCENARIO"] = scenery;
+            context.CurrentExerciseConfiguration = freePractice.ExerciseConfiguration;
+            context.ValidateParameters(parameters);
+            fsm.SendEvent("AcceptExercise");
+            Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Error", 600));
+            return (PopUpData)fsm.FsmVariables.GetFsmObject("gLoginError").Value;
         }
     }
 }

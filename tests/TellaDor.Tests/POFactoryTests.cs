@@ -1,8 +1,5 @@
 using TellaDor.Factories;
-using TellaDor.Host;
-using UnityEngine;
 using Xunit;
-using Zenject;
 
 namespace TellaDor.Tests
 {
@@ -12,15 +9,15 @@ namespace TellaDor.Tests
         [Fact]
         public void AnObjectMadeByTypeNameGetsItsDependenciesFromTheContainer()
         {
-            UnityHost.Reset();
-            TellaDorHost.Start(TellaDorHost.FindDataFolder());
-            Assert.True(UnityHost.RunUntil(() => ProjectContext.HasInstance, 10));
-            var factory = ProjectContext.Instance.Container.Resolve<IPOFactory>();
+            using (var program = new RunningProgram(true))
+            {
+                var factory = program.Resolve<IPOFactory>();
 
-            var fsmFactory = factory.Instantiate<ProductFsmFactory>("TellaDor.ProductFsmFactory");
+                var fsmFactory = factory.Instantiate<ProductFsmFactory>("TellaDor.ProductFsmFactory");
 
-            Assert.NotSame(ProjectContext.Instance.Container.Resolve<ProductFsmFactory>(), fsmFactory);
-            Assert.Equal("STSimulatorFSM(Clone)", fsmFactory.CreateSimulatorFsm().name);
+                Assert.NotSame(program.Resolve<ProductFsmFactory>(), fsmFactory);
+                Assert.Equal("STSimulatorFSM(Clone)", fsmFactory.CreateSimulatorFsm().name);
+            }
         }
     }
 }

@@ -48,7 +48,9 @@ namespace TellaDor.Exceptions
             {
                 if (errors[key].ErrorMessage.Equals("{returnMessage}"))
                 {
-                    errors[key].ErrorMessage = exceptionMessage;
+                    // The file's "{returnMessage}" stays for the next error of this key: this one shows its own reason
+                    ErrorDescriptor descriptor = errors[key];
+                    return new ErrorDescriptor(descriptor.GroupCode, descriptor.ErrorCode, exceptionMessage, descriptor.TechMessage, descriptor.MustLog, descriptor.MustInterrupExecution) { HiddenError = descriptor.HiddenError };
                 }
                 return errors[key];
             }

@@ -70,6 +70,8 @@ namespace TellaDor.Services
 
         public void Clear()
         {
+            student.Reset();
+            instructor.Reset();
             variables.Clear();
             OriginalExerciseParameteres.Clear();
             ModifiedExerciseParameteres.Clear();
