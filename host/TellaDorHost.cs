@@ -64,6 +64,7 @@ namespace TellaDor.Host
             UnityHost.AddResource("TrackedDevicesRoot", UnityHost.CreatePrefab("TrackedDevicesRoot"));
             UnityHost.AddResource("Default", DefaultScreensConfiguration());
             SessionPopups.Define();
+            Hud.Define();
             DefineInput();
 
             UnityHost.AddScene(StartingScene, BuildStartingScene);
@@ -120,6 +121,7 @@ namespace TellaDor.Host
             LogSim.AddForklift(prefab);
             Machinery.AddMachines(prefab);
             ProductFsms.AddCityBus(prefab);
+            Hud.AddDashboards(prefab);
             return prefab;
         }
 
