@@ -155,8 +155,8 @@ namespace TellaDor.Tests
         }
 
         // Behind the checks, in a free practice: the coroutine service runs the coroutines of objects that are not
-        // components, each owner on a Timing of its own on the service's object: the telemetry's network sender from the
-        // start of the exercise, the truck's gearbox when a sequential shift in D starts its temporary manual mode (10 s).
+        // components, each owner on a Timing of its own on the service's object: the telemetry's network sender and the
+        // dashboard's fuel gauge from the start of the exercise, the truck's gearbox when a sequential shift in D starts its temporary manual mode (10 s).
         // A second shift 5 s later stops that coroutine and starts it again: the gearbox is back in D 10 s after the
         // second shift, not the first. At the end of the exercise the telemetry stops its own.
         [Fact]
@@ -167,7 +167,9 @@ namespace TellaDor.Tests
                 var service = (CoroutineService)program.Resolve<ICoroutineService>();
                 var before = service.GetComponents<Timing>();
                 program.StartFreePractice();
-                var telemetry = service.GetComponents<Timing>().Except(before).Single();
+                // The telemetry's network sender and the dashboard's fuel gauge (its needles).
+                var started = service.GetComponents<Timing>().Except(before).ToArray();
+                Assert.Equal(2, started.Length);
                 var truck = (MotorVehicle)program.Scene.Resolve<IVehicleService>().MainVehicle.Dynamics;
                 var gearbox = truck.GetInteriorComponent<IGearbox>();
                 var data = truck.VehicleBase.data;
@@ -181,7 +183,7 @@ namespace TellaDor.Tests
                 Device.SetButton(RewiredActions.Gearbox_SecuencialGearDown, false);
                 UnityHost.Run(2);
                 Assert.True(gearbox.IsTemporalMode);
-                Assert.Equal(before.Length + 2, service.GetComponents<Timing>().Length);
+                Assert.Equal(before.Length + 3, service.GetComponents<Timing>().Length);
                 UnityHost.Run(5 * 60);
                 Device.Press(RewiredActions.Gearbox_SecuencialGearDown);
                 UnityHost.Run(6 * 60);
@@ -193,8 +195,8 @@ namespace TellaDor.Tests
 
                 program.EndExercise();
                 UnityHost.Run(1);
-                Assert.True(telemetry == null);
-                Assert.DoesNotContain(telemetry, service.GetComponents<Timing>());
+                var stopped = Assert.Single(started, timing => timing == null);
+                Assert.DoesNotContain(stopped, service.GetComponents<Timing>());
             }
         }
     }
