@@ -26,7 +26,7 @@ namespace TellaDor.Tests
 
         // Behind the checks: the free practice is the exercise of the configuration's template (read from its XML at the
         // start), with no title or description of its own: it shows the template's. The template's values, one changed by
-        // the user, are its parameters; at the end the simulator writes the exercise with them into its replay, whose
+        // the user, are its parameters, which the session's begin writes to the training server as XML; at the end the simulator writes the exercise with them into its replay, whose
         // top the replay list reads back: the template, its title, an empty description (the template has none), the
         // parameters.
         [Fact]
@@ -49,6 +49,8 @@ namespace TellaDor.Tests
                     Assert.Equal("free_practice_title", exercise.Title);
                     Assert.Equal(template.Parameters.Length, context.OriginalExerciseParameteres.Count);
                     Assert.Equal(("NIGHT", "Testland"), (context.OriginalExerciseParameteres["DAYTIME"], context.OriginalExerciseParameteres["SCENARIO"]));
+                    var begin = SocratesServer.Requests.Last(r => r.StartsWith("<SESSION_BEGIN_REQUEST>"));
+                    Assert.Contains("<EXERCISE_CONFIG><SESSION_TIME>1800</SESSION_TIME><SCENARIO>Testland</SCENARIO><SPAWN_POINT>1</SPAWN_POINT><DAYTIME>NIGHT</DAYTIME>", begin);
                     program.EndExercise();
 
                     var replay = Path.GetFullPath("Temp/replay_" + context.GetVariableValue<string>("SessionID") + ".smkrz");
