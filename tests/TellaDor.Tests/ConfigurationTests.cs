@@ -112,7 +112,7 @@ namespace TellaDor.Tests
                 program.EndExercise();
 
                 program.StartFreePractice(("SCENARIO", "Cityland"));
-                Assert.Equal(0, configuration.GetSetting<TrafficSetting>().amount);
+                Assert.Equal(Host.Traffic.Cars, configuration.GetSetting<TrafficSetting>().amount);
                 program.EndExercise();
             }
         }
