@@ -140,6 +140,7 @@ namespace UnityEngine
             Coroutines.ResumeFrame();
             SceneManagement.SceneManager.RunPendingOperations();
             ForEachBehaviour("LateUpdate");
+            CullingGroup.CullAll();
             Coroutines.ResumeEndOfFrame();
             RunDestroys();
             Time.EndFrame();
@@ -184,6 +185,7 @@ namespace UnityEngine
             Coroutines.Clear();
             pendingDestroys.Clear();
             Resources.Registry.Clear();
+            CullingGroup.groups.Clear();
             SceneManagement.SceneManager.ResetScenes();
             Time.ResetTime();
             QuitRequested = false;
