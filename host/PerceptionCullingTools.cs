@@ -4,14 +4,16 @@
 // - the environment cameras' CullingCamera (the camera prefab's component), which adds each camera to the culling;
 // - Testland's culled objects: three signs by the road of the spawn points (which runs along +x from x = 120), 40 m
 //   ahead of the first spawn point, 150 m ahead and 30 m behind it, each a culling sphere of 2 m whose model is
-//   shown (DeactiveGameObjectCullingBehaviour) while a camera sees it nearer than 100 m (LodLevel.Mid).
+//   shown (DeactiveGameObjectCullingBehaviour) while a camera sees it nearer than 100 m (LodLevel.Mid);
+// - the starting scene's multidisplay activation (SMKMultidisplay), which activates the second to fourth displays
+//   that are connected.
 using Core.CullingSystem;
 using Core.CullingSystem.Behaviours;
 using UnityEngine;
 
 namespace TellaDor.Host
 {
-    public static class Culling
+    public static class PerceptionCullingTools
     {
         public static readonly float[] LodDistances = { 10f, 25f, 50f, 100f, 200f, 400f, 800f };
 
@@ -28,6 +30,12 @@ namespace TellaDor.Host
         public static void Camera(GameObject environmentCameraTemplate)
         {
             environmentCameraTemplate.AddComponent<CullingCamera>();
+        }
+
+        // The starting scene's multidisplay activation.
+        public static void StartingScene()
+        {
+            new GameObject("Multidisplay").AddComponent<SMKMultidisplay>();
         }
 
         // Testland's culled signs, 4 m right of the road.

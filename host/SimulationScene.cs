@@ -27,7 +27,7 @@ namespace TellaDor.Host
         {
             TellaDorHost.AddPrefabResource<OrchestratorFromList>("Orchestrator");
             TellaDorHost.AddPrefabResource<Core.CullingSystem.CullingManager>("CullingManager");
-            Culling.Manager();
+            PerceptionCullingTools.Manager();
             TellaDorHost.AddPrefabResource<Legacy.Culling.CullingManager>("DeformableSurfaceCullingManager");
             TellaDorHost.AddPrefabResource<TrainingManagerSceneService>("Prefabs/TrainingManagerRuntimeService");
             UnityHost.AddScene(Name, Build);
@@ -53,7 +53,7 @@ namespace TellaDor.Host
             SceneEnvironment.BuildSceneryObjects();
             BusStops.Build();
             SceneServices.SceneryPivots();
-            Culling.SceneryObjects();
+            PerceptionCullingTools.SceneryObjects();
         }
 
         // The product's camera settings (a VehicleCameraSettings asset): the main logic camera, one environment camera
@@ -152,7 +152,7 @@ namespace TellaDor.Host
             cameras.logicCameraTemplate = TellaDorHost.Prefab<LogicCamera>("LogicCamera");
             cameras.environmentCameraTemplate = TellaDorHost.Prefab<Camera>("EnvironmentCamera");
             SceneServices.DriverViewEffects(cameras.environmentCameraTemplate);
-            Culling.Camera(cameras.environmentCameraTemplate);
+            PerceptionCullingTools.Camera(cameras.environmentCameraTemplate);
             cameras.globalCameraTemplate = TellaDorHost.Prefab<Camera>("GlobalCamera");
             cameras.passengerCameraTemplate = TellaDorHost.Prefab<Camera>("PassengerCamera");
             cameras.passengerCamTexture = new RenderTexture(512, 512, 24);

@@ -152,6 +152,7 @@ namespace TellaDor.Host
             contextObject.AddComponent<SceneContext>().Installers.Add(installer);
 
             new GameObject("ProductConfigurator").AddComponent<ProductConfigurator>();
+            PerceptionCullingTools.StartingScene();
         }
 
         // The product's simulator FSM is a PlayMaker asset that the sources don't hold: ProductFsms builds it under

@@ -17,6 +17,7 @@ namespace TellaDor.Tests
         public void Dispose()
         {
             ReInput.Reset();
+            InputDevice.Reset();
         }
 
         // What comes into the truck's sight (on the default and traffic layers) becomes its awareness: a bike on its
@@ -101,6 +102,17 @@ namespace TellaDor.Tests
             finally
             {
                 UnityEngine.SceneManagement.SceneManager.sceneLoaded -= broken;
+            }
+        }
+
+        // With five displays connected at the start, the starting scene's multidisplay activation activates the second
+        // to the fourth; the fifth, beyond the four it handles, stays off.
+        [Fact]
+        public void TheMultidisplayActivationActivatesUpToFourDisplays()
+        {
+            using (new RunningProgram(true, setUp: () => InputDevice.SetDisplayCount(5)))
+            {
+                Assert.Equal(new[] { true, true, true, true, false }, Display.displays.Select(d => d.active));
             }
         }
 
