@@ -6,9 +6,14 @@
 //   ahead of the first spawn point, 150 m ahead and 30 m behind it, each a culling sphere of 2 m whose model is
 //   shown (DeactiveGameObjectCullingBehaviour) while a camera sees it nearer than 100 m (LodLevel.Mid);
 // - the starting scene's multidisplay activation (SMKMultidisplay), which activates the second to fourth displays
-//   that are connected.
+//   that are connected;
+// - the performance debugger prefab (Resources "PerformanceDebugger"), which a developer puts in the running
+//   program (the host's --performance-debugger): its manager with the FPS counter and the FPS window, which logs
+//   the counter's FPS, memory and render figures to Temp/FpsMemory/*.csv.
 using Core.CullingSystem;
 using Core.CullingSystem.Behaviours;
+using FENVENIA.PerformanceDebugger;
+using FENVENIA.PerformanceDebugger.Windows;
 using UnityEngine;
 
 namespace TellaDor.Host
@@ -30,6 +35,20 @@ namespace TellaDor.Host
         public static void Camera(GameObject environmentCameraTemplate)
         {
             environmentCameraTemplate.AddComponent<CullingCamera>();
+        }
+
+        public const string PerformanceDebuggerPrefab = "PerformanceDebugger";
+
+        // The performance debugger prefab: its manager and FPS counter, and the FPS window.
+        public static void Define()
+        {
+            var prefab = UnityHost.CreatePrefab(PerformanceDebuggerPrefab);
+            var manager = prefab.AddComponent<PerformanceDebuggerManager>();
+            manager.afps = UnityHost.BuildAsset(() => new GameObject("AFPSCounter")).AddComponent<CodeStage.AdvancedFPSCounter.AFPSCounter>();
+            manager.afps.transform.SetParent(prefab.transform, false);
+            var fps = UnityHost.BuildAsset(() => new GameObject("FPSWindow")).AddComponent<FPSWindow>();
+            fps.transform.SetParent(prefab.transform, false);
+            UnityHost.AddResource(PerformanceDebuggerPrefab, prefab);
         }
 
         // The starting scene's multidisplay activation.

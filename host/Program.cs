@@ -1,5 +1,6 @@
 // The host program's entry point: starts TellaDor as the Unity player would, then runs the player loop.
 //   dotnet run --project host -- [--frames N]      (N frames of 1/60 s, paced in real time; default 600)
+//                                [--performance-debugger]   (with the performance debugger, as a developer adds it)
 //   dotnet run --project host -- --encrypt-data    (writes each data/**/X.xml that the program reads encrypted
 //                                                   from its plain source X.plain.xml, with the project's Encryption)
 using System;
@@ -29,6 +30,10 @@ namespace TellaDor.Host
             }
 
             TellaDorHost.Start(TellaDorHost.FindDataFolder());
+            if (Array.IndexOf(args, "--performance-debugger") >= 0)
+            {
+                UnityEngine.Object.Instantiate(Resources.Load<GameObject>(PerceptionCullingTools.PerformanceDebuggerPrefab));
+            }
 
             var clock = Stopwatch.StartNew();
             for (var frame = 0; frame < frames && !UnityHost.QuitRequested; frame++)
