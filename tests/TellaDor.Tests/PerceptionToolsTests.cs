@@ -4,9 +4,11 @@ using System.Linq;
 using Rewired;
 using TellaDor.Host;
 using TellaDor.Services;
+using TellaDor.Services.AWSCamera;
 using UnityEngine;
 using VehicleDynamics;
 using Xunit;
+using Device = TellaDor.Tests.InputTests.Device;
 using Object = UnityEngine.Object;
 
 namespace TellaDor.Tests
@@ -151,6 +153,40 @@ namespace TellaDor.Tests
             Assert.Contains("512;2048;", memoryLog);
             Assert.Contains("640;2048;", memoryLog);
             Assert.Equal(new[] { "Last;;" }, System.IO.File.ReadAllLines(folder + "/RenderSnapshotLog.csv"));
+        }
+
+        // With a product that has the alcohol and tiredness levels, the instructor's previous and next buttons keep the
+        // driver's view within the levels: no alcohol stays none, the highest tiredness stays the highest; at that level
+        // the eyes blink shut within seconds and open again.
+        [Fact]
+        public void TheDriversViewFollowsTheLevelsWithinTheirRange()
+        {
+            var data = TempDataFolder.CopyOfData();
+            TempDataFolder.AddParams(data, "products/product_config_ST.xml", "<Param key=\"Product_Has_BreathalyzerLevel\" value=\"true\" /><Param key=\"Product_Has_TirednessLevel\" value=\"true\" />");
+            using (var program = new RunningProgram(true, data))
+            {
+                program.StartFreePractice();
+                var parameters = program.Resolve<IContextService>().ModifiedExerciseParameteres;
+                var view = program.Scene.Resolve<IAWSCameraService>().MainLogicCamera.EnvironmentCameras[0].GetComponent<UserBehavior>().m_Mat;
+                Device.Press(PIMessageId.PI_BREATHALYZERPREV);
+                Assert.Equal(0f, view.GetFloat("_RGBShiftFactor"));
+                Device.Press(PIMessageId.PI_BREATHALYZERNEXT);
+                Assert.Equal(("LOW", 0.01f), (parameters["BREATHALYZER_LEVEL"], view.GetFloat("_RGBShiftFactor")));
+
+                Device.Press(PIMessageId.PI_TIREDNESSNEXT);
+                Device.Press(PIMessageId.PI_TIREDNESSNEXT);
+                Device.Press(PIMessageId.PI_TIREDNESSNEXT);
+                Assert.Equal(("HIGH", 0.2f), (parameters["TIREDNESS_LEVEL"], view.GetVector("_Dimensions").y));
+                var eyes = new List<float>();
+                for (var i = 0; i < 600; i++)
+                {
+                    UnityHost.Frame();
+                    eyes.Add(view.GetVector("_Dimensions").y);
+                }
+                Assert.Equal(0f, eyes.Min());
+                Assert.Equal(0.2f, eyes.Last());
+                program.EndExercise();
+            }
         }
 
         // An entity of the scenery with that tag on that layer, its collider where the physics engine reports it.

@@ -132,6 +132,11 @@ namespace UnityEngine
             properties.Set(name, value);
         }
 
+        public Vector4 GetVector(string name)
+        {
+            return properties.GetVector(name);
+        }
+
         public void EnableKeyword(string keyword)
         {
             if (!keywords.Contains(keyword))
