@@ -71,6 +71,7 @@ namespace TellaDor.Host
             SimulationScene.Define();
             InstructorStation.Define();
             SceneServices.Define();
+            PerceptionCullingTools.Define();
             SceneManager.sceneLoaded += AddProductFsm;
             SceneManager.LoadScene(StartingScene);
         }
@@ -153,6 +154,7 @@ namespace TellaDor.Host
             contextObject.AddComponent<SceneContext>().Installers.Add(installer);
 
             new GameObject("ProductConfigurator").AddComponent<ProductConfigurator>();
+            PerceptionCullingTools.StartingScene();
         }
 
         // The product's simulator FSM is a PlayMaker asset that the sources don't hold: ProductFsms builds it under
