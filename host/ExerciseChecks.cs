@@ -34,6 +34,7 @@ using HutongGames.PlayMaker.Actions;
 using Perception;
 using Perception.Awareness;
 using Perception.Sensor;
+using Perception.Stimulus;
 using TellaDor.Services;
 using TellaDor.Services.EnvironmentService;
 using TellaDor.PlayMaker;
@@ -381,8 +382,8 @@ namespace TellaDor.Host
 
         // The sensors on in the perception of each motor vehicle's root (the truck's, which the snowplow's shares): the
         // road and proximity sensors that the checks read, the railway and power line sensors that the infraction
-        // detectors read (InfractionObjects).
-        public static readonly string[] TruckSensors = { "roadSensor", "proximitySensor", "railwaySensor", "powerLineSensor" };
+        // detectors read (InfractionObjects), the proximity radar that the brake assistant device reads.
+        public static readonly string[] TruckSensors = { "roadSensor", "proximitySensor", "railwaySensor", "powerLineSensor", "proximityRadarSensor" };
 
         // The snowplow's plow (a front plow of two blades, up at the start, 0.6 m of lift) and salt spreader (10 units
         // at full level), and their controls.
@@ -408,9 +409,10 @@ namespace TellaDor.Host
             root.AddComponent<VehicleDynamics.Input.SnowRemovalVehicleInput>().snowPlowInput.enabled = true;
         }
 
-        // The perception of a vehicle's root, with those sensors on: its consciousness, the traffic's awareness and
-        // the sight of what comes within 30 m (a trigger sphere on the default and traffic layers); the root's body
-        // on the user vehicle's layer.
+        // The perception of a vehicle's root, with those sensors on: its consciousness, the traffic's awareness,
+        // the sight of what comes within 30 m (a trigger sphere on the default and traffic layers) and the radar of the
+        // vehicles that stand within 100 m ahead (a trigger box that takes the traffic layer); the root's body and the
+        // radar's box on the user vehicle's layer.
         public static void Perception(GameObject root, params string[] sensors)
         {
             root.layer = UserVehicleLayer;
@@ -422,6 +424,12 @@ namespace TellaDor.Host
             sight.transform.SetParent(root.transform, false);
             sight.radius = 30f;
             sight.layerMask = (1 << 0) | (1 << TrafficLayer);
+            var radar = UnityHost.BuildAsset(() => new GameObject("RadarAwareness")).AddComponent<BoxColliderAwareness>();
+            radar.transform.SetParent(root.transform, false);
+            radar.gameObject.layer = UserVehicleLayer;
+            radar._stimulusType = StimulusBase.Type.Radar;
+            radar.layerMask = 1 << TrafficLayer;
+            radar.multiTags = new[] { Tags.ParkedVehicle, Tags.VehicleStoppedOnRoad, Tags.Bike };
         }
 
         // Those sensors of the perception on, the others off.

@@ -101,6 +101,7 @@ namespace TellaDor.Host
             simulation.replayService = TellaDorHost.Prefab<ReplaySceneService>("ReplaySceneService");
             simulation.specialScreenService = TellaDorHost.Prefab<SpecialScreenService>("SpecialScreenService");
             simulation.physicEnvironmentService = TellaDorHost.Prefab<PhysicEnvironmentService>("PhysicEnvironmentService");
+            Vehicles.Wind(simulation.physicEnvironmentService);
             simulation.frameRateService = FrameRateServicePrefab();
             SceneServices.FrameRate(simulation.frameRateService);
             simulation.rearviewCamera = ReplayObjects.RearviewCamera();

@@ -1,8 +1,9 @@
 // The parts of the user vehicles that their assets hold (the vehicle prefabs are not in the sources), set on the root
 // of a motor vehicle as its prefab sets them: VPP's engine, gearbox and wheels of a truck, the fuel tank with its diesel,
-// the speed devices (speed control, rabbit/turtle mode, retarder), the breakdowns that the vehicle can suffer, and the
-// input modules of its controls enabled on their Rewired actions (pedals, steering wheel, key, gear lever, speed-control
-// lever, aids buttons, the breakdown buttons and the rabbit/turtle switch).
+// the speed devices (speed control, rabbit/turtle mode, retarder, brake assistant), the wind's drag, the breakdowns
+// that the vehicle can suffer, and the input modules of its controls enabled on their Rewired actions (pedals, steering
+// wheel, key, gear lever, speed-control lever, aids buttons, the breakdown buttons and the rabbit/turtle switch); and the
+// physic environment's wind.
 using System.Collections.Generic;
 using UnityEngine;
 using VehicleDynamics;
@@ -14,6 +15,17 @@ namespace TellaDor.Host
 {
     public static class Vehicles
     {
+        // The physic environment's wind, that drags the vehicles: air (1.225 kg/m3) in world space, still until its
+        // velocity is set.
+        public static void Wind(GameObject physicEnvironment)
+        {
+            var wind = UnityHost.BuildAsset(() => new GameObject("Wind")).AddComponent<DragForceManager>();
+            wind.transform.SetParent(physicEnvironment.transform, false);
+            wind.space = Space.World;
+            wind.density = 1.225f;
+            TellaDorHost.SetSerializedField(physicEnvironment.GetComponent<TellaDor.Services.PhysicEnvironmentService>(), "windManager", wind);
+        }
+
         // The truck's parts on the root of its physics vehicle (VPP's controller and the project's motor vehicle on it).
         public static void EquipTruck(GameObject root, VPVehicleController controller)
         {
@@ -47,6 +59,10 @@ namespace TellaDor.Host
             root.AddComponent<SpeedControlDevice>();
             root.AddComponent<RabbitTurtleControl>();
             root.AddComponent<RetarderController>();
+            root.AddComponent<BrakeAssistantDevice>();
+
+            // The wind's drag on the volume of the truck's colliders.
+            UnityHost.BuildAsset(() => new GameObject("DragForce")).AddComponent<VehicleDragForce>().transform.SetParent(root.transform, false);
 
             TellaDorHost.SetSerializedField(root.GetComponent<BaseBreakdownController>(), "breakdowns", new List<Breakdown>
             {

@@ -5,5 +5,6 @@ namespace VehicleDynamics
     /// </summary>
     public interface IBrakeAssistantDevice
     {
+        void Init(bool parsedSettingsBrakeAssistant);
     }
 }

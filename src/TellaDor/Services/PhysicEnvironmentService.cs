@@ -1,11 +1,13 @@
 using System;
 using UnityEngine;
+using Zenject;
 
 namespace TellaDor.Services
 {
     /// <summary>
     /// Scene service of the physic environment: the physic materials of the scenery and the wind
-    /// that acts on the vehicles (its manager and its direction relative to the user vehicle).
+    /// that acts on the vehicles (its manager, handed to each vehicle's drag force once the vehicles are ready, and its
+    /// direction relative to the user vehicle).
     /// </summary>
     public class PhysicEnvironmentService : MonoService, IPhysicEnvironmentService
     {
@@ -22,6 +24,9 @@ namespace TellaDor.Services
 
         [SerializeField]
         private PhysicMaterial[] physicMaterialsAvailable;
+
+        [Inject]
+        private VehicleDynamics.IVehicleService vehicleService;
 
         public override event ServiceReady OnServiceReady;
         public override event ServiceInitializationFailed OnServiceFailed;
@@ -53,6 +58,8 @@ namespace TellaDor.Services
                 return;
             }
 
+            vehicleService.SubscribeVehicleReady(OnVehicleReady);
+
             IsServiceReady = true;
             if (ObjectUtil.IsNotNull(OnServiceReady))
             {
@@ -67,6 +74,18 @@ namespace TellaDor.Services
 
         public void OnExerciseEndInScene()
         {
+        }
+
+        private void OnVehicleReady()
+        {
+            foreach (TellaDor.Vehicles.IUserVehicle vehicle in vehicleService)
+            {
+                BaseDragForce dragForce = vehicle.GetComponentInVehicle<BaseDragForce>();
+                if (ObjectUtil.IsNotNull(dragForce))
+                {
+                    dragForce.SetDragForceManager(windManager);
+                }
+            }
         }
 
         public void SetWindDirection(WindDirection direction)

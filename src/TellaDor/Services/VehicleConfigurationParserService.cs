@@ -8,9 +8,9 @@ namespace TellaDor.Services
 {
     /// <summary>
     /// Comes before the vehicles are created: it reads the on-board systems that the exercise's parameters switch on
-    /// (ABS, ASR, ESP, SPEED_LIMITER and CRUISE_SPEED, "ACTIVATE" or not; of the context, else of the exercise
-    /// configuration) and, once the user vehicle is ready, enables them in it: its aids (active as enabled) and the
-    /// modes of its speed control device, where it has them.
+    /// (ABS, ASR, ESP, SPEED_LIMITER, CRUISE_SPEED and BRAKE_ASSISTANT, "ACTIVATE" or not; of the context, else of the
+    /// exercise configuration) and, once the user vehicle is ready, enables them in it: its aids (active as enabled),
+    /// the modes of its speed control device and its brake assistant device, where it has them.
     /// </summary>
     public class VehicleConfigurationParserService : IVehicleConfigurationParserService
     {
@@ -29,7 +29,7 @@ namespace TellaDor.Services
 
         public void InitializeInScene(IExerciseConfiguration exerciseConfiguration)
         {
-            onBoardSystems = new[] { "ABS", "ASR", "ESP", "SPEED_LIMITER", "CRUISE_SPEED" }
+            onBoardSystems = new[] { "ABS", "ASR", "ESP", "SPEED_LIMITER", "CRUISE_SPEED", "BRAKE_ASSISTANT" }
                 .ToDictionary(key => key, key => ParameterValue(exerciseConfiguration, key) == Activate);
             vehicleService.SubscribeVehicleReady(ApplyToUserVehicle);
 
@@ -78,6 +78,12 @@ namespace TellaDor.Services
             {
                 speedControl.SetSpeedLimiterEnabled(onBoardSystems["SPEED_LIMITER"]);
                 speedControl.SetCruiseControlEnabled(onBoardSystems["CRUISE_SPEED"]);
+            }
+
+            IBrakeAssistantDevice brakeAssistant = vehicleService.MainVehicle.Dynamics.GetInteriorComponent<IBrakeAssistantDevice>();
+            if (ObjectUtil.IsNotNull(brakeAssistant))
+            {
+                brakeAssistant.Init(onBoardSystems["BRAKE_ASSISTANT"]);
             }
         }
     }

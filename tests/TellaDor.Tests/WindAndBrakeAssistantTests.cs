@@ -1,0 +1,94 @@
+using Rewired;
+using TellaDor.Services;
+using UnityEngine;
+using VehicleDynamics;
+using VehiclePhysics;
+using Xunit;
+using Device = TellaDor.Tests.InputTests.Device;
+
+namespace TellaDor.Tests
+{
+    // The wind and the brake assistant device on the truck of a free practice behind the checks. What the engine
+    // computes (speed, engine working) is set on VPP's data bus, as it would report it.
+    public class WindAndBrakeAssistantTests
+    {
+        // The physic environment hands its wind to the truck's drag force once the vehicles are ready: still air drags
+        // nothing; a head wind (the velocity that the wind debug window sets) pushes the truck back, in proportion to the
+        // area that faces it, and the wind writer puts its intensity on the data bus.
+        [Fact]
+        public void TheWindDragsTheTruckBackAndItsIntensityReachesTheDataBus()
+        {
+            using (var program = new RunningProgram(true))
+            {
+                program.StartFreePractice();
+                var truck = (MotorVehicle)program.Scene.Resolve<IVehicleService>().MainVehicle.Dynamics;
+                var drag = truck.GetInteriorComponent<IDragForce>();
+                var wind = ((PhysicEnvironmentService)program.Scene.Resolve<IPhysicEnvironmentService>()).WindManager;
+                var dataBus = program.Scene.Resolve<IDataBusService>();
+                UnityHost.Run(2);
+                Assert.Equal((0f, 0f), (drag.ForceMagnitude, dataBus.Read<float>(DataBusKey.WindIntensity)));
+
+                var forward = truck.VehicleBase.transform.forward;
+                wind.mainVelocity = -forward * 20f;
+                UnityHost.Run(2);
+                Assert.True(drag.Area > 1f);
+                Assert.Equal(0.5f * 1.225f * 400f * drag.Area, drag.ForceMagnitude, 0);
+                Assert.True(Vector3.Dot(drag.Force, forward) < 0f);
+                Assert.Equal(Mathf.Clamp01(drag.ForceMagnitude / 20000f), dataBus.Read<float>(DataBusKey.WindIntensity), 3);
+            }
+        }
+
+        // BRAKE_ASSISTANT switches the device on; above 5 km/h its radar's distances follow the speed: a parked vehicle
+        // ahead turns it yellow, orange, then red, where it blocks the brakes and the throttle; its button switches it off.
+        // Below 5 km/h it stays disabled.
+        [Fact]
+        public void TheBrakeAssistantWarnsOfAParkedVehicleAheadAndBlocksThePedalsWhenItIsNear()
+        {
+            using (var program = new RunningProgram(true))
+            {
+                try
+                {
+                    program.StartFreePractice(("BRAKE_ASSISTANT", "ACTIVATE"));
+                    var truck = (MotorVehicle)program.Scene.Resolve<IVehicleService>().MainVehicle.Dynamics;
+                    var assistant = truck.GetComponentInChildren<BrakeAssistantDevice>();
+                    var bus = truck.VehicleBase.data;
+                    Assert.True(assistant.IsBrakeAssistantDeviceEnabled);
+
+                    // A parked vehicle enters the radar's box (as the engine reports it) while the truck goes at 1 km/h.
+                    var parked = new GameObject("ParkedVehicle");
+                    parked.layer = Host.ExerciseChecks.TrafficLayer;
+                    parked.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 4f);
+                    parked.AddComponent<MultiTag>().AddTag(Tags.ParkedVehicle);
+                    var truckTransform = truck.VehicleBase.transform;
+                    parked.transform.position = truckTransform.position + truckTransform.forward * (40f + assistant.OffsetVehicleToFront);
+                    bus.Set(Channel.Vehicle, VehicleData.EngineWorking, 1);
+                    bus.Set(Channel.Vehicle, VehicleData.Speed, 300);
+                    truck.GetComponentInChildren<global::Perception.Awareness.BoxColliderAwareness>().gameObject.SendMessage("OnTriggerEnter", parked.GetComponent<Collider>());
+                    UnityHost.Run(2);
+                    Assert.Equal((BrakeAssistantDevice.Status.DISABLED, BrakeAssistantDevice.Mode.DEFAULT), (assistant.CurrentState, assistant.CurrentMode));
+
+                    // 20 m/s (72 km/h): a braking distance of 28.8 m, warnings at a third and two thirds of it, ahead of
+                    // the truck's front.
+                    bus.Set(Channel.Vehicle, VehicleData.Speed, 20000);
+                    foreach (var (distance, mode) in new[] { (40f, BrakeAssistantDevice.Mode.GREEN), (25f, BrakeAssistantDevice.Mode.YELLOW), (15f, BrakeAssistantDevice.Mode.ORANGE), (6f, BrakeAssistantDevice.Mode.RED) })
+                    {
+                        parked.transform.position = truckTransform.position + truckTransform.forward * (distance + assistant.OffsetVehicleToFront);
+                        UnityHost.Run(2);
+                        Assert.Equal((BrakeAssistantDevice.Status.ENABLED, mode), (assistant.CurrentState, assistant.CurrentMode));
+                    }
+                    Assert.Equal(28.8f, assistant.DFrenado, 2);
+                    Assert.True(((VehicleBrakes)truck.GetInteriorComponent<IVehicleBrakes>()).IsBlocked);
+
+                    Device.Press(RewiredActions.Vehicle_BrakeAssistant);
+                    Assert.False(assistant.IsBrakeAssistantDeviceEnabled);
+                    Assert.Equal(BrakeAssistantDevice.Status.DISABLED, assistant.CurrentState);
+                    Assert.False(((VehicleBrakes)truck.GetInteriorComponent<IVehicleBrakes>()).IsBlocked);
+                }
+                finally
+                {
+                    ReInput.Reset();
+                }
+            }
+        }
+    }
+}
