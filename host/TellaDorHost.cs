@@ -116,6 +116,7 @@ namespace TellaDor.Host
             SetSerializedField(service, "dataModelManager", prefab.AddComponent<DataModelManager>());
             SetSerializedField(service, "piecesCollection", prefab.AddComponent<VehicleFactory.VehiclePiecesCollection>());
             UserVehicles.AddRigidTruck(prefab);
+            Vehicles.AddTractorTrailer(prefab);
             SceneEnvironment.AddSnowPlow(prefab);
             ExerciseChecks.AddVehicleParts(prefab);
             LogSim.AddForklift(prefab);

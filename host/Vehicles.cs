@@ -6,15 +6,83 @@
 // physic environment's wind.
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Networking;
+using VehicleDatabase.DataModel;
 using VehicleDynamics;
 using VehicleDynamics.Breakdown;
 using VehicleDynamics.Input;
+using VehicleFactory;
 using VehiclePhysics;
 
 namespace TellaDor.Host
 {
     public static class Vehicles
     {
+        public const string TractorTrailer = "MERCEDES_ACTROS_TRAILER";
+
+        // The tractor unit with its semi-trailer (MERCEDES_ACTROS_TRAILER, the vehicle that the training server's vehicle
+        // numbers stand for): a motor vehicle built as the truck, and a two-axle trailer hitched behind it.
+        public static void AddTractorTrailer(GameObject databasePrefab)
+        {
+            var userData = databasePrefab.GetComponent<DataModelManager>().userData;
+            var user = UserVehicles.AddUserVehicle(databasePrefab, "MercedesActros", TractorTrailer);
+            var trailer = userData.trailers.Create();
+            trailer.name = "SemiTrailer";
+            user.AddTrailer(trailer.id);
+
+            var pieces = databasePrefab.GetComponent<VehiclePiecesCollection>();
+            pieces.UserVehicles.Add(new UserVehiclePieceCollection { id = user.id });
+            pieces.MotorVehicles.Add(new MotorVehiclePieceCollection { id = user.motorVehicleId, rootPrefab = UserVehicles.MotorVehicleRoot("MercedesActros"), model3DPrefab = TractorModel(), rearviewPivotsPrefab = ReplayObjects.RigidTruckRearviewPivots() });
+            pieces.Trailers.Add(new TrailerPieceCollection { id = trailer.id, rootPrefab = TrailerRoot("SemiTrailer"), model3DPrefab = Model3D("SemiTrailerModel3D") });
+        }
+
+        // The root of a trailer: its user vehicle, network identity and breakdowns, and its physics vehicle (VPP's
+        // controller with two axles and no engine, the project's integration of it and the trailer, with no doors).
+        private static GameObject TrailerRoot(string name)
+        {
+            var root = UnityHost.CreatePrefab(name);
+            var userVehicle = root.AddComponent<BaseUserVehicle>();
+            var behaviours = new global::Container();
+            TellaDorHost.SetSerializedField(behaviours, "behavioursList", new BaseUserVehicleBehaviour[] { root.AddComponent<GetComponentWrapper>() });
+            TellaDorHost.SetSerializedField(userVehicle, "behaviours", behaviours);
+            root.AddComponent<NetworkIdentity>();
+            root.AddComponent<BaseBreakdownController>();
+
+            var controller = root.AddComponent<VPVehicleController>();
+            var axles = new List<VPAxle>();
+            for (var i = 0; i < 2; i++)
+            {
+                var left = new GameObject("Wheel" + i + "L");
+                left.transform.SetParent(root.transform, false);
+                var right = new GameObject("Wheel" + i + "R");
+                right.transform.SetParent(root.transform, false);
+                axles.Add(new VPAxle { leftWheel = left.AddComponent<VPWheelCollider>(), rightWheel = right.AddComponent<VPWheelCollider>() });
+            }
+            controller.axles = axles.ToArray();
+            root.AddComponent<Rigidbody>();
+            root.AddComponent<VPPIntegration>().vehicle = controller;
+            var trailer = root.AddComponent<VehicleDynamics.Trailer>();
+            TellaDorHost.SetSerializedField(trailer, "doors", new DoorCollection());
+            root.AddComponent<VehicleSolver>().vehicleWrapper = trailer;
+            return root;
+        }
+
+        // The tractor's model, as the rigid truck's (its replay objects, lights and camera pivots).
+        private static GameObject TractorModel()
+        {
+            var model = Model3D("MercedesActrosModel3D");
+            ReplayObjects.RigidTruckModel(model);
+            SceneServices.RigidTruckPivots(model);
+            return model;
+        }
+
+        private static GameObject Model3D(string name)
+        {
+            var model = UnityHost.CreatePrefab(name);
+            model.AddComponent<NetworkIdentity>();
+            return model;
+        }
+
         // The physic environment's wind, that drags the vehicles: air (1.225 kg/m3) in world space, still until its
         // velocity is set.
         public static void Wind(GameObject physicEnvironment)

@@ -47,8 +47,9 @@ public class BaseUserVehicle : MonoBehaviour, IUserVehicle
     public bool PhysicsEnabled { get; private set; } = true;
 
     /// <summary>
-    /// Places the vehicle under the parent, makes its graphic model and has its behaviours instantiate their pieces.
-    /// The front vehicle and its factory are those the vehicle hangs from (null for the motor vehicle).
+    /// Places the vehicle under the parent, makes its graphic model, hangs its physics vehicle behind the front one and
+    /// has its behaviours instantiate their pieces. The front vehicle and its factory are those the vehicle hangs from
+    /// (null for the motor vehicle).
     /// </summary>
     public void Create(Transform parent, VehicleFactory.VehicleFactory factory, BaseUserVehicle frontUserVehicle, VehicleFactory.VehicleFactory frontFactory, BaseUserVehicle motorUserVehicle)
     {
@@ -62,6 +63,10 @@ public class BaseUserVehicle : MonoBehaviour, IUserVehicle
         Model3D.transform.SetPositionAndRotation(transform.position, transform.rotation);
 
         Dynamics = GetComponentInChildren<IVehicle>();
+        if (frontUserVehicle != null)
+        {
+            ((Vehicle)frontUserVehicle.Dynamics).SetVehicleBehind((Vehicle)Dynamics);
+        }
 
         behaviours.Init();
         orderedBehaviours = behaviours.OrderBy(behaviour => behaviour.Order).ToList();

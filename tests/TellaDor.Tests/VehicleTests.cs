@@ -81,6 +81,35 @@ namespace TellaDor.Tests
             }
         }
 
+        // A user vehicle with a trailer (MERCEDES_ACTROS_TRAILER): the vehicle service builds the tractor and then its
+        // semi-trailer from the trailer's factory, hung behind the tractor (it drives no faster than the tractor), reports
+        // ready once both are, and a respawn moves the trailer with the tractor, keeping its place behind it.
+        [Fact]
+        public void TheVehicleServiceBuildsTheTractorWithItsTrailerAndRespawnsThemTogether()
+        {
+            using (var program = new RunningProgram(true))
+            {
+                program.StartFreePractice(("VEHICLE_TYPE", Host.Vehicles.TractorTrailer));
+                var service = (VehicleService)program.Scene.Resolve<IVehicleService>();
+                Assert.True(service.IsServiceReady);
+                Assert.True(service.HasTrailers);
+                var trailer = Assert.Single(service.Trailers);
+                Assert.True(trailer.IsReady);
+                Assert.Equal(new[] { service.MainVehicle, trailer }, service.ToArray());
+                Assert.Equal(service.MainVehicle.Dynamics.MaxSpeedInKilometersPerHour(), trailer.Dynamics.MaxSpeedInKilometersPerHour());
+
+                var tractor = ((MonoBehaviour)service.MainVehicle).transform;
+                var trailerTransform = ((MonoBehaviour)trailer).transform;
+                Assert.True(UnityHost.RunUntil(() => !service.IsSpawning, 60));
+                trailerTransform.position = tractor.TransformPoint(new Vector3(0f, 0f, -9f));
+                program.Scene.Resolve<IVehicleSpawnerService>().RequestSpawnAt(1);
+                Assert.True(UnityHost.RunUntil(() => !service.IsSpawning, 60));
+                Assert.Equal(new Vector3(120f, 2f, 55f), tractor.position);
+                Assert.InRange(Vector3.Distance(tractor.TransformPoint(new Vector3(0f, 0f, -9f)), trailerTransform.position), 0f, 0.01f);
+                Assert.Equal(trailerTransform.position, trailer.Model3D.transform.position);
+            }
+        }
+
         // The vehicle database (the asset that the global services hold): its user vehicles by menu key and id, with
         // their motor vehicle, trailers and typed variables; a key or id that it lacks finds nothing.
         [Fact]
@@ -89,12 +118,13 @@ namespace TellaDor.Tests
             using (var program = new RunningProgram(true))
             {
                 var database = program.Resolve<IVehicleDatabaseService>();
-                Assert.Equal(new[] { "RIGID_TRUCK", "SNOWPLOW", "FORKLIFT", "WHEEL_LOADER", "DUMPER", "EXCAVATOR", "BULLDOZER", "BACKHOE_LOADER", "RAMP_TRUCK", "CITY_BUS" }, database.UserVehicles.Select(v => v.MenuKey));
+                Assert.Equal(new[] { "RIGID_TRUCK", "MERCEDES_ACTROS_TRAILER", "SNOWPLOW", "FORKLIFT", "WHEEL_LOADER", "DUMPER", "EXCAVATOR", "BULLDOZER", "BACKHOE_LOADER", "RAMP_TRUCK", "CITY_BUS" }, database.UserVehicles.Select(v => v.MenuKey));
                 var truck = database.GetByMenuKey("RIGID_TRUCK");
                 Assert.Same(truck, database.GetById(truck.Id));
                 Assert.Equal("RIGID_TRUCK", database.GetMenuKeyFromId(truck.Id));
                 Assert.Equal("SNOWPLOW", database.GetMenuKeyFromId(database.GetByMenuKey("SNOWPLOW").Id));
                 Assert.Empty(truck.TrailerIds);
+                Assert.Single(database.GetByMenuKey("MERCEDES_ACTROS_TRAILER").TrailerIds);
                 Assert.Equal(new[] { TelemetryId.Velocity.Id, TelemetryId.MotorRotation.Id, TelemetryId.GearShift.Id }, truck.TelemetryToBabel.idsToSend);
                 Assert.NotNull(database.PiecesCollection.GetMotorVehiclePieceCollection(truck.MotorVehicle.Id).rootPrefab.GetComponent<UserVehicleMotor>());
                 Assert.Null(database.GetByMenuKey("TRACTOR"));
