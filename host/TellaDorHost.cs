@@ -117,6 +117,7 @@ namespace TellaDor.Host
             SetSerializedField(service, "piecesCollection", prefab.AddComponent<VehicleFactory.VehiclePiecesCollection>());
             UserVehicles.AddRigidTruck(prefab);
             Vehicles.AddTractorTrailer(prefab);
+            Vehicles.AddPickup(prefab);
             SceneEnvironment.AddSnowPlow(prefab);
             ExerciseChecks.AddVehicleParts(prefab);
             LogSim.AddForklift(prefab);

@@ -36,13 +36,14 @@ namespace TellaDor.Host
             pieces.Trailers = new List<TrailerPieceCollection>();
         }
 
-        // The root of a motor vehicle: the user vehicle (its behaviours find the vehicle's components), its network
+        // The root of a motor vehicle: the user vehicle (a pickup's, with a transfer case, or the plain motor user
+        // vehicle; its behaviours find the vehicle's components), its network
         // identity and breakdowns, and the physics vehicle: VPP's controller with two axles, the project's
         // integration of it, the motor vehicle and its solver, fuel tank, sensors and input.
-        internal static GameObject MotorVehicleRoot(string name)
+        internal static GameObject MotorVehicleRoot(string name, bool pickup = false)
         {
             var root = UnityHost.CreatePrefab(name);
-            var userVehicle = root.AddComponent<UserVehicleMotor>();
+            var userVehicle = pickup ? root.AddComponent<UserVehiclePickup>() : root.AddComponent<UserVehicleMotor>();
             var wrapper = root.AddComponent<GetComponentWrapper>();
             var behaviours = new global::Container();
             TellaDorHost.SetSerializedField(behaviours, "behavioursList", new BaseUserVehicleBehaviour[] { wrapper });

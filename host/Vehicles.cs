@@ -32,8 +32,22 @@ namespace TellaDor.Host
 
             var pieces = databasePrefab.GetComponent<VehiclePiecesCollection>();
             pieces.UserVehicles.Add(new UserVehiclePieceCollection { id = user.id });
-            pieces.MotorVehicles.Add(new MotorVehiclePieceCollection { id = user.motorVehicleId, rootPrefab = UserVehicles.MotorVehicleRoot("MercedesActros"), model3DPrefab = TractorModel(), rearviewPivotsPrefab = ReplayObjects.RigidTruckRearviewPivots() });
+            pieces.MotorVehicles.Add(new MotorVehiclePieceCollection { id = user.motorVehicleId, rootPrefab = UserVehicles.MotorVehicleRoot("MercedesActros"), model3DPrefab = TruckModel("MercedesActrosModel3D"), rearviewPivotsPrefab = ReplayObjects.RigidTruckRearviewPivots() });
             pieces.Trailers.Add(new TrailerPieceCollection { id = trailer.id, rootPrefab = TrailerRoot("SemiTrailer"), model3DPrefab = Model3D("SemiTrailerModel3D") });
+        }
+
+        public const string Pickup = "PICKUP_4X4";
+
+        // A pickup: a motor vehicle built as the truck, on the root of a pickup user vehicle (the motor vehicle makes its
+        // transfer case), with the input of its transfer levers, differential lock and chains.
+        public static void AddPickup(GameObject databasePrefab)
+        {
+            var user = UserVehicles.AddUserVehicle(databasePrefab, "Pickup", Pickup);
+            var root = UserVehicles.MotorVehicleRoot("Pickup", pickup: true);
+            root.AddComponent<PickupInput>().pickup4x4Input.enabled = true;
+            var pieces = databasePrefab.GetComponent<VehiclePiecesCollection>();
+            pieces.UserVehicles.Add(new UserVehiclePieceCollection { id = user.id });
+            pieces.MotorVehicles.Add(new MotorVehiclePieceCollection { id = user.motorVehicleId, rootPrefab = root, model3DPrefab = TruckModel("PickupModel3D"), rearviewPivotsPrefab = ReplayObjects.RigidTruckRearviewPivots() });
         }
 
         // The root of a trailer: its user vehicle, network identity and breakdowns, and its physics vehicle (VPP's
@@ -67,10 +81,10 @@ namespace TellaDor.Host
             return root;
         }
 
-        // The tractor's model, as the rigid truck's (its replay objects, lights and camera pivots).
-        private static GameObject TractorModel()
+        // A model as the rigid truck's (its replay objects, lights and camera pivots).
+        private static GameObject TruckModel(string name)
         {
-            var model = Model3D("MercedesActrosModel3D");
+            var model = Model3D(name);
             ReplayObjects.RigidTruckModel(model);
             SceneServices.RigidTruckPivots(model);
             return model;

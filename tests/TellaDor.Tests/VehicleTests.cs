@@ -118,7 +118,7 @@ namespace TellaDor.Tests
             using (var program = new RunningProgram(true))
             {
                 var database = program.Resolve<IVehicleDatabaseService>();
-                Assert.Equal(new[] { "RIGID_TRUCK", "MERCEDES_ACTROS_TRAILER", "SNOWPLOW", "FORKLIFT", "WHEEL_LOADER", "DUMPER", "EXCAVATOR", "BULLDOZER", "BACKHOE_LOADER", "RAMP_TRUCK", "CITY_BUS" }, database.UserVehicles.Select(v => v.MenuKey));
+                Assert.Equal(new[] { "RIGID_TRUCK", "MERCEDES_ACTROS_TRAILER", "PICKUP_4X4", "SNOWPLOW", "FORKLIFT", "WHEEL_LOADER", "DUMPER", "EXCAVATOR", "BULLDOZER", "BACKHOE_LOADER", "RAMP_TRUCK", "CITY_BUS" }, database.UserVehicles.Select(v => v.MenuKey));
                 var truck = database.GetByMenuKey("RIGID_TRUCK");
                 Assert.Same(truck, database.GetById(truck.Id));
                 Assert.Equal("RIGID_TRUCK", database.GetMenuKeyFromId(truck.Id));
@@ -260,6 +260,43 @@ namespace TellaDor.Tests
                     Device.SetButton(RewiredActions.Machinery_TurtleMode, false);
                     UnityHost.Run(2);
                     Assert.False(controller.speedControl.speedLimiter);
+                }
+                finally
+                {
+                    ReInput.Reset();
+                }
+            }
+        }
+
+        // A pickup (PICKUP_4X4) has a transfer case that its levers set: none pulled is 2H, the first 4H, the second alone
+        // 4L; the differential lock follows its button and the chains fire once a press; the data bus gets the
+        // transfer's state.
+        [Fact]
+        public void ThePickupsTransferLeversSetItsTransferCaseAndTheDataBus()
+        {
+            using (var program = new RunningProgram(true))
+            {
+                try
+                {
+                    program.StartFreePractice(("VEHICLE_TYPE", Host.Vehicles.Pickup));
+                    var transfer = (TransferController)program.Scene.Resolve<IVehicleService>().MainVehicle.Dynamics.GetInteriorComponent<ITransfer>();
+                    var dataBus = program.Scene.Resolve<IDataBusService>();
+                    var chains = 0;
+                    transfer.OnChains += () => chains++;
+                    UnityHost.Run(2);
+                    Assert.Equal((TransferState.TwoH, true), (transfer.TransferPosition, transfer.TwoH));
+
+                    Device.SetButton(RewiredActions.Pickup_Transmission1, true);
+                    Device.SetButton(RewiredActions.Special_Systems_DifferentialLock, true);
+                    UnityHost.Run(2);
+                    Assert.Equal((TransferState.FourH, true, false, true), (transfer.TransferPosition, transfer.FourH, transfer.TwoH, transfer.DifferentialBlock));
+                    Device.SetButton(RewiredActions.Pickup_Transmission1, false);
+                    Device.SetButton(RewiredActions.Pickup_Transmission2, true);
+                    Device.Press(RewiredActions.Pickup_Chains);
+                    UnityHost.Run(2);
+                    Assert.Equal((TransferState.FourL, true, false), (transfer.TransferPosition, transfer.FourL, transfer.FourH));
+                    Assert.Equal(1, chains);
+                    Assert.Equal((TransferState.FourL, true, true), (dataBus.Read<TransferState>(DataBusKey.Transfer), dataBus.Read<bool>(DataBusKey.FourL), dataBus.Read<bool>(DataBusKey.DifferentialLock)));
                 }
                 finally
                 {
