@@ -317,7 +317,7 @@ namespace TellaDor.Host
         }
 
         // A UI object of the prefab (a RectTransform), under the parent.
-        private static GameObject Panel(GameObject parent, string name)
+        internal static GameObject Panel(GameObject parent, string name)
         {
             var panel = UnityHost.CreatePrefab(name);
             panel.AddComponent<RectTransform>();
@@ -328,7 +328,7 @@ namespace TellaDor.Host
             return panel;
         }
 
-        private static T Ui<T>(GameObject parent, string name) where T : Component
+        internal static T Ui<T>(GameObject parent, string name) where T : Component
         {
             return Panel(parent, name).AddComponent<T>();
         }

@@ -69,7 +69,7 @@ namespace TellaDor.Host
                     a.storeInteropResultsIn = fsm.Object("gLoginError");
                 }) },
                 "LOGIN", "LoginScreen", "MAIN_MENU", "MainMenu", "CONFIRMATION", "Confirmation", "LOGOUT", "Logout", "ERROR", "Error", "gOnError", "Error");
-            fsm.State("LoginScreen", new FsmStateAction[0], "Login", "Login", "Exit", "Exit", "gOnError", "Error");
+            fsm.State("LoginScreen", HudMenus.LoginScreen(), "Login", "Login", "Exit", "Exit", "gOnError", "Error");
             fsm.State("Login", new FsmStateAction[] { Action<LoginAction>(a =>
                 {
                     a.SuccessEvent = Event("MAIN_MENU");

@@ -65,6 +65,7 @@ namespace TellaDor.Host
             UnityHost.AddResource("Default", DefaultScreensConfiguration());
             SessionPopups.Define();
             Hud.Define();
+            HudMenus.Define();
             DefineInput();
 
             UnityHost.AddScene(StartingScene, BuildStartingScene);

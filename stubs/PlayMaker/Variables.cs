@@ -77,17 +77,19 @@ namespace HutongGames.PlayMaker
         }
     }
 
-    // A reference to a variable of any kind by its name (an action's "variable" field), or a string value set in the
-    // editor (a parameter of Call Method).
+    // A reference to a variable of any kind by its name (an action's "variable" field), or a string or object value
+    // set in the editor (a parameter of Call Method).
     public class FsmVar
     {
         public string variableName;
 
         public string stringValue;
 
+        public UnityEngine.Object objectReference;
+
         public object GetValue()
         {
-            return stringValue;
+            return objectReference != null ? (object)objectReference : stringValue;
         }
     }
 

@@ -317,7 +317,8 @@ namespace TellaDor.Tests
                 context.SetVariableValue("ExerciseID", "E1");
                 fsm.SendEvent("LOGOUT");
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 60));
-                Assert.Contains("PseudoSimescarGUIService Message [ws_generic_waitingforresponse] waits for a screen", program.Log);
+                // The waiting message goes to the current screen, the login screen (HudMenusTests).
+                Assert.DoesNotContain("PseudoSimescarGUIService Message [ws_generic_waitingforresponse] waits for a screen", program.Log);
                 Assert.Null(context.GetVariableValue<string>("ExerciseID"));
             }
         }

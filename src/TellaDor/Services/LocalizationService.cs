@@ -11,8 +11,8 @@ namespace TellaDor.Services
     /// <summary>
     /// Translates the texts of the simulator. The texts of a language are a JSON file of key/text pairs,
     /// "[LocalizationPath]/[language].json" (the language of the configuration at start); an exercise may add its
-    /// own file. A key without text is returned as it is: when the texts of the language are not there, the
-    /// service says so once and shows the keys.
+    /// own file. A key without text (or no key, as a popup without title gives) is returned as it is: when the texts
+    /// of the language are not there, the service says so once and shows the keys.
     /// </summary>
     public class LocalizationService : ILocalizationService
     {
@@ -59,7 +59,7 @@ namespace TellaDor.Services
         public string Get(string key)
         {
             string text;
-            if (exerciseTexts.TryGetValue(key, out text) || texts.TryGetValue(key, out text))
+            if (key != null && (exerciseTexts.TryGetValue(key, out text) || texts.TryGetValue(key, out text)))
             {
                 return text;
             }

@@ -1,0 +1,138 @@
+// What the project's menu and popup assets hold (Unity prefabs, not in the sources), built in code as host/Hud.cs builds
+// the dashboards: the GUI service's event system (the menus select their buttons through it), its popups and the menu
+// screens with their descriptors (HDES_*), each given by its screen the component that DescriptorsToHandler.xml pairs
+// with it (the Common section, data/configuration/hud).
+//
+// The popups (the GUI service's popup keys): the default popup ("DefaultBlockPopupPrefab", SessionPopups) gets its
+// title and message; the small popup (COM_Popup, with the separator that a popup without title hides), the interlude
+// popup (COM_InterludePopup, its message and the seconds it has waited) and the infraction popup (its category's
+// icon).
+// The login screens: the CPF screen (HDES_CPFDigits: the digits that the product's Product_CPFDigits makes of the
+// "CPFDigit" prefab, each a HUD_E_CPFDigit button) that the product's FSM shows in its LoginScreen state (PlayMaker's
+// Call Method ChangeScreen with the student's CPF screen data: the digits go to the login FSM's gCPF, and StudentCPF to
+// it), and the CIP screen (HDES_CIPLogin: the code's input field and accept button; the accept sends StudentCIP).
+using System.Collections.Generic;
+using System.Reflection;
+using HutongGames.PlayMaker;
+using TellaDor.HUD;
+using TellaDor.HUD.DataObject;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace TellaDor.Host
+{
+    public static class HudMenus
+    {
+        // The GUI service's triggers of the login screens, and their prefabs.
+        public const string CpfLoginScreen = "CPFLogin";
+        public const string CipLoginScreen = "CIPLogin";
+        public const string CpfDigitPrefab = "CPFDigit";
+
+        public const string SmallPopup = "DefaultBlockSmallPopupPrefab";
+        public const string InterludePopup = "InterludePopupPrefab";
+        public const string InfractionPopup = "InfractionPopupPrefab";
+
+        // The login FSM's events and its CPF variable (host/SessionFsms.cs).
+        public const string StudentCpfEvent = "StudentCPF";
+        public const string StudentCipEvent = "StudentCIP";
+        public const string CpfVariable = "gCPF";
+
+        // The event system, the popups and the menu screens; after SessionPopups and Hud.
+        public static void Define()
+        {
+            var guiManager = Resources.Load<GameObject>("ObrirexCarGUIManager");
+            guiManager.AddComponent<EventSystem>();
+
+            var popup = Resources.Load<GameObject>(SessionPopups.DefaultPopup).GetComponent<SimplePopup>();
+            Labels(popup);
+
+            var small = TellaDorHost.Prefab<COM_Popup>(SmallPopup).GetComponent<COM_Popup>();
+            Labels(small);
+            small.separator = Hud.Panel(small.gameObject, "Separator");
+            small.acceptButton = DialogButton(small.gameObject, "AcceptButton");
+            UnityHost.AddResource(SmallPopup, small.gameObject);
+
+            var interlude = TellaDorHost.Prefab<COM_InterludePopup>(InterludePopup).GetComponent<COM_InterludePopup>();
+            interlude.messageLabel = Hud.Ui<Text>(interlude.gameObject, "Message");
+            UnityHost.AddResource(InterludePopup, interlude.gameObject);
+
+            var infraction = TellaDorHost.Prefab<InfractionPopup>(InfractionPopup).GetComponent<InfractionPopup>();
+            Labels(infraction);
+            infraction.InfractionCategoryIcon = Hud.Ui<Image>(infraction.gameObject, "CategoryIcon");
+            infraction.InfractionCategoryColor = Color.red;
+            infraction.PraxisCategoryColor = Color.yellow;
+            UnityHost.AddResource(InfractionPopup, infraction.gameObject);
+
+            var screens = (List<ScreenReference>)typeof(AbstractStateMachineGUIService)
+                .GetField("screenReferences", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(guiManager.GetComponent<PseudoSimescarGUIService>());
+            screens.Add(new ScreenReference { id = CpfLoginScreen, prefabPath = new[] { "HUD_" + CpfLoginScreen } });
+            screens.Add(new ScreenReference { id = CipLoginScreen, prefabPath = new[] { "HUD_" + CipLoginScreen } });
+            UnityHost.AddResource("HUD_" + CpfLoginScreen, CpfLogin());
+            UnityHost.AddResource("HUD_" + CipLoginScreen, CipLogin());
+            UnityHost.AddResource(CpfDigitPrefab, CpfDigit());
+        }
+
+        // The LoginScreen state of the product's FSM: the student's CPF screen.
+        internal static FsmStateAction[] LoginScreen()
+        {
+            var screenData = new CPFScreenData(StudentCpfEvent, CpfVariable) { IsStudent = true };
+            var action = (HutongGames.PlayMaker.Actions.CallMethod)Hud.ChangeScreen(CpfLoginScreen);
+            action.parameters = new[] { new FsmVar { stringValue = CpfLoginScreen }, new FsmVar { objectReference = screenData } };
+            return new FsmStateAction[] { action };
+        }
+
+        // The CPF screen: its title, the grid where the digits go and the help shown at the last digit.
+        private static GameObject CpfLogin()
+        {
+            var screen = TellaDorHost.Prefab<HScreen>("HUD_" + CpfLoginScreen);
+            screen.AddComponent<RectTransform>();
+            var digits = Hud.Panel(screen, "CPFDigits").AddComponent<HDES_CPFDigits>();
+            digits.formTitle = Hud.Ui<Text>(digits.gameObject, "Title");
+            digits.grid = Hud.Ui<VerticalLayoutGroup>(digits.gameObject, "Grid");
+            digits.infoHelpGroup = Hud.Ui<CanvasGroup>(digits.gameObject, "InfoHelp").gameObject;
+            digits.CPFConfirmReadEventName = StudentCpfEvent;
+            return screen;
+        }
+
+        // A digit of the CPF screen: its button, its number and the arrows shown while selected.
+        private static GameObject CpfDigit()
+        {
+            var digit = Hud.Panel(null, CpfDigitPrefab);
+            var button = Hud.Panel(digit, "Button");
+            button.AddComponent<Button>();
+            var widget = button.AddComponent<HUD_E_CPFDigit>();
+            widget.numberLabel = Hud.Ui<Text>(button, "Number");
+            widget.arrowGroup = Hud.Panel(button, "Arrows");
+            return digit;
+        }
+
+        // The CIP screen: the code's field, the accept button, the user's text, the wrong format's notice and the help.
+        private static GameObject CipLogin()
+        {
+            var screen = TellaDorHost.Prefab<HScreen>("HUD_" + CipLoginScreen);
+            screen.AddComponent<RectTransform>();
+            var cip = Hud.Panel(screen, "CIPLogin").AddComponent<HDES_CIPLogin>();
+            cip.CIPInputField = Hud.Ui<InputField>(cip.gameObject, "CIP");
+            cip.AcceptButton = Hud.Ui<Button>(cip.gameObject, "Accept");
+            cip.UserText = Hud.Ui<Text>(cip.gameObject, "User");
+            cip.IncorrectCIPFormat = Hud.Ui<Text>(cip.gameObject, "IncorrectFormat");
+            cip.InfoHelpGroup = Hud.Panel(cip.gameObject, "InfoHelp");
+            cip.FsmAcceptEvent = StudentCipEvent;
+            return screen;
+        }
+
+        private static void Labels(SimplePopup popup)
+        {
+            popup.titleLabel = Hud.Ui<Text>(popup.gameObject, "Title");
+            popup.messageLabel = Hud.Ui<Text>(popup.gameObject, "Message");
+        }
+
+        private static GameObject DialogButton(GameObject parent, string name)
+        {
+            var button = Hud.Panel(parent, name);
+            button.AddComponent<HDialogButton>();
+            return button;
+        }
+    }
+}

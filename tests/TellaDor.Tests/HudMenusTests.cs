@@ -1,0 +1,133 @@
+using System.Linq;
+using TellaDor.HUD;
+using TellaDor.HUD.DataObject;
+using TellaDor.Services;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+using Device = TellaDor.Tests.InputTests.Device;
+using Object = UnityEngine.Object;
+
+namespace TellaDor.Tests
+{
+    // The menus and popups of the HUD behind the checks (host/HudMenus.cs builds their prefabs): the screens that the
+    // product's FSM shows, their components (paired with their descriptors by DescriptorsToHandler) and the popups that
+    // the FSMs' actions show.
+    public class HudMenusTests
+    {
+        // The popups of a free practice and of the menu show their texts and answer with the button pressed: the mirror
+        // button's small popup has no title (its title and separator hide) and its mirror's text; the pause menu's cancel
+        // asks in the default popup, whose cancel goes back to the exercise and whose accept cancels it; in the menu, the
+        // exercise asked for shows the interlude popup while the server answers, then the error popup (an exercise the
+        // server does not know, no cancel button) whose accept closes them and goes back to the menu.
+        [Fact]
+        public void ThePopupsShowTheirTextsAndAnswerWithTheButtonPressed()
+        {
+            using (var program = new RunningProgram(true))
+            {
+                program.StartFreePractice();
+                Device.Press(RewiredActions.Vehicle_ChangeRearview);
+                var small = Object.FindObjectOfType<COM_Popup>();
+                Assert.Equal("Locution_RearviewLeft", small.messageLabel.text);
+                Assert.False(small.titleLabel.gameObject.activeSelf);
+                Assert.False(small.separator.activeSelf);
+
+                program.SimulationFsm.SendEvent("CancelExercise");
+                var popup = DefaultPopup();
+                Assert.Equal(("hud_pause_cancel_title", "hud_pause_cancel_description"), (popup.titleLabel.text, popup.messageLabel.text));
+                Assert.Equal((true, true), (popup.acceptButton.activeSelf, popup.cancelButton.activeSelf));
+                popup.cancelButton.GetComponent<HDialogButton>().OnPointerClick(null);
+                Assert.Equal("Exercise", program.SimulationFsm.ActiveStateName);
+                UnityHost.Run(1);
+                Assert.False(popup);
+                program.SimulationFsm.SendEvent("CancelExercise");
+                DefaultPopup().acceptButton.GetComponent<HDialogButton>().OnPointerClick(null);
+                var fsm = program.ProductFsm;
+                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 1200));
+
+                program.Resolve<IContextService>().SetVariableValue("ExerciseID", "NoSuchExercise");
+                fsm.SendEvent("SelectExercise");
+                var interlude = Object.FindObjectOfType<COM_InterludePopup>();
+                Assert.Equal("ws_generic_waitingforresponse", interlude.messageLabel.text);
+                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Error", 60));
+                var error = DefaultPopup();
+                Assert.Equal("Exercise NoSuchExercise is not known to this server", error.messageLabel.text);
+                Assert.False(error.cancelButton.activeSelf);
+                error.acceptButton.GetComponent<HDialogButton>().OnPointerClick(null);
+                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 60));
+                Assert.False(interlude);
+                Assert.False(error);
+            }
+        }
+
+        // The login screen: the product's FSM shows the CPF screen in LoginScreen, with the product's 11 digits, the first
+        // selected. The student types the digits on the keyboard (each key sets the selected digit and selects the
+        // next), a digit moved up past 9 goes round to 0; the last digit's submit hands the CPF to the login FSM, which
+        // puts it in the context and logs in: the main menu.
+        [Fact]
+        public void TheStudentEntersTheCpfDigitsAndLogsIn()
+        {
+            using (var program = new RunningProgram(true))
+            {
+                var fsm = program.ProductFsm;
+                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 60));
+                UnityHost.Run(3);
+                var gui = program.Resolve<IGUIService>();
+                Assert.Contains("PseudoSimescarGUIService Screen [CPFLogin]", program.Log);
+                var digits = Object.FindObjectsOfType<HUD_E_CPFDigit>();
+                Assert.Equal(11, digits.Length);
+                Assert.Same(digits[0].gameObject, EventSystem.current.currentSelectedGameObject);
+
+                foreach (var digit in "1234567890")
+                {
+                    Device.Press(digit == '0' ? RewiredActions.Menu_Num0 : RewiredActions.Menu_Num1 + digit - '1');
+                }
+                var last = digits[10];
+                Assert.Same(last.gameObject, EventSystem.current.currentSelectedGameObject);
+                Device.Press(RewiredActions.Menu_Num9);
+                last.OnMove(new AxisEventData(EventSystem.current) { moveDir = MoveDirection.Up });
+                Assert.Equal("0", last.numberLabel.text);
+                last.OnMove(new AxisEventData(EventSystem.current) { moveDir = MoveDirection.Up });
+                last.OnSubmit(new BaseEventData(EventSystem.current));
+                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 60));
+                Assert.Equal("12345678901", program.Resolve<IContextService>().CurrentStudent.CPF);
+            }
+        }
+
+        // The CIP screen (what the login state of a product that logs in by CIP shows, with the student's screen data):
+        // accepted empty, it shows the wrong format's notice and clears the field; typing hides the notice; the code
+        // accepted goes to the context and the login FSM logs the student in with it.
+        [Fact]
+        public void TheStudentEntersTheCipCodeAndLogsIn()
+        {
+            using (var program = new RunningProgram(true))
+            {
+                var fsm = program.ProductFsm;
+                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 60));
+                var gui = program.Resolve<IGUIService>();
+                gui.ChangeScreen("CIPLogin", new InfoScreenData("StudentCIP", null) { IsStudent = true });
+                var cip = Object.FindObjectOfType<HDES_CIPLogin>();
+                var accept = (Button)cip.AcceptButton;
+                Assert.True(cip.gameObject.activeInHierarchy);
+
+                accept.onClick.Invoke();
+                Assert.True(cip.IncorrectCIPFormat.gameObject.activeSelf);
+                Assert.Equal("LoginScreen", fsm.ActiveStateName);
+                cip.CIPInputField.text = "MX-4471";
+                Assert.False(cip.IncorrectCIPFormat.gameObject.activeSelf);
+                Assert.True(cip.InfoHelpGroup.activeSelf);
+                accept.onClick.Invoke();
+                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 60));
+                Assert.Equal("MX-4471", program.Resolve<IContextService>().CurrentStudent.CIP);
+                Assert.Contains(program.Log, l => l.Contains("<STUDENT_CIP>MX-4471</STUDENT_CIP>"));
+            }
+        }
+
+        // The GUI service's default popup on show (the other popups derive from it).
+        private static SimplePopup DefaultPopup()
+        {
+            return Object.FindObjectsOfType<SimplePopup>().Single(p => p.GetType() == typeof(SimplePopup));
+        }
+    }
+}
