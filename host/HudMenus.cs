@@ -11,6 +11,11 @@
 // "CPFDigit" prefab, each a HUD_E_CPFDigit button) that the product's FSM shows in its LoginScreen state (PlayMaker's
 // Call Method ChangeScreen with the student's CPF screen data: the digits go to the login FSM's gCPF, and StudentCPF to
 // it), and the CIP screen (HDES_CIPLogin: the code's input field and accept button; the accept sends StudentCIP).
+// The login screen has the content's version label (HSimBundleVersionLabel).
+// The configuration menu (trigger "Configuration", what the login menu's configuration button shows): HDES_Configuration,
+// the grid where HCOM_Configuration makes a button of each of the product's Product_ConfigurationParams (the HUD element
+// of a ConfigurationParam that DefaultParameters.xml names: a HWID_ConfigurationParameterHSelectionButton with its title
+// and value), its accept and cancel buttons; the common atlas gives the buttons their place's sprite.
 using System.Collections.Generic;
 using System.Reflection;
 using HutongGames.PlayMaker;
@@ -28,6 +33,9 @@ namespace TellaDor.Host
         public const string CpfLoginScreen = "CPFLogin";
         public const string CipLoginScreen = "CIPLogin";
         public const string CpfDigitPrefab = "CPFDigit";
+        public const string ConfigurationScreen = "Configuration";
+        public const string ConfigurationButtonPrefab = "HUD_ConfigurationParameterButton";
+        public const string CommonAtlas = "HUD_GP_CommonAtlas.spriteatlas";
 
         public const string SmallPopup = "DefaultBlockSmallPopupPrefab";
         public const string InterludePopup = "InterludePopupPrefab";
@@ -68,9 +76,16 @@ namespace TellaDor.Host
                 .GetField("screenReferences", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(guiManager.GetComponent<PseudoSimescarGUIService>());
             screens.Add(new ScreenReference { id = CpfLoginScreen, prefabPath = new[] { "HUD_" + CpfLoginScreen } });
             screens.Add(new ScreenReference { id = CipLoginScreen, prefabPath = new[] { "HUD_" + CipLoginScreen } });
+            screens.Add(new ScreenReference { id = ConfigurationScreen, prefabPath = new[] { "HUD_" + ConfigurationScreen } });
             UnityHost.AddResource("HUD_" + CpfLoginScreen, CpfLogin());
             UnityHost.AddResource("HUD_" + CipLoginScreen, CipLogin());
             UnityHost.AddResource(CpfDigitPrefab, CpfDigit());
+            UnityHost.AddResource("HUD_" + ConfigurationScreen, Configuration());
+            UnityHost.AddResource(ConfigurationButtonPrefab, ConfigurationButton());
+
+            var atlas = new UnityEngine.U2D.SpriteAtlas();
+            atlas.Add(System.Array.ConvertAll((BUTTON_POSITION_SPRITE[])System.Enum.GetValues(typeof(BUTTON_POSITION_SPRITE)), p => Sprite(p.ToString())));
+            UnityHost.AddResource(CommonAtlas, atlas);
         }
 
         // The LoginScreen state of the product's FSM: the student's CPF screen.
@@ -92,6 +107,7 @@ namespace TellaDor.Host
             digits.grid = Hud.Ui<VerticalLayoutGroup>(digits.gameObject, "Grid");
             digits.infoHelpGroup = Hud.Ui<CanvasGroup>(digits.gameObject, "InfoHelp").gameObject;
             digits.CPFConfirmReadEventName = StudentCpfEvent;
+            Hud.Panel(screen, "Version").AddComponent<HSimBundleVersionLabel>().Label = Hud.Ui<Text>(screen, "VersionText");
             return screen;
         }
 
@@ -120,6 +136,36 @@ namespace TellaDor.Host
             cip.InfoHelpGroup = Hud.Panel(cip.gameObject, "InfoHelp");
             cip.FsmAcceptEvent = StudentCipEvent;
             return screen;
+        }
+
+        // The configuration menu: the parameters' grid, its accept and cancel buttons.
+        private static GameObject Configuration()
+        {
+            var screen = TellaDorHost.Prefab<HScreen>("HUD_" + ConfigurationScreen);
+            screen.AddComponent<RectTransform>();
+            var configuration = Hud.Panel(screen, "ConfigurationMenu").AddComponent<HDES_Configuration>();
+            configuration.GridGameObject = Hud.Ui<VerticalLayoutGroup>(configuration.gameObject, "Grid");
+            configuration.AcceptButton = Hud.Ui<Button>(configuration.gameObject, "Accept");
+            configuration.CancelButton = Hud.Ui<Button>(configuration.gameObject, "Cancel");
+            return screen;
+        }
+
+        // A parameter's button of the configuration menu: its title and its value between arrows.
+        private static GameObject ConfigurationButton()
+        {
+            var button = Hud.Panel(null, ConfigurationButtonPrefab);
+            button.AddComponent<Button>().image = Hud.Ui<Image>(button, "Background");
+            var widget = button.AddComponent<HWID_ConfigurationParameterHSelectionButton>();
+            widget.ButtonTitle = Hud.Ui<Text>(button, "Title");
+            widget.SelectionValueLabel = Hud.Ui<Text>(button, "Value");
+            return button;
+        }
+
+        private static Sprite Sprite(string name)
+        {
+            var sprite = UnityEngine.Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero);
+            sprite.name = name;
+            return sprite;
         }
 
         private static void Labels(SimplePopup popup)

@@ -78,6 +78,7 @@ namespace TellaDor.Tests
                 var digits = Object.FindObjectsOfType<HUD_E_CPFDigit>();
                 Assert.Equal(11, digits.Length);
                 Assert.Same(digits[0].gameObject, EventSystem.current.currentSelectedGameObject);
+                Assert.Equal(Application.version, Object.FindObjectOfType<HSimBundleVersionLabel>().Label.text);
 
                 foreach (var digit in "1234567890")
                 {
@@ -122,6 +123,47 @@ namespace TellaDor.Tests
                 Assert.Equal("MX-4471", program.Resolve<IContextService>().CurrentStudent.CIP);
                 Assert.Contains(program.Log, l => l.Contains("<STUDENT_CIP>MX-4471</STUDENT_CIP>"));
             }
+        }
+
+        // The configuration menu (what the login menu's configuration button shows) makes a button of each of the
+        // product's configuration parameters; left and right cycle their values (round at either end); the accept writes
+        // them to the configuration (a language without texts: the keys are shown, as the localization says); the exit
+        // button sends Exit to the product's FSM (the final batch) and quits.
+        [Fact]
+        public void TheConfigurationMenuCyclesTheParametersWritesThemAndItsExitQuits()
+        {
+            using (var program = new RunningProgram(true))
+            {
+                var fsm = program.ProductFsm;
+                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 60));
+                program.Resolve<IGUIService>().ChangeScreen("Configuration");
+                var buttons = Object.FindObjectsOfType<HWID_ConfigurationParameterHSelectionButton>();
+                Assert.Equal(new[] { "hud_configuration_language", "hud_configuration_dashboard_scale", "hud_configuration_exit" }, buttons.Select(b => b.ButtonTitle.text));
+                Assert.Equal("< hud_language_es-MX >", buttons[0].SelectionValueLabel.text);
+                Assert.Same(buttons[0].gameObject, EventSystem.current.currentSelectedGameObject);
+                Assert.Equal(new[] { "FIRST", "LAST" }, new[] { buttons[0], buttons[2] }.Select(b => b.GetComponent<Button>().image.sprite.name));
+
+                Move(buttons[0], MoveDirection.Right);
+                Assert.Equal("< hud_language_en-US >", buttons[0].SelectionValueLabel.text);
+                Move(buttons[0], MoveDirection.Right);
+                Move(buttons[0], MoveDirection.Left);
+                Move(buttons[1], MoveDirection.Left);
+                Assert.Equal("< 150% >", buttons[1].SelectionValueLabel.text);
+                var configuration = program.Resolve<TellaDor.Configuration.IConfiguration>();
+                Assert.Equal("es-MX", configuration.GetStrValue("Configuration_Language"));
+                ((Button)Object.FindObjectOfType<HDES_Configuration>().AcceptButton).onClick.Invoke();
+                Assert.Equal(("en-US", "1.5"), (configuration.GetStrValue("Configuration_Language"), configuration.GetStrValue("Configuration_DashboardScaleX")));
+                Assert.Contains(program.Log, l => l.Contains("Texts of language en-US not found"));
+
+                buttons[2].OnPointerClick(null);
+                Assert.Equal("Exit", fsm.ActiveStateName);
+                Assert.True(UnityHost.RunUntil(() => UnityHost.QuitRequested, 60));
+            }
+        }
+
+        private static void Move(HWID_ConfigurationParameterHSelectionButton button, MoveDirection direction)
+        {
+            button.OnMove(new AxisEventData(EventSystem.current) { moveDir = direction });
         }
 
         // The GUI service's default popup on show (the other popups derive from it).
