@@ -16,6 +16,8 @@
 // the grid where HCOM_Configuration makes a button of each of the product's Product_ConfigurationParams (the HUD element
 // of a ConfigurationParam that DefaultParameters.xml names: a HWID_ConfigurationParameterHSelectionButton with its title
 // and value), its accept and cancel buttons; the common atlas gives the buttons their place's sprite.
+// The Training Manager editor's locutions panel (in the editor scene, a panel of its runtime menu): LocutionsController
+// lists the exercise's locutions in its container, a row each (alias, text, delete button), and opens their dialog.
 using System.Collections.Generic;
 using System.Reflection;
 using HutongGames.PlayMaker;
@@ -136,6 +138,31 @@ namespace TellaDor.Host
             cip.InfoHelpGroup = Hud.Panel(cip.gameObject, "InfoHelp");
             cip.FsmAcceptEvent = StudentCipEvent;
             return screen;
+        }
+
+        // The editor scene's locutions panel: its panel, the rows' container, the locutions dialog and the row prefab.
+        internal static void AddEditorPanels()
+        {
+            // The runtime dialog that the panels inject, with its popups and buttons (the configuration menu's own).
+            UnityHost.AddResource("TMRuntimeDialog", TrainingManagerEditor.RuntimeDialog(null).gameObject);
+            var locutions = new GameObject("LocutionsPanel");
+            var controller = locutions.AddComponent<LocutionsController>();
+            TellaDorHost.SetSerializedField(controller, "panel", SceneChild(locutions, "Panel"));
+            controller.LocutionsContainer = SceneChild(locutions, "Locutions").transform;
+            controller.LocutionsDialogInstance = SceneChild(locutions, "LocutionsDialog");
+            controller.LocutionsDialogInstance.SetActive(false);
+            var row = Hud.Panel(null, "LocutionRow");
+            Hud.Ui<TMPro.TextMeshProUGUI>(row, "Alias");
+            Hud.Ui<TMPro.TextMeshProUGUI>(row, "Text");
+            Hud.Ui<Button>(row, "Delete");
+            controller.LocutionPrefab = row;
+        }
+
+        private static GameObject SceneChild(GameObject parent, string name)
+        {
+            var child = new GameObject(name);
+            child.transform.SetParent(parent.transform, false);
+            return child;
         }
 
         // The configuration menu: the parameters' grid, its accept and cancel buttons.

@@ -91,7 +91,7 @@ namespace TellaDor.Host
             return menu;
         }
 
-        private static TMRuntimeDialog RuntimeDialog(Transform parent)
+        internal static TMRuntimeDialog RuntimeDialog(Transform parent)
         {
             var dialogObject = Child(parent, "TMRuntimeDialog");
             var dialog = dialogObject.AddComponent<TMRuntimeDialog>();
@@ -154,6 +154,7 @@ namespace TellaDor.Host
             context.Installers.AddRange(new MonoInstaller[] { editor, camera });
 
             new GameObject("OrchestratorHelper").AddComponent<OrchestratorHelper>();
+            HudMenus.AddEditorPanels();
         }
     }
 }

@@ -1,10 +1,15 @@
+using System.IO;
 using System.Linq;
+using TellaDor.Host;
 using TellaDor.HUD;
 using TellaDor.HUD.DataObject;
 using TellaDor.Services;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using TellaDor.Services.TrainingManager;
+using TrainingManager.UI;
+using Zenject;
 using Xunit;
 using Device = TellaDor.Tests.InputTests.Device;
 using Object = UnityEngine.Object;
@@ -164,6 +169,59 @@ namespace TellaDor.Tests
         private static void Move(HWID_ConfigurationParameterHSelectionButton button, MoveDirection direction)
         {
             button.OnMove(new AxisEventData(EventSystem.current) { moveDir = direction });
+        }
+
+        // The Training Manager editor's locutions panel (its scene behind the checks, the editor opened as the wizard's
+        // button opens it) lists the exercise's locutions, a row each; a locution written again under its alias changes
+        // its row rather than adding one; a row's delete button deletes its locution and the list follows; the dialog
+        // opens over it.
+        [Fact]
+        public void TheEditorsLocutionsPanelListsAndDeletesTheLocutions()
+        {
+            var data = TempDataFolder.CopyOfData();
+            var application = Path.Combine(data, "configuration", "Application.xml");
+            File.WriteAllText(application, File.ReadAllText(application).Replace("key=\"Configuration_ProductModel\" value=\"ST\"", "key=\"Configuration_ProductModel\" value=\"TM\""));
+            var workingFolder = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(Directory.CreateTempSubdirectory().FullName);
+            try
+            {
+                UnityHost.Reset();
+                TellaDorHost.Start(data, behindLicenceChecks: true);
+                Assert.True(UnityHost.RunUntil(() => GameObject.Find("TMConfigMenu") != null, 600));
+                var editor = (TrainingManagerEditorGlobalService)ProjectContext.Instance.Container.Resolve<ITrainingManagerEditorGlobalService>();
+                editor.CreateExerciseTemplate();
+                editor.AddExerciseParam("SCENARIO", "Testland");
+                GameObject.Find("TMConfigMenu").GetComponentInChildren<OpenEditorController>(true).OpenEditor();
+                Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<LocutionsController>() != null, 600));
+                var locutions = Object.FindObjectOfType<LocutionsController>();
+                Assert.Equal(0, locutions.LocutionsContainer.childCount);
+
+                editor.AddOrModifyExerciseLocution("Greeting", "Buenos dias", false);
+                editor.AddOrModifyExerciseLocution("Park", "Estacione", false);
+                editor.AddOrModifyExerciseLocution("Greeting", "Buenas tardes", false);
+                locutions.RefreshLocutions();
+                Assert.Equal(new[] { ("Park", "Estacione"), ("Greeting", "Buenas tardes") }, Rows(locutions));
+
+                locutions.LocutionsContainer.GetChild(0).GetChild(2).GetComponent<Button>().onClick.Invoke();
+                UnityHost.Run(1);
+                Assert.Equal(new[] { ("Greeting", "Buenas tardes") }, Rows(locutions));
+                Assert.Equal(new[] { "Greeting" }, editor.GetLocutions().Select(l => l.Alias));
+
+                locutions.OpenLocutionsDialog();
+                Assert.True(locutions.LocutionsDialogInstance.activeSelf);
+                locutions.CloseLocutionsDialog();
+                Assert.False(locutions.LocutionsDialogInstance.activeSelf);
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(workingFolder);
+            }
+        }
+
+        private static (string, string)[] Rows(LocutionsController locutions)
+        {
+            return Enumerable.Range(0, locutions.LocutionsContainer.childCount).Select(i => locutions.LocutionsContainer.GetChild(i))
+                .Select(row => (row.GetChild(0).GetComponent<TMPro.TextMeshProUGUI>().text, row.GetChild(1).GetComponent<TMPro.TextMeshProUGUI>().text)).ToArray();
         }
 
         // The GUI service's default popup on show (the other popups derive from it).
