@@ -126,6 +126,7 @@ namespace TellaDor.Host
                 emptyInfractionServicePrefab = TellaDorHost.Prefab<Infractions>("EmptyInfractions").GetComponent<Infractions>()
             };
             ProductFsms.AddInfractionChecks(infractions.settings.infractionServicePrefab.gameObject);
+            ProductFsms.AddTrafficInfractionChecks(infractions.settings.infractionServicePrefab.gameObject);
 
             var telemetry = contextObject.AddComponent<TelemetryInstaller>();
             telemetry.telemetryService = TellaDorHost.Prefab<TelemetryService>("TelemetryService");

@@ -297,7 +297,7 @@ namespace TellaDor.Tests
                 DriveTo(truck, 130f);
                 Assert.True(perception.HasSteppedOnPedestrianCrossing);
                 DriveTo(truck, 200f);
-                Assert.Equal((true, PrioritySignalStimulus.IntersectionStatus.Seen), (perception.HasTrafficLight, perception.CurrentTrafficLightStatus));
+                Assert.Equal((true, PrioritySignalStimulus.IntersectionStatus.Possible), (perception.HasTrafficLight, perception.CurrentTrafficLightStatus));
                 Assert.Equal(GameObject.Find("TrafficLight").GetComponent<TSTrafficLight>().currentLight.lightType, perception.TrafficLightColor);
                 DriveTo(truck, 250f);
                 Assert.Equal(PrioritySignalStimulus.IntersectionStatus.Doing, perception.CurrentTrafficLightStatus);

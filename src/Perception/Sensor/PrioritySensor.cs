@@ -57,16 +57,22 @@ namespace Perception.Sensor
                 if (signal.signalType == PrioritySignalStimulus.SignalType.Stop && signal.ShouldStop)
                 {
                     detectedStop = true;
-                    detectedStopStatus = signal.Status;
+                    detectedStopStatus = Phase(signal.Status);
                 }
                 else if (signal.signalType == PrioritySignalStimulus.SignalType.TrafficLight && signal.ShouldDoTrafficLight)
                 {
                     detectedTrafficLight = true;
-                    detectedTrafficLightStatus = signal.Status;
+                    detectedTrafficLightStatus = Phase(signal.Status);
                     detectedTrafficLightColor = signal.TrafficLightColor;
                     detectedRailwayStop = ObjectUtil.IsNotNull(signal.trafficLight) && signal.trafficLight.gameObject.HasTag(Tags.Railway);
                 }
             }
+        }
+
+        // A signal seen ahead and not crossed yet is one before which the vehicle may still stop.
+        private static PrioritySignalStimulus.IntersectionStatus Phase(PrioritySignalStimulus.IntersectionStatus status)
+        {
+            return status == PrioritySignalStimulus.IntersectionStatus.Seen ? PrioritySignalStimulus.IntersectionStatus.Possible : status;
         }
 
         private void CheckReservedNodes()

@@ -1,0 +1,71 @@
+// The traffic-rule infractions that the traffic's signals and reserved nodes (host/Traffic.cs) bring, children of the
+// Infractions prefab as the exercise checks' (ExerciseChecks.cs), each an InfractionFSM with its "Check" FSM, whose
+// actions read the truck's perception (its priority sensor, fed by the traffic service's events):
+//   a stop sign run (DoStop): Watch (Infraction false, HasStop) -STOP-> Stopping (the speed in m/s, DoStop)
+//     -CONTINUE-> Watch; Stopping -INFRINGING-> Infringing (Infraction true, for 5 s) -FINISHED-> Watch;
+//   a red light run (DoStopAtTrafficLight): the same, Watch -RED-> Stopping on HasRedTrafficLight;
+//   a node that a traffic car reserved stepped on (StepOnReservedNode), and one that a pedestrian reserved
+//     (StepOnReservedNodeForPedestrian): Watch (Infraction false) -INFRINGING-> Infringing (Infraction true, for 5 s)
+//     -FINISHED-> Watch.
+// And the detector of the security distance to the vehicles standing around the truck (OperatorsSecurityDistance).
+using HutongGames.PlayMaker;
+using HutongGames.PlayMaker.Actions;
+using TellaDor.PlayMaker.Actions;
+using TellaDor.Services.Infraction;
+using UnityEngine;
+
+namespace TellaDor.Host
+{
+    public static partial class ProductFsms
+    {
+        // The traffic-rule infraction checks, children of the Infractions prefab.
+        public static void AddTrafficInfractionChecks(GameObject infractionsPrefab)
+        {
+            var speed = new FsmFloat { Name = "Speed" };
+            SignalCheck(infractionsPrefab, InfractionId.ToRunAStop, "STOP",
+                Action<HasStop>(a => { a.sendEvent = Event("STOP"); a.everyFrame = true; }),
+                Action<DoStop>(a =>
+                {
+                    a.speed = speed;
+                    a.everyFrame = true;
+                    a.sendInfractionEvent = Event("INFRINGING");
+                    a.sendContinueEvent = Event("CONTINUE");
+                }), speed);
+
+            speed = new FsmFloat { Name = "Speed" };
+            SignalCheck(infractionsPrefab, InfractionId.ToRunARedLight, "RED",
+                Action<HasRedTrafficLight>(a => { a.sendEvent = Event("RED"); a.everyFrame = true; }),
+                Action<DoStopAtTrafficLight>(a =>
+                {
+                    a.speed = speed;
+                    a.everyFrame = true;
+                    a.sendInfractionEvent = Event("INFRINGING");
+                    a.sendContinueEvent = Event("CONTINUE");
+                }), speed);
+
+            NodeCheck(infractionsPrefab, InfractionId.PriorityNoRespected, Action<StepOnReservedNode>(a => a.sendInfractionEvent = Event("INFRINGING")));
+            NodeCheck(infractionsPrefab, InfractionId.PriorityNoRespectedInPedestrianCrossing,
+                Action<StepOnReservedNodeForPedestrian>(a => a.sendInfractionEvent = Event("INFRINGING")));
+        }
+
+        // A signal's check: watching for the signal ahead, then whether the vehicle stops before it.
+        private static void SignalCheck(GameObject infractionsPrefab, InfractionId id, string seen, FsmStateAction watch, FsmStateAction stop, FsmFloat speed)
+        {
+            var check = new FsmBuilder();
+            check.State("Watch", new[] { Infraction(false), watch }, seen, "Stopping");
+            check.State("Stopping", new[] { Action<GetSpeedInMeterPerSeconds>(a => { a.speedInKmPerHour = speed; a.everyFrame = true; }), stop },
+                "INFRINGING", "Infringing", "CONTINUE", "Watch");
+            check.State("Infringing", new FsmStateAction[] { Infraction(true), Action<Wait>(a => a.time.Value = 5f) }, "FINISHED", "Watch");
+            InfractionChild(infractionsPrefab, id, Category.Norma, check.Build("Check", "Watch"));
+        }
+
+        // A reserved node's check: each step on one is an infraction.
+        private static void NodeCheck(GameObject infractionsPrefab, InfractionId id, FsmStateAction step)
+        {
+            var check = new FsmBuilder();
+            check.State("Watch", new[] { Infraction(false), step }, "INFRINGING", "Infringing");
+            check.State("Infringing", new FsmStateAction[] { Infraction(true), Action<Wait>(a => a.time.Value = 5f) }, "FINISHED", "Watch");
+            InfractionChild(infractionsPrefab, id, Category.Norma, check.Build("Check", "Watch"));
+        }
+    }
+}

@@ -1,0 +1,121 @@
+using System;
+using Assets.platform.traffic.Core.iTS.Simple_Car_Physics.Scripts;
+using TellaDor.Host;
+using TellaDor.Services.Infraction;
+using UnityEngine;
+using VehicleDynamics;
+using VehiclePhysics;
+using Xunit;
+
+namespace TellaDor.Tests
+{
+    // The traffic-rule infractions (host/TrafficInfractions.cs) behind the checks, in Cityland, the truck driven along
+    // the right lane as in TrafficTests (the engine's moves and speed set by the test): its perception's priority sensor
+    // tells the stop sign, the traffic light and the reserved nodes ahead, and the checks' FSMs judge them.
+    public class TrafficInfractionsTests
+    {
+        // The stop sign at x = 300: stopping before it is no infraction; back at x = 200 and through it at 30 km/h, one.
+        [Fact]
+        public void RunningTheStopSignIsAnInfractionStoppingBeforeItIsNot()
+        {
+            using (var program = new RunningProgram(true))
+            {
+                program.StartFreePractice(("SCENARIO", ExerciseChecks.Cityland));
+                var infractions = program.Scene.Resolve<IInfractionService>();
+                var truck = Truck(program);
+
+                Speed(truck, 30f);
+                DriveTo(truck, 270f);
+                Speed(truck, 0f);
+                UnityHost.Run(10);
+                Speed(truck, 30f);
+                DriveTo(truck, 320f);
+                Assert.Equal(0, infractions.Count(InfractionId.ToRunAStop));
+
+                truck.transform.position = new Vector3(200f, 0f, 0f);
+                UnityHost.Run(2);
+                DriveTo(truck, 320f);
+                Assert.Equal(1, infractions.Count(InfractionId.ToRunAStop));
+                Assert.Contains("[InfractionService] Infraction ToRunAStop (Norma)", program.Log);
+            }
+        }
+
+        // The traffic light at x = 250, red as the truck comes: stopped until it turns green, then through, no
+        // infraction; back before it, and through it on red at 30 km/h, one.
+        [Fact]
+        public void RunningTheRedLightIsAnInfractionWaitingForGreenIsNot()
+        {
+            using (var program = new RunningProgram(true))
+            {
+                program.StartFreePractice(("SCENARIO", ExerciseChecks.Cityland));
+                var infractions = program.Scene.Resolve<IInfractionService>();
+                var truck = Truck(program);
+                var light = GameObject.Find("TrafficLight").GetComponent<TSTrafficLight>();
+
+                Speed(truck, 30f);
+                DriveTo(truck, 190f);
+                Assert.True(UnityHost.RunUntil(() => light.currentLight.lightType == TSTrafficLight.LightType.Red, 500));
+                DriveTo(truck, 220f);
+                Speed(truck, 0f);
+                Assert.True(UnityHost.RunUntil(() => light.currentLight.lightType == TSTrafficLight.LightType.Green, 500));
+                UnityHost.Run(2);
+                Speed(truck, 30f);
+                DriveTo(truck, 260f);
+                Assert.Equal(0, infractions.Count(InfractionId.ToRunARedLight));
+
+                truck.transform.position = new Vector3(190f, 0f, 0f);
+                UnityHost.Run(2);
+                Assert.True(UnityHost.RunUntil(() => light.currentLight.lightType == TSTrafficLight.LightType.Red, 500));
+                DriveTo(truck, 260f);
+                Assert.Equal(1, infractions.Count(InfractionId.ToRunARedLight));
+            }
+        }
+
+        // The nodes at x = 120 and 130 reserved by a traffic car and a pedestrian (as iTS's AI reserves the points
+        // ahead of it): stepping on each is one infraction of its kind; the nodes that none reserved are none.
+        [Fact]
+        public void SteppingOnANodeThatACarOrAPedestrianReservedIsAnInfraction()
+        {
+            using (var program = new RunningProgram(true))
+            {
+                program.StartFreePractice(("SCENARIO", ExerciseChecks.Cityland));
+                var infractions = program.Scene.Resolve<IInfractionService>();
+                var truck = Truck(program);
+                var lane = UnityEngine.Object.FindObjectOfType<TSMainManager>().lanes[0];
+                lane.points[17].carwhoReserved = GameObject.Find("TrafficCarsContainer").GetComponentInChildren<JALTALORTrafficAI>(true);
+                var pedestrian = new GameObject("PedestrianAI").AddComponent<TSTrafficAI>();
+                pedestrian.myVehicleType = TSLaneInfo.VehicleType.Pedestrians;
+                lane.points[18].carwhoReserved = pedestrian;
+
+                Speed(truck, 30f);
+                DriveTo(truck, 110f);
+                Assert.Equal((0, 0), (infractions.Count(InfractionId.PriorityNoRespected), infractions.Count(InfractionId.PriorityNoRespectedInPedestrianCrossing)));
+                DriveTo(truck, 200f);
+                Assert.Equal((1, 1), (infractions.Count(InfractionId.PriorityNoRespected), infractions.Count(InfractionId.PriorityNoRespectedInPedestrianCrossing)));
+            }
+        }
+
+        private static MonoBehaviour Truck(RunningProgram program)
+        {
+            return (MonoBehaviour)program.Scene.Resolve<IVehicleService>().MainVehicle;
+        }
+
+        // The forward speed, as the engine reports it (m/s x1000).
+        private static void Speed(MonoBehaviour truck, float kilometersPerHour)
+        {
+            truck.GetComponent<VPVehicleController>().data.Set(Channel.Vehicle, VehicleData.Speed, (int)(kilometersPerHour / 3.6f * 1000f));
+        }
+
+        // Drives the truck along the right lane to x, 5 m every two frames (the engine's moves).
+        private static void DriveTo(MonoBehaviour truck, float x)
+        {
+            var transform = truck.transform;
+            while (transform.position.x < x)
+            {
+                transform.position = new Vector3(Mathf.Min(x, transform.position.x + 5f), transform.position.y, transform.position.z);
+                UnityHost.Run(2);
+            }
+            UnityHost.Run(1);
+        }
+    }
+}
