@@ -56,7 +56,7 @@ namespace TellaDor.Host
         }
 
         // A child of the prefab with the detector of the infraction.
-        private static T Detector<T>(GameObject prefab, InfractionId id, Category category) where T : InfractionMonobehaviour
+        internal static T Detector<T>(GameObject prefab, InfractionId id, Category category) where T : InfractionMonobehaviour
         {
             var detector = UnityHost.BuildAsset(() => new GameObject(typeof(T).Name)).AddComponent<T>();
             detector.transform.SetParent(prefab.transform, false);

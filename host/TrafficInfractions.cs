@@ -7,11 +7,15 @@
 //   a node that a traffic car reserved stepped on (StepOnReservedNode), and one that a pedestrian reserved
 //     (StepOnReservedNodeForPedestrian): Watch (Infraction false) -INFRINGING-> Infringing (Infraction true, for 5 s)
 //     -FINISHED-> Watch.
-// And the detector of the security distance to the vehicles standing around the truck (OperatorsSecurityDistance).
+// And the detector of the security distance to the vehicles standing around the truck (OperatorsSecurityDistance: the
+// instructor's accident or broken car, tagged VehicleStoppedOnRoad, within 6 m of the truck's centre, seen by its
+// proximity sensor).
+using System.Collections.Generic;
 using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
 using TellaDor.PlayMaker.Actions;
 using TellaDor.Services.Infraction;
+using TellaDor.Services;
 using UnityEngine;
 
 namespace TellaDor.Host
@@ -66,6 +70,20 @@ namespace TellaDor.Host
             check.State("Watch", new[] { Infraction(false), step }, "INFRINGING", "Infringing");
             check.State("Infringing", new FsmStateAction[] { Infraction(true), Action<Wait>(a => a.time.Value = 5f) }, "FINISHED", "Watch");
             InfractionChild(infractionsPrefab, id, Category.Norma, check.Build("Check", "Watch"));
+        }
+    }
+
+    public static class TrafficInfractions
+    {
+        // The security distance (m) to the vehicles standing around the truck (an accident, a broken car, a parked one).
+        public const float SecurityDistance = 6f;
+
+        // The detectors of the Infractions prefab that read the vehicles around the truck.
+        public static void AddDetectors(GameObject infractionsPrefab)
+        {
+            var distance = InfractionObjects.Detector<OperatorsSecurityDistanceInfraction>(infractionsPrefab, InfractionId.OperatorsSecurityDistance, Category.Security);
+            TellaDorHost.SetSerializedField(distance, "SecurityDistance", SecurityDistance);
+            distance.EntityTags = new List<Tags> { Tags.VehicleStoppedOnRoad, Tags.ParkedVehicle };
         }
     }
 }

@@ -1,4 +1,6 @@
 using System;
+using Rewired;
+using TellaDor.Services;
 using Assets.platform.traffic.Core.iTS.Simple_Car_Physics.Scripts;
 using TellaDor.Host;
 using TellaDor.Services.Infraction;
@@ -6,6 +8,7 @@ using UnityEngine;
 using VehicleDynamics;
 using VehiclePhysics;
 using Xunit;
+using Device = TellaDor.Tests.InputTests.Device;
 
 namespace TellaDor.Tests
 {
@@ -93,6 +96,53 @@ namespace TellaDor.Tests
                 DriveTo(truck, 200f);
                 Assert.Equal((1, 1), (infractions.Count(InfractionId.PriorityNoRespected), infractions.Count(InfractionId.PriorityNoRespectedInPedestrianCrossing)));
             }
+        }
+
+        // The instructor's accident 50 m ahead of the truck: 20 m away it keeps its distance, closer than 6 m it is an
+        // infraction; by the cyclist (a bike, not a standing vehicle) nothing; the broken car 100 m further, a second.
+        [Fact]
+        public void ComingCloserThanTheSecurityDistanceToAStandingVehicleIsAnInfraction()
+        {
+            using (var program = new RunningProgram(true))
+            {
+                try
+                {
+                    program.StartFreePractice(("SCENARIO", ExerciseChecks.Cityland));
+                    var infractions = program.Scene.Resolve<IInfractionService>();
+                    var truck = Truck(program);
+
+                    Device.Press(PIMessageId.PI_ACCIDENT);
+                    Speed(truck, 10f);
+                    DriveTo(truck, 30f);
+                    Seen(truck, "Accident(Clone)");
+                    Seen(truck, "Cyclist");
+                    UnityHost.Run(20);
+                    Assert.Equal(0, infractions.Count(InfractionId.OperatorsSecurityDistance));
+                    DriveTo(truck, 42f);
+                    UnityHost.Run(20);
+                    Assert.Equal(1, infractions.Count(InfractionId.OperatorsSecurityDistance));
+                    DriveTo(truck, 100f);
+                    UnityHost.Run(20);
+                    Assert.Equal(1, infractions.Count(InfractionId.OperatorsSecurityDistance));
+
+                    Device.Press(PIMessageId.PI_TRAFFICOBSTACLEEASY);
+                    Device.Press(PIMessageId.PI_BROKENCAR);
+                    DriveTo(truck, 193f);
+                    Seen(truck, "BrokenCar(Clone)");
+                    UnityHost.Run(20);
+                    Assert.Equal(2, infractions.Count(InfractionId.OperatorsSecurityDistance));
+                }
+                finally
+                {
+                    ReInput.Reset();
+                }
+            }
+        }
+
+        // What comes within the truck's sight (the physics' trigger contact with its sight sphere).
+        private static void Seen(MonoBehaviour truck, string name)
+        {
+            truck.GetComponentInChildren<global::Perception.Awareness.ColliderAwareness>().gameObject.SendMessage("OnTriggerEnter", GameObject.Find(name).GetComponent<Collider>());
         }
 
         private static MonoBehaviour Truck(RunningProgram program)
