@@ -128,6 +128,7 @@ namespace TellaDor.Host
             ProductFsms.AddInfractionChecks(infractions.settings.infractionServicePrefab.gameObject);
             ProductFsms.AddTrafficInfractionChecks(infractions.settings.infractionServicePrefab.gameObject);
             TrafficInfractions.AddDetectors(infractions.settings.infractionServicePrefab.gameObject);
+            TrafficInfractions.AddAlgoryxDetectors(infractions.settings.algoryxInfractionServicePrefab.gameObject);
 
             var telemetry = contextObject.AddComponent<TelemetryInstaller>();
             telemetry.telemetryService = TellaDorHost.Prefab<TelemetryService>("TelemetryService");

@@ -9,7 +9,8 @@
 //     -FINISHED-> Watch.
 // And the detector of the security distance to the vehicles standing around the truck (OperatorsSecurityDistance: the
 // instructor's accident or broken car, tagged VehicleStoppedOnRoad, within 6 m of the truck's centre, seen by its
-// proximity sensor).
+// proximity sensor); and on the AGX products' Infractions prefab, the forklift's lifting of a load while it moves
+// (ForkliftOperationWithCargo).
 using System.Collections.Generic;
 using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
@@ -84,6 +85,13 @@ namespace TellaDor.Host
             var distance = InfractionObjects.Detector<OperatorsSecurityDistanceInfraction>(infractionsPrefab, InfractionId.OperatorsSecurityDistance, Category.Security);
             TellaDorHost.SetSerializedField(distance, "SecurityDistance", SecurityDistance);
             distance.EntityTags = new List<Tags> { Tags.VehicleStoppedOnRoad, Tags.ParkedVehicle };
+        }
+
+        // The detector of the AGX products' Infractions prefab: the forklift moving while it lifts a load (its
+        // thresholds the detector's own: forks above 0.5 m, more than 25 kg).
+        public static void AddAlgoryxDetectors(GameObject algoryxInfractionsPrefab)
+        {
+            InfractionObjects.Detector<ForkliftOperationWithCargoInfraction>(algoryxInfractionsPrefab, InfractionId.ForkliftOperationsWithCargo, Category.Security);
         }
     }
 }

@@ -139,6 +139,50 @@ namespace TellaDor.Tests
             }
         }
 
+        // LOGSIM's forklift (its AGX Infractions prefab): forks lifted 1 m with the lever and moving at 1 m/s, empty (no
+        // force on the lift constraint), no infraction; loaded (a ton on the lift, as AGX would report it, weighed once the
+        // lift is steady) but standing,
+        // none; loaded and moving, one.
+        [Fact]
+        public void MovingTheForkliftWhileLiftingALoadIsAnInfraction()
+        {
+            using (var program = new RunningProgram(true, MachineryTests.ProductData(LogSim.Product)))
+            {
+                try
+                {
+                    program.StartFreePractice();
+                    var infractions = program.Scene.Resolve<IInfractionService>();
+                    var chassis = GameObject.Find("Chassis").GetComponent<AGXUnity.RigidBody>().Native;
+                    var lift = (agx.Constraint1DOF)GameObject.Find("LiftConstraint").GetComponent<AGXUnity.Constraint>().Native;
+                    Device.SetButton(RewiredActions.Vehicle_Key1, true);
+                    UnityHost.Run(2);
+                    Device.SetAxis(RewiredActions.LogSim_Lift, 0.5f);
+                    lift.Angle = 1.0;
+                    chassis.setVelocity(new agx.Vec3(1.0, 0.0, 0.0));
+                    UnityHost.Run(60);
+                    Assert.Equal(0, infractions.Count(InfractionId.ForkliftOperationsWithCargo));
+
+                    chassis.setVelocity(new agx.Vec3(0.0, 0.0, 0.0));
+                    lift.LastForce[0] = new agx.Vec3(0.0, 1000.0 * agx.agxSWIG.GRAVITY_ACCELERATION, 0.0);
+                    // The lifter weighs what it holds once its lift has been steady for 250 ms (real time).
+                    lift.CurrentSpeed = 0.15;
+                    UnityHost.Run(2);
+                    lift.CurrentSpeed = 0.0;
+                    UnityHost.Run(2);
+                    System.Threading.Thread.Sleep(300);
+                    UnityHost.Run(60);
+                    Assert.Equal(0, infractions.Count(InfractionId.ForkliftOperationsWithCargo));
+                    chassis.setVelocity(new agx.Vec3(1.0, 0.0, 0.0));
+                    UnityHost.Run(10);
+                    Assert.Equal(1, infractions.Count(InfractionId.ForkliftOperationsWithCargo));
+                }
+                finally
+                {
+                    ReInput.Reset();
+                }
+            }
+        }
+
         // What comes within the truck's sight (the physics' trigger contact with its sight sphere).
         private static void Seen(MonoBehaviour truck, string name)
         {
