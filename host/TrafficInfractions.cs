@@ -16,7 +16,6 @@ using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
 using TellaDor.PlayMaker.Actions;
 using TellaDor.Services.Infraction;
-using TellaDor.Services;
 using UnityEngine;
 
 namespace TellaDor.Host
