@@ -81,11 +81,12 @@ namespace TellaDor.Host
             return root;
         }
 
-        // A model as the rigid truck's (its replay objects, lights and camera pivots).
+        // A model as the rigid truck's (its mesh, lights and camera pivots), not registered as the truck's replay object.
         private static GameObject TruckModel(string name)
         {
             var model = Model3D(name);
-            ReplayObjects.RigidTruckModel(model);
+            model.AddComponent<VehicleMeshDescriptor>().mainSkinnedMesh = model.AddComponent<SkinnedMeshRenderer>();
+            UnityHost.BuildAsset(() => new GameObject("Lights")).AddComponent<VehicleLightsDescriptor>().transform.SetParent(model.transform, false);
             SceneServices.RigidTruckPivots(model);
             return model;
         }
