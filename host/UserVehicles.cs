@@ -25,6 +25,7 @@ namespace TellaDor.Host
             var model = UnityHost.CreatePrefab("RigidTruckModel3D");
             model.AddComponent<NetworkIdentity>();
             ReplayObjects.RigidTruckModel(model);
+            VehicleVisuals.RigidTruckLights(model);
             SceneServices.RigidTruckPivots(model);
             var pieces = databasePrefab.GetComponent<VehiclePiecesCollection>();
             pieces.UserVehicles = new List<UserVehiclePieceCollection> { new UserVehiclePieceCollection { id = user.id } };
@@ -70,6 +71,7 @@ namespace TellaDor.Host
             Vehicles.EquipTruck(root, controller);
             InfractionObjects.RigidTruckParts(root);
             SceneServices.Feedback(root);
+            VehicleVisuals.MotorVehicleRoot(root);
             return root;
         }
 

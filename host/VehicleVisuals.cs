@@ -1,0 +1,73 @@
+// What the vehicle assets hold for the visuals of the user vehicles, built in code as the host builds the other vehicle
+// assets: the truck's lights (the Light components of its model's lights descriptor, by group: side lights, dipped and
+// full beams, fog lamps, turn signals, reversing, brake and hazard lights), and the validator that each motor
+// vehicle's root prefab carries (MotorVehicleRootValidator). The Unity editor runs the descriptors' validation on the
+// vehicle prefabs as it loads them; the host does it once it has built the vehicle database (ValidateDescriptors):
+// each descriptor that finds a part missing or a field left empty is logged with what it reports.
+using System.Linq;
+using UnityEngine;
+using VehicleFactory;
+
+namespace TellaDor.Host
+{
+    public static class VehicleVisuals
+    {
+        private const string LogTag = "VehicleDescriptors";
+
+        // The truck's lights, a pair of each (left and right), under its model's lights descriptor.
+        public static void RigidTruckLights(GameObject model)
+        {
+            var descriptor = model.GetComponentInChildren<VehicleLightsDescriptor>(true);
+            descriptor.positionLights = Lights(descriptor, "Position");
+            descriptor.beamLights = Lights(descriptor, "DippedBeam");
+            descriptor.fullBeamLights = Lights(descriptor, "FullBeam");
+            descriptor.frontFogLights = Lights(descriptor, "FrontFog");
+            descriptor.rearFogLights = Lights(descriptor, "RearFog");
+            descriptor.leftBlinkerLights = Lights(descriptor, "LeftBlinker");
+            descriptor.rightBlinkerLights = Lights(descriptor, "RightBlinker");
+            descriptor.rearGearLights = Lights(descriptor, "RearGear");
+            descriptor.brakeLights = Lights(descriptor, "Brake");
+            descriptor.rearEmergencyLights = Lights(descriptor, "Emergency");
+        }
+
+        // The root of a motor vehicle carries the validator of its parts.
+        public static void MotorVehicleRoot(GameObject root)
+        {
+            root.AddComponent<MotorVehicleRootValidator>();
+        }
+
+        // The editor's validation of the vehicle prefabs of the database (their roots, models and rearview pivots):
+        // every descriptor validates itself, and those that fail are logged. Returns how many failed.
+        public static int ValidateDescriptors(GameObject databasePrefab)
+        {
+            var pieces = databasePrefab.GetComponent<VehiclePiecesCollection>();
+            var prefabs = pieces.MotorVehicles.SelectMany(m => new[] { m.rootPrefab, m.model3DPrefab, m.rearviewPivotsPrefab })
+                .Concat(pieces.Trailers.SelectMany(t => new[] { t.rootPrefab, t.model3DPrefab }))
+                .Where(prefab => prefab != null).Distinct();
+            var validations = prefabs.SelectMany(prefab => prefab.GetComponentsInChildren<IValidation>(true)).ToList();
+            var failed = 0;
+            foreach (var validation in validations)
+            {
+                var info = validation.Validate();
+                if (!info.IsValid)
+                {
+                    failed++;
+                    Debug.LogWarning($"{LogTag} {info.GameObject.name} ({validation.GetType().Name}): {info.Message.TrimEnd()}");
+                }
+            }
+            Debug.Log($"{LogTag} {validations.Count} descriptors validated, {failed} failed");
+            return failed;
+        }
+
+        private static Light[] Lights(VehicleLightsDescriptor descriptor, string name)
+        {
+            return new[] { "Left", "Right" }.Select(side =>
+            {
+                var light = UnityHost.BuildAsset(() => new GameObject(name + side)).AddComponent<Light>();
+                light.transform.SetParent(descriptor.transform, false);
+                light.enabled = false;
+                return light;
+            }).ToArray();
+        }
+    }
+}
