@@ -3,6 +3,7 @@ using Rewired;
 using TellaDor.Host;
 using TellaDor.Services;
 using UnityEngine;
+using VehicleDynamics;
 using Xunit;
 using Device = TellaDor.Tests.InputTests.Device;
 
