@@ -35,6 +35,7 @@ namespace TellaDor.Host
             var manager = prefab.GetComponent<SimNetworkManager>();
             manager.networkPort = Port;
             manager.udpPort = UdpPort;
+            VehicleVisuals.SpawnablePrefabs(manager);
             return prefab;
         }
 

@@ -26,6 +26,7 @@ namespace TellaDor.Host
             model.AddComponent<NetworkIdentity>();
             ReplayObjects.RigidTruckModel(model);
             VehicleVisuals.RigidTruckLights(model);
+            VehicleVisuals.RigidTruckModel(model);
             SceneServices.RigidTruckPivots(model);
             var pieces = databasePrefab.GetComponent<VehiclePiecesCollection>();
             pieces.UserVehicles = new List<UserVehiclePieceCollection> { new UserVehiclePieceCollection { id = user.id } };

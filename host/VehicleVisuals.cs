@@ -4,7 +4,9 @@
 // vehicle's root prefab carries (MotorVehicleRootValidator). The Unity editor runs the descriptors' validation on the
 // vehicle prefabs as it loads them; the host does it once it has built the vehicle database (ValidateDescriptors):
 // each descriptor that finds a part missing or a field left empty is logged with what it reports.
+using System.Collections.Generic;
 using System.Linq;
+using TellaDor.Services;
 using UnityEngine;
 using VehicleFactory;
 
@@ -13,6 +15,8 @@ namespace TellaDor.Host
     public static class VehicleVisuals
     {
         private const string LogTag = "VehicleDescriptors";
+
+        private static readonly List<GameObject> SpawnableRoots = new List<GameObject>();
 
         // The truck's lights, a pair of each (left and right), under its model's lights descriptor.
         public static void RigidTruckLights(GameObject model)
@@ -30,10 +34,27 @@ namespace TellaDor.Host
             descriptor.rearEmergencyLights = Lights(descriptor, "Emergency");
         }
 
-        // The root of a motor vehicle carries the validator of its parts.
+        // The root of a motor vehicle carries the validator of its parts, and is a spawnable object of the network
+        // manager (the instructor post makes its copy of the student's).
         public static void MotorVehicleRoot(GameObject root)
         {
             root.AddComponent<MotorVehicleRootValidator>();
+            SpawnableRoots.Add(root);
+        }
+
+        // The truck's model follows the student's on the instructor post: its transform is synchronized (the sync that
+        // the editor's AddBehaviour gives it).
+        public static void RigidTruckModel(GameObject model)
+        {
+            NetAuthorityBehaviour.AddBehaviour<TransformSync>(model);
+        }
+
+        // The network manager prefab's spawnable objects: the roots of the motor vehicles (of the database built at this
+        // start, just before it).
+        public static void SpawnablePrefabs(SimNetworkManager manager)
+        {
+            manager.spawnPrefabs.AddRange(SpawnableRoots);
+            SpawnableRoots.Clear();
         }
 
         // The editor's validation of the vehicle prefabs of the database (their roots, models and rearview pivots):

@@ -1,9 +1,15 @@
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using HutongGames.PlayMaker;
 using Rewired;
 using TellaDor.Host;
 using TellaDor.Services;
+using TellaDor.Services.Network.Messages;
 using UnityEngine;
+using UnityEngine.Networking;
 using VehicleDynamics;
+using VehicleDynamics.Breakdown;
 using Xunit;
 using Device = TellaDor.Tests.InputTests.Device;
 
@@ -86,6 +92,97 @@ namespace TellaDor.Tests
                 Assert.Contains("VehicleDescriptors RigidTruck (MotorVehicleRootValidator): SensorController not found", program.Log);
                 dumper.dumpAxis = axis;
             }
+        }
+
+        // The instructor post (STPI) follows a simulator's exercise (the test plays the simulator: a UNet server on a
+        // loopback port, which spawns its truck's physics root and model, copies of the database's prefabs, as its host
+        // spawns its scene's net objects). The simulator's vehicle info names them: the instructor post makes its copies,
+        // learns the student's vehicle (RemoteStaticInfo, the truck of its database) and its graphic vehicle, whose
+        // transform follows the simulator's streams. A vehicle info whose objects it has not spawned is left aside.
+        [Fact]
+        public void TheInstructorPostSeesTheStudentsTruckAndFollowsIt()
+        {
+            var data = InstructorData();
+            var port = NetworkTests.FreePort();
+            using (var program = new RunningProgram(true, data))
+            {
+                var network = program.Resolve<INetworkService>();
+                try
+                {
+                    var configuration = program.Resolve<TellaDor.Configuration.IConfiguration>();
+                    Assert.True(NetworkServer.Listen(port));
+                    NetworkServer.RegisterHandler((short)NetMessageType.EXERCISE_PARAMETERS_REQUEST, request =>
+                    {
+                        var template = configuration.ExerciseTemplatesDB["FreePractice"];
+                        NetworkServer.SendToClient(request.conn.connectionId, (short)NetMessageType.EXERCISE_PARAMETERS,
+                            new ExerciseParametersNetMessage(new ExerciseConfiguration(template) { Id = "7", Title = "-", Description = "-" },
+                                template.Parameters.ToDictionary(p => p.key, p => p.value)));
+                    });
+                    var fsm = GameObject.Find("STPISimulatorFSM(Clone)").GetComponent<PlayMakerFSM>();
+                    Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Sessions", 60));
+                    network.SetSimulationAddress("127.0.0.1", port.ToString());
+                    fsm.SendEvent("SelectSimulator");
+                    Assert.True(NetworkTests.RunUntil(() => GameObject.Find(ProductFsms.SimulationFsmName) != null && program.SimulationFsm.ActiveStateName == "Exercise"));
+                    // (In this process the instructor post's server handlers stand on the simulator's server: the test's come after.)
+                    var infos = new List<MotorVehicleInitNetMessage>();
+                    NetworkServer.RegisterHandler((short)NetMessageType.VEHICLE_INFO, m => infos.Add(m.ReadMessage<MotorVehicleInitNetMessage>()));
+
+                    var vehicles = program.Scene.Resolve<IVehicleService>();
+                    var remote = 0;
+                    vehicles.OnRemoteVehicle += () => remote++;
+                    var truck = program.Resolve<IVehicleDatabaseService>().PiecesCollection.MotorVehicles[0];
+                    // A vehicle info of objects that the simulator has not spawned: nothing yet.
+                    NetworkServer.SendToAll((short)NetMessageType.VEHICLE_INFO, new MotorVehicleInitNetMessage(new NetworkInstanceId(900), new NetworkInstanceId(901), "RIGID_TRUCK", 0, new List<Id>()));
+                    UnityHost.Run(10);
+                    Assert.Null(vehicles.RemoteStaticInfo);
+
+                    // The simulator's truck (its objects live in the simulator: built as assets here, they run nothing).
+                    var root = UnityHost.BuildAsset(() => Object.Instantiate(truck.rootPrefab));
+                    var model = UnityHost.BuildAsset(() => Object.Instantiate(truck.model3DPrefab, new Vector3(120f, 2f, -45f), Quaternion.identity));
+                    NetworkServer.Spawn(root);
+                    NetworkServer.Spawn(model);
+                    var ids = (root.GetComponent<NetworkIdentity>().netId, model.GetComponent<NetworkIdentity>().netId);
+                    Assert.True(NetworkTests.RunUntil(() => ClientScene.FindLocalObject(ids.Item2) != null));
+                    NetworkServer.SendToAll((short)NetMessageType.VEHICLE_INFO, new MotorVehicleInitNetMessage(ids.Item1, ids.Item2, "RIGID_TRUCK", 1, new List<Id> { Id.Puncture }));
+                    Assert.True(NetworkTests.RunUntil(() => remote == 1));
+                    Assert.Equal("RIGID_TRUCK", vehicles.RemoteStaticInfo.MenuKey);
+                    // It answers each vehicle info with its own vehicle's (the instructor's truck).
+                    Assert.True(NetworkTests.RunUntil(() => infos.Count == 2));
+                    Assert.Equal("RIGID_TRUCK", infos[1].MenuKey);
+                    var graphic = vehicles.RemoteMotorVehicle.GraphicVehicle;
+                    Assert.Same(ClientScene.FindLocalObject(ids.Item2), graphic);
+                    Assert.Equal(new Vector3(120f, 2f, -45f), graphic.transform.position);
+
+                    // The simulator's truck drives on: its model's streams move the instructor post's.
+                    var sync = model.GetComponent<TransformSync>();
+                    for (var i = 0; i <= 10; i++)
+                    {
+                        model.transform.position = new Vector3(120f + i, 2f, -45f);
+                        sync.SendTransforms(0.1f * i);
+                        UnityHost.Run(6);
+                    }
+                    Assert.True(NetworkTests.RunUntil(() => graphic.transform.position.x > 125f));
+                    UnityHost.Run(60);
+                    Assert.Equal(new Vector3(130f, 2f, -45f), graphic.transform.position);
+                }
+                finally
+                {
+                    network.StopNetwork();
+                    NetworkServer.Shutdown();
+                }
+            }
+        }
+
+        // A copy of the data whose Application.xml names the product STPI (as InstructorTests makes it).
+        private static string InstructorData()
+        {
+            var data = Path.Combine(Directory.CreateTempSubdirectory().FullName, "data");
+            Directory.Move(TempDataFolder.CopyOfData(), data);
+            var application = Path.Combine(data, "configuration", "Application.xml");
+            File.WriteAllText(application, File.ReadAllText(application).Replace("key=\"Configuration_ProductModel\" value=\"ST\"", "key=\"Configuration_ProductModel\" value=\"STPI\""));
+            UnityHost.DataPath = data;
+            Directory.CreateDirectory(TellaDor.Services.RemoteFile.RemoteFileConstants.COPY_PATH);
+            return data;
         }
     }
 }

@@ -206,9 +206,10 @@ namespace UnityEngine
                 }
                 return list;
             }
-            if (type.IsDefined(typeof(SerializableAttribute), false) && !type.IsValueType && type.GetConstructor(Type.EmptyTypes) != null)
+            // A serializable class without a parameterless constructor is made as Unity's serializer makes it: without one.
+            if (type.IsDefined(typeof(SerializableAttribute), false) && !type.IsValueType)
             {
-                var copy = Activator.CreateInstance(type);
+                var copy = type.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(type) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
                 CopySerializedFields(value, copy, map);
                 return copy;
             }

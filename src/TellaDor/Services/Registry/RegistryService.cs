@@ -34,6 +34,7 @@ namespace TellaDor.Services.Registry
                 AddRange(Resources.LoadAll<RegistrableIdentity>(string.Empty).ToList());
             }
             Debug.Log($"{logTag} {registry.Sum(r => r.Value.Count)} objects registered");
+            ApplyToNet();
 
             IsServiceReady = true;
             OnServiceReady?.Invoke(this);
