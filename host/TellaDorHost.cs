@@ -120,6 +120,7 @@ namespace TellaDor.Host
             LogSim.AddForklift(prefab);
             Machinery.AddMachines(prefab);
             ProductFsms.AddCityBus(prefab);
+            TwoWheelers.AddMotorcycle(prefab);
             VehicleVisuals.ValidateDescriptors(prefab);
             return prefab;
         }

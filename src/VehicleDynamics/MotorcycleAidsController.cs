@@ -36,8 +36,9 @@ namespace VehicleDynamics {
         public bool ToggleDifferentialLock() => false;
         public bool IsEspActive => false;
         public bool IsEspEngaged => false;
-        public void SetEspActive(bool active) => throw new System.NotImplementedException();
-        public void SetEspEnabled(bool enabled) => throw new System.NotImplementedException();
+        // A motorcycle has no ESP: the configuration parser's setting of it changes nothing.
+        public void SetEspActive(bool active) { }
+        public void SetEspEnabled(bool enabled) { }
         public bool ToggleEsp() => throw new System.NotImplementedException();
     }
 }

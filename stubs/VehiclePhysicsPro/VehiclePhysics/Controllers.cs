@@ -1,5 +1,6 @@
 // Stand-in for Vehicle Physics Pro's vehicle controllers (VehiclePhysics): VPVehicleController (axles of two
-// wheels; engine, gearbox, differential, speed control and driving aids settings) and VPTwoWheelController. On
+// wheels; engine, gearbox, differential, speed control and driving aids settings) and VPTwoWheelController (two
+// wheels, engine and gearbox). On
 // initialization a controller lays out its wheels from its wheel colliders and makes its blocks from its settings.
 // A plain stand-in without a solver: the settings and inputs are held, nothing drives.
 using System;
@@ -123,12 +124,33 @@ namespace VehiclePhysics
         public bool autoEquilibrium = true;
         public float equilibriumFactor = 1.0f;
         public bool forceKeepVertical;
+        public Engine.Settings engine = new Engine.Settings();
+        public Gearbox.Settings gearbox = new Gearbox.Settings();
+
+        private Engine engineBlock;
+        private Gearbox gearboxBlock;
 
         protected override void OnInitialize()
         {
             SetNumberOfWheels(2);
             SetUpWheel(0, frontWheel);
             SetUpWheel(1, rearWheel);
+            engineBlock = new Engine { settings = engine };
+            gearboxBlock = new Gearbox { settings = gearbox };
+            Block.Connect(gearboxBlock, engineBlock);
+        }
+
+        public override object GetInternalObject(Type type)
+        {
+            if (type == typeof(Engine))
+            {
+                return engineBlock;
+            }
+            if (type == typeof(Gearbox))
+            {
+                return gearboxBlock;
+            }
+            return null;
         }
 
         private void SetUpWheel(int index, VPWheelCollider wheelCol)

@@ -1,0 +1,94 @@
+// The two-wheeler of the vehicle database, built in code as the host builds the other vehicle assets: the plainest
+// motorcycle that its components need (VEHICLE_TYPE MOTORCYCLE). Its root is a user vehicle on VPP's two-wheel
+// controller with the project's motorcycle (VehicleDynamics.Motorcycle: its gearbox, engine, ignition, fuel tank,
+// sensors, aids, kickstand), the rider's lean (MotorcycleLeanWorkarround), the fall-off generator, the maneuvering
+// force, the inclinometer, off-road controller and perception (InfractionObjects.RigidTruckParts), the truck's mirrors (its interior and rearview pivots), and its input (MotorcycleInput: throttle, front and rear brakes,
+// handlebar, key, gears, lean axis, kickstand switch, maneuver axis, fall-off and get-up buttons). Its behaviours lean
+// the rider's body (BodyLeanDescriptor, BodyLeanHandler). Its model is the machines' blank one (Machinery.Add).
+using System.Collections.Generic;
+using TellaDor.Avatar;
+using UnityEngine;
+using VehicleDynamics;
+using VehicleDynamics.Breakdown;
+using VehicleDynamics.Input;
+using VehicleDynamics.Sensor;
+using VehiclePhysics;
+
+namespace TellaDor.Host
+{
+    public static class TwoWheelers
+    {
+        public const string Motorcycle = "MOTORCYCLE";
+
+        // The rider's body leans up to 17 degrees.
+        public const float BodyMaxLean = 17f;
+
+        public static void AddMotorcycle(GameObject databasePrefab)
+        {
+            Machinery.Add(databasePrefab, "Motorcycle", Motorcycle, MotorcycleRoot(), ReplayObjects.RigidTruckRearviewPivots());
+        }
+
+        private static GameObject MotorcycleRoot()
+        {
+            var root = UnityHost.CreatePrefab("Motorcycle");
+            root.AddComponent<UserVehicleMotor>();
+            root.AddComponent<UnityEngine.Networking.NetworkIdentity>();
+            TellaDorHost.SetSerializedField(root.AddComponent<BaseBreakdownController>(), "breakdowns", new List<Breakdown>());
+
+            var controller = root.AddComponent<VPTwoWheelController>();
+            controller.frontWheel = Wheel(root, "FrontWheel");
+            controller.rearWheel = Wheel(root, "RearWheel");
+            root.AddComponent<Rigidbody>();
+            root.AddComponent<VPPIntegration>().vehicle = controller;
+            var motorcycle = root.AddComponent<VehicleDynamics.Motorcycle>();
+            TellaDorHost.SetSerializedField(motorcycle, "gearboxController", new GearboxController());
+            TellaDorHost.SetSerializedField(motorcycle, "gearboxStateMachine", new GearboxStateMachine());
+            root.AddComponent<VehicleSolver>().vehicleWrapper = motorcycle;
+
+            var fuel = ScriptableObject.CreateInstance<Fuel>();
+            TellaDorHost.SetSerializedField(fuel, "density", 0.745f);
+            TellaDorHost.SetSerializedField(fuel, "airFuelRatio", 14.7f);
+            TellaDorHost.SetSerializedField(fuel, "co2", 2.31f);
+            var tank = root.AddComponent<FuelTank>();
+            TellaDorHost.SetSerializedField(tank, "fuel", fuel);
+            TellaDorHost.SetSerializedField(tank, "capacity", 15f);
+            TellaDorHost.SetSerializedField(tank, "quantity", 12f);
+            root.AddComponent<SensorController>();
+            var lean = root.AddComponent<MotorcycleLeanWorkarround>();
+            lean.handlebarCurve = AnimationCurve.Linear(0f, 1f, 1f, 1f);
+            lean.inclinationCurve = AnimationCurve.Linear(0f, 1f, 1f, 1f);
+            lean.frontWheel = new MotorcycleLeanWorkarround.WheelTurn();
+            lean.rearWheel = new MotorcycleLeanWorkarround.WheelTurn { index = 1 };
+            TellaDorHost.SetSerializedField(root.AddComponent<FallOffGenerator>(), "fallOffAcceleration", 5f);
+            root.AddComponent<ManeuverController>();
+            InfractionObjects.RigidTruckParts(root);
+            ReplayObjects.RigidTruckInterior(root);
+
+            var input = root.AddComponent<MotorcycleInput>();
+            foreach (BaseInputModule module in new BaseInputModule[] { input.steeringWheel, input.throttle, input.clutch, input.ignition, input.geabox, input.brakes, input.lean, input.kickstand, input.maneuver, input.fallOff })
+            {
+                module.enabled = true;
+            }
+
+            // The rider's body, which its lean handler leans.
+            var body = UnityHost.BuildAsset(() => new GameObject("RiderBody"));
+            body.transform.SetParent(root.transform, false);
+            var bodyLean = root.AddComponent<BodyLeanDescriptor>();
+            bodyLean.body = body.transform;
+            bodyLean.bodyMaxLean = BodyMaxLean;
+            var behaviours = new global::Container();
+            TellaDorHost.SetSerializedField(behaviours, "behavioursList", new BaseUserVehicleBehaviour[] { root.AddComponent<GetComponentWrapper>(), root.AddComponent<BodyLeanHandler>() });
+            TellaDorHost.SetSerializedField(root.GetComponent<UserVehicleMotor>(), "behaviours", behaviours);
+            return root;
+        }
+
+        private static VPWheelCollider Wheel(GameObject root, string name)
+        {
+            var wheel = UnityHost.BuildAsset(() => new GameObject(name));
+            wheel.transform.SetParent(root.transform, false);
+            var collider = wheel.AddComponent<VPWheelCollider>();
+            collider.radius = 0.3f;
+            return collider;
+        }
+    }
+}
