@@ -64,6 +64,7 @@ namespace TellaDor.Host
             UnityHost.AddResource("TrackedDevicesRoot", UnityHost.CreatePrefab("TrackedDevicesRoot"));
             UnityHost.AddResource("Default", DefaultScreensConfiguration());
             SessionPopups.Define();
+            Hud.Define();
             DefineInput();
 
             UnityHost.AddScene(StartingScene, BuildStartingScene);
@@ -121,6 +122,7 @@ namespace TellaDor.Host
             Machinery.AddMachines(prefab);
             ProductFsms.AddCityBus(prefab);
             TwoWheelers.AddMotorcycle(prefab);
+            Hud.AddDashboards(prefab);
             VehicleVisuals.ValidateDescriptors(prefab);
             return prefab;
         }
