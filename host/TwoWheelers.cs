@@ -2,9 +2,12 @@
 // motorcycle that its components need (VEHICLE_TYPE MOTORCYCLE). Its root is a user vehicle on VPP's two-wheel
 // controller with the project's motorcycle (VehicleDynamics.Motorcycle: its gearbox, engine, ignition, fuel tank,
 // sensors, aids, kickstand), the rider's lean (MotorcycleLeanWorkarround), the fall-off generator, the maneuvering
-// force, the inclinometer, off-road controller and perception (InfractionObjects.RigidTruckParts), the truck's mirrors (its interior and rearview pivots), and its input (MotorcycleInput: throttle, front and rear brakes,
-// handlebar, key, gears, lean axis, kickstand switch, maneuver axis, fall-off and get-up buttons). Its behaviours lean
-// the rider's body (BodyLeanDescriptor, BodyLeanHandler). Its model is the machines' blank one (Machinery.Add).
+// force, its force feedback (MotorcycleForcefeedbackHardwareConnection), the inclinometer, off-road controller and
+// perception (InfractionObjects.RigidTruckParts), the truck's mirrors (its interior and rearview pivots), its input
+// (MotorcycleInput: throttle, front and rear brakes, handlebar, key, gears, lean axis, kickstand switch, maneuver axis,
+// fall-off and get-up buttons), its breakdowns (puncture, suspension) and their buttons. Its behaviours lean the
+// rider's body (BodyLeanDescriptor, BodyLeanHandler) and play its forks' suspension (AnimationSuspensionDescriptor,
+// MotorbikeWheelDescriptor, AnimationSuspensionHandler). Its model is the machines' blank one (Machinery.Add).
 using System.Collections.Generic;
 using TellaDor.Avatar;
 using UnityEngine;
@@ -23,6 +26,9 @@ namespace TellaDor.Host
         // The rider's body leans up to 17 degrees.
         public const float BodyMaxLean = 17f;
 
+        // The front absorber sinks 8 cm when the suspension breaks down.
+        public static readonly Vector3 SuspensionFailureOffset = new Vector3(0f, 0.08f, 0f);
+
         public static void AddMotorcycle(GameObject databasePrefab)
         {
             Machinery.Add(databasePrefab, "Motorcycle", Motorcycle, MotorcycleRoot(), ReplayObjects.RigidTruckRearviewPivots());
@@ -33,7 +39,7 @@ namespace TellaDor.Host
             var root = UnityHost.CreatePrefab("Motorcycle");
             root.AddComponent<UserVehicleMotor>();
             root.AddComponent<UnityEngine.Networking.NetworkIdentity>();
-            TellaDorHost.SetSerializedField(root.AddComponent<BaseBreakdownController>(), "breakdowns", new List<Breakdown>());
+            TellaDorHost.SetSerializedField(root.AddComponent<BaseBreakdownController>(), "breakdowns", new List<Breakdown> { new Puncture(), new SuspensionFailure() });
 
             var controller = root.AddComponent<VPTwoWheelController>();
             controller.frontWheel = Wheel(root, "FrontWheel");
@@ -61,9 +67,12 @@ namespace TellaDor.Host
             lean.rearWheel = new MotorcycleLeanWorkarround.WheelTurn { index = 1 };
             TellaDorHost.SetSerializedField(root.AddComponent<FallOffGenerator>(), "fallOffAcceleration", 5f);
             root.AddComponent<ManeuverController>();
+            // The handlebar's and the platform's feedback (the motorcycle's, internal to the project).
+            root.AddComponent(typeof(VehicleDynamics.Motorcycle).Assembly.GetType("TellaDor.Feedback.MotorcycleForcefeedbackHardwareConnection"));
             InfractionObjects.RigidTruckParts(root);
             ReplayObjects.RigidTruckInterior(root);
 
+            root.AddComponent<CommonInput>().breakdownInput.enabled = true;
             var input = root.AddComponent<MotorcycleInput>();
             foreach (BaseInputModule module in new BaseInputModule[] { input.steeringWheel, input.throttle, input.clutch, input.ignition, input.geabox, input.brakes, input.lean, input.kickstand, input.maneuver, input.fallOff })
             {
@@ -77,9 +86,35 @@ namespace TellaDor.Host
             bodyLean.body = body.transform;
             bodyLean.bodyMaxLean = BodyMaxLean;
             var behaviours = new global::Container();
-            TellaDorHost.SetSerializedField(behaviours, "behavioursList", new BaseUserVehicleBehaviour[] { root.AddComponent<GetComponentWrapper>(), root.AddComponent<BodyLeanHandler>() });
+            TellaDorHost.SetSerializedField(behaviours, "behavioursList", new BaseUserVehicleBehaviour[] { root.AddComponent<GetComponentWrapper>(), root.AddComponent<BodyLeanHandler>(), Suspension(root) });
             TellaDorHost.SetSerializedField(root.GetComponent<UserVehicleMotor>(), "behaviours", behaviours);
             return root;
+        }
+
+        // The forks' animation (AnimationSuspensionDescriptor: an animator with a front and a rear suspension layer, each
+        // in its running state) and the graphic wheels (MotorbikeWheelDescriptor): the front wheel hangs from its fork,
+        // under the front absorber, which sinks when the suspension breaks down.
+        private static AnimationSuspensionHandler Suspension(GameObject root)
+        {
+            var absorber = UnityHost.BuildAsset(() => new GameObject("FrontAbsorber"));
+            absorber.transform.SetParent(root.transform, false);
+            var fork = UnityHost.BuildAsset(() => new GameObject("FrontFork"));
+            fork.transform.SetParent(absorber.transform, false);
+            var wheel = UnityHost.BuildAsset(() => new GameObject("FrontWheelModel"));
+            wheel.transform.SetParent(fork.transform, false);
+            var wheels = root.AddComponent<MotorbikeWheelDescriptor>();
+            wheels.axles.Add(new WheelsDescriptor.Axle { uniqueWheel = new WheelsDescriptor.GraphicWheel { wheel = wheel.transform } });
+
+            var animator = root.AddComponent<Animator>();
+            foreach (var layer in new[] { "FrontSuspension", "RearSuspension" })
+            {
+                animator.Play("Running", animator.AddLayer(layer), 0f);
+            }
+            var descriptor = root.AddComponent<AnimationSuspensionDescriptor>();
+            descriptor.animator = animator;
+            descriptor.bodyTransform = root.transform.Find("RiderBody");
+            descriptor.SuspensionFailureOffset = SuspensionFailureOffset;
+            return root.AddComponent<AnimationSuspensionHandler>();
         }
 
         private static VPWheelCollider Wheel(GameObject root, string name)
