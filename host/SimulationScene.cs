@@ -95,6 +95,7 @@ namespace TellaDor.Host
             simulation.spawnService = TellaDorHost.Prefab<GameObjectCreationService>("GameObjectCreationService");
             simulation.spawnPointService = TellaDorHost.Prefab<SpawnPointService>("SpawnPointService");
             simulation.vehicleService = TellaDorHost.Prefab<VehicleDynamics.VehicleService>("VehicleService");
+            VehicleVisuals.VehicleService(simulation.vehicleService);
             simulation.eventHistoryLog = TellaDorHost.Prefab<EventHistoryLogger>("EventHistoryLogger");
             simulation.recorderService = TellaDorHost.Prefab<RecordService>("RecordService");
             simulation.recorderService.GetComponent<RecordService>().serviceRecorder = UnityHost.CreatePrefab("ServiceRecorder");

@@ -3,7 +3,8 @@
 // full beams, fog lamps, turn signals, reversing, brake and hazard lights), and the validator that each motor
 // vehicle's root prefab carries (MotorVehicleRootValidator). The Unity editor runs the descriptors' validation on the
 // vehicle prefabs as it loads them; the host does it once it has built the vehicle database (ValidateDescriptors):
-// each descriptor that finds a part missing or a field left empty is logged with what it reports.
+// each descriptor that finds a part missing or a field left empty is logged with what it reports. The motor vehicles'
+// telemetry panels (ExtendedTelemetryGUI) and the vehicle service's controller that cycles them (TelemetryGUIController).
 using System.Collections.Generic;
 using System.Linq;
 using TellaDor.Services;
@@ -34,12 +35,20 @@ namespace TellaDor.Host
             descriptor.rearEmergencyLights = Lights(descriptor, "Emergency");
         }
 
-        // The root of a motor vehicle carries the validator of its parts, and is a spawnable object of the network
-        // manager (the instructor post makes its copy of the student's).
+        // The root of a motor vehicle carries the validator of its parts and its dynamics' telemetry panel (hidden), and
+        // is a spawnable object of the network manager (the instructor post makes its copy of the student's).
         public static void MotorVehicleRoot(GameObject root)
         {
             root.AddComponent<MotorVehicleRootValidator>();
+            root.AddComponent<VehicleDynamics.ExtendedTelemetryGUI>();
             SpawnableRoots.Add(root);
+        }
+
+        // The vehicle service, under which the user vehicles hang, shows their telemetry panels in turn, then none, on
+        // the dynamics info button (TelemetryGUIController).
+        public static void VehicleService(GameObject prefab)
+        {
+            prefab.AddComponent<TellaDor.Avatar.UI.TelemetryGUIController>();
         }
 
         // The truck's model follows the student's on the instructor post: its transform is synchronized (the sync that

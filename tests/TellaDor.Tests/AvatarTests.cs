@@ -1,3 +1,4 @@
+using System.Linq;
 using Rewired;
 using TellaDor.Services;
 using UnityEngine;
@@ -49,6 +50,34 @@ namespace TellaDor.Tests
                     UnityHost.Run(2);
                     Assert.True(animator.enabled);
                     Assert.Equal(0.9f, animator.GetCurrentAnimatorStateInfo(1).normalizedTime);
+                }
+                finally
+                {
+                    ReInput.Reset();
+                }
+            }
+        }
+
+        // The dynamics info button shows the truck's telemetry panel, then none (the vehicles of the chain in turn, then
+        // none), then the truck's again.
+        [Fact]
+        public void TheTelemetryPanelsCycleOnTheDynamicsInfoButton()
+        {
+            using (var program = new RunningProgram(true))
+            {
+                try
+                {
+                    program.StartFreePractice();
+                    var panel = ((Component)program.Scene.Resolve<IVehicleService>().MainVehicle).GetComponent<ExtendedTelemetryGUI>();
+                    UnityHost.Run(2);
+                    Assert.False(panel.showData);
+                    var shown = new[] { 1, 2, 3 }.Select(i =>
+                    {
+                        Device.Press(RewiredActions.Debug_ShowDynamicsInfo);
+                        UnityHost.Run(2);
+                        return panel.showData;
+                    });
+                    Assert.Equal(new[] { true, false, true }, shown);
                 }
                 finally
                 {
