@@ -7,8 +7,10 @@
 // (MotorcycleInput: throttle, front and rear brakes, handlebar, key, gears, lean axis, kickstand switch, maneuver axis,
 // fall-off and get-up buttons), its breakdowns (puncture, suspension) and their buttons. Its behaviours lean the
 // rider's body (BodyLeanDescriptor, BodyLeanHandler) and play its forks' suspension (AnimationSuspensionDescriptor,
-// MotorbikeWheelDescriptor, AnimationSuspensionHandler). Its model is the machines' blank one (Machinery.Add).
+// MotorbikeWheelDescriptor, AnimationSuspensionHandler). Its model is the machines' blank one (Machinery.Add), with
+// police lights that the siren's switch blinks (PoliceLightHandler).
 using System.Collections.Generic;
+using System.Linq;
 using TellaDor.Avatar;
 using UnityEngine;
 using VehicleDynamics;
@@ -26,12 +28,35 @@ namespace TellaDor.Host
         // The rider's body leans up to 17 degrees.
         public const float BodyMaxLean = 17f;
 
+        // The police lights change sides every half second.
+        public const float PoliceBlinkInterval = 0.5f;
+
         // The front absorber sinks 8 cm when the suspension breaks down.
         public static readonly Vector3 SuspensionFailureOffset = new Vector3(0f, 0.08f, 0f);
 
         public static void AddMotorcycle(GameObject databasePrefab)
         {
             Machinery.Add(databasePrefab, "Motorcycle", Motorcycle, MotorcycleRoot(), ReplayObjects.RigidTruckRearviewPivots());
+            PoliceLights(databasePrefab.GetComponent<VehicleFactory.VehiclePiecesCollection>().MotorVehicles.Last().model3DPrefab);
+        }
+
+        // The police lights on the motorcycle's model: a left and a right light that blink in turn while the siren's
+        // switch is on (PoliceLightHandler).
+        private static void PoliceLights(GameObject model)
+        {
+            var lights = UnityHost.BuildAsset(() => new GameObject("PoliceLights"));
+            lights.transform.SetParent(model.transform, false);
+            var handler = lights.AddComponent<PoliceLightHandler>();
+            handler.BlinkTimeInterval = PoliceBlinkInterval;
+            handler.LeftLight = new List<Light> { PoliceLight(lights, "Left") };
+            handler.RightLight = new List<Light> { PoliceLight(lights, "Right") };
+        }
+
+        private static Light PoliceLight(GameObject lights, string side)
+        {
+            var light = UnityHost.BuildAsset(() => new GameObject("PoliceLight" + side));
+            light.transform.SetParent(lights.transform, false);
+            return light.AddComponent<Light>();
         }
 
         private static GameObject MotorcycleRoot()

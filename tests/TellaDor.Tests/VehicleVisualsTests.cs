@@ -184,5 +184,54 @@ namespace TellaDor.Tests
             Directory.CreateDirectory(TellaDor.Services.RemoteFile.RemoteFileConstants.COPY_PATH);
             return data;
         }
+
+        // The motorcycle's police lights: the siren's switch lights nothing while the key is off; with the contact on
+        // they blink, left and right in turn; released, they go off, and the kill switch (the ignition off) stops them too.
+        [Fact]
+        public void TheMotorcyclesPoliceLightsBlinkWithTheSirenWhileTheContactIsOn()
+        {
+            using (var program = new RunningProgram(true))
+            {
+                try
+                {
+                    program.StartFreePractice(("VEHICLE_TYPE", "MOTORCYCLE"));
+                    var police = program.Scene.Resolve<IVehicleService>().MainVehicle.Model3D.GetComponentInChildren<PoliceLightHandler>();
+                    var left = police.LeftLight[0];
+                    var right = police.RightLight[0];
+
+                    Device.SetButton(RewiredActions.Lights_PoliceSiren, true);
+                    UnityHost.Run(60);
+                    Assert.False(police._blinking);
+                    Assert.False(left.enabled || right.enabled);
+                    Device.SetButton(RewiredActions.Lights_PoliceSiren, false);
+                    UnityHost.Run(2);
+
+                    Device.SetButton(RewiredActions.Vehicle_Key, true);
+                    UnityHost.Run(3);
+                    Device.SetButton(RewiredActions.Vehicle_Key, false);
+                    Device.SetButton(RewiredActions.Lights_PoliceSiren, true);
+                    var sides = Enumerable.Range(0, 90).Select(i => { UnityHost.Frame(); return (left.enabled, right.enabled); }).ToList();
+                    Assert.Contains((true, false), sides);
+                    Assert.Contains((false, true), sides);
+                    Assert.DoesNotContain((true, true), sides);
+
+                    Device.SetButton(RewiredActions.Lights_PoliceSiren, false);
+                    UnityHost.Run(2);
+                    Assert.False(left.enabled || right.enabled);
+
+                    Device.SetButton(RewiredActions.Lights_PoliceSiren, true);
+                    UnityHost.Run(40);
+                    Assert.True(police._blinking);
+                    Device.SetButton(RewiredActions.Motorcycle_KillSwitch, true);
+                    UnityHost.Run(40);
+                    Assert.False(police._blinking);
+                    Assert.False(left.enabled || right.enabled);
+                }
+                finally
+                {
+                    ReInput.Reset();
+                }
+            }
+        }
     }
 }
