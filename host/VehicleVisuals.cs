@@ -5,6 +5,7 @@
 // vehicle prefabs as it loads them; the host does it once it has built the vehicle database (ValidateDescriptors):
 // each descriptor that finds a part missing or a field left empty is logged with what it reports. The motor vehicles'
 // telemetry panels (ExtendedTelemetryGUI) and the vehicle service's controller that cycles them (TelemetryGUIController).
+// The truck's overheated engine smokes (its model's OverHeatSmokeDescriptor, the breakdown Overheating).
 using System.Collections.Generic;
 using System.Linq;
 using TellaDor.Services;
@@ -16,6 +17,9 @@ namespace TellaDor.Host
     public static class VehicleVisuals
     {
         private const string LogTag = "VehicleDescriptors";
+
+        // Where the overheated engine's smoke comes out, on the truck's model.
+        public static readonly Vector3 EngineSmokePosition = new Vector3(0f, 1.8f, 2.6f);
 
         private static readonly List<GameObject> SpawnableRoots = new List<GameObject>();
 
@@ -35,12 +39,14 @@ namespace TellaDor.Host
             descriptor.rearEmergencyLights = Lights(descriptor, "Emergency");
         }
 
-        // The root of a motor vehicle carries the validator of its parts and its dynamics' telemetry panel (hidden), and
-        // is a spawnable object of the network manager (the instructor post makes its copy of the student's).
+        // The root of a motor vehicle carries the validator of its parts, its dynamics' telemetry panel (hidden) and the
+        // engine's overheating among its breakdowns, and is a spawnable object of the network manager (the instructor post makes its copy of the student's).
         public static void MotorVehicleRoot(GameObject root)
         {
             root.AddComponent<MotorVehicleRootValidator>();
             root.AddComponent<VehicleDynamics.ExtendedTelemetryGUI>();
+            var breakdowns = typeof(VehicleDynamics.Breakdown.BaseBreakdownController).GetField("breakdowns", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            ((List<VehicleDynamics.Breakdown.Breakdown>)breakdowns.GetValue(root.GetComponent<VehicleDynamics.Breakdown.BaseBreakdownController>())).Add(new VehicleDynamics.Breakdown.Overheating());
             SpawnableRoots.Add(root);
         }
 
@@ -52,10 +58,16 @@ namespace TellaDor.Host
         }
 
         // The truck's model follows the student's on the instructor post: its transform is synchronized (the sync that
-        // the editor's AddBehaviour gives it).
+        // the editor's AddBehaviour gives it). It holds where its overheated engine smokes (OverHeatSmokeDescriptor: the
+        // smoke's particles, a prefab that the scene creates on the network when the engine overheats).
         public static void RigidTruckModel(GameObject model)
         {
             NetAuthorityBehaviour.AddBehaviour<TransformSync>(model);
+            var smoke = model.AddComponent<OverHeatSmokeDescriptor>();
+            smoke.smokePrefab = UnityHost.CreatePrefab("OverHeatSmoke");
+            smoke.smokePrefab.AddComponent<UnityEngine.Networking.NetworkIdentity>();
+            UnityHost.BuildAsset(() => new GameObject("Particles")).AddComponent<ParticleSystem>().transform.SetParent(smoke.smokePrefab.transform, false);
+            smoke.smokePosition = EngineSmokePosition;
         }
 
         // The network manager prefab's spawnable objects: the roots of the motor vehicles (of the database built at this

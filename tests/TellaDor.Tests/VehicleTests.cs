@@ -50,7 +50,7 @@ namespace TellaDor.Tests
 
                     Assert.True(NetworkTests.RunUntil(() => info != null));
                     Assert.Equal("RIGID_TRUCK", info.MenuKey);
-                    Assert.Equal(new[] { Id.Puncture, Id.BlowoutLeftTire, Id.SuspensionFailure, Id.NoFuel, Id.EngineFailure, Id.ClutchBroken, Id.LeftMirrorBroken, Id.LightsFailure }, info.VehicleBreakdownsList);
+                    Assert.Equal(new[] { Id.Puncture, Id.BlowoutLeftTire, Id.SuspensionFailure, Id.NoFuel, Id.EngineFailure, Id.ClutchBroken, Id.LeftMirrorBroken, Id.LightsFailure, Id.Overheating }, info.VehicleBreakdownsList);
 
                     var truck = ((MonoBehaviour)service.MainVehicle).transform;
                     Assert.True(UnityHost.RunUntil(() => !((VehicleService)service).IsSpawning, 60));

@@ -185,6 +185,49 @@ namespace TellaDor.Tests
             return data;
         }
 
+        // The instructor's overheating button makes the truck's engine smoke over it (the smoke's particles, created
+        // once, play); the repair stops them, and a second overheating plays the same smoke again. The dumper, whose model
+        // holds no smoke, overheats without any.
+        [Fact]
+        public void TheTrucksOverheatedEngineSmokesUntilTheRepair()
+        {
+            using (var program = new RunningProgram(true))
+            {
+                try
+                {
+                    program.StartFreePractice();
+                    var truck = program.Scene.Resolve<IVehicleService>().MainVehicle;
+                    Device.Press(RewiredActions.Breakdown_Overheating);
+                    UnityHost.Run(2);
+                    var smoke = truck.Model3D.GetComponentInChildren<ParticleSystem>();
+                    Assert.True(smoke.isPlaying);
+                    Assert.True(smoke.emission.enabled);
+                    Assert.Equal(TellaDor.Host.VehicleVisuals.EngineSmokePosition, smoke.transform.parent.localPosition);
+
+                    Device.Press(RewiredActions.Breakdown_FixAll);
+                    UnityHost.Run(2);
+                    Assert.False(smoke.isPlaying);
+                    Assert.False(smoke.emission.enabled);
+                    Device.Press(RewiredActions.Breakdown_Overheating);
+                    UnityHost.Run(2);
+                    Assert.Same(smoke, truck.Model3D.GetComponentsInChildren<ParticleSystem>().Single());
+                    Assert.True(smoke.isPlaying);
+                    program.EndExercise();
+
+                    program.StartFreePractice(("VEHICLE_TYPE", Machinery.Dumper));
+                    var dumper = program.Scene.Resolve<IVehicleService>().MainVehicle;
+                    Device.Press(RewiredActions.Breakdown_Overheating);
+                    UnityHost.Run(2);
+                    Assert.Contains(dumper.BreakdownController.GetBrokendowns(), b => b.Id == Id.Overheating);
+                    Assert.Empty(dumper.Model3D.GetComponentsInChildren<ParticleSystem>());
+                }
+                finally
+                {
+                    ReInput.Reset();
+                }
+            }
+        }
+
         // The motorcycle's police lights: the siren's switch lights nothing while the key is off; with the contact on
         // they blink, left and right in turn; released, they go off, and the kill switch (the ignition off) stops them too.
         [Fact]
