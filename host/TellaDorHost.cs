@@ -71,6 +71,7 @@ namespace TellaDor.Host
             SimulationScene.Define();
             InstructorStation.Define();
             SceneServices.Define();
+            PerceptionCullingTools.Define();
             SceneManager.sceneLoaded += AddProductFsm;
             SceneManager.LoadScene(StartingScene);
         }
@@ -116,9 +117,12 @@ namespace TellaDor.Host
             SetSerializedField(service, "dataModelManager", prefab.AddComponent<DataModelManager>());
             SetSerializedField(service, "piecesCollection", prefab.AddComponent<VehicleFactory.VehiclePiecesCollection>());
             UserVehicles.AddRigidTruck(prefab);
+            Vehicles.AddTractorTrailer(prefab);
+            Vehicles.AddPickup(prefab);
             SceneEnvironment.AddSnowPlow(prefab);
             ExerciseChecks.AddVehicleParts(prefab);
             LogSim.AddForklift(prefab);
+            Traffic.AddAgxTraffic(prefab);
             Machinery.AddMachines(prefab);
             ProductFsms.AddCityBus(prefab);
             TwoWheelers.AddMotorcycle(prefab);
@@ -154,6 +158,7 @@ namespace TellaDor.Host
             contextObject.AddComponent<SceneContext>().Installers.Add(installer);
 
             new GameObject("ProductConfigurator").AddComponent<ProductConfigurator>();
+            PerceptionCullingTools.StartingScene();
         }
 
         // The product's simulator FSM is a PlayMaker asset that the sources don't hold: ProductFsms builds it under

@@ -58,11 +58,13 @@ namespace TellaDor.Host
         }
 
         // The truck's model follows the student's on the instructor post: its transform is synchronized (the sync that
-        // the editor's AddBehaviour gives it). It holds where its overheated engine smokes (OverHeatSmokeDescriptor: the
+        // the editor's AddBehaviour gives it), and it is a spawnable object of the network manager (the registry's replay
+        // object under its GUID may be another truck's model built alike). It holds where its overheated engine smokes (OverHeatSmokeDescriptor: the
         // smoke's particles, a prefab that the scene creates on the network when the engine overheats).
         public static void RigidTruckModel(GameObject model)
         {
             NetAuthorityBehaviour.AddBehaviour<TransformSync>(model);
+            SpawnableRoots.Add(model);
             var smoke = model.AddComponent<OverHeatSmokeDescriptor>();
             smoke.smokePrefab = UnityHost.CreatePrefab("OverHeatSmoke");
             smoke.smokePrefab.AddComponent<UnityEngine.Networking.NetworkIdentity>();
@@ -70,8 +72,8 @@ namespace TellaDor.Host
             smoke.smokePosition = EngineSmokePosition;
         }
 
-        // The network manager prefab's spawnable objects: the roots of the motor vehicles (of the database built at this
-        // start, just before it).
+        // The network manager prefab's spawnable objects: the roots of the motor vehicles and the truck's model (of the
+        // database built at this start, just before it).
         public static void SpawnablePrefabs(SimNetworkManager manager)
         {
             manager.spawnPrefabs.AddRange(SpawnableRoots);

@@ -1,19 +1,113 @@
 // The parts of the user vehicles that their assets hold (the vehicle prefabs are not in the sources), set on the root
 // of a motor vehicle as its prefab sets them: VPP's engine, gearbox and wheels of a truck, the fuel tank with its diesel,
-// the speed devices (speed control, rabbit/turtle mode, retarder), the breakdowns that the vehicle can suffer, and the
-// input modules of its controls enabled on their Rewired actions (pedals, steering wheel, key, gear lever, speed-control
-// lever, aids buttons, the breakdown buttons and the rabbit/turtle switch).
+// the speed devices (speed control, rabbit/turtle mode, retarder, brake assistant), the wind's drag, the breakdowns
+// that the vehicle can suffer, and the input modules of its controls enabled on their Rewired actions (pedals, steering
+// wheel, key, gear lever, speed-control lever, aids buttons, the breakdown buttons and the rabbit/turtle switch); and the
+// physic environment's wind.
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Networking;
+using VehicleDatabase.DataModel;
 using VehicleDynamics;
 using VehicleDynamics.Breakdown;
 using VehicleDynamics.Input;
+using VehicleFactory;
 using VehiclePhysics;
 
 namespace TellaDor.Host
 {
     public static class Vehicles
     {
+        public const string TractorTrailer = "MERCEDES_ACTROS_TRAILER";
+
+        // The tractor unit with its semi-trailer (MERCEDES_ACTROS_TRAILER, the vehicle that the training server's vehicle
+        // numbers stand for): a motor vehicle built as the truck, and a two-axle trailer hitched behind it.
+        public static void AddTractorTrailer(GameObject databasePrefab)
+        {
+            var userData = databasePrefab.GetComponent<DataModelManager>().userData;
+            var user = UserVehicles.AddUserVehicle(databasePrefab, "MercedesActros", TractorTrailer);
+            var trailer = userData.trailers.Create();
+            trailer.name = "SemiTrailer";
+            user.AddTrailer(trailer.id);
+
+            var pieces = databasePrefab.GetComponent<VehiclePiecesCollection>();
+            pieces.UserVehicles.Add(new UserVehiclePieceCollection { id = user.id });
+            pieces.MotorVehicles.Add(new MotorVehiclePieceCollection { id = user.motorVehicleId, rootPrefab = UserVehicles.MotorVehicleRoot("MercedesActros"), model3DPrefab = TruckModel("MercedesActrosModel3D"), rearviewPivotsPrefab = ReplayObjects.RigidTruckRearviewPivots() });
+            pieces.Trailers.Add(new TrailerPieceCollection { id = trailer.id, rootPrefab = TrailerRoot("SemiTrailer"), model3DPrefab = Model3D("SemiTrailerModel3D") });
+        }
+
+        public const string Pickup = "PICKUP_4X4";
+
+        // A pickup: a motor vehicle built as the truck, on the root of a pickup user vehicle (the motor vehicle makes its
+        // transfer case), with the input of its transfer levers, differential lock and chains.
+        public static void AddPickup(GameObject databasePrefab)
+        {
+            var user = UserVehicles.AddUserVehicle(databasePrefab, "Pickup", Pickup);
+            var root = UserVehicles.MotorVehicleRoot("Pickup", pickup: true);
+            root.AddComponent<PickupInput>().pickup4x4Input.enabled = true;
+            var pieces = databasePrefab.GetComponent<VehiclePiecesCollection>();
+            pieces.UserVehicles.Add(new UserVehiclePieceCollection { id = user.id });
+            pieces.MotorVehicles.Add(new MotorVehiclePieceCollection { id = user.motorVehicleId, rootPrefab = root, model3DPrefab = TruckModel("PickupModel3D"), rearviewPivotsPrefab = ReplayObjects.RigidTruckRearviewPivots() });
+        }
+
+        // The root of a trailer: its user vehicle, network identity and breakdowns, and its physics vehicle (VPP's
+        // controller with two axles and no engine, the project's integration of it and the trailer, with no doors).
+        private static GameObject TrailerRoot(string name)
+        {
+            var root = UnityHost.CreatePrefab(name);
+            var userVehicle = root.AddComponent<BaseUserVehicle>();
+            var behaviours = new global::Container();
+            TellaDorHost.SetSerializedField(behaviours, "behavioursList", new BaseUserVehicleBehaviour[] { root.AddComponent<GetComponentWrapper>() });
+            TellaDorHost.SetSerializedField(userVehicle, "behaviours", behaviours);
+            root.AddComponent<NetworkIdentity>();
+            root.AddComponent<BaseBreakdownController>();
+
+            var controller = root.AddComponent<VPVehicleController>();
+            var axles = new List<VPAxle>();
+            for (var i = 0; i < 2; i++)
+            {
+                var left = new GameObject("Wheel" + i + "L");
+                left.transform.SetParent(root.transform, false);
+                var right = new GameObject("Wheel" + i + "R");
+                right.transform.SetParent(root.transform, false);
+                axles.Add(new VPAxle { leftWheel = left.AddComponent<VPWheelCollider>(), rightWheel = right.AddComponent<VPWheelCollider>() });
+            }
+            controller.axles = axles.ToArray();
+            root.AddComponent<Rigidbody>();
+            root.AddComponent<VPPIntegration>().vehicle = controller;
+            var trailer = root.AddComponent<VehicleDynamics.Trailer>();
+            TellaDorHost.SetSerializedField(trailer, "doors", new DoorCollection());
+            root.AddComponent<VehicleSolver>().vehicleWrapper = trailer;
+            return root;
+        }
+
+        // A model as the rigid truck's (its replay objects, lights and camera pivots).
+        private static GameObject TruckModel(string name)
+        {
+            var model = Model3D(name);
+            ReplayObjects.RigidTruckModel(model);
+            SceneServices.RigidTruckPivots(model);
+            return model;
+        }
+
+        private static GameObject Model3D(string name)
+        {
+            var model = UnityHost.CreatePrefab(name);
+            model.AddComponent<NetworkIdentity>();
+            return model;
+        }
+
+        // The physic environment's wind, that drags the vehicles: air (1.225 kg/m3) in world space, still until its
+        // velocity is set.
+        public static void Wind(GameObject physicEnvironment)
+        {
+            var wind = UnityHost.BuildAsset(() => new GameObject("Wind")).AddComponent<DragForceManager>();
+            wind.transform.SetParent(physicEnvironment.transform, false);
+            wind.space = Space.World;
+            wind.density = 1.225f;
+            TellaDorHost.SetSerializedField(physicEnvironment.GetComponent<TellaDor.Services.PhysicEnvironmentService>(), "windManager", wind);
+        }
+
         // The truck's parts on the root of its physics vehicle (VPP's controller and the project's motor vehicle on it).
         public static void EquipTruck(GameObject root, VPVehicleController controller)
         {
@@ -47,6 +141,10 @@ namespace TellaDor.Host
             root.AddComponent<SpeedControlDevice>();
             root.AddComponent<RabbitTurtleControl>();
             root.AddComponent<RetarderController>();
+            root.AddComponent<BrakeAssistantDevice>();
+
+            // The wind's drag on the volume of the truck's colliders.
+            UnityHost.BuildAsset(() => new GameObject("DragForce")).AddComponent<VehicleDragForce>().transform.SetParent(root.transform, false);
 
             TellaDorHost.SetSerializedField(root.GetComponent<BaseBreakdownController>(), "breakdowns", new List<Breakdown>
             {

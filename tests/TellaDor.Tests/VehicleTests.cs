@@ -81,6 +81,35 @@ namespace TellaDor.Tests
             }
         }
 
+        // A user vehicle with a trailer (MERCEDES_ACTROS_TRAILER): the vehicle service builds the tractor and then its
+        // semi-trailer from the trailer's factory, hung behind the tractor (it drives no faster than the tractor), reports
+        // ready once both are, and a respawn moves the trailer with the tractor, keeping its place behind it.
+        [Fact]
+        public void TheVehicleServiceBuildsTheTractorWithItsTrailerAndRespawnsThemTogether()
+        {
+            using (var program = new RunningProgram(true))
+            {
+                program.StartFreePractice(("VEHICLE_TYPE", Host.Vehicles.TractorTrailer));
+                var service = (VehicleService)program.Scene.Resolve<IVehicleService>();
+                Assert.True(service.IsServiceReady);
+                Assert.True(service.HasTrailers);
+                var trailer = Assert.Single(service.Trailers);
+                Assert.True(trailer.IsReady);
+                Assert.Equal(new[] { service.MainVehicle, trailer }, service.ToArray());
+                Assert.Equal(service.MainVehicle.Dynamics.MaxSpeedInKilometersPerHour(), trailer.Dynamics.MaxSpeedInKilometersPerHour());
+
+                var tractor = ((MonoBehaviour)service.MainVehicle).transform;
+                var trailerTransform = ((MonoBehaviour)trailer).transform;
+                Assert.True(UnityHost.RunUntil(() => !service.IsSpawning, 60));
+                trailerTransform.position = tractor.TransformPoint(new Vector3(0f, 0f, -9f));
+                program.Scene.Resolve<IVehicleSpawnerService>().RequestSpawnAt(1);
+                Assert.True(UnityHost.RunUntil(() => !service.IsSpawning, 60));
+                Assert.Equal(new Vector3(120f, 2f, 55f), tractor.position);
+                Assert.InRange(Vector3.Distance(tractor.TransformPoint(new Vector3(0f, 0f, -9f)), trailerTransform.position), 0f, 0.01f);
+                Assert.Equal(trailerTransform.position, trailer.Model3D.transform.position);
+            }
+        }
+
         // The vehicle database (the asset that the global services hold): its user vehicles by menu key and id, with
         // their motor vehicle, trailers and typed variables; a key or id that it lacks finds nothing.
         [Fact]
@@ -89,12 +118,13 @@ namespace TellaDor.Tests
             using (var program = new RunningProgram(true))
             {
                 var database = program.Resolve<IVehicleDatabaseService>();
-                Assert.Equal(new[] { "RIGID_TRUCK", "SNOWPLOW", "FORKLIFT", "WHEEL_LOADER", "DUMPER", "EXCAVATOR", "BULLDOZER", "BACKHOE_LOADER", "RAMP_TRUCK", "CITY_BUS", "MOTORCYCLE" }, database.UserVehicles.Select(v => v.MenuKey));
+                Assert.Equal(new[] { "RIGID_TRUCK", "MERCEDES_ACTROS_TRAILER", "PICKUP_4X4", "SNOWPLOW", "FORKLIFT", "WHEEL_LOADER", "DUMPER", "EXCAVATOR", "BULLDOZER", "BACKHOE_LOADER", "RAMP_TRUCK", "CITY_BUS", "MOTORCYCLE" }, database.UserVehicles.Select(v => v.MenuKey));
                 var truck = database.GetByMenuKey("RIGID_TRUCK");
                 Assert.Same(truck, database.GetById(truck.Id));
                 Assert.Equal("RIGID_TRUCK", database.GetMenuKeyFromId(truck.Id));
                 Assert.Equal("SNOWPLOW", database.GetMenuKeyFromId(database.GetByMenuKey("SNOWPLOW").Id));
                 Assert.Empty(truck.TrailerIds);
+                Assert.Single(database.GetByMenuKey("MERCEDES_ACTROS_TRAILER").TrailerIds);
                 Assert.Equal(new[] { TelemetryId.Velocity.Id, TelemetryId.MotorRotation.Id, TelemetryId.GearShift.Id }, truck.TelemetryToBabel.idsToSend);
                 Assert.NotNull(database.PiecesCollection.GetMotorVehiclePieceCollection(truck.MotorVehicle.Id).rootPrefab.GetComponent<UserVehicleMotor>());
                 Assert.Null(database.GetByMenuKey("TRACTOR"));
@@ -230,6 +260,43 @@ namespace TellaDor.Tests
                     Device.SetButton(RewiredActions.Machinery_TurtleMode, false);
                     UnityHost.Run(2);
                     Assert.False(controller.speedControl.speedLimiter);
+                }
+                finally
+                {
+                    ReInput.Reset();
+                }
+            }
+        }
+
+        // A pickup (PICKUP_4X4) has a transfer case that its levers set: none pulled is 2H, the first 4H, the second alone
+        // 4L; the differential lock follows its button and the chains fire once a press; the data bus gets the
+        // transfer's state.
+        [Fact]
+        public void ThePickupsTransferLeversSetItsTransferCaseAndTheDataBus()
+        {
+            using (var program = new RunningProgram(true))
+            {
+                try
+                {
+                    program.StartFreePractice(("VEHICLE_TYPE", Host.Vehicles.Pickup));
+                    var transfer = (TransferController)program.Scene.Resolve<IVehicleService>().MainVehicle.Dynamics.GetInteriorComponent<ITransfer>();
+                    var dataBus = program.Scene.Resolve<IDataBusService>();
+                    var chains = 0;
+                    transfer.OnChains += () => chains++;
+                    UnityHost.Run(2);
+                    Assert.Equal((TransferState.TwoH, true), (transfer.TransferPosition, transfer.TwoH));
+
+                    Device.SetButton(RewiredActions.Pickup_Transmission1, true);
+                    Device.SetButton(RewiredActions.Special_Systems_DifferentialLock, true);
+                    UnityHost.Run(2);
+                    Assert.Equal((TransferState.FourH, true, false, true), (transfer.TransferPosition, transfer.FourH, transfer.TwoH, transfer.DifferentialBlock));
+                    Device.SetButton(RewiredActions.Pickup_Transmission1, false);
+                    Device.SetButton(RewiredActions.Pickup_Transmission2, true);
+                    Device.Press(RewiredActions.Pickup_Chains);
+                    UnityHost.Run(2);
+                    Assert.Equal((TransferState.FourL, true, false), (transfer.TransferPosition, transfer.FourL, transfer.FourH));
+                    Assert.Equal(1, chains);
+                    Assert.Equal((TransferState.FourL, true, true), (dataBus.Read<TransferState>(DataBusKey.Transfer), dataBus.Read<bool>(DataBusKey.FourL), dataBus.Read<bool>(DataBusKey.DifferentialLock)));
                 }
                 finally
                 {
