@@ -126,7 +126,9 @@ namespace TellaDor.Host
             Traffic.AddAgxTraffic(prefab);
             Machinery.AddMachines(prefab);
             ProductFsms.AddCityBus(prefab);
+            TwoWheelers.AddMotorcycle(prefab);
             Hud.AddDashboards(prefab);
+            VehicleVisuals.ValidateDescriptors(prefab);
             return prefab;
         }
 

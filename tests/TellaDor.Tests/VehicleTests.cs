@@ -50,7 +50,7 @@ namespace TellaDor.Tests
 
                     Assert.True(NetworkTests.RunUntil(() => info != null));
                     Assert.Equal("RIGID_TRUCK", info.MenuKey);
-                    Assert.Equal(new[] { Id.Puncture, Id.BlowoutLeftTire, Id.SuspensionFailure, Id.NoFuel, Id.EngineFailure, Id.ClutchBroken, Id.LeftMirrorBroken, Id.LightsFailure }, info.VehicleBreakdownsList);
+                    Assert.Equal(new[] { Id.Puncture, Id.BlowoutLeftTire, Id.SuspensionFailure, Id.NoFuel, Id.EngineFailure, Id.ClutchBroken, Id.LeftMirrorBroken, Id.LightsFailure, Id.Overheating }, info.VehicleBreakdownsList);
 
                     var truck = ((MonoBehaviour)service.MainVehicle).transform;
                     Assert.True(UnityHost.RunUntil(() => !((VehicleService)service).IsSpawning, 60));
@@ -118,7 +118,7 @@ namespace TellaDor.Tests
             using (var program = new RunningProgram(true))
             {
                 var database = program.Resolve<IVehicleDatabaseService>();
-                Assert.Equal(new[] { "RIGID_TRUCK", "MERCEDES_ACTROS_TRAILER", "PICKUP_4X4", "SNOWPLOW", "FORKLIFT", "WHEEL_LOADER", "DUMPER", "EXCAVATOR", "BULLDOZER", "BACKHOE_LOADER", "RAMP_TRUCK", "CITY_BUS" }, database.UserVehicles.Select(v => v.MenuKey));
+                Assert.Equal(new[] { "RIGID_TRUCK", "MERCEDES_ACTROS_TRAILER", "PICKUP_4X4", "SNOWPLOW", "FORKLIFT", "WHEEL_LOADER", "DUMPER", "EXCAVATOR", "BULLDOZER", "BACKHOE_LOADER", "RAMP_TRUCK", "CITY_BUS", "MOTORCYCLE" }, database.UserVehicles.Select(v => v.MenuKey));
                 var truck = database.GetByMenuKey("RIGID_TRUCK");
                 Assert.Same(truck, database.GetById(truck.Id));
                 Assert.Equal("RIGID_TRUCK", database.GetMenuKeyFromId(truck.Id));
