@@ -64,6 +64,11 @@ namespace TellaDor.Services.Replay
                 {RecorderID.UVFORKLIFT   , typeof(ReplayAGXForkliftPlayer)},
                 {RecorderID.AGXTRANSFORMS, typeof(ReplayAGXTransformsPlayer)},
                 {RecorderID.WIPERS       , typeof(ReplayWipersPlayer)},                
+                {RecorderID.WHEELLOADER_TRANSFORMS, typeof(ReplayWheelLoaderPlayer)},
+                {RecorderID.SANDCARGO_ANIMATION, typeof(ReplaySandCargoAnimationPlayer)},
+                {RecorderID.DUMPER       , typeof(ReplayDumperPlayer)},
+                {RecorderID.EXCAVATOR    , typeof(ReplayExcavatorPlayer)},
+                {RecorderID.DEFORMABLEMESH, typeof(ReplayDeformableMeshPlayer)},
             };
         }
 
