@@ -69,6 +69,7 @@ namespace TellaDor.Host
             model.AddComponent<NetworkIdentity>();
             model.AddComponent<VehicleMeshDescriptor>().mainSkinnedMesh = model.AddComponent<SkinnedMeshRenderer>();
             UnityHost.BuildAsset(() => new GameObject("Lights")).AddComponent<VehicleLightsDescriptor>().transform.SetParent(model.transform, false);
+            ReplayObjects.MachineModel(model);
             var pieces = databasePrefab.GetComponent<VehiclePiecesCollection>();
             pieces.UserVehicles.Add(new UserVehiclePieceCollection { id = user.id });
             pieces.MotorVehicles.Add(new MotorVehiclePieceCollection { id = user.motorVehicleId, rootPrefab = root, model3DPrefab = model, rearviewPivotsPrefab = rearviewPivots });
@@ -109,6 +110,7 @@ namespace TellaDor.Host
                 link = Part(descriptor.dumpAxis, "CylinderLink", new Vector3(0f, 0.5f, 3f)),
                 pistons = new[] { Piston(descriptor.transform, "Piston1", 1f), Piston(descriptor.transform, "Piston2", 1f) }
             };
+            ReplayObjects.MachineParts(descriptor, "6f7a8b9c0d1e4f2a8b3c4d5e6f7a8b9c");
             Behaviours(root, (BaseUserVehicleBehaviour)root.AddComponent(typeof(DumperDescriptor).Assembly.GetType("TellaDor.Avatar.DumperAnimationHandler")));
             return root;
         }
@@ -145,6 +147,7 @@ namespace TellaDor.Host
                 bellcrankLength = 0.4f,
                 bellcrankBucketLength = 0.4f
             };
+            ReplayObjects.MachineParts(descriptor, "7a8b9c0d1e2f4a3b9c4d5e6f7a8b9c0d");
             Behaviours(root, root.AddComponent<ExcavatorAnimationHandler>());
             return root;
         }

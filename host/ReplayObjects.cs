@@ -5,8 +5,9 @@
 // mesh descriptor makes it the replay's graphic vehicle), the interior of its physics vehicle (the descriptors of its
 // rearview mirrors) and its rearview pivots. The truck has one mirror, the left one: its pivot (RearviewDescriptor),
 // the mirror camera that each pivot gets (RearviewCameras, with Enviro's effects), the mirror's render texture and
-// the rearview configurations (Resources "RearviewsConfigurations"). The truck's lights: an empty lights descriptor in
-// the model, and the lights controller that the scene binds.
+// the rearview configurations (Resources "RearviewsConfigurations"). The truck's lights: a lights descriptor in the
+// model with a headlight and a brake light (a replay object), and the lights controller that the scene binds. The
+// machines' graphic models and lights, the dumper's and the excavator's animated parts.
 using TellaDor.Services.Registry;
 using UnityEngine;
 
@@ -30,8 +31,10 @@ namespace TellaDor.Host
         public static void RigidTruckModel(GameObject model)
         {
             model.AddComponent<VehicleMeshDescriptor>().mainSkinnedMesh = model.AddComponent<SkinnedMeshRenderer>();
-            UnityHost.BuildAsset(() => new GameObject("Lights")).AddComponent<VehicleLightsDescriptor>().transform.SetParent(model.transform, false);
+            var lights = UnityHost.BuildAsset(() => new GameObject("Lights")).AddComponent<VehicleLightsDescriptor>();
+            lights.transform.SetParent(model.transform, false);
             Register(model, "5d0c3f1e8a7b4c2d9e6f0a1b2c3d4e5f", "Vehicles/RigidTruckModel3D");
+            Lights(lights, "9b0c1d2e3f4a4b5c8d6e7f8a9b0c1d2e", "Vehicles/RigidTruckLights");
         }
 
         // The interior of the truck's physics vehicle (a replay object, a prefab nested in its root): its mirrors'
@@ -77,6 +80,31 @@ namespace TellaDor.Host
             configurations.SetsRearviews.Add(left);
             UnityHost.AddResource("RearviewsConfigurations", configurations);
             return camera;
+        }
+
+        // The lights of a graphic model (a replay object of their own, which the replay hangs from its copy of the
+        // model): a dipped beam headlight and a brake light.
+        public static void Lights(VehicleLightsDescriptor lights, string guid, string path)
+        {
+            lights.beamLights = new[] { lights.gameObject.AddComponent<Light>() };
+            lights.brakeLights = new[] { UnityHost.BuildAsset(() => new GameObject("BrakeLight")).AddComponent<Light>() };
+            lights.brakeLights[0].transform.SetParent(lights.transform, false);
+            Register(lights.gameObject, guid, path);
+        }
+
+        // The graphic model of a machine (a replay object, as the truck's): its GUID is made from its name.
+        public static void MachineModel(GameObject model)
+        {
+            var guid = new System.Guid(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.ASCII.GetBytes(model.name))).ToString("N");
+            Register(model, guid, "Vehicles/" + model.name);
+            Lights(model.GetComponentInChildren<VehicleLightsDescriptor>(true), guid.Substring(16) + guid.Substring(0, 16), "Vehicles/" + model.name + "Lights");
+        }
+
+        // The animated parts of a machine (a replay object nested in its physics vehicle, recorded and played back by
+        // their own recorder and player): the dumper's dump body, the excavator's arm.
+        public static void MachineParts(Component descriptor, string guid)
+        {
+            Register(descriptor.gameObject, guid, "Vehicles/" + descriptor.name);
         }
 
         // The lights controller of the user vehicle (a prefab that the scene binds for IVehicleLightsController).
