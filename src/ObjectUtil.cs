@@ -6,7 +6,7 @@ public static class ObjectUtil
 {
     public static bool IsNull(this object obj)
     {
-        return obj == null || obj.Equals(null);
+        return obj == null || obj is UnityEngine.Object && obj.Equals(null);
     }
 
     public static bool IsNotNull(this object obj)
