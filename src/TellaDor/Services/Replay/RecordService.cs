@@ -209,7 +209,7 @@ namespace TellaDor.Services.Replay
 
             foreach (RegistrableIdentity replay in register)
             {
-                if (replay.IsRegistredOnType(RegistryType.Replay))
+                if (replay.IsRegistredOnType(RegistryType.Replay) && replay.GetComponent<ReplayBaseRecorder>() == null)
                 {
                     OnReplayGameObjectSpawn(replay.gameObject);
                 }
