@@ -7,7 +7,8 @@
 // the mirror camera that each pivot gets (RearviewCameras, with Enviro's effects), the mirror's render texture and
 // the rearview configurations (Resources "RearviewsConfigurations"). The truck's lights: a lights descriptor in the
 // model with a headlight and a brake light (a replay object), and the lights controller that the scene binds. The
-// machines' graphic models and lights, the dumper's and the excavator's animated parts.
+// machines' graphic models and lights, the dumper's and the excavator's animated parts. The recorder of the scene's
+// services.
 using TellaDor.Services.Registry;
 using UnityEngine;
 
@@ -17,6 +18,7 @@ namespace TellaDor.Host
     {
         private const string LeftRearview = "RearviewLeft";
         private const string LeftConfiguration = "Left";
+        public const string ServiceRecorder = "Replay/ServiceRecorder";
 
         // Makes the prefab a replay object under the GUID and puts it in Resources under the path.
         public static void Register(GameObject prefab, string guid, string path)
@@ -80,6 +82,15 @@ namespace TellaDor.Host
             configurations.SetsRearviews.Add(left);
             UnityHost.AddResource("RearviewsConfigurations", configurations);
             return camera;
+        }
+
+        // The object that RecordService spawns to record the scene's services (a replay object, in Resources from the
+        // start for the registry): the environment, the mirrors, the traffic lights and bus stops, the snowplow's surface.
+        public static void Define()
+        {
+            var recorder = UnityHost.CreatePrefab("ServiceRecorder");
+            recorder.AddComponent<TellaDor.Services.Replay.ReplayServicesDescriptor>();
+            Register(recorder, "0d1e2f3a4b5c4d6e9f7a8b9c0d1e2f3a", ServiceRecorder);
         }
 
         // The lights of a graphic model (a replay object of their own, which the replay hangs from its copy of the

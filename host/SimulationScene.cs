@@ -97,7 +97,7 @@ namespace TellaDor.Host
             simulation.vehicleService = TellaDorHost.Prefab<VehicleDynamics.VehicleService>("VehicleService");
             simulation.eventHistoryLog = TellaDorHost.Prefab<EventHistoryLogger>("EventHistoryLogger");
             simulation.recorderService = TellaDorHost.Prefab<RecordService>("RecordService");
-            simulation.recorderService.GetComponent<RecordService>().serviceRecorder = UnityHost.CreatePrefab("ServiceRecorder");
+            simulation.recorderService.GetComponent<RecordService>().serviceRecorder = Resources.Load<GameObject>(ReplayObjects.ServiceRecorder);
             simulation.replayService = TellaDorHost.Prefab<ReplaySceneService>("ReplaySceneService");
             simulation.specialScreenService = TellaDorHost.Prefab<SpecialScreenService>("SpecialScreenService");
             simulation.physicEnvironmentService = TellaDorHost.Prefab<PhysicEnvironmentService>("PhysicEnvironmentService");

@@ -71,6 +71,7 @@ namespace TellaDor.Host
             SimulationScene.Define();
             InstructorStation.Define();
             SceneServices.Define();
+            ReplayObjects.Define();
             SceneManager.sceneLoaded += AddProductFsm;
             SceneManager.LoadScene(StartingScene);
         }
