@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using TellaDor.Host;
 using TellaDor.Services;
+using TellaDor.Services.EnvironmentService;
 using TellaDor.Services.Replay;
 using UnityEngine;
 using VehicleDynamics;
@@ -15,18 +16,19 @@ using Object = UnityEngine.Object;
 
 namespace TellaDor.Tests
 {
-    // The replay of a machine's animated parts and lights (ReplayTests replays the truck): a free practice of the dumper is
-    // recorded, its replay file opened, then replayed from the menu; the replay seeks, plays and pauses its copies of the
-    // dump body and of the lights.
+    // The replay of a machine's animated parts, its lights and the weather (ReplayTests replays the truck's position): a
+    // free practice of the dumper is recorded, its replay file opened, then replayed from the menu; the replay seeks,
+    // plays and pauses.
     public class ReplayMachineTests
     {
-        // Behind the checks: the dumper raises its dump body and switches its headlights on during a free practice;
-        // RecordService writes the recorders of the dump body and of the lights each physics step into
-        // Temp/replay_<SessionID>.smkr and compresses it to .smkrz at the end, each replacing a stale file of the same
-        // session; ReplayFileManager opens it, reads the dumper's header and exercise, and deletes its opened copy on
-        // close; the replay spawns a copy of the dump body with the dumper's player (the table's player for the dumper's
-        // recorder) and a copy of the lights hung from the copy of the dumper's model, puts them as the free practice had
-        // them at each seek, plays and pauses them, and tells its listeners.
+        // Behind the checks: the dumper raises its dump body and switches its headlights on during a free practice, and the
+        // instructor makes it snow; RecordService writes the recorders of the dump body, of the lights and of the scene's
+        // services (the environment) each physics step into Temp/replay_<SessionID>.smkr and compresses it to .smkrz at
+        // the end, each replacing a stale file of the same session; ReplayFileManager opens it, reads the dumper's header
+        // and exercise, and deletes its opened copy on close; the replay spawns a copy of the dump body with the dumper's
+        // player (the table's player for the dumper's recorder), a copy of the lights hung from the copy of the dumper's
+        // model and the services' copy; at each seek they put the body, the lights and the weather as the free practice
+        // had them; the replay plays from its first playable index, pauses and plays to the end, telling its listeners.
         [Fact]
         public void BehindTheChecksADumpersBodyIsRecordedOpenedAndReplayed()
         {
@@ -67,6 +69,9 @@ namespace TellaDor.Tests
                         joint.localRotation = Quaternion.Euler(-angle, 0f, 0f);
                         UnityHost.Run(3);
                     }
+                    Device.Press(RewiredActions.Environment_SetWeatherSnow);
+                    var environment = program.Scene.Resolve<IEnvironmentService>().EnvironmentConfig;
+                    Assert.Equal(EnvironmentParams.TWeather.SNOW, environment.CurrentWeather);
                     UnityHost.Run(240);
                     var raised = (body.dumpAxis.rotation, body.telescopicCylinder.pistons[1].t.position);
                     Assert.Equal(40f, Vector3.Angle(lowered.Item1 * Vector3.forward, raised.Item1 * Vector3.forward), 2);
@@ -91,6 +96,7 @@ namespace TellaDor.Tests
                     fsm.SendEvent("SelectReplay");
                     Assert.True(UnityHost.RunUntil(() => GameObject.Find("SimulationFSM") != null && program.SimulationFsm.ActiveStateName == "Replay", 600));
                     var replay = program.Scene.Resolve<ISceneReplayService>();
+                    environment = program.Scene.Resolve<IEnvironmentService>().EnvironmentConfig;
                     var copy = Object.FindObjectsOfType<DumperDescriptor>().Single();
                     var lights = Object.FindObjectsOfType<ReplayUserVehicleLightsPlayer>().Single().GetComponent<VehicleLightsDescriptor>();
                     Assert.Same(replay.GraphicVehicles.Single().transform, lights.transform.parent);
@@ -104,9 +110,11 @@ namespace TellaDor.Tests
                     replay.GoToIndex(0.95f);
                     Assert.True(at(raised));
                     Assert.True(lights.BeamLights[0].enabled);
+                    Assert.Equal(EnvironmentParams.TWeather.SNOW, environment.CurrentWeather);
                     replay.GoToIndex(0.1f);
                     Assert.True(at(lowered));
                     Assert.False(lights.BeamLights[0].enabled);
+                    Assert.Equal(EnvironmentParams.TWeather.SUNNY, environment.CurrentWeather);
 
                     // Play from the start (the first frames are skipped: index 10 at least), pause, play on to the end.
                     replay.StartReplay(0f);
