@@ -16,10 +16,10 @@ using Object = UnityEngine.Object;
 
 namespace TellaDor.Tests
 {
-    // The replay of a machine's animated parts, its lights and the weather (ReplayTests replays the truck's position): a
-    // free practice of the dumper is recorded, its replay file opened, then replayed from the menu; the replay seeks,
-    // plays and pauses.
-    public class ReplayMachineTests
+    // Replays of what ReplayTests' replay of the truck's position leaves out: a machine's animated parts, its lights and
+    // the weather; the traffic lights. Each free practice is recorded, its replay file opened or selected from the menu,
+    // and the replay seeks and plays.
+    public class ReplayPlaybackTests
     {
         // Behind the checks: the dumper raises its dump body and switches its headlights on during a free practice, and the
         // instructor makes it snow; RecordService writes the recorders of the dump body, of the lights and of the scene's
@@ -136,6 +136,58 @@ namespace TellaDor.Tests
                     Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 1200));
                     Assert.False(replays.IsOpen);
                     Assert.Empty(Directory.GetFiles(temp));
+                }
+                finally
+                {
+                    Environment.SetEnvironmentVariable("Temp", previousTemp);
+                }
+            }
+        }
+
+        // Behind the checks, in Cityland: the truck, respawned 50 m before the traffic light, waits while the light cycles;
+        // the services recorder's traffic lights stream keeps its colours, and the replay shows at each seek the colour of
+        // that moment (its player sets only the lights within 100 m of the replay's vehicle).
+        [Fact]
+        public void BehindTheChecksTheTrafficLightsColoursAreReplayed()
+        {
+            var previousTemp = Environment.GetEnvironmentVariable("Temp");
+            Environment.SetEnvironmentVariable("Temp", Directory.CreateTempSubdirectory().FullName);
+            using (var program = new RunningProgram(true))
+            {
+                try
+                {
+                    var context = program.Resolve<IContextService>();
+                    program.StartFreePractice(("SCENARIO", ExerciseChecks.Cityland));
+                    // The instructor respawns the truck at Cityland's second spawn point, 50 m before the light.
+                    Device.Press(RewiredActions.Debug_SpawnStudentOn1);
+                    var light = GameObject.Find("TrafficLight").GetComponent<LogicTrafficLight>();
+                    var record = program.Scene.Resolve<IRecordService>();
+                    var seen = new Dictionary<int, TSTrafficLight.LightType>();
+                    Assert.True(UnityHost.RunUntil(() =>
+                    {
+                        seen[record.CurrentIndex] = light.LightOn();
+                        return seen.Count > 500;
+                    }, 600));
+                    program.EndExercise();
+
+                    context.SetVariableValue("ReplayFilePath", Path.GetFullPath("Temp/replay_" + context.GetVariableValue<string>("SessionID") + ".smkrz"));
+                    program.ProductFsm.SendEvent("SelectReplay");
+                    Assert.True(UnityHost.RunUntil(() => GameObject.Find("SimulationFSM") != null && program.SimulationFsm.ActiveStateName == "Replay", 600));
+                    var replay = program.Scene.Resolve<ISceneReplayService>();
+                    light = GameObject.Find("TrafficLight").GetComponent<LogicTrafficLight>();
+                    // A moment 20 indexes into each colour that still shows it; each seek is made twice, the first one
+                    // putting the replay's truck near the light.
+                    var moments = seen.Keys.Where(i => seen.ContainsKey(i - 1) && seen[i - 1] != seen[i] && seen.ContainsKey(i + 20) && seen[i + 20] == seen[i])
+                        .Select(i => i + 20).ToList();
+                    Assert.Equal(3, moments.Select(i => seen[i]).Distinct().Count());
+                    foreach (var moment in moments)
+                    {
+                        replay.GoToIndex((moment + 0.5f) / replay.LastReplayIndex);
+                        replay.GoToIndex((moment + 0.5f) / replay.LastReplayIndex);
+                        Assert.Equal(seen[moment], light.LightOn());
+                    }
+                    program.SimulationFsm.SendEvent("EndExercise");
+                    Assert.True(UnityHost.RunUntil(() => program.ProductFsm.ActiveStateName == "MainMenu", 1200));
                 }
                 finally
                 {
