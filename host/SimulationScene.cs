@@ -27,6 +27,7 @@ namespace TellaDor.Host
         {
             TellaDorHost.AddPrefabResource<OrchestratorFromList>("Orchestrator");
             TellaDorHost.AddPrefabResource<Core.CullingSystem.CullingManager>("CullingManager");
+            PerceptionCullingTools.Manager();
             TellaDorHost.AddPrefabResource<Legacy.Culling.CullingManager>("DeformableSurfaceCullingManager");
             TellaDorHost.AddPrefabResource<TrainingManagerSceneService>("Prefabs/TrainingManagerRuntimeService");
             UnityHost.AddScene(Name, Build);
@@ -53,6 +54,7 @@ namespace TellaDor.Host
             SceneEnvironment.BuildSceneryObjects();
             BusStops.Build();
             SceneServices.SceneryPivots();
+            PerceptionCullingTools.SceneryObjects();
         }
 
         // The product's camera settings (a VehicleCameraSettings asset): the main logic camera, one environment camera
@@ -102,6 +104,7 @@ namespace TellaDor.Host
             simulation.replayService = TellaDorHost.Prefab<ReplaySceneService>("ReplaySceneService");
             simulation.specialScreenService = TellaDorHost.Prefab<SpecialScreenService>("SpecialScreenService");
             simulation.physicEnvironmentService = TellaDorHost.Prefab<PhysicEnvironmentService>("PhysicEnvironmentService");
+            Vehicles.Wind(simulation.physicEnvironmentService);
             simulation.frameRateService = FrameRateServicePrefab();
             SceneServices.FrameRate(simulation.frameRateService);
             simulation.rearviewCamera = ReplayObjects.RearviewCamera();
@@ -152,6 +155,7 @@ namespace TellaDor.Host
             cameras.logicCameraTemplate = TellaDorHost.Prefab<LogicCamera>("LogicCamera");
             cameras.environmentCameraTemplate = TellaDorHost.Prefab<Camera>("EnvironmentCamera");
             SceneServices.DriverViewEffects(cameras.environmentCameraTemplate);
+            PerceptionCullingTools.Camera(cameras.environmentCameraTemplate);
             cameras.globalCameraTemplate = TellaDorHost.Prefab<Camera>("GlobalCamera");
             cameras.passengerCameraTemplate = TellaDorHost.Prefab<Camera>("PassengerCamera");
             cameras.passengerCamTexture = new RenderTexture(512, 512, 24);

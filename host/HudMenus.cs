@@ -1,0 +1,211 @@
+// What the project's menu and popup assets hold (Unity prefabs, not in the sources), built in code as host/Hud.cs builds
+// the dashboards: the GUI service's event system (the menus select their buttons through it), its popups and the menu
+// screens with their descriptors (HDES_*), each given by its screen the component that DescriptorsToHandler.xml pairs
+// with it (the Common section, data/configuration/hud).
+//
+// The popups (the GUI service's popup keys): the default popup ("DefaultBlockPopupPrefab", SessionPopups) gets its
+// title and message; the small popup (COM_Popup, with the separator that a popup without title hides), the interlude
+// popup (COM_InterludePopup, its message and the seconds it has waited) and the infraction popup (its category's
+// icon).
+// The login screens: the CPF screen (HDES_CPFDigits: the digits that the product's Product_CPFDigits makes of the
+// "CPFDigit" prefab, each a HUD_E_CPFDigit button) that the product's FSM shows in its LoginScreen state (PlayMaker's
+// Call Method ChangeScreen with the student's CPF screen data: the digits go to the login FSM's gCPF, and StudentCPF to
+// it), and the CIP screen (HDES_CIPLogin: the code's input field and accept button; the accept sends StudentCIP).
+// The login screen has the content's version label (HSimBundleVersionLabel).
+// The configuration menu (trigger "Configuration", what the login menu's configuration button shows): HDES_Configuration,
+// the grid where HCOM_Configuration makes a button of each of the product's Product_ConfigurationParams (the HUD element
+// of a ConfigurationParam that DefaultParameters.xml names: a HWID_ConfigurationParameterHSelectionButton with its title
+// and value), its accept and cancel buttons; the common atlas gives the buttons their place's sprite.
+// The Training Manager editor's locutions panel (in the editor scene, a panel of its runtime menu): LocutionsController
+// lists the exercise's locutions in its container, a row each (alias, text, delete button), and opens their dialog.
+using System.Collections.Generic;
+using System.Reflection;
+using HutongGames.PlayMaker;
+using TellaDor.HUD;
+using TellaDor.HUD.DataObject;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace TellaDor.Host
+{
+    public static class HudMenus
+    {
+        // The GUI service's triggers of the login screens, and their prefabs.
+        public const string CpfLoginScreen = "CPFLogin";
+        public const string CipLoginScreen = "CIPLogin";
+        public const string CpfDigitPrefab = "CPFDigit";
+        public const string ConfigurationScreen = "Configuration";
+        public const string ConfigurationButtonPrefab = "HUD_ConfigurationParameterButton";
+        public const string CommonAtlas = "HUD_GP_CommonAtlas.spriteatlas";
+
+        public const string SmallPopup = "DefaultBlockSmallPopupPrefab";
+        public const string InterludePopup = "InterludePopupPrefab";
+        public const string InfractionPopup = "InfractionPopupPrefab";
+
+        // The login FSM's events and its CPF variable (host/SessionFsms.cs).
+        public const string StudentCpfEvent = "StudentCPF";
+        public const string StudentCipEvent = "StudentCIP";
+        public const string CpfVariable = "gCPF";
+
+        // The event system, the popups and the menu screens; after SessionPopups and Hud.
+        public static void Define()
+        {
+            var guiManager = Resources.Load<GameObject>("ObrirexCarGUIManager");
+            guiManager.AddComponent<EventSystem>();
+
+            var popup = Resources.Load<GameObject>(SessionPopups.DefaultPopup).GetComponent<SimplePopup>();
+            Labels(popup);
+
+            var small = TellaDorHost.Prefab<COM_Popup>(SmallPopup).GetComponent<COM_Popup>();
+            Labels(small);
+            small.separator = Hud.Panel(small.gameObject, "Separator");
+            small.acceptButton = DialogButton(small.gameObject, "AcceptButton");
+            UnityHost.AddResource(SmallPopup, small.gameObject);
+
+            var interlude = TellaDorHost.Prefab<COM_InterludePopup>(InterludePopup).GetComponent<COM_InterludePopup>();
+            interlude.messageLabel = Hud.Ui<Text>(interlude.gameObject, "Message");
+            UnityHost.AddResource(InterludePopup, interlude.gameObject);
+
+            var infraction = TellaDorHost.Prefab<InfractionPopup>(InfractionPopup).GetComponent<InfractionPopup>();
+            Labels(infraction);
+            infraction.InfractionCategoryIcon = Hud.Ui<Image>(infraction.gameObject, "CategoryIcon");
+            infraction.InfractionCategoryColor = Color.red;
+            infraction.PraxisCategoryColor = Color.yellow;
+            UnityHost.AddResource(InfractionPopup, infraction.gameObject);
+
+            var screens = (List<ScreenReference>)typeof(AbstractStateMachineGUIService)
+                .GetField("screenReferences", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(guiManager.GetComponent<PseudoSimescarGUIService>());
+            screens.Add(new ScreenReference { id = CpfLoginScreen, prefabPath = new[] { "HUD_" + CpfLoginScreen } });
+            screens.Add(new ScreenReference { id = CipLoginScreen, prefabPath = new[] { "HUD_" + CipLoginScreen } });
+            screens.Add(new ScreenReference { id = ConfigurationScreen, prefabPath = new[] { "HUD_" + ConfigurationScreen } });
+            UnityHost.AddResource("HUD_" + CpfLoginScreen, CpfLogin());
+            UnityHost.AddResource("HUD_" + CipLoginScreen, CipLogin());
+            UnityHost.AddResource(CpfDigitPrefab, CpfDigit());
+            UnityHost.AddResource("HUD_" + ConfigurationScreen, Configuration());
+            UnityHost.AddResource(ConfigurationButtonPrefab, ConfigurationButton());
+
+            var atlas = new UnityEngine.U2D.SpriteAtlas();
+            atlas.Add(System.Array.ConvertAll((BUTTON_POSITION_SPRITE[])System.Enum.GetValues(typeof(BUTTON_POSITION_SPRITE)), p => Sprite(p.ToString())));
+            UnityHost.AddResource(CommonAtlas, atlas);
+        }
+
+        // The LoginScreen state of the product's FSM: the student's CPF screen.
+        internal static FsmStateAction[] LoginScreen()
+        {
+            var screenData = new CPFScreenData(StudentCpfEvent, CpfVariable) { IsStudent = true };
+            var action = (HutongGames.PlayMaker.Actions.CallMethod)Hud.ChangeScreen(CpfLoginScreen);
+            action.parameters = new[] { new FsmVar { stringValue = CpfLoginScreen }, new FsmVar { objectReference = screenData } };
+            return new FsmStateAction[] { action };
+        }
+
+        // The CPF screen: its title, the grid where the digits go and the help shown at the last digit.
+        private static GameObject CpfLogin()
+        {
+            var screen = TellaDorHost.Prefab<HScreen>("HUD_" + CpfLoginScreen);
+            screen.AddComponent<RectTransform>();
+            var digits = Hud.Panel(screen, "CPFDigits").AddComponent<HDES_CPFDigits>();
+            digits.formTitle = Hud.Ui<Text>(digits.gameObject, "Title");
+            digits.grid = Hud.Ui<VerticalLayoutGroup>(digits.gameObject, "Grid");
+            digits.infoHelpGroup = Hud.Ui<CanvasGroup>(digits.gameObject, "InfoHelp").gameObject;
+            digits.CPFConfirmReadEventName = StudentCpfEvent;
+            Hud.Panel(screen, "Version").AddComponent<HSimBundleVersionLabel>().Label = Hud.Ui<Text>(screen, "VersionText");
+            return screen;
+        }
+
+        // A digit of the CPF screen: its button, its number and the arrows shown while selected.
+        private static GameObject CpfDigit()
+        {
+            var digit = Hud.Panel(null, CpfDigitPrefab);
+            var button = Hud.Panel(digit, "Button");
+            button.AddComponent<Button>();
+            var widget = button.AddComponent<HUD_E_CPFDigit>();
+            widget.numberLabel = Hud.Ui<Text>(button, "Number");
+            widget.arrowGroup = Hud.Panel(button, "Arrows");
+            return digit;
+        }
+
+        // The CIP screen: the code's field, the accept button, the user's text, the wrong format's notice and the help.
+        private static GameObject CipLogin()
+        {
+            var screen = TellaDorHost.Prefab<HScreen>("HUD_" + CipLoginScreen);
+            screen.AddComponent<RectTransform>();
+            var cip = Hud.Panel(screen, "CIPLogin").AddComponent<HDES_CIPLogin>();
+            cip.CIPInputField = Hud.Ui<InputField>(cip.gameObject, "CIP");
+            cip.AcceptButton = Hud.Ui<Button>(cip.gameObject, "Accept");
+            cip.UserText = Hud.Ui<Text>(cip.gameObject, "User");
+            cip.IncorrectCIPFormat = Hud.Ui<Text>(cip.gameObject, "IncorrectFormat");
+            cip.InfoHelpGroup = Hud.Panel(cip.gameObject, "InfoHelp");
+            cip.FsmAcceptEvent = StudentCipEvent;
+            return screen;
+        }
+
+        // The editor scene's locutions panel: its panel, the rows' container, the locutions dialog and the row prefab.
+        internal static void AddEditorPanels()
+        {
+            // The runtime dialog that the panels inject, with its popups and buttons (the configuration menu's own).
+            UnityHost.AddResource("TMRuntimeDialog", TrainingManagerEditor.RuntimeDialog(null).gameObject);
+            var locutions = new GameObject("LocutionsPanel");
+            var controller = locutions.AddComponent<LocutionsController>();
+            TellaDorHost.SetSerializedField(controller, "panel", SceneChild(locutions, "Panel"));
+            controller.LocutionsContainer = SceneChild(locutions, "Locutions").transform;
+            controller.LocutionsDialogInstance = SceneChild(locutions, "LocutionsDialog");
+            controller.LocutionsDialogInstance.SetActive(false);
+            var row = Hud.Panel(null, "LocutionRow");
+            Hud.Ui<TMPro.TextMeshProUGUI>(row, "Alias");
+            Hud.Ui<TMPro.TextMeshProUGUI>(row, "Text");
+            Hud.Ui<Button>(row, "Delete");
+            controller.LocutionPrefab = row;
+        }
+
+        private static GameObject SceneChild(GameObject parent, string name)
+        {
+            var child = new GameObject(name);
+            child.transform.SetParent(parent.transform, false);
+            return child;
+        }
+
+        // The configuration menu: the parameters' grid, its accept and cancel buttons.
+        private static GameObject Configuration()
+        {
+            var screen = TellaDorHost.Prefab<HScreen>("HUD_" + ConfigurationScreen);
+            screen.AddComponent<RectTransform>();
+            var configuration = Hud.Panel(screen, "ConfigurationMenu").AddComponent<HDES_Configuration>();
+            configuration.GridGameObject = Hud.Ui<VerticalLayoutGroup>(configuration.gameObject, "Grid");
+            configuration.AcceptButton = Hud.Ui<Button>(configuration.gameObject, "Accept");
+            configuration.CancelButton = Hud.Ui<Button>(configuration.gameObject, "Cancel");
+            return screen;
+        }
+
+        // A parameter's button of the configuration menu: its title and its value between arrows.
+        private static GameObject ConfigurationButton()
+        {
+            var button = Hud.Panel(null, ConfigurationButtonPrefab);
+            button.AddComponent<Button>().image = Hud.Ui<Image>(button, "Background");
+            var widget = button.AddComponent<HWID_ConfigurationParameterHSelectionButton>();
+            widget.ButtonTitle = Hud.Ui<Text>(button, "Title");
+            widget.SelectionValueLabel = Hud.Ui<Text>(button, "Value");
+            return button;
+        }
+
+        private static Sprite Sprite(string name)
+        {
+            var sprite = UnityEngine.Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero);
+            sprite.name = name;
+            return sprite;
+        }
+
+        private static void Labels(SimplePopup popup)
+        {
+            popup.titleLabel = Hud.Ui<Text>(popup.gameObject, "Title");
+            popup.messageLabel = Hud.Ui<Text>(popup.gameObject, "Message");
+        }
+
+        private static GameObject DialogButton(GameObject parent, string name)
+        {
+            var button = Hud.Panel(parent, name);
+            button.AddComponent<HDialogButton>();
+            return button;
+        }
+    }
+}
