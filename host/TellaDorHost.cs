@@ -72,6 +72,7 @@ namespace TellaDor.Host
             SimulationScene.Define();
             InstructorStation.Define();
             SceneServices.Define();
+            ReplayObjects.Define();
             PerceptionCullingTools.Define();
             SceneManager.sceneLoaded += AddProductFsm;
             SceneManager.LoadScene(StartingScene);
