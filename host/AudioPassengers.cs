@@ -68,6 +68,7 @@ namespace TellaDor.Host
             audio.AddComponent<VehicleInteriorAudioManager>();
             audio.AddComponent<VehicleCollisionAudioManager>();
             audio.AddComponent<VehicleWrongGearAudioManager>();
+            TyreWiperAudio.Equip(audio);
             audio.AddComponent<PlayMakerFSM>().Fsm = ProductFsms.HornAudioFsm();
             audio.AddComponent<PlayMakerFsmInjector>();
         }

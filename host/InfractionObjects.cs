@@ -45,12 +45,11 @@ namespace TellaDor.Host
         }
 
         // The ground of Testland's roads, the one that its basic settings allow (off it, a wheel is off-road).
-        public static PhysicMaterial Asphalt { get; private set; }
+        public static PhysicMaterial Asphalt { get; } = new PhysicMaterial { name = "Asphalt" };
 
         // Testland's basic settings: the grounds that its roads allow.
         public static BasicScenerySetting AllowedGrounds(BasicScenerySetting setting)
         {
-            Asphalt = new PhysicMaterial { name = "Asphalt" };
             setting.allowedGrounds = new[] { Asphalt };
             return setting;
         }
