@@ -269,6 +269,7 @@ namespace TellaDor.Host
             lifter.agxRigidBodyMassIgnoreList = new List<RigidBody> { fork, mast };
             TellaDorHost.SetSerializedField(lifter, "_minMastHeight", MinMastHeight);
             parts.AddComponent<LiftAGXSensorController>();
+            RearGearCamera.Equip(parts);
 
             // The controls.
             var input = root.AddComponent<ConfigurableInput>();

@@ -72,6 +72,7 @@ namespace TellaDor.Host
                 replay.Layers = main.Layers;
                 settings.CameraSettings.Add(replay);
             }
+            RearGearCamera.AddLayer(main);
             SceneServices.Cameras(settings);
             return settings;
         }
