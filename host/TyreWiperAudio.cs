@@ -1,7 +1,9 @@
 // The truck's sounds of its tyres and its wipers, as its prefab holds them: beside its other audio managers (on the
 // "Audio" child of its root, host/AudioPassengers.cs), the skid and rolling sounds (VehicleSkidAudioManager, with the
 // grounds whose sound it tells apart: Testland's asphalt, grass, sand and gravel) and the wipers' sound
-// (WipersAudioManager, at the speed of the wiper switch while the key is in).
+// (WipersAudioManager, at the speed of the wiper switch while the key is in); and the wind's sound (WindAudioManager,
+// on an object of its own, which it moves to the truck's model and to the side the wind comes from), louder as the
+// wind drags the truck harder (its drag force, host/Vehicles.cs).
 using TellaDor.Services.Audio.Managers;
 using UnityEngine;
 
@@ -22,6 +24,9 @@ namespace TellaDor.Host
             skid._sandMaterial = Sand;
             skid._gravelMaterial = Gravel;
             audio.AddComponent<WipersAudioManager>();
+            var wind = UnityHost.BuildAsset(() => new GameObject("WindAudio"));
+            wind.transform.SetParent(audio.transform, false);
+            wind.AddComponent<WindAudioManager>();
         }
     }
 }

@@ -56,6 +56,46 @@ namespace TellaDor.Tests
             }
         }
 
+        // A free practice with a moderate wind: its sound starts on the moderate switch at no intensity; the wind's drag on
+        // the truck sets its intensity (the drag force over the moderate wind's range); the environment's strong wind
+        // stops it and starts the strong one; no wind stops it and plays nothing.
+        [Fact]
+        public void TheWindSoundsAsItDragsTheTruck()
+        {
+            using (var program = new RunningProgram(true))
+            {
+                var start = program.Log.Count;
+                program.StartFreePractice(("WIND_INTENSITY", "MODERATE"));
+                Assert.Contains("Wwise: SetSwitch Wind = Mid_Wind on WindAudio", program.Log.Skip(start));
+                Assert.Contains(program.Log.Skip(start), l => l.StartsWith("Wwise: PostEvent Wind_On on WindAudio"));
+                var truck = (MotorVehicle)program.Scene.Resolve<IVehicleService>().MainVehicle.Dynamics;
+                var drag = truck.GetInteriorComponent<IDragForce>();
+                var wind = ((TellaDor.Services.PhysicEnvironmentService)program.Scene.Resolve<TellaDor.Services.IPhysicEnvironmentService>()).WindManager;
+
+                wind.mainVelocity = -truck.VehicleBase.transform.forward * 20f;
+                var posted = Wind(program, () => UnityHost.Run(3));
+                Assert.True(drag.ForceMagnitude > 0f);
+                Assert.Equal(MathUtils.Scale(drag.ForceMagnitude, 0, 15000f, 0.5f, 1), float.Parse(posted.Last(), System.Globalization.CultureInfo.InvariantCulture), 3);
+
+                var environment = program.Scene.Resolve<TellaDor.Services.EnvironmentService.IEnvironmentService>();
+                posted = Posted(program, () => { environment.SetWindIntensity(TellaDor.Services.EnvironmentService.EnvironmentParams.TIntensity.HIGH); UnityHost.Run(2); });
+                Assert.StartsWith("StopPlayingID", posted.First());
+                Assert.Contains("SetSwitch Wind = High_Wind on WindAudio", posted);
+                Assert.Contains("PostEvent Wind_On on WindAudio", posted);
+                posted = Posted(program, () => { environment.SetWindIntensity(TellaDor.Services.EnvironmentService.EnvironmentParams.TIntensity.NONE); UnityHost.Run(2); });
+                Assert.StartsWith("StopPlayingID", posted.First());
+                Assert.DoesNotContain(posted, l => l.Contains("Wind"));
+            }
+        }
+
+        // The wind's intensities that the Wwise stand-in logs while act runs.
+        private static List<string> Wind(RunningProgram program, Action act)
+        {
+            var start = program.Log.Count;
+            act();
+            return program.Log.Skip(start).Where(l => l.StartsWith("Wwise: SetRTPCValue Wind = ")).Select(l => l.Substring("Wwise: SetRTPCValue Wind = ".Length).Split(' ')[0]).ToList();
+        }
+
         // What VPP reports of the wheels: all on that ground, slipping that much under their load.
         private static void Ground(VehicleBase.WheelState[] wheels, PhysicMaterial ground, float slip)
         {

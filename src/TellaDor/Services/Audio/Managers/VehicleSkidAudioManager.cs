@@ -151,9 +151,7 @@ namespace TellaDor.Services.Audio.Managers
                 return;
 
             VehicleDynamics.Components.IWheelState wheelState = vehicleWheels.WheelStates()[0];
-            bool floorHasChanged = _lastMaterial != wheelState.groundMaterial.physicMaterial;
-
-            if (!wheelState.grounded || !floorHasChanged)
+            if (!wheelState.grounded || _lastMaterial == wheelState.groundMaterial.physicMaterial)
                 return;
 
             if (wheelState.groundMaterial.physicMaterial == _asphaltMaterial)
