@@ -105,7 +105,7 @@ namespace TellaDor.Host
         }
 
         // A popup with its title, subtitle, content and icon, hidden until shown.
-        private static InfoPopupController InfoPopup(Transform parent, string name)
+        internal static InfoPopupController InfoPopup(Transform parent, string name)
         {
             var popupObject = Child(parent, name);
             popupObject.SetActive(false);
@@ -118,7 +118,7 @@ namespace TellaDor.Host
         }
 
         // A button with its image (its target graphic).
-        private static Button Button(Transform parent, string name)
+        internal static Button Button(Transform parent, string name)
         {
             var buttonObject = Child(parent, name);
             var button = buttonObject.AddComponent<Button>();
@@ -127,7 +127,7 @@ namespace TellaDor.Host
         }
 
         // A GameObject of the prefab under parent.
-        private static GameObject Child(Transform parent, string name)
+        internal static GameObject Child(Transform parent, string name)
         {
             var child = UnityHost.CreatePrefab(name);
             child.transform.SetParent(parent, false);
@@ -145,8 +145,8 @@ namespace TellaDor.Host
             TellaDorHost.SetSerializedField(editor, "_trainingManagerServicePrefab", TellaDorHost.Prefab<TrainingManagerEditorSceneService>("TrainingManagerEditorSceneService"));
             TellaDorHost.SetSerializedField(editor, "_trainingManagerInputToEntitiesPrefab", TellaDorHost.Prefab<TMInputToEntitiesManager>("TMInputToEntitiesManager"));
             TellaDorHost.SetSerializedField(editor, "_createOnScenePanel", TellaDorHost.Prefab<AddItemController>("CreateOnScenePanel"));
-            TellaDorHost.SetSerializedField(editor, "userVehicleRoutePrefab", TellaDorHost.Prefab<RouteCreatorManager>("UserVehicleRoute").GetComponent<RouteCreatorManager>());
-            TellaDorHost.SetSerializedField(editor, "trafficRoutePrefab", TellaDorHost.Prefab<RouteCreatorManager>("TrafficRoute").GetComponent<RouteCreatorManager>());
+            TellaDorHost.SetSerializedField(editor, "userVehicleRoutePrefab", Routes.RouteCreatorPrefab("UserVehicleRoute"));
+            TellaDorHost.SetSerializedField(editor, "trafficRoutePrefab", Routes.RouteCreatorPrefab("TrafficRoute"));
 
             var camera = contextObject.AddComponent<TrainingManagerCameraInstaller>();
             camera.LogicCameraTemplate = TellaDorHost.Prefab<LogicCamera>("TMLogicCamera");
@@ -154,6 +154,7 @@ namespace TellaDor.Host
             context.Installers.AddRange(new MonoInstaller[] { editor, camera });
 
             new GameObject("OrchestratorHelper").AddComponent<OrchestratorHelper>();
+            Routes.AddEditorObjects();
         }
     }
 }

@@ -91,5 +91,14 @@ namespace TellaDor
         /// </summary>
         /// <value>The exercise template identifier.</value>
         public string ExerciseTemplateId { get; set; }
+
+        /// <summary>
+        /// The Training Manager exercise of the template (the items and scripts of a .tm exercise).
+        /// </summary>
+        public override TrainingManager.TmExercise TrainingManagerExercise
+        {
+            get { return ObjectUtil.IsNotNull(_exerciseTemplate) ? _exerciseTemplate.TrainingManagerExercise : base.TrainingManagerExercise; }
+            set { base.TrainingManagerExercise = value; }
+        }
     }
 }

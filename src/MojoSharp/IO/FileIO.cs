@@ -4,11 +4,12 @@ namespace MojoSharp.IO
 {
     /// <summary>
     /// Reads and writes the Mojo scripts of a training-manager exercise, kept in
-    /// TrainingManager/&lt;exercise folder&gt;/&lt;script file&gt; under the working directory.
+    /// TrainingManager/Scripts/&lt;exercise folder&gt;/&lt;script file&gt; under the working directory (the exercise
+    /// folder is named after the .tm file that the editor saves in TrainingManager).
     /// </summary>
     public static class FileIO
     {
-        private const string ROOT_FOLDER = "TrainingManager";
+        private const string ROOT_FOLDER = "TrainingManager/Scripts";
 
         public static string ReadScript(string folder, string fileName)
         {

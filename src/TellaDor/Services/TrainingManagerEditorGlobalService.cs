@@ -22,7 +22,7 @@ namespace TellaDor.Services.TrainingManager
         private const string TM_EXTENSION = ".tm";
         private const string LOCUTIONS_EXTENSION = ".locutions.xml";
         // Root of the exercise folders where MojoSharp.IO.FileIO keeps the scripts
-        private const string SCRIPTS_ROOT = "TrainingManager";
+        private const string SCRIPTS_ROOT = "TrainingManager/Scripts";
         // Resource type of the preview image of the exercise
         private const int IMAGE_RESOURCE_TYPE = 0;
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using MojoSharp;
+using MojoSharp.IO;
 using MojoSharp.SmartObjects;
 using TrainingManager;
 using UnityEngine;
@@ -94,6 +95,10 @@ namespace TellaDor.Services.TrainingManager
             {
                 step.InitializeInScene(exerciseConfiguration);
             }
+            foreach (TMScript script in exercise.RuntimeScripts)
+            {
+                MojoManager.RunScript(script.FileName, FileIO.ReadScript(script.Folder, script.FileName));
+            }
 
             running = true;
             Debug.Log(logTag + " Training Manager exercise started");
@@ -119,6 +124,7 @@ namespace TellaDor.Services.TrainingManager
                 {
                     step.FinalizeInScene();
                 }
+                MojoManager.StopScripts();
             }
             running = false;
             SceneTMTriggers.Clear();

@@ -1,0 +1,99 @@
+// The route creator, the free routes and circuit lines, and the Mojo scripts of the Training Manager (product TM), as
+// the host builds what their Unity assets hold in the editor scene ("SimulationScene" in TM mode):
+// - the lane route creators of the user vehicle and the traffic (RouteCreatorManager, the prefabs that
+//   TrainingManagerSceneInstaller binds its factories from): a DependencySolver with a prefab for each node of the
+//   tree (root, all lanes, a lane, a lane from a node, a lane with its start only, the last point, the connectors,
+//   the leaves a user clicks with their image on the route canvas, the confirmation and edit popups, the route's
+//   visor with its line); the confirmation popup's dialog and the edit popup's panel are not built (a caller does
+//   what their buttons do: ConfirmPopup.Confirm/Cancel, IRouteEditor.Edit);
+// - the runtime scripts' panel of the editor's runtime menu (MojoRuntimeController): one tab a script (a button and
+//   its input field), its save, restore and validate buttons and the validation popup that lists a script's errors.
+using System.Linq;
+using RouteCreator;
+using RouteCreator.UI;
+using TMPro;
+using TrainingManager.UI;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace TellaDor.Host
+{
+    public static class Routes
+    {
+        public const string MojoRuntimePanelName = "MojoRuntimePanel";
+
+        // The tabs of the runtime scripts' panel: each names the script (its method) that its input field holds.
+        private static readonly string[] RuntimeScriptTabs = { "Main", "Checks" };
+
+        // What the editor scene adds for this part (a hook in TrainingManagerEditor.AddInstallers).
+        public static void AddEditorObjects()
+        {
+            MojoRuntimePanel();
+        }
+
+        // A lane route creator's prefab under its name.
+        public static RouteCreatorManager RouteCreatorPrefab(string name)
+        {
+            var prefab = UnityHost.CreatePrefab(name);
+            var manager = prefab.AddComponent<RouteCreatorManager>();
+            var solver = prefab.AddComponent<DependencySolver>();
+            TellaDorHost.SetSerializedField(manager, "dependencySolver", solver);
+            solver.canvasPrefab = TellaDorHost.Prefab<Canvas>(name + "Canvas").GetComponent<Canvas>();
+            solver.root = Node<Root>("Root");
+            solver.allLanes = Node<AllLanes>("AllLanes");
+            solver.lane = Node<Lane>("Lane");
+            solver.laneFromNode = Node<LaneFromNode>("LaneFromNode");
+            TellaDorHost.SetSerializedField(solver.laneFromNode, "lineRenderer", solver.laneFromNode.gameObject.AddComponent<LineRenderer>());
+            solver.laneWithOnlyStartNode = Node<LaneWithOnlyStartNode>("LaneWithOnlyStartNode");
+            solver.lastPoint = Node<LastPoint>("LastPoint");
+            solver.connectors = Node<Connectors>("Connectors");
+            solver.leaf = Leaf<Leaf>("Leaf");
+            solver.alignedLeaf = Leaf<AlignLeaf>("AlignLeaf");
+            solver.pointLeaf = Leaf<PointLeaf>("PointLeaf");
+            solver.confirmPopup = Node<ConfirmPopup>("ConfirmPopup");
+            solver.editRoutePopup = Node<EditRoutePopup>("EditRoutePopup");
+            solver.routeVisor = Node<RouteVisor>("RouteVisor");
+            TellaDorHost.SetSerializedField(solver.routeVisor, "render", solver.routeVisor.gameObject.AddComponent<LineRenderer>());
+            return manager;
+        }
+
+        // A node's prefab, its name's prefix the node's.
+        private static T Node<T>(string name) where T : Node
+        {
+            var node = TellaDorHost.Prefab<T>(name).GetComponent<T>();
+            TellaDorHost.SetSerializedField(node, "prefix", name);
+            return node;
+        }
+
+        // A leaf's prefab with its image (the leaf moves it onto the route canvas).
+        private static T Leaf<T>(string name) where T : Leaf
+        {
+            var leaf = Node<T>(name);
+            var ui = TrainingManagerEditor.Child(leaf.transform, "LeafUI").AddComponent<LeafUI>();
+            TellaDorHost.SetSerializedField(ui, "image", ui.gameObject.AddComponent<Image>());
+            TellaDorHost.SetSerializedField(leaf, "ui", ui);
+            return leaf;
+        }
+
+        // The runtime scripts' panel, the first tab open; the scene's context injects it.
+        private static void MojoRuntimePanel()
+        {
+            var panel = new GameObject(MojoRuntimePanelName);
+            var controller = panel.AddComponent<MojoRuntimeController>();
+            var tabs = new MojoPanelController.ButtonTabDictionary();
+            foreach (var tab in RuntimeScriptTabs)
+            {
+                var field = TrainingManagerEditor.Child(panel.transform, tab + "Script").AddComponent<TMP_InputField>();
+                field.text = string.Empty;
+                tabs.Add(TrainingManagerEditor.Button(panel.transform, tab), field);
+            }
+            TellaDorHost.SetSerializedField(controller, "tabs", tabs);
+            TellaDorHost.SetSerializedField(controller, "validationPanelController", TrainingManagerEditor.InfoPopup(panel.transform, "ValidationPopup"));
+            foreach (var button in new (string Name, UnityEngine.Events.UnityAction Click)[] { ("SaveButton", controller.SaveScripts), ("RestoreButton", controller.Restore), ("ValidateButton", controller.Validate) })
+            {
+                TrainingManagerEditor.Button(panel.transform, button.Name).onClick.AddListener(button.Click);
+            }
+            controller.SwitchTab(controller.getTabs.First().Key);
+        }
+    }
+}

@@ -1,0 +1,212 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using TellaDor.Host;
+using TellaDor.Services;
+using TellaDor.Services.TrainingManager;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using Zenject;
+using Object = UnityEngine.Object;
+
+namespace TellaDor.Tests
+{
+    // The route creator, the free routes and circuit lines, and the Mojo scripts of the Training Manager (host/Routes.cs).
+    public class RoutesTests
+    {
+        // The Training Manager (product TM) behind the checks, in a temporary working folder: the configuration menu's
+        // "open editor" button with a new exercise on the given scenery; body runs once the editor scene has loaded,
+        // with the editor, the scene's container and the log.
+        private static void WithEditorScene(string scenario, Action<TrainingManagerEditorGlobalService, DiContainer, List<string>> body)
+        {
+            var data = TempDataFolder.CopyOfData();
+            var application = Path.Combine(data, "configuration", "Application.xml");
+            File.WriteAllText(application, File.ReadAllText(application).Replace("key=\"Configuration_ProductModel\" value=\"ST\"", "key=\"Configuration_ProductModel\" value=\"TM\""));
+            var log = new List<string>();
+            Application.LogCallback record = (condition, stackTrace, type) => log.Add(condition);
+            var workingFolder = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(Directory.CreateTempSubdirectory().FullName);
+            UnityHost.Reset();
+            Application.logMessageReceived += record;
+            try
+            {
+                TellaDorHost.Start(data, behindLicenceChecks: true);
+                Assert.True(UnityHost.RunUntil(() => GameObject.Find("TMConfigMenu") != null, 600));
+                var editor = (TrainingManagerEditorGlobalService)ProjectContext.Instance.Container.Resolve<ITrainingManagerEditorGlobalService>();
+                editor.CreateExerciseTemplate();
+                editor.AddExerciseParam("SCENARIO", scenario);
+                GameObject.Find("TMConfigMenu").GetComponentInChildren<TrainingManager.UI.OpenEditorController>(true).OpenEditor();
+                Assert.True(UnityHost.RunUntil(() => SceneManager.GetSceneByName("SimulationScene").isLoaded, 10));
+                var scene = Object.FindObjectsOfType<SceneContext>().Single(c => c.gameObject.scene.name == "SimulationScene").Container;
+                Assert.True(UnityHost.RunUntil(() => scene.Resolve<ITrainingManagerEditorSceneService>().IsServiceReady, 600));
+                body(editor, scene, log);
+            }
+            finally
+            {
+                Application.logMessageReceived -= record;
+                Directory.SetCurrentDirectory(workingFolder);
+            }
+        }
+
+        private static void Click(Button button)
+        {
+            button.OnPointerClick(new PointerEventData(null) { button = PointerEventData.InputButton.Left });
+        }
+
+        // The lane route creator of the user vehicle, on Cityland's road network (two lanes of 46 points): the editor's
+        // button shows a leaf at each point of each lane; a click on a point of the right lane shows that lane from
+        // there, and a click on a later point asks for confirmation (a cancelled popup goes, the lane stays); confirmed,
+        // the route of those points joins the exercise and is shown by its visor (its line and its end points). Edited
+        // (what the route's panel does), its lanes show again from its start, and a farther point makes it longer.
+        [Fact]
+        public void TheRouteCreatorBuildsShowsAndEditsAUserVehicleRoute()
+        {
+            WithEditorScene("Cityland", (editor, scene, log) =>
+            {
+                T Node<T>(int lane, int point) where T : RouteCreator.Node => Object.FindObjectsOfType<T>().Single(n => n.GetType() == typeof(T) && n.LaneId == lane && n.PointId == point);
+                var routes = editor.Exercise.TrainingManagerExercise.Routes;
+                scene.Resolve<ITrainingManagerEditorSceneService>().CreateUserVehicleRoute();
+                Assert.Equal(2 * 47, Object.FindObjectsOfType<RouteCreator.Leaf>().Length);
+
+                Node<RouteCreator.Leaf>(0, 2).OnClick();
+                UnityHost.Run(1);
+                Assert.Single(Object.FindObjectsOfType<RouteCreator.AlignLeaf>());
+                Assert.Equal(44, Object.FindObjectsOfType<RouteCreator.LaneFromNode>().Single().GetComponent<LineRenderer>().positionCount);
+                Node<RouteCreator.Leaf>(0, 6).OnClick();
+                Object.FindObjectsOfType<RouteCreator.ConfirmPopup>().Single().Cancel();
+                UnityHost.Run(1);
+                Assert.Empty(Object.FindObjectsOfType<RouteCreator.ConfirmPopup>());
+                Assert.Empty(routes);
+                Node<RouteCreator.Leaf>(0, 6).OnClick();
+                Object.FindObjectsOfType<RouteCreator.ConfirmPopup>().Single().Confirm();
+                UnityHost.Run(1);
+
+                var route = Assert.Single(routes);
+                Assert.Equal(new[] { 2, 3, 4, 5, 6 }, route.Select(p => p.pointId));
+                Assert.Equal(new Vector3(-30f, 0f, 0f), route[0].position);
+                var visor = Object.FindObjectsOfType<RouteCreator.RouteVisor>().Single();
+                Assert.Equal(5, visor.GetComponent<LineRenderer>().positionCount);
+                Assert.Equal(2, Object.FindObjectsOfType<RouteCreator.PointLeaf>().Length);
+
+                RouteCreator.Node lastPoint = Object.FindObjectsOfType<RouteCreator.PointLeaf>().Single(p => p.PointId == 1);
+                ((RouteCreator.PointLeaf)lastPoint).OnClick();
+                var edit = Object.FindObjectsOfType<RouteCreator.EditRoutePopup>().Single();
+                edit.Editor.Name = "School run";
+                edit.Editor.Edit();
+                UnityHost.Run(1);
+                Assert.Empty(Object.FindObjectsOfType<RouteCreator.RouteVisor>());
+                Node<RouteCreator.Leaf>(0, 9).OnClick();
+                Object.FindObjectsOfType<RouteCreator.ConfirmPopup>().Single().Confirm();
+                UnityHost.Run(1);
+
+                route = Assert.Single(routes);
+                Assert.Equal(Enumerable.Range(2, 8), route.Select(p => p.pointId));
+                Assert.Equal("School run", route.info.name);
+                Assert.Single(Object.FindObjectsOfType<RouteCreator.RouteVisor>());
+            });
+        }
+
+        // The editor's runtime scripts' panel: the user writes a script in each tab and saves them (a file each in the
+        // exercise's scripts folder, listed in the exercise); the validation lists the script with an error, with its
+        // line and column; an emptied tab's script leaves the exercise; restore reads the saved script back into its
+        // tab; once the scripts are right the validation says so and its popup closes.
+        [Fact]
+        public void TheEditorsMojoScriptsAreSavedReadBackAndValidated()
+        {
+            WithEditorScene("Testland", (editor, scene, log) =>
+            {
+                var panel = GameObject.Find(Routes.MojoRuntimePanelName);
+                TMP_InputField Tab(string name) => panel.transform.Find(name + "Script").GetComponent<TMP_InputField>();
+                Button PanelButton(string name) => panel.transform.Find(name).GetComponent<Button>();
+                var popup = panel.transform.Find("ValidationPopup").gameObject;
+                var main = "gvar laps.\nlaps = 1\nif (laps.get >= 1)\nSmartExercise.SetReportVariable(\"laps\", laps.get)\nendif";
+                Tab("Main").text = main;
+                Tab("Checks").text = "if (2 > 3)\nSmartExercise.EndExercise()\nSmartExercise.Fly()\nendif";
+
+                Click(PanelButton("SaveButton"));
+                Click(PanelButton("ValidateButton"));
+
+                var scripts = editor.Exercise.TrainingManagerExercise.RuntimeScripts;
+                Assert.Equal(new[] { "Main", "Checks" }, scripts.Select(s => s.MethodName));
+                Assert.Equal(main, File.ReadAllText(Path.Combine("TrainingManager", "Scripts", Path.GetFileName(editor.ExercisePath), scripts[0].FileName)));
+                Assert.True(popup.activeSelf);
+                var errors = popup.transform.Find("Subtitle").GetComponent<TextMeshProUGUI>().text;
+                Assert.Contains(scripts[1].FileName + ":", errors);
+                Assert.DoesNotContain(scripts[0].FileName + ":", errors);
+                Assert.Contains("Line 3, column 15: Parsing failure: Unexpected Fly", errors);
+
+                Tab("Checks").text = string.Empty;
+                Click(PanelButton("SaveButton"));
+                Tab("Main").text = string.Empty;
+                Click(PanelButton("RestoreButton"));
+                Assert.Equal(main, Tab("Main").text);
+                Assert.Equal(new[] { "Main" }, scripts.Select(s => s.MethodName));
+
+                Click(PanelButton("ValidateButton"));
+                Assert.Equal(string.Empty, popup.transform.Find("Subtitle").GetComponent<TextMeshProUGUI>().text);
+                UnityHost.Run(90);
+                Assert.False(popup.activeSelf);
+            });
+        }
+
+        // A Training Manager exercise run on the simulator (the .tm file that the configuration menu puts in TMFilePath):
+        // the scene's Training Manager service parses its runtime scripts and runs them each frame: one keeps a counter
+        // in a global variable and writes it to the report, another ends the exercise at the 30th frame; a script with a
+        // syntax error does not run, and the log says where the error is.
+        [Fact]
+        public void TheRuntimeScriptsOfATrainingManagerExerciseRunInTheSimulator()
+        {
+            var folder = Directory.CreateTempSubdirectory().FullName;
+            var exercise = Path.Combine(folder, "Laps.tm");
+            var scripts = new[] { ("Count", "gvar frames.\nframes = (frames.get + 1)\nSmartExercise.SetReportVariable(\"frames\", frames.get)"),
+                ("End", "var count.\ncount = SmartExercise.GetReportVariable(\"frames\")\nif (count.get == 30)\nSmartExercise.EndExercise()\nendif"),
+                ("Broken", "if (true)\nSmartExercise.EndExercise(") };
+            Directory.CreateDirectory(Path.Combine(folder, "TrainingManager", "Scripts", "Laps.tm"));
+            foreach (var script in scripts)
+            {
+                File.WriteAllText(Path.Combine(folder, "TrainingManager", "Scripts", "Laps.tm", script.Item1), script.Item2);
+            }
+            var freePractice = System.Xml.Linq.XElement.Load(Path.Combine(TellaDorHost.FindDataFolder(), "configuration", "data", "ExercisesTemplates", "FreePractice.plain.xml"));
+            File.WriteAllText(exercise, new System.Xml.Linq.XElement("ExercisesDB", new System.Xml.Linq.XElement("ExerciseTemplate",
+                new System.Xml.Linq.XAttribute("id", "Laps"), new System.Xml.Linq.XAttribute("title", "Laps"),
+                new System.Xml.Linq.XElement("Parameters", freePractice.Descendants("parameter").Select(p => new System.Xml.Linq.XElement("parameter",
+                    new System.Xml.Linq.XAttribute("key", p.Attribute("key").Value), new System.Xml.Linq.XElement("value", p.Attribute("value").Value)))),
+                new System.Xml.Linq.XElement("TrainingManagerExercise", new System.Xml.Linq.XElement("runtime", scripts.Select(script => new System.Xml.Linq.XElement("script",
+                    new System.Xml.Linq.XAttribute("method", script.Item1), new System.Xml.Linq.XAttribute("file", script.Item1), new System.Xml.Linq.XAttribute("folder", "Laps.tm"))))))).ToString());
+            var workingFolder = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(folder);
+            try
+            {
+                using (var program = new RunningProgram(true))
+                {
+                    var fsm = program.ProductFsm;
+                    var context = program.Resolve<IContextService>();
+                    Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 60));
+                    context.CurrentStudent.CPF = "12345678901";
+                    fsm.SendEvent("Login");
+                    Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 60));
+                    context.SetVariableValue("TMFilePath", exercise);
+                    fsm.SendEvent("SelectTMExercise");
+                    Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Confirmation", 60));
+                    fsm.SendEvent("AcceptExercise");
+                    Assert.True(UnityHost.RunUntil(() => GameObject.Find("SimulationFSM") != null && program.SimulationFsm.ActiveStateName == "Exercise", 600));
+                    var tm = program.Scene.Resolve<ITrainingManagerSceneService>();
+
+                    Assert.True(UnityHost.RunUntil(() => program.Log.Contains("TrainingManagerSceneService Training Manager exercise ended"), 120));
+                    Assert.Equal("30", tm.GetReportVariable("frames"));
+                    Assert.Equal(new[] { "[MojoManager] Running script Count", "[MojoManager] Running script End" }, program.Log.Where(l => l.StartsWith("[MojoManager] Running")));
+                    Assert.Contains(program.Log, l => l.StartsWith("[MojoManager] Script Broken not run: line 2, column 27: "));
+                }
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(workingFolder);
+            }
+        }
+    }
+}
