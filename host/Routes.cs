@@ -6,11 +6,17 @@
 //   the leaves a user clicks with their image on the route canvas, the confirmation and edit popups, the route's
 //   visor with its line); the confirmation popup's dialog and the edit popup's panel are not built (a caller does
 //   what their buttons do: ConfirmPopup.Confirm/Cancel, IRouteEditor.Edit);
+// - the free routes (FreeRoutesInstaller on the scene's context, with FreeRoutesSettingsInstaller's settings: the
+//   prefabs of a route's line renderer, of a node with its button, of the runtime manager and of the edit canvas, the
+//   characters a route may carry (pedestrians, a ball, a child, a wheelchair), and the default route, node and node UI
+//   settings), and the editor's free route manager (Resources "Prefabs/tm_freeRouteManager");
 // - the runtime scripts' panel of the editor's runtime menu (MojoRuntimeController): one tab a script (a button and
 //   its input field), its save, restore and validate buttons and the validation popup that lists a script's errors.
 using System.Linq;
 using RouteCreator;
 using RouteCreator.UI;
+using TellaDor.Services;
+using Zenject;
 using TMPro;
 using TrainingManager.UI;
 using UnityEngine;
@@ -22,13 +28,60 @@ namespace TellaDor.Host
     {
         public const string MojoRuntimePanelName = "MojoRuntimePanel";
 
+        // The layer of the sceneries' ground, where a click places a free route's node.
+        public const int GroundLayer = 0;
+
         // The tabs of the runtime scripts' panel: each names the script (its method) that its input field holds.
         private static readonly string[] RuntimeScriptTabs = { "Main", "Checks" };
 
         // What the editor scene adds for this part (a hook in TrainingManagerEditor.AddInstallers).
-        public static void AddEditorObjects()
+        public static void AddEditorObjects(GameObject contextObject, SceneContext context)
         {
+            TellaDorHost.AddPrefabResource<TrainingManagerEditorFreeRouteManager>("Prefabs/tm_freeRouteManager");
+            ((GameObject)Resources.Load("Prefabs/tm_freeRouteManager")).GetComponent<TrainingManagerEditorFreeRouteManager>().groundLayerMask = 1 << GroundLayer;
+            AddFreeRoutesInstaller(contextObject, context);
             MojoRuntimePanel();
+        }
+
+        // The free routes' installers on the scene's context, the settings' installer first.
+        public static void AddFreeRoutesInstaller(GameObject contextObject, SceneContext context)
+        {
+            var settings = ScriptableObject.CreateInstance<FreeRoutesSettingsInstaller>();
+            settings.FreeRoutesInstaller = new FreeRoutesInstaller.FreeRouteSettings
+            {
+                freeRouteLineRenderer = FreeRouteLineRendererPrefab(),
+                freeRouteNodePrefab = FreeRouteNodePrefab(),
+                freeRoutesRuntimeManager = TellaDorHost.Prefab<FreeRouteRuntimeManager>("FreeRoutesRuntimeManager"),
+                editFreeRoutesCanvas = TellaDorHost.Prefab<EditFreeRoutesCanvas>("EditFreeRoutesCanvas"),
+                vehicleEntities = TellaDorHost.Prefab<TrafficVehicleFactoryService>("FreeRouteVehicles").GetComponent<TrafficVehicleFactoryService>(),
+                pedestrianEntities = new System.Collections.Generic.List<GameObject> { UnityHost.CreatePrefab("Pedestrian_Man") },
+                ball = UnityHost.CreatePrefab("Ball"),
+                child = UnityHost.CreatePrefab("Pedestrian_Child"),
+                wheelChair = UnityHost.CreatePrefab("Pedestrian_WheelChair"),
+                routeDefaultSettings = new RouteDefaultSettings { baseName = "FreeRoute_", initialSpeedInKmh = 10f, loop = false },
+                nodeDefaultSettings = new NodeDefaultSettings { maxSpeedInKmh = 20f, accelerationInms2 = 1f, brakeIntensity = 5 },
+                nodeUISettings = new NodeUISettings { nodeButtonFloorSeparation = 1f, nodeButtonSize = 1f }
+            };
+            context.ScriptableObjectInstallers.Add(settings);
+            context.Installers.Add(contextObject.AddComponent<FreeRoutesInstaller>());
+        }
+
+        private static GameObject FreeRouteLineRendererPrefab()
+        {
+            var prefab = TellaDorHost.Prefab<FreeRouteLineRenderer>("FreeRouteLineRenderer");
+            var renderer = prefab.GetComponent<FreeRouteLineRenderer>();
+            renderer._unityEngineLineRender = prefab.AddComponent<LineRenderer>();
+            renderer._meshCollider = prefab.AddComponent<MeshCollider>();
+            return prefab;
+        }
+
+        private static GameObject FreeRouteNodePrefab()
+        {
+            var prefab = TellaDorHost.Prefab<FreeRouteNode>("FreeRouteNode");
+            var button = TrainingManagerEditor.Button(prefab.transform, "NodeButton");
+            TellaDorHost.SetSerializedField(prefab.GetComponent<FreeRouteNode>(), "_nodeButtonGO", button.gameObject);
+            TellaDorHost.SetSerializedField(prefab.GetComponent<FreeRouteNode>(), "_button", button);
+            return prefab;
         }
 
         // A lane route creator's prefab under its name.

@@ -150,11 +150,13 @@ namespace TellaDor.Host
 
             var camera = contextObject.AddComponent<TrainingManagerCameraInstaller>();
             camera.LogicCameraTemplate = TellaDorHost.Prefab<LogicCamera>("TMLogicCamera");
+            // The editor's camera is the logic camera's own (the editor's clicks on the scene raycast from it).
+            camera.LogicCameraTemplate.gameObject.AddComponent<Camera>();
 
             context.Installers.AddRange(new MonoInstaller[] { editor, camera });
 
             new GameObject("OrchestratorHelper").AddComponent<OrchestratorHelper>();
-            Routes.AddEditorObjects();
+            Routes.AddEditorObjects(contextObject, context);
         }
     }
 }

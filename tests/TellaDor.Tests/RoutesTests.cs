@@ -111,6 +111,58 @@ namespace TellaDor.Tests
             });
         }
 
+        // A free route in the editor, on Cityland's ground: the route of a ball starts where the add-item panel is; a
+        // route closed (right click) with its first node only is dropped; a pedestrian's route gets a node at each click on
+        // the ground, with the default node settings, its floor sampled each metre and its line drawn through its nodes;
+        // a click on its line inserts a node in the nearest segment.
+        [Fact]
+        public void AFreeRouteIsCreatedAndEditedInTheEditor()
+        {
+            WithEditorScene("Cityland", (editor, scene, log) =>
+            {
+                var manager = scene.Resolve<TrainingManagerEditorFreeRouteManager>();
+                var camera = scene.Resolve<IAWSCameraService>().MainCamera.GetComponent<Camera>();
+                void ClickOnGround(float x, float z, int button)
+                {
+                    // The user looks straight down at the point, the mouse at the middle of the screen.
+                    camera.transform.SetPositionAndRotation(new Vector3(x, 50f, z), Quaternion.Euler(90f, 0f, 0f));
+                    InputDevice.SetMousePosition(new Vector2(camera.pixelRect.x + camera.pixelRect.width / 2f, camera.pixelRect.y + camera.pixelRect.height / 2f));
+                    InputDevice.SetMouseButton(button, true);
+                    UnityHost.Run(1);
+                    InputDevice.SetMouseButton(button, false);
+                    UnityHost.Run(1);
+                }
+                scene.Resolve<AddItemController>().transform.position = new Vector3(0f, 0f, 0f);
+                var routes = editor.Exercise.TrainingManagerExercise.FreeRoutes;
+
+                manager.CreateRoute("Ball");
+                Assert.Equal("Ball", routes.Single().routeData.prefab);
+                UnityHost.Run(1);
+                ClickOnGround(0f, 0f, 1);
+                Assert.False(manager.UnderRouteCreation);
+                Assert.Empty(routes);
+
+                manager.CreateRoute("Pedestrian0");
+                UnityHost.Run(1);
+                ClickOnGround(10f, 0f, 0);
+                ClickOnGround(10f, 20f, 0);
+                ClickOnGround(0f, 0f, 1);
+                var route = Assert.Single(routes).routeData;
+                Assert.Equal(("FreeRoute_0", "Pedestrian_Man"), (route.name, route.prefab));
+                Assert.Equal(new[] { (0, 0, 0), (10, 0, 0), (10, 0, 20) }, route.nodes.Select(n => (Mathf.RoundToInt(n.NodePos.x), Mathf.RoundToInt(n.NodePos.y), Mathf.RoundToInt(n.NodePos.z))));
+                Assert.All(route.nodes, n => Assert.Equal(20f, n.MaxSpeed));
+                Assert.Equal(31, route.floorPoints.Count);
+                var line = Object.FindObjectsOfType<RouteCreator.FreeRouteLineRenderer>().Single()._unityEngineLineRender;
+                Assert.Equal(3, line.positionCount);
+
+                manager.InsertNodeInPoint(routes[0], new Vector3(9f, 0f, 10f));
+                UnityHost.Run(1);
+                Assert.Equal(new[] { 0, 1, 2, 3 }, route.nodes.Select(n => n.Id));
+                Assert.Equal(new Vector3(9f, 0f, 10f), route.nodes[2].NodePos);
+                Assert.Equal(4, line.positionCount);
+            });
+        }
+
         // The editor's runtime scripts' panel: the user writes a script in each tab and saves them (a file each in the
         // exercise's scripts folder, listed in the exercise); the validation lists the script with an error, with its
         // line and column; an emptied tab's script leaves the exercise; restore reads the saved script back into its
