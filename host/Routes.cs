@@ -9,7 +9,8 @@
 // - the free routes (FreeRoutesInstaller on the scene's context, with FreeRoutesSettingsInstaller's settings: the
 //   prefabs of a route's line renderer, of a node with its button, of the runtime manager and of the edit canvas, the
 //   characters a route may carry (pedestrians, a ball, a child, a wheelchair), and the default route, node and node UI
-//   settings), and the editor's free route manager (Resources "Prefabs/tm_freeRouteManager");
+//   settings), and the editor's free route manager (Resources "Prefabs/tm_freeRouteManager"); in a simulation, the
+//   same installer binds the runtime manager that drives each route's character;
 // - the runtime scripts' panel of the editor's runtime menu (MojoRuntimeController): one tab a script (a button and
 //   its input field), its save, restore and validate buttons and the validation popup that lists a script's errors.
 using System.Linq;
@@ -54,16 +55,24 @@ namespace TellaDor.Host
                 freeRoutesRuntimeManager = TellaDorHost.Prefab<FreeRouteRuntimeManager>("FreeRoutesRuntimeManager"),
                 editFreeRoutesCanvas = TellaDorHost.Prefab<EditFreeRoutesCanvas>("EditFreeRoutesCanvas"),
                 vehicleEntities = TellaDorHost.Prefab<TrafficVehicleFactoryService>("FreeRouteVehicles").GetComponent<TrafficVehicleFactoryService>(),
-                pedestrianEntities = new System.Collections.Generic.List<GameObject> { UnityHost.CreatePrefab("Pedestrian_Man") },
-                ball = UnityHost.CreatePrefab("Ball"),
-                child = UnityHost.CreatePrefab("Pedestrian_Child"),
-                wheelChair = UnityHost.CreatePrefab("Pedestrian_WheelChair"),
+                pedestrianEntities = new System.Collections.Generic.List<GameObject> { Character("Pedestrian_Man") },
+                ball = Character("Ball"),
+                child = Character("Pedestrian_Child"),
+                wheelChair = Character("Pedestrian_WheelChair"),
                 routeDefaultSettings = new RouteDefaultSettings { baseName = "FreeRoute_", initialSpeedInKmh = 10f, loop = false },
                 nodeDefaultSettings = new NodeDefaultSettings { maxSpeedInKmh = 20f, accelerationInms2 = 1f, brakeIntensity = 5 },
                 nodeUISettings = new NodeUISettings { nodeButtonFloorSeparation = 1f, nodeButtonSize = 1f }
             };
             context.ScriptableObjectInstallers.Add(settings);
             context.Installers.Add(contextObject.AddComponent<FreeRoutesInstaller>());
+        }
+
+        // A character of the free routes, in the bundles (Resources) under its name, where the runtime manager loads it.
+        private static GameObject Character(string name)
+        {
+            var character = UnityHost.CreatePrefab(name);
+            UnityHost.AddResource(name, character);
+            return character;
         }
 
         private static GameObject FreeRouteLineRendererPrefab()

@@ -183,6 +183,7 @@ namespace TellaDor.Host
                 return;
             }
 
+            Routes.AddFreeRoutesInstaller(contextObject, context);
             ProductFsms.LoadingFsm();
             if (JALTALORMonoInstaller.SimMode.IsInstructorMode())
             {

@@ -33,13 +33,13 @@ namespace RouteCreator
         {
             get
             {
-                if (ObjectUtil.IsNull(_nodeSettingsSerializable))
+                if (ObjectUtil.IsNull(_nodeSettingsSerializable) && ObjectUtil.IsNotNull(nodes))
                 {
                     return nodes.NodeSettings.ToList();
                 }
                 else
                 {
-                    if (ObjectUtil.IsNotNull(nodes.NodeSettings))
+                    if (ObjectUtil.IsNotNull(nodes) && ObjectUtil.IsNotNull(nodes.NodeSettings))
                     {
                         _nodeSettingsSerializable = nodes.NodeSettings.ToList();
                     }

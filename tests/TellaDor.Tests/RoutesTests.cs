@@ -209,9 +209,11 @@ namespace TellaDor.Tests
         // A Training Manager exercise run on the simulator (the .tm file that the configuration menu puts in TMFilePath):
         // the scene's Training Manager service parses its runtime scripts and runs them each frame: one keeps a counter
         // in a global variable and writes it to the report, another ends the exercise at the 30th frame; a script with a
-        // syntax error does not run, and the log says where the error is.
+        // syntax error does not run, and the log says where the error is. Its free route's character (a ball) starts
+        // where the editor placed it and drives through the route's nodes at the forced speed of its first node; a route
+        // of one node does not run.
         [Fact]
-        public void TheRuntimeScriptsOfATrainingManagerExerciseRunInTheSimulator()
+        public void TheRuntimeScriptsAndFreeRoutesOfATrainingManagerExerciseRunInTheSimulator()
         {
             var folder = Directory.CreateTempSubdirectory().FullName;
             var exercise = Path.Combine(folder, "Laps.tm");
@@ -230,6 +232,15 @@ namespace TellaDor.Tests
                     new System.Xml.Linq.XAttribute("key", p.Attribute("key").Value), new System.Xml.Linq.XElement("value", p.Attribute("value").Value)))),
                 new System.Xml.Linq.XElement("TrainingManagerExercise", new System.Xml.Linq.XElement("runtime", scripts.Select(script => new System.Xml.Linq.XElement("script",
                     new System.Xml.Linq.XAttribute("method", script.Item1), new System.Xml.Linq.XAttribute("file", script.Item1), new System.Xml.Linq.XAttribute("folder", "Laps.tm"))))))).ToString());
+            System.Xml.Linq.XElement Vector(string name, float x, float y, float z) => new System.Xml.Linq.XElement(name, new System.Xml.Linq.XElement("x", x), new System.Xml.Linq.XElement("y", y), new System.Xml.Linq.XElement("z", z));
+            System.Xml.Linq.XElement FreeRoute(int id, string name, params float[] nodesX) => new System.Xml.Linq.XElement("freeRoute", new System.Xml.Linq.XElement("routeData",
+                new System.Xml.Linq.XAttribute("id", id), new System.Xml.Linq.XAttribute("name", name), new System.Xml.Linq.XAttribute("prefab", "Ball"),
+                new System.Xml.Linq.XElement("nodes", nodesX.Select((x, i) => new System.Xml.Linq.XElement("node", new System.Xml.Linq.XElement("id", i), Vector("nodePos", x, 0f, 10f),
+                    new System.Xml.Linq.XElement("forceVehicleSpeed", "true"), new System.Xml.Linq.XElement("forcedSpeedInKmh", 36)))),
+                Vector("characterPosition", nodesX[0], 0f, 10f), Vector("characterRotation", 0f, 0f, 0f), Vector("characterScale", 1f, 1f, 1f)));
+            var document = System.Xml.Linq.XElement.Parse(File.ReadAllText(exercise));
+            document.Descendants("TrainingManagerExercise").Single().Add(new System.Xml.Linq.XElement("freeRoutes", FreeRoute(0, "Across", 0f, 20f), FreeRoute(1, "Stuck", 5f)));
+            File.WriteAllText(exercise, document.ToString());
             var workingFolder = Directory.GetCurrentDirectory();
             Directory.SetCurrentDirectory(folder);
             try
@@ -253,6 +264,13 @@ namespace TellaDor.Tests
                     Assert.Equal("30", tm.GetReportVariable("frames"));
                     Assert.Equal(new[] { "[MojoManager] Running script Count", "[MojoManager] Running script End" }, program.Log.Where(l => l.StartsWith("[MojoManager] Running")));
                     Assert.Contains(program.Log, l => l.StartsWith("[MojoManager] Script Broken not run: line 2, column 27: "));
+
+                    var ball = GameObject.Find("Ball(Clone)").transform;
+                    Assert.InRange(ball.position.x, 2f, 8f);
+                    UnityHost.Run(120);
+                    Assert.Equal(new Vector3(20f, 0f, 10f), ball.position);
+                    Assert.Single(Object.FindObjectsOfType<Transform>().Where(t => t.name == "Ball(Clone)"));
+                    Assert.Contains("FreeRouteRuntimeManager The free route Stuck has less than two nodes", program.Log);
                 }
             }
             finally
