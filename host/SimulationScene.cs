@@ -27,6 +27,7 @@ namespace TellaDor.Host
         {
             TellaDorHost.AddPrefabResource<OrchestratorFromList>("Orchestrator");
             TellaDorHost.AddPrefabResource<Core.CullingSystem.CullingManager>("CullingManager");
+            PerceptionCullingTools.Manager();
             TellaDorHost.AddPrefabResource<Legacy.Culling.CullingManager>("DeformableSurfaceCullingManager");
             TellaDorHost.AddPrefabResource<TrainingManagerSceneService>("Prefabs/TrainingManagerRuntimeService");
             UnityHost.AddScene(Name, Build);
@@ -36,6 +37,7 @@ namespace TellaDor.Host
             Mining.Define();
             VehicleAudio.Define();
             BusStops.Define();
+            Traffic.Define();
         }
 
         // A scenery scene (a bundle scene, not in the sources): its spawn zone with two spawn points, which the spawn
@@ -52,6 +54,7 @@ namespace TellaDor.Host
             SceneEnvironment.BuildSceneryObjects();
             BusStops.Build();
             SceneServices.SceneryPivots();
+            PerceptionCullingTools.SceneryObjects();
         }
 
         // The product's camera settings (a VehicleCameraSettings asset): the main logic camera, one environment camera
@@ -101,6 +104,7 @@ namespace TellaDor.Host
             simulation.replayService = TellaDorHost.Prefab<ReplaySceneService>("ReplaySceneService");
             simulation.specialScreenService = TellaDorHost.Prefab<SpecialScreenService>("SpecialScreenService");
             simulation.physicEnvironmentService = TellaDorHost.Prefab<PhysicEnvironmentService>("PhysicEnvironmentService");
+            Vehicles.Wind(simulation.physicEnvironmentService);
             simulation.frameRateService = FrameRateServicePrefab();
             SceneServices.FrameRate(simulation.frameRateService);
             simulation.rearviewCamera = ReplayObjects.RearviewCamera();
@@ -137,7 +141,8 @@ namespace TellaDor.Host
                 PlayerFinder = TellaDorHost.Prefab<JALTALORTrafficPlayerFinder>("PlayerFinder").GetComponent<JALTALORTrafficPlayerFinder>()
             };
             TellaDorHost.SetSerializedField(traffic, "_trafficService", TellaDorHost.Prefab<TrafficService>("TrafficService"));
-            TellaDorHost.SetSerializedField(traffic, "_trafficVehiclesFactory", TellaDorHost.Prefab<TrafficVehicleFactoryService>("TrafficVehiclesFactory"));
+            TellaDorHost.SetSerializedField(traffic, "_trafficVehiclesFactory", Traffic.VehiclesFactory(TellaDorHost.Prefab<TrafficVehicleFactoryService>("TrafficVehiclesFactory")));
+            Traffic.PlayerCollider(traffic.settings.encapsulateColliderPrefab);
 
             var cameras = contextObject.AddComponent<AWSCameraInstaller>();
             cameras.installSettings = new AWSCameraInstaller.InstallSettings();
@@ -150,6 +155,7 @@ namespace TellaDor.Host
             cameras.logicCameraTemplate = TellaDorHost.Prefab<LogicCamera>("LogicCamera");
             cameras.environmentCameraTemplate = TellaDorHost.Prefab<Camera>("EnvironmentCamera");
             SceneServices.DriverViewEffects(cameras.environmentCameraTemplate);
+            PerceptionCullingTools.Camera(cameras.environmentCameraTemplate);
             cameras.globalCameraTemplate = TellaDorHost.Prefab<Camera>("GlobalCamera");
             cameras.passengerCameraTemplate = TellaDorHost.Prefab<Camera>("PassengerCamera");
             cameras.passengerCamTexture = new RenderTexture(512, 512, 24);
@@ -172,6 +178,7 @@ namespace TellaDor.Host
             // The environment's settings of Testland, the sky's weather, the environment events and the instructor's proxies.
             SceneEnvironment.Build(contextObject, context, environment, scenery.ScenesData);
             ExerciseChecks.SceneSettings(scenery.ScenesData);
+            Traffic.SceneSettings(scenery.ScenesData);
             LogSim.SceneSettings(scenery.ScenesData);
             Mining.SceneSettings(scenery.ScenesData);
             Mining.AddInstaller(contextObject, context);

@@ -91,7 +91,7 @@ namespace TellaDor.Host
             return menu;
         }
 
-        private static TMRuntimeDialog RuntimeDialog(Transform parent)
+        internal static TMRuntimeDialog RuntimeDialog(Transform parent)
         {
             var dialogObject = Child(parent, "TMRuntimeDialog");
             var dialog = dialogObject.AddComponent<TMRuntimeDialog>();
@@ -157,6 +157,7 @@ namespace TellaDor.Host
 
             new GameObject("OrchestratorHelper").AddComponent<OrchestratorHelper>();
             Routes.AddEditorObjects(contextObject, context);
+            HudMenus.AddEditorPanels();
         }
     }
 }

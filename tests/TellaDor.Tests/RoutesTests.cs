@@ -58,7 +58,7 @@ namespace TellaDor.Tests
             button.OnPointerClick(new PointerEventData(null) { button = PointerEventData.InputButton.Left });
         }
 
-        // The lane route creator of the user vehicle, on Cityland's road network (two lanes of 46 points): the editor's
+        // The lane route creator of the user vehicle, on Cityland's road network (its right lane of 46 points): the editor's
         // button shows a leaf at each point of each lane; a click on a point of the right lane shows that lane from
         // there, and a click on a later point asks for confirmation (a cancelled popup goes, the lane stays); confirmed,
         // the route of those points joins the exercise and is shown by its visor (its line and its end points). Edited
@@ -71,7 +71,7 @@ namespace TellaDor.Tests
                 T Node<T>(int lane, int point) where T : RouteCreator.Node => Object.FindObjectsOfType<T>().Single(n => n.GetType() == typeof(T) && n.LaneId == lane && n.PointId == point);
                 var routes = editor.Exercise.TrainingManagerExercise.Routes;
                 scene.Resolve<ITrainingManagerEditorSceneService>().CreateUserVehicleRoute();
-                Assert.Equal(2 * 47, Object.FindObjectsOfType<RouteCreator.Leaf>().Length);
+                Assert.Equal(scene.Resolve<ITrafficService>().TsMainManager.lanes.Sum(l => l.points.Length + 1), Object.FindObjectsOfType<RouteCreator.Leaf>().Length);
 
                 Node<RouteCreator.Leaf>(0, 2).OnClick();
                 UnityHost.Run(1);
