@@ -4,8 +4,8 @@
 //   TrainingManagerSceneInstaller binds its factories from): a DependencySolver with a prefab for each node of the
 //   tree (root, all lanes, a lane, a lane from a node, a lane with its start only, the last point, the connectors,
 //   the leaves a user clicks with their image on the route canvas, the confirmation and edit popups, the route's
-//   visor with its line); the confirmation popup's dialog and the edit popup's panel are not built (a caller does
-//   what their buttons do: ConfirmPopup.Confirm/Cancel, IRouteEditor.Edit);
+//   visor with its line); the confirmation popup asks in the TM's runtime dialog; the edit popup's panel is not built
+//   (a caller does what its buttons do: IRouteEditor.Edit);
 // - the free routes (FreeRoutesInstaller on the scene's context, with FreeRoutesSettingsInstaller's settings: the
 //   prefabs of a route's line renderer, of a node with its button, of the runtime manager and of the edit canvas, the
 //   characters a route may carry (pedestrians, a ball, a child, a wheelchair), and the default route, node and node UI
@@ -113,6 +113,8 @@ namespace TellaDor.Host
             solver.alignedLeaf = Leaf<AlignLeaf>("AlignLeaf");
             solver.pointLeaf = Leaf<PointLeaf>("PointLeaf");
             solver.confirmPopup = Node<ConfirmPopup>("ConfirmPopup");
+            var confirmUI = TrainingManagerEditor.Child(solver.confirmPopup.transform, "ConfirmPopupUI").AddComponent<ConfirmPopupUI>();
+            TellaDorHost.SetSerializedField(confirmUI, "node", solver.confirmPopup);
             solver.editRoutePopup = Node<EditRoutePopup>("EditRoutePopup");
             solver.routeVisor = Node<RouteVisor>("RouteVisor");
             TellaDorHost.SetSerializedField(solver.routeVisor, "render", solver.routeVisor.gameObject.AddComponent<LineRenderer>());

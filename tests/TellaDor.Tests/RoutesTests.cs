@@ -60,9 +60,10 @@ namespace TellaDor.Tests
 
         // The lane route creator of the user vehicle, on Cityland's road network (its right lane of 46 points): the editor's
         // button shows a leaf at each point of each lane; a click on a point of the right lane shows that lane from
-        // there, and a click on a later point asks for confirmation (a cancelled popup goes, the lane stays); confirmed,
-        // the route of those points joins the exercise and is shown by its visor (its line and its end points). Edited
-        // (what the route's panel does), its lanes show again from its start, and a farther point makes it longer.
+        // there, and a click on a later point asks for confirmation in the runtime dialog (cancelled, the popup goes and
+        // the lane stays); confirmed, the route of those points joins the exercise and is shown by its visor (its line
+        // and its end points). Edited (what the route's panel does), its lanes show again from its start, and a farther
+        // point makes it longer.
         [Fact]
         public void TheRouteCreatorBuildsShowsAndEditsAUserVehicleRoute()
         {
@@ -70,6 +71,13 @@ namespace TellaDor.Tests
             {
                 T Node<T>(int lane, int point) where T : RouteCreator.Node => Object.FindObjectsOfType<T>().Single(n => n.GetType() == typeof(T) && n.LaneId == lane && n.PointId == point);
                 var routes = editor.Exercise.TrainingManagerExercise.Routes;
+                var dialog = scene.Resolve<TMRuntimeDialog>().transform;
+                void Answer(string button)
+                {
+                    UnityHost.Run(1);
+                    Click(dialog.Find("Dialog/" + button).GetComponent<Button>());
+                    UnityHost.Run(1);
+                }
                 scene.Resolve<ITrainingManagerEditorSceneService>().CreateUserVehicleRoute();
                 Assert.Equal(scene.Resolve<ITrafficService>().TsMainManager.lanes.Sum(l => l.points.Length + 1), Object.FindObjectsOfType<RouteCreator.Leaf>().Length);
 
@@ -78,13 +86,11 @@ namespace TellaDor.Tests
                 Assert.Single(Object.FindObjectsOfType<RouteCreator.AlignLeaf>());
                 Assert.Equal(44, Object.FindObjectsOfType<RouteCreator.LaneFromNode>().Single().GetComponent<LineRenderer>().positionCount);
                 Node<RouteCreator.Leaf>(0, 6).OnClick();
-                Object.FindObjectsOfType<RouteCreator.ConfirmPopup>().Single().Cancel();
-                UnityHost.Run(1);
+                Answer("CancelButton");
                 Assert.Empty(Object.FindObjectsOfType<RouteCreator.ConfirmPopup>());
                 Assert.Empty(routes);
                 Node<RouteCreator.Leaf>(0, 6).OnClick();
-                Object.FindObjectsOfType<RouteCreator.ConfirmPopup>().Single().Confirm();
-                UnityHost.Run(1);
+                Answer("ConfirmButton");
 
                 var route = Assert.Single(routes);
                 Assert.Equal(new[] { 2, 3, 4, 5, 6 }, route.Select(p => p.pointId));
@@ -101,8 +107,7 @@ namespace TellaDor.Tests
                 UnityHost.Run(1);
                 Assert.Empty(Object.FindObjectsOfType<RouteCreator.RouteVisor>());
                 Node<RouteCreator.Leaf>(0, 9).OnClick();
-                Object.FindObjectsOfType<RouteCreator.ConfirmPopup>().Single().Confirm();
-                UnityHost.Run(1);
+                Answer("ConfirmButton");
 
                 route = Assert.Single(routes);
                 Assert.Equal(Enumerable.Range(2, 8), route.Select(p => p.pointId));
