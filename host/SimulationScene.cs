@@ -195,6 +195,7 @@ namespace TellaDor.Host
                 return;
             }
 
+            Routes.AddFreeRoutesInstaller(contextObject, context);
             ProductFsms.LoadingFsm();
             if (JALTALORMonoInstaller.SimMode.IsInstructorMode())
             {
