@@ -68,6 +68,15 @@ namespace TellaDor
         }
 
         /// <summary>
+        /// The Training Manager exercise of the template.
+        /// </summary>
+        public override TrainingManager.TmExercise TrainingManagerExercise
+        {
+            get { return ObjectUtil.IsNotNull(_exerciseTemplate) ? _exerciseTemplate.TrainingManagerExercise : base.TrainingManagerExercise; }
+            set { base.TrainingManagerExercise = value; }
+        }
+
+        /// <summary>
         /// Gets or sets the description.
         /// </summary>
         /// <value>The description.</value>
