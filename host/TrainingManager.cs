@@ -65,8 +65,9 @@ namespace TellaDor.Host
         public const string ConfigMenuName = "TMConfigMenu";
 
         // The configuration menu (hidden until the TM's FSM shows it) and the TM's dialog, under parent: the menu holds
-        // TMConfigMenu and the wizard (its pages are not built: the test edits the exercise as they do), and the
-        // "open editor" button; the dialog, the information popup and the confirmation dialog with its two buttons.
+        // TMConfigMenu and the wizard with its pages (the start, the title, description and time limit, the goals, the
+        // infractions), and the "open editor" button; the dialog, the information popup and the confirmation dialog
+        // with its two buttons.
         public static GameObject ConfigMenu(Transform parent)
         {
             var dialog = RuntimeDialog(parent);
@@ -79,7 +80,7 @@ namespace TellaDor.Host
             wizard.PreviousButton = Button(menu.transform, "PreviousButton");
             wizard.NextButton = Button(menu.transform, "NextButton");
             wizard.SaveButton = Button(menu.transform, "SaveButton");
-            wizard.Pages = new WizardPage[0];
+            wizard.Pages = WizardPages(menu.transform, dialog);
             wizard.SummaryPanel = Child(menu.transform, "SummaryPanel");
             TellaDorHost.SetSerializedField(wizard, "pageTitle", Child(menu.transform, "PageTitle").AddComponent<TextMeshProUGUI>());
             TellaDorHost.SetSerializedField(wizard, "runtimeDialog", dialog);
@@ -89,6 +90,64 @@ namespace TellaDor.Host
             TellaDorHost.SetSerializedField(openEditor, "tmConfigMenu", configMenu);
             TellaDorHost.SetSerializedField(openEditor, "runtimeDialog", dialog);
             return menu;
+        }
+
+        // The wizard's pages, the first shown: the start page (no title), the exercise's title and description (both
+        // required) with its time limit, its goals and its infractions (each a list of rows, made from a row prefab).
+        private static WizardPage[] WizardPages(Transform parent, TMRuntimeDialog dialog)
+        {
+            var start = Page(parent, "StartPage", "");
+            start.gameObject.SetActive(true);
+
+            var general = Page(parent, "GeneralPage", "locution_1185");
+            var parameters = general.gameObject.AddComponent<GlobalExerciseParamsController>();
+            parameters.TitleInputField = InputField(general.transform, "TitleInputField");
+            parameters.TitleVariableText = Child(general.transform, "TitleVariable").AddComponent<TextMeshProUGUI>();
+            parameters.DescriptionInputField = InputField(general.transform, "DescriptionInputField");
+            parameters.DescriptionVariableText = Child(general.transform, "DescriptionVariable").AddComponent<TextMeshProUGUI>();
+            parameters.Timer = Child(general.transform, "Timer").AddComponent<TimerController>();
+            TellaDorHost.SetSerializedField(parameters.Timer, "infiniteTimeToggle", Child(parameters.Timer.transform, "InfiniteTimeToggle").AddComponent<Toggle>());
+            TellaDorHost.SetSerializedField(parameters.Timer, "minutesInputField", InputField(parameters.Timer.transform, "MinutesInputField"));
+            parameters.PreviewImage = Child(general.transform, "PreviewImage").AddComponent<Image>();
+            parameters.PreviewImagePlaceholder = Child(general.transform, "PreviewImagePlaceholder");
+            TellaDorHost.SetSerializedField(parameters, "runtimeDialog", dialog);
+
+            var goals = Page(parent, "GoalsPage", "locution_1190");
+            var goalRow = UnityHost.CreatePrefab("GoalRow");
+            var goal = goalRow.AddComponent<GoalConfController>();
+            goal.Title = InputField(goalRow.transform, "Title");
+            goal.Repetitions = InputField(goalRow.transform, "Repetitions");
+            TellaDorHost.SetSerializedField(goal, "deleteButton", Button(goalRow.transform, "DeleteButton"));
+            var goalsConfig = goals.gameObject.AddComponent<GoalsConfigController>();
+            TellaDorHost.SetSerializedField(goalsConfig, "goalPrefab", goalRow);
+            TellaDorHost.SetSerializedField(goalsConfig, "goalsParent", Child(goals.transform, "Goals").transform);
+
+            var infractions = Page(parent, "InfractionsPage", "locution_1191");
+            var infractionRow = UnityHost.CreatePrefab("InfractionRow");
+            var infraction = infractionRow.AddComponent<InfractionConfController>();
+            infraction.InfractionDropdown = Child(infractionRow.transform, "InfractionDropdown").AddComponent<TMP_Dropdown>();
+            infraction.Points = InputField(infractionRow.transform, "Points");
+            TellaDorHost.SetSerializedField(infraction, "deleteButton", Button(infractionRow.transform, "DeleteButton"));
+            var infractionsConfig = infractions.gameObject.AddComponent<InfractionsConfigController>();
+            TellaDorHost.SetSerializedField(infractionsConfig, "infractionPrefab", infractionRow);
+            TellaDorHost.SetSerializedField(infractionsConfig, "infractionsParent", Child(infractions.transform, "Infractions").transform);
+
+            return new[] { start, general, goals, infractions };
+        }
+
+        // A wizard page with its title's locution, hidden until the wizard shows it.
+        private static WizardPage Page(Transform parent, string name, string title)
+        {
+            var pageObject = Child(parent, name);
+            pageObject.SetActive(false);
+            var page = pageObject.AddComponent<WizardPage>();
+            TellaDorHost.SetSerializedField(page, "title", title);
+            return page;
+        }
+
+        private static TMP_InputField InputField(Transform parent, string name)
+        {
+            return Child(parent, name).AddComponent<TMP_InputField>();
         }
 
         private static TMRuntimeDialog RuntimeDialog(Transform parent)
@@ -126,6 +185,106 @@ namespace TellaDor.Host
             return button;
         }
 
+        // The panel that opens where the user clicks on the scene to add an item there: its menus of assets (a cone and a
+        // barrier) and of LogSim assets (the forklift's cone and post), each a button a prefab of the item.
+        private static GameObject AddItemPanel()
+        {
+            var prefab = TellaDorHost.Prefab<AddItemController>("CreateOnScenePanel");
+            var panel = UIObject(prefab.transform, "Panel");
+            TellaDorHost.SetSerializedField(prefab.GetComponent<AddItemController>(), "panel", panel);
+            AssetsMenu<AssetsPanelController>(panel.transform, "AssetsMenu", Item<AssetController>("Cone"), Item<AssetController>("Barrier"));
+            AssetsMenu<LogSimAssetsPanelController>(panel.transform, "LogSimAssetsMenu", Item<LogSimAssetController>("Cone_PF"), Item<LogSimAssetController>("SMB_Exercise_PF_TM"));
+            return prefab;
+        }
+
+        // A menu of items: a button (named after its item's locution) under its panel for each item prefab.
+        private static void AssetsMenu<T>(Transform parent, string name, params GameObject[] items) where T : AssetsPanelController
+        {
+            var menuObject = Child(parent, name);
+            var menu = menuObject.AddComponent<T>();
+            var panel = UIObject(menuObject.transform, name + "Panel");
+            TellaDorHost.SetSerializedField(menu, "panel", panel);
+            menu.ItemsParent = panel.transform;
+            menu.assetsList = ScriptableObject.CreateInstance<AssetsList>();
+            menu.assetsList.Sublists = new System.Collections.Generic.List<AssetsList>();
+            menu.assetsList.list = new System.Collections.Generic.List<ScriptableUI>();
+            foreach (var item in items)
+            {
+                var entry = ScriptableObject.CreateInstance<ScriptableUI>();
+                entry.Name = item.name;
+                entry.Prefab = item;
+                menu.assetsList.list.Add(entry);
+            }
+
+            menu.buttonPrefab = UnityHost.CreatePrefab("ItemButton");
+            menu.buttonPrefab.AddComponent<RectTransform>();
+            menu.buttonPrefab.AddComponent<Button>().image = menu.buttonPrefab.AddComponent<Image>();
+            Child(menu.buttonPrefab.transform, "Text").AddComponent<TextMeshProUGUI>();
+            var itemButton = menu.buttonPrefab.AddComponent<ItemButtonController>();
+            TellaDorHost.SetSerializedField(itemButton, "icon", Child(menu.buttonPrefab.transform, "Icon").AddComponent<Image>());
+            TellaDorHost.SetSerializedField(itemButton, "subpanelArrow", Child(menu.buttonPrefab.transform, "SubpanelArrow").AddComponent<Image>());
+        }
+
+        // An item prefab that the editor places: its model (the root, with the registry's GUID) and, under it, its
+        // controller T with its options panel (name, enabled) and its scripts' panel (no tabs: scripts are Mojo's).
+        private static GameObject Item<T>(string name) where T : ItemController
+        {
+            var item = UnityHost.CreatePrefab(name);
+            item.AddComponent<TellaDor.Services.Registry.RegistrableIdentity>().GUID = "guid-" + name;
+            var controllerObject = Child(item.transform, "Controller");
+            var controller = controllerObject.AddComponent<T>();
+            ItemPanels(controller);
+            var toggle = Child(controllerObject.transform, "EnableToggle").AddComponent<Toggle>();
+            var toggleController = toggle.gameObject.AddComponent<ItemToggleController>();
+            TellaDorHost.SetSerializedField(toggleController, "toggle", toggle);
+            TellaDorHost.SetSerializedField(toggleController, "background", toggle.gameObject.AddComponent<Image>());
+            TellaDorHost.SetSerializedField(controller, "enableToggle", toggle);
+            return item;
+        }
+
+        // The pallet prefab that the editor places: its controller on the root, with the type dropdown and a
+        // placeholder for each pallet type.
+        public static GameObject Pallet()
+        {
+            var pallet = UnityHost.CreatePrefab("Pallet");
+            var controller = pallet.AddComponent<TMPalletController>();
+            ItemPanels(controller);
+            TellaDorHost.SetSerializedField(controller, "typeDropdown", Child(pallet.transform, "TypeDropdown").AddComponent<TMP_Dropdown>());
+            var placeholders = new System.Collections.Generic.List<GameObject>();
+            foreach (var type in System.Enum.GetNames(typeof(TMPalletController.PalletType)))
+            {
+                var placeholder = UnityHost.CreatePrefab("Pallet" + type);
+                placeholder.AddComponent<TMSpecialComponents>();
+                placeholders.Add(placeholder);
+            }
+            TellaDorHost.SetSerializedField(controller, "placeholders", placeholders);
+            return pallet;
+        }
+
+        // What every item controller has: its options panel (hidden), its edit subpanel, its name field and display,
+        // and its scripts' panel.
+        private static void ItemPanels(ItemController controller)
+        {
+            var panel = UIObject(controller.transform, "OptionsPanel");
+            panel.SetActive(false);
+            TellaDorHost.SetSerializedField(controller, "panel", panel);
+            TellaDorHost.SetSerializedField(controller, "editSubpanel", UIObject(panel.transform, "EditSubpanel").GetComponent<RectTransform>());
+            TellaDorHost.SetSerializedField(controller, "internVariable", InputField(panel.transform, "InternVariable"));
+            TellaDorHost.SetSerializedField(controller, "nameDisplay", Child(controller.transform, "NameDisplay").AddComponent<TextMeshProUGUI>());
+            var mojo = Child(panel.transform, "MojoPanel").AddComponent<MojoPanelController>();
+            TellaDorHost.SetSerializedField(mojo, "tabs", new MojoPanelController.ButtonTabDictionary());
+            TellaDorHost.SetSerializedField(controller, "mojoController", mojo);
+        }
+
+        // A UI object (a RectTransform) of the prefab under parent.
+        private static GameObject UIObject(Transform parent, string name)
+        {
+            var uiObject = UnityHost.CreatePrefab(name);
+            uiObject.AddComponent<RectTransform>();
+            uiObject.transform.SetParent(parent, false);
+            return uiObject;
+        }
+
         // A GameObject of the prefab under parent.
         private static GameObject Child(Transform parent, string name)
         {
@@ -144,7 +303,7 @@ namespace TellaDor.Host
             var editor = contextObject.AddComponent<TrainingManagerSceneInstaller>();
             TellaDorHost.SetSerializedField(editor, "_trainingManagerServicePrefab", TellaDorHost.Prefab<TrainingManagerEditorSceneService>("TrainingManagerEditorSceneService"));
             TellaDorHost.SetSerializedField(editor, "_trainingManagerInputToEntitiesPrefab", TellaDorHost.Prefab<TMInputToEntitiesManager>("TMInputToEntitiesManager"));
-            TellaDorHost.SetSerializedField(editor, "_createOnScenePanel", TellaDorHost.Prefab<AddItemController>("CreateOnScenePanel"));
+            TellaDorHost.SetSerializedField(editor, "_createOnScenePanel", AddItemPanel());
             TellaDorHost.SetSerializedField(editor, "userVehicleRoutePrefab", TellaDorHost.Prefab<RouteCreatorManager>("UserVehicleRoute").GetComponent<RouteCreatorManager>());
             TellaDorHost.SetSerializedField(editor, "trafficRoutePrefab", TellaDorHost.Prefab<RouteCreatorManager>("TrafficRoute").GetComponent<RouteCreatorManager>());
 

@@ -15,7 +15,8 @@
 // - EXERCISE_INFO_REQUEST: RETURN_CODE 0 with the exercise the host registered for the EXERCISE_ID in
 //   Exercises: EXERCISE_TYPE 1 and its TM_FILEPATH (a teaching plan) if it has one, else EXERCISE_TYPE 0, and
 //   its EXERCISE_CONFIG; or 1 if it registered none.
-// - PRODUCT_INFRACTIONS_REQUEST: RETURN_CODE 0 and no INFRACTIONS (the server holds no catalogue).
+// - PRODUCT_INFRACTIONS_REQUEST: RETURN_CODE 0 and the INFRACTIONS (ID, DESCRIPTION) that the host registered in
+//   ProductInfractions for its SW_TYPE (none if it registered none).
 // - any other X_REQUEST, or a request that is not XML: X_RESPONSE (ERROR_RESPONSE) with RETURN_CODE 1.
 // Requests keeps every request received; Logs the lines sent by SMKCOM.LOG.
 using System;
@@ -49,6 +50,10 @@ namespace SMKsocratesCOMDLL
         // exercise of Exercises scheduled for them, as the host registers them.
         public static readonly Dictionary<string, string> Schedules = new Dictionary<string, string>();
 
+        // A software type (the product's Product_Id) -> its infractions' ids and descriptions, the catalogue that the
+        // Training Manager asks for, as the host registers them.
+        public static readonly Dictionary<string, Dictionary<string, string>> ProductInfractions = new Dictionary<string, Dictionary<string, string>>();
+
         public static void Reset()
         {
             lock (sync)
@@ -64,6 +69,7 @@ namespace SMKsocratesCOMDLL
                 Logs.Clear();
                 Exercises.Clear();
                 Schedules.Clear();
+                ProductInfractions.Clear();
             }
         }
 
@@ -94,8 +100,10 @@ namespace SMKsocratesCOMDLL
                     case "EXERCISE_INFO_REQUEST":
                         return ExerciseInfo(root).ToString();
                     case "PRODUCT_INFRACTIONS_REQUEST":
-                        return Response("PRODUCT_INFRACTIONS_RESPONSE", 0, "No infractions registered for software type " + Value(root, "SW_TYPE") + " (" + Value(root, "COUNTRY") + ", " + Value(root, "LANGUAGE") + ")",
-                            new XElement("INFRACTIONS")).ToString();
+                        Dictionary<string, string> infractions;
+                        ProductInfractions.TryGetValue(Value(root, "SW_TYPE") ?? string.Empty, out infractions);
+                        return Response("PRODUCT_INFRACTIONS_RESPONSE", 0, (infractions == null ? 0 : infractions.Count) + " infractions for software type " + Value(root, "SW_TYPE") + " (" + Value(root, "COUNTRY") + ", " + Value(root, "LANGUAGE") + ")",
+                            new XElement("INFRACTIONS", (infractions ?? new Dictionary<string, string>()).Select(i => new XElement("INFRACTION", new XElement("ID", i.Key), new XElement("DESCRIPTION", i.Value))))).ToString();
                     default:
                         return Response(root.Name.LocalName.Replace("_REQUEST", string.Empty) + "_RESPONSE", 1, "Unknown request " + root.Name.LocalName).ToString();
                 }

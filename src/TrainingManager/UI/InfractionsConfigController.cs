@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using TellaDor.Configuration;
 using TellaDor.Services;
 using TellaDor.Services.TrainingManager;
@@ -69,7 +70,9 @@ namespace TrainingManager.UI
 
         public void AddInfraction()
         {
-            GameObject row = CreateRow(null, 0);
+            // The new row takes the first of the product's infractions that the exercise does not count yet
+            string free = _infractionsManager.GetInfractions().Keys.FirstOrDefault(id => ObjectUtil.IsNull(_infractionsManager.GetItem(id)));
+            GameObject row = CreateRow(free, 0);
             EditInfraction(row);
         }
 

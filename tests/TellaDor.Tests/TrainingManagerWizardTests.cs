@@ -1,0 +1,188 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using HutongGames.PlayMaker;
+using SMKsocratesCOMDLL;
+using TellaDor.Host;
+using TellaDor.Services;
+using TellaDor.Services.TrainingManager;
+using TMPro;
+using TrainingManager;
+using TrainingManager.UI;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Zenject;
+
+namespace TellaDor.Tests
+{
+    // The Training Manager (product TM) behind the checks: the exercise's items through the editor's managers, saved to
+    // a .tm file and loaded back; the configuration wizard's pages, which write the exercise.
+    public class TrainingManagerWizardTests
+    {
+        // Starts the Training Manager behind the checks in a temporary working folder (the editor saves under
+        // ./TrainingManager), with the training server's infraction catalogue for the product ST (Product_Id 1), and
+        // runs body once the FSM shows the configuration menu.
+        private static void WithConfigMenu(System.Action<RunningProgram, TrainingManagerEditorGlobalService, GameObject> body)
+        {
+            var data = TempDataFolder.CopyOfData();
+            var application = Path.Combine(data, "configuration", "Application.xml");
+            File.WriteAllText(application, File.ReadAllText(application).Replace("key=\"Configuration_ProductModel\" value=\"ST\"", "key=\"Configuration_ProductModel\" value=\"TM\""));
+            var workingFolder = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(Directory.CreateTempSubdirectory().FullName);
+            try
+            {
+                using (var program = new RunningProgram(true, data))
+                {
+                    SocratesServer.ProductInfractions["1"] = new Dictionary<string, string> { { "101", "Exceso de velocidad" }, { "102", "No usar el intermitente" }, { "103", "Invadir el carril bus" } };
+                    Assert.True(UnityHost.RunUntil(() => GameObject.Find(TrainingManagerEditor.ConfigMenuName) != null, 600));
+                    Assert.Equal("ConfigMenu", GameObject.Find("TMSimulatorFSM(Clone)").GetComponent<PlayMakerFSM>().ActiveStateName);
+                    body(program, (TrainingManagerEditorGlobalService)program.Resolve<ITrainingManagerEditorGlobalService>(), GameObject.Find(TrainingManagerEditor.ConfigMenuName));
+                }
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(workingFolder);
+            }
+        }
+
+        // Job 1: the item managers create, change and delete LogSim assets, pallets, spawn points, triggers, goals and
+        // infractions; the .tm file loads back the same; the infraction list is the training server's catalogue of the
+        // product. A repeated pallet name gets a free one; a repeated LogSim asset name fails the validation.
+        [Fact]
+        public void TheItemManagersEditAnExerciseThatSavesToATmFileAndLoadsBackTheSame()
+        {
+            WithConfigMenu((program, editor, menu) =>
+            {
+                editor.CreateExerciseTemplate();
+                var exercise = editor.Exercise.TrainingManagerExercise;
+                var logSim = editor.TMLogSimAssetsManager;
+                var cone = logSim.AddOrModify("Cone_PF", "guid-cone", new Vector3(1, 0, 2), Vector3.zero, Vector3.one, true);
+                var post = logSim.AddOrModify("SMB_Exercise_PF_TM", "guid-post", new Vector3(4, 0, 2), new Vector3(0, 90, 0), Vector3.one, true);
+                var pallets = editor.TMPalletsManager;
+                var first = pallets.AddOrModify("Pallet", new Vector3(0, 0, 5), Vector3.zero, true, 2, 350f);
+                var second = pallets.AddOrModify("Pallet", new Vector3(3, 0, 5), Vector3.zero);
+                var moved = pallets.GetItem(second);
+                pallets.AddOrModify(new TMPallet { Id = second, Name = moved.Name, Position = new Vector3(3, 0, 9), Enabled = true });
+                editor.TMSpawnPointsManager.AddOrModify(new TMSpawnPoint { Id = 7, Name = "Start", Position = new Vector3(0, 0, -10), Enabled = true });
+                editor.TMSpawnPointsManager.AddOrModify(new TMSpawnPoint { Id = 8, Name = "Dock", Position = new Vector3(20, 0, 0), Enabled = true });
+                editor.TMTriggersManager.AddOrModify(new TMTrigger { Id = 1, Name = "AreaA", Position = new Vector3(0, 0, 5), Size = new Vector3(4, 2, 4), Enabled = true });
+                editor.TMTriggersManager.AddOrModify(new TMTrigger { Id = 2, Name = "AreaB", Position = new Vector3(10, 0, 5), Size = new Vector3(4, 2, 4), Enabled = true });
+                editor.TMTriggersManager.DeleteItem(1);
+
+                var infractions = new TrainingManagerEditorInfractionsManager();
+                infractions.Init(editor.Exercise);
+                infractions.RequestInfractions(editor.Configuration);
+                Assert.True(infractions.InfractionsLoaded);
+                Assert.Equal(new[] { "101", "102", "103" }, infractions.GetInfractions().Keys);
+                infractions.AddOrModify("101", 3);
+                infractions.AddOrModify("103", 5);
+                infractions.AddOrModify("101", 4);
+                var goals = new TrainingManagerEditorGoalsManager();
+                goals.Init(editor.Exercise);
+                goals.AddOrModify("goal_1", 1);
+                goals.AddOrModify("goal_2", 3);
+                goals.DeleteItem("goal_1");
+
+                Assert.Equal(new[] { "Pallet_0", "Pallet_1" }, exercise.Pallets.Select(p => p.Name));
+                Assert.Equal(0, editor.ValidateExercise());
+                editor.SaveExerciseTemplate();
+                var path = editor.ExercisePath;
+                editor.CreateExerciseTemplate();
+                editor.LoadExerciseTemplate(path);
+
+                exercise = editor.Exercise.TrainingManagerExercise;
+                Assert.Equal(new[] { ("Cone_PF_0", new Vector3(1, 0, 2)), ("SMB_Exercise_PF_TM_0", new Vector3(4, 0, 2)) }, exercise.LogSimAssets.Select(a => (a.Name, a.Position)));
+                Assert.Equal(new[] { (new Vector3(0, 0, 5), 2, 350f), (new Vector3(3, 0, 9), 0, 0f) }, exercise.Pallets.Select(p => (p.Position, p.Type, p.Weight)));
+                Assert.Equal(new[] { "Start", "Dock" }, exercise.SpawnPoints.Select(s => s.Name));
+                Assert.Equal(("AreaB", new Vector3(4, 2, 4)), (Assert.Single(exercise.Triggers).Name, exercise.Triggers[0].Size));
+                Assert.Equal(new[] { ("101", 4), ("103", 5) }, exercise.Infractions.Select(i => (i.Id, i.Points)));
+                Assert.Equal(("goal_2", 3), (Assert.Single(exercise.Goals).Alias, exercise.Goals[0].Repetitions));
+                Assert.Contains(SocratesServer.Requests, r => r.Contains("PRODUCT_INFRACTIONS_REQUEST") && r.Contains("<SW_TYPE>1</SW_TYPE>"));
+
+                var renamed = editor.TMLogSimAssetsManager.GetItem(exercise.LogSimAssets[1].Id);
+                editor.TMLogSimAssetsManager.AddOrModify(new TMLogSimAsset { Id = renamed.Id, Name = "Cone_PF_0", Prefab = renamed.Prefab, Position = renamed.Position, Enabled = true });
+                Assert.Equal(10, editor.ValidateExercise());
+            });
+        }
+
+        // Job 2: the wizard, shown by the configuration menu, walks through its pages with its buttons: the start page,
+        // the title and description (a page left without its title shows the required-fields popup and stays), the
+        // time limit, the goals and the infractions (the training server's catalogue in each row's dropdown; points
+        // that are not a number count 0); each page writes the exercise, which the save button saves.
+        [Fact]
+        public void TheWizardWalksThroughItsPagesAndWritesTheExercise()
+        {
+            WithConfigMenu((program, editor, menu) =>
+            {
+                var wizard = menu.GetComponent<WizardPagesController>();
+                editor.CreateExerciseTemplate();
+                wizard.Activate();
+                Assert.Equal(new[] { true, false, false, false }, wizard.Pages.Select(p => p.Enabled));
+                Assert.False(wizard.PreviousButton.interactable);
+
+                Click(wizard.NextButton);
+                var general = wizard.Pages[1].GetComponent<GlobalExerciseParamsController>();
+                Assert.True(wizard.Pages[1].Enabled);
+                Type(general.DescriptionInputField, "Aparcar el camión en la zona B.");
+                Click(wizard.NextButton);
+                Assert.True(wizard.Pages[1].Enabled);
+                var popup = GameObject.Find("Popup");
+                Assert.NotNull(popup);
+                Assert.Contains("Locution_1186", popup.GetComponent<InfoPopupController>().GetComponentsInChildren<TextMeshProUGUI>().Select(t => t.text).Single(t => t.Contains("Locution_1186")));
+                Type(general.TitleInputField, "  Aparcamiento.  ");
+                var timer = general.Timer;
+                timer.GetComponentInChildren<Toggle>().isOn = false;
+                Type(timer.GetComponentInChildren<TMP_InputField>(), "15");
+                Click(wizard.NextButton);
+                Assert.Equal(new[] { false, false, true, false }, wizard.Pages.Select(p => p.Enabled));
+                Assert.Equal(("Aparcamiento", "Aparcar el camión en la zona B."), (editor.GetLocution("main_title").Text, editor.GetLocution("main_desc").Text));
+                Assert.Equal(900, editor.Exercise.ExerciseTime);
+
+                var goals = wizard.Pages[2].GetComponent<GoalsConfigController>();
+                goals.AddGoal();
+                goals.AddGoal();
+                var rows = goals.GoalList.Select(r => r.GetComponent<GoalConfController>()).ToList();
+                Type(rows[0].Title, "Entrar en la zona A");
+                Type(rows[1].Title, "Aparcar en la zona B");
+                Type(rows[1].Repetitions, "2");
+                Click(wizard.NextButton);
+
+                var infractions = wizard.Pages[3].GetComponent<InfractionsConfigController>();
+                Assert.False(wizard.NextButton.gameObject.activeSelf);
+                infractions.AddInfraction();
+                infractions.AddInfraction();
+                var infractionRows = infractions.InfractionList.Select(r => r.GetComponent<InfractionConfController>()).ToList();
+                Assert.Equal(new[] { "Exceso de velocidad", "No usar el intermitente", "Invadir el carril bus" }, infractionRows[0].InfractionDropdown.options.Select(o => o.text));
+                Type(infractionRows[0].Points, "3");
+                infractionRows[1].InfractionDropdown.value = 2;
+                Type(infractionRows[1].Points, "cinco");
+
+                var exercise = editor.Exercise.TrainingManagerExercise;
+                Assert.Equal(new[] { ("goal_1", 1), ("goal_2", 2) }, exercise.Goals.Select(g => (g.Alias, g.Repetitions)));
+                Assert.Equal("Aparcar en la zona B", editor.GetLocution("goal_2").Text);
+                Assert.Equal(new[] { ("101", 3), ("103", 0) }, exercise.Infractions.Select(i => (i.Id, i.Points)));
+
+                Click(wizard.PreviousButton);
+                Assert.True(wizard.Pages[2].Enabled);
+                menu.GetComponent<TMConfigMenu>().SaveExerciseTemplate();
+                editor.LoadExerciseTemplate(editor.ExercisePath);
+                Assert.Equal(2, editor.Exercise.TrainingManagerExercise.Goals.Count);
+                Assert.Equal(2, goals.GoalList.Count);
+                Assert.Equal(900, editor.Exercise.ExerciseTime);
+            });
+        }
+
+        // What a user's typing in a field does: the text, then leaving the field.
+        private static void Type(TMP_InputField field, string text)
+        {
+            field.text = text;
+            field.OnDeselect(null);
+        }
+
+        private static void Click(Button button)
+        {
+            button.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null) { button = UnityEngine.EventSystems.PointerEventData.InputButton.Left });
+        }
+    }
+}
