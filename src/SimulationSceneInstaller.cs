@@ -344,6 +344,10 @@ public class SimulationSceneInstaller : JALTALORMonoInstaller
             Container.Bind<IInitializable>().To<IsInsideTriggerAutomotive>().AsSingle();
             Container.Bind<IIsInsideTriggerHelper>().To<IsInsideTriggerAutomotive>().AsSingle();
         }
+        if (isSim && SimMode.IsSimulationMode() && isExerciseGT)
+        {
+            Container.Bind<global::TrainingManager.BaseTrainingManagerStep>().To<LogSimAssetTMStep>().AsSingle();
+        }
 
     }
     private void InstallSpecialScreenService()

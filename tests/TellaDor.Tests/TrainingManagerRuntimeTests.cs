@@ -9,6 +9,7 @@ using TellaDor.Services.TrainingManager;
 using TrainingManager;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace TellaDor.Tests
 {
@@ -65,6 +66,42 @@ namespace TellaDor.Tests
 
                 program.EndExercise();
                 Assert.False(service.IsServiceReady);
+            }
+        }
+
+        // The steps of a Training Manager exercise of the forklift simulator (LOGSIM): its LogSim assets, the forklift's
+        // cones placed in the editor, become AGX cones of the Warehouse where the editor placed them.
+        [Fact]
+        public void ATmExerciseOfTheForkliftPlacesItsLogSimAssetsAsAgxObjects()
+        {
+            var path = Path.Combine(Directory.CreateTempSubdirectory().FullName, "Cones.tm");
+            using (var program = new RunningProgram(true, MachineryTests.ProductData(LogSim.Product)))
+            {
+                var fsm = program.ProductFsm;
+                var context = program.Resolve<IContextService>();
+                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 60));
+                context.CurrentStudent.CPF = "12345678901";
+                fsm.SendEvent("Login");
+                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 60));
+
+                // The forklift's free practice as the editor would save it, with two cones.
+                var freePractice = ((FreePracticeScreenData)fsm.FsmVariables.GetFsmObject("gLoginResponse").Value).ExerciseConfiguration.ExerciseTemplate;
+                var template = new ExerciseTemplate("Cones", "Cones", string.Empty);
+                template.Parameters = freePractice.Parameters.Select(p => new Param(p.key, new[] { p.value })).ToArray();
+                template.TrainingManagerExercise.AddLogSimAsset(new TMLogSimAsset { Id = 1, Name = "Cone_PF_0", Prefab = "Cone_PF", Position = new Vector3(2, 0, 8), Enabled = true });
+                template.TrainingManagerExercise.AddLogSimAsset(new TMLogSimAsset { Id = 2, Name = "Cone_PF_1", Prefab = "Cone_PF", Position = new Vector3(-2, 0, 12), Angle = new Vector3(0, 90, 0), Enabled = true });
+                ExerciseTemplateDB.SaveExerciseTemplateFile(new ExerciseTemplateDB(new Dictionary<string, ExerciseTemplate> { { template.Id, template } }), path);
+
+                context.SetVariableValue("TMFilePath", path);
+                fsm.SendEvent("SelectTMExercise");
+                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Confirmation", 60));
+                fsm.SendEvent("AcceptExercise");
+                Assert.True(UnityHost.RunUntil(() => GameObject.Find("SimulationFSM") != null && program.SimulationFsm.ActiveStateName == "Exercise", 600));
+                UnityHost.Run(2);
+
+                var cones = Object.FindObjectsOfType<AGXUnity.RigidBody>().Where(b => b.name.StartsWith(Tellador.DynamicObject.Descriptors.BaseDynamicObjectDescriptor.CONEAGX_NAME)).Select(b => b.transform.position).ToList();
+                Assert.Contains(new Vector3(2, 0, 8), cones);
+                Assert.Contains(new Vector3(-2, 0, 12), cones);
             }
         }
 
