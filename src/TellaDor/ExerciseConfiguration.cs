@@ -68,6 +68,15 @@ namespace TellaDor
         }
 
         /// <summary>
+        /// The Training Manager exercise of the template.
+        /// </summary>
+        public override TrainingManager.TmExercise TrainingManagerExercise
+        {
+            get { return ObjectUtil.IsNotNull(_exerciseTemplate) ? _exerciseTemplate.TrainingManagerExercise : base.TrainingManagerExercise; }
+            set { base.TrainingManagerExercise = value; }
+        }
+
+        /// <summary>
         /// Gets or sets the description.
         /// </summary>
         /// <value>The description.</value>
@@ -91,14 +100,5 @@ namespace TellaDor
         /// </summary>
         /// <value>The exercise template identifier.</value>
         public string ExerciseTemplateId { get; set; }
-
-        /// <summary>
-        /// The Training Manager exercise of the template (the items and scripts of a .tm exercise).
-        /// </summary>
-        public override TrainingManager.TmExercise TrainingManagerExercise
-        {
-            get { return ObjectUtil.IsNotNull(_exerciseTemplate) ? _exerciseTemplate.TrainingManagerExercise : base.TrainingManagerExercise; }
-            set { base.TrainingManagerExercise = value; }
-        }
     }
 }

@@ -194,18 +194,20 @@ namespace TellaDor.Tests
                 GameObject.Find("TMConfigMenu").GetComponentInChildren<OpenEditorController>(true).OpenEditor();
                 Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<LocutionsController>() != null, 600));
                 var locutions = Object.FindObjectOfType<LocutionsController>();
-                Assert.Equal(0, locutions.LocutionsContainer.childCount);
+                // The wizard's general page has written the exercise's title and description (empty).
+                Assert.Equal(new[] { ("main_title", ""), ("main_desc", "") }, Rows(locutions));
 
                 editor.AddOrModifyExerciseLocution("Greeting", "Buenos dias", false);
                 editor.AddOrModifyExerciseLocution("Park", "Estacione", false);
                 editor.AddOrModifyExerciseLocution("Greeting", "Buenas tardes", false);
                 locutions.RefreshLocutions();
-                Assert.Equal(new[] { ("Park", "Estacione"), ("Greeting", "Buenas tardes") }, Rows(locutions));
-
-                locutions.LocutionsContainer.GetChild(0).GetChild(2).GetComponent<Button>().onClick.Invoke();
                 UnityHost.Run(1);
-                Assert.Equal(new[] { ("Greeting", "Buenas tardes") }, Rows(locutions));
-                Assert.Equal(new[] { "Greeting" }, editor.GetLocutions().Select(l => l.Alias));
+                Assert.Equal(new[] { ("main_title", ""), ("main_desc", ""), ("Park", "Estacione"), ("Greeting", "Buenas tardes") }, Rows(locutions));
+
+                locutions.LocutionsContainer.GetChild(2).GetChild(2).GetComponent<Button>().onClick.Invoke();
+                UnityHost.Run(1);
+                Assert.Equal(new[] { ("main_title", ""), ("main_desc", ""), ("Greeting", "Buenas tardes") }, Rows(locutions));
+                Assert.Equal(new[] { "main_title", "main_desc", "Greeting" }, editor.GetLocutions().Select(l => l.Alias));
 
                 locutions.OpenLocutionsDialog();
                 Assert.True(locutions.LocutionsDialogInstance.activeSelf);
