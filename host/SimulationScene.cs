@@ -132,6 +132,7 @@ namespace TellaDor.Host
             };
             ProductFsms.AddInfractionChecks(infractions.settings.infractionServicePrefab.gameObject);
             ProductFsms.AddTrafficInfractionChecks(infractions.settings.infractionServicePrefab.gameObject);
+            ProductFsms.AddPriorityInfractionChecks(infractions.settings.infractionServicePrefab.gameObject);
             TrafficInfractions.AddDetectors(infractions.settings.infractionServicePrefab.gameObject);
             TrafficInfractions.AddAlgoryxDetectors(infractions.settings.algoryxInfractionServicePrefab.gameObject);
 

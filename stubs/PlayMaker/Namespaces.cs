@@ -77,10 +77,12 @@ namespace HutongGames.PlayMaker.Actions
         }
     }
 
-    // PlayMaker's Wait: waits its time in seconds (game time), then finishes.
+    // PlayMaker's Wait: waits its time in seconds (game time), then finishes and sends its finish event if it has one.
     public class Wait : FsmStateAction
     {
         public FsmFloat time;
+
+        public FsmEvent finishEvent;
 
         private float startTime;
 
@@ -94,6 +96,10 @@ namespace HutongGames.PlayMaker.Actions
             if (UnityEngine.Time.time - startTime >= time.Value)
             {
                 Finish();
+                if (finishEvent != null)
+                {
+                    Fsm.Event(finishEvent);
+                }
             }
         }
     }

@@ -189,19 +189,19 @@ namespace TellaDor.Tests
             truck.GetComponentInChildren<global::Perception.Awareness.ColliderAwareness>().gameObject.SendMessage("OnTriggerEnter", GameObject.Find(name).GetComponent<Collider>());
         }
 
-        private static MonoBehaviour Truck(RunningProgram program)
+        internal static MonoBehaviour Truck(RunningProgram program)
         {
             return (MonoBehaviour)program.Scene.Resolve<IVehicleService>().MainVehicle;
         }
 
         // The forward speed, as the engine reports it (m/s x1000).
-        private static void Speed(MonoBehaviour truck, float kilometersPerHour)
+        internal static void Speed(MonoBehaviour truck, float kilometersPerHour)
         {
             truck.GetComponent<VPVehicleController>().data.Set(Channel.Vehicle, VehicleData.Speed, (int)(kilometersPerHour / 3.6f * 1000f));
         }
 
         // Drives the truck along the right lane to x, 5 m every two frames (the engine's moves).
-        private static void DriveTo(MonoBehaviour truck, float x)
+        internal static void DriveTo(MonoBehaviour truck, float x)
         {
             var transform = truck.transform;
             while (transform.position.x < x)
