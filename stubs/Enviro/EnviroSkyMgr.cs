@@ -1,5 +1,6 @@
 // Stand-in for EnviroSkyMgr (Enviro - Sky and Weather): the sky manager of the scene. It keeps the active
-// weather preset and zone; ChangeWeather makes a preset the active one and fires OnZoneWeatherChanged.
+// weather preset and zone; ChangeWeather makes a preset the active one and fires OnZoneWeatherChanged; the time of
+// day (hours, 0..24) is held as SetTimeOfDay sets it.
 // No sky is rendered: the version and the wind zone are what the scene (the host) sets.
 using UnityEngine;
 
@@ -37,6 +38,18 @@ public class EnviroSkyMgr : MonoBehaviour
     private void Awake()
     {
         current = this;
+    }
+
+    private float timeOfDay;
+
+    public void SetTimeOfDay(float timeOfDay)
+    {
+        this.timeOfDay = timeOfDay;
+    }
+
+    public float GetTimeOfDay()
+    {
+        return timeOfDay;
     }
 
     public void ChangeWeather(EnviroWeatherPreset preset)

@@ -341,7 +341,7 @@ namespace TellaDor.Tests
         }
 
         // The instructor's button: a press and release of the Rewired action in frames of their own.
-        private static void Press(int action)
+        internal static void Press(int action)
         {
             var player = ReInput.players.AllPlayers.First(p => p.name == "Default").id;
             UnityHost.Frame();

@@ -325,6 +325,13 @@ namespace TellaDor.Services.EnvironmentService
             _environmentConfiguration.CurrentDaytime = daytime;
             _contextService.ModifiedExerciseParameteres[DaytimeParameter] = daytime.ToString();
 
+            // Enviro's sky shows the hour of the daytime's preset.
+            IModifierEnvironment preset;
+            if (TryGetPreset(EnvironmentParams.TModifiers.DAYTIME, out preset) && ObjectUtil.IsNotNull(EnviroSkyMgr.instance))
+            {
+                EnviroSkyMgr.instance.SetTimeOfDay(((DaytimeModifier)preset).Dictionary[daytime].DaytimeHour);
+            }
+
             foreach (IEnvironmentBridgeManager bridgeManager in _bridgeManagers)
             {
                 bridgeManager.Apply(daytime);
