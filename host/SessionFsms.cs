@@ -125,7 +125,8 @@ namespace TellaDor.Host
             return new FsmStateAction[]
             {
                 Action<ContextExercisesParamsToScreenData>(a => a.ScreenDataContainer = fsm.Object("gConfirmData")),
-                Action<EventHUBAction>(a => a.message = fsm.Object("gConfirmData"))
+                Action<EventHUBAction>(a => a.message = fsm.Object("gConfirmData")),
+                HudMenuPages.ShowConfirmation(fsm.Object("gConfirmData"))
             };
         }
 

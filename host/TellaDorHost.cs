@@ -66,6 +66,7 @@ namespace TellaDor.Host
             SessionPopups.Define();
             Hud.Define();
             HudMenus.Define();
+            HudMenuPages.Define();
             DefineInput();
 
             UnityHost.AddScene(StartingScene, BuildStartingScene);

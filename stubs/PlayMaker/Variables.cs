@@ -87,8 +87,17 @@ namespace HutongGames.PlayMaker
 
         public UnityEngine.Object objectReference;
 
+        // The FSM's variable that the value is read from when useVariable is set (an object variable here).
+        public bool useVariable;
+
+        public NamedVariable NamedVar { get; set; }
+
         public object GetValue()
         {
+            if (useVariable && NamedVar is FsmObject variable)
+            {
+                return variable.Value;
+            }
             return objectReference != null ? (object)objectReference : stringValue;
         }
     }
