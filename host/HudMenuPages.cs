@@ -6,6 +6,9 @@
 // HDES_ExerciseConfirm, the grids where HCOM_ExerciseConfirm puts a row of each parameter ("XMLParamsInfoButton",
 // HDES_InfoParam: its title and value) and its accept button (HButtonAcceptExerciseAction: its click sends
 // AcceptExercise to the product's FSM).
+// The instructor's control panel (trigger "InstructorPanel", what the PI's simulation scene FSM shows while it follows
+// the exercise): the obstacles' distance (HDES_PI_DistanceObstacles, paired with HCOM_PI_DistanceObstacles in the Pi
+// section): its three toggles, the pressed sprite marking the distance that the simulator last broadcast.
 using System.Collections.Generic;
 using System.Reflection;
 using HutongGames.PlayMaker;
@@ -19,6 +22,7 @@ namespace TellaDor.Host
     {
         public const string ExerciseConfirmScreen = "ExerciseConfirm";
         public const string InfoParamPrefab = "XMLParamsInfoButton";
+        public const string InstructorPanelScreen = "InstructorPanel";
 
         // The product FSM's event that starts the exercise.
         public const string AcceptExerciseEvent = "AcceptExercise";
@@ -32,6 +36,8 @@ namespace TellaDor.Host
             screens.Add(new ScreenReference { id = ExerciseConfirmScreen, prefabPath = new[] { "HUD_" + ExerciseConfirmScreen } });
             UnityHost.AddResource("HUD_" + ExerciseConfirmScreen, ExerciseConfirm());
             UnityHost.AddResource(InfoParamPrefab, InfoParam());
+            screens.Add(new ScreenReference { id = InstructorPanelScreen, prefabPath = new[] { "HUD_" + InstructorPanelScreen } });
+            UnityHost.AddResource("HUD_" + InstructorPanelScreen, InstructorPanel());
         }
 
         // The Confirmation state's screen: the exercise's confirmation with the screen data that the state made.
@@ -58,6 +64,27 @@ namespace TellaDor.Host
             TellaDorHost.SetSerializedField(action, "buttonDescriptionData", new ButtonDescriptionInfo { Title = "menu_accept" });
             confirm.acceptButton = accept;
             return screen;
+        }
+
+        // The instructor's control panel: the obstacles' distance toggles.
+        private static GameObject InstructorPanel()
+        {
+            var screen = TellaDorHost.Prefab<HScreen>("HUD_" + InstructorPanelScreen);
+            screen.AddComponent<RectTransform>();
+            var distance = Hud.Panel(screen, "DistanceObstacles").AddComponent<HDES_PI_DistanceObstacles>();
+            distance.immediateDistanceButton = PanelToggle(distance.gameObject, "Immediate");
+            distance.difficultDistanceButton = PanelToggle(distance.gameObject, "Difficult");
+            distance.easyDistanceButton = PanelToggle(distance.gameObject, "Easy");
+            return screen;
+        }
+
+        // A toggle of an instructor's panel: its image, its pressed and its released sprites.
+        private static Toggle PanelToggle(GameObject parent, string name)
+        {
+            var toggle = Hud.Ui<Toggle>(parent, name);
+            toggle.targetGraphic = Hud.Ui<Image>(toggle.gameObject, "Background");
+            toggle.spriteState = new SpriteState { pressedSprite = HudMenus.Sprite(name + "Pressed"), disabledSprite = HudMenus.Sprite(name) };
+            return toggle;
         }
 
         // A row of the confirmation: the parameter's title and value.

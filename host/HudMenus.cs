@@ -188,7 +188,7 @@ namespace TellaDor.Host
             return button;
         }
 
-        private static Sprite Sprite(string name)
+        internal static Sprite Sprite(string name)
         {
             var sprite = UnityEngine.Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero);
             sprite.name = name;

@@ -47,9 +47,9 @@ namespace TellaDor.Host
             var fsm = new FsmBuilder();
             fsm.State("LoadExercise", new FsmStateAction[] { Action<OrchestratorLoadExerciseAction>(a => a.StartExerciseEvent = Event("START_EXERCISE")) },
                 "START_EXERCISE", "Exercise");
-            fsm.State("Exercise", new FsmStateAction[] { SimulatorNetwork.ExerciseClock("InitializeExercise") }, "EndExercise", "EndExercise");
+            fsm.State("Exercise", new FsmStateAction[] { SimulatorNetwork.ExerciseClock("InitializeExercise"), Hud.ChangeScreen(HudMenuPages.InstructorPanelScreen) }, "EndExercise", "EndExercise");
             fsm.State("EndExercise", new FsmStateAction[] { new OnExerciseEnd() }, "FINISHED", "Finalize");
-            fsm.State("Finalize", new FsmStateAction[] { new OrchestratorFinalizeExerciseAction(), SimulatorNetwork.ExerciseClock("FinalizeExercise") }, "FINISHED", "BackToMenu");
+            fsm.State("Finalize", new FsmStateAction[] { new OrchestratorFinalizeExerciseAction(), SimulatorNetwork.ExerciseClock("FinalizeExercise"), Hud.HideAllScreens() }, "FINISHED", "BackToMenu");
             BackToMenu(fsm);
             return SceneFsm(fsm, "LoadExercise");
         }

@@ -1,9 +1,13 @@
 using System.Collections.Generic;
 using System.Linq;
 using SMKsocratesCOMDLL;
+using TellaDor.Configuration;
+using TellaDor.Host;
 using TellaDor.HUD;
 using TellaDor.Services;
+using TellaDor.Services.Network.Messages;
 using UnityEngine;
+using UnityEngine.Networking;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -45,6 +49,62 @@ namespace TellaDor.Tests
                 Assert.True(UnityHost.RunUntil(() => GameObject.Find("SimulationFSM") != null && program.SimulationFsm.ActiveStateName == "Exercise", 600));
                 Assert.Equal("DUSK", program.Resolve<IContextService>().ModifiedExerciseParameteres["DAYTIME"]);
             }
+        }
+
+        // The instructor post follows a simulator's exercise (this test plays the simulator over loopback, as
+        // InstructorTests does) and shows its control panel: the obstacles' distance starts at 50 m (difficult); the
+        // distances that the simulator broadcasts press their toggle (100 m, easy; 30 m, immediate), one it has no
+        // toggle for (70 m) changes none.
+        [Fact]
+        public void TheInstructorsControlPanelShowsTheSimulatorsObstacleDistance()
+        {
+            var port = NetworkTests.FreePort();
+            using (var program = new RunningProgram(true, InstructorTests.InstructorData()))
+            {
+                var network = program.Resolve<INetworkService>();
+                try
+                {
+                    var configuration = program.Resolve<TellaDor.Configuration.IConfiguration>();
+                    var connection = -1;
+                    Assert.True(NetworkServer.Listen(port));
+                    NetworkServer.RegisterHandler((short)NetMessageType.EXERCISE_PARAMETERS_REQUEST, request =>
+                    {
+                        connection = request.conn.connectionId;
+                        var template = configuration.ExerciseTemplatesDB["FreePractice"];
+                        NetworkServer.SendToClient(connection, (short)NetMessageType.EXERCISE_PARAMETERS,
+                            new ExerciseParametersNetMessage(new ExerciseConfiguration(template) { Id = "7" }, template.Parameters.ToDictionary(p => p.key, p => p.value)));
+                    });
+                    var fsm = GameObject.Find("STPISimulatorFSM(Clone)").GetComponent<PlayMakerFSM>();
+                    Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Sessions", 60));
+                    network.SetSimulationAddress("127.0.0.1", port.ToString());
+                    fsm.SendEvent("SelectSimulator");
+                    Assert.True(NetworkTests.RunUntil(() => GameObject.Find(ProductFsms.SimulationFsmName) != null
+                        && GameObject.Find(ProductFsms.SimulationFsmName).GetComponent<PlayMakerFSM>().ActiveStateName == "Exercise"));
+
+                    var panel = Object.FindObjectOfType<HDES_PI_DistanceObstacles>();
+                    Assert.Equal("DifficultPressed", Pressed(panel));
+                    foreach (var (distance, pressed) in new[] { (100f, "EasyPressed"), (70f, "EasyPressed"), (30f, "ImmediatePressed") })
+                    {
+                        NetworkServer.SendToClient(connection, (short)NetMessageType.PI_SPAWNDISTANCE, new CrossingSpawnDistanceNetMessage(distance));
+                        Assert.True(NetworkTests.RunUntil(() => Pressed(panel) == pressed));
+                        UnityHost.Run(10);
+                        Assert.Equal(pressed, Pressed(panel));
+                    }
+                }
+                finally
+                {
+                    network.StopNetwork();
+                    NetworkServer.Shutdown();
+                }
+            }
+        }
+
+        // The toggle of the distance panel that shows its pressed sprite.
+        private static string Pressed(HDES_PI_DistanceObstacles panel)
+        {
+            var pressed = new[] { panel.immediateDistanceButton, panel.difficultDistanceButton, panel.easyDistanceButton }
+                .Select(t => ((Image)t.targetGraphic).sprite).Where(s => s != null && s.name.EndsWith("Pressed")).Select(s => s.name).ToList();
+            return pressed.Count == 1 ? pressed[0] : string.Join(",", pressed);
         }
 
         // The shown rows of a confirmation grid: each parameter's title and value.
