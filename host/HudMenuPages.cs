@@ -8,11 +8,14 @@
 // AcceptExercise to the product's FSM).
 // The instructor's control panel (trigger "InstructorPanel", what the PI's simulation scene FSM shows while it follows
 // the exercise): the obstacles' distance (HDES_PI_DistanceObstacles, paired with HCOM_PI_DistanceObstacles in the Pi
-// section): its three toggles, the pressed sprite marking the distance that the simulator last broadcast.
+// section): its three toggles, the pressed sprite marking the distance that the simulator last broadcast; the
+// environment (HDES_PI_Environment, HCOM_PI_Environment): a category whose button opens its options, the daytime's and
+// the product's weathers' toggles, on for the scene's environment, and the weather intensity's category.
 using System.Collections.Generic;
 using System.Reflection;
 using HutongGames.PlayMaker;
 using TellaDor.HUD;
+using TellaDor.Services.EnvironmentService;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -75,7 +78,35 @@ namespace TellaDor.Host
             distance.immediateDistanceButton = PanelToggle(distance.gameObject, "Immediate");
             distance.difficultDistanceButton = PanelToggle(distance.gameObject, "Difficult");
             distance.easyDistanceButton = PanelToggle(distance.gameObject, "Easy");
+            var environment = Hud.Panel(screen, "Environment").AddComponent<HDES_PI_Environment>();
+            var options = Hud.Panel(environment.gameObject, "Options");
+            environment.categoryComponent = new AbstractHComponentDescriptor.InstructorCategoryComponent
+            {
+                CategoryButton = Hud.Ui<Button>(environment.gameObject, "Category"),
+                OpeningSprite = Hud.Ui<Image>(environment.gameObject, "Opening"),
+                CategoryOptions = new[] { options }
+            };
+            environment.DawnButton = PanelToggle(options, "Dawn");
+            environment.DayButton = PanelToggle(options, "Day");
+            environment.SunsetButton = PanelToggle(options, "Sunset");
+            environment.NightButton = PanelToggle(options, "Night");
+            environment.SunnyButton = WeatherToggle(options, EnvironmentParams.TWeather.SUNNY);
+            environment.CloudyButton = WeatherToggle(options, EnvironmentParams.TWeather.CLOUDY);
+            environment.RainyButton = WeatherToggle(options, EnvironmentParams.TWeather.RAINY);
+            environment.FrozenButton = WeatherToggle(options, EnvironmentParams.TWeather.ICY);
+            environment.HailButton = WeatherToggle(options, EnvironmentParams.TWeather.HAIL);
+            environment.SnowButton = WeatherToggle(options, EnvironmentParams.TWeather.SNOW);
+            var intensity = Hud.Panel(Hud.Panel(Hud.Panel(options, "Intensity"), "Levels"), "Level");
+            environment.LowIntensityButton = PanelToggle(intensity, "Low");
+            environment.ModerateIntensityButton = PanelToggle(intensity, "Moderate");
+            environment.HighIntensityButton = PanelToggle(intensity, "High");
             return screen;
+        }
+
+        // A weather's toggle of the environment panel, in its item.
+        private static EnvironmentSelectable WeatherToggle(GameObject parent, EnvironmentParams.TWeather weather)
+        {
+            return new EnvironmentSelectable { component = PanelToggle(Hud.Panel(parent, weather + "Item"), weather.ToString()), weather = weather };
         }
 
         // A toggle of an instructor's panel: its image, its pressed and its released sprites.

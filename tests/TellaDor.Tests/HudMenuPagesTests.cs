@@ -52,11 +52,12 @@ namespace TellaDor.Tests
         }
 
         // The instructor post follows a simulator's exercise (this test plays the simulator over loopback, as
-        // InstructorTests does) and shows its control panel: the obstacles' distance starts at 50 m (difficult); the
-        // distances that the simulator broadcasts press their toggle (100 m, easy; 30 m, immediate), one it has no
-        // toggle for (70 m) changes none.
+        // InstructorTests does) and shows its control panel: the environment's category opens its options, which show
+        // the scene's daytime and weather (the free practice's day and sun) and offer only the product's weathers; the
+        // obstacles' distance starts at 50 m (difficult), the distances that the simulator broadcasts press their
+        // toggle (100 m, easy; 30 m, immediate), one it has no toggle for (70 m) changes none.
         [Fact]
-        public void TheInstructorsControlPanelShowsTheSimulatorsObstacleDistance()
+        public void TheInstructorsControlPanelShowsTheEnvironmentAndTheSimulatorsObstacleDistance()
         {
             var port = NetworkTests.FreePort();
             using (var program = new RunningProgram(true, InstructorTests.InstructorData()))
@@ -81,6 +82,14 @@ namespace TellaDor.Tests
                     Assert.True(NetworkTests.RunUntil(() => GameObject.Find(ProductFsms.SimulationFsmName) != null
                         && GameObject.Find(ProductFsms.SimulationFsmName).GetComponent<PlayMakerFSM>().ActiveStateName == "Exercise"));
 
+                    var environment = Object.FindObjectOfType<HDES_PI_Environment>();
+                    var options = environment.CategoryComponent.CategoryOptions[0];
+                    Assert.False(options.activeSelf);
+                    environment.CategoryComponent.CategoryButton.onClick.Invoke();
+                    Assert.True(options.activeSelf);
+                    Assert.Equal(new[] { "Day", "SUNNY" }, options.GetComponentsInChildren<Toggle>().Where(t => t.isOn).Select(t => t.name));
+                    Assert.Equal(new[] { "SUNNY", "CLOUDY", "RAINY" }, new[] { environment.SunnyButton, environment.CloudyButton, environment.RainyButton, environment.FrozenButton, environment.HailButton, environment.SnowButton }
+                        .Where(w => w.component.gameObject.activeInHierarchy).Select(w => w.weather.ToString()));
                     var panel = Object.FindObjectOfType<HDES_PI_DistanceObstacles>();
                     Assert.Equal("DifficultPressed", Pressed(panel));
                     foreach (var (distance, pressed) in new[] { (100f, "EasyPressed"), (70f, "EasyPressed"), (30f, "ImmediatePressed") })

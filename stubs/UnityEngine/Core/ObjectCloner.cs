@@ -206,6 +206,17 @@ namespace UnityEngine
                 }
                 return list;
             }
+            // A serializable struct keeps its fields; its references into the hierarchy point to their clones.
+            if (type.IsValueType && type.IsDefined(typeof(SerializableAttribute), false))
+            {
+                var copy = Activator.CreateInstance(type);
+                foreach (var field in type.GetFields(FieldFlags))
+                {
+                    var fieldValue = field.GetValue(value);
+                    field.SetValue(copy, fieldValue is Object || fieldValue is Object[] ? CopyValue(fieldValue, map) : fieldValue);
+                }
+                return copy;
+            }
             // A serializable class without a parameterless constructor is made as Unity's serializer makes it: without one.
             if (type.IsDefined(typeof(SerializableAttribute), false) && !type.IsValueType)
             {
