@@ -67,6 +67,7 @@ namespace TellaDor.Host
             UnloadZone("Crusher", global::UnloadZone.Crusher, 0f, new Vector3(30f, 0f, 20f));
             UnloadZone("SandDumperBody", global::UnloadZone.SandDumper, DumperCapacity, new Vector3(40f, 1.5f, 20f));
             Traffic.Mineland();
+            MiningTerrain.SandZone();
         }
 
         private static void UnloadZone(string name, global::UnloadZone kind, float capacity, Vector3 position)
@@ -104,6 +105,7 @@ namespace TellaDor.Host
             sand.transform.SetParent(bucket.transform, false);
             TellaDorHost.SetSerializedField(sand, "_shovelFloorReference", bucket.transform);
             TellaDorHost.SetSerializedField(sand, "_checker", checker);
+            MiningTerrain.Manipulator(sand);
             var rocks = UnityHost.BuildAsset(() => new GameObject("Rocks")).AddComponent<RockContainer>();
             rocks.transform.SetParent(bucket.transform, false);
             TellaDorHost.SetSerializedField(rocks, "_checker", checker);
