@@ -17,6 +17,7 @@
 // evaluation is finished):
 //   LoadExercise -START_EXERCISE-> Exercise (the exercise's clock starts and asks the simulator for its time)
 //   -EndExercise-> EndExercise -FINISHED-> Finalize (the clock stops) -FINISHED-> BackToMenu
+//   (Exercise -STUDENT_VEHICLE-> the student's dashboard: InstructorDashboard.cs)
 using HutongGames.PlayMaker;
 using TellaDor.PlayMaker.Actions;
 using UnityEngine;
@@ -47,11 +48,14 @@ namespace TellaDor.Host
             var fsm = new FsmBuilder();
             fsm.State("LoadExercise", new FsmStateAction[] { Action<OrchestratorLoadExerciseAction>(a => a.StartExerciseEvent = Event("START_EXERCISE")) },
                 "START_EXERCISE", "Exercise");
-            fsm.State("Exercise", new FsmStateAction[] { SimulatorNetwork.ExerciseClock("InitializeExercise") }, "EndExercise", "EndExercise");
+            fsm.State("Exercise", new FsmStateAction[] { SimulatorNetwork.ExerciseClock("InitializeExercise") }, "EndExercise", "EndExercise", StudentVehicleEvent, "StudentDashboard");
+            InstructorDashboardStates(fsm);
             fsm.State("EndExercise", new FsmStateAction[] { new OnExerciseEnd() }, "FINISHED", "Finalize");
             fsm.State("Finalize", new FsmStateAction[] { new OrchestratorFinalizeExerciseAction(), SimulatorNetwork.ExerciseClock("FinalizeExercise") }, "FINISHED", "BackToMenu");
             BackToMenu(fsm);
-            return SceneFsm(fsm, "LoadExercise");
+            var gameObject = SceneFsm(fsm, "LoadExercise");
+            gameObject.AddComponent<StudentVehicleEvent>();
+            return gameObject;
         }
     }
 }
