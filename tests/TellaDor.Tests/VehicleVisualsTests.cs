@@ -98,7 +98,8 @@ namespace TellaDor.Tests
         // loopback port, which spawns its truck's physics root and model, copies of the database's prefabs, as its host
         // spawns its scene's net objects). The simulator's vehicle info names them: the instructor post makes its copies,
         // learns the student's vehicle (RemoteStaticInfo, the truck of its database) and its graphic vehicle, whose
-        // transform follows the simulator's streams. A vehicle info whose objects it has not spawned is left aside.
+        // transform follows the simulator's streams, and its lights, which hang from it and follow the simulator's lights
+        // streams. A vehicle info whose objects it has not spawned is left aside.
         [Fact]
         public void TheInstructorPostSeesTheStudentsTruckAndFollowsIt()
         {
@@ -164,11 +165,37 @@ namespace TellaDor.Tests
                     Assert.True(NetworkTests.RunUntil(() => graphic.transform.position.x > 125f));
                     UnityHost.Run(60);
                     Assert.Equal(new Vector3(130f, 2f, -45f), graphic.transform.position);
+
+                    // The simulator's truck lights (a net object of their own under its model, live: their sync follows a
+                    // lights controller, here the instructor scene's, whose switches and brake pedal the test works) reach the instructor post:
+                    // its copy of them hangs from its copy of the truck and lights what the simulator's lights show.
+                    var controller = program.Scene.Resolve<IVehicleLightsController>();
+                    Assert.True(UnityHost.RunUntil(() => controller.IsReady, 60));
+                    var simulatorLights = Object.Instantiate(truck.model3DPrefab.GetComponentInChildren<VehicleLightsSync>(true).gameObject, model.transform);
+                    program.Scene.InjectGameObject(simulatorLights);
+                    UnityHost.Run(2);
+                    NetworkServer.Spawn(simulatorLights);
+                    var lightsId = simulatorLights.GetComponent<NetworkIdentity>().netId;
+                    Assert.True(NetworkTests.RunUntil(() => ClientScene.FindLocalObject(lightsId)?.transform.parent == graphic.transform));
+                    var remoteLights = ClientScene.FindLocalObject(lightsId).GetComponent<VehicleLightsDescriptor>();
+                    Assert.NotSame(simulatorLights, remoteLights.gameObject);
+                    Assert.All(remoteLights.BeamLights.Concat(remoteLights.BrakeLights), l => Assert.False(l.enabled));
+
+                    Device.SetButton(RewiredActions.Lights_Dipped_Beam_Headlights, true);
+                    Device.SetAxis(RewiredActions.Vehicle_Brake, 0.8f);
+                    Assert.True(NetworkTests.RunUntil(() => remoteLights.BeamLights.All(l => l.enabled) && remoteLights.BrakeLights.All(l => l.enabled)));
+                    Assert.All(remoteLights.FullBeamLights.Concat(remoteLights.PositionLights), l => Assert.False(l.enabled));
+                    Device.SetAxis(RewiredActions.Vehicle_Brake, 0f);
+                    Assert.True(NetworkTests.RunUntil(() => !remoteLights.BrakeLights.Any(l => l.enabled)));
+                    Assert.All(remoteLights.BeamLights, l => Assert.True(l.enabled));
+                    // The simulator's own lights (with authority) leave the streams they send aside.
+                    Assert.All(simulatorLights.GetComponent<VehicleLightsDescriptor>().BeamLights, l => Assert.False(l.enabled));
                 }
                 finally
                 {
                     network.StopNetwork();
                     NetworkServer.Shutdown();
+                    ReInput.Reset();
                 }
             }
         }
