@@ -78,6 +78,7 @@ namespace TellaDor.Host
             var trailer = root.AddComponent<VehicleDynamics.Trailer>();
             TellaDorHost.SetSerializedField(trailer, "doors", new DoorCollection());
             root.AddComponent<VehicleSolver>().vehicleWrapper = trailer;
+            TrailerStability.TrailerRoot(root);
             return root;
         }
 

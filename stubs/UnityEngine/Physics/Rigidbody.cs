@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Rigidbody, ForceMode, RigidbodyConstraints and RigidbodyInterpolation (Unity
 // engine): a holder of the body's settings and velocities. There is no solver: forces move nothing;
-// MovePosition/MoveRotation and position/rotation place the transform.
+// MovePosition/MoveRotation and position/rotation place the transform. The relative torques given to it are recorded
+// (relativeTorques), so that what the project computes can be seen.
 using System;
 
 namespace UnityEngine
@@ -102,8 +103,11 @@ namespace UnityEngine
         {
         }
 
+        public readonly System.Collections.Generic.List<(Vector3 torque, ForceMode mode)> relativeTorques = new System.Collections.Generic.List<(Vector3 torque, ForceMode mode)>();
+
         public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
         {
+            relativeTorques.Add((torque, mode));
         }
 
         public void AddRelativeTorque(float x, float y, float z, ForceMode mode = ForceMode.Force)
