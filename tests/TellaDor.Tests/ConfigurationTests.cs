@@ -53,9 +53,7 @@ namespace TellaDor.Tests
         [Fact]
         public void BehindTheChecksAKeyComesFromTheFirstLayerThatHoldsItWithinItsDomain()
         {
-            var data = TempDataFolder.CopyOfData();
-            var application = Path.Combine(data, "configuration", "Application.xml");
-            File.WriteAllText(application, File.ReadAllText(application).Replace("key=\"Configuration_ProductModel\" value=\"ST\"", "key=\"Configuration_ProductModel\" value=\"STX\""));
+            var data = TempDataFolder.CopyOfData("STX");
             TempDataFolder.AddParams(data, "Application.xml",
                 "<Param key='Layer_A' value='application' /><Param key='Layer_B' value='application' /><Param key='Layer_C' value='application' />" +
                 "<Param key='Layer_D' value='application' /><Param key='Layer_E' value='application' />" +

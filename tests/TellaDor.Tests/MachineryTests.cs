@@ -37,9 +37,7 @@ namespace TellaDor.Tests
         // A copy of the data whose Application.xml names the product.
         internal static string ProductData(string product)
         {
-            var data = TempDataFolder.CopyOfData();
-            var application = Path.Combine(data, "configuration", "Application.xml");
-            File.WriteAllText(application, File.ReadAllText(application).Replace("key=\"Configuration_ProductModel\" value=\"ST\"", "key=\"Configuration_ProductModel\" value=\"" + product + "\""));
+            var data = TempDataFolder.CopyOfData(product);
             return data;
         }
 

@@ -175,9 +175,7 @@ namespace TellaDor.Tests
         internal static string BusProductData()
         {
             var data = Path.Combine(Directory.CreateTempSubdirectory().FullName, "data");
-            Directory.Move(TempDataFolder.CopyOfData(), data);
-            var application = Path.Combine(data, "configuration", "Application.xml");
-            File.WriteAllText(application, File.ReadAllText(application).Replace("key=\"Configuration_ProductModel\" value=\"ST\"", "key=\"Configuration_ProductModel\" value=\"SB\""));
+            Directory.Move(TempDataFolder.CopyOfData("SB"), data);
             return data;
         }
 

@@ -24,9 +24,7 @@ namespace TellaDor.Tests
         // with the editor, the scene's container and the log.
         private static void WithEditorScene(string scenario, Action<TrainingManagerEditorGlobalService, DiContainer, List<string>> body)
         {
-            var data = TempDataFolder.CopyOfData();
-            var application = Path.Combine(data, "configuration", "Application.xml");
-            File.WriteAllText(application, File.ReadAllText(application).Replace("key=\"Configuration_ProductModel\" value=\"ST\"", "key=\"Configuration_ProductModel\" value=\"TM\""));
+            var data = TempDataFolder.CopyOfData("TM");
             var log = new List<string>();
             Application.LogCallback record = (condition, stackTrace, type) => log.Add(condition);
             var workingFolder = Directory.GetCurrentDirectory();

@@ -386,9 +386,7 @@ namespace TellaDor.Tests
         public void TheInstructorPostsCamerasAndMinimapRelocateItsTruck()
         {
             var data = Path.Combine(Directory.CreateTempSubdirectory().FullName, "data");
-            Directory.Move(TempDataFolder.CopyOfData(), data);
-            var application = Path.Combine(data, "configuration", "Application.xml");
-            File.WriteAllText(application, File.ReadAllText(application).Replace("key=\"Configuration_ProductModel\" value=\"ST\"", "key=\"Configuration_ProductModel\" value=\"STPI\""));
+            Directory.Move(TempDataFolder.CopyOfData("STPI"), data);
             UnityHost.DataPath = data;
             Directory.CreateDirectory(RemoteFileConstants.COPY_PATH);
             var port = NetworkTests.FreePort();
@@ -465,9 +463,7 @@ namespace TellaDor.Tests
             var previousFolder = Directory.GetCurrentDirectory();
             var previousTemp = Environment.GetEnvironmentVariable("Temp");
             var data = Path.Combine(Directory.CreateTempSubdirectory().FullName, "data");
-            Directory.Move(TempDataFolder.CopyOfData(), data);
-            var application = Path.Combine(data, "configuration", "Application.xml");
-            File.WriteAllText(application, File.ReadAllText(application).Replace("key=\"Configuration_ProductModel\" value=\"ST\"", "key=\"Configuration_ProductModel\" value=\"STPI\""));
+            Directory.Move(TempDataFolder.CopyOfData("STPI"), data);
             Directory.SetCurrentDirectory(Path.GetDirectoryName(data));
             var temp = Path.Combine(Directory.CreateTempSubdirectory().FullName, "Temp");
             Directory.CreateDirectory(temp + "\\Telemetry");

@@ -19,6 +19,15 @@ namespace TellaDor.Tests
             return copy;
         }
 
+        // A copy whose Application.xml selects that product model (as -Configuration_ProductModel does).
+        public static string CopyOfData(string productModel)
+        {
+            var data = CopyOfData();
+            var application = Path.Combine(data, "configuration", "Application.xml");
+            File.WriteAllText(application, File.ReadAllText(application).Replace("key=\"Configuration_ProductModel\" value=\"ST\"", "key=\"Configuration_ProductModel\" value=\"" + productModel + "\""));
+            return data;
+        }
+
         // Writes a plain Param file (root rootTag) at data/configuration/relativePath, replacing any file there.
         public static void WriteParams(string data, string relativePath, string rootTag, string parameters)
         {

@@ -25,9 +25,7 @@ namespace TellaDor.Tests
         [Fact]
         public void BehindTheChecksTheEditorSceneLoadsTheExerciseRunsAndEndsWhenTheTrainingManagerQuits()
         {
-            var data = TempDataFolder.CopyOfData();
-            var application = Path.Combine(data, "configuration", "Application.xml");
-            File.WriteAllText(application, File.ReadAllText(application).Replace("key=\"Configuration_ProductModel\" value=\"ST\"", "key=\"Configuration_ProductModel\" value=\"TM\""));
+            var data = TempDataFolder.CopyOfData("TM");
             var log = new List<string>();
             Application.LogCallback record = (condition, stackTrace, type) => log.Add(condition);
             var workingFolder = Directory.GetCurrentDirectory();

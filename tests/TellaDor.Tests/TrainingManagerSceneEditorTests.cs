@@ -25,9 +25,7 @@ namespace TellaDor.Tests
         [Fact]
         public void TheSceneEditorPlacesAndEditsAssetsLogSimAssetsAndPallets()
         {
-            var data = TempDataFolder.CopyOfData();
-            var application = Path.Combine(data, "configuration", "Application.xml");
-            File.WriteAllText(application, File.ReadAllText(application).Replace("key=\"Configuration_ProductModel\" value=\"ST\"", "key=\"Configuration_ProductModel\" value=\"TM\""));
+            var data = TempDataFolder.CopyOfData("TM");
             var workingFolder = Directory.GetCurrentDirectory();
             Directory.SetCurrentDirectory(Directory.CreateTempSubdirectory().FullName);
             try

@@ -18,9 +18,7 @@ namespace TellaDor.Tests
         // its working folder in a temporary folder (the editor saves under ./TrainingManager), and runs body with the editor.
         private static void WithEditor(System.Action<TrainingManagerEditorGlobalService> body)
         {
-            var data = TempDataFolder.CopyOfData();
-            var application = Path.Combine(data, "configuration", "Application.xml");
-            File.WriteAllText(application, File.ReadAllText(application).Replace("key=\"Configuration_ProductModel\" value=\"ST\"", "key=\"Configuration_ProductModel\" value=\"TM\""));
+            var data = TempDataFolder.CopyOfData("TM");
             var workingFolder = Directory.GetCurrentDirectory();
             Directory.SetCurrentDirectory(Directory.CreateTempSubdirectory().FullName);
             try

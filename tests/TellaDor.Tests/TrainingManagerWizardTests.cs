@@ -25,9 +25,7 @@ namespace TellaDor.Tests
         // runs body once the FSM shows the configuration menu.
         private static void WithConfigMenu(System.Action<RunningProgram, TrainingManagerEditorGlobalService, GameObject> body)
         {
-            var data = TempDataFolder.CopyOfData();
-            var application = Path.Combine(data, "configuration", "Application.xml");
-            File.WriteAllText(application, File.ReadAllText(application).Replace("key=\"Configuration_ProductModel\" value=\"ST\"", "key=\"Configuration_ProductModel\" value=\"TM\""));
+            var data = TempDataFolder.CopyOfData("TM");
             var workingFolder = Directory.GetCurrentDirectory();
             Directory.SetCurrentDirectory(Directory.CreateTempSubdirectory().FullName);
             try

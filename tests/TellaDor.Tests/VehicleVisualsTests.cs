@@ -204,9 +204,7 @@ namespace TellaDor.Tests
         private static string InstructorData()
         {
             var data = Path.Combine(Directory.CreateTempSubdirectory().FullName, "data");
-            Directory.Move(TempDataFolder.CopyOfData(), data);
-            var application = Path.Combine(data, "configuration", "Application.xml");
-            File.WriteAllText(application, File.ReadAllText(application).Replace("key=\"Configuration_ProductModel\" value=\"ST\"", "key=\"Configuration_ProductModel\" value=\"STPI\""));
+            Directory.Move(TempDataFolder.CopyOfData("STPI"), data);
             UnityHost.DataPath = data;
             Directory.CreateDirectory(TellaDor.Services.RemoteFile.RemoteFileConstants.COPY_PATH);
             return data;
