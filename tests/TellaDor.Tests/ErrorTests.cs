@@ -22,10 +22,7 @@ namespace TellaDor.Tests
             using (var program = new RunningProgram(true))
             {
                 var fsm = program.ProductFsm;
-                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 60));
-                program.Resolve<IContextService>().CurrentStudent.CPF = "12345678901";
-                fsm.SendEvent("Login");
-                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 60));
+                program.LogIn();
 
                 var first = AcceptOn(program, fsm, "Nowhere");
                 Assert.Equal(("Error", 1), (first.title, first.buttons));

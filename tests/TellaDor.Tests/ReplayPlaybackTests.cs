@@ -42,10 +42,7 @@ namespace TellaDor.Tests
                 {
                     var context = program.Resolve<IContextService>();
                     var fsm = program.ProductFsm;
-                    Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 60));
-                    context.CurrentStudent.CPF = "12345678901";
-                    fsm.SendEvent("Login");
-                    Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 60));
+                    program.LogIn();
 
                     // A replay of this session left by an earlier run: both files are replaced.
                     var file = Path.GetFullPath("Temp/replay_" + context.GetVariableValue<string>("SessionID") + ".smkrz");

@@ -250,17 +250,7 @@ namespace TellaDor.Tests
             {
                 using (var program = new RunningProgram(true))
                 {
-                    var fsm = program.ProductFsm;
-                    var context = program.Resolve<IContextService>();
-                    Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 60));
-                    context.CurrentStudent.CPF = "12345678901";
-                    fsm.SendEvent("Login");
-                    Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 60));
-                    context.SetVariableValue("TMFilePath", exercise);
-                    fsm.SendEvent("SelectTMExercise");
-                    Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Confirmation", 60));
-                    fsm.SendEvent("AcceptExercise");
-                    Assert.True(UnityHost.RunUntil(() => GameObject.Find("SimulationFSM") != null && program.SimulationFsm.ActiveStateName == "Exercise", 600));
+                    program.StartTmExercise(exercise);
                     var tm = program.Scene.Resolve<ITrainingManagerSceneService>();
 
                     Assert.True(UnityHost.RunUntil(() => program.Log.Contains("TrainingManagerSceneService Training Manager exercise ended"), 120));

@@ -69,13 +69,7 @@ namespace TellaDor.Tests
         {
             var fsm = ProductFsm;
             var context = Resolve<IContextService>();
-            Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen" || fsm.ActiveStateName == "MainMenu", 60));
-            if (fsm.ActiveStateName == "LoginScreen")
-            {
-                context.CurrentStudent.CPF = "12345678901";
-                fsm.SendEvent("Login");
-                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 60));
-            }
+            LogIn();
             var freePractice = (FreePracticeScreenData)fsm.FsmVariables.GetFsmObject("gLoginResponse").Value;
             var parameters = freePractice.ExerciseConfiguration.ExerciseTemplate.Parameters.ToDictionary(p => p.key, p => p.value);
             foreach (var parameter in changed)
@@ -84,6 +78,32 @@ namespace TellaDor.Tests
             }
             context.CurrentExerciseConfiguration = freePractice.ExerciseConfiguration;
             context.ValidateParameters(parameters);
+            fsm.SendEvent("AcceptExercise");
+            Assert.True(UnityHost.RunUntil(() => GameObject.Find("SimulationFSM") != null && SimulationFsm.ActiveStateName == "Exercise", 600));
+        }
+
+        // The student logs in from the login screen, if the product's FSM is not in its main menu already.
+        public void LogIn()
+        {
+            var fsm = ProductFsm;
+            Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen" || fsm.ActiveStateName == "MainMenu", 60));
+            if (fsm.ActiveStateName == "LoginScreen")
+            {
+                Resolve<IContextService>().CurrentStudent.CPF = "12345678901";
+                fsm.SendEvent("Login");
+                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 60));
+            }
+        }
+
+        // The student picks a Training Manager .tm file in the main menu (SelectTMExercise) and accepts it on its
+        // confirmation: its exercise runs in the simulation scene.
+        public void StartTmExercise(string path)
+        {
+            var fsm = ProductFsm;
+            LogIn();
+            Resolve<IContextService>().SetVariableValue("TMFilePath", path);
+            fsm.SendEvent("SelectTMExercise");
+            Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Confirmation", 60));
             fsm.SendEvent("AcceptExercise");
             Assert.True(UnityHost.RunUntil(() => GameObject.Find("SimulationFSM") != null && SimulationFsm.ActiveStateName == "Exercise", 600));
         }

@@ -35,17 +35,7 @@ namespace TellaDor.Tests
 
             using (var program = new RunningProgram(true))
             {
-                var fsm = program.ProductFsm;
-                var context = program.Resolve<IContextService>();
-                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 60));
-                context.CurrentStudent.CPF = "12345678901";
-                fsm.SendEvent("Login");
-                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 60));
-                context.SetVariableValue("TMFilePath", path);
-                fsm.SendEvent("SelectTMExercise");
-                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Confirmation", 60));
-                fsm.SendEvent("AcceptExercise");
-                Assert.True(UnityHost.RunUntil(() => GameObject.Find("SimulationFSM") != null && program.SimulationFsm.ActiveStateName == "Exercise", 600));
+                program.StartTmExercise(path);
 
                 var service = program.Scene.Resolve<ITrainingManagerSceneService>();
                 var tm = (TrainingManagerSceneService)service;
@@ -78,11 +68,7 @@ namespace TellaDor.Tests
             using (var program = new RunningProgram(true, MachineryTests.ProductData(LogSim.Product)))
             {
                 var fsm = program.ProductFsm;
-                var context = program.Resolve<IContextService>();
-                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 60));
-                context.CurrentStudent.CPF = "12345678901";
-                fsm.SendEvent("Login");
-                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 60));
+                program.LogIn();
 
                 // The forklift's free practice as the editor would save it, with two cones.
                 var freePractice = ((FreePracticeScreenData)fsm.FsmVariables.GetFsmObject("gLoginResponse").Value).ExerciseConfiguration.ExerciseTemplate;
@@ -91,12 +77,7 @@ namespace TellaDor.Tests
                 template.TrainingManagerExercise.AddLogSimAsset(new TMLogSimAsset { Id = 1, Name = "Cone_PF_0", Prefab = "Cone_PF", Position = new Vector3(2, 0, 8), Enabled = true });
                 template.TrainingManagerExercise.AddLogSimAsset(new TMLogSimAsset { Id = 2, Name = "Cone_PF_1", Prefab = "Cone_PF", Position = new Vector3(-2, 0, 12), Angle = new Vector3(0, 90, 0), Enabled = true });
                 ExerciseTemplateDB.SaveExerciseTemplateFile(new ExerciseTemplateDB(new Dictionary<string, ExerciseTemplate> { { template.Id, template } }), path);
-
-                context.SetVariableValue("TMFilePath", path);
-                fsm.SendEvent("SelectTMExercise");
-                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Confirmation", 60));
-                fsm.SendEvent("AcceptExercise");
-                Assert.True(UnityHost.RunUntil(() => GameObject.Find("SimulationFSM") != null && program.SimulationFsm.ActiveStateName == "Exercise", 600));
+                program.StartTmExercise(path);
                 UnityHost.Run(2);
 
                 var cones = Object.FindObjectsOfType<AGXUnity.RigidBody>().Where(b => b.name.StartsWith(Tellador.DynamicObject.Descriptors.BaseDynamicObjectDescriptor.CONEAGX_NAME)).Select(b => b.transform.position).ToList();
