@@ -260,7 +260,7 @@ namespace TellaDor.Tests
         public void TheInstructorPostTakesTheSimulatorsTimeAndHearsItClose()
         {
             var port = NetworkTests.FreePort();
-            var data = InstructorData();
+            var data = InstructorTests.InstructorData();
             using (var program = new RunningProgram(true, data))
             {
                 var network = program.Resolve<INetworkService>();
@@ -306,16 +306,6 @@ namespace TellaDor.Tests
                     NetworkServer.Shutdown();
                 }
             }
-        }
-
-        // A copy of the data whose Application.xml names the product STPI (as InstructorTests makes it).
-        private static string InstructorData()
-        {
-            var data = Path.Combine(Directory.CreateTempSubdirectory().FullName, "data");
-            Directory.Move(TempDataFolder.CopyOfData("STPI"), data);
-            UnityHost.DataPath = data;
-            Directory.CreateDirectory(TellaDor.Services.RemoteFile.RemoteFileConstants.COPY_PATH);
-            return data;
         }
 
         // The program's start behind the checks, its network on free ports of this machine.

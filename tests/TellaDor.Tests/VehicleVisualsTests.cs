@@ -103,7 +103,7 @@ namespace TellaDor.Tests
         [Fact]
         public void TheInstructorPostSeesTheStudentsTruckAndFollowsIt()
         {
-            var data = InstructorData();
+            var data = InstructorTests.InstructorData();
             var port = NetworkTests.FreePort();
             using (var program = new RunningProgram(true, data))
             {
@@ -198,16 +198,6 @@ namespace TellaDor.Tests
                     ReInput.Reset();
                 }
             }
-        }
-
-        // A copy of the data whose Application.xml names the product STPI (as InstructorTests makes it).
-        private static string InstructorData()
-        {
-            var data = Path.Combine(Directory.CreateTempSubdirectory().FullName, "data");
-            Directory.Move(TempDataFolder.CopyOfData("STPI"), data);
-            UnityHost.DataPath = data;
-            Directory.CreateDirectory(TellaDor.Services.RemoteFile.RemoteFileConstants.COPY_PATH);
-            return data;
         }
 
         // The instructor's overheating button makes the truck's engine smoke over it (the smoke's particles, created
