@@ -66,6 +66,7 @@ namespace TellaDor.Host
             NetAuthorityBehaviour.AddBehaviour<TransformSync>(model);
             SpawnableRoots.Add(model);
             SpawnableRoots.Add(VehicleVisualsSync.RigidTruckLights(model));
+            VehicleVisualsSync.RigidTruckVisuals(model);
             var smoke = model.AddComponent<OverHeatSmokeDescriptor>();
             smoke.smokePrefab = UnityHost.CreatePrefab("OverHeatSmoke");
             smoke.smokePrefab.AddComponent<UnityEngine.Networking.NetworkIdentity>();

@@ -1,7 +1,9 @@
 // What the vehicle assets hold for the network sync of the user vehicles' visuals, built in code as the host builds
 // the other vehicle assets: the truck model's lights carry their sync (VehicleLightsSync, the sync that the editor's
 // AddBehaviour gives them), a net object of their own that the simulator spawns with its scene's net objects and that
-// the instructor post hangs from its copy of the student's truck.
+// the instructor post hangs from its copy of the student's truck; its model's skins, wipers and optional parts carry
+// theirs (VehicleSkinSync, WipersSync, VehicleOptionalSync) on the model's own net object.
+using System.Linq;
 using UnityEngine;
 
 namespace TellaDor.Host
@@ -14,6 +16,26 @@ namespace TellaDor.Host
             var lights = model.GetComponentInChildren<VehicleLightsDescriptor>(true).gameObject;
             NetAuthorityBehaviour.AddBehaviour<VehicleLightsSync>(lights);
             return lights;
+        }
+
+        // The truck model's skin sync (its skins are not in the sources, and nothing puts one on: the replay's skin player
+        // expects the vehicle to wear one), its wipers' animator (its controller's "Wipers" layer) and its optional parts
+        // (a beacon and a toolbox, hidden by default), each with its sync.
+        public static void RigidTruckVisuals(GameObject model)
+        {
+            NetAuthorityBehaviour.AddBehaviour<VehicleSkinSync>(model);
+            var animator = model.AddComponent<Animator>();
+            animator.AddLayer("Wipers");
+            model.AddComponent<VehicleWipersDescriptor>().WiperAnimator = animator;
+            NetAuthorityBehaviour.AddBehaviour<WipersSync>(model);
+            model.AddComponent<OptionalGameObjectsDescriptor>().optionalGameObjects = new[] { "Beacon", "Toolbox" }.Select(name =>
+            {
+                var part = UnityHost.BuildAsset(() => new GameObject(name));
+                part.transform.SetParent(model.transform, false);
+                part.SetActive(false);
+                return part;
+            }).ToList();
+            NetAuthorityBehaviour.AddBehaviour<VehicleOptionalSync>(model);
         }
     }
 }

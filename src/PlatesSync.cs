@@ -15,14 +15,14 @@ public class PlatesSync : NetAuthorityBehaviour
             return;
 
         if (ObjectUtil.IsNotNull (_descriptor)) {
-            CmdBroadcast (_descriptor.TransformPivots [0].ObjectPositionY);
+            CallCommand (nameof (CmdBroadcast), _descriptor.TransformPivots [0].ObjectPositionY);
         }
     }
 
     [Command(channel = 3)]
     void CmdBroadcast(int currentColor)
     {
-        Rpc (currentColor);
+        CallRpc (nameof (Rpc), currentColor);
     }
 
     [ClientRpc(channel = 3)]

@@ -52,13 +52,13 @@ public class VehicleOptionalSync : NetAuthorityBehaviour
             }
         }
 
-        CmdBroadcastStatus(currentStatus.ToArray());
+        CallCommand(nameof(CmdBroadcastStatus), currentStatus.ToArray());
     }
 
     [Command(channel = 2)]
     void CmdBroadcastStatus(bool[] status)
     {
-        RpcSetStatus(status);
+        CallRpc(nameof(RpcSetStatus), status);
     }
 
     [ClientRpc(channel = 2)]

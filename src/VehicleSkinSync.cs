@@ -14,14 +14,14 @@ public class VehicleSkinSync : NetAuthorityBehaviour
     {
         if (ObjectUtil.IsNotNull(descriptor.CurrentSkin))
         {
-            CmdBroadcastSkin(descriptor.CurrentSkin.id);
+            CallCommand(nameof(CmdBroadcastSkin), descriptor.CurrentSkin.id);
         }
     }
 
     [Command(channel = 2)]
     void CmdBroadcastSkin(VehicleMeshDescriptor.Skin.Id skinId)
     {
-        RpcSetSkin(skinId);
+        CallRpc(nameof(RpcSetSkin), skinId);
     }
 
     [ClientRpc(channel = 2)]

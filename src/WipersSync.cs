@@ -23,7 +23,7 @@ public class WipersSync : NetAuthorityBehaviour {
 
     [Command(channel = 5)]
     protected virtual void CmdBroadcastSetWiperAnimator(WiperStatus wiperStatus) {
-        RpcSetWiperAnimator(wiperStatus);
+        CallRpc(nameof(RpcSetWiperAnimator), wiperStatus);
     }
 
     [ClientRpc(channel = 5)]
@@ -44,7 +44,7 @@ public class WipersSync : NetAuthorityBehaviour {
             _data.normalizedTime = _currentData.normalizedTime;
             _data.speed = _currentData.speed;
             _data.stateNameHash = _currentData.stateNameHash;
-            CmdBroadcastSetWiperAnimator(_currentData);
+            CallCommand(nameof(CmdBroadcastSetWiperAnimator), _currentData);
         }
     }
 
