@@ -14,8 +14,9 @@ namespace TellaDor.Tests
     {
         // The instructor post follows a simulator's exercise (the test plays the simulator: a UNet server on a loopback
         // port, which spawns its truck's model, live, as its host spawns its scene's net objects). The simulator's truck
-        // (given two skins) puts on its red skin, wipes and shows its beacon: the post's copy of the model wears the red skin, plays the
-        // wipers' state at the simulator's time and speed, and shows the beacon, the toolbox still hidden. A skin that the
+        // (given two skins) puts on its red skin, wipes, shows its beacon and draws its plates: the post's copy of the model wears the red skin, plays the
+        // wipers' state at the simulator's time and speed, and shows the beacon, the toolbox still hidden; its plates, in
+        // the atlas' third row, are drawn from the same row on the post. A skin that the
         // model does not have is refused on the simulator (a warning) and the post keeps the red one.
         [Fact]
         public void TheInstructorPostSeesTheStudentsSkinWipersAndOptionalParts()
@@ -62,6 +63,10 @@ namespace TellaDor.Tests
                     animator.speed = 2f;
                     animator.Play("Wiping", animator.GetLayerIndex("Wipers"), 0.25f);
                     model.GetComponent<OptionalGameObjectsDescriptor>().optionalGameObjects[0].SetActive(true);
+                    foreach (var pivot in model.GetComponent<PlateDescriptor>().TransformPivots)
+                    {
+                        pivot.ObjectPositionY = 2;
+                    }
 
                     var mesh = copy.GetComponent<VehicleMeshDescriptor>();
                     var wipers = copy.GetComponent<VehicleWipersDescriptor>().WiperAnimator;
@@ -71,6 +76,13 @@ namespace TellaDor.Tests
                     Assert.Equal(0.25f, wipers.GetCurrentAnimatorStateInfo(wipers.GetLayerIndex("Wipers")).normalizedTime);
                     Assert.Equal(2f, wipers.speed);
                     Assert.False(parts[1].activeSelf);
+                    Assert.True(NetworkTests.RunUntil(() => copy.GetComponentsInChildren<MeshRenderer>().Length == 2));
+                    Assert.All(copy.GetComponent<PlateDescriptor>().TransformPivots, pivot =>
+                    {
+                        var block = new MaterialPropertyBlock();
+                        pivot.TransformPivot.GetComponentInChildren<MeshRenderer>().GetPropertyBlock(block);
+                        Assert.Equal(new Vector4(1f, 2f, 0f, 0f), block.GetVector("_RandomValue"));
+                    });
 
                     model.GetComponent<VehicleMeshDescriptor>().SetSkinById((VehicleMeshDescriptor.Skin.Id)5);
                     Assert.Contains(program.Log, l => l.Contains("has no skin 5"));

@@ -195,5 +195,10 @@ namespace UnityEngine
         {
             properties.Set(name, value);
         }
+
+        public Vector4 GetVector(string name)
+        {
+            return properties.GetVector(name);
+        }
     }
 }
