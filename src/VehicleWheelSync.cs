@@ -82,15 +82,15 @@ public class VehicleWheelSync : NetAuthorityBehaviour
         for (var i = 0; i < wheels.Count; i++)
         {
             var wheel = wheels[i].physicWheel;
-            CallCommand(nameof(CmdSendWheel), i, wheel.angularPosition, wheel.angularVelocity, wheel.steerAngle);
+            CmdSendWheel(i, wheel.angularPosition, wheel.angularVelocity, wheel.steerAngle);
         }
 
-        CallCommand(nameof(CmdFinishStream), timeStamp);
+        CmdFinishStream(timeStamp);
     }
     [Command(channel = 4)]
     protected void CmdSendWheel(int i, float angularPosition, float angularVelocity, float steerAngle)
     {
-        CallRpc(nameof(RpcReceiveWheel), i, angularPosition, angularVelocity, steerAngle);
+        RpcReceiveWheel(i, angularPosition, angularVelocity, steerAngle);
     }
 
     [ClientRpc(channel = 4)]
@@ -104,7 +104,7 @@ public class VehicleWheelSync : NetAuthorityBehaviour
     [Command(channel = 4)]
     protected void CmdFinishStream(float timeStamp)
     {
-        CallRpc(nameof(RpcFinishStream), timeStamp);
+        RpcFinishStream(timeStamp);
     }
 
     [ClientRpc(channel = 4)]
