@@ -65,14 +65,14 @@ public class VehicleLightsSync : NetAuthorityBehaviour
             lightsStatus.RightBlinkerLights = _block.GetFloat("_RBlinker") == 1;
         }
 
-        CallCmdSendLights(lightsStatus);
+        CallCommand(nameof(CmdSendLights), lightsStatus);
     }
 
 
     [Command(channel = 2)]
     void CmdSendLights(SyncLights fullStatus)
     {
-        CallRpcReceiveLights(fullStatus);
+        CallRpc(nameof(RpcReceiveLights), fullStatus);
     }
 
     [ClientRpc(channel = 2)]
@@ -282,105 +282,4 @@ public class VehicleLightsSync : NetAuthorityBehaviour
         public bool FrontWorkLights;
         public bool BackWorkLights;
     }
-
-    #region Powered by UNET weaver
-
-    private static int kCmdCmdSendLights;
-    private static int kRpcRpcReceiveLights;
-
-    private static void WriteSyncLights(NetworkWriter writer, SyncLights status)
-    {
-        writer.Write(status.instanceId);
-        foreach (var light in new[] { status.PositionLights, status.BeamLights, status.FullBeamLights, status.RearFogLights,
-            status.FrontFogLights, status.LeftBlinkerLights, status.RightBlinkerLights, status.RearGearLights, status.BrakeLights,
-            status.RearEmergencyLights, status.RotatingLights, status.WarningLights, status.FrontWorkLights, status.BackWorkLights })
-        {
-            writer.Write(light);
-        }
-    }
-
-    private static SyncLights ReadSyncLights(NetworkReader reader)
-    {
-        return new SyncLights
-        {
-            instanceId = reader.ReadNetworkId(), PositionLights = reader.ReadBoolean(), BeamLights = reader.ReadBoolean(),
-            FullBeamLights = reader.ReadBoolean(), RearFogLights = reader.ReadBoolean(), FrontFogLights = reader.ReadBoolean(),
-            LeftBlinkerLights = reader.ReadBoolean(), RightBlinkerLights = reader.ReadBoolean(), RearGearLights = reader.ReadBoolean(),
-            BrakeLights = reader.ReadBoolean(), RearEmergencyLights = reader.ReadBoolean(), RotatingLights = reader.ReadBoolean(),
-            WarningLights = reader.ReadBoolean(), FrontWorkLights = reader.ReadBoolean(), BackWorkLights = reader.ReadBoolean()
-        };
-    }
-
-    protected static void InvokeCmdCmdSendLights(NetworkBehaviour obj, NetworkReader reader)
-    {
-        if (!NetworkServer.active)
-        {
-            Debug.LogError((object) "Command CmdSendLights called on client.");
-            return;
-        }
-
-        ((VehicleLightsSync) obj).CmdSendLights(ReadSyncLights(reader));
-    }
-
-    private void CallCmdSendLights(SyncLights fullStatus)
-    {
-        if (!NetworkClient.active)
-        {
-            Debug.LogError((object) "Command function CmdSendLights called on server.");
-            return;
-        }
-
-        if (isServer)
-        {
-            CmdSendLights(fullStatus);
-            return;
-        }
-
-        NetworkWriter writer = new NetworkWriter();
-        writer.Write((short) 0);
-        writer.Write((short) 5);
-        writer.WritePackedUInt32((uint) kCmdCmdSendLights);
-        writer.Write(GetComponent<NetworkIdentity>().netId);
-        WriteSyncLights(writer, fullStatus);
-        SendCommandInternal(writer, 2, "CmdSendLights");
-    }
-
-    protected static void InvokeRpcRpcReceiveLights(NetworkBehaviour obj, NetworkReader reader)
-    {
-        if (!NetworkClient.active)
-        {
-            Debug.LogError((object) "RPC RpcReceiveLights called on server.");
-            return;
-        }
-
-        ((VehicleLightsSync) obj).RpcReceiveLights(ReadSyncLights(reader));
-    }
-
-    private void CallRpcReceiveLights(SyncLights fullStatus)
-    {
-        if (!NetworkServer.active)
-        {
-            Debug.LogError((object) "RPC Function RpcReceiveLights called on client.");
-            return;
-        }
-
-        NetworkWriter writer = new NetworkWriter();
-        writer.Write((short) 0);
-        writer.Write((short) 2);
-        writer.WritePackedUInt32((uint) kRpcRpcReceiveLights);
-        writer.Write(GetComponent<NetworkIdentity>().netId);
-        WriteSyncLights(writer, fullStatus);
-        SendRPCInternal(writer, 2, "RpcReceiveLights");
-    }
-
-    static VehicleLightsSync()
-    {
-        kCmdCmdSendLights = 1306285937;
-        RegisterCommandDelegate(typeof(VehicleLightsSync), kCmdCmdSendLights, InvokeCmdCmdSendLights);
-        kRpcRpcReceiveLights = -1779826741;
-        RegisterRpcDelegate(typeof(VehicleLightsSync), kRpcRpcReceiveLights, InvokeRpcRpcReceiveLights);
-        NetworkCRC.RegisterBehaviour("VehicleLightsSync", 0);
-    }
-
-    #endregion
 }
