@@ -6,7 +6,8 @@
 // weather preset that it starts with, its wind zone); the environment events prefab that EnvironmentInstaller binds
 // (the dust cloud that the instructor switches on, and with a snowplow the deformable snow's environment); a snowplow
 // among the user vehicles (its SnowPlowDescriptor: one blade with the snow cleaner and the snow particles spawned on
-// it, whose material follows the daytime and the weather); the scene objects of Testland that react to the
+// it, whose material follows the daytime and the weather; its graphic model holds a descriptor of its own, which the
+// instructor post and the replay read, and the model and the particles are replay objects); the scene objects of Testland that react to the
 // environment (its street lights, objects shown by a weather or an effect, ground pieces tagged "IcyLateral"); and the
 // installer of the instructor's input proxies (PIInputProxyInstaller), whose EnvironmentInput and LocalWindInput turn
 // the instructor's environment actions (Rewired's Environment and side-wind actions, which the instructor post sends
@@ -326,6 +327,7 @@ namespace TellaDor.Host
             descriptor.surfaceCastPosition = bones;
             var cleaner = UnityHost.CreatePrefab("SnowCleaner");
             cleaner.AddComponent<NetworkIdentity>();
+            cleaner.AddComponent<AttachToSnowPlowVehicleSync>();
             var particles = UnityHost.CreatePrefab("BladeSnowParticles");
             particles.AddComponent<ParticleSystem>();
             particles.AddComponent<Renderer>().sharedMaterial = new Material(Shader.Find("Particles/Standard")) { name = "SnowParticlesDay" };
@@ -342,6 +344,16 @@ namespace TellaDor.Host
             model.AddComponent<NetworkIdentity>();
             model.AddComponent<VehicleMeshDescriptor>().mainSkinnedMesh = model.AddComponent<SkinnedMeshRenderer>();
             UnityHost.BuildAsset(() => new GameObject("Lights")).AddComponent<VehicleLightsDescriptor>().transform.SetParent(model.transform, false);
+            // The model's own descriptor (what the instructor post and the replay read from the graphic vehicle): its
+            // blade's bones, the same cleaner and particles. The model and the particles are replay objects.
+            var graphic = model.AddComponent<SnowPlowDescriptor>();
+            var graphicBones = UnityHost.BuildAsset(() => new GameObject("BladeBones")).transform;
+            graphicBones.SetParent(model.transform, false);
+            graphicBones.localPosition = bones.localPosition;
+            graphic.surfaceCastPosition = graphicBones;
+            graphic.snowPlowObjects.Add(new SnowPlowDescriptor.SnowPlowObjects { _bones = graphicBones, _cleaners = cleaner, _particleSystem = descriptor.snowPlowObjects[0]._particleSystem });
+            ReplayObjects.MachineModel(model);
+            ReplayObjects.Register(particles, "3b4c5d6e7f8a4b9c8d0e1f2a3b4c5d6e", "Vehicles/BladeSnowParticles");
             var pieces = databasePrefab.GetComponent<VehiclePiecesCollection>();
             pieces.UserVehicles.Add(new UserVehiclePieceCollection { id = user.id });
             pieces.MotorVehicles.Add(new MotorVehiclePieceCollection { id = user.motorVehicleId, rootPrefab = root, model3DPrefab = model, rearviewPivotsPrefab = ReplayObjects.RigidTruckRearviewPivots() });

@@ -76,6 +76,7 @@ namespace TellaDor.Services.EnvironmentService
         [Inject] private IContextService _contextService;
         [Inject] private DiContainer _container;
         [Inject] private IEnvironmentComponents _environmentComponents;
+        [InjectOptional] private ISceneReplayService _replayService;
 
         private readonly string logTag = typeof(EnvironmentService).Name;
 
@@ -115,6 +116,10 @@ namespace TellaDor.Services.EnvironmentService
             }
 
             _environmentComponents.Initialize(transform);
+            if (ObjectUtil.IsNotNull(_replayService) && ObjectUtil.IsNotNull(_replayService.GraphicVehicles))
+            {
+                _environmentComponents.SetGraphicVehicle(_replayService.GraphicVehicles[0]);
+            }
             CreateModifiersManagers();
             CreateBridgeManagers();
 

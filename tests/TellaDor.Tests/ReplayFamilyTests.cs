@@ -1,0 +1,109 @@
+using System;
+using System.IO;
+using System.Linq;
+using TellaDor.Host;
+using TellaDor.Services;
+using TellaDor.Services.Replay;
+using UnityEngine;
+using VehicleDynamics;
+using VehiclePhysics;
+using VehiclePhysics.Specialized;
+using Xunit;
+using Device = TellaDor.Tests.InputTests.Device;
+using Object = UnityEngine.Object;
+
+namespace TellaDor.Tests
+{
+    // The recorder and player family beyond ReplayPlaybackTests' dump body, lights, weather and traffic lights: each
+    // free practice is recorded, its replay selected from the menu, and the replay seeks to a moment before and after
+    // the change that the free practice made.
+    public class ReplayFamilyTests
+    {
+        // Behind the checks, one free practice each, recorded then replayed from the menu:
+        // - in MS, the excavator raises its boom: its arm's recorder and player put the replay's copy of the arm as the
+        //   free practice had it at each seek;
+        // - in ST with the snowplow, the instructor makes it night and the blade's snow particles take their night
+        //   material: their recorder keeps it, and the replay's copy of the particles, hung from the blade of the
+        //   replay's snowplow (the replay's graphic vehicle, which the environment hands to the deformable snow), takes
+        //   the material of each moment.
+        [Fact]
+        public void BehindTheChecksTheMachinesArmAndTheSnowPlowsParticlesAreReplayed()
+        {
+            InTemp(() =>
+            {
+                using (var program = new RunningProgram(true, MachineryTests.ProductData(Mining.Product)))
+                {
+                    program.StartFreePractice(("VEHICLE_TYPE", Machinery.Excavator));
+                    var excavator = program.Scene.Resolve<IVehicleService>().MainVehicle.Dynamics.VehicleBase.GetComponent<ExcavatorControl>();
+                    var arm = Object.FindObjectOfType<ExcavatorDescriptor>();
+                    UnityHost.Run(120);
+                    var lowered = arm.boomAxis.rotation;
+                    excavator.boomJoint.localRotation = Quaternion.Euler(-30f, 0f, 0f);
+                    UnityHost.Run(120);
+                    var raised = arm.boomAxis.rotation;
+                    Assert.Equal(30f, Vector3.Angle(lowered * Vector3.forward, raised * Vector3.forward), 1);
+
+                    var replay = Replay(program);
+                    var copy = Object.FindObjectsOfType<ExcavatorDescriptor>().Single();
+                    replay.GoToIndex(0.95f);
+                    Assert.Equal(0f, Vector3.Angle(raised * Vector3.forward, copy.boomAxis.forward), 1);
+                    replay.GoToIndex(0.1f);
+                    Assert.Equal(0f, Vector3.Angle(lowered * Vector3.forward, copy.boomAxis.forward), 1);
+                    EndReplay(program);
+                }
+
+                using (var program = new RunningProgram(true))
+                {
+                    program.StartFreePractice(("VEHICLE_TYPE", SceneEnvironment.SnowPlow));
+                    var particles = GameObject.Find("BladeSnowParticles(Clone)").GetComponent<Renderer>();
+                    UnityHost.Run(60);
+                    Assert.Equal("SnowParticlesDay", particles.sharedMaterial.name);
+                    Device.Press(RewiredActions.Environment_SetTimeNight);
+                    UnityHost.Run(60);
+                    Assert.Equal("SnowParticlesNight", particles.sharedMaterial.name);
+
+                    var replay = Replay(program);
+                    var copy = Object.FindObjectsOfType<ReplaySnowplowParticleSystemPlayer>().Single();
+                    Assert.Same(replay.GraphicVehicles.Single().GetComponent<SnowPlowDescriptor>().snowPlowObjects[0]._bones, copy.transform.parent);
+                    replay.GoToIndex(0.95f);
+                    Assert.Equal("SnowParticlesNight", copy.GetComponent<Renderer>().sharedMaterial.name);
+                    replay.GoToIndex(0.1f);
+                    Assert.Equal("SnowParticlesDay", copy.GetComponent<Renderer>().sharedMaterial.name);
+                    EndReplay(program);
+                }
+            });
+        }
+
+        // Ends the free practice and selects its replay from the menu.
+        internal static ISceneReplayService Replay(RunningProgram program)
+        {
+            program.EndExercise();
+            var context = program.Resolve<IContextService>();
+            context.SetVariableValue("ReplayFilePath", Path.GetFullPath("Temp/replay_" + context.GetVariableValue<string>("SessionID") + ".smkrz"));
+            program.ProductFsm.SendEvent("SelectReplay");
+            Assert.True(UnityHost.RunUntil(() => GameObject.Find("SimulationFSM") != null && program.SimulationFsm.ActiveStateName == "Replay", 600));
+            return program.Scene.Resolve<ISceneReplayService>();
+        }
+
+        internal static void EndReplay(RunningProgram program)
+        {
+            program.SimulationFsm.SendEvent("EndExercise");
+            Assert.True(UnityHost.RunUntil(() => program.ProductFsm.ActiveStateName == "MainMenu", 1200));
+        }
+
+        // ReplayFileManager decompresses into the folder of the environment variable Temp (set on Windows).
+        internal static void InTemp(Action run)
+        {
+            var previousTemp = Environment.GetEnvironmentVariable("Temp");
+            Environment.SetEnvironmentVariable("Temp", Directory.CreateTempSubdirectory().FullName);
+            try
+            {
+                run();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("Temp", previousTemp);
+            }
+        }
+    }
+}
