@@ -15,7 +15,8 @@
 // - SESSION_END_REQUEST: closes the request's SESSION_ID; RETURN_CODE 0, or 1 if that session is not open.
 // - EXERCISE_INFO_REQUEST: RETURN_CODE 0 with the exercise the host registered for the EXERCISE_ID in
 //   Exercises: EXERCISE_TYPE 1 and its TM_FILEPATH (a teaching plan) if it has one, else EXERCISE_TYPE 0, and
-//   its EXERCISE_CONFIG; or 1 if it registered none.
+//   its EXERCISE_CONFIG, and the EXERCISE_INFRACTIONS (ID, DESCRIPTION) that the host registered for it in
+//   ExerciseInfractions (none if it registered none); or 1 if it registered none.
 // - PRODUCT_INFRACTIONS_REQUEST: RETURN_CODE 0 and the INFRACTIONS (ID, DESCRIPTION) that the host registered in
 //   ProductInfractions for its SW_TYPE (none if it registered none).
 // - any other X_REQUEST, or a request that is not XML: X_RESPONSE (ERROR_RESPONSE) with RETURN_CODE 1.
@@ -47,6 +48,9 @@ namespace SMKsocratesCOMDLL
         // and TM_FILEPATH, the path of its training-manager file, for a teaching plan; as the host registers them.
         public static readonly Dictionary<string, Dictionary<string, string>> Exercises = new Dictionary<string, Dictionary<string, string>>();
 
+        // Exercise id -> the infractions of the exercise (their ids and descriptions), as the host registers them.
+        public static readonly Dictionary<string, Dictionary<string, string>> ExerciseInfractions = new Dictionary<string, Dictionary<string, string>>();
+
         // A student's identifier (the CPF, CIP, e-mail or fingerprint that the login names) -> the id of the
         // exercise of Exercises scheduled for them, as the host registers them.
         public static readonly Dictionary<string, string> Schedules = new Dictionary<string, string>();
@@ -73,6 +77,7 @@ namespace SMKsocratesCOMDLL
                 Requests.Clear();
                 Logs.Clear();
                 Exercises.Clear();
+                ExerciseInfractions.Clear();
                 Schedules.Clear();
                 ProductInfractions.Clear();
                 Profiles.Clear();
@@ -212,9 +217,12 @@ namespace SMKsocratesCOMDLL
                 return Response("EXERCISE_INFO_RESPONSE", 1, "Exercise " + exercise + " is not known to this server");
             }
             string path;
+            Dictionary<string, string> infractions;
+            ExerciseInfractions.TryGetValue(exercise, out infractions);
+            var exerciseInfractions = new XElement("EXERCISE_INFRACTIONS", (infractions ?? new Dictionary<string, string>()).Select(i => new XElement("INFRACTION", new XElement("ID", i.Key), new XElement("DESCRIPTION", i.Value))));
             return values.TryGetValue("TM_FILEPATH", out path)
-                ? Response("EXERCISE_INFO_RESPONSE", 0, "Exercise " + exercise, new XElement("EXERCISE_TYPE", "1"), new XElement("TM_FILEPATH", path), ExerciseConfig(exercise))
-                : Response("EXERCISE_INFO_RESPONSE", 0, "Exercise " + exercise, new XElement("EXERCISE_TYPE", "0"), ExerciseConfig(exercise));
+                ? Response("EXERCISE_INFO_RESPONSE", 0, "Exercise " + exercise, new XElement("EXERCISE_TYPE", "1"), new XElement("TM_FILEPATH", path), ExerciseConfig(exercise), exerciseInfractions)
+                : Response("EXERCISE_INFO_RESPONSE", 0, "Exercise " + exercise, new XElement("EXERCISE_TYPE", "0"), ExerciseConfig(exercise), exerciseInfractions);
         }
 
         // The EXERCISE_CONFIG of a registered exercise: its id and its values.

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using HutongGames.PlayMaker;
 using TellaDor.Services;
+using TellaDor.Services.Infraction;
 using UnityEngine;
 using VehicleDynamics;
 using VehicleDynamics.Breakdown;
@@ -11,8 +12,9 @@ namespace TellaDor.EventLog
 {
     /// <summary>
     /// Keeps the history of the events of the exercise: once the scene is loaded, the initial event, then every
-    /// event that its event factories (the environment's) raise and every breakdown of the user vehicle. At the end of
-    /// the exercise it hands the history to the exercise's result (the global FSM variable gExerciseResult, which
+    /// event that its event factories (the environment's) raise and every breakdown of the user vehicle, and every
+    /// infraction that the infraction service notifies. At the end of
+    /// the exercise it hands the history and the infractions to the exercise's result (the global FSM variable gExerciseResult, which
     /// EndExerciseAction sends in the session end report).
     /// </summary>
     public class EventHistoryLogger : MonoBehaviour, IDisposable, IFinalizeInExercise
@@ -25,6 +27,7 @@ namespace TellaDor.EventLog
         [Inject] private IContextService contextService;
         [Inject] private ILocalizationService localizationService;
         [Inject] private SMKTimeManager timeManager;
+        [Inject] private IInfractionService infractionService;
 
         private readonly List<IEventFactory> factories = new List<IEventFactory>();
         private IBreakdownController breakdownController;
@@ -32,6 +35,8 @@ namespace TellaDor.EventLog
         private readonly string logTag = typeof(EventHistoryLogger).Name;
 
         public List<EventHistory> Events { get; } = new List<EventHistory>();
+
+        public List<HistoryLog> Infractions { get; } = new List<HistoryLog>();
 
         private void Start()
         {
@@ -50,6 +55,7 @@ namespace TellaDor.EventLog
 
             Events.Add(new EventHistoryLog((int)OrchestratorEventID.INITIAL_EVENT, 0f));
             AddFactory(container.Instantiate<EnvironmentEventFactory>());
+            infractionService.SubscribeAnyInfraction(OnInfraction);
 
             // The user vehicle's breakdowns (a replay or the Training Manager's editor has no user vehicle).
             breakdownController = ObjectUtil.IsNotNull(vehicleService.MainVehicle) ? vehicleService.MainVehicle.BreakdownController : null;
@@ -70,6 +76,16 @@ namespace TellaDor.EventLog
             OnEvent(new BreakdownHistoryLog(breakdown, timeManager.GetCurrentTime(), localizationService));
         }
 
+        // An efficiency infraction goes to the report as its own subtype.
+        private void OnInfraction(InfractionEventData infraction)
+        {
+            HistoryLog infractionLog = infraction.Category == Category.Efficiency
+                ? new EfficiencyHistoryLog(infraction, timeManager.GetCurrentTime(), localizationService)
+                : new HistoryLog(infraction, timeManager.GetCurrentTime(), localizationService);
+            Debug.Log(logTag + " " + infractionLog);
+            Infractions.Add(infractionLog);
+        }
+
         private void OnEvent(EventHistory eventLog)
         {
             Debug.Log(logTag + " " + eventLog);
@@ -84,8 +100,9 @@ namespace TellaDor.EventLog
             ExerciseResult result = ScriptableObject.CreateInstance<ExerciseResult>();
             result.Statistics = contextService.CurrentExerciseStatistics ?? new Dictionary<string, string>();
             result.Events = new List<EventHistory>(Events);
+            result.Infractions = new List<HistoryLog>(Infractions);
             FsmVariables.GlobalVariables.GetFsmObject(ExerciseResultVariable).Value = result;
-            Debug.Log(logTag + " " + Events.Count + " events in the exercise's result");
+            Debug.Log(logTag + " " + Events.Count + " events and " + Infractions.Count + " infractions in the exercise's result");
         }
 
         public void Dispose()
@@ -96,6 +113,7 @@ namespace TellaDor.EventLog
                 factory.Dispose();
             }
             factories.Clear();
+            infractionService.UnSubscribeAnyInfraction(OnInfraction);
 
             if (ObjectUtil.IsNotNull(breakdownController))
             {
