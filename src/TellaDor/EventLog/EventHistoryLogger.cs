@@ -13,9 +13,9 @@ namespace TellaDor.EventLog
     /// <summary>
     /// Keeps the history of the events of the exercise: once the scene is loaded, the initial event, then every
     /// event that its event factories (the environment's) raise and every breakdown of the user vehicle, and every
-    /// infraction that the infraction service notifies. At the end of
-    /// the exercise it hands the history and the infractions to the exercise's result (the global FSM variable gExerciseResult, which
-    /// EndExerciseAction sends in the session end report).
+    /// infraction that the infraction service notifies. At the end of the exercise it hands the history and the
+    /// infractions to the exercise's result (the global FSM variable gExerciseResult, which EndExerciseAction sends in
+    /// the session end report).
     /// </summary>
     public class EventHistoryLogger : MonoBehaviour, IDisposable, IFinalizeInExercise
     {
