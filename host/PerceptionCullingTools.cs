@@ -9,7 +9,8 @@
 //   that are connected;
 // - the performance debugger prefab (Resources "PerformanceDebugger"), which a developer puts in the running
 //   program (the host's --performance-debugger): its manager with the FPS counter and the FPS window, which logs
-//   the counter's FPS, memory and render figures to Temp/FpsMemory/*.csv.
+//   the counter's FPS, memory and render figures to Temp/FpsMemory/*.csv, and the windows that list the cameras,
+//   the lights and the LOD groups of the scene and record and replay keystrokes.
 using Core.CullingSystem;
 using Core.CullingSystem.Behaviours;
 using FENVENIA.PerformanceDebugger;
@@ -48,7 +49,20 @@ namespace TellaDor.Host
             manager.afps.transform.SetParent(prefab.transform, false);
             var fps = UnityHost.BuildAsset(() => new GameObject("FPSWindow")).AddComponent<FPSWindow>();
             fps.transform.SetParent(prefab.transform, false);
+            Window<CamerasWindow>(prefab, 1);
+            Window<LightsWindow>(prefab, 2);
+            Window<LODGroupWindow>(prefab, 3);
+            Window<InputWindow>(prefab, 4);
             UnityHost.AddResource(PerformanceDebuggerPrefab, prefab);
+        }
+
+        // A window of the performance debugger prefab, its own child with its index (its GUI window's id).
+        private static void Window<T>(GameObject prefab, int index) where T : BaseWindow
+        {
+            var window = UnityHost.BuildAsset(() => new GameObject(typeof(T).Name)).AddComponent<T>();
+            window.windowIndex = index;
+            window.windowPosition = new Rect(0f, 0f, 300f, 250f);
+            window.transform.SetParent(prefab.transform, false);
         }
 
         // The starting scene's multidisplay activation.

@@ -1,6 +1,6 @@
 // Part of the Unity engine stand-in, not a Unity API: what the host program (the stand-in for the Unity
 // player) calls to run the engine. It sets the data folder, registers prefabs, resources and scenes,
-// and runs the player loop frame by frame: Start, FixedUpdate, Update, coroutines, LateUpdate, end of frame.
+// and runs the player loop frame by frame: Start, FixedUpdate, Update, coroutines, LateUpdate, OnGUI, end of frame.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,6 +25,9 @@ namespace UnityEngine
         public static float DefaultDeltaTime = 1f / 60f;
 
         public static bool QuitRequested { get; internal set; }
+
+        // Whether a frame is running: a device change made during a frame is seen by the next one.
+        internal static bool InFrame;
 
         public static string DataPath
         {
@@ -126,6 +129,7 @@ namespace UnityEngine
 
         public static void Frame(float deltaTime)
         {
+            InFrame = true;
             Time.Advance(deltaTime);
             RunStarts();
             while (Time.fixedTime + Time.fixedDeltaTime <= Time.time + 1e-5f)
@@ -141,9 +145,13 @@ namespace UnityEngine
             SceneManagement.SceneManager.RunPendingOperations();
             ForEachBehaviour("LateUpdate");
             CullingGroup.CullAll();
+            GUIDevice.BeginPass();
+            ForEachBehaviour("OnGUI");
+            GUIDevice.EndPass();
             Coroutines.ResumeEndOfFrame();
             RunDestroys();
             Time.EndFrame();
+            InFrame = false;
         }
 
         public static void Run(int frames)
@@ -188,6 +196,7 @@ namespace UnityEngine
             CullingGroup.groups.Clear();
             SceneManagement.SceneManager.ResetScenes();
             Time.ResetTime();
+            GUIDevice.Reset();
             QuitRequested = false;
         }
 

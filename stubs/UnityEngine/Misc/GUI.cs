@@ -1,9 +1,75 @@
 // Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUIStyle, GUIContent, GUISkin, GUIUtility,
-// GUILayoutUtility, Event, and the Font and TextAnchor of styles): nothing is drawn and no one clicks, so a
-// Button is not pressed and a field, toggle or slider gives back the value passed in; colours, matrix,
-// styles and the clipboard are kept.
+// GUILayoutUtility, Event, and the Font and TextAnchor of styles): nothing is drawn; the texts shown are kept
+// and a button or toggle is pressed only when a test or the host clicks it (GUIDevice); a field or slider gives
+// back the value passed in; colours, matrix, styles and the clipboard are kept.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
+    // Part of the Unity engine stand-in, not a Unity API: the user in front of the immediate-mode GUI. The player
+    // loop runs one GUI pass (OnGUI) a frame; the texts that the last pass showed are kept window by window (by
+    // the window's title; "" outside windows), and a click made between two frames presses, in the next pass, the
+    // first button or toggle of that text (in the window of that title, if given); a click on nothing is lost.
+    public static class GUIDevice
+    {
+        private static readonly List<KeyValuePair<string, string>> clicks = new List<KeyValuePair<string, string>>();
+        private static Dictionary<string, List<string>> shown = new Dictionary<string, List<string>>();
+        private static Dictionary<string, List<string>> drawing = new Dictionary<string, List<string>>();
+
+        internal static string CurrentWindow = string.Empty;
+
+        public static void Click(string text, string window = null)
+        {
+            clicks.Add(new KeyValuePair<string, string>(window, text));
+        }
+
+        // The texts (labels, buttons, toggles, fields) that the last GUI pass showed in the window of that title.
+        public static IList<string> Texts(string window)
+        {
+            List<string> texts;
+            return shown.TryGetValue(window, out texts) ? texts : new List<string>();
+        }
+
+        public static void Reset()
+        {
+            clicks.Clear();
+            shown = new Dictionary<string, List<string>>();
+            drawing = new Dictionary<string, List<string>>();
+            CurrentWindow = string.Empty;
+        }
+
+        internal static void BeginPass()
+        {
+            drawing = new Dictionary<string, List<string>>();
+            CurrentWindow = string.Empty;
+        }
+
+        internal static void EndPass()
+        {
+            shown = drawing;
+            clicks.Clear();
+        }
+
+        // Shows a text in the current window; true if a click pressed it.
+        internal static bool Show(string text)
+        {
+            List<string> texts;
+            if (!drawing.TryGetValue(CurrentWindow, out texts))
+            {
+                texts = new List<string>();
+                drawing[CurrentWindow] = texts;
+            }
+            texts.Add(text);
+            var click = clicks.FindIndex(c => c.Value == text && (c.Key == null || c.Key == CurrentWindow));
+            if (click < 0)
+            {
+                return false;
+            }
+            clicks.RemoveAt(click);
+            return true;
+        }
+    }
+
     public enum TextAnchor
     {
         UpperLeft = 0,
@@ -124,21 +190,32 @@ namespace UnityEngine
 
         public static bool Button(Rect position, string text)
         {
-            return false;
+            return GUIDevice.Show(text);
         }
 
         public static void Label(Rect position, string text, GUIStyle style)
         {
+            GUIDevice.Show(text);
         }
 
         public static void Box(Rect position, string text)
         {
+            GUIDevice.Show(text);
         }
 
         // The window's contents are laid out (drawing nothing) and it stays where it was.
         public static Rect Window(int id, Rect clientRect, WindowFunction func, string text)
         {
-            func(id);
+            var outer = GUIDevice.CurrentWindow;
+            GUIDevice.CurrentWindow = text;
+            try
+            {
+                func(id);
+            }
+            finally
+            {
+                GUIDevice.CurrentWindow = outer;
+            }
             return clientRect;
         }
 
@@ -166,29 +243,33 @@ namespace UnityEngine
 
         public static void Label(string text, params GUILayoutOption[] options)
         {
+            GUIDevice.Show(text);
         }
 
         public static void Label(string text, GUIStyle style, params GUILayoutOption[] options)
         {
+            GUIDevice.Show(text);
         }
 
         public static bool Button(string text, params GUILayoutOption[] options)
         {
-            return false;
+            return GUIDevice.Show(text);
         }
 
         public static bool Toggle(bool value, string text, params GUILayoutOption[] options)
         {
-            return value;
+            return GUIDevice.Show(text) ? !value : value;
         }
 
         public static string TextField(string text, params GUILayoutOption[] options)
         {
+            GUIDevice.Show(text);
             return text;
         }
 
         public static string TextArea(string text, params GUILayoutOption[] options)
         {
+            GUIDevice.Show(text);
             return text;
         }
 

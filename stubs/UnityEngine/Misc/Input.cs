@@ -60,8 +60,8 @@ namespace UnityEngine
     }
 
     // Part of the Unity engine stand-in, not a Unity API: the machine's devices as the host or a test sets
-    // them (keys, mouse, the displays plugged in, an XR headset). A change made between two frames is seen
-    // by the next frame; GetKeyDown/GetKeyUp hold for that frame only.
+    // them (keys, mouse, the displays plugged in, an XR headset). A change made between two frames, or during
+    // one (a key simulated by a program), is seen by the next frame; GetKeyDown/GetKeyUp hold for that frame only.
     public static class InputDevice
     {
         internal sealed class KeyState
@@ -88,13 +88,14 @@ namespace UnityEngine
                 return;
             }
             state.Pressed = pressed;
+            var frame = UnityHost.InFrame ? Time.frameCount + 1 : Time.frameCount;
             if (pressed)
             {
-                state.DownFrame = Time.frameCount;
+                state.DownFrame = frame;
             }
             else
             {
-                state.UpFrame = Time.frameCount;
+                state.UpFrame = frame;
             }
         }
 
