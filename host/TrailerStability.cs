@@ -10,7 +10,7 @@ namespace TellaDor.Host
         // The rollover generator under the trailer's root.
         public static void TrailerRoot(GameObject root)
         {
-            var rollover = new GameObject("RolloverGenerator");
+            var rollover = UnityHost.CreatePrefab("RolloverGenerator");
             rollover.transform.SetParent(root.transform, false);
             rollover.AddComponent<VehicleDynamics.RolloverGenerator>();
         }
