@@ -87,7 +87,7 @@ namespace TellaDor.Tests
         }
 
         // A .tm file's exercise template: the free practice's parameters, one value each.
-        private static string TmFile(string id)
+        internal static string TmFile(string id)
         {
             var freePractice = XElement.Load(Path.Combine(TellaDorHost.FindDataFolder(), "configuration", "data", "ExercisesTemplates", "FreePractice.plain.xml"));
             return new XElement("ExercisesDB", new XElement("ExerciseTemplate", new XAttribute("id", id), new XAttribute("title", id),

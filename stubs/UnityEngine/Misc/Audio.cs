@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.AudioSource and AudioClip (Unity engine): a source holds the clip the code
-// gives it; no sound is played here.
+// gives it and whether it plays; no sound is played here.
 namespace UnityEngine
 {
     public sealed class AudioClip : Object
@@ -9,5 +9,17 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip { get; set; }
+
+        public bool isPlaying { get; private set; }
+
+        public void Play()
+        {
+            isPlaying = clip != null;
+        }
+
+        public void Stop()
+        {
+            isPlaying = false;
+        }
     }
 }

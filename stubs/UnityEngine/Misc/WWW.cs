@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.WWW (Unity engine): reads a local file (a file:// URL or an absolute path) when
-// made, so it is done at once, and gives its bytes or its image; any other scheme is an error, as there is
+// made, so it is done at once, and gives its bytes, its image or an audio clip of it; any other scheme is an error, as there is
 // no network here.
 using System;
 using System.IO;
@@ -48,6 +48,12 @@ namespace UnityEngine
                 result.LoadImage(bytes);
                 return result;
             }
+        }
+
+        // A new audio clip of the file read (the stand-in decodes no sound).
+        public AudioClip GetAudioClip(bool threeD)
+        {
+            return new AudioClip();
         }
 
         public bool isDone

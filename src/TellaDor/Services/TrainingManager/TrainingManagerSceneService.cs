@@ -27,12 +27,13 @@ namespace TellaDor.Services.TrainingManager
 
         private readonly Dictionary<string, Objective> objectives = new Dictionary<string, Objective>();
         private readonly Dictionary<string, string> reportVariables = new Dictionary<string, string>();
-        private readonly Dictionary<string, string> audioClips = new Dictionary<string, string>();
+        private readonly Dictionary<string, AudioClip> audioClips = new Dictionary<string, AudioClip>();
 
         private readonly string logTag = typeof(TrainingManagerSceneService).Name;
 
         private bool running;
         private string playingAudioClip;
+        private AudioSource audioSource;
 
         public string ServiceName { get { return GetType().ToString(); } }
         public bool IsServiceReady { get; private set; }
@@ -94,6 +95,13 @@ namespace TellaDor.Services.TrainingManager
             foreach (BaseTrainingManagerStep step in steps)
             {
                 step.InitializeInScene(exerciseConfiguration);
+            }
+            if (Directory.Exists(AudioPathRoot()))
+            {
+                foreach (string file in Directory.GetFiles(AudioPathRoot()))
+                {
+                    LoadAudioClip(Path.GetFileNameWithoutExtension(file), file);
+                }
             }
             foreach (TMScript script in exercise.RuntimeScripts)
             {
@@ -224,16 +232,25 @@ namespace TellaDor.Services.TrainingManager
 
         #region Audio
 
+        /// <summary> Loads the audio file at path as the clip id (the exercise's Audio folder holds its clips) </summary>
         public void LoadAudioClip(string id, string path)
         {
             if (string.IsNullOrEmpty(id))
             {
                 return;
             }
-            audioClips[id] = path;
+            WWW www = new WWW("file://" + Path.GetFullPath(path));
+            if (!string.IsNullOrEmpty(www.error))
+            {
+                Debug.LogError(logTag + " Audio clip [" + id + "] not loaded: " + www.error);
+                return;
+            }
+            AudioClip clip = www.GetAudioClip(false);
+            clip.name = id;
+            audioClips[id] = clip;
         }
 
-        /// <summary> Plays the audio clip loaded under id (the audio stand-in only records which one plays) </summary>
+        /// <summary> Plays the audio clip loaded under id on the service's audio source </summary>
         public void PlayAudioClip(string id)
         {
             if (!audioClips.ContainsKey(id))
@@ -241,14 +258,22 @@ namespace TellaDor.Services.TrainingManager
                 Debug.LogError(logTag + " Audio clip [" + id + "] not loaded");
                 return;
             }
+            audioSource = GetComponent<AudioSource>();
+            if (ObjectUtil.IsNull(audioSource))
+            {
+                audioSource = gameObject.AddComponent<AudioSource>();
+            }
+            audioSource.clip = audioClips[id];
+            audioSource.Play();
             playingAudioClip = id;
-            Debug.Log(logTag + " Playing audio clip [" + id + "] " + audioClips[id]);
+            Debug.Log(logTag + " Playing audio clip [" + id + "]");
         }
 
         public void StopAudioClip()
         {
             if (ObjectUtil.IsNotNull(playingAudioClip))
             {
+                audioSource.Stop();
                 Debug.Log(logTag + " Audio clip [" + playingAudioClip + "] stopped");
             }
             playingAudioClip = null;

@@ -1,0 +1,60 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using TellaDor.Configuration;
+using TellaDor.Services;
+using TellaDor.Services.TrainingManager;
+using TrainingManager;
+using UnityEngine;
+using Xunit;
+
+namespace TellaDor.Tests
+{
+    // The Training Manager's audio clips in a running exercise, and a saved exercise's items placed again in the editor.
+    public class TrainingManagerAudioAndItemsTests
+    {
+        // A .tm exercise whose Audio folder (TrainingManager/<file>/Audio) holds two clips: the scene's Training Manager
+        // service loads them at the start, and a runtime script plays one on the service's audio source at the 5th
+        // frame, asks for a clip that is not there at the 10th (the service says so, the first keeps playing), plays
+        // the other at the 15th and stops it at the 20th.
+        [Fact]
+        public void AScriptPlaysAndStopsTheExercisesAudioClips()
+        {
+            var folder = Directory.CreateTempSubdirectory().FullName;
+            var path = Path.Combine(folder, "Sounds.tm");
+            File.WriteAllText(path, TrainingManagerRuntimeTests.TmFile("Sounds"));
+            var template = ExerciseTemplateDB.LoadExerciseTemplateFile(path, true).GetTemplate();
+            template.TrainingManagerExercise.RuntimeScripts.Add(new TMScript { MethodName = "Sounds", FileName = "Sounds", Folder = "Sounds.tm" });
+            ExerciseTemplateDB.SaveExerciseTemplateFile(new ExerciseTemplateDB(new Dictionary<string, ExerciseTemplate> { { template.Id, template } }), path);
+            Directory.CreateDirectory(Path.Combine(folder, "TrainingManager", "Scripts", "Sounds.tm"));
+            File.WriteAllText(Path.Combine(folder, "TrainingManager", "Scripts", "Sounds.tm", "Sounds"), "gvar frames.\nframes = (frames.get + 1)\n"
+                + "if (frames.get == 5)\nSmartExercise.PlayAudio(\"horn\")\nendif\nif (frames.get == 10)\nSmartExercise.PlayAudio(\"siren\")\nendif\n"
+                + "if (frames.get == 15)\nSmartExercise.PlayAudio(\"bell\")\nendif\nif (frames.get == 20)\nSmartExercise.StopAudio()\nendif");
+            var audio = Directory.CreateDirectory(Path.Combine(folder, "TrainingManager", "Sounds.tm", "Audio")).FullName;
+            File.WriteAllBytes(Path.Combine(audio, "horn.wav"), new byte[] { 82, 73, 70, 70 });
+            File.WriteAllBytes(Path.Combine(audio, "bell.ogg"), new byte[] { 79, 103, 103, 83 });
+            var workingFolder = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(folder);
+            try
+            {
+                using (var program = new RunningProgram(true))
+                {
+                    program.StartTmExercise(path);
+                    var service = (TrainingManagerSceneService)program.Scene.Resolve<ITrainingManagerSceneService>();
+
+                    Assert.True(UnityHost.RunUntil(() => program.Log.Contains("TrainingManagerSceneService Audio clip [siren] not loaded"), 60));
+                    var source = service.GetComponent<AudioSource>();
+                    Assert.Equal(("horn", true), (source.clip.name, source.isPlaying));
+                    Assert.True(UnityHost.RunUntil(() => source.clip.name == "bell", 10));
+                    Assert.True(source.isPlaying);
+                    Assert.True(UnityHost.RunUntil(() => program.Log.Contains("TrainingManagerSceneService Audio clip [bell] stopped"), 10));
+                    Assert.False(source.isPlaying);
+                }
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(workingFolder);
+            }
+        }
+    }
+}
