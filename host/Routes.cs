@@ -41,6 +41,7 @@ namespace TellaDor.Host
             TellaDorHost.AddPrefabResource<TrainingManagerEditorFreeRouteManager>("Prefabs/tm_freeRouteManager");
             ((GameObject)Resources.Load("Prefabs/tm_freeRouteManager")).GetComponent<TrainingManagerEditorFreeRouteManager>().groundLayerMask = 1 << GroundLayer;
             AddFreeRoutesInstaller(contextObject, context);
+            CircuitLines.AddInstaller(contextObject, context);
             MojoRuntimePanel();
         }
 

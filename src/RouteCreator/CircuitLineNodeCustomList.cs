@@ -35,7 +35,7 @@ namespace RouteCreator
 
         private Transform[] _controlPath;
 
-        private Transform[] _lineRendererPath;
+        private Transform[] _lineRendererPath = new Transform[0];
         public CircuitLineNodeCustomList()
         {
             _list = new List<T>();

@@ -84,6 +84,7 @@ namespace RouteCreator
         {
             _settings = new Settings();
             Nodepos = nodePosArg;
+            transform.position = nodePosArg;
             Id = nodeId;
             BelongingLineId = belongingLineIdArg;
             IsPartOfLineRenderPath = true;

@@ -22,7 +22,7 @@ namespace TellaDor.Tests
         // The Training Manager (product TM) behind the checks, in a temporary working folder: the configuration menu's
         // "open editor" button with a new exercise on the given scenery; body runs once the editor scene has loaded,
         // with the editor, the scene's container and the log.
-        private static void WithEditorScene(string scenario, Action<TrainingManagerEditorGlobalService, DiContainer, List<string>> body)
+        internal static void WithEditorScene(string scenario, Action<TrainingManagerEditorGlobalService, DiContainer, List<string>> body)
         {
             var data = TempDataFolder.CopyOfData("TM");
             var log = new List<string>();

@@ -5,13 +5,15 @@ using TellaDor.Configuration;
 using TellaDor.Services;
 using TellaDor.Services.TrainingManager;
 using TrainingManager;
+using TellaDor.Host;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace TellaDor.Tests
 {
-    // The Training Manager's audio clips in a running exercise, and a saved exercise's items placed again in the editor.
-    public class TrainingManagerAudioAndItemsTests
+    // The Training Manager's audio clips in a running exercise, and its circuit lines in the editor (host/CircuitLines.cs).
+    public class TrainingManagerAudioAndCircuitLinesTests
     {
         // A .tm exercise whose Audio folder (TrainingManager/<file>/Audio) holds two clips: the scene's Training Manager
         // service loads them at the start, and a runtime script plays one on the service's audio source at the 5th
@@ -55,6 +57,47 @@ namespace TellaDor.Tests
             {
                 Directory.SetCurrentDirectory(workingFolder);
             }
+        }
+
+        // The circuit lines in the editor, on Cityland's ground (what the circuit lines' panel does): a line closed (right
+        // click) with one node is dropped; a line gets a node at each click on the ground, under the settings' name,
+        // and its renderer draws it through them.
+        [Fact]
+        public void ACircuitLineIsCreatedInTheEditor()
+        {
+            RoutesTests.WithEditorScene("Cityland", (editor, scene, log) =>
+            {
+                var manager = scene.Resolve<TrainingManagerEditorCircuitLinesManager>();
+                var camera = scene.Resolve<IAWSCameraService>().MainCamera.GetComponent<Camera>();
+                void ClickOnGround(float x, float z, int button)
+                {
+                    camera.transform.SetPositionAndRotation(new Vector3(x, 50f, z), Quaternion.Euler(90f, 0f, 0f));
+                    InputDevice.SetMousePosition(new Vector2(camera.pixelRect.x + camera.pixelRect.width / 2f, camera.pixelRect.y + camera.pixelRect.height / 2f));
+                    InputDevice.SetMouseButton(button, true);
+                    UnityHost.Run(1);
+                    InputDevice.SetMouseButton(button, false);
+                    UnityHost.Run(1);
+                }
+                var lines = editor.Exercise.TrainingManagerExercise.CircuitLines;
+
+                manager.CreateLine();
+                UnityHost.Run(1);
+                ClickOnGround(0f, 0f, 0);
+                ClickOnGround(0f, 0f, 1);
+                Assert.Empty(lines);
+
+                manager.CreateLine();
+                UnityHost.Run(1);
+                ClickOnGround(0f, 0f, 0);
+                ClickOnGround(10f, 0f, 0);
+                ClickOnGround(10f, 20f, 0);
+                ClickOnGround(0f, 0f, 1);
+                var line = Assert.Single(lines).lineData;
+                Assert.Equal(3, line.nodes.Count());
+                Assert.StartsWith("CircuitLine_", line.Name);
+                Assert.Equal(new[] { (0, 0), (10, 0), (10, 20) }, line.nodes.Select(n => (Mathf.RoundToInt(n.Nodepos.x), Mathf.RoundToInt(n.Nodepos.z))));
+                Assert.Equal(3, Object.FindObjectsOfType<RouteCreator.CircuitLineRenderer>().Single()._unityEngineLineRender.positionCount);
+            });
         }
     }
 }
