@@ -3,9 +3,10 @@
 //
 // The TM product's FSM (prefab Product_SimulatorFsmPrefabName of product_config_TM.xml; ProductConfigurator sends it
 // "StartSimulator", or "StartTMSimulator" once ./TrainingManager holds .tm files, which the editor saves there):
-//   Start -StartSimulator, StartTMSimulator-> SystemCheck -FINISHED-> CheckSim -CONTINUE-> ConfigMenu (the start-up checks)
+//   Start -StartSimulator, StartTMSimulator-> SystemCheck -FINISHED-> CheckSim -CONTINUE-> LoadConfigMenu (the start-up checks)
 //   SystemCheck, CheckSim -CHECK_FAILED-> CheckFailed: the refusal's popup; the FSM stops there.
-//   ConfigMenu shows the configuration menu (a child of the FSM, hidden until then): the wizard of the exercise
+//   LoadConfigMenu -FINISHED-> ConfigMenu: loads the TM's menu scene beside the starting scene (host/TrainingManagerParameterPages.cs).
+//   ConfigMenu shows the configuration menu (the menu scene's, in the global variable gTMConfigMenu): the wizard of the exercise
 //   (WizardPagesController), its "open editor" button (OpenEditorController) and TMConfigMenu, which saves the exercise
 //   and loads the editor scene ("SimulationScene") additively; the FSM stays in ConfigMenu while the editor runs.
 //   The wizard's close popup (its confirm button) quits the application: the scenes go, and the scene orchestrator,
@@ -41,13 +42,19 @@ namespace TellaDor.Host
         public static GameObject TrainingManagerFsmPrefab(string prefabName, bool behindLicenceChecks)
         {
             var prefab = UnityHost.CreatePrefab(prefabName);
-            var configMenu = TrainingManagerEditor.ConfigMenu(prefab.transform);
+            var configMenu = TrainingManagerParameterPages.AddConfigMenuScene();
 
             var fsm = new FsmBuilder();
-            StartAndChecks(fsm, behindLicenceChecks, "ConfigMenu");
+            StartAndChecks(fsm, behindLicenceChecks, "LoadConfigMenu");
+            fsm.State("LoadConfigMenu", new FsmStateAction[] { Action<LoadLevel>(a =>
+                {
+                    a.levelName = new FsmString { Value = TrainingManagerParameterPages.ConfigMenuScene };
+                    a.additive = true;
+                }) },
+                "FINISHED", "ConfigMenu");
             fsm.State("ConfigMenu", new FsmStateAction[] { Action<ActivateGameObject>(a =>
                 {
-                    a.gameObject = new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject, GameObject = new FsmGameObject { Value = configMenu } };
+                    a.gameObject = new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject, GameObject = configMenu };
                     a.activate = new FsmBool { Value = true };
                 }) },
                 "gOnError", "Error");
@@ -64,7 +71,7 @@ namespace TellaDor.Host
     {
         public const string ConfigMenuName = "TMConfigMenu";
 
-        // The configuration menu (hidden until the TM's FSM shows it) and the TM's dialog, under parent: the menu holds
+        // The configuration menu (shown when its scene loads) and the TM's dialog, under parent: the menu holds
         // TMConfigMenu and the wizard with its pages (the start, the title, description and time limit, the goals, the
         // infractions), and the "open editor" button; the dialog, the information popup and the confirmation dialog
         // with its two buttons.
@@ -73,7 +80,6 @@ namespace TellaDor.Host
             var dialog = RuntimeDialog(parent);
 
             var menu = Child(parent, ConfigMenuName);
-            menu.SetActive(false);
             var configMenu = menu.AddComponent<TMConfigMenu>();
 
             var wizard = menu.AddComponent<WizardPagesController>();
@@ -111,6 +117,7 @@ namespace TellaDor.Host
             parameters.PreviewImage = Child(general.transform, "PreviewImage").AddComponent<Image>();
             parameters.PreviewImagePlaceholder = Child(general.transform, "PreviewImagePlaceholder");
             TellaDorHost.SetSerializedField(parameters, "runtimeDialog", dialog);
+            TrainingManagerParameterPages.WeatherGroup(general);
 
             var goals = Page(parent, "GoalsPage", "locution_1190");
             var goalRow = UnityHost.CreatePrefab("GoalRow");
@@ -285,10 +292,11 @@ namespace TellaDor.Host
             return uiObject;
         }
 
-        // A GameObject of the prefab under parent.
+        // A GameObject of the prefab (or of the scene) under parent.
         internal static GameObject Child(Transform parent, string name)
         {
-            var child = UnityHost.CreatePrefab(name);
+            // Under a scene's object (the TM's menu scene), an object of that scene.
+            var child = parent != null && parent.gameObject.scene.IsValid() ? new GameObject(name) : UnityHost.CreatePrefab(name);
             child.transform.SetParent(parent, false);
             return child;
         }

@@ -147,6 +147,7 @@ public class GlobalInstaller : JALTALORMonoInstaller
         {
             Container.BindAllInterfacesAndSelf<TrainingManagerEditorGlobalService>().To<TrainingManagerEditorGlobalService>().AsSingle();
             Container.Bind<TMRuntimeDialog>().To<TMRuntimeDialog>().FromPrefabResource("TMRuntimeDialog").AsSingle();
+            Container.Bind<TrainingManager.UI.TMDialogManager>().To<TrainingManager.UI.TMDialogManager>().FromPrefabResource("TMDialogManager").AsSingle();
             return;
         }
         Container.Bind<IGlobalService>().To<TrainingManagerGlobalService>().AsSingle();

@@ -1,7 +1,7 @@
 // Stand-in for the PlayMaker namespaces HutongGames.Utility and HutongGames.PlayMaker.Actions. src/ names them in
 // `using` lines and calls nothing in them; HutongGames.Utility holds only an empty internal class that makes the
 // namespace exist. HutongGames.PlayMaker.Actions holds PlayMaker's own actions that the FSMs the host builds use (Send Event,
-// Activate Game Object, Call Method, Wait, Bool Test).
+// Activate Game Object, Call Method, Wait, Bool Test, Load Level).
 namespace HutongGames.Utility
 {
     internal static class Namespace
@@ -101,6 +101,27 @@ namespace HutongGames.PlayMaker.Actions
                     Fsm.Event(finishEvent);
                 }
             }
+        }
+    }
+
+    // PlayMaker's Load Level (not async): loads its scene, alone or beside the loaded ones, then sends its loaded
+    // event if it has one and finishes.
+    public class LoadLevel : FsmStateAction
+    {
+        public FsmString levelName;
+
+        public bool additive;
+
+        public FsmEvent loadedEvent;
+
+        public override void OnEnter()
+        {
+            UnityEngine.SceneManagement.SceneManager.LoadScene(levelName.Value, additive ? UnityEngine.SceneManagement.LoadSceneMode.Additive : UnityEngine.SceneManagement.LoadSceneMode.Single);
+            if (loadedEvent != null)
+            {
+                Fsm.Event(loadedEvent);
+            }
+            Finish();
         }
     }
 

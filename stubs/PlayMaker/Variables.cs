@@ -111,6 +111,8 @@ namespace HutongGames.PlayMaker
 
         public FsmString[] StringVariables { get; set; } = new FsmString[0];
 
+        public FsmGameObject[] GameObjectVariables { get; set; } = new FsmGameObject[0];
+
         // Get* looks in these variables, then in the global ones, and gives a new variable of that name when
         // there is none; Find* looks only here and gives null.
         public FsmObject GetFsmObject(string name)
@@ -130,7 +132,7 @@ namespace HutongGames.PlayMaker
 
         internal bool Holds(object variable)
         {
-            return Array.IndexOf(ObjectVariables, variable) >= 0 || Array.IndexOf(StringVariables, variable) >= 0;
+            return Array.IndexOf(ObjectVariables, variable) >= 0 || Array.IndexOf(StringVariables, variable) >= 0 || Array.IndexOf(GameObjectVariables, variable) >= 0;
         }
     }
 }
