@@ -73,7 +73,7 @@ namespace TellaDor.Host
                 var hudData = ScriptableObject.CreateInstance<HUDVehicleData>();
                 TellaDorHost.SetSerializedField(hudData, "_multiplier", 1);
                 TellaDorHost.SetSerializedField(hudData, "_keepGasolineAngleInBounds", true);
-                TellaDorHost.SetSerializedField(hudData, "_vehicleDashboard", isTruck ? TruckDashboard() : user.key == LogSim.Forklift ? ForkliftDashboard() : MachineryDashboard());
+                TellaDorHost.SetSerializedField(hudData, "_vehicleDashboard", isTruck ? TruckDashboard() : user.key == LogSim.Forklift ? ForkliftDashboard() : user.key == Vehicles.Pickup ? Vehicles.PickupDashboard() : MachineryDashboard());
                 TellaDorHost.SetSerializedField(hudData, "_telemetryPanel", isTruck ? TruckTelemetryPanel() : user.key == SceneEnvironment.SnowPlow ? SnowPlowTelemetryPanel() : null);
                 UserVehicles.ObjectVariable(database, user, "HudData", hudData);
                 UserVehicles.ObjectVariable(database, database.motorVehicles.GetById(user.motorVehicleId), "SerializedSettings", DialSettings());

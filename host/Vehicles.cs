@@ -5,6 +5,7 @@
 // wheel, key, gear lever, speed-control lever, aids buttons, the breakdown buttons and the rabbit/turtle switch); and the
 // physic environment's wind.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Networking;
 using VehicleDatabase.DataModel;
@@ -39,15 +40,31 @@ namespace TellaDor.Host
         public const string Pickup = "PICKUP_4X4";
 
         // A pickup: a motor vehicle built as the truck, on the root of a pickup user vehicle (the motor vehicle makes its
-        // transfer case), with the input of its transfer levers, differential lock and chains.
+        // transfer case), with the input of its transfer levers, differential lock and chains, and the truck's
+        // breakdowns with its transmission's.
         public static void AddPickup(GameObject databasePrefab)
         {
             var user = UserVehicles.AddUserVehicle(databasePrefab, "Pickup", Pickup);
             var root = UserVehicles.MotorVehicleRoot("Pickup", pickup: true);
             root.AddComponent<PickupInput>().pickup4x4Input.enabled = true;
+            var breakdowns = typeof(BaseBreakdownController).GetField("breakdowns", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            ((List<Breakdown>)breakdowns.GetValue(root.GetComponent<BaseBreakdownController>())).Add(new TransmissionBroken());
             var pieces = databasePrefab.GetComponent<VehiclePiecesCollection>();
             pieces.UserVehicles.Add(new UserVehiclePieceCollection { id = user.id });
             pieces.MotorVehicles.Add(new MotorVehiclePieceCollection { id = user.motorVehicleId, rootPrefab = root, model3DPrefab = TruckModel("PickupModel3D"), rearviewPivotsPrefab = ReplayObjects.RigidTruckRearviewPivots() });
+        }
+
+        // The pickup's dashboard: its 4x4 indicators (the transfer's 2H/4H/4L, the driven wheels, the differential's locks
+        // and its warning light).
+        public static GameObject PickupDashboard()
+        {
+            var dashboard = Hud.Panel(null, "PickupDashboard");
+            var indicators = Hud.Panel(dashboard, "PickupIndicators").AddComponent<TellaDor.HUD.HDES_PP_Indicators>();
+            foreach (var field in typeof(TellaDor.HUD.HDES_PP_Indicators).GetFields().Where(f => f.FieldType == typeof(UnityEngine.UI.Image)))
+            {
+                field.SetValue(indicators, Hud.Ui<UnityEngine.UI.Image>(indicators.gameObject, field.Name));
+            }
+            return dashboard;
         }
 
         // The root of a trailer: its user vehicle, network identity and breakdowns, and its physics vehicle (VPP's

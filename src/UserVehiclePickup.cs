@@ -9,6 +9,8 @@ public class UserVehiclePickup : UserVehicleMotor
 
     private bool brokenTransmission;
 
+    public bool IsTransmissionBroken => brokenTransmission;
+
     public void SetBrokenTransmission(bool broken)
     {
         brokenTransmission = broken;

@@ -52,6 +52,7 @@ namespace TellaDor.HUD {
 
 
     protected override void DisplayIndicators(bool state) {
+      _handler.IsTransmissionBroken = vehicleService.MainVehicle.GetComponentInVehicle<UserVehiclePickup>().IsTransmissionBroken;
       SetActive(_descriptor.Block1, GetValue<bool>(DataBusKey.DifferentialLock, state));
       SetActive(_descriptor.Differential,
         _handler.IsTransmissionBroken || GetValue<bool>(DataBusKey.DifferentialLock, state));
