@@ -46,4 +46,7 @@ public enum NetMessageType : short
     // infractions and telemetry, simulator to instructor post
     INFRACTION = 76,
     TELEMETRY = 77,
+
+    // mining, simulator to instructor post: the heights of a deformable mesh's tile
+    DEFORMABLEMESHES_STATUS = 78,
 }

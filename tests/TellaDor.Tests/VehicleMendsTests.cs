@@ -1,8 +1,14 @@
+using System;
+using Object = UnityEngine.Object;
 using System.Collections.Generic;
 using System.Linq;
 using Rewired;
+using TellaDor.Host;
 using TellaDor.HUD;
+using TellaDor.Services;
+using TellaDor.Services.Network.Messages;
 using UnityEngine;
+using UnityEngine.Networking;
 using VehicleDynamics;
 using VehicleDynamics.Breakdown;
 using VehiclePhysics;
@@ -53,6 +59,59 @@ namespace TellaDor.Tests
                 finally
                 {
                     ReInput.Reset();
+                }
+            }
+        }
+
+        // Mineland (MS): each tile that the wheel loader's bucket digs reaches the network peer (the instructor post, a
+        // UNet client that the test plays) within half a second with the tile's heights, which are the zone's.
+        [Fact]
+        public void TheDugTilesOfMinelandReachTheNetworkPeer()
+        {
+            var port = NetworkTests.FreePort();
+            using (var program = new RunningProgram(true, MachineryTests.ProductData(Mining.Product)))
+            {
+                var network = program.Resolve<INetworkService>();
+                var peer = new NetworkClient();
+                try
+                {
+                    var tiles = new List<DeformableMeshStatusData>();
+                    peer.RegisterHandler((short)NetMessageType.DEFORMABLEMESHES_STATUS, m => tiles.Add(m.ReadMessage<DeformableMeshesStatusNetMessage>().Data));
+                    network.SetSimulationAddress("127.0.0.1", port.ToString());
+                    network.StartNetwork(NETWORK_MODE.HOST);
+                    peer.Connect("127.0.0.1", port);
+                    Assert.True(NetworkTests.RunUntil(() => peer.isConnected));
+                    program.StartFreePractice();
+                    UnityHost.Run(2);
+                    var mining = program.Scene.Resolve<IMiningOperationsService>();
+                    var zone = mining.GetDeformableMeshController().DeformableMeshZones.Single();
+                    var vehicle = program.Scene.Resolve<IVehicleService>().MainVehicle;
+                    var manipulator = vehicle.GetComponentInVehicle<SandManipulator>();
+                    var root = ((MonoBehaviour)vehicle).transform;
+                    foreach (var (index, place) in new[] { (0, new Vector3(5f, 0.3f, 5f)), (3, new Vector3(14f, 0.3f, 14f)) })
+                    {
+                        root.position += MiningTerrain.ZonePosition + place - manipulator.transform.position;
+                        var tile = zone.ArrayMesh[index].GetComponent<Collider>();
+                        manipulator.SendMessage("OnTriggerEnter", tile);
+                        for (int i = 0; i < 5; i++)
+                        {
+                            manipulator.SendMessage("OnTriggerStay", tile);
+                            UnityHost.Run(1);
+                        }
+                        manipulator.SendMessage("OnTriggerExit", tile);
+                    }
+
+                    Func<int, float[]> last = index => tiles.LastOrDefault(t => t.TileIndex == index)?.HeightsArray;
+                    Assert.True(NetworkTests.RunUntil(() => new[] { 0, 3 }.All(i => last(i) != null && last(i).SequenceEqual(mining.GetDeformableMeshesStatus(zone.Id, i).HeightsArray))));
+                    Assert.Equal(new[] { 0, 3 }, tiles.Select(t => t.TileIndex).Distinct().OrderBy(i => i));
+                    Assert.All(tiles, t => Assert.Equal(zone.Id, t.ZoneId));
+                    Assert.True(last(0).Min() < 0f && last(3).Min() < 0f);
+                }
+                finally
+                {
+                    peer.Disconnect();
+                    network.StopNetwork();
+                    NetworkServer.Shutdown();
                 }
             }
         }

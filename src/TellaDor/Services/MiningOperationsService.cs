@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Assets.tellador.platform.DeformableMeshes;
 using ioc.Core;
+using TellaDor.Services.Network.Messages;
 using TellaDor.SimulatorModes;
 using UnityEngine;
 using VehicleDynamics;
@@ -46,10 +47,12 @@ namespace TellaDor.Services
         [Inject] private ITrafficService _trafficService;
         [Inject] private ITrafficVehicleFactoryService _trafficVehicleFactory;
         [Inject] private ISimulatorModes _simulatorModes;
+        [Inject] private INetworkMessageService _netMessage;
 
         private readonly RemoteUnloadZone _remoteUnloadZone = new RemoteUnloadZone();
         private readonly List<TSTrafficAI> _dumperPool = new List<TSTrafficAI>();
         private bool _vehiclePoolReady;
+        private NetworkMessageID _netMessageId;
 
         public override event ServiceReady OnServiceReady;
         public override event ServiceInitializationFailed OnServiceFailed;
@@ -72,6 +75,7 @@ namespace TellaDor.Services
             else
             {
                 _deformableMeshController.InitializeInClientMode(_container, _lodFactory);
+                _netMessageId = _netMessage.RegisterClientMessageHandler<DeformableMeshesStatusNetMessage>(NetMessageType.DEFORMABLEMESHES_STATUS, OnMeshTileStatus);
             }
 
             _cargoDumperSpawnerManager.Initialize(this, _vehicleService);
@@ -88,6 +92,10 @@ namespace TellaDor.Services
         public void FinalizeInScene()
         {
             IsServiceReady = false;
+            if (_netMessageId != null)
+            {
+                _netMessage.UnRegisterClientMessageHandler(_netMessageId);
+            }
             _deformableMeshController.Dispose();
             _cargoManager.Dispose();
             if (_vehiclePoolReady)
@@ -148,11 +156,34 @@ namespace TellaDor.Services
         }
 
         /// <summary>
-        /// Would send the tile's heights (GetDeformableMeshesStatus) to the instructor post in a
-        /// DeformableMeshesStatusNetMessage: NetMessageType has no id for that message, so nothing is sent.
+        /// Sends the tile's heights (GetDeformableMeshesStatus) to the instructor post in a
+        /// DeformableMeshesStatusNetMessage.
         /// </summary>
         public void NetNotifyMeshTileModified(int zoneid, int tileindex)
         {
+            DeformableMeshesStatusNetMessage message = new DeformableMeshesStatusNetMessage();
+            message.Data = GetDeformableMeshesStatus(zoneid, tileindex);
+            _netMessage.ServerSendMessageToAll(NetMessageType.DEFORMABLEMESHES_STATUS, message);
+        }
+
+        /// <summary>
+        /// On the instructor post: the simulator's heights of a tile, set on the tile's vertices.
+        /// </summary>
+        private void OnMeshTileStatus(BaseNetMessage message)
+        {
+            DeformableMeshStatusData status = ((DeformableMeshesStatusNetMessage)message).Data;
+            DeformableMeshZone zone = _deformableMeshController.DeformableMeshZones.Find(item => item.Id == status.ZoneId);
+            if (zone == null)
+            {
+                Debug.LogWarning(ServiceName + " No deformable mesh zone " + status.ZoneId);
+                return;
+            }
+
+            for (int vertex = 0; vertex < status.HeightsArray.Length; vertex++)
+            {
+                zone.AddOrRemoveInPoint(status.TileIndex, vertex, status.HeightsArray[vertex]);
+            }
+            zone.UpdateTerrain();
         }
 
         public void NotifyTileModified(int zoneid, int tileindex)
