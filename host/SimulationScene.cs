@@ -135,6 +135,7 @@ namespace TellaDor.Host
             ProductFsms.AddPriorityInfractionChecks(infractions.settings.infractionServicePrefab.gameObject);
             TrafficInfractions.AddDetectors(infractions.settings.infractionServicePrefab.gameObject);
             TrafficInfractions.AddAlgoryxDetectors(infractions.settings.algoryxInfractionServicePrefab.gameObject);
+            infractions.settings.infractionServicePrefab = MiningInfractions.InfractionsPrefab(infractions.settings.infractionServicePrefab);
 
             var telemetry = contextObject.AddComponent<TelemetryInstaller>();
             telemetry.telemetryService = TellaDorHost.Prefab<TelemetryService>("TelemetryService");
