@@ -22,7 +22,8 @@ namespace TellaDor.Host
         public const string TractorTrailer = "MERCEDES_ACTROS_TRAILER";
 
         // The tractor unit with its semi-trailer (MERCEDES_ACTROS_TRAILER, the vehicle that the training server's vehicle
-        // numbers stand for): a motor vehicle built as the truck, and a two-axle trailer hitched behind it.
+        // numbers stand for): a motor vehicle built as the truck, with its fifth wheel's breakdown, and a two-axle trailer
+        // hitched behind it.
         public static void AddTractorTrailer(GameObject databasePrefab)
         {
             var userData = databasePrefab.GetComponent<DataModelManager>().userData;
@@ -33,7 +34,9 @@ namespace TellaDor.Host
 
             var pieces = databasePrefab.GetComponent<VehiclePiecesCollection>();
             pieces.UserVehicles.Add(new UserVehiclePieceCollection { id = user.id });
-            pieces.MotorVehicles.Add(new MotorVehiclePieceCollection { id = user.motorVehicleId, rootPrefab = UserVehicles.MotorVehicleRoot("MercedesActros"), model3DPrefab = TruckModel("MercedesActrosModel3D"), rearviewPivotsPrefab = ReplayObjects.RigidTruckRearviewPivots() });
+            var tractor = UserVehicles.MotorVehicleRoot("MercedesActros");
+            AddBreakdown(tractor, new FifthWheelBroken());
+            pieces.MotorVehicles.Add(new MotorVehiclePieceCollection { id = user.motorVehicleId, rootPrefab = tractor, model3DPrefab = TruckModel("MercedesActrosModel3D"), rearviewPivotsPrefab = ReplayObjects.RigidTruckRearviewPivots() });
             pieces.Trailers.Add(new TrailerPieceCollection { id = trailer.id, rootPrefab = TrailerRoot("SemiTrailer"), model3DPrefab = Model3D("SemiTrailerModel3D") });
         }
 
@@ -47,11 +50,17 @@ namespace TellaDor.Host
             var user = UserVehicles.AddUserVehicle(databasePrefab, "Pickup", Pickup);
             var root = UserVehicles.MotorVehicleRoot("Pickup", pickup: true);
             root.AddComponent<PickupInput>().pickup4x4Input.enabled = true;
-            var breakdowns = typeof(BaseBreakdownController).GetField("breakdowns", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-            ((List<Breakdown>)breakdowns.GetValue(root.GetComponent<BaseBreakdownController>())).Add(new TransmissionBroken());
+            AddBreakdown(root, new TransmissionBroken());
             var pieces = databasePrefab.GetComponent<VehiclePiecesCollection>();
             pieces.UserVehicles.Add(new UserVehiclePieceCollection { id = user.id });
             pieces.MotorVehicles.Add(new MotorVehiclePieceCollection { id = user.motorVehicleId, rootPrefab = root, model3DPrefab = TruckModel("PickupModel3D"), rearviewPivotsPrefab = ReplayObjects.RigidTruckRearviewPivots() });
+        }
+
+        // One more breakdown of the vehicle, after the truck's.
+        private static void AddBreakdown(GameObject root, Breakdown breakdown)
+        {
+            var breakdowns = typeof(BaseBreakdownController).GetField("breakdowns", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            ((List<Breakdown>)breakdowns.GetValue(root.GetComponent<BaseBreakdownController>())).Add(breakdown);
         }
 
         // The pickup's dashboard: its 4x4 indicators (the transfer's 2H/4H/4L, the driven wheels, the differential's locks

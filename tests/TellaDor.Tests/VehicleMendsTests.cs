@@ -17,7 +17,8 @@ using Device = TellaDor.Tests.InputTests.Device;
 
 namespace TellaDor.Tests
 {
-    // The vehicles' and machines' joins that the first passes left: the pickup's broken transmission.
+    // The vehicles' and machines' joins that the first passes left: the pickup's broken transmission, Mineland's dug tiles
+    // on the network, the tractor's fifth wheel.
     public class VehicleMendsTests
     {
         // The pickup's transmission breakdown (its breakdown button) lights the differential's warning on its 4x4
@@ -112,6 +113,37 @@ namespace TellaDor.Tests
                     peer.Disconnect();
                     network.StopNetwork();
                     NetworkServer.Shutdown();
+                }
+            }
+        }
+
+        // The tractor with its semi-trailer (MERCEDES_ACTROS_TRAILER): the fifth wheel's breakdown button uncouples the
+        // fifth wheel, which the exercise's vehicle sensors find open; the repair couples it again.
+        [Fact]
+        public void TheFifthWheelsBreakdownOpensTheTractorsFifthWheel()
+        {
+            using (var program = new RunningProgram(true))
+            {
+                try
+                {
+                    program.StartFreePractice(("VEHICLE_TYPE", Host.Vehicles.TractorTrailer));
+                    var fifthWheel = program.Scene.Resolve<IVehicleService>().MainVehicle.Dynamics.GetInteriorComponent<IFifthWheel>();
+                    var sensors = GameObject.Find("STFreePracticeFSM(Clone)").GetComponents<PlayMakerFSM>().Single(f => f.FsmName == ProductFsms.VehicleSensorsFsmName);
+                    var check = sensors.Fsm.States.SelectMany(s => s.Actions).OfType<TellaDor.PlayMaker.Actions.IsFifthWheelOpen>().First();
+                    Func<bool> open = () => check.FifthWheelOpen.Value;
+                    UnityHost.Run(2);
+                    Assert.Equal((true, false), (fifthWheel.IsCoupled, open()));
+
+                    Device.Press(RewiredActions.Breakdown_Break_Fifth_Wheel);
+                    UnityHost.Run(2);
+                    Assert.Equal((false, true), (fifthWheel.IsCoupled, open()));
+                    Device.Press(RewiredActions.Breakdown_FixAll);
+                    UnityHost.Run(2);
+                    Assert.Equal((true, false), (fifthWheel.IsCoupled, open()));
+                }
+                finally
+                {
+                    ReInput.Reset();
                 }
             }
         }

@@ -15,7 +15,7 @@ namespace VehicleDynamics.Breakdown
         {
             base.Setup(userVehicle);
 
-            if (!(userVehicle is MotorVehicle))
+            if (!(vehicle is MotorVehicle))
                 enabled = false;
 
             fifthWheel = vehicle.GetInteriorComponent<IFifthWheel>();
