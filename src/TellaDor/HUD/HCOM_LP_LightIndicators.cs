@@ -52,7 +52,7 @@ namespace TellaDor.HUD
             AddSprite(DataBusKey.HandBrake, _descLightIndicators.ParkingBreak);
             AddSprite(DataBusKey.WarningLights, _descLightIndicators.Warning);
             AddSprite(DataBusKey.MotorPreheating, _descLightIndicators.MotorFailure);
-            AddSprite(DataBusKey.EngineTemperature, _descLightIndicators.HighTemperature);
+            AddSprite(DataBusKey.Heat, _descLightIndicators.HighTemperature);
         }
 
         public override void InitializeComponent(IHScreen screen, IHComponentDescriptor descriptor)
