@@ -295,6 +295,7 @@ namespace TellaDor.Host
             var input = root.AddComponent<MachineryInput>();
             input.ignitionInput.enabled = true;
             ReplayObjects.RigidTruckInterior(root);
+            InfractionObjects.RigidTruckParts(root);
             return root;
         }
 
