@@ -67,6 +67,7 @@ namespace TellaDor.Host
             Hud.Define();
             HudMenus.Define();
             HudMenuPages.Define();
+            HudFreePractice.Define();
             DefineInput();
 
             UnityHost.AddScene(StartingScene, BuildStartingScene);

@@ -26,7 +26,7 @@ namespace TellaDor.Tests
                 ("title=\"free_practice_title\"", "title=\"free_practice_title\" description=\"free_practice_description\""),
                 ("<parameter key=\"DAYTIME\" value=\"DAY\" />", "<parameter key=\"DAYTIME\" value=\"DUSK\" />"));
             Replace(Path.Combine(templates, "ExerciseParameters.plain.xml"),
-                ("<ExerciseParamValue id=\"Mineland\"", "<ExerciseParamValue id=\"Portland\" value=\"Portland\" title=\"scenario_portland\" hasTraffic=\"1\" /><ExerciseParamValue id=\"Mineland\""));
+                ("<ExerciseParamValue id=\"scenario\" value=\"Mineland\"", "<ExerciseParamValue id=\"scenario\" value=\"Portland\" title=\"scenario_portland\" hasTraffic=\"1\" /><ExerciseParamValue id=\"scenario\" value=\"Mineland\""));
             var empty = Path.Combine(templates, "Empty.plain.xml");
             var log = new List<string>();
             Application.LogCallback record = (condition, stackTrace, type) => log.Add(condition);
