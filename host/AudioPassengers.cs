@@ -87,7 +87,7 @@ namespace TellaDor.Host
             UnityHost.AddLayer(ObstacleLayer, "P_Obstacle");
             foreach (var model in PassengerModels)
             {
-                UnityHost.AddResource(model, UnityHost.CreatePrefab(model.Substring(model.IndexOf('/') + 1)));
+                ReplayObjects.PassengerModel(UnityHost.CreatePrefab(model.Substring(model.IndexOf('/') + 1)), model);
             }
         }
 
@@ -161,8 +161,6 @@ namespace TellaDor.Host
             var prefab = UnityHost.CreatePrefab(name);
             var passenger = prefab.AddComponent<Passenger>();
             TellaDorHost.SetSerializedField(passenger, "type", type);
-            prefab.AddComponent<Animator>();
-            prefab.AddComponent<PassengerAnimationController>();
             return passenger;
         }
     }
@@ -217,6 +215,7 @@ namespace TellaDor.Host
             model.AddComponent<NetworkIdentity>();
             model.AddComponent<VehicleMeshDescriptor>().mainSkinnedMesh = model.AddComponent<SkinnedMeshRenderer>();
             UnityHost.BuildAsset(() => new GameObject("Lights")).AddComponent<VehicleLightsDescriptor>().transform.SetParent(model.transform, false);
+            ReplayObjects.MachineModel(model);
             var pieces = databasePrefab.GetComponent<VehiclePiecesCollection>();
             pieces.UserVehicles.Add(new UserVehiclePieceCollection { id = user.id });
             pieces.MotorVehicles.Add(new MotorVehiclePieceCollection { id = user.motorVehicleId, rootPrefab = root, model3DPrefab = model, rearviewPivotsPrefab = ReplayObjects.RigidTruckRearviewPivots() });

@@ -118,6 +118,17 @@ namespace TellaDor.Host
             Register(descriptor.gameObject, guid, "Vehicles/" + descriptor.name);
         }
 
+        // A bus passenger's model (a replay object, its GUID made from its name, as a machine's): its animator and the
+        // controller that its logic, its recorder and its player drive, and its descriptor (which the recorders look for
+        // as soon as it is created), in Resources under its path.
+        public static void PassengerModel(GameObject model, string path)
+        {
+            model.AddComponent<Animator>();
+            model.AddComponent<TellaDor.Services.Passengers.PassengerAnimationController>();
+            model.AddComponent<TellaDor.Services.Passengers.PassengerDescriptor>();
+            Register(model, new System.Guid(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.ASCII.GetBytes(model.name))).ToString("N"), path);
+        }
+
         // The lights controller of the user vehicle (a prefab that the scene binds for IVehicleLightsController).
         public static GameObject VehicleLightsController()
         {

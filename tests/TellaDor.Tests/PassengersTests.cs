@@ -184,7 +184,7 @@ namespace TellaDor.Tests
             return BusStops.PassengerModels.ToList();
         }
 
-        private static PlayMakerFSM BusStopsFsm()
+        internal static PlayMakerFSM BusStopsFsm()
         {
             return GameObject.Find("SBFreePracticeFSM(Clone)").GetComponents<PlayMakerFSM>().Single(f => f.FsmName == "BusStops");
         }
@@ -196,7 +196,7 @@ namespace TellaDor.Tests
         }
 
         // The bus's awareness of the stops ahead (a trigger 100 m long) touches the stop's area: the bus sees it.
-        private static void SeeBusStop(MonoBehaviour bus, BusStopPassengersDescriptor stop)
+        internal static void SeeBusStop(MonoBehaviour bus, BusStopPassengersDescriptor stop)
         {
             bus.transform.position = new Vector3(120f, 2f, -45f);
             bus.GetComponentInChildren<global::Perception.Awareness.BusStopAwareness>().gameObject.SendMessage("OnTriggerEnter", stop.busStopCollider.GetComponent<Collider>());
@@ -204,7 +204,7 @@ namespace TellaDor.Tests
         }
 
         // The bus stops in the middle of the stop's area, which its body enters.
-        private static void EnterBusStop(MonoBehaviour bus, BusStopPassengersDescriptor stop)
+        internal static void EnterBusStop(MonoBehaviour bus, BusStopPassengersDescriptor stop)
         {
             bus.transform.position = stop.busStopCollider.TransformPoint(stop.busStopBounds.center);
             stop.busStopCollider.gameObject.SendMessage("OnTriggerEnter", bus.GetComponent<Collider>());

@@ -74,6 +74,52 @@ namespace TellaDor.Tests
             });
         }
 
+        // Behind the checks, in the bus simulator (SB) with the city bus: passengers ride the bus and wait at the first stop,
+        // the bus stops there and they get on; the passengers' recorders (their models' transforms, animation, kind and
+        // activity) and players put the replay's copies of the passengers where they were while the bus waited with its
+        // doors closed and after they had got on.
+        [Fact]
+        public void BehindTheChecksTheBusPassengersAreReplayed()
+        {
+            InTemp(() =>
+            {
+                using (var program = new RunningProgram(true, PassengersTests.BusProductData()))
+                {
+                    program.StartFreePractice(("VEHICLE_TYPE", ProductFsms.CityBus));
+                    var start = Time.fixedTime;
+                    var bus = (MonoBehaviour)program.Scene.Resolve<IVehicleService>().MainVehicle;
+                    var stop = GameObject.Find("BusStop1").GetComponent<TellaDor.Services.Passengers.BusStopPassengersDescriptor>();
+                    var fsm = PassengersTests.BusStopsFsm();
+                    PassengersTests.SeeBusStop(bus, stop);
+                    Device.Press(RewiredActions.Passenger_StopRequestedByCommon);
+                    Device.Press(RewiredActions.Passenger_UploadRequestedByCommon);
+                    PassengersTests.EnterBusStop(bus, stop);
+                    UnityHost.Run(300);
+                    var waiting = PassengerPositions();
+                    var waited = Time.fixedTime - start;
+                    UnityHost.Run(300);
+                    Device.Press(RewiredActions.Special_Systems_MainDoor);
+                    Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Driving", 3000));
+                    UnityHost.Run(300);
+                    var boarded = PassengerPositions();
+                    Assert.NotEqual(waiting, boarded);
+
+                    var replay = Replay(program);
+                    replay.GoToIndex(waited / replay.LastReplayTime);
+                    Assert.Equal(waiting, PassengerPositions());
+                    replay.GoToIndex(0.99f);
+                    Assert.Equal(boarded, PassengerPositions());
+                    EndReplay(program);
+                }
+            });
+        }
+
+        // The positions of the active passengers' models, rounded to the centimetre and sorted.
+        private static string[] PassengerPositions()
+        {
+            return Object.FindObjectsOfType<TellaDor.Services.Passengers.PassengerDescriptor>().Select(p => p.transform.position.ToString("F2")).OrderBy(p => p).ToArray();
+        }
+
         // Ends the free practice and selects its replay from the menu.
         internal static ISceneReplayService Replay(RunningProgram program)
         {

@@ -31,22 +31,32 @@ namespace UnityEngine
 
         public bool hasChanged { get; set; }
 
+        // A change of the transform moves its children too: Unity sets their flag as well.
+        private void MarkChanged()
+        {
+            hasChanged = true;
+            foreach (var child in children)
+            {
+                child.MarkChanged();
+            }
+        }
+
         public Vector3 localPosition
         {
             get { return localPositionValue; }
-            set { localPositionValue = value; hasChanged = true; }
+            set { localPositionValue = value; MarkChanged(); }
         }
 
         public Quaternion localRotation
         {
             get { return localRotationValue; }
-            set { localRotationValue = value; hasChanged = true; }
+            set { localRotationValue = value; MarkChanged(); }
         }
 
         public Vector3 localScale
         {
             get { return localScaleValue; }
-            set { localScaleValue = value; hasChanged = true; }
+            set { localScaleValue = value; MarkChanged(); }
         }
 
         public Vector3 localEulerAngles
