@@ -357,20 +357,7 @@ namespace TellaDor.Tests
                 var network = program.Resolve<INetworkService>();
                 try
                 {
-                    var configuration = program.Resolve<TellaDor.Configuration.IConfiguration>();
-                    Assert.True(NetworkServer.Listen(port));
-                    NetworkServer.RegisterHandler((short)NetMessageType.EXERCISE_PARAMETERS_REQUEST, request =>
-                    {
-                        var template = configuration.ExerciseTemplatesDB["FreePractice"];
-                        NetworkServer.SendToClient(request.conn.connectionId, (short)NetMessageType.EXERCISE_PARAMETERS,
-                            new ExerciseParametersNetMessage(new ExerciseConfiguration(template) { Id = "7" }, template.Parameters.ToDictionary(p => p.key, p => p.value)));
-                    });
-                    var fsm = GameObject.Find("STPISimulatorFSM(Clone)").GetComponent<PlayMakerFSM>();
-                    Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Sessions", 60));
-                    network.SetSimulationAddress("127.0.0.1", port.ToString());
-                    fsm.SendEvent("SelectSimulator");
-                    Assert.True(NetworkTests.RunUntil(() => GameObject.Find(Host.ProductFsms.SimulationFsmName) != null
-                        && GameObject.Find(Host.ProductFsms.SimulationFsmName).GetComponent<PlayMakerFSM>().ActiveStateName == "Exercise"));
+                    InstructorTests.FollowSimulatorsExercise(program, port);
                     Assert.True(program.Resolve<IGlobalTelemetryService>().AmSubscribedToService());
 
                     var database = program.Resolve<IVehicleDatabaseService>();
@@ -401,7 +388,7 @@ namespace TellaDor.Tests
                     Assert.True(Points(consumption)[1] > paused[1]);
 
                     GameObject.Find(Host.ProductFsms.SimulationFsmName).GetComponent<PlayMakerFSM>().SendEvent("EndExercise");
-                    Assert.True(NetworkTests.RunUntil(() => fsm.ActiveStateName == "Sessions"));
+                    Assert.True(NetworkTests.RunUntil(() => GameObject.Find("STPISimulatorFSM(Clone)").GetComponent<PlayMakerFSM>().ActiveStateName == "Sessions"));
                     Assert.False(program.Resolve<IGlobalTelemetryService>().AmSubscribedToService());
                 }
                 finally

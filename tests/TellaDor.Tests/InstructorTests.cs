@@ -92,5 +92,27 @@ namespace TellaDor.Tests
             Directory.CreateDirectory(RemoteFileConstants.COPY_PATH);
             return data;
         }
+
+        // The test plays the simulator: a UNet server on a loopback port that answers the post's request with the free
+        // practice's exercise (its parameters as parameters changes them); the user picks it in Sessions (its address,
+        // then SelectSimulator) and the post follows its exercise.
+        internal static void FollowSimulatorsExercise(RunningProgram program, int port, System.Action<Dictionary<string, string>> parameters = null)
+        {
+            var configuration = program.Resolve<TellaDor.Configuration.IConfiguration>();
+            Assert.True(NetworkServer.Listen(port));
+            NetworkServer.RegisterHandler((short)NetMessageType.EXERCISE_PARAMETERS_REQUEST, request =>
+            {
+                var template = configuration.ExerciseTemplatesDB["FreePractice"];
+                var values = template.Parameters.ToDictionary(p => p.key, p => p.value);
+                parameters?.Invoke(values);
+                NetworkServer.SendToClient(request.conn.connectionId, (short)NetMessageType.EXERCISE_PARAMETERS,
+                    new ExerciseParametersNetMessage(new ExerciseConfiguration(template) { Id = "7", Title = "Free practice", Description = "-" }, values));
+            });
+            var fsm = GameObject.Find("STPISimulatorFSM(Clone)").GetComponent<PlayMakerFSM>();
+            Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Sessions", 60));
+            program.Resolve<INetworkService>().SetSimulationAddress("127.0.0.1", port.ToString());
+            fsm.SendEvent("SelectSimulator");
+            Assert.True(NetworkTests.RunUntil(() => GameObject.Find(ProductFsms.SimulationFsmName) != null && program.SimulationFsm.ActiveStateName == "Exercise"));
+        }
     }
 }

@@ -395,22 +395,7 @@ namespace TellaDor.Tests
                 var network = program.Resolve<INetworkService>();
                 try
                 {
-                    var configuration = program.Resolve<TellaDor.Configuration.IConfiguration>();
-                    Assert.True(NetworkServer.Listen(port));
-                    NetworkServer.RegisterHandler((short)NetMessageType.EXERCISE_PARAMETERS_REQUEST, request =>
-                    {
-                        var template = configuration.ExerciseTemplatesDB["FreePractice"];
-                        var parameters = template.Parameters.ToDictionary(p => p.key, p => p.value);
-                        parameters["SCENARIO"] = ExerciseChecks.Cityland;
-                        NetworkServer.SendToClient(request.conn.connectionId, (short)NetMessageType.EXERCISE_PARAMETERS,
-                            new ExerciseParametersNetMessage(new ExerciseConfiguration(template) { Id = "7", Title = "Free practice", Description = "-" }, parameters));
-                    });
-                    var fsm = GameObject.Find("STPISimulatorFSM(Clone)").GetComponent<PlayMakerFSM>();
-                    Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Sessions", 60));
-                    network.SetSimulationAddress("127.0.0.1", port.ToString());
-                    fsm.SendEvent("SelectSimulator");
-                    Assert.True(NetworkTests.RunUntil(() => GameObject.Find(ProductFsms.SimulationFsmName) != null
-                        && GameObject.Find(ProductFsms.SimulationFsmName).GetComponent<PlayMakerFSM>().ActiveStateName == "Exercise"));
+                    InstructorTests.FollowSimulatorsExercise(program, port, parameters => parameters["SCENARIO"] = ExerciseChecks.Cityland);
 
                     var cameras = program.Scene.Resolve<IAWSPIPOCameraService>();
                     Assert.Equal(("DrivingPivot", "DrivingPivot"), (cameras.PICamera.parent.name, cameras.POCamera.parent.name));

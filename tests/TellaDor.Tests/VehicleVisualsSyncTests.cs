@@ -28,20 +28,7 @@ namespace TellaDor.Tests
                 var network = program.Resolve<INetworkService>();
                 try
                 {
-                    var configuration = program.Resolve<TellaDor.Configuration.IConfiguration>();
-                    Assert.True(NetworkServer.Listen(port));
-                    NetworkServer.RegisterHandler((short)NetMessageType.EXERCISE_PARAMETERS_REQUEST, request =>
-                    {
-                        var template = configuration.ExerciseTemplatesDB["FreePractice"];
-                        NetworkServer.SendToClient(request.conn.connectionId, (short)NetMessageType.EXERCISE_PARAMETERS,
-                            new ExerciseParametersNetMessage(new ExerciseConfiguration(template) { Id = "7", Title = "-", Description = "-" },
-                                template.Parameters.ToDictionary(p => p.key, p => p.value)));
-                    });
-                    var fsm = GameObject.Find("STPISimulatorFSM(Clone)").GetComponent<PlayMakerFSM>();
-                    Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Sessions", 60));
-                    network.SetSimulationAddress("127.0.0.1", port.ToString());
-                    fsm.SendEvent("SelectSimulator");
-                    Assert.True(NetworkTests.RunUntil(() => GameObject.Find(ProductFsms.SimulationFsmName) != null && program.SimulationFsm.ActiveStateName == "Exercise"));
+                    InstructorTests.FollowSimulatorsExercise(program, port);
 
                     var truck = program.Resolve<IVehicleDatabaseService>().PiecesCollection.MotorVehicles[0];
                     // The truck model's skins (the sources hold none, nor what puts one on): two material sets.
