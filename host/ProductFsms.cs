@@ -13,6 +13,8 @@
 //   MainMenu -SelectReplay-> ReplayMode -FINISHED-> SetOcclusionScene (the replay list put the file in "ReplayFilePath";
 //   the mode is Replay, and the replay's scenery names the simulation's scene)
 //   MainMenu -SelectExercise-> ExerciseInfo -CONFIRMATION-> Confirmation; -CONFIGURATION-> Configuration
+//   MainMenu -TeachingPlanConfirm-> TeachingPlanConfirm (a teaching plan's exercise: host/HudTeachingPlan.cs)
+//   -SelectExercise-> ExerciseInfo
 //   MainMenu -LOGOUT-> Logout (the menu's logout button) -CONTINUE-> InitialLogin
 //   Confirmation, Configuration -AcceptExercise-> SetOcclusionScene (the scenery's occlusion scene, if it has one,
 //   else "SimulationScene", is the simulation's scene) -FINISHED-> Simulation (the simulator hosts the exercise's
@@ -87,7 +89,8 @@ namespace TellaDor.Host
                 }) },
                 "CONTINUE", "ClearContext", "ERROR", "Error", "gOnError", "Error");
             fsm.State("MainMenu", new FsmStateAction[0], "AcceptExercise", "SetOcclusionScene", "SelectExercise", "ExerciseInfo", "SelectReplay", "ReplayMode", "LOGOUT", "Logout",
-                "SelectTMExercise", "TMExercise", "Update", "Update", "Restart", "Restart", "Exit", "Exit", "gOnError", "Error");
+                "SelectTMExercise", "TMExercise", "Update", "Update", "Restart", "Restart", "Exit", "Exit", HudTeachingPlan.ConfirmEvent, "TeachingPlanConfirm", "gOnError", "Error");
+            fsm.State("TeachingPlanConfirm", new FsmStateAction[] { HudTeachingPlan.ShowConfirmation() }, "SelectExercise", "ExerciseInfo", "gOnError", "Error");
             fsm.State("ReplayMode", new FsmStateAction[] { new SetSimulatorModeAction { modeSelected = TellaDor.SimulatorModes.Mode.Replay } }, "FINISHED", "SetOcclusionScene");
             fsm.State("ExerciseInfo", new FsmStateAction[] { new GUIServiceShowProgressPopupAction(), Action<ExerciseInfoAction>(a =>
                 {

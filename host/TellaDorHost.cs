@@ -68,6 +68,7 @@ namespace TellaDor.Host
             HudMenus.Define();
             HudMenuPages.Define();
             HudFreePractice.Define();
+            HudTeachingPlan.Define();
             DefineInput();
 
             UnityHost.AddScene(StartingScene, BuildStartingScene);

@@ -4,7 +4,8 @@
 // - LOGIN_REQUEST naming a student (STUDENT_FINGERPRINT, _CPF, _CIP or _EMAIL): registers the student on
 //   first sight (a new STUDENT_ID), logs them in with a new SESSION_ID; RETURN_CODE 0, the STUDENT_PROFILE (its
 //   STUDENT_ID, and what the host registered in Profiles for that identifier) (and INSTRUCTOR_PROFILE if the
-//   request names an instructor) and FREE_EXERCISE state 0 (free practice),
+//   request names an instructor) and FREE_EXERCISE state 0 (free practice), and the EXERCISES of the student's
+//   teaching plan (EXERCISE_STATE 0 and the COURSES that the host registered in Courses) if it registered any,
 //   or, when the host scheduled an exercise for that identifier in Schedules, SCHEDULED_EXERCISE with its
 //   EXERCISE_CONFIG until a session of that exercise ends. Naming no student (the initial login): RETURN_CODE 0
 //   with the logged-in student's profile, session and schedule if one is logged in, else RETURN_CODE 106 (ask
@@ -63,6 +64,11 @@ namespace SMKsocratesCOMDLL
         // STUDENT_POSTAL_CODE, STUDENT_PICTURE ...), as the host registers them.
         public static readonly Dictionary<string, Dictionary<string, string>> Profiles = new Dictionary<string, Dictionary<string, string>>();
 
+        // The COURSE elements of the teaching plan (COURSE_ID, COURSE_NAME, COURSE_DESCRIPTION and the EXERCISES of
+        // EXERCISE elements: EXERCISE_ID, EXERCISE_NAME, EXERCISE_DESCRIPTION, EXERCISE_TYPE, EXERCISE_CALIFICATION)
+        // that a login answers, as the host registers them.
+        public static readonly List<XElement> Courses = new List<XElement>();
+
         public static void Reset()
         {
             lock (sync)
@@ -81,6 +87,7 @@ namespace SMKsocratesCOMDLL
                 Schedules.Clear();
                 ProductInfractions.Clear();
                 Profiles.Clear();
+                Courses.Clear();
             }
         }
 
@@ -166,6 +173,10 @@ namespace SMKsocratesCOMDLL
                 return response;
             }
             response.Add(new XElement("FREE_EXERCISE", new XElement("FREE_EXERCISE_STATE", "0")));
+            if (Courses.Count > 0)
+            {
+                response.Add(new XElement("EXERCISES", new XElement("EXERCISE_STATE", "0"), new XElement("COURSES", Courses)));
+            }
             return response;
         }
 

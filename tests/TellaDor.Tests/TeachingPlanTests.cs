@@ -1,0 +1,86 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+using SMKsocratesCOMDLL;
+using TellaDor.Host;
+using TellaDor.HUD;
+using TellaDor.Services;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace TellaDor.Tests
+{
+    // The teaching plan behind the checks (host/HudTeachingPlan.cs builds its prefabs): the screen that the main menu's
+    // teaching plan button shows with the login's screen data, its courses' and exercises' buttons, the confirmation
+    // and its accept button.
+    public class TeachingPlanTests
+    {
+        // A student without a teaching plan opens it: no button, an error in the log. Once the server gives the
+        // student two courses, they and their exercises are listed (the type's icon and the passed or failed mark of
+        // each); the student picks a course and one of its exercises: the confirmation shows them, and its accept asks
+        // the server for that exercise, whose confirmation follows.
+        [Fact]
+        public void TheStudentChoosesAndConfirmsACourseAndExerciseOfTheTeachingPlan()
+        {
+            using (var program = new RunningProgram(true))
+            {
+                var fsm = program.ProductFsm;
+                var gui = program.Resolve<IGUIService>();
+                program.LogIn();
+                gui.ChangeScreen(HudTeachingPlan.TeachingPlanScreen, fsm.FsmVariables.GetFsmObject("gLoginResponse").Value);
+                Assert.Empty(Object.FindObjectsOfType<HButtonCourseAction>());
+                Assert.Contains(program.Log, l => l.Contains("Teaching plan shown without the student's courses"));
+
+                SocratesServer.Courses.Add(Course("C1", "Basic driving", Exercise("E1", "Start on a slope", "0", "1"), Exercise("E2", "Parking", "1", "-1")));
+                SocratesServer.Courses.Add(Course("C2", "Motorway", Exercise("E3", "Overtaking", "1", "0")));
+                SocratesServer.Exercises["E3"] = new Dictionary<string, string> { { "SCENARIO", "2" }, { "DAYTIME", "7" }, { "VEHICLE_TYPE", "RIGID_TRUCK" } };
+                fsm.SendEvent("LOGOUT");
+                program.LogIn();
+                gui.ChangeScreen(HudTeachingPlan.TeachingPlanScreen, fsm.FsmVariables.GetFsmObject("gLoginResponse").Value);
+                var courses = Object.FindObjectsOfType<HButtonCourseAction>().ToDictionary(b => b.ButtonTitle.text);
+                var exercises = Object.FindObjectsOfType<HButtonExerciseAction>().ToDictionary(b => b.ButtonTitle.text);
+                Assert.Equal(new[] { "Basic driving", "Motorway" }, courses.Keys.OrderBy(k => k));
+                Assert.Same(courses["Basic driving"].gameObject, EventSystem.current.currentSelectedGameObject);
+                Assert.Equal(new[] { "Overtaking", "Parking", "Start on a slope" }, exercises.Keys.OrderBy(k => k));
+                Assert.Equal(new[] { (false, true, false), (true, false, false), (true, false, true) },
+                    new[] { "Start on a slope", "Parking", "Overtaking" }.Select(e => Marks(exercises[e])));
+
+                courses["Motorway"].OnPointerClick(null);
+                exercises["Overtaking"].OnPointerClick(null);
+                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "TeachingPlanConfirm", 60));
+                UnityHost.Run(1);
+                var confirm = Object.FindObjectOfType<HDES_TeachingPlanConfirm>();
+                Assert.Equal(("Motorway", "Overtaking", "Overtaking description"), (confirm.courseText.text, confirm.exerciseText.text, confirm.descriptionText.text));
+                Assert.Same(((Button)confirm.acceptSelectable).gameObject, EventSystem.current.currentSelectedGameObject);
+
+                confirm.acceptSelectable.GetComponent<HFsmEventButton>().OnPointerClick(null);
+                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Confirmation", 60));
+                var request = XDocument.Parse(SocratesServer.Requests.Last(r => r.Contains("EXERCISE_INFO_REQUEST"))).Root;
+                Assert.Equal("E3", request.Element("EXERCISE_ID").Value);
+                Assert.Equal("E3", program.Resolve<IContextService>().GetVariableValue<string>("ExerciseID"));
+            }
+        }
+
+        private static XElement Course(string id, string name, params XElement[] exercises)
+        {
+            return new XElement("COURSE", new XElement("COURSE_ID", id), new XElement("COURSE_NAME", name), new XElement("COURSE_DESCRIPTION", name + " description"),
+                new XElement("EXERCISES", exercises));
+        }
+
+        private static XElement Exercise(string id, string name, string type, string calification)
+        {
+            return new XElement("EXERCISE", new XElement("EXERCISE_ID", id), new XElement("EXERCISE_NAME", name), new XElement("EXERCISE_DESCRIPTION", name + " description"),
+                new XElement("EXERCISE_TYPE", type), new XElement("EXERCISE_CALIFICATION", calification));
+        }
+
+        // The exercise button's type icon and its passed and failed marks.
+        private static (bool, bool, bool) Marks(HButtonExerciseAction button)
+        {
+            var data = (ExerciseInfo)typeof(HButtonExerciseAction).GetField("exerciseData", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(button);
+            return (data.Type.enabled, data.PassedCalification.enabled, data.NoPassedCalification.enabled);
+        }
+    }
+}
