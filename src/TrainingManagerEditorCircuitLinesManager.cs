@@ -178,6 +178,7 @@ public class TrainingManagerEditorCircuitLinesManager : MonoBehaviour
     {
         CircuitLineController line = getLineFromSelectedNodeTransform();
         line.lineData.nodes.Remove(_selectedNode);
+        _selectedNode.gameObject.SetActive(false);
         Destroy(_selectedNode.gameObject);
         _selectedNode = null;
         line.EditionStatus = false;
@@ -213,7 +214,12 @@ public class TrainingManagerEditorCircuitLinesManager : MonoBehaviour
 
     public void DeleteLine(CircuitLineController line)
     {
-        line.lineData.nodes.ForEach(node => Destroy(node.gameObject));
+        // Deactivated at once: until the end of the frame their Update would look for the removed line
+        line.lineData.nodes.ForEach(node =>
+        {
+            node.gameObject.SetActive(false);
+            Destroy(node.gameObject);
+        });
         line.lineData.nodes.Clear();
         CircuitLineRenderer lineRenderer;
         if (_renderers.TryGetValue(line.lineData.Id, out lineRenderer))
@@ -312,8 +318,9 @@ public class TrainingManagerEditorCircuitLinesManager : MonoBehaviour
         ClearLines();
         foreach (CircuitLineController line in Lines)
         {
-            line.lineData.nodes = new CircuitLineNodeCustomList<TmCircuitLineNode>();
+            // The saved settings, read before the line has nodes (its nodes' settings replace them then)
             List<Settings> settings = line.lineData.nodeSettingsSerializable;
+            line.lineData.nodes = new CircuitLineNodeCustomList<TmCircuitLineNode>();
             foreach (Settings nodeSettings in settings.OrderBy(s => s.Id))
             {
                 TmCircuitLineNode node = _nodeFactory.Create(nodeSettings.Nodepos, nodeSettings.Id, line.lineData.Id);

@@ -37,11 +37,11 @@ namespace RouteCreator
         {
             get
             {
-                if (ObjectUtil.IsNull(_nodeSettingsSerializable))
+                if (ObjectUtil.IsNull(_nodeSettingsSerializable) && ObjectUtil.IsNotNull(nodes))
                 {
                     return nodes.SettingsList();
                 }
-                else if (ObjectUtil.IsNotNull(nodes.LineRendererPath))
+                else if (ObjectUtil.IsNotNull(nodes) && ObjectUtil.IsNotNull(nodes.LineRendererPath))
                 {
                     _nodeSettingsSerializable = nodes.SettingsList();
                 }
