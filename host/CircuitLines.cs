@@ -4,6 +4,7 @@
 using RouteCreator;
 using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using Zenject;
 
 namespace TellaDor.Host
@@ -24,6 +25,7 @@ namespace TellaDor.Host
             TellaDorHost.SetSerializedField(node.GetComponent<TmCircuitLineNode>(), "_button", button);
             TellaDorHost.SetSerializedField(node.GetComponent<TmCircuitLineNode>(), "_targetImage", button.image);
             TellaDorHost.SetSerializedField(node.GetComponent<TmCircuitLineNode>(), "_nodeButtonCollider", button.gameObject.AddComponent<BoxCollider>());
+            node.AddComponent<CircuitLineButtons>();
             var distance = TellaDorHost.Prefab<DistanceToNextNodeCanvas>("DistanceToNextNodeCanvas");
             distance.GetComponent<DistanceToNextNodeCanvas>()._distanceTextField = TrainingManagerEditor.Child(distance.transform, "Distance").AddComponent<TextMeshProUGUI>();
             var distancePanel = TrainingManagerEditor.Child(distance.transform, "Panel");
@@ -36,7 +38,7 @@ namespace TellaDor.Host
                 circuitLinesManager = manager,
                 circuitLineRenderer = renderer,
                 circuitLineNodePrefab = node,
-                editCircuitLinesCanvas = TellaDorHost.Prefab<EditCircuitLinesCanvas>("EditCircuitLinesCanvas"),
+                editCircuitLinesCanvas = EditCanvas(),
                 distanceToNextNodeCanvas = distance,
                 baseName = "CircuitLine_",
                 lineColor = Color.yellow,
@@ -44,6 +46,41 @@ namespace TellaDor.Host
                 nodeUISettings = new NodeUISettings { nodeButtonFloorSeparation = 1f, nodeButtonSize = 1f }
             });
             context.Installers.Add(installer);
+        }
+
+        // The edit canvas that a click on a node opens: its panel (CircuitLinePanelController) with the delete and close
+        // buttons.
+        private static GameObject EditCanvas()
+        {
+            var canvas = TellaDorHost.Prefab<EditCircuitLinesCanvas>("EditCircuitLinesCanvas");
+            var panel = TrainingManagerEditor.Child(canvas.transform, "Panel");
+            panel.AddComponent<RectTransform>();
+            var controller = panel.AddComponent<CircuitLinePanelController>();
+            TellaDorHost.SetSerializedField(controller, "panel", panel);
+            var buttons = TrainingManagerEditor.Child(panel.transform, "Buttons");
+            controller.verticalLayoutRextTransf = buttons.AddComponent<RectTransform>();
+            TrainingManagerEditor.Button(buttons.transform, "DeleteButton");
+            TrainingManagerEditor.Button(buttons.transform, "CloseButton");
+            canvas.AddComponent<CircuitLineButtons>();
+            return canvas;
+        }
+    }
+
+    // What the inspector wires to the buttons of the circuit lines' prefabs (the stand-in's UnityEvent keeps no
+    // inspector listeners): a node's button opens its edit canvas, the canvas' buttons delete the node or close.
+    public class CircuitLineButtons : MonoBehaviour
+    {
+        private void Awake()
+        {
+            var node = GetComponent<TmCircuitLineNode>();
+            if (node != null)
+            {
+                GetComponentInChildren<Button>(true).onClick.AddListener(node.OnButtonClick);
+                return;
+            }
+            var panel = GetComponentInChildren<CircuitLinePanelController>(true);
+            transform.Find("Panel/Buttons/DeleteButton").GetComponent<Button>().onClick.AddListener(panel.DeleteNode);
+            transform.Find("Panel/Buttons/CloseButton").GetComponent<Button>().onClick.AddListener(panel.Close);
         }
     }
 }

@@ -7,6 +7,8 @@ using TellaDor.Services.TrainingManager;
 using TrainingManager;
 using TellaDor.Host;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -69,35 +71,111 @@ namespace TellaDor.Tests
             {
                 var manager = scene.Resolve<TrainingManagerEditorCircuitLinesManager>();
                 var camera = scene.Resolve<IAWSCameraService>().MainCamera.GetComponent<Camera>();
-                void ClickOnGround(float x, float z, int button)
-                {
-                    camera.transform.SetPositionAndRotation(new Vector3(x, 50f, z), Quaternion.Euler(90f, 0f, 0f));
-                    InputDevice.SetMousePosition(new Vector2(camera.pixelRect.x + camera.pixelRect.width / 2f, camera.pixelRect.y + camera.pixelRect.height / 2f));
-                    InputDevice.SetMouseButton(button, true);
-                    UnityHost.Run(1);
-                    InputDevice.SetMouseButton(button, false);
-                    UnityHost.Run(1);
-                }
                 var lines = editor.Exercise.TrainingManagerExercise.CircuitLines;
 
                 manager.CreateLine();
                 UnityHost.Run(1);
-                ClickOnGround(0f, 0f, 0);
-                ClickOnGround(0f, 0f, 1);
+                ClickOnGround(camera, 0f, 0f, 0);
+                ClickOnGround(camera, 0f, 0f, 1);
                 Assert.Empty(lines);
 
                 manager.CreateLine();
                 UnityHost.Run(1);
-                ClickOnGround(0f, 0f, 0);
-                ClickOnGround(10f, 0f, 0);
-                ClickOnGround(10f, 20f, 0);
-                ClickOnGround(0f, 0f, 1);
+                ClickOnGround(camera, 0f, 0f, 0);
+                ClickOnGround(camera, 10f, 0f, 0);
+                ClickOnGround(camera, 10f, 20f, 0);
+                ClickOnGround(camera, 0f, 0f, 1);
                 var line = Assert.Single(lines).lineData;
                 Assert.Equal(3, line.nodes.Count());
                 Assert.StartsWith("CircuitLine_", line.Name);
                 Assert.Equal(new[] { (0, 0), (10, 0), (10, 20) }, line.nodes.Select(n => (Mathf.RoundToInt(n.Nodepos.x), Mathf.RoundToInt(n.Nodepos.z))));
                 Assert.Equal(3, Object.FindObjectsOfType<RouteCreator.CircuitLineRenderer>().Single()._unityEngineLineRender.positionCount);
             });
+        }
+
+        // The circuit lines' editing in the editor, on Cityland's ground, as the user clicks: a click on a line inserts a
+        // node in its nearest segment (a right click on it does nothing); a click on a node opens its edit panel, whose
+        // close leaves the line as it was and whose delete takes the node out; the exercise saved and loaded back
+        // gets its line again, with its nodes; deleting nodes down to one drops the line (its last node, gone at once,
+        // looks for it no more).
+        [Fact]
+        public void ACircuitLinesNodesAreEditedSavedAndLoadedInTheEditor()
+        {
+            RoutesTests.WithEditorScene("Cityland", (editor, scene, log) =>
+            {
+                var manager = scene.Resolve<TrainingManagerEditorCircuitLinesManager>();
+                var camera = scene.Resolve<IAWSCameraService>().MainCamera.GetComponent<Camera>();
+                void ClickOnLine(Vector3 point, PointerEventData.InputButton button)
+                {
+                    Object.FindObjectsOfType<RouteCreator.CircuitLineRenderer>().Single().OnPointerClick(new PointerEventData(null) { button = button, pointerPressRaycast = new RaycastResult { worldPosition = point } });
+                    UnityHost.Run(1);
+                }
+                void Click(Button button)
+                {
+                    button.OnPointerClick(new PointerEventData(null) { button = PointerEventData.InputButton.Left });
+                    UnityHost.Run(1);
+                }
+                Button PanelButton(string name)
+                {
+                    return Object.FindObjectsOfType<RouteCreator.EditCircuitLinesCanvas>().Single().transform.Find("Panel/Buttons/" + name).GetComponent<Button>();
+                }
+                var lines = editor.Exercise.TrainingManagerExercise.CircuitLines;
+                manager.CreateLine();
+                UnityHost.Run(1);
+                ClickOnGround(camera, 0f, 0f, 0);
+                ClickOnGround(camera, 10f, 0f, 0);
+                ClickOnGround(camera, 10f, 20f, 0);
+                ClickOnGround(camera, 0f, 0f, 1);
+                var line = Assert.Single(lines).lineData;
+                var renderer = Object.FindObjectsOfType<RouteCreator.CircuitLineRenderer>().Single()._unityEngineLineRender;
+                (int, int)[] Nodes() => line.nodes.Select(n => (Mathf.RoundToInt(n.Nodepos.x), Mathf.RoundToInt(n.Nodepos.z))).ToArray();
+
+                ClickOnLine(new Vector3(9f, 0f, 10f), PointerEventData.InputButton.Right);
+                Assert.Equal(3, line.nodes.Count());
+                ClickOnLine(new Vector3(10f, 0f, 10f), PointerEventData.InputButton.Left);
+                Assert.Equal(new[] { (0, 0), (10, 0), (10, 10), (10, 20) }, Nodes());
+                Assert.Equal(new[] { 0, 1, 2, 3 }, line.nodes.Select(n => n.Id));
+                Assert.Equal(4, renderer.positionCount);
+
+                Click(line.nodes[1].GetComponentInChildren<Button>());
+                Assert.True(lines[0].EditionStatus);
+                Click(PanelButton("CloseButton"));
+                Assert.False(lines[0].EditionStatus);
+                Assert.Empty(Object.FindObjectsOfType<RouteCreator.EditCircuitLinesCanvas>());
+                Click(line.nodes[1].GetComponentInChildren<Button>());
+                Click(PanelButton("DeleteButton"));
+                Assert.Equal(new[] { (0, 0), (10, 10), (10, 20) }, Nodes());
+                Assert.Equal(3, renderer.positionCount);
+
+                editor.SaveExerciseTemplate();
+                editor.LoadExerciseTemplate(editor.ExercisePath);
+                UnityHost.Run(1);
+                lines = editor.Exercise.TrainingManagerExercise.CircuitLines;
+                line = Assert.Single(lines).lineData;
+                Assert.StartsWith("CircuitLine_", line.Name);
+                Assert.Equal(new[] { (0, 0), (10, 10), (10, 20) }, Nodes());
+                Assert.Equal(3, Object.FindObjectsOfType<RouteCreator.CircuitLineRenderer>().Single()._unityEngineLineRender.positionCount);
+
+                Click(line.nodes[2].GetComponentInChildren<Button>());
+                Click(PanelButton("DeleteButton"));
+                Click(line.nodes[0].GetComponentInChildren<Button>());
+                Click(PanelButton("DeleteButton"));
+                Assert.Empty(lines);
+                Assert.Empty(Object.FindObjectsOfType<RouteCreator.CircuitLineRenderer>());
+                Assert.Empty(Object.FindObjectsOfType<RouteCreator.TmCircuitLineNode>());
+                Assert.DoesNotContain(log, entry => entry.Contains("NullReferenceException"));
+            });
+        }
+
+        // The user looks straight down at the point of the ground, the mouse at the middle of the screen, and clicks.
+        private static void ClickOnGround(Camera camera, float x, float z, int button)
+        {
+            camera.transform.SetPositionAndRotation(new Vector3(x, 50f, z), Quaternion.Euler(90f, 0f, 0f));
+            InputDevice.SetMousePosition(new Vector2(camera.pixelRect.x + camera.pixelRect.width / 2f, camera.pixelRect.y + camera.pixelRect.height / 2f));
+            InputDevice.SetMouseButton(button, true);
+            UnityHost.Run(1);
+            InputDevice.SetMouseButton(button, false);
+            UnityHost.Run(1);
         }
     }
 }
