@@ -299,6 +299,7 @@ public class TrainingManagerEditorCircuitLinesManager : MonoBehaviour
     {
         foreach (TmCircuitLineNode node in FindObjectsOfType<TmCircuitLineNode>())
         {
+            node.gameObject.SetActive(false);
             Destroy(node.gameObject);
         }
         foreach (CircuitLineRenderer lineRenderer in _renderers.Values)

@@ -63,7 +63,8 @@ namespace TellaDor.Tests
 
         // The circuit lines in the editor, on Cityland's ground (what the circuit lines' panel does): a line closed (right
         // click) with one node is dropped; a line gets a node at each click on the ground, under the settings' name,
-        // and its renderer draws it through them.
+        // and its renderer draws it through them. A new exercise takes the line's nodes and renderer out of the scene
+        // (they look for their line no more).
         [Fact]
         public void ACircuitLineIsCreatedInTheEditor()
         {
@@ -90,6 +91,12 @@ namespace TellaDor.Tests
                 Assert.StartsWith("CircuitLine_", line.Name);
                 Assert.Equal(new[] { (0, 0), (10, 0), (10, 20) }, line.nodes.Select(n => (Mathf.RoundToInt(n.Nodepos.x), Mathf.RoundToInt(n.Nodepos.z))));
                 Assert.Equal(3, Object.FindObjectsOfType<RouteCreator.CircuitLineRenderer>().Single()._unityEngineLineRender.positionCount);
+
+                editor.CreateExerciseTemplate();
+                UnityHost.Run(2);
+                Assert.Empty(Object.FindObjectsOfType<RouteCreator.TmCircuitLineNode>());
+                Assert.Empty(Object.FindObjectsOfType<RouteCreator.CircuitLineRenderer>());
+                Assert.DoesNotContain(log, entry => entry.Contains("NullReferenceException"));
             });
         }
 
