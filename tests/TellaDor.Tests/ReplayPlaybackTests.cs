@@ -147,13 +147,10 @@ namespace TellaDor.Tests
         [Fact]
         public void BehindTheChecksTheTrafficLightsColoursAreReplayed()
         {
-            var previousTemp = Environment.GetEnvironmentVariable("Temp");
-            Environment.SetEnvironmentVariable("Temp", Directory.CreateTempSubdirectory().FullName);
-            using (var program = new RunningProgram(true))
+            ReplayFamilyTests.InTemp(() =>
             {
-                try
+                using (var program = new RunningProgram(true))
                 {
-                    var context = program.Resolve<IContextService>();
                     program.StartFreePractice(("SCENARIO", ExerciseChecks.Cityland));
                     // The instructor respawns the truck at Cityland's second spawn point, 50 m before the light.
                     Device.Press(RewiredActions.Debug_SpawnStudentOn1);
@@ -165,12 +162,8 @@ namespace TellaDor.Tests
                         seen[record.CurrentIndex] = light.LightOn();
                         return seen.Count > 500;
                     }, 600));
-                    program.EndExercise();
 
-                    context.SetVariableValue("ReplayFilePath", Path.GetFullPath("Temp/replay_" + context.GetVariableValue<string>("SessionID") + ".smkrz"));
-                    program.ProductFsm.SendEvent("SelectReplay");
-                    Assert.True(UnityHost.RunUntil(() => GameObject.Find("SimulationFSM") != null && program.SimulationFsm.ActiveStateName == "Replay", 600));
-                    var replay = program.Scene.Resolve<ISceneReplayService>();
+                    var replay = ReplayFamilyTests.Replay(program);
                     light = GameObject.Find("TrafficLight").GetComponent<LogicTrafficLight>();
                     // A moment 20 indexes into each colour that still shows it; each seek is made twice, the first one
                     // putting the replay's truck near the light.
@@ -183,14 +176,9 @@ namespace TellaDor.Tests
                         replay.GoToIndex((moment + 0.5f) / replay.LastReplayIndex);
                         Assert.Equal(seen[moment], light.LightOn());
                     }
-                    program.SimulationFsm.SendEvent("EndExercise");
-                    Assert.True(UnityHost.RunUntil(() => program.ProductFsm.ActiveStateName == "MainMenu", 1200));
+                    ReplayFamilyTests.EndReplay(program);
                 }
-                finally
-                {
-                    Environment.SetEnvironmentVariable("Temp", previousTemp);
-                }
-            }
+            });
         }
     }
 }
