@@ -22,49 +22,36 @@ namespace TellaDor.Tests
         [Fact]
         public void TheWeatherPickedOnTheWizardIsWrittenToTheExerciseAndItsTmFile()
         {
-            var data = TempDataFolder.CopyOfData("TM");
-            var workingFolder = Directory.GetCurrentDirectory();
-            Directory.SetCurrentDirectory(Directory.CreateTempSubdirectory().FullName);
-            try
+            TrainingManagerWizardTests.WithConfigMenu((program, editor, menu) =>
             {
-                using (var program = new RunningProgram(true, data))
-                {
-                    Assert.True(UnityHost.RunUntil(() => GameObject.Find(TrainingManagerEditor.ConfigMenuName) != null, 600));
-                    var editor = (TrainingManagerEditorGlobalService)program.Resolve<ITrainingManagerEditorGlobalService>();
-                    var menu = GameObject.Find(TrainingManagerEditor.ConfigMenuName);
-                    var wizard = menu.GetComponent<WizardPagesController>();
-                    editor.CreateExerciseTemplate();
-                    wizard.Activate();
-                    wizard.NextButton.OnPointerClick(new PointerEventData(null) { button = PointerEventData.InputButton.Left });
-                    Assert.True(wizard.Pages[1].Enabled);
+                var wizard = menu.GetComponent<WizardPagesController>();
+                editor.CreateExerciseTemplate();
+                wizard.Activate();
+                wizard.NextButton.OnPointerClick(new PointerEventData(null) { button = PointerEventData.InputButton.Left });
+                Assert.True(wizard.Pages[1].Enabled);
 
-                    var weather = wizard.Pages[1].GetComponentInChildren<ToggleGroupController>();
-                    Assert.Equal(new[] { "SUNNY", "CLOUDY", "RAINY" }, weather.Options.Select(o => o.name));
-                    Assert.Equal(new[] { "weather_type_sunny", "weather_type_cloudy", "weather_type_rainy" }, weather.Options.Select(o => o.GetComponentInChildren<TextMeshProUGUI>().text));
-                    Assert.Equal(new[] { "SUNNY" }, editor.Exercise.Parameters.Single(p => p.key == "WEATHER_TYPE").values);
+                var weather = wizard.Pages[1].GetComponentInChildren<ToggleGroupController>();
+                Assert.Equal(new[] { "SUNNY", "CLOUDY", "RAINY" }, weather.Options.Select(o => o.name));
+                Assert.Equal(new[] { "weather_type_sunny", "weather_type_cloudy", "weather_type_rainy" }, weather.Options.Select(o => o.GetComponentInChildren<TextMeshProUGUI>().text));
+                Assert.Equal(new[] { "SUNNY" }, editor.Exercise.Parameters.Single(p => p.key == "WEATHER_TYPE").values);
 
-                    var rainy = weather.Options[2];
-                    Click(rainy);
-                    Assert.Equal(new[] { false, false, true }, weather.Options.Select(o => o.isOn));
-                    Assert.Equal(new[] { "RAINY" }, editor.Exercise.Parameters.Single(p => p.key == "WEATHER_TYPE").values);
-                    Click(rainy);
-                    Assert.True(rainy.isOn);
-                    Assert.Equal(new[] { "RAINY" }, editor.Exercise.Parameters.Single(p => p.key == "WEATHER_TYPE").values);
+                var rainy = weather.Options[2];
+                Click(rainy);
+                Assert.Equal(new[] { false, false, true }, weather.Options.Select(o => o.isOn));
+                Assert.Equal(new[] { "RAINY" }, editor.Exercise.Parameters.Single(p => p.key == "WEATHER_TYPE").values);
+                Click(rainy);
+                Assert.True(rainy.isOn);
+                Assert.Equal(new[] { "RAINY" }, editor.Exercise.Parameters.Single(p => p.key == "WEATHER_TYPE").values);
 
-                    menu.GetComponent<TMConfigMenu>().SaveExerciseTemplate();
-                    var path = editor.ExercisePath;
-                    Assert.Contains("RAINY", File.ReadAllText(path));
-                    editor.CreateExerciseTemplate();
-                    Assert.True(weather.Options[0].isOn);
-                    editor.LoadExerciseTemplate(path);
-                    Assert.Equal(new[] { "RAINY" }, editor.Exercise.Parameters.Single(p => p.key == "WEATHER_TYPE").values);
-                    Assert.Equal(new[] { false, false, true }, weather.Options.Select(o => o.isOn));
-                }
-            }
-            finally
-            {
-                Directory.SetCurrentDirectory(workingFolder);
-            }
+                menu.GetComponent<TMConfigMenu>().SaveExerciseTemplate();
+                var path = editor.ExercisePath;
+                Assert.Contains("RAINY", File.ReadAllText(path));
+                editor.CreateExerciseTemplate();
+                Assert.True(weather.Options[0].isOn);
+                editor.LoadExerciseTemplate(path);
+                Assert.Equal(new[] { "RAINY" }, editor.Exercise.Parameters.Single(p => p.key == "WEATHER_TYPE").values);
+                Assert.Equal(new[] { false, false, true }, weather.Options.Select(o => o.isOn));
+            });
         }
 
         // A user's click on an option: the toggle, then the option's click handler (the asset's event trigger on it).

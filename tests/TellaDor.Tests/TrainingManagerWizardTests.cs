@@ -23,7 +23,7 @@ namespace TellaDor.Tests
         // Starts the Training Manager behind the checks in a temporary working folder (the editor saves under
         // ./TrainingManager), with the training server's infraction catalogue for the product ST (Product_Id 1), and
         // runs body once the FSM shows the configuration menu.
-        private static void WithConfigMenu(System.Action<RunningProgram, TrainingManagerEditorGlobalService, GameObject> body)
+        internal static void WithConfigMenu(System.Action<RunningProgram, TrainingManagerEditorGlobalService, GameObject> body)
         {
             var data = TempDataFolder.CopyOfData("TM");
             var workingFolder = Directory.GetCurrentDirectory();
