@@ -25,89 +25,72 @@ namespace TellaDor.Tests
         [Fact]
         public void TheSceneEditorPlacesAndEditsAssetsLogSimAssetsAndPallets()
         {
-            var data = TempDataFolder.CopyOfData("TM");
-            var workingFolder = Directory.GetCurrentDirectory();
-            Directory.SetCurrentDirectory(Directory.CreateTempSubdirectory().FullName);
-            try
+            RoutesTests.WithEditorScene("Testland", (editor, scene, log) =>
             {
-                using (var program = new RunningProgram(true, data))
-                {
-                    Assert.True(UnityHost.RunUntil(() => GameObject.Find(TrainingManagerEditor.ConfigMenuName) != null, 600));
-                    var editor = (TrainingManagerEditorGlobalService)program.Resolve<ITrainingManagerEditorGlobalService>();
-                    editor.CreateExerciseTemplate();
-                    editor.AddExerciseParam("SCENARIO", "Testland");
-                    GameObject.Find(TrainingManagerEditor.ConfigMenuName).GetComponentInChildren<OpenEditorController>(true).OpenEditor();
-                    Assert.True(UnityHost.RunUntil(() => SceneManager.GetSceneByName("SimulationScene").isLoaded, 10));
-                    Assert.True(UnityHost.RunUntil(() => program.Log.Contains("TrainingManagerEditorSceneService ready") || program.Scene.Resolve<ITrainingManagerEditorSceneService>().IsServiceReady, 600));
-                    var sceneService = (TrainingManagerEditorSceneService)program.Scene.Resolve<ITrainingManagerEditorSceneService>();
+                var sceneService = (TrainingManagerEditorSceneService)scene.Resolve<ITrainingManagerEditorSceneService>();
 
-                    // The add-item panel, opened where the user clicked, and its menus' buttons.
-                    var addItem = program.Scene.Resolve<AddItemController>();
-                    addItem.transform.position = new Vector3(5, 0, 10);
-                    UnityHost.Run(2);
-                    Click("Cone");
-                    Click("Barrier");
-                    addItem.transform.position = new Vector3(-5, 0, 20);
-                    Click("Cone_PF");
-                    var exercise = editor.Exercise.TrainingManagerExercise;
-                    Assert.Equal(new[] { ("Cone_0", "guid-Cone", new Vector3(5, 0, 10)), ("Barrier_0", "guid-Barrier", new Vector3(5, 0, 10)) }, exercise.Assets.Select(a => (a.Name, a.Guid, a.Position)));
-                    Assert.Equal(("Cone_PF_0", new Vector3(-5, 0, 20)), (Assert.Single(exercise.LogSimAssets).Name, exercise.LogSimAssets[0].Position));
+                // The add-item panel, opened where the user clicked, and its menus' buttons.
+                var addItem = scene.Resolve<AddItemController>();
+                addItem.transform.position = new Vector3(5, 0, 10);
+                UnityHost.Run(2);
+                Click("Cone");
+                Click("Barrier");
+                addItem.transform.position = new Vector3(-5, 0, 20);
+                Click("Cone_PF");
+                var exercise = editor.Exercise.TrainingManagerExercise;
+                Assert.Equal(new[] { ("Cone_0", "guid-Cone", new Vector3(5, 0, 10)), ("Barrier_0", "guid-Barrier", new Vector3(5, 0, 10)) }, exercise.Assets.Select(a => (a.Name, a.Guid, a.Position)));
+                Assert.Equal(("Cone_PF_0", new Vector3(-5, 0, 20)), (Assert.Single(exercise.LogSimAssets).Name, exercise.LogSimAssets[0].Position));
 
-                    // A click on the scene with the pallet selected places it there.
-                    sceneService.SelectItem(TrainingManagerEditor.Pallet(), TMItemType.Pallet);
-                    sceneService.CreateSelectedItem(new Vector3(0, 0, 30));
-                    Assert.False(sceneService.IsItemSelected());
-                    var pallet = Object.FindObjectsOfType<TMPalletController>().Single();
-                    Assert.Equal(("Pallet_0", new Vector3(0, 0, 30)), (Assert.Single(exercise.Pallets).Name, exercise.Pallets[0].Position));
+                // A click on the scene with the pallet selected places it there.
+                sceneService.SelectItem(TrainingManagerEditor.Pallet(), TMItemType.Pallet);
+                sceneService.CreateSelectedItem(new Vector3(0, 0, 30));
+                Assert.False(sceneService.IsItemSelected());
+                var pallet = Object.FindObjectsOfType<TMPalletController>().Single();
+                Assert.Equal(("Pallet_0", new Vector3(0, 0, 30)), (Assert.Single(exercise.Pallets).Name, exercise.Pallets[0].Position));
 
-                    // The items' options: a name, disabled, moved and turned; the pallet's type.
-                    var cone = Controller<AssetController>("Cone");
-                    Rename(cone, "Salida");
-                    cone.GetComponentInChildren<Toggle>(true).isOn = false;
-                    cone.SetEnabled();
-                    cone.transform.root.SetPositionAndRotation(new Vector3(6, 0, 12), Quaternion.Euler(0, 45, 0));
-                    cone.MoveItem();
-                    cone.RotateItem();
-                    var post = Controller<LogSimAssetController>("Cone_PF");
-                    post.transform.root.position = new Vector3(-4, 0, 22);
-                    post.MoveItem();
-                    pallet.transform.position = new Vector3(1, 0, 31);
-                    pallet.MoveItem();
-                    pallet.GetComponentInChildren<TMP_Dropdown>().value = 3;
-                    pallet.SetType();
-                    Assert.Equal("PalletNORMAL_MERGEDBOXES(Clone)", pallet.transform.Cast<Transform>().Last().name);
-                    var salida = exercise.Assets[0];
-                    Assert.Equal(("Salida", false, new Vector3(6, 0, 12)), (salida.Name, salida.Enabled, salida.Position));
-                    Assert.Equal(45f, salida.Angle.y, 3);
-                    Assert.Equal((new Vector3(-4, 0, 22), new Vector3(1, 0, 31), 3), (exercise.LogSimAssets[0].Position, exercise.Pallets[0].Position, exercise.Pallets[0].Type));
+                // The items' options: a name, disabled, moved and turned; the pallet's type.
+                var cone = Controller<AssetController>("Cone");
+                Rename(cone, "Salida");
+                cone.GetComponentInChildren<Toggle>(true).isOn = false;
+                cone.SetEnabled();
+                cone.transform.root.SetPositionAndRotation(new Vector3(6, 0, 12), Quaternion.Euler(0, 45, 0));
+                cone.MoveItem();
+                cone.RotateItem();
+                var post = Controller<LogSimAssetController>("Cone_PF");
+                post.transform.root.position = new Vector3(-4, 0, 22);
+                post.MoveItem();
+                pallet.transform.position = new Vector3(1, 0, 31);
+                pallet.MoveItem();
+                pallet.GetComponentInChildren<TMP_Dropdown>().value = 3;
+                pallet.SetType();
+                Assert.Equal("PalletNORMAL_MERGEDBOXES(Clone)", pallet.transform.Cast<Transform>().Last().name);
+                var salida = exercise.Assets[0];
+                Assert.Equal(("Salida", false, new Vector3(6, 0, 12)), (salida.Name, salida.Enabled, salida.Position));
+                Assert.Equal(45f, salida.Angle.y, 3);
+                Assert.Equal((new Vector3(-4, 0, 22), new Vector3(1, 0, 31), 3), (exercise.LogSimAssets[0].Position, exercise.Pallets[0].Position, exercise.Pallets[0].Type));
 
-                    // Deleting, undone and redone.
-                    var barrier = Controller<AssetController>("Barrier");
-                    barrier.DeleteItem();
-                    Assert.Equal(new[] { "Salida" }, exercise.Assets.Select(a => a.Name));
-                    sceneService.Undo();
-                    Assert.Equal(new[] { "Salida", "Barrier_0" }, exercise.Assets.Select(a => a.Name));
-                    sceneService.Redo();
-                    Assert.Equal(new[] { "Salida" }, exercise.Assets.Select(a => a.Name));
-                    Assert.False(barrier.transform.root.gameObject.activeSelf);
+                // Deleting, undone and redone.
+                var barrier = Controller<AssetController>("Barrier");
+                barrier.DeleteItem();
+                Assert.Equal(new[] { "Salida" }, exercise.Assets.Select(a => a.Name));
+                sceneService.Undo();
+                Assert.Equal(new[] { "Salida", "Barrier_0" }, exercise.Assets.Select(a => a.Name));
+                sceneService.Redo();
+                Assert.Equal(new[] { "Salida" }, exercise.Assets.Select(a => a.Name));
+                Assert.False(barrier.transform.root.gameObject.activeSelf);
 
-                    Assert.Equal(0, editor.ValidateExercise());
-                    editor.SaveExerciseTemplate();
-                    editor.LoadExerciseTemplate(editor.ExercisePath);
-                    exercise = editor.Exercise.TrainingManagerExercise;
-                    Assert.Equal(("Salida", "Cone_PF_0", 3), (Assert.Single(exercise.Assets).Name, Assert.Single(exercise.LogSimAssets).Name, Assert.Single(exercise.Pallets).Type));
+                Assert.Equal(0, editor.ValidateExercise());
+                editor.SaveExerciseTemplate();
+                editor.LoadExerciseTemplate(editor.ExercisePath);
+                exercise = editor.Exercise.TrainingManagerExercise;
+                Assert.Equal(("Salida", "Cone_PF_0", 3), (Assert.Single(exercise.Assets).Name, Assert.Single(exercise.LogSimAssets).Name, Assert.Single(exercise.Pallets).Type));
 
-                    // A second cone named as the first.
-                    addItem.transform.position = new Vector3(8, 0, 10);
-                    Click("Cone");
-                    Rename(Object.FindObjectsOfType<AssetController>().Single(c => c.transform.root.name != cone.transform.root.name && c.transform.root.name.StartsWith("Cone_") && c.transform.root.gameObject.activeSelf), "Salida");
-                    Assert.Equal(10, editor.ValidateExercise());
-                }
-            }
-            finally
-            {
-                Directory.SetCurrentDirectory(workingFolder);
-            }
+                // A second cone named as the first.
+                addItem.transform.position = new Vector3(8, 0, 10);
+                Click("Cone");
+                Rename(Object.FindObjectsOfType<AssetController>().Single(c => c.transform.root.name != cone.transform.root.name && c.transform.root.name.StartsWith("Cone_") && c.transform.root.gameObject.activeSelf), "Salida");
+                Assert.Equal(10, editor.ValidateExercise());
+            });
         }
 
         // A user's click on the button of a menu of the add-item panel.
