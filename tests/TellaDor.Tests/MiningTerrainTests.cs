@@ -42,14 +42,7 @@ namespace TellaDor.Tests
                 root.position += MiningTerrain.ZonePosition + new Vector3(5f, 0.3f, 5f) - manipulator.transform.position;
                 Func<int, float[]> dig = index =>
                 {
-                    var tile = zone.ArrayMesh[index].GetComponent<Collider>();
-                    manipulator.SendMessage("OnTriggerEnter", tile);
-                    for (int i = 0; i < 5; i++)
-                    {
-                        manipulator.SendMessage("OnTriggerStay", tile);
-                        UnityHost.Run(1);
-                    }
-                    manipulator.SendMessage("OnTriggerExit", tile);
+                    Dig(manipulator, zone.ArrayMesh[index].GetComponent<Collider>());
                     return zone.VertexArray.Cast<float>().ToArray();
                 };
                 Action<Vector3> moveTo = local => root.position += MiningTerrain.ZonePosition + local - manipulator.transform.position;
@@ -70,6 +63,18 @@ namespace TellaDor.Tests
                 manipulator.SendMessage("OnTriggerExit", dumperBody);
                 Assert.Equal(2 * dug, dig(3).Count(h => h < 0f));
             }
+        }
+
+        // The bucket in a tile for 5 frames (the triggers that the physics would send as it enters, stays and leaves).
+        internal static void Dig(SandManipulator manipulator, Collider tile)
+        {
+            manipulator.SendMessage("OnTriggerEnter", tile);
+            for (int i = 0; i < 5; i++)
+            {
+                manipulator.SendMessage("OnTriggerStay", tile);
+                UnityHost.Run(1);
+            }
+            manipulator.SendMessage("OnTriggerExit", tile);
         }
     }
 }

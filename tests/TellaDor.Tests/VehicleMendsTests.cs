@@ -92,14 +92,7 @@ namespace TellaDor.Tests
                     foreach (var (index, place) in new[] { (0, new Vector3(5f, 0.3f, 5f)), (3, new Vector3(14f, 0.3f, 14f)) })
                     {
                         root.position += MiningTerrain.ZonePosition + place - manipulator.transform.position;
-                        var tile = zone.ArrayMesh[index].GetComponent<Collider>();
-                        manipulator.SendMessage("OnTriggerEnter", tile);
-                        for (int i = 0; i < 5; i++)
-                        {
-                            manipulator.SendMessage("OnTriggerStay", tile);
-                            UnityHost.Run(1);
-                        }
-                        manipulator.SendMessage("OnTriggerExit", tile);
+                        MiningTerrainTests.Dig(manipulator, zone.ArrayMesh[index].GetComponent<Collider>());
                     }
 
                     Func<int, float[]> last = index => tiles.LastOrDefault(t => t.TileIndex == index)?.HeightsArray;
