@@ -125,31 +125,21 @@ namespace TellaDor.Tests
             {
                 var manager = scene.Resolve<TrainingManagerEditorFreeRouteManager>();
                 var camera = scene.Resolve<IAWSCameraService>().MainCamera.GetComponent<Camera>();
-                void ClickOnGround(float x, float z, int button)
-                {
-                    // The user looks straight down at the point, the mouse at the middle of the screen.
-                    camera.transform.SetPositionAndRotation(new Vector3(x, 50f, z), Quaternion.Euler(90f, 0f, 0f));
-                    InputDevice.SetMousePosition(new Vector2(camera.pixelRect.x + camera.pixelRect.width / 2f, camera.pixelRect.y + camera.pixelRect.height / 2f));
-                    InputDevice.SetMouseButton(button, true);
-                    UnityHost.Run(1);
-                    InputDevice.SetMouseButton(button, false);
-                    UnityHost.Run(1);
-                }
                 scene.Resolve<AddItemController>().transform.position = new Vector3(0f, 0f, 0f);
                 var routes = editor.Exercise.TrainingManagerExercise.FreeRoutes;
 
                 manager.CreateRoute("Ball");
                 Assert.Equal("Ball", routes.Single().routeData.prefab);
                 UnityHost.Run(1);
-                ClickOnGround(0f, 0f, 1);
+                ClickOnGround(camera, 0f, 0f, 1);
                 Assert.False(manager.UnderRouteCreation);
                 Assert.Empty(routes);
 
                 manager.CreateRoute("Pedestrian0");
                 UnityHost.Run(1);
-                ClickOnGround(10f, 0f, 0);
-                ClickOnGround(10f, 20f, 0);
-                ClickOnGround(0f, 0f, 1);
+                ClickOnGround(camera, 10f, 0f, 0);
+                ClickOnGround(camera, 10f, 20f, 0);
+                ClickOnGround(camera, 0f, 0f, 1);
                 var route = Assert.Single(routes).routeData;
                 Assert.Equal(("FreeRoute_0", "Pedestrian_Man"), (route.name, route.prefab));
                 Assert.Equal(new[] { (0, 0, 0), (10, 0, 0), (10, 0, 20) }, route.nodes.Select(n => (Mathf.RoundToInt(n.NodePos.x), Mathf.RoundToInt(n.NodePos.y), Mathf.RoundToInt(n.NodePos.z))));
@@ -270,6 +260,17 @@ namespace TellaDor.Tests
             {
                 Directory.SetCurrentDirectory(workingFolder);
             }
+        }
+
+        // The user looks straight down at the point of the ground, the mouse at the middle of the screen, and clicks.
+        internal static void ClickOnGround(Camera camera, float x, float z, int button)
+        {
+            camera.transform.SetPositionAndRotation(new Vector3(x, 50f, z), Quaternion.Euler(90f, 0f, 0f));
+            InputDevice.SetMousePosition(new Vector2(camera.pixelRect.x + camera.pixelRect.width / 2f, camera.pixelRect.y + camera.pixelRect.height / 2f));
+            InputDevice.SetMouseButton(button, true);
+            UnityHost.Run(1);
+            InputDevice.SetMouseButton(button, false);
+            UnityHost.Run(1);
         }
     }
 }

@@ -76,16 +76,11 @@ namespace TellaDor.Tests
 
                 manager.CreateLine();
                 UnityHost.Run(1);
-                ClickOnGround(camera, 0f, 0f, 0);
-                ClickOnGround(camera, 0f, 0f, 1);
+                RoutesTests.ClickOnGround(camera, 0f, 0f, 0);
+                RoutesTests.ClickOnGround(camera, 0f, 0f, 1);
                 Assert.Empty(lines);
 
-                manager.CreateLine();
-                UnityHost.Run(1);
-                ClickOnGround(camera, 0f, 0f, 0);
-                ClickOnGround(camera, 10f, 0f, 0);
-                ClickOnGround(camera, 10f, 20f, 0);
-                ClickOnGround(camera, 0f, 0f, 1);
+                ThreeNodeLine(manager, camera);
                 var line = Assert.Single(lines).lineData;
                 Assert.Equal(3, line.nodes.Count());
                 Assert.StartsWith("CircuitLine_", line.Name);
@@ -127,12 +122,7 @@ namespace TellaDor.Tests
                     return Object.FindObjectsOfType<RouteCreator.EditCircuitLinesCanvas>().Single().transform.Find("Panel/Buttons/" + name).GetComponent<Button>();
                 }
                 var lines = editor.Exercise.TrainingManagerExercise.CircuitLines;
-                manager.CreateLine();
-                UnityHost.Run(1);
-                ClickOnGround(camera, 0f, 0f, 0);
-                ClickOnGround(camera, 10f, 0f, 0);
-                ClickOnGround(camera, 10f, 20f, 0);
-                ClickOnGround(camera, 0f, 0f, 1);
+                ThreeNodeLine(manager, camera);
                 var line = Assert.Single(lines).lineData;
                 var renderer = Object.FindObjectsOfType<RouteCreator.CircuitLineRenderer>().Single()._unityEngineLineRender;
                 (int, int)[] Nodes() => line.nodes.Select(n => (Mathf.RoundToInt(n.Nodepos.x), Mathf.RoundToInt(n.Nodepos.z))).ToArray();
@@ -174,15 +164,16 @@ namespace TellaDor.Tests
             });
         }
 
-        // The user looks straight down at the point of the ground, the mouse at the middle of the screen, and clicks.
-        private static void ClickOnGround(Camera camera, float x, float z, int button)
+        // The user starts a line (the circuit lines' panel), clicks the ground at (0,0), (10,0) and (10,20) and closes it
+        // with a right click.
+        private static void ThreeNodeLine(TrainingManagerEditorCircuitLinesManager manager, Camera camera)
         {
-            camera.transform.SetPositionAndRotation(new Vector3(x, 50f, z), Quaternion.Euler(90f, 0f, 0f));
-            InputDevice.SetMousePosition(new Vector2(camera.pixelRect.x + camera.pixelRect.width / 2f, camera.pixelRect.y + camera.pixelRect.height / 2f));
-            InputDevice.SetMouseButton(button, true);
+            manager.CreateLine();
             UnityHost.Run(1);
-            InputDevice.SetMouseButton(button, false);
-            UnityHost.Run(1);
+            RoutesTests.ClickOnGround(camera, 0f, 0f, 0);
+            RoutesTests.ClickOnGround(camera, 10f, 0f, 0);
+            RoutesTests.ClickOnGround(camera, 10f, 20f, 0);
+            RoutesTests.ClickOnGround(camera, 0f, 0f, 1);
         }
     }
 }
