@@ -61,6 +61,27 @@ namespace TellaDor.Host
             UnityHost.AddResource(DashboardAtlas, atlas);
         }
 
+        // A menu screen of the GUI service: its reference (its id, its prefab "HUD_<id>") and its prefab.
+        internal static void AddScreen(string id, GameObject prefab)
+        {
+            var service = Resources.Load<GameObject>("ObrirexCarGUIManager").GetComponent<PseudoSimescarGUIService>();
+            var screens = (System.Collections.Generic.List<ScreenReference>)typeof(AbstractStateMachineGUIService)
+                .GetField("screenReferences", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(service);
+            screens.Add(new ScreenReference { id = id, prefabPath = new[] { "HUD_" + id } });
+            UnityHost.AddResource("HUD_" + id, prefab);
+        }
+
+        // A parameter's selection button of a menu: its title and its value between arrows.
+        internal static GameObject SelectionButton<T>(string prefab) where T : HSelectionButton
+        {
+            var button = Panel(null, prefab);
+            button.AddComponent<Button>().image = Ui<Image>(button, "Background");
+            var widget = button.AddComponent<T>();
+            widget.ButtonTitle = Ui<Text>(button, "Title");
+            widget.SelectionValueLabel = Ui<Text>(button, "Value");
+            return button;
+        }
+
         // The HUD data of each vehicle of the database and the dials' settings of its motor vehicle: the trucks' dashboard
         // and telemetry panel, the forklift's panel, the machinery panel of the others (the snowplow's with its telemetry
         // panel).

@@ -8,8 +8,6 @@
 // context and sends AcceptExercise to the product's FSM);
 // HDES_ExerciseParameters (HCOM_ExerciseParameters): the chosen value's title, description and icons, the rows of the
 // scenery's or vehicle's information and the category images of each parameter (an image with its layout element).
-using System.Collections.Generic;
-using System.Reflection;
 using TellaDor.HUD;
 using UnityEngine;
 using UnityEngine.UI;
@@ -24,12 +22,8 @@ namespace TellaDor.Host
         // The free practice screen and its parameter button; after HudMenuPages.
         public static void Define()
         {
-            var guiManager = Resources.Load<GameObject>("ObrirexCarGUIManager");
-            var screens = (List<ScreenReference>)typeof(AbstractStateMachineGUIService)
-                .GetField("screenReferences", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(guiManager.GetComponent<PseudoSimescarGUIService>());
-            screens.Add(new ScreenReference { id = FreePracticeScreen, prefabPath = new[] { "HUD_" + FreePracticeScreen } });
-            UnityHost.AddResource("HUD_" + FreePracticeScreen, FreePractice());
-            UnityHost.AddResource(ParameterButtonPrefab, ParameterButton());
+            Hud.AddScreen(FreePracticeScreen, FreePractice());
+            UnityHost.AddResource(ParameterButtonPrefab, Hud.SelectionButton<HWID_ExerciseParameterHSelectionButton>(ParameterButtonPrefab));
         }
 
         // The free practice screen: the parameters' menu and their description.
@@ -72,17 +66,6 @@ namespace TellaDor.Host
                 }
             }
             return screen;
-        }
-
-        // A parameter's button of the free practice menu: its title and its value between arrows.
-        private static GameObject ParameterButton()
-        {
-            var button = Hud.Panel(null, ParameterButtonPrefab);
-            button.AddComponent<Button>().image = Hud.Ui<Image>(button, "Background");
-            var widget = button.AddComponent<HWID_ExerciseParameterHSelectionButton>();
-            widget.ButtonTitle = Hud.Ui<Text>(button, "Title");
-            widget.SelectionValueLabel = Hud.Ui<Text>(button, "Value");
-            return button;
         }
     }
 }

@@ -11,8 +11,6 @@
 // section): its three toggles, the pressed sprite marking the distance that the simulator last broadcast; the
 // environment (HDES_PI_Environment, HCOM_PI_Environment): a category whose button opens its options, the daytime's and
 // the product's weathers' toggles, on for the scene's environment, and the weather intensity's category.
-using System.Collections.Generic;
-using System.Reflection;
 using HutongGames.PlayMaker;
 using TellaDor.HUD;
 using TellaDor.Services.EnvironmentService;
@@ -33,14 +31,9 @@ namespace TellaDor.Host
         // The menu pages; after HudMenus.
         public static void Define()
         {
-            var guiManager = Resources.Load<GameObject>("ObrirexCarGUIManager");
-            var screens = (List<ScreenReference>)typeof(AbstractStateMachineGUIService)
-                .GetField("screenReferences", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(guiManager.GetComponent<PseudoSimescarGUIService>());
-            screens.Add(new ScreenReference { id = ExerciseConfirmScreen, prefabPath = new[] { "HUD_" + ExerciseConfirmScreen } });
-            UnityHost.AddResource("HUD_" + ExerciseConfirmScreen, ExerciseConfirm());
+            Hud.AddScreen(ExerciseConfirmScreen, ExerciseConfirm());
             UnityHost.AddResource(InfoParamPrefab, InfoParam());
-            screens.Add(new ScreenReference { id = InstructorPanelScreen, prefabPath = new[] { "HUD_" + InstructorPanelScreen } });
-            UnityHost.AddResource("HUD_" + InstructorPanelScreen, InstructorPanel());
+            Hud.AddScreen(InstructorPanelScreen, InstructorPanel());
         }
 
         // The Confirmation state's screen: the exercise's confirmation with the screen data that the state made.

@@ -18,8 +18,6 @@
 // and value), its accept and cancel buttons; the common atlas gives the buttons their place's sprite.
 // The Training Manager editor's locutions panel (in the editor scene, a panel of its runtime menu): LocutionsController
 // lists the exercise's locutions in its container, a row each (alias, text, delete button), and opens their dialog.
-using System.Collections.Generic;
-using System.Reflection;
 using HutongGames.PlayMaker;
 using TellaDor.HUD;
 using TellaDor.HUD.DataObject;
@@ -74,16 +72,11 @@ namespace TellaDor.Host
             infraction.PraxisCategoryColor = Color.yellow;
             UnityHost.AddResource(InfractionPopup, infraction.gameObject);
 
-            var screens = (List<ScreenReference>)typeof(AbstractStateMachineGUIService)
-                .GetField("screenReferences", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(guiManager.GetComponent<PseudoSimescarGUIService>());
-            screens.Add(new ScreenReference { id = CpfLoginScreen, prefabPath = new[] { "HUD_" + CpfLoginScreen } });
-            screens.Add(new ScreenReference { id = CipLoginScreen, prefabPath = new[] { "HUD_" + CipLoginScreen } });
-            screens.Add(new ScreenReference { id = ConfigurationScreen, prefabPath = new[] { "HUD_" + ConfigurationScreen } });
-            UnityHost.AddResource("HUD_" + CpfLoginScreen, CpfLogin());
-            UnityHost.AddResource("HUD_" + CipLoginScreen, CipLogin());
+            Hud.AddScreen(CpfLoginScreen, CpfLogin());
+            Hud.AddScreen(CipLoginScreen, CipLogin());
             UnityHost.AddResource(CpfDigitPrefab, CpfDigit());
-            UnityHost.AddResource("HUD_" + ConfigurationScreen, Configuration());
-            UnityHost.AddResource(ConfigurationButtonPrefab, ConfigurationButton());
+            Hud.AddScreen(ConfigurationScreen, Configuration());
+            UnityHost.AddResource(ConfigurationButtonPrefab, Hud.SelectionButton<HWID_ConfigurationParameterHSelectionButton>(ConfigurationButtonPrefab));
 
             var atlas = new UnityEngine.U2D.SpriteAtlas();
             atlas.Add(System.Array.ConvertAll((BUTTON_POSITION_SPRITE[])System.Enum.GetValues(typeof(BUTTON_POSITION_SPRITE)), p => Sprite(p.ToString())));
@@ -175,17 +168,6 @@ namespace TellaDor.Host
             configuration.AcceptButton = Hud.Ui<Button>(configuration.gameObject, "Accept");
             configuration.CancelButton = Hud.Ui<Button>(configuration.gameObject, "Cancel");
             return screen;
-        }
-
-        // A parameter's button of the configuration menu: its title and its value between arrows.
-        private static GameObject ConfigurationButton()
-        {
-            var button = Hud.Panel(null, ConfigurationButtonPrefab);
-            button.AddComponent<Button>().image = Hud.Ui<Image>(button, "Background");
-            var widget = button.AddComponent<HWID_ConfigurationParameterHSelectionButton>();
-            widget.ButtonTitle = Hud.Ui<Text>(button, "Title");
-            widget.SelectionValueLabel = Hud.Ui<Text>(button, "Value");
-            return button;
         }
 
         internal static Sprite Sprite(string name)

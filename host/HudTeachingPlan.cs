@@ -11,9 +11,7 @@
 // gCourseInfo): HDES_TeachingPlanConfirm (HCOM_TeachingPlanConfirm), the course's and the exercise's names, the
 // exercise's description, the goals' grid and its accept button (its click sends SelectExercise: the ExerciseInfo
 // state asks the training server for the exercise of the context's "ExerciseID").
-using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using HutongGames.PlayMaker;
 using TellaDor.HUD;
 using UnityEngine;
@@ -35,13 +33,8 @@ namespace TellaDor.Host
         // The teaching plan's screens and buttons; after HudFreePractice.
         public static void Define()
         {
-            var guiManager = Resources.Load<GameObject>("ObrirexCarGUIManager");
-            var screens = (List<ScreenReference>)typeof(AbstractStateMachineGUIService)
-                .GetField("screenReferences", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(guiManager.GetComponent<PseudoSimescarGUIService>());
-            screens.Add(new ScreenReference { id = TeachingPlanScreen, prefabPath = new[] { "HUD_" + TeachingPlanScreen } });
-            screens.Add(new ScreenReference { id = TeachingPlanConfirmScreen, prefabPath = new[] { "HUD_" + TeachingPlanConfirmScreen } });
-            UnityHost.AddResource("HUD_" + TeachingPlanScreen, TeachingPlan());
-            UnityHost.AddResource("HUD_" + TeachingPlanConfirmScreen, TeachingPlanConfirm());
+            Hud.AddScreen(TeachingPlanScreen, TeachingPlan());
+            Hud.AddScreen(TeachingPlanConfirmScreen, TeachingPlanConfirm());
             UnityHost.AddResource(CourseButtonPrefab, CourseButton());
             UnityHost.AddResource(ExerciseButtonPrefab, ExerciseButton());
         }
