@@ -23,6 +23,8 @@
 //   InSimulation -BackToMenu-> BackFromSimulation -FINISHED-> SimulationMode -FINISHED-> InitialLogin (the simulation
 //   scene unloads and its network session ends; the mode is Simulation again after a replay; the
 //   backend still has the student logged in, so InitialLogin leads to the main menu); LOGOUT -> Logout -> InitialLogin.
+//   InSimulation -ExerciseEnded-> BackFromExercise (as BackFromSimulation) -FINISHED-> Results (the ended exercise's
+//   results: host/HudResults.cs) -BackToMenu (their accept button)-> SimulationMode (which hides the HUD's screens)
 // ErrorHandler's "gOnError" (its popup in gLoginError): before the checks, Start -> StartError, a popup without
 // buttons where the FSM stops; after them, each state -> Error (the name that ErrorHandler looks for), a popup whose
 // ACCEPT leads to BackFromSimulation. The check states take no gOnError: nothing leads past a refusal.
@@ -31,8 +33,9 @@
 // what the exercise checks (nothing for the free practice).
 // The simulation scene's FSM (in "SimulationScene", injected by its scene context):
 //   LoadExercise -START_EXERCISE-> IsReplay -EXERCISE-> BeginExercise -CONTINUE-> StartClock -> Exercise (the clock
-//   starts, the dashboard shows: host/Hud.cs) -EndExercise-> EndExercise -CONTINUE-> Finalize (the clock stops, the HUD
-//   hides) -FINISHED-> BackToMenu (sends BackToMenu to the product's FSM)
+//   starts, the dashboard shows: host/Hud.cs) -EndExercise-> EndExercise -CONTINUE-> FinalizeExercise (the clock stops,
+//   the HUD hides) -FINISHED-> ExerciseEnded (sends ExerciseEnded to the product's FSM); -ERROR-> Finalize (the same)
+//   -FINISHED-> BackToMenu (sends BackToMenu to the product's FSM)
 //   IsReplay -REPLAY-> Replay -EndExercise-> EndReplay -FINISHED-> Finalize (a replay: no session with the training
 //   server; the replay HUD plays it, and its exit sends EndExercise)
 // The states of the checks that are not licence checks, the TM start, the registration, the TM file, the update,
@@ -52,6 +55,10 @@ namespace TellaDor.Host
     public static partial class ProductFsms
     {
         public const string SimulationFsmName = "SimulationFSM";
+
+        // What the simulation scene's FSM sends to the product's after an ended exercise (not a cancelled one or a
+        // replay): its results show before the menu.
+        public const string ExerciseEndedEvent = "ExerciseEnded";
 
         // The product's FSM prefab under its name. Behind the licence checks (a caller in code only), StartSimulator
         // leads to the first state after them.
@@ -106,9 +113,11 @@ namespace TellaDor.Host
             fsm.State("Configuration", new FsmStateAction[0], "AcceptExercise", "SetOcclusionScene", "gOnError", "Error");
             fsm.State("SetOcclusionScene", new FsmStateAction[] { Action<SetOcclusionScene>(a => { }) }, "FINISHED", "Simulation", "gOnError", "Error");
             fsm.State("Simulation", new FsmStateAction[] { new StartNetAction(), new OrchestratorOnSimulationAction() }, "FINISHED", "InSimulation", "gOnError", "Error");
-            fsm.State("InSimulation", new FsmStateAction[] { new StartDiscovery() }, "BackToMenu", "BackFromSimulation", "gOnError", "Error");
+            fsm.State("InSimulation", new FsmStateAction[] { new StartDiscovery() }, "BackToMenu", "BackFromSimulation", ExerciseEndedEvent, "BackFromExercise", "gOnError", "Error");
             fsm.State("BackFromSimulation", new FsmStateAction[] { new OrchestratorOnMenuAction(), new StopNetAction() }, "FINISHED", "SimulationMode", "gOnError", "Error");
-            fsm.State("SimulationMode", new FsmStateAction[] { new SetSimulatorModeAction { modeSelected = TellaDor.SimulatorModes.Mode.Simulation }, new ContextExerciseClear() }, "FINISHED", "InitialLogin");
+            fsm.State("BackFromExercise", new FsmStateAction[] { new OrchestratorOnMenuAction(), new StopNetAction() }, "FINISHED", "Results", "gOnError", "Error");
+            fsm.State("Results", ResultsActions(fsm), HudResults.AcceptEvent, "SimulationMode", "gOnError", "Error");
+            fsm.State("SimulationMode", new FsmStateAction[] { new SetSimulatorModeAction { modeSelected = TellaDor.SimulatorModes.Mode.Simulation }, new ContextExerciseClear(), Hud.HideAllScreens() }, "FINISHED", "InitialLogin");
             fsm.State("Error", new FsmStateAction[] { Popup(fsm, true, "ACCEPT") }, "ACCEPT", "BackFromSimulation");
 
             return FsmPrefab(prefabName, fsm.Build(prefabName, "Start"));
@@ -154,9 +163,11 @@ namespace TellaDor.Host
                     a.storeInteropResultsIn = fsm.Object("gLoginError");
                     a.ExerciseResult = EventLogObjects.ExerciseResult();
                 }) },
-                "CONTINUE", "Finalize", "ERROR", "Finalize");
-            fsm.State("Finalize", new FsmStateAction[] { new OrchestratorFinalizeExerciseAction(), SimulatorNetwork.ExerciseClock("FinalizeExercise"), Hud.HideAllScreens() }, "FINISHED", "BackToMenu");
+                "CONTINUE", "FinalizeExercise", "ERROR", "Finalize");
+            fsm.State("Finalize", FinalizeActions(), "FINISHED", "BackToMenu");
+            fsm.State("FinalizeExercise", FinalizeActions(), "FINISHED", ExerciseEndedEvent);
             BackToMenu(fsm);
+            BackToMenu(fsm, ExerciseEndedEvent);
             return SceneFsm(fsm, "LoadExercise");
         }
 
@@ -196,14 +207,41 @@ namespace TellaDor.Host
             return StartUpChecks(fsm, prefix, behindLicenceChecks ? firstState : prefix + "SystemCheck");
         }
 
-        // The last state of a simulation scene's FSM: it tells the product's FSM that the exercise is over.
-        private static void BackToMenu(FsmBuilder fsm)
+        // The last state of a simulation scene's FSM: it tells the product's FSM that the exercise is over (the state's
+        // name is the event that it sends: BackToMenu, or ExerciseEnded after an ended exercise, whose results show).
+        private static void BackToMenu(FsmBuilder fsm, string sentEvent = "BackToMenu")
         {
-            fsm.State("BackToMenu", new FsmStateAction[] { Action<SendEvent>(a =>
+            fsm.State(sentEvent, new FsmStateAction[] { Action<SendEvent>(a =>
                 {
                     a.eventTarget = new FsmEventTarget { target = FsmEventTarget.EventTarget.BroadcastAll, excludeSelf = new FsmBool { Value = true } };
-                    a.sendEvent = Event("BackToMenu");
+                    a.sendEvent = Event(sentEvent);
                 }) });
+        }
+
+        // The simulation scene's end of an exercise: the orchestrator finalizes it, the clock stops, the HUD hides.
+        private static FsmStateAction[] FinalizeActions()
+        {
+            return new FsmStateAction[] { new OrchestratorFinalizeExerciseAction(), SimulatorNetwork.ExerciseClock("FinalizeExercise"), Hud.HideAllScreens() };
+        }
+
+        // The product FSM's Results state: the exercise's statistics (the context's) and result (gExerciseResult) in
+        // the results screen's data, which the screen shows (host/HudResults.cs).
+        private static FsmStateAction[] ResultsActions(FsmBuilder fsm)
+        {
+            var screenData = fsm.Object("gResultsInfo");
+            var show = (CallMethod)Hud.ChangeScreen(HudResults.ResultsScreen);
+            show.parameters = new[] { new FsmVar { stringValue = HudResults.ResultsScreen }, new FsmVar { useVariable = true, NamedVar = screenData } };
+            return new FsmStateAction[]
+            {
+                Action<ContextExercisesStatisticsToScreenData>(a => a.ScreenDataContainer = fsm.Object("gStatisticsInfo")),
+                Action<ContextScreenInformation>(a =>
+                {
+                    a.StatisticsScreenData = fsm.Object("gStatisticsInfo");
+                    a.EndResults = EventLogObjects.ExerciseResult();
+                    a.ScreenDataContainer = screenData;
+                }),
+                show
+            };
         }
 
         // A simulation scene's FSM: a GameObject of the scene with the FSM and its injector.

@@ -69,6 +69,7 @@ namespace TellaDor.Host
             HudMenuPages.Define();
             HudFreePractice.Define();
             HudTeachingPlan.Define();
+            HudResults.Define();
             DefineInput();
 
             UnityHost.AddScene(StartingScene, BuildStartingScene);

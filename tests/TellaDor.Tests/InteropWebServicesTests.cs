@@ -92,7 +92,8 @@ namespace TellaDor.Tests
                 program.StartFreePractice();
                 Assert.Equal(("90", "Mock student", "901"), (context.CurrentStudent.ID, context.CurrentStudent.Name, context.GetVariableValue<string>("SessionID")));
                 program.SimulationFsm.SendEvent("EndExercise");
-                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 1200));
+                program.AcceptResults();
+                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 60));
                 Assert.Equal(new[] { "LoginInteropResult", "InitialLoginInteropResult", "LoginInteropResult", "BeginExerciseInteropResult", "EndResult", "InitialLoginInteropResult" },
                     results.Select(r => r.GetType().Name));
                 Assert.Equal(new[] { 3, 106, 0, 0, 0, 106 }, results.Select(r => r.ReturnCode));

@@ -108,11 +108,21 @@ namespace TellaDor.Tests
             Assert.True(UnityHost.RunUntil(() => GameObject.Find("SimulationFSM") != null && SimulationFsm.ActiveStateName == "Exercise", 600));
         }
 
-        // What the pause menu's end button sends: the exercise ends, and the product's FSM is back in the main menu.
+        // What the pause menu's end button sends: the exercise ends, its results show, and their accept button brings
+        // the product's FSM back to the main menu.
         public void EndExercise()
         {
             SimulationFsm.SendEvent("EndExercise");
-            Assert.True(UnityHost.RunUntil(() => ProductFsm.ActiveStateName == "MainMenu", 1200));
+            AcceptResults();
+            Assert.True(UnityHost.RunUntil(() => ProductFsm.ActiveStateName == "MainMenu", 60));
+        }
+
+        // Once the ended exercise's results show, the user presses their accept button.
+        public void AcceptResults()
+        {
+            Assert.True(UnityHost.RunUntil(() => ProductFsm.ActiveStateName == "Results", 1200));
+            UnityHost.Run(1);
+            Object.FindObjectOfType<HDES_Results>().AcceptButton.GetComponent<HFsmEventButton>().OnPointerClick(null);
         }
 
         public void Dispose()

@@ -213,9 +213,9 @@ namespace TellaDor.Tests
                 Assert.Equal("Exercise", GameObject.Find("STFreePracticeFSM(Clone)").GetComponent<PlayMakerFSM>().ActiveStateName);
 
                 program.SimulationFsm.SendEvent("EndExercise");
-                Assert.True(UnityHost.RunUntil(() => program.SimulationFsm.ActiveStateName == "Finalize", 60));
+                Assert.True(UnityHost.RunUntil(() => program.SimulationFsm.ActiveStateName == "FinalizeExercise", 60));
                 var finalizing = Time.time;
-                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 1200));
+                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Results", 1200));
                 Assert.InRange(Time.time - finalizing, 5f, 6f);
             }
         }

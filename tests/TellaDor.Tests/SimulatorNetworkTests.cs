@@ -98,8 +98,9 @@ namespace TellaDor.Tests
                             UnityHost.Run(60);
                             pi.Send((short)NetMessageType.ST_RESTART_SCN, new EmptyNetMessage());
                         }
-                        Assert.True(NetworkTests.RunUntil(() => program.ProductFsm.ActiveStateName == "MainMenu"));
+                        Assert.True(NetworkTests.RunUntil(() => program.ProductFsm.ActiveStateName == "Results"));
                         var waited = Time.time - start;
+                        program.AcceptResults();
 
                         switch (instructor)
                         {
@@ -188,7 +189,7 @@ namespace TellaDor.Tests
                         pi.Shutdown();
                     }
                     program.SimulationFsm.SendEvent("EndExercise");
-                    Assert.True(NetworkTests.RunUntil(() => program.ProductFsm.ActiveStateName == "MainMenu"));
+                    program.AcceptResults();
                 }
 
                 Assert.InRange(remaining[0], 597.5f, 598.5f);
@@ -325,6 +326,11 @@ namespace TellaDor.Tests
             public Zenject.DiContainer Scene => program.Scene;
             public PlayMakerFSM ProductFsm => program.ProductFsm;
             public PlayMakerFSM SimulationFsm => program.SimulationFsm;
+
+            public void AcceptResults()
+            {
+                program.AcceptResults();
+            }
 
             public void StartFreePractice(params (string Key, string Value)[] changed)
             {
