@@ -7,6 +7,7 @@
 // the mirror camera that each pivot gets (RearviewCameras, with Enviro's effects), the mirror's render texture and
 // the rearview configurations (Resources "RearviewsConfigurations"). The truck's lights: a lights descriptor in the
 // model with a headlight and a brake light (a replay object), and the lights controller that the scene binds. The
+// truck's wipers (their animator in its interior) and the wiper manager that the scene binds. The
 // machines' graphic models and lights, the dumper's and the excavator's animated parts. The recorder of the scene's
 // services.
 using TellaDor.Services.Registry;
@@ -40,13 +41,16 @@ namespace TellaDor.Host
         }
 
         // The interior of the truck's physics vehicle (a replay object, a prefab nested in its root): its mirrors'
-        // render texture and meshes.
+        // render texture and meshes, its wipers' animator (with its "Wipers" layer).
         public static void RigidTruckInterior(GameObject root)
         {
             var interior = UnityHost.CreatePrefab("RigidTruckInterior");
             interior.transform.SetParent(root.transform, false);
             interior.AddComponent<VehicleRearviewsDescriptor>().rearviews.Add(new RenderTexture(512, 256, 24) { name = LeftRearview });
             interior.AddComponent<SelectionRearviewsDescriptor>();
+            var wipers = interior.AddComponent<Animator>();
+            wipers.AddLayer("Wipers");
+            interior.AddComponent<WiperDescriptor>().WiperAnimator = wipers;
             Register(interior, "8e1f2a3b4c5d4e6f8a9b0c1d2e3f4a5b", "Vehicles/RigidTruckInterior");
         }
 
@@ -127,6 +131,12 @@ namespace TellaDor.Host
             model.AddComponent<TellaDor.Services.Passengers.PassengerAnimationController>();
             model.AddComponent<TellaDor.Services.Passengers.PassengerDescriptor>();
             Register(model, new System.Guid(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.ASCII.GetBytes(model.name))).ToString("N"), path);
+        }
+
+        // The wiper manager of the user vehicle (a prefab that the scene binds for IVehicleWiperManager).
+        public static GameObject VehicleWiperManager()
+        {
+            return TellaDorHost.Prefab<TellaDor.Vehicles.VehicleWiperManager>("VehicleWiperManager");
         }
 
         // The lights controller of the user vehicle (a prefab that the scene binds for IVehicleLightsController).

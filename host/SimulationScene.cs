@@ -112,6 +112,7 @@ namespace TellaDor.Host
             simulation.rearviewCamera = ReplayObjects.RearviewCamera();
             SceneServices.Rearviews(simulation.rearviewCamera);
             simulation.vehicleLightsController = ReplayObjects.VehicleLightsController();
+            simulation.vehicleWiperManager = ReplayObjects.VehicleWiperManager();
 
             var scenery = contextObject.AddComponent<SceneryServiceInstaller>();
             scenery.ScenesData = ScriptableObject.CreateInstance<ScenesDataSetting>();

@@ -61,6 +61,7 @@ public class SimulationSceneInstaller : JALTALORMonoInstaller
     public GameObject frameRateService;
     public GameObject rearviewCamera;
     public GameObject vehicleLightsController;
+    public GameObject vehicleWiperManager;
 
     public Settings settings;
 
@@ -279,6 +280,10 @@ public class SimulationSceneInstaller : JALTALORMonoInstaller
         Container.BindAllInterfaces<VehicleFactory.VehicleFactoryService>().To<VehicleFactory.VehicleFactoryService>().AsSingle();
         Container.BindAllInterfaces<VehicleDynamics.VehicleService>().To<VehicleDynamics.VehicleService>().FromPrefab(vehicleService).AsSingle();
         Container.Bind<IVehicleLightsController>().To<VehicleLightsController>().FromPrefab(vehicleLightsController).AsSingle();
+        if (SimMode.IsSimulationMode())
+        {
+            Container.BindAllInterfaces<TellaDor.Vehicles.VehicleWiperManager>().To<TellaDor.Vehicles.VehicleWiperManager>().FromPrefab(vehicleWiperManager).AsSingle();
+        }
     }
     private void InstallSpawnPointService()
     {

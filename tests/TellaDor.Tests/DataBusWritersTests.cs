@@ -20,9 +20,9 @@ namespace TellaDor.Tests
         }
 
         // The controls (pedals, wheel, horn, retarder lever, speed-control lever), the engine's sensors and the speed
-        // devices reach the data bus; a change of the retarder lever's level is told to its subscribers (the truck's audio
-        // manager sets the retarder's sound); the truck has no snowplow, transfer box, stabilizers or wheel loader, so
-        // their keys stay empty; at the end of the exercise the bus is cleared.
+        // devices reach the data bus; a change of the retarder lever's level is told to its subscribers, a new one hearing
+        // the level first (the truck's audio manager sets the retarder's sound); the truck has no snowplow, transfer box,
+        // stabilizers or wheel loader, so their keys stay empty; at the end of the exercise the bus is cleared.
         [Fact]
         public void TheWritersCopyTheTrucksComponentsIntoTheDataBus()
         {
@@ -32,8 +32,8 @@ namespace TellaDor.Tests
                 var dataBus = program.Scene.Resolve<IDataBusService>();
                 var truck = (MotorVehicle)program.Scene.Resolve<IVehicleService>().MainVehicle.Dynamics;
                 var vpp = truck.VehicleBase.data;
-                var retarderChanges = 0;
-                dataBus.SubscribeOnChangeValue(DataBusKey.Retarder, value => retarderChanges++);
+                var retarder = new System.Collections.Generic.List<int>();
+                dataBus.SubscribeOnChangeValue(DataBusKey.Retarder, value => retarder.Add((int)value.Value));
 
                 Device.SetAxis(RewiredActions.Vehicle_Brake, 0.25f);
                 Device.SetAxis(RewiredActions.Vehicle_Clutch, 0.75f);
@@ -50,7 +50,7 @@ namespace TellaDor.Tests
                     dataBus.Read<float>(DataBusKey.SteerPosition), dataBus.Read<float>(DataBusKey.Horn)));
                 Assert.Equal(0f, dataBus.Read<float>(DataBusKey.GasPedal));
                 Assert.Equal(3, dataBus.Read<int>(DataBusKey.Retarder));
-                Assert.Equal(1, retarderChanges);
+                Assert.Equal(new[] { 0, 3 }, retarder);
                 Assert.Contains("Wwise: SetState Retarder = Position3", program.Log);
                 Assert.False(dataBus.Read<bool>(DataBusKey.IsTrailerBrake));
                 Assert.Equal((int)SpeedControlDevice.Mode.SpeedLimiter, dataBus.Read<int>(DataBusKey.SpeedControlDeviceMode));
@@ -65,7 +65,7 @@ namespace TellaDor.Tests
                 Device.SetButton(RewiredActions.Vehicle_Retarder0, true);
                 UnityHost.Run(2);
                 Assert.Equal(0, dataBus.Read<int>(DataBusKey.Retarder));
-                Assert.Equal(2, retarderChanges);
+                Assert.Equal(new[] { 0, 3, 0 }, retarder);
 
                 DataBusObject none;
                 Assert.False(dataBus.TryRead(DataBusKey.SnowVolume, out none));

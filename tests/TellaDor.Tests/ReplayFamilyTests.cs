@@ -114,6 +114,47 @@ namespace TellaDor.Tests
             });
         }
 
+        // Behind the checks, in ST with the truck: the driver turns the wipers' dial to fast with the key off (the wipers
+        // stay still), then turns the key (they wipe fast), then turns the dial off; the wiper manager plays and stops
+        // the wipers' animator (whose controller, an asset, enters its "Wipers" state: the test plays it as Unity would);
+        // the user vehicle's wipers recorder keeps the speed and the state, and its player gives the replay's animator
+        // the speed and the "Animate" of each seek.
+        [Fact]
+        public void BehindTheChecksTheTrucksWipersAreReplayed()
+        {
+            InTemp(() =>
+            {
+                using (var program = new RunningProgram(true))
+                {
+                    program.StartFreePractice();
+                    var start = Time.fixedTime;
+                    var animator = Object.FindObjectOfType<WiperDescriptor>().WiperAnimator;
+                    var layer = animator.GetLayerIndex("Wipers");
+                    Device.Press(RewiredActions.Vehicle_WiperFast);
+                    UnityHost.Run(60);
+                    Assert.False(animator.GetBool("Animate"));
+                    Device.Press(RewiredActions.Vehicle_Key);
+                    Assert.True(UnityHost.RunUntil(() => animator.GetBool("Animate"), 60));
+                    Assert.Equal(1.5f, animator.speed);
+                    animator.Play("Wipers", layer, 0f);
+                    UnityHost.Run(120);
+                    var wiping = Time.fixedTime - start - 1f;
+                    Device.Press(RewiredActions.Vehicle_WiperFast);
+                    Assert.False(animator.GetBool("Animate"));
+                    animator.Play("Idle", layer, 0f);
+                    UnityHost.Run(120);
+
+                    var replay = Replay(program);
+                    var copy = Object.FindObjectOfType<WiperDescriptor>().GetComponent<Animator>();
+                    replay.GoToIndex(wiping / replay.LastReplayTime);
+                    Assert.Equal((true, 1.5f), (copy.GetBool("Animate"), copy.speed));
+                    replay.GoToIndex(0.99f);
+                    Assert.Equal((false, 1.5f), (copy.GetBool("Animate"), copy.speed));
+                    EndReplay(program);
+                }
+            });
+        }
+
         // The positions of the active passengers' models, rounded to the centimetre and sorted.
         private static string[] PassengerPositions()
         {

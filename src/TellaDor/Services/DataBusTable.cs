@@ -5,14 +5,16 @@ namespace TellaDor.Services
 {
     /// <summary>
     /// The values and the subscriptions of a data bus: each key keeps its last written value; a write notifies the
-    /// key's write subscribers, and its change subscribers when the value differs from the previous one. Reads give
-    /// copies of the stored objects. Shared by the data bus services.
+    /// key's write subscribers, and its change subscribers when the value differs from the previous one (a new change
+    /// subscriber, which has heard no value yet, hears the next write). Reads give copies of the stored objects. Shared
+    /// by the data bus services.
     /// </summary>
     public class DataBusTable
     {
         private readonly Dictionary<DataBusKey, DataBusObject> _busInfo = new Dictionary<DataBusKey, DataBusObject>(new DataBusKeyComparer());
         private readonly Dictionary<int, Action<DataBusObject>> _onWrite = new Dictionary<int, Action<DataBusObject>>();
         private readonly Dictionary<int, Action<DataBusObject>> _onChange = new Dictionary<int, Action<DataBusObject>>();
+        private readonly Dictionary<int, Action<DataBusObject>> _newOnChange = new Dictionary<int, Action<DataBusObject>>();
 
         public Dictionary<DataBusKey, DataBusObject> BusInfo
         {
@@ -74,15 +76,31 @@ namespace TellaDor.Services
 
         public void Subscribe(bool onChange, DataBusKey id, Action<DataBusObject> callback)
         {
-            var subscriptions = onChange ? _onChange : _onWrite;
+            Add(onChange ? _onChange : _onWrite, id, callback);
+            if (onChange)
+            {
+                Add(_newOnChange, id, callback);
+            }
+        }
+
+        public void Unsubscribe(bool onChange, DataBusKey id, Action<DataBusObject> callback)
+        {
+            Remove(onChange ? _onChange : _onWrite, id, callback);
+            if (onChange)
+            {
+                Remove(_newOnChange, id, callback);
+            }
+        }
+
+        private static void Add(Dictionary<int, Action<DataBusObject>> subscriptions, DataBusKey id, Action<DataBusObject> callback)
+        {
             Action<DataBusObject> current;
             subscriptions.TryGetValue(id.id, out current);
             subscriptions[id.id] = current + callback;
         }
 
-        public void Unsubscribe(bool onChange, DataBusKey id, Action<DataBusObject> callback)
+        private static void Remove(Dictionary<int, Action<DataBusObject>> subscriptions, DataBusKey id, Action<DataBusObject> callback)
         {
-            var subscriptions = onChange ? _onChange : _onWrite;
             Action<DataBusObject> current;
             if (subscriptions.TryGetValue(id.id, out current))
             {
@@ -117,9 +135,18 @@ namespace TellaDor.Services
             {
                 callback(new DataBusObject(id, data));
             }
+            Action<DataBusObject> newSubscribers;
+            if (_newOnChange.TryGetValue(id.id, out newSubscribers))
+            {
+                _newOnChange.Remove(id.id);
+            }
             if (changed && _onChange.TryGetValue(id.id, out callback))
             {
                 callback(new DataBusObject(id, data));
+            }
+            else if (newSubscribers != null)
+            {
+                newSubscribers(new DataBusObject(id, data));
             }
         }
 
@@ -128,6 +155,7 @@ namespace TellaDor.Services
             _busInfo.Clear();
             _onWrite.Clear();
             _onChange.Clear();
+            _newOnChange.Clear();
         }
     }
 }
