@@ -82,6 +82,9 @@ namespace TellaDor.Host
         // The passenger models that the passenger factory loads (by name, from the bundles).
         public static readonly string[] PassengerModels = { "Passengers/MalePassenger", "Passengers/FemalePassenger", "Passengers/ElderlyMalePassenger" };
 
+        // The handicapped passengers' wheelchair (a blank placeholder: its art is not in the sources), a replay object.
+        private static GameObject wheelchair;
+
         public static void Define()
         {
             UnityHost.AddLayer(ObstacleLayer, "P_Obstacle");
@@ -89,6 +92,8 @@ namespace TellaDor.Host
             {
                 ReplayObjects.PassengerModel(UnityHost.CreatePrefab(model.Substring(model.IndexOf('/') + 1)), model);
             }
+            wheelchair = UnityHost.CreatePrefab("Wheelchair");
+            ReplayObjects.Register(wheelchair, "3a4b5c6d7e8f4a1b9c2d3e4f5a6b7c8d", "Passengers/Wheelchair");
         }
 
         // Testland's bus stops, 4 m right of the road of the spawn points (which runs along +x): at x 200 and 400.
@@ -145,7 +150,7 @@ namespace TellaDor.Host
             TellaDorHost.SetSerializedField(factory, "commonLogic", PassengerLogic("CommonPassenger", PassengerType.Common));
             TellaDorHost.SetSerializedField(factory, "handicappedLogic", PassengerLogic("HandicappedPassenger", PassengerType.Handicapped));
             factory._passengerNames = PassengerModels.ToList();
-            factory._wheelChair = UnityHost.CreatePrefab("Wheelchair");
+            factory._wheelChair = wheelchair;
             prefab.AddComponent<BasicPassengersService>();
             prefab.AddComponent<BusStopManager>();
             prefab.AddComponent<TellaDor.Services.Passengers.BusPassengers>();

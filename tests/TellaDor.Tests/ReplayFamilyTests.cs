@@ -75,9 +75,10 @@ namespace TellaDor.Tests
         }
 
         // Behind the checks, in the bus simulator (SB) with the city bus: passengers ride the bus and wait at the first stop,
-        // the bus stops there and they get on; the passengers' recorders (their models' transforms, animation, kind and
-        // activity) and players put the replay's copies of the passengers where they were while the bus waited with its
-        // doors closed and after they had got on.
+        // a handicapped one in her wheelchair among them, the bus stops there and they get on; the passengers' recorders
+        // (their models' and the wheelchair's transforms, animation, kind and activity) and players put the replay's
+        // copies of the passengers and the wheelchair where they were while the bus waited with its doors closed and
+        // after they had got on.
         [Fact]
         public void BehindTheChecksTheBusPassengersAreReplayed()
         {
@@ -93,9 +94,11 @@ namespace TellaDor.Tests
                     PassengersTests.SeeBusStop(bus, stop);
                     Device.Press(RewiredActions.Passenger_StopRequestedByCommon);
                     Device.Press(RewiredActions.Passenger_UploadRequestedByCommon);
+                    Device.Press(RewiredActions.Passenger_UploadRequestedByHandicapped);
                     PassengersTests.EnterBusStop(bus, stop);
                     UnityHost.Run(300);
                     var waiting = PassengerPositions();
+                    Assert.Contains(waiting, p => p.StartsWith("Wheel"));
                     var waited = Time.fixedTime - start;
                     UnityHost.Run(300);
                     Device.Press(RewiredActions.Special_Systems_MainDoor);
@@ -155,10 +158,13 @@ namespace TellaDor.Tests
             });
         }
 
-        // The positions of the active passengers' models, rounded to the centimetre and sorted.
+        // The positions of the active passengers' models and wheelchairs, after their names' start, rounded to the
+        // centimetre and sorted.
         private static string[] PassengerPositions()
         {
-            return Object.FindObjectsOfType<TellaDor.Services.Passengers.PassengerDescriptor>().Select(p => p.transform.position.ToString("F2")).OrderBy(p => p).ToArray();
+            return Object.FindObjectsOfType<TellaDor.Services.Passengers.PassengerDescriptor>().Select(p => p.transform)
+                .Concat(Object.FindObjectsOfType<Transform>().Where(t => t.name.StartsWith("Wheelchair")))
+                .Select(p => p.name.Substring(0, 5) + p.position.ToString("F2")).OrderBy(p => p).ToArray();
         }
 
         // Ends the free practice and selects its replay from the menu.
