@@ -193,7 +193,8 @@ namespace TellaDor.Host
         }
 
         // The panel that opens where the user clicks on the scene to add an item there: its menus of assets (a cone and a
-        // barrier) and of LogSim assets (the forklift's cone and post), each a button a prefab of the item.
+        // barrier), of LogSim assets (the forklift's cone and post) and of indications (a halo), each a button a prefab of
+        // the item.
         private static GameObject AddItemPanel()
         {
             var prefab = TellaDorHost.Prefab<AddItemController>("CreateOnScenePanel");
@@ -201,7 +202,23 @@ namespace TellaDor.Host
             TellaDorHost.SetSerializedField(prefab.GetComponent<AddItemController>(), "panel", panel);
             AssetsMenu<AssetsPanelController>(panel.transform, "AssetsMenu", Item<AssetController>("Cone"), Item<AssetController>("Barrier"));
             AssetsMenu<LogSimAssetsPanelController>(panel.transform, "LogSimAssetsMenu", Item<LogSimAssetController>("Cone_PF"), Item<LogSimAssetController>("SMB_Exercise_PF_TM"));
+            AssetsMenu<IndicationsPanelController>(panel.transform, "IndicationsMenu", Indication("Halo"));
             return prefab;
+        }
+
+        // An indication prefab: an item whose model is a mesh (its halo's material) and whose options hold the vertical
+        // toggle.
+        private static GameObject Indication(string name)
+        {
+            var item = Item<IndicationController>(name);
+            item.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Standard")) { name = name };
+            var controller = item.GetComponentInChildren<IndicationController>();
+            var toggle = Child(controller.transform, "VerticalToggle").AddComponent<Toggle>();
+            var toggleController = toggle.gameObject.AddComponent<ItemToggleController>();
+            TellaDorHost.SetSerializedField(toggleController, "toggle", toggle);
+            TellaDorHost.SetSerializedField(toggleController, "background", toggle.gameObject.AddComponent<Image>());
+            TellaDorHost.SetSerializedField(controller, "verticalToggle", toggle);
+            return item;
         }
 
         // A menu of items: a button (named after its item's locution) under its panel for each item prefab.
@@ -232,12 +249,14 @@ namespace TellaDor.Host
             TellaDorHost.SetSerializedField(itemButton, "subpanelArrow", Child(menu.buttonPrefab.transform, "SubpanelArrow").AddComponent<Image>());
         }
 
-        // An item prefab that the editor places: its model (the root, with the registry's GUID) and, under it, its
-        // controller T with its options panel (name, enabled) and its scripts' panel (no tabs: scripts are Mojo's).
+        // An item prefab that the editor places: its model (the root, with the registry's GUID, whose click shows the
+        // options) and, under it, its controller T with its options panel (name, enabled) and its scripts' panel (no
+        // tabs: scripts are Mojo's).
         private static GameObject Item<T>(string name) where T : ItemController
         {
             var item = UnityHost.CreatePrefab(name);
             item.AddComponent<TellaDor.Services.Registry.RegistrableIdentity>().GUID = "guid-" + name;
+            item.AddComponent<ShowOptionsPanelOnClick>();
             var controllerObject = Child(item.transform, "Controller");
             var controller = controllerObject.AddComponent<T>();
             ItemPanels(controller);

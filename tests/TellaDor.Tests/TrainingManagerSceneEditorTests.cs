@@ -21,7 +21,8 @@ namespace TellaDor.Tests
         // Job 3: in the editor scene, the add-item panel's menus place assets and LogSim assets where the panel opened,
         // and a click on the scene places the selected pallet; each item's controller renames it, disables it, keeps
         // where it was moved and turned, changes the pallet's type; deleting is undone and redone; the exercise saves
-        // them. A name given twice fails the exercise's validation.
+        // them. A name given twice fails the exercise's validation. An indication stands up and turns transparent; a
+        // click on an item shows its options.
         [Fact]
         public void TheSceneEditorPlacesAndEditsAssetsLogSimAssetsAndPallets()
         {
@@ -90,6 +91,29 @@ namespace TellaDor.Tests
                 Click("Cone");
                 Rename(Object.FindObjectsOfType<AssetController>().Single(c => c.transform.root.name != cone.transform.root.name && c.transform.root.name.StartsWith("Cone_") && c.transform.root.gameObject.activeSelf), "Salida");
                 Assert.Equal(10, editor.ValidateExercise());
+
+                // An indication from its menu: it lies (turned 90°) where the panel opened; its vertical toggle stands
+                // it up 3 m above the floor; disabled, it turns transparent; a right click on it shows nothing, a
+                // click its options.
+                addItem.transform.position = new Vector3(0, 0, 40);
+                Click("Halo");
+                var halo = Controller<IndicationController>("Halo");
+                var model = halo.transform.root;
+                var indication = exercise.Assets.Single(a => a.Name.StartsWith("Halo_"));
+                Assert.Equal((false, 90f, new Vector3(0, 0, 40)), (indication.Vertical, indication.Angle.x, indication.Position));
+                var vertical = halo.GetComponentsInChildren<Toggle>(true).Single(t => t.name == "VerticalToggle");
+                vertical.isOn = true;
+                halo.OnVerticalTogglePressed();
+                Assert.Equal((true, 0f, new Vector3(0, 3, 40)), (indication.Vertical, indication.Angle.x, indication.Position));
+                halo.GetComponentsInChildren<Toggle>(true).Single(t => t.name == "EnableToggle").isOn = false;
+                halo.SetEnabled();
+                Assert.Equal((0.25f, 3000), (model.GetComponent<MeshRenderer>().material.color.a, model.GetComponent<MeshRenderer>().material.renderQueue));
+                var options = halo.GetComponentsInChildren<RectTransform>(true).Single(t => t.name == "OptionsPanel").gameObject;
+                model.GetComponent<ShowOptionsPanelOnClick>().OnPointerClick(new PointerEventData(null) { button = PointerEventData.InputButton.Right });
+                Assert.False(options.activeSelf);
+                model.GetComponent<ShowOptionsPanelOnClick>().OnPointerClick(new PointerEventData(null) { button = PointerEventData.InputButton.Left });
+                Assert.True(options.activeSelf);
+                Assert.Same(halo, sceneService.ItemOptionsPanel);
             });
         }
 
