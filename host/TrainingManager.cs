@@ -213,12 +213,18 @@ namespace TellaDor.Host
             var item = Item<IndicationController>(name);
             item.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Standard")) { name = name };
             var controller = item.GetComponentInChildren<IndicationController>();
-            var toggle = Child(controller.transform, "VerticalToggle").AddComponent<Toggle>();
+            TellaDorHost.SetSerializedField(controller, "verticalToggle", ItemToggle(controller.transform, "VerticalToggle"));
+            return item;
+        }
+
+        // A toggle of an item's options, with the controller that changes its background.
+        private static Toggle ItemToggle(Transform parent, string name)
+        {
+            var toggle = Child(parent, name).AddComponent<Toggle>();
             var toggleController = toggle.gameObject.AddComponent<ItemToggleController>();
             TellaDorHost.SetSerializedField(toggleController, "toggle", toggle);
             TellaDorHost.SetSerializedField(toggleController, "background", toggle.gameObject.AddComponent<Image>());
-            TellaDorHost.SetSerializedField(controller, "verticalToggle", toggle);
-            return item;
+            return toggle;
         }
 
         // A menu of items: a button (named after its item's locution) under its panel for each item prefab.
@@ -260,11 +266,7 @@ namespace TellaDor.Host
             var controllerObject = Child(item.transform, "Controller");
             var controller = controllerObject.AddComponent<T>();
             ItemPanels(controller);
-            var toggle = Child(controllerObject.transform, "EnableToggle").AddComponent<Toggle>();
-            var toggleController = toggle.gameObject.AddComponent<ItemToggleController>();
-            TellaDorHost.SetSerializedField(toggleController, "toggle", toggle);
-            TellaDorHost.SetSerializedField(toggleController, "background", toggle.gameObject.AddComponent<Image>());
-            TellaDorHost.SetSerializedField(controller, "enableToggle", toggle);
+            TellaDorHost.SetSerializedField(controller, "enableToggle", ItemToggle(controllerObject.transform, "EnableToggle"));
             return item;
         }
 
