@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using TellaDor.Host;
 using TellaDor.HUD;
@@ -7,9 +6,6 @@ using TellaDor.Services;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using TellaDor.Services.TrainingManager;
-using TrainingManager.UI;
-using Zenject;
 using Xunit;
 using Device = TellaDor.Tests.InputTests.Device;
 using Object = UnityEngine.Object;
@@ -178,18 +174,8 @@ namespace TellaDor.Tests
         [Fact]
         public void TheEditorsLocutionsPanelListsAndDeletesTheLocutions()
         {
-            var data = TempDataFolder.CopyOfData("TM");
-            var workingFolder = Directory.GetCurrentDirectory();
-            Directory.SetCurrentDirectory(Directory.CreateTempSubdirectory().FullName);
-            try
+            RoutesTests.WithEditorScene("Testland", (editor, scene, log) =>
             {
-                UnityHost.Reset();
-                TellaDorHost.Start(data, behindLicenceChecks: true);
-                Assert.True(UnityHost.RunUntil(() => GameObject.Find("TMConfigMenu") != null, 600));
-                var editor = (TrainingManagerEditorGlobalService)ProjectContext.Instance.Container.Resolve<ITrainingManagerEditorGlobalService>();
-                editor.CreateExerciseTemplate();
-                editor.AddExerciseParam("SCENARIO", "Testland");
-                GameObject.Find("TMConfigMenu").GetComponentInChildren<OpenEditorController>(true).OpenEditor();
                 Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<LocutionsController>() != null, 600));
                 var locutions = Object.FindObjectOfType<LocutionsController>();
                 // The wizard's general page has written the exercise's title and description (empty).
@@ -211,11 +197,7 @@ namespace TellaDor.Tests
                 Assert.True(locutions.LocutionsDialogInstance.activeSelf);
                 locutions.CloseLocutionsDialog();
                 Assert.False(locutions.LocutionsDialogInstance.activeSelf);
-            }
-            finally
-            {
-                Directory.SetCurrentDirectory(workingFolder);
-            }
+            });
         }
 
         private static (string, string)[] Rows(LocutionsController locutions)
