@@ -52,19 +52,21 @@ namespace TellaDor.HUD
                 valuesSubscription = eventHub.Subscribe<ResultsParamValue[]>(ShowLevel2);
             }
 
-            List<HistoryLog> infractions = info.exerciseResults.Infractions ?? new List<HistoryLog>();
-            Clear(resultsDescriptor.GridLevel1.gameObject);
+            // How many times the exercise committed each infraction, by its id.
+            Dictionary<string, int> committed = (info.exerciseResults.Infractions ?? new List<HistoryLog>())
+                .GroupBy(i => i.Id).ToDictionary(g => g.Key, g => g.Count());
+            HUDTools.DestroyChildren(resultsDescriptor.GridLevel1.transform);
             foreach (ResultsParam param in configuration.ResultsParametersDB.Parameters)
             {
                 ResultsParam shown = new ResultsParam(param.key, "0", param.Title, param.Description) { Color = param.Color };
                 int total = 0;
-                foreach (IGrouping<string, HistoryLog> committed in infractions.GroupBy(i => i.Id))
+                foreach (KeyValuePair<string, int> infraction in committed)
                 {
-                    ResultsParamValue value = param.GetValue(committed.Key);
+                    ResultsParamValue value = param.GetValue(infraction.Key);
                     if (ObjectUtil.IsNotNull(value))
                     {
-                        shown.AddValue(new ResultsParamValue(value.ID, value.Title, value.Description, committed.Count().ToString(), value.ShowValueAs, value.MiniIcon, value.Atlas, value.Category));
-                        total += committed.Count();
+                        shown.AddValue(new ResultsParamValue(value.ID, value.Title, value.Description, infraction.Value.ToString(), value.ShowValueAs, value.MiniIcon, value.Atlas, value.Category));
+                        total += infraction.Value;
                     }
                 }
                 shown.value = total.ToString();
@@ -94,7 +96,7 @@ namespace TellaDor.HUD
 
         private void ShowLevel2(ResultsParamValue[] values)
         {
-            Clear(resultsDescriptor.GridLevel2.gameObject);
+            HUDTools.DestroyChildren(resultsDescriptor.GridLevel2.transform);
             foreach (ResultsParamValue value in values)
             {
                 CreateRow(value, resultsDescriptor.GridLevel2.gameObject);
@@ -109,14 +111,6 @@ namespace TellaDor.HUD
             HWidget row = _guiService.CreateHUDElement(data.GetType().ToString(), grid);
             row.ParentComponent = this;
             row.ApplyData(data);
-        }
-
-        private static void Clear(GameObject grid)
-        {
-            foreach (Transform child in grid.transform.Cast<Transform>().ToList())
-            {
-                Destroy(child.gameObject);
-            }
         }
     }
 }
