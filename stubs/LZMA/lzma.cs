@@ -41,7 +41,7 @@ public static class lzma
         try
         {
             using (var input = File.OpenRead(inFile))
-            using (var output = File.Create(outFile))
+            using (var output = new MemoryStream())
             {
                 var header = new byte[13];
                 if (input.Read(header, 0, header.Length) != header.Length)
@@ -55,6 +55,8 @@ public static class lzma
                 {
                     decoder.CopyTo(output);
                 }
+                // Written once decoded: a file that fails leaves no part of its copy.
+                File.WriteAllBytes(outFile, output.ToArray());
             }
             return 1;
         }
