@@ -104,7 +104,7 @@ namespace TellaDor.Tests
             {
                 ReplayTopInformation top = default;
                 Assert.True(WithTemp(temp, () => replays.ReadTopFileInformationAndClose(headerless, out top)));
-                Assert.Null(top.header.StudentName);
+                Assert.Equal(string.Empty, top.header.Scenery);
                 Assert.Equal("ex-1", top.exercise.exerciseConfiguration.Id);
 
                 Assert.False(WithTemp(temp, () => replays.ReadHeaderAndClose(broken, out _)));

@@ -19,9 +19,9 @@ namespace TellaDor.Services
         public string Vehicle { get; private set; }
 
         /// <summary>
-        /// A session without header
+        /// A session without header: its fields are empty
         /// </summary>
-        public SessionInfo()
+        public SessionInfo() : this(string.Empty, string.Empty, string.Empty, string.Empty, string.Empty)
         {
         }
 
