@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using TellaDor.HUD;
 using TellaDor.Services.Replay;
 using Zenject;
@@ -26,8 +27,18 @@ namespace TellaDor.Services.Orchestrator.Plugins
                 return;
             }
 
-            ReplayExercise exercise;
-            if (!replayFileManager.ReadExerciseConfigurationAndKeepOpen(path, out exercise))
+            ReplayExercise exercise = default(ReplayExercise);
+            bool opened = false;
+            try
+            {
+                opened = replayFileManager.ReadExerciseConfigurationAndKeepOpen(path, out exercise);
+            }
+            catch (IOException)
+            {
+                // The file ends before its exercise (it is empty, or not a replay): it can't be opened either
+                replayFileManager.CloseFile();
+            }
+            if (!opened)
             {
                 PluginError(ErrorCodes.GROUP_ORCHESTRATOR_PLUGINS, ErrorCodes.CODE_ORCHESTRATOR_PLUGINS_REPLAY_CANTOPENFILE, string.Format("Can't open replay file [{0}]", path));
                 return;
