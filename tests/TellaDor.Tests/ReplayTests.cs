@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using HutongGames.PlayMaker;
+using TellaDor.HUD;
 using TellaDor.Services;
 using TellaDor.SimulatorModes;
 using UnityEngine;
@@ -13,16 +14,18 @@ namespace TellaDor.Tests
 {
     public class ReplayTests
     {
-        // Behind the checks: a free practice in simulation mode is recorded by RecordService when it ends; the replay
-        // list's entry puts the file in the context and selects it: the simulation scene loads in Replay mode, the
-        // replay list's services are initialized in order, the replay plays the recorded frames to their end, then
-        // the replay ends and finalizes and the FSM is back in the menu in Simulation mode.
+        // Behind the checks: a free practice in simulation mode is recorded by RecordService when it ends; a replay
+        // that is gone or broken gets the error popup and the menu back; the replay list's entry puts the file in the
+        // context and selects it: the simulation scene loads in Replay mode, the replay list's services are
+        // initialized in order, the replay plays the recorded frames to their end, then the replay ends and finalizes
+        // and the FSM is back in the menu in Simulation mode.
         [Fact]
         public void BehindTheChecksAFreePracticeIsRecordedThenReplayedAndTheMenuIsBackInSimulationMode()
         {
             var previousTemp = Environment.GetEnvironmentVariable("Temp");
             // ReplayFileManager decompresses into the folder of the environment variable Temp (set on Windows).
-            Environment.SetEnvironmentVariable("Temp", Directory.CreateTempSubdirectory().FullName);
+            var temp = Directory.CreateTempSubdirectory().FullName;
+            Environment.SetEnvironmentVariable("Temp", temp);
             using (var program = new RunningProgram(true))
             {
                 try
@@ -37,6 +40,27 @@ namespace TellaDor.Tests
                     program.EndExercise();
                     var replayFile = Path.GetFullPath("Temp/replay_" + context.GetVariableValue<string>("SessionID") + ".smkrz");
                     Assert.True(File.Exists(replayFile));
+
+                    // The replay list's entry of a file that is gone, of one that is not compressed, and of a compressed
+                    // file that is not a replay: each shows the error popup of the replay's exercise plugin, whose
+                    // accept brings the menu back in Simulation mode; no copy is left in Temp.
+                    var folder = Directory.CreateTempSubdirectory().FullName;
+                    var corrupt = Path.Combine(folder, "replay_2.smkrz");
+                    File.WriteAllText(corrupt, "not a replay");
+                    var text = Path.Combine(folder, "replay_3.txt");
+                    File.WriteAllText(text, "a text, not a replay");
+                    Assert.Equal(1, lzma.LzmaUtilEncode(text, Path.ChangeExtension(text, "smkrz")));
+                    foreach (var (file, code) in new[] { (Path.Combine(folder, "replay_4.smkrz"), "[43.5]"), (corrupt, "[43.6]"), (Path.ChangeExtension(text, "smkrz"), "[43.6]") })
+                    {
+                        context.SetVariableValue("ReplayFilePath", file);
+                        fsm.SendEvent("SelectReplay");
+                        Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Error", 600));
+                        Assert.Contains(code, ((PopUpData)fsm.FsmVariables.GetFsmObject("gLoginError").Value).message);
+                        fsm.SendEvent("ACCEPT");
+                        Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 600));
+                        Assert.Equal(Mode.Simulation, modes.Mode);
+                    }
+                    Assert.Empty(Directory.GetFiles(temp));
                     var recorded = program.Log.Count;
 
                     // The replay list's entry: the file in the context, then the replay selected.
