@@ -63,7 +63,8 @@ namespace TellaDor.Tests
 
         // Mock mode (Configuration_EnableWebservices 0): the interop service answers from the fake XML files of
         // configuration/fakes and sends nothing to the server; a fake that is not the answer's XML is a login error
-        // (31.3), and with the right one the student logs in and runs a free practice with the mocked session.
+        // (31.3), and with the right one the student logs in and runs a free practice with the mocked session, whose
+        // replay is written under the session's one id.
         [Fact]
         public void InMockModeTheInteropServiceAnswersFromTheFakeFiles()
         {
@@ -89,10 +90,13 @@ namespace TellaDor.Tests
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 60));
 
                 File.WriteAllText(loginFake, login);
+                var replay = Path.GetFullPath("Temp/replay_900.smkrz");
+                File.Delete(replay);
                 program.StartFreePractice();
-                Assert.Equal(("90", "Mock student", "901"), (context.CurrentStudent.ID, context.CurrentStudent.Name, context.GetVariableValue<string>("SessionID")));
+                Assert.Equal(("90", "Mock student", "900"), (context.CurrentStudent.ID, context.CurrentStudent.Name, context.GetVariableValue<string>("SessionID")));
                 program.SimulationFsm.SendEvent("EndExercise");
                 program.AcceptResults();
+                Assert.True(File.Exists(replay));
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 60));
                 Assert.Equal(new[] { "LoginInteropResult", "InitialLoginInteropResult", "LoginInteropResult", "BeginExerciseInteropResult", "EndResult", "InitialLoginInteropResult" },
                     results.Select(r => r.GetType().Name));
