@@ -125,10 +125,11 @@ namespace TellaDor.Host
                 Preset<AquaplaningModifier>(("_wetAssetIntensity", 0.9f)),
                 Preset<DegradedAsphaltModifier>(("_degradedAsphaltIntensity", 0.6f))
             };
-            // The fog follows the lights of the user vehicle; on the instructor post those of the followed vehicle
-            // (its VehicleLightsSync), in a replay those of the replay's vehicle (its ReplayUserVehicleLightsPlayer),
-            // which their vehicles don't have yet: there the fog preset waits for them.
-            if (!JALTALORMonoInstaller.SimMode.IsInstructorMode() && !JALTALORMonoInstaller.SimMode.IsReplayMode())
+            // The fog follows the lights of the user vehicle; in a replay those of the replay's vehicle (its
+            // ReplayUserVehicleLightsPlayer: the replay's copies are made before the environment starts); on the
+            // instructor post those of the followed vehicle (its VehicleLightsSync), which it doesn't have yet: there
+            // the fog preset waits for it.
+            if (!JALTALORMonoInstaller.SimMode.IsInstructorMode())
             {
                 modifiers.Add(Fog());
             }

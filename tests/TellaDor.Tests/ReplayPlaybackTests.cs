@@ -29,6 +29,7 @@ namespace TellaDor.Tests
         // player (the table's player for the dumper's recorder), a copy of the lights hung from the copy of the dumper's
         // model and the services' copy; at each seek they put the body, the lights and the weather as the free practice
         // had them; the replay plays from its first playable index, pauses and plays to the end, telling its listeners.
+        // The instructor also switches the fog on: the replay's environment has it from its moment on, not before.
         [Fact]
         public void BehindTheChecksADumpersBodyIsRecordedOpenedAndReplayed()
         {
@@ -67,8 +68,11 @@ namespace TellaDor.Tests
                         UnityHost.Run(3);
                     }
                     Device.Press(RewiredActions.Environment_SetWeatherSnow);
+                    Device.Press(RewiredActions.Environment_Fog);
                     var environment = program.Scene.Resolve<IEnvironmentService>().EnvironmentConfig;
                     Assert.Equal(EnvironmentParams.TWeather.SNOW, environment.CurrentWeather);
+                    var fog = EnviroSkyMgr.instance.Weather.currentActiveWeatherPreset.fogDensity;
+                    Assert.True(fog > SceneEnvironment.SkyFogDensity);
                     UnityHost.Run(240);
                     var raised = (body.dumpAxis.rotation, body.telescopicCylinder.pistons[1].t.position);
                     Assert.Equal(40f, Vector3.Angle(lowered.Item1 * Vector3.forward, raised.Item1 * Vector3.forward), 2);
@@ -108,10 +112,12 @@ namespace TellaDor.Tests
                     Assert.True(at(raised));
                     Assert.True(lights.BeamLights[0].enabled);
                     Assert.Equal(EnvironmentParams.TWeather.SNOW, environment.CurrentWeather);
+                    Assert.Equal(fog, EnviroSkyMgr.instance.Weather.currentActiveWeatherPreset.fogDensity, 6);
                     replay.GoToIndex(0.1f);
                     Assert.True(at(lowered));
                     Assert.False(lights.BeamLights[0].enabled);
                     Assert.Equal(EnvironmentParams.TWeather.SUNNY, environment.CurrentWeather);
+                    Assert.False(program.Scene.Resolve<IEnvironmentService>().IsLowVisibility());
 
                     // Play from the start (the first frames are skipped: index 10 at least), pause, play on to the end.
                     replay.StartReplay(0f);
