@@ -19,7 +19,8 @@ namespace TellaDor.Tests
     {
         // Daytime, weather and intensity, and the effects: the presets' shader values, the wind on Enviro's weather
         // and its wind zone, the fog on Enviro's weather, with the event and the user vehicle's lights (as the vehicle
-        // writes them on the data bus); an intensity that the weather doesn't have is refused.
+        // writes them on the data bus); an intensity that the weather doesn't have is refused. The rainy start shows
+        // Testland's puddles, not its fog banks.
         [Fact]
         public void TheEnvironmentServiceAppliesWeatherIntensityAndEffectsWithTheFogFollowingTheLights()
         {
@@ -31,6 +32,7 @@ namespace TellaDor.Tests
                 Assert.Equal((EnvironmentParams.TDaytime.DUSK, EnvironmentParams.TWeather.RAINY, EnvironmentParams.TIntensity.MODERATE),
                     (environment.CurrentDaytime, environment.CurrentWeather, environment.CurrentIntensity));
                 Assert.Equal((0.6f, 0.6f), (Shader.GetGlobalFloat("RainIntensity"), Shader.GetGlobalFloat("_Global_RainIntensity")));
+                Assert.Equal((true, false), (GameObject.Find("Puddles").GetComponent<ObjectsByEnv>().enabled, GameObject.Find("FogBanks").GetComponent<ObjectsByEnv>().enabled));
 
                 Press(RewiredActions.Environment_SetWeatherSnow);
                 Assert.Equal((0f, 0.6f, 0.6f), (Shader.GetGlobalFloat("RainIntensity"), Shader.GetGlobalFloat("SnowAmount"), Shader.GetGlobalFloat("_Winter")));
@@ -96,8 +98,8 @@ namespace TellaDor.Tests
         }
 
         // The scene objects: Testland's street lights are on unless it is day, its puddles show while it rains and its
-        // fog banks with the fog event; the snowplow's snow particles take the material that best matches the
-        // environment (the daytime first, then the weather) when the daytime changes.
+        // fog banks with the fog event (neither on a sunny start); the snowplow's snow particles take the material that
+        // best matches the environment (the daytime first, then the weather) when the daytime changes.
         [Fact]
         public void SceneObjectsFollowTheEnvironment()
         {
@@ -110,6 +112,7 @@ namespace TellaDor.Tests
                 var particles = GameObject.Find("BladeSnowParticles(Clone)").GetComponent<Renderer>();
                 Assert.Equal(4, lamps.Length);
                 Assert.All(lamps, lamp => Assert.False(lamp.enabled));
+                Assert.Equal((false, false), (puddles.enabled, fogBanks.enabled));
                 Assert.Equal("SnowParticlesDay", particles.sharedMaterial.name);
 
                 Press(RewiredActions.Environment_SetTimeDusk);

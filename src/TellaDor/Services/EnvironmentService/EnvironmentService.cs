@@ -85,12 +85,37 @@ namespace TellaDor.Services.EnvironmentService
             new Dictionary<EnvironmentParams.TModifiers, IModifiersManager>();
         private readonly List<IEnvironmentBridgeManager> _bridgeManagers = new List<IEnvironmentBridgeManager>();
         private EnvironmentSetting _environmentSetting;
+        private ModifierChange _onModifierDisabled;
 
         public override event ServiceReady OnServiceReady;
         public override event ServiceInitializationFailed OnServiceFailed;
 
         public event ModifierChange OnModifierEnabled;
-        public event ModifierChange OnModifierDisabled;
+
+        /// <summary>
+        /// A new listener hears at once each preset of the scenery that is not applied: what shows with a preset (the
+        /// scene's objects, which listen once they start) follows the environment as it was applied before.
+        /// </summary>
+        public event ModifierChange OnModifierDisabled
+        {
+            add
+            {
+                _onModifierDisabled += value;
+                foreach (EnvironmentParams.TModifiers modifierType in Enum.GetValues(typeof(EnvironmentParams.TModifiers)))
+                {
+                    IModifierEnvironment preset;
+                    if (TryGetPreset(modifierType, out preset) && !_environmentConfiguration.ModifiersApplied.Contains(preset))
+                    {
+                        value(preset);
+                    }
+                }
+            }
+            remove
+            {
+                _onModifierDisabled -= value;
+            }
+        }
+
         public event ModifierValidate OnValidateFail;
 
         public event EnvironmentConfig OnEnvConfiguration;
@@ -517,9 +542,9 @@ namespace TellaDor.Services.EnvironmentService
                 manager.Revert();
             }
 
-            if (ObjectUtil.IsNotNull(OnModifierDisabled))
+            if (ObjectUtil.IsNotNull(_onModifierDisabled))
             {
-                OnModifierDisabled(preset);
+                _onModifierDisabled(preset);
             }
         }
 
