@@ -29,6 +29,10 @@ public class EnvironmentInput : BasicPIInputProxy {
     private Action moderateIntensityWindAction;
     private Action highIntensityWindAction;
     private Action noneIntensityWindAction;
+    private Action westWindAction;
+    private Action eastWindAction;
+    private Action southWindAction;
+    private Action northWindAction;
 
     protected override void Init() {
         duskAction = delegate { environmentService.SetModifier(EnvironmentParams.TDaytime.DUSK); };
@@ -57,6 +61,11 @@ public class EnvironmentInput : BasicPIInputProxy {
         moderateIntensityWindAction = delegate { environmentService.SetWindIntensity(EnvironmentParams.TIntensity.MODERATE); };
         highIntensityWindAction = delegate { environmentService.SetWindIntensity(EnvironmentParams.TIntensity.HIGH); };
         noneIntensityWindAction = delegate { environmentService.SetWindIntensity(EnvironmentParams.TIntensity.NONE); };
+
+        westWindAction = delegate { environmentService.SetWindDirection(EnvironmentParams.TDirection.WEST); };
+        eastWindAction = delegate { environmentService.SetWindDirection(EnvironmentParams.TDirection.EAST); };
+        southWindAction = delegate { environmentService.SetWindDirection(EnvironmentParams.TDirection.SOUTH); };
+        northWindAction = delegate { environmentService.SetWindDirection(EnvironmentParams.TDirection.NORTH); };
     }
 
 
@@ -97,5 +106,9 @@ public class EnvironmentInput : BasicPIInputProxy {
         CheckInputAndDo((int)InputActions.windSetIntensityNone, noneIntensityWindAction);
         CheckInputAndDo((int)InputActions.windUpIntensityNone, environmentService.UpWindIntensity);
         CheckInputAndDo((int)InputActions.windDownIntensityNone, environmentService.DownWindIntensity);
+        CheckInputAndDo((int)InputActions.windSetWest, westWindAction);
+        CheckInputAndDo((int)InputActions.windSetEast, eastWindAction);
+        CheckInputAndDo((int)InputActions.windSetSouth, southWindAction);
+        CheckInputAndDo((int)InputActions.windSetNorth, northWindAction);
     }
 }

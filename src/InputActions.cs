@@ -34,5 +34,10 @@ public enum InputActions
     windSetIntensityLow = RewiredActions.Environment_SetLowIntensityWind,
     windSetIntensityNone = RewiredActions.Environment_SetNoneIntensityWind,
     windUpIntensityNone = RewiredActions.Environment_UpIntensityWind,
-    windDownIntensityNone = RewiredActions.Environment_DownIntensityWind
+    windDownIntensityNone = RewiredActions.Environment_DownIntensityWind,
+
+    windSetWest = RewiredActions.Environment_SetWestWind,
+    windSetEast = RewiredActions.Environment_SetEastWind,
+    windSetSouth = RewiredActions.Environment_SetSouthWind,
+    windSetNorth = RewiredActions.Environment_SetNorthWind
 }
