@@ -125,15 +125,20 @@ namespace TellaDor.Host
             return model;
         }
 
-        // The physic environment's wind, that drags the vehicles: air (1.225 kg/m3) in world space, still until its
-        // velocity is set.
+        // The speed (m/s) of the environment's wind of strength 1.
+        public const float WindSpeed = 50f;
+
+        // The physic environment's wind, that drags the vehicles: air (1.225 kg/m3) in world space, still until the
+        // environment's wind blows, at WindSpeed for its strength 1.
         public static void Wind(GameObject physicEnvironment)
         {
             var wind = UnityHost.BuildAsset(() => new GameObject("Wind")).AddComponent<DragForceManager>();
             wind.transform.SetParent(physicEnvironment.transform, false);
             wind.space = Space.World;
             wind.density = 1.225f;
-            TellaDorHost.SetSerializedField(physicEnvironment.GetComponent<TellaDor.Services.PhysicEnvironmentService>(), "windManager", wind);
+            var service = physicEnvironment.GetComponent<TellaDor.Services.PhysicEnvironmentService>();
+            TellaDorHost.SetSerializedField(service, "windManager", wind);
+            TellaDorHost.SetSerializedField(service, "windSpeed", WindSpeed);
         }
 
         // The truck's parts on the root of its physics vehicle (VPP's controller and the project's motor vehicle on it).

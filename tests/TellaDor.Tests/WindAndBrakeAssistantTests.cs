@@ -1,3 +1,4 @@
+using System;
 using Rewired;
 using TellaDor.Services;
 using UnityEngine;
@@ -12,29 +13,43 @@ namespace TellaDor.Tests
     // computes (speed, engine working) is set on VPP's data bus, as it would report it.
     public class WindAndBrakeAssistantTests
     {
-        // The physic environment hands its wind to the truck's drag force once the vehicles are ready: still air drags
-        // nothing; a head wind (the velocity that the wind debug window sets) pushes the truck back, in proportion to the
-        // area that faces it, and the wind writer puts its intensity on the data bus.
+        // The physic environment hands its wind to the truck's drag force once the vehicles are ready, and the wind
+        // writer puts its intensity on the data bus. The exercise's wind (HIGH, from the west's wind zone: against the
+        // truck, which faces east) pushes the truck back at 50 m/s, in proportion to the area that faces it; the
+        // instructor's LOW (strength 0.3) slows it, the north wind blows on the truck's right side, the left side wind on
+        // its left; no wind drags nothing.
         [Fact]
         public void TheWindDragsTheTruckBackAndItsIntensityReachesTheDataBus()
         {
             using (var program = new RunningProgram(true))
             {
-                program.StartFreePractice();
+                program.StartFreePractice(("WIND_INTENSITY", "HIGH"), ("WIND_DIRECTION", "WEST"));
                 var truck = (MotorVehicle)program.Scene.Resolve<IVehicleService>().MainVehicle.Dynamics;
                 var drag = truck.GetInteriorComponent<IDragForce>();
-                var wind = ((PhysicEnvironmentService)program.Scene.Resolve<IPhysicEnvironmentService>()).WindManager;
                 var dataBus = program.Scene.Resolve<IDataBusService>();
+                Action<float, Vector3> blows = (speed, direction) =>
+                {
+                    Assert.True(drag.Area > 1f);
+                    Assert.Equal(0.5f * 1.225f * speed * speed * drag.Area, drag.ForceMagnitude, 0);
+                    Assert.Equal(1f, Vector3.Dot(drag.Force.normalized, direction), 3);
+                    Assert.Equal(Mathf.Clamp01(drag.ForceMagnitude / 20000f), dataBus.Read<float>(DataBusKey.WindIntensity), 3);
+                };
                 UnityHost.Run(2);
-                Assert.Equal((0f, 0f), (drag.ForceMagnitude, dataBus.Read<float>(DataBusKey.WindIntensity)));
-
                 var forward = truck.VehicleBase.transform.forward;
-                wind.mainVelocity = -forward * 20f;
-                UnityHost.Run(2);
-                Assert.True(drag.Area > 1f);
-                Assert.Equal(0.5f * 1.225f * 400f * drag.Area, drag.ForceMagnitude, 0);
-                Assert.True(Vector3.Dot(drag.Force, forward) < 0f);
-                Assert.Equal(Mathf.Clamp01(drag.ForceMagnitude / 20000f), dataBus.Read<float>(DataBusKey.WindIntensity), 3);
+                var right = truck.VehicleBase.transform.right;
+                blows(Host.Vehicles.WindSpeed, -forward);
+                var headArea = drag.Area;
+
+                EnvironmentTests.Press(RewiredActions.Environment_SetLowIntensityWind);
+                blows(0.3f * Host.Vehicles.WindSpeed, -forward);
+                EnvironmentTests.Press(RewiredActions.Environment_SetNorthWind);
+                blows(0.3f * Host.Vehicles.WindSpeed, -right);
+                Assert.True(drag.Area > 2f * headArea);
+                EnvironmentTests.Press(RewiredActions.Vehicle_SetLeftSideWind);
+                blows(0.3f * Host.Vehicles.WindSpeed, right);
+
+                EnvironmentTests.Press(RewiredActions.Environment_SetNoneIntensityWind);
+                Assert.Equal((0f, 0f), (drag.ForceMagnitude, dataBus.Read<float>(DataBusKey.WindIntensity)));
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using TellaDor.Services.EnvironmentService;
 using UnityEngine;
 using Zenject;
 
@@ -8,6 +9,9 @@ namespace TellaDor.Services
     /// Scene service of the physic environment: the physic materials of the scenery and the wind
     /// that acts on the vehicles (its manager, handed to each vehicle's drag force once the vehicles are ready, and its
     /// direction relative to the user vehicle).
+    /// The wind's velocity follows the environment's wind (the exercise's or the instructor's intensity and compass
+    /// direction): it blows as Enviro's wind zone, which the environment's wind manager turns to its direction, at the
+    /// speed of its strength. A side wind of the instructor blows from that side of the user vehicle at the same speed.
     /// </summary>
     public class PhysicEnvironmentService : MonoService, IPhysicEnvironmentService
     {
@@ -25,8 +29,17 @@ namespace TellaDor.Services
         [SerializeField]
         private PhysicMaterial[] physicMaterialsAvailable;
 
+        /// <summary>
+        /// The wind's speed (m/s) at the wind strength 1 of Enviro's weather preset.
+        /// </summary>
+        [SerializeField]
+        private float windSpeed;
+
         [Inject]
         private VehicleDynamics.IVehicleService vehicleService;
+
+        [Inject]
+        private IEnvironmentService environmentService;
 
         public override event ServiceReady OnServiceReady;
         public override event ServiceInitializationFailed OnServiceFailed;
@@ -59,6 +72,7 @@ namespace TellaDor.Services
             }
 
             vehicleService.SubscribeVehicleReady(OnVehicleReady);
+            environmentService.OnWindConfiguration += OnWindConfiguration;
 
             IsServiceReady = true;
             if (ObjectUtil.IsNotNull(OnServiceReady))
@@ -69,6 +83,7 @@ namespace TellaDor.Services
 
         public void FinalizeInScene()
         {
+            environmentService.OnWindConfiguration -= OnWindConfiguration;
             IsServiceReady = false;
         }
 
@@ -88,10 +103,28 @@ namespace TellaDor.Services
             }
         }
 
+        private void OnWindConfiguration(EnvironmentParams.TIntensity intensity, EnvironmentParams.TDirection direction)
+        {
+            EnviroSkyMgr sky = EnviroSkyMgr.instance;
+            if (ObjectUtil.IsNull(sky) || ObjectUtil.IsNull(sky.Components.windZone) || ObjectUtil.IsNull(sky.Weather.currentActiveWeatherPreset))
+            {
+                return;
+            }
+
+            windManager.mainVelocity = sky.Components.windZone.transform.forward * sky.Weather.currentActiveWeatherPreset.WindStrenght * windSpeed;
+        }
+
         public void SetWindDirection(WindDirection direction)
         {
             CurrentWindDirection = direction;
             Debug.Log(ServiceName + " Wind direction: " + direction);
+
+            Transform vehicle = vehicleService.MainVehicle.Model3D.transform;
+            Vector3 blowing = direction == WindDirection.FRONT ? -vehicle.forward
+                : direction == WindDirection.BACK ? vehicle.forward
+                : direction == WindDirection.LEFT ? vehicle.right
+                : -vehicle.right;
+            windManager.mainVelocity = blowing * windManager.mainVelocity.magnitude;
 
             if (ObjectUtil.IsNotNull(OnChangeWindDirection))
             {
