@@ -76,11 +76,16 @@ namespace TellaDor.Host
             return dashboard;
         }
 
-        // The root of a trailer: its user vehicle, network identity and breakdowns, and its physics vehicle (VPP's
-        // controller with two axles and no engine, the project's integration of it and the trailer, with no doors).
+        // How far behind the tractor's root the semi-trailer's root stands, its kingpin on the tractor's fifth wheel.
+        public const float TrailerHitchDistance = 9f;
+
+        // The root of a trailer, at its hitch behind the tractor: its user vehicle, network identity and breakdowns, and
+        // its physics vehicle (VPP's controller with two axles and no engine, the project's integration of it and the
+        // trailer, with no doors).
         private static GameObject TrailerRoot(string name)
         {
             var root = UnityHost.CreatePrefab(name);
+            root.transform.localPosition = new Vector3(0f, 0f, -TrailerHitchDistance);
             var userVehicle = root.AddComponent<BaseUserVehicle>();
             var behaviours = new global::Container();
             TellaDorHost.SetSerializedField(behaviours, "behavioursList", new BaseUserVehicleBehaviour[] { root.AddComponent<GetComponentWrapper>() });

@@ -83,7 +83,7 @@ namespace TellaDor.Tests
 
         // A user vehicle with a trailer (MERCEDES_ACTROS_TRAILER): the vehicle service builds the tractor and then its
         // semi-trailer from the trailer's factory, hung behind the tractor (it drives no faster than the tractor), reports
-        // ready once both are, and a respawn moves the trailer with the tractor, keeping its place behind it.
+        // ready once both are; the trailer stands at its hitch behind the tractor at the start and after a respawn.
         [Fact]
         public void TheVehicleServiceBuildsTheTractorWithItsTrailerAndRespawnsThemTogether()
         {
@@ -100,12 +100,14 @@ namespace TellaDor.Tests
 
                 var tractor = ((MonoBehaviour)service.MainVehicle).transform;
                 var trailerTransform = ((MonoBehaviour)trailer).transform;
+                var hitch = new Vector3(0f, 0f, -Host.Vehicles.TrailerHitchDistance);
                 Assert.True(UnityHost.RunUntil(() => !service.IsSpawning, 60));
-                trailerTransform.position = tractor.TransformPoint(new Vector3(0f, 0f, -9f));
+                Assert.Equal(new Vector3(120f, 2f, -45f), tractor.position);
+                Assert.InRange(Vector3.Distance(tractor.TransformPoint(hitch), trailerTransform.position), 0f, 0.01f);
                 program.Scene.Resolve<IVehicleSpawnerService>().RequestSpawnAt(1);
                 Assert.True(UnityHost.RunUntil(() => !service.IsSpawning, 60));
                 Assert.Equal(new Vector3(120f, 2f, 55f), tractor.position);
-                Assert.InRange(Vector3.Distance(tractor.TransformPoint(new Vector3(0f, 0f, -9f)), trailerTransform.position), 0f, 0.01f);
+                Assert.InRange(Vector3.Distance(tractor.TransformPoint(hitch), trailerTransform.position), 0f, 0.01f);
                 Assert.Equal(trailerTransform.position, trailer.Model3D.transform.position);
             }
         }
