@@ -41,7 +41,8 @@ namespace TellaDor.Host
         // The root of a motor vehicle: the user vehicle (a pickup's, with a transfer case, or the plain motor user
         // vehicle; its behaviours find the vehicle's components), its network
         // identity and breakdowns, and the physics vehicle: VPP's controller with two axles, the project's
-        // integration of it, the motor vehicle and its solver, fuel tank, sensors and input.
+        // integration of it, the motor vehicle and its solver, fuel tank, sensors and input. Its perception comes before
+        // its devices, so that the consciousness updates what the radar has found before the brake assistant reads it.
         internal static GameObject MotorVehicleRoot(string name, bool pickup = false)
         {
             var root = UnityHost.CreatePrefab(name);
@@ -70,8 +71,8 @@ namespace TellaDor.Host
             root.AddComponent<VehicleDynamics.Sensor.SensorController>();
             root.AddComponent<VehicleDynamics.Input.MotorVehicleInput>();
             ReplayObjects.RigidTruckInterior(root);
-            Vehicles.EquipTruck(root, controller);
             InfractionObjects.RigidTruckParts(root);
+            Vehicles.EquipTruck(root, controller);
             SceneServices.Feedback(root);
             VehicleVisuals.MotorVehicleRoot(root);
             return root;

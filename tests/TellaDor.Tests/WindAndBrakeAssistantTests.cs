@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Rewired;
 using TellaDor.Services;
 using UnityEngine;
@@ -55,7 +56,8 @@ namespace TellaDor.Tests
 
         // BRAKE_ASSISTANT switches the device on; above 5 km/h its radar's distances follow the speed: a parked vehicle
         // ahead turns it yellow, orange, then red, where it blocks the brakes and the throttle; its button switches it off.
-        // Below 5 km/h it stays disabled.
+        // Below 5 km/h it stays disabled. A vehicle that enters the radar's box far ahead is green from its first frame
+        // (the consciousness updates its distance before the device reads it); one that enters near is red at once.
         [Fact]
         public void TheBrakeAssistantWarnsOfAParkedVehicleAheadAndBlocksThePedalsWhenItIsNear()
         {
@@ -67,6 +69,7 @@ namespace TellaDor.Tests
                     var truck = (MotorVehicle)program.Scene.Resolve<IVehicleService>().MainVehicle.Dynamics;
                     var assistant = truck.GetComponentInChildren<BrakeAssistantDevice>();
                     var bus = truck.VehicleBase.data;
+                    var brakes = (VehicleBrakes)truck.GetInteriorComponent<IVehicleBrakes>();
                     Assert.True(assistant.IsBrakeAssistantDeviceEnabled);
 
                     // A parked vehicle enters the radar's box (as the engine reports it) while the truck goes at 1 km/h.
@@ -75,29 +78,54 @@ namespace TellaDor.Tests
                     parked.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 4f);
                     parked.AddComponent<MultiTag>().AddTag(Tags.ParkedVehicle);
                     var truckTransform = truck.VehicleBase.transform;
-                    parked.transform.position = truckTransform.position + truckTransform.forward * (40f + assistant.OffsetVehicleToFront);
+                    var radar = truck.GetComponentInChildren<global::Perception.Awareness.BoxColliderAwareness>().gameObject;
+                    Action<float> place = distance => parked.transform.position = truckTransform.position + truckTransform.forward * (distance + assistant.OffsetVehicleToFront);
+                    Action<float> enters = distance =>
+                    {
+                        place(distance);
+                        radar.SendMessage("OnTriggerEnter", parked.GetComponent<Collider>());
+                    };
                     bus.Set(Channel.Vehicle, VehicleData.EngineWorking, 1);
                     bus.Set(Channel.Vehicle, VehicleData.Speed, 300);
-                    truck.GetComponentInChildren<global::Perception.Awareness.BoxColliderAwareness>().gameObject.SendMessage("OnTriggerEnter", parked.GetComponent<Collider>());
+                    enters(40f);
                     UnityHost.Run(2);
                     Assert.Equal((BrakeAssistantDevice.Status.DISABLED, BrakeAssistantDevice.Mode.DEFAULT), (assistant.CurrentState, assistant.CurrentMode));
 
                     // 20 m/s (72 km/h): a braking distance of 28.8 m, warnings at a third and two thirds of it, ahead of
-                    // the truck's front.
+                    // the truck's front. The vehicle leaves the box and enters it again 70 m ahead.
                     bus.Set(Channel.Vehicle, VehicleData.Speed, 20000);
+                    radar.SendMessage("OnTriggerExit", parked.GetComponent<Collider>());
+                    UnityHost.Run(2);
+                    Assert.Equal((BrakeAssistantDevice.Status.ENABLED, BrakeAssistantDevice.Mode.GREEN), (assistant.CurrentState, assistant.CurrentMode));
+                    var modes = new List<BrakeAssistantDevice.Mode>();
+                    assistant.OnBrakeAssitantMode += modes.Add;
+                    enters(70f);
+                    UnityHost.Run(1);
+                    Assert.Empty(modes);
+                    Assert.False(brakes.IsBlocked);
+
                     foreach (var (distance, mode) in new[] { (40f, BrakeAssistantDevice.Mode.GREEN), (25f, BrakeAssistantDevice.Mode.YELLOW), (15f, BrakeAssistantDevice.Mode.ORANGE), (6f, BrakeAssistantDevice.Mode.RED) })
                     {
-                        parked.transform.position = truckTransform.position + truckTransform.forward * (distance + assistant.OffsetVehicleToFront);
+                        place(distance);
                         UnityHost.Run(2);
                         Assert.Equal((BrakeAssistantDevice.Status.ENABLED, mode), (assistant.CurrentState, assistant.CurrentMode));
                     }
                     Assert.Equal(28.8f, assistant.DFrenado, 2);
-                    Assert.True(((VehicleBrakes)truck.GetInteriorComponent<IVehicleBrakes>()).IsBlocked);
+                    Assert.True(brakes.IsBlocked);
 
                     Device.Press(RewiredActions.Vehicle_BrakeAssistant);
                     Assert.False(assistant.IsBrakeAssistantDeviceEnabled);
                     Assert.Equal(BrakeAssistantDevice.Status.DISABLED, assistant.CurrentState);
-                    Assert.False(((VehicleBrakes)truck.GetInteriorComponent<IVehicleBrakes>()).IsBlocked);
+                    Assert.False(brakes.IsBlocked);
+
+                    // Switched on again, the vehicle leaves the box and enters it 6 m ahead: red on its first frame.
+                    radar.SendMessage("OnTriggerExit", parked.GetComponent<Collider>());
+                    Device.Press(RewiredActions.Vehicle_BrakeAssistant);
+                    Assert.Equal((BrakeAssistantDevice.Status.ENABLED, BrakeAssistantDevice.Mode.GREEN), (assistant.CurrentState, assistant.CurrentMode));
+                    enters(6f);
+                    UnityHost.Run(1);
+                    Assert.Equal(BrakeAssistantDevice.Mode.RED, assistant.CurrentMode);
+                    Assert.True(brakes.IsBlocked);
                 }
                 finally
                 {
