@@ -5,6 +5,10 @@ namespace VehicleDynamics
     /// </summary>
     public interface IBrakeAssistantDevice
     {
+        BrakeAssistantDevice.Status CurrentState { get; }
+
+        BrakeAssistantDevice.Mode CurrentMode { get; }
+
         void Init(bool parsedSettingsBrakeAssistant);
     }
 }

@@ -5,6 +5,8 @@ namespace VehicleDynamics
     /// </summary>
     public interface IRabbitTurtleControl
     {
+        RabbitTurtleControl.Mode CurrentMode { get; }
+
         void SetMode(RabbitTurtleControl.Mode newMode);
     }
 }

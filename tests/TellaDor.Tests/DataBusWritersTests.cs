@@ -1,6 +1,7 @@
 using System;
 using Rewired;
 using TellaDor.Services;
+using TellaDor.Services.Telemetry;
 using UnityEngine;
 using VehicleDynamics;
 using VehiclePhysics;
@@ -66,6 +67,28 @@ namespace TellaDor.Tests
                 UnityHost.Run(2);
                 Assert.Equal(0, dataBus.Read<int>(DataBusKey.Retarder));
                 Assert.Equal(new[] { 0, 3, 0 }, retarder);
+
+                // The turtle switch (with the engine running), then the no-fuel breakdown and a puncture, then their
+                // repair: the telemetry reads the speed mode, whether the truck is broken down, the last breakdown that
+                // still is and the fuel's failure.
+                var telemetry = program.Scene.Resolve<ITelemetryService>();
+                Func<TelemetryId[], float[]> read = ids => Array.ConvertAll(ids, telemetry.GetValue);
+                var speedMode = new[] { TelemetryId.TurtleMode, TelemetryId.RabbitTurtle };
+                var breakdown = new[] { TelemetryId.IsBrokenDown, TelemetryId.BreakdownId, TelemetryId.FuelFailure };
+                Assert.Equal(new[] { 0f, 1f }, read(speedMode));
+                Assert.Equal(new[] { 0f, -1f, 0f }, read(breakdown));
+                Device.SetButton(RewiredActions.Machinery_TurtleMode, true);
+                UnityHost.Run(2);
+                Assert.Equal((true, false), (dataBus.Read<bool>(DataBusKey.TurtleMode), dataBus.Read<bool>(DataBusKey.RabbitMode)));
+                Assert.Equal(new[] { 1f, 0f }, read(speedMode));
+                Device.Press(RewiredActions.Breakdown_No_Fuel);
+                Assert.Equal(new[] { 1f, (float)VehicleDynamics.Breakdown.Id.NoFuel, 1f }, read(breakdown));
+                Device.Press(RewiredActions.Breakdown_Wheel_Puncture);
+                Assert.Equal(new[] { 1f, (float)VehicleDynamics.Breakdown.Id.Puncture, 1f }, read(breakdown));
+                Device.Press(RewiredActions.Breakdown_No_Fuel);
+                Assert.Equal(new[] { 1f, (float)VehicleDynamics.Breakdown.Id.Puncture, 0f }, read(breakdown));
+                Device.Press(RewiredActions.Breakdown_FixAll);
+                Assert.Equal(new[] { 0f, -1f, 0f }, read(breakdown));
 
                 DataBusObject none;
                 Assert.False(dataBus.TryRead(DataBusKey.SnowVolume, out none));

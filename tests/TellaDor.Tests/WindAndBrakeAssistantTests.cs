@@ -57,7 +57,8 @@ namespace TellaDor.Tests
         // BRAKE_ASSISTANT switches the device on; above 5 km/h its radar's distances follow the speed: a parked vehicle
         // ahead turns it yellow, orange, then red, where it blocks the brakes and the throttle; its button switches it off.
         // Below 5 km/h it stays disabled. A vehicle that enters the radar's box far ahead is green from its first frame
-        // (the consciousness updates its distance before the device reads it); one that enters near is red at once.
+        // (the consciousness updates its distance before the device reads it); one that enters near is red at once. The
+        // telemetry reads the device's status and mode from the data bus.
         [Fact]
         public void TheBrakeAssistantWarnsOfAParkedVehicleAheadAndBlocksThePedalsWhenItIsNear()
         {
@@ -112,6 +113,9 @@ namespace TellaDor.Tests
                     }
                     Assert.Equal(28.8f, assistant.DFrenado, 2);
                     Assert.True(brakes.IsBlocked);
+                    var telemetry = program.Scene.Resolve<TellaDor.Services.Telemetry.ITelemetryService>();
+                    Assert.Equal(((float)BrakeAssistantDevice.Status.ENABLED, (float)BrakeAssistantDevice.Mode.RED),
+                        (telemetry.GetValue(TellaDor.Services.Telemetry.TelemetryId.BrakeAssistantStatus), telemetry.GetValue(TellaDor.Services.Telemetry.TelemetryId.BrakeAssistantMode)));
 
                     Device.Press(RewiredActions.Vehicle_BrakeAssistant);
                     Assert.False(assistant.IsBrakeAssistantDeviceEnabled);

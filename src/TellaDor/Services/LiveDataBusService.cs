@@ -60,6 +60,7 @@ namespace TellaDor.Services
                 TransferWriter.Create(this, vehicle), StabilizersWriter.Create(this, vehicle), WheelLoaderWriter.Create(this, vehicle),
                 SnowPlowWriter.Create(this, vehicle), WindWriter.Create(this, vehicle), AccelerometerWriter.Create(this, vehicle),
                 LiftAGXSensorWriter.Create(this, vehicle), LifterWriter.Create(this, vehicle),
+                RabbitTurtleWriter.Create(this, vehicle), BrakeAssistantWriter.Create(this, vehicle), BreakdownWriter.Create(this, vehicle),
                 VehicleInputWriter.Create(this, _vehicleService, _inputService),
                 LightsWriter.Create(this, _lightsController),
                 SceneryCargoManagerWriter.Create(this, _miningOperationsService)
