@@ -14,6 +14,7 @@
 // truck's pedals, consumption and emissions graphs, the snowplow's snow volume graph.
 // In the simulation scene's FSM the dashboard screen shows when the exercise starts (StartClock) and the screens hide
 // at its end (Finalize): PlayMaker's Call Method on the GUI service (the project context's).
+using System.Linq;
 using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
 using TellaDor.HUD;
@@ -201,11 +202,11 @@ namespace TellaDor.Host
             return dashboard;
         }
 
-        // The forklift's panel: its light indicators, the fork's height, load and loads moved, and its wheel mode.
+        // The forklift's panel: LOGSIM's light indicators, the fork's height, load and loads moved, and its wheel mode.
         private static GameObject ForkliftDashboard()
         {
             var dashboard = Panel(null, "ForkliftDashboard");
-            LightIndicators(dashboard);
+            ImagesPanel<HDES_LSP_LightIndicators>(dashboard, "LightIndicators");
 
             var fork = Panel(dashboard, "ForkInfo").AddComponent<HDES_LSP_ForkInfo>();
             fork.SuccessLoads = Ui<Text>(fork.gameObject, "SuccessLoads");
@@ -300,6 +301,17 @@ namespace TellaDor.Host
             indicators.FootSwitchRequired = Ui<Image>(indicators.gameObject, "FootSwitchRequired");
             indicators.SlowSpeedMode = Ui<Image>(indicators.gameObject, "SlowSpeedMode");
             indicators.SeatBelt = Ui<Image>(indicators.gameObject, "SeatBelt");
+        }
+
+        // A panel with its descriptor, each image of the descriptor a child named after its field.
+        internal static T ImagesPanel<T>(GameObject parent, string name) where T : Component
+        {
+            var descriptor = Panel(parent, name).AddComponent<T>();
+            foreach (var field in typeof(T).GetFields().Where(f => f.FieldType == typeof(Image)))
+            {
+                field.SetValue(descriptor, Ui<Image>(descriptor.gameObject, field.Name));
+            }
+            return descriptor;
         }
 
         // A dial's needle; its values and angles are the vehicle's settings.

@@ -5,7 +5,6 @@
 // wheel, key, gear lever, speed-control lever, aids buttons, the breakdown buttons and the rabbit/turtle switch); and the
 // physic environment's wind.
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 using UnityEngine.Networking;
 using VehicleDatabase.DataModel;
@@ -68,11 +67,7 @@ namespace TellaDor.Host
         public static GameObject PickupDashboard()
         {
             var dashboard = Hud.Panel(null, "PickupDashboard");
-            var indicators = Hud.Panel(dashboard, "PickupIndicators").AddComponent<TellaDor.HUD.HDES_PP_Indicators>();
-            foreach (var field in typeof(TellaDor.HUD.HDES_PP_Indicators).GetFields().Where(f => f.FieldType == typeof(UnityEngine.UI.Image)))
-            {
-                field.SetValue(indicators, Hud.Ui<UnityEngine.UI.Image>(indicators.gameObject, field.Name));
-            }
+            Hud.ImagesPanel<TellaDor.HUD.HDES_PP_Indicators>(dashboard, "PickupIndicators");
             return dashboard;
         }
 

@@ -258,8 +258,8 @@ namespace TellaDor.Tests
         }
 
         // LOGSIM's forklift: its panel shows the fork's height in cm and its load in kg as its lifter reports them (the
-        // mast's constraint, as AGX reports it), and its drive direction and wheel dial in F with the engine running; a
-        // gear with no drive direction (N) puts them out.
+        // mast's constraint, as AGX reports it), the slow speed (turtle) mode of its mast down with the key on, and its
+        // drive direction and wheel dial in F with the engine running; a gear with no drive direction (N) puts them out.
         [Fact]
         public void TheForkliftPanelFollowsTheMastAndTheGear()
         {
@@ -270,12 +270,15 @@ namespace TellaDor.Tests
                     program.StartFreePractice();
                     var fork = Object.FindObjectOfType<HDES_LSP_ForkInfo>();
                     var wheelMode = Object.FindObjectOfType<HDES_FennorioLSP_WheelModeInfo>();
+                    var slowSpeed = Object.FindObjectOfType<HDES_LSP_LightIndicators>().SlowSpeedMode;
                     Device.SetButton(RewiredActions.Vehicle_Key1, true);
                     UnityHost.Run(2);
                     Assert.True(Lit(fork.MassIcon));
+                    Assert.True(Lit(slowSpeed));
 
                     ((agx.Constraint1DOF)GameObject.Find("LiftConstraint").GetComponent<AGXUnity.Constraint>().Native).Angle = 1.25;
                     UnityHost.Run(2);
+                    Assert.False(Lit(slowSpeed));
                     Assert.Equal(new[] { "5", "2", "1", "0" }, fork.HeightNumbers.Select(t => t.text));
                     Assert.Equal(new[] { "0", "0", "0", "0" }, fork.MassNumbers.Select(t => t.text));
 
