@@ -5,7 +5,6 @@
 // wheel, key, gear lever, speed-control lever, aids buttons, the breakdown buttons and the rabbit/turtle switch); and the
 // physic environment's wind.
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 using UnityEngine.Networking;
 using VehicleDatabase.DataModel;
@@ -68,19 +67,20 @@ namespace TellaDor.Host
         public static GameObject PickupDashboard()
         {
             var dashboard = Hud.Panel(null, "PickupDashboard");
-            var indicators = Hud.Panel(dashboard, "PickupIndicators").AddComponent<TellaDor.HUD.HDES_PP_Indicators>();
-            foreach (var field in typeof(TellaDor.HUD.HDES_PP_Indicators).GetFields().Where(f => f.FieldType == typeof(UnityEngine.UI.Image)))
-            {
-                field.SetValue(indicators, Hud.Ui<UnityEngine.UI.Image>(indicators.gameObject, field.Name));
-            }
+            Hud.ImagesPanel<TellaDor.HUD.HDES_PP_Indicators>(dashboard, "PickupIndicators");
             return dashboard;
         }
 
-        // The root of a trailer: its user vehicle, network identity and breakdowns, and its physics vehicle (VPP's
-        // controller with two axles and no engine, the project's integration of it and the trailer, with no doors).
+        // How far behind the tractor's root the semi-trailer's root stands, its kingpin on the tractor's fifth wheel.
+        public const float TrailerHitchDistance = 9f;
+
+        // The root of a trailer, at its hitch behind the tractor: its user vehicle, network identity and breakdowns, and
+        // its physics vehicle (VPP's controller with two axles and no engine, the project's integration of it and the
+        // trailer, with no doors).
         private static GameObject TrailerRoot(string name)
         {
             var root = UnityHost.CreatePrefab(name);
+            root.transform.localPosition = new Vector3(0f, 0f, -TrailerHitchDistance);
             var userVehicle = root.AddComponent<BaseUserVehicle>();
             var behaviours = new global::Container();
             TellaDorHost.SetSerializedField(behaviours, "behavioursList", new BaseUserVehicleBehaviour[] { root.AddComponent<GetComponentWrapper>() });
@@ -125,15 +125,20 @@ namespace TellaDor.Host
             return model;
         }
 
-        // The physic environment's wind, that drags the vehicles: air (1.225 kg/m3) in world space, still until its
-        // velocity is set.
+        // The speed (m/s) of the environment's wind of strength 1.
+        public const float WindSpeed = 50f;
+
+        // The physic environment's wind, that drags the vehicles: air (1.225 kg/m3) in world space, still until the
+        // environment's wind blows, at WindSpeed for its strength 1.
         public static void Wind(GameObject physicEnvironment)
         {
             var wind = UnityHost.BuildAsset(() => new GameObject("Wind")).AddComponent<DragForceManager>();
             wind.transform.SetParent(physicEnvironment.transform, false);
             wind.space = Space.World;
             wind.density = 1.225f;
-            TellaDorHost.SetSerializedField(physicEnvironment.GetComponent<TellaDor.Services.PhysicEnvironmentService>(), "windManager", wind);
+            var service = physicEnvironment.GetComponent<TellaDor.Services.PhysicEnvironmentService>();
+            TellaDorHost.SetSerializedField(service, "windManager", wind);
+            TellaDorHost.SetSerializedField(service, "windSpeed", WindSpeed);
         }
 
         // The truck's parts on the root of its physics vehicle (VPP's controller and the project's motor vehicle on it).
