@@ -32,6 +32,9 @@ namespace TellaDor.HUD
 
         protected readonly Dictionary<string, IHComponent> components = new Dictionary<string, IHComponent>();
 
+        // HideScreen has hidden the components, which not every component's show with data shows again.
+        private bool componentsHidden;
+
         private readonly string logTag = typeof(AbstractHScreen).Name;
 
         public GameObject firstSelectableObject { get { return firstSelectable; } set { firstSelectable = value; } }
@@ -54,6 +57,14 @@ namespace TellaDor.HUD
         public virtual void ShowScreen(object screenData)
         {
             gameObject.SetActive(true);
+            if (componentsHidden)
+            {
+                foreach (var component in components.Values)
+                {
+                    component.ShowComponent();
+                }
+                componentsHidden = false;
+            }
             foreach (var component in components.Values)
             {
                 component.ShowComponent(screenData);
@@ -66,6 +77,7 @@ namespace TellaDor.HUD
             {
                 component.HideComponent();
             }
+            componentsHidden = true;
             gameObject.SetActive(false);
         }
 
