@@ -51,6 +51,8 @@ namespace TellaDor.HUD
         void CreateParamsHUDElement(HUDExerciseConfirmScreenData paramsScreenData)
         {
             GameObject fieldPrefab = Resources.Load<GameObject>("XMLParamsInfoButton");
+            HUDTools.DestroyChildren(ScenaryAmbientDescriptor.gridScenaryParameters.transform);
+            HUDTools.DestroyChildren(ScenaryAmbientDescriptor.gridVehicleParameters.transform);
 
             string vehicleType = paramsScreenData.Params["VEHICLE_TYPE"].IsNotNull() ? paramsScreenData.Params["VEHICLE_TYPE"] : string.Empty;
             bool hasStiffnessAvailable = true;

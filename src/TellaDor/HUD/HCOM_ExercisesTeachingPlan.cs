@@ -24,6 +24,8 @@ namespace TellaDor.HUD
 
         public override void ShowComponent(object screenData)
         {
+            // The buttons of the last show go.
+            HUDTools.DestroyChildren(teachingPlanDescriptor.GridGameObject.transform);
             FreePracticeScreenData freePractice = screenData as FreePracticeScreenData;
             if (ObjectUtil.IsNull(freePractice) || ObjectUtil.IsNull(freePractice.Exercises) || ObjectUtil.IsNull(freePractice.Exercises.Course))
             {

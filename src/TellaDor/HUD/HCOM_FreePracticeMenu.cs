@@ -32,6 +32,8 @@ namespace TellaDor.HUD
 
         public override void ShowComponent(object screenData)
         {
+            // The buttons of the last show go.
+            HUDTools.DestroyChildren(MenuGrid.transform);
             FreePracticeScreenData freePractice = screenData as FreePracticeScreenData;
             if (ObjectUtil.IsNull(freePractice))
             {
