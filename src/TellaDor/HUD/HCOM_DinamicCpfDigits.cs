@@ -38,6 +38,7 @@ namespace TellaDor.HUD
 		{
 			// Clear de grid
 			Transform t = _descriptorCpfDigits.grid.transform;
+			hudElements.RemoveAll(w => w.transform.IsChildOf(t));
 			if (t.childCount > 0)
 			{
 				for( int i = t.childCount - 1; i >=0; i--)
