@@ -2121,6 +2121,15 @@ namespace TellaDor.HUD
         }
 
         /// <summary>
+        /// Registers again when the screen shows again (OnDisable unregistered).
+        /// </summary>
+        private void OnEnable()
+        {
+            if (ObjectUtil.IsNotNull(_eventHub))
+                PostInject(_eventHub, _configuration);
+        }
+
+        /// <summary>
         /// For unregister.
         /// </summary>
         private void OnDisable()
