@@ -1,7 +1,8 @@
 // What the project's menu and popup assets hold (Unity prefabs, not in the sources), built in code as host/Hud.cs builds
-// the dashboards: the GUI service's event system (the menus select their buttons through it), its popups and the menu
-// screens with their descriptors (HDES_*), each given by its screen the component that DescriptorsToHandler.xml pairs
-// with it (the Common section, data/configuration/hud).
+// the dashboards: the GUI service's event system (the menus select their buttons through it) with the project's input
+// module (BabelInputModule: the menu actions move and submit the selected object), on the simulator's GUI manager and
+// on the Training Manager's, its popups and the menu screens with their descriptors (HDES_*), each given by its screen
+// the component that DescriptorsToHandler.xml pairs with it (the Common section, data/configuration/hud).
 //
 // The popups (the GUI service's popup keys): the default popup ("DefaultBlockPopupPrefab", SessionPopups) gets its
 // title and message; the small popup (COM_Popup, with the separator that a popup without title hides), the interlude
@@ -49,8 +50,10 @@ namespace TellaDor.Host
         // The event system, the popups and the menu screens; after SessionPopups and Hud.
         public static void Define()
         {
-            var guiManager = Resources.Load<GameObject>("ObrirexCarGUIManager");
-            guiManager.AddComponent<EventSystem>();
+            foreach (var guiManager in new[] { "ObrirexCarGUIManager", "TMGUIManager" })
+            {
+                Resources.Load<GameObject>(guiManager).AddComponent<EventSystem>().gameObject.AddComponent<BabelInputModule>();
+            }
 
             var popup = Resources.Load<GameObject>(SessionPopups.DefaultPopup).GetComponent<SimplePopup>();
             Labels(popup);
