@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 namespace TellaDor.HUD
 {
@@ -33,20 +35,24 @@ namespace TellaDor.HUD
                 return;
             }
 
-            GameObject first = null;
+            // The buttons in the grid's order, then the back button, go up and down in turn.
+            List<Selectable> buttons = new List<Selectable>();
             foreach (Course course in freePractice.Exercises.Course)
             {
                 HWidget courseButton = _guiService.CreateHUDElement(course.GetType().ToString(), teachingPlanDescriptor.GridGameObject.gameObject);
                 courseButton.ApplyData(course);
-                first = first ?? courseButton.gameObject;
+                buttons.Add(courseButton.GetComponent<Selectable>());
                 foreach (Exercises.Exercise exercise in course.Exercise ?? new Exercises.Exercise[0])
                 {
                     HWidget exerciseButton = _guiService.CreateHUDElement(exercise.GetType().ToString(), teachingPlanDescriptor.GridGameObject.gameObject);
                     exerciseButton.ApplyData(exercise);
+                    buttons.Add(exerciseButton.GetComponent<Selectable>());
                 }
             }
+            buttons.Add(teachingPlanDescriptor.BackButton);
+            HUDNavigation.LinkVertically(buttons);
 
-            EventSystem.current.SetSelectedGameObject(first ?? teachingPlanDescriptor.BackButton.gameObject);
+            EventSystem.current.SetSelectedGameObject(buttons[0].gameObject);
             base.ShowComponent();
         }
     }
