@@ -5,7 +5,8 @@
 // button is made of each results parameter (the HUD element of a ResultsParam that DefaultParameters.xml names: a
 // HWID_ResultsParameterHSelectionButton) and the accept button (its click sends BackToMenu to the product's FSM), the
 // second level's menu with the grid of a parameter's values (the same button, for a ResultsParamValue) and the back
-// button, the time bar and the time's digits.
+// button, the time bar and the time's digits (images whose sprites, "0" to "9", the common atlas holds).
+using System.Linq;
 using TellaDor.HUD;
 using UnityEngine;
 using UnityEngine.UI;
@@ -20,11 +21,12 @@ namespace TellaDor.Host
         // The product FSM's event of the accept button: back to the menu.
         public const string AcceptEvent = "BackToMenu";
 
-        // The results screen and its parameter button; after HudTeachingPlan.
+        // The results screen, its parameter button and the time's digits; after HudMenus and HudTeachingPlan.
         public static void Define()
         {
             Hud.AddScreen(ResultsScreen, Results());
             UnityHost.AddResource(ParameterButtonPrefab, Hud.SelectionButton<HWID_ResultsParameterHSelectionButton>(ParameterButtonPrefab));
+            Resources.Load<UnityEngine.U2D.SpriteAtlas>(HudMenus.CommonAtlas).Add(Enumerable.Range(0, 10).Select(digit => HudMenus.Sprite(digit.ToString())).ToArray());
         }
 
         private static GameObject Results()

@@ -43,5 +43,10 @@ namespace TellaDor
         /// <value>The end points.</value>
         public int EndPoints { get; set; }
 
+        /// <summary>
+        /// Seconds that the exercise lasted, by its clock (the results panel shows them).
+        /// </summary>
+        public float ExerciseTime { get; set; }
+
     }
 }

@@ -93,7 +93,8 @@ namespace TellaDor.EventLog
         }
 
         /// <summary>
-        /// The exercise is over: its result gets the history (and the statistics that the context holds).
+        /// The exercise is over: its result gets the history, the time it lasted (and the statistics that the context
+        /// holds).
         /// </summary>
         public void FinalizeInExercise()
         {
@@ -101,6 +102,7 @@ namespace TellaDor.EventLog
             result.Statistics = contextService.CurrentExerciseStatistics ?? new Dictionary<string, string>();
             result.Events = new List<EventHistory>(Events);
             result.Infractions = new List<HistoryLog>(Infractions);
+            result.ExerciseTime = timeManager.GetCurrentTime();
             FsmVariables.GlobalVariables.GetFsmObject(ExerciseResultVariable).Value = result;
             Debug.Log(logTag + " " + Events.Count + " events and " + Infractions.Count + " infractions in the exercise's result");
         }
