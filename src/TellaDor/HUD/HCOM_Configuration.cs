@@ -76,6 +76,7 @@ namespace TellaDor.HUD
                 
                 //clean the configuration
                 menuButtons.Clear();
+                HUDTools.DestroyChildren(MenuGrid.transform);
                
 
                 if (configParams != null)
