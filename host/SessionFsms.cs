@@ -16,8 +16,9 @@
 //   MainMenu -SelectTMExercise-> TMExercise (the .tm file that the configuration menu put in the context's
 //   TMFilePath) -CONFIRMATION-> Confirmation; -CONFIGURATION-> Configuration.
 //   MainMenu -Update-> Update (the update's popup): ACCEPT -> LaunchUpdate (quits for the update); CANCEL -> MainMenu.
-//   MainMenu -Restart-> Restart (the simulator starts again); LoginScreen, MainMenu -Exit-> Exit (what the
-//   configuration menu's exit button sends before it quits: the final batch runs).
+//   MainMenu -Restart-> Restart (the simulator starts again with its command line, and quits); LoginScreen, MainMenu
+//   -Exit-> Exit (the main menu's exit, and what the configuration menu's exit button sends before it quits: the final
+//   batch runs, then PlayMaker's Application Quit).
 //   Logout -CONTINUE-> ClearContext -FINISHED-> InitialLogin. Confirmation publishes its screen data on the event hub.
 // The simulation scene's FSM: Exercise -CancelExercise-> ConfirmCancel (a popup): ACCEPT -> CancelExercise (the session
 // ends without results) -CONTINUE-> Finalize; CANCEL -> Exercise.
@@ -114,7 +115,7 @@ namespace TellaDor.Host
                 "ACCEPT", "LaunchUpdate", "CANCEL", "MainMenu", "gOnError", "Error");
             fsm.State("LaunchUpdate", new FsmStateAction[] { new LaunchUpdateAction() });
             fsm.State("Restart", new FsmStateAction[] { new RestartSimAction() });
-            fsm.State("Exit", new FsmStateAction[] { new RestartSimulatorAction() });
+            fsm.State("Exit", new FsmStateAction[] { new RestartSimulatorAction(), new ApplicationQuit() });
 
             fsm.State("ClearContext", new FsmStateAction[] { new ContextClear() }, "FINISHED", "InitialLogin");
         }

@@ -1,7 +1,7 @@
 // Stand-in for the PlayMaker namespaces HutongGames.Utility and HutongGames.PlayMaker.Actions. src/ names them in
 // `using` lines and calls nothing in them; HutongGames.Utility holds only an empty internal class that makes the
 // namespace exist. HutongGames.PlayMaker.Actions holds PlayMaker's own actions that the FSMs the host builds use (Send Event,
-// Activate Game Object, Call Method, Wait, Bool Test, Load Level).
+// Activate Game Object, Call Method, Wait, Bool Test, Load Level, Application Quit).
 namespace HutongGames.Utility
 {
     internal static class Namespace
@@ -148,6 +148,16 @@ namespace HutongGames.PlayMaker.Actions
         public override void OnUpdate()
         {
             Fsm.Event(boolVariable.Value ? isTrue : isFalse);
+        }
+    }
+
+    // PlayMaker's Application Quit: quits the player, then finishes.
+    public class ApplicationQuit : FsmStateAction
+    {
+        public override void OnEnter()
+        {
+            UnityEngine.Application.Quit();
+            Finish();
         }
     }
 }
