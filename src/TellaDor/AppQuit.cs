@@ -1,5 +1,7 @@
+using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using TellaDor.Services;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
@@ -22,9 +24,22 @@ namespace TellaDor
             return FileNames.GetApplicationPath();
         }
 
+        /// <summary>
+        /// Starts the simulator again with the command line that started it, then quits. The command line's first
+        /// argument is the program: the process's own file (or its launcher of the same name) runs it alone, a runtime
+        /// host (dotnet) needs it among the arguments.
+        /// </summary>
         public static void RestartApp(ICoroutineService coroutineService)
         {
-            CloseApp(coroutineService, AppRoot(), Process.GetCurrentProcess().MainModule.FileName, string.Empty);
+            string process = Process.GetCurrentProcess().MainModule.FileName;
+            string[] commandLine = Environment.GetCommandLineArgs();
+            ProcessStartInfo start = new ProcessStartInfo(process) { WorkingDirectory = AppRoot(), UseShellExecute = false };
+            bool runsItself = Path.GetFileNameWithoutExtension(process) == Path.GetFileNameWithoutExtension(commandLine[0]);
+            foreach (string argument in runsItself ? commandLine.Skip(1) : commandLine)
+            {
+                start.ArgumentList.Add(argument);
+            }
+            Quit(coroutineService, start);
         }
 
         /// <summary>
@@ -32,21 +47,26 @@ namespace TellaDor
         /// </summary>
         public static void CloseApp(ICoroutineService coroutineService, string appRoot, string path, string argument)
         {
-            if (!string.IsNullOrEmpty(path))
+            Quit(coroutineService, string.IsNullOrEmpty(path) ? null : new ProcessStartInfo()
+            {
+                WorkingDirectory = appRoot,
+                FileName = Path.Combine(appRoot, path),
+                Arguments = argument ?? string.Empty,
+                UseShellExecute = false,
+            });
+        }
+
+        private static void Quit(ICoroutineService coroutineService, ProcessStartInfo start)
+        {
+            if (start != null)
             {
                 try
                 {
-                    Process.Start(new ProcessStartInfo()
-                    {
-                        WorkingDirectory = appRoot,
-                        FileName = Path.Combine(appRoot, path),
-                        Arguments = argument ?? string.Empty,
-                        UseShellExecute = false,
-                    });
+                    Process.Start(start);
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
-                    Debug.LogError(logTag + " Can't start " + path + ": " + e.Message);
+                    Debug.LogError(logTag + " Can't start " + start.FileName + ": " + e.Message);
                 }
             }
 
