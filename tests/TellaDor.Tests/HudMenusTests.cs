@@ -1,4 +1,5 @@
 using System.Linq;
+using SMKsocratesCOMDLL;
 using TellaDor.Host;
 using TellaDor.HUD;
 using TellaDor.HUD.DataObject;
@@ -63,43 +64,54 @@ namespace TellaDor.Tests
         }
 
         // The login screen: the product's FSM shows the CPF screen in LoginScreen, with the product's 11 digits, the first
-        // selected. The student types the digits on the keyboard (each key sets the selected digit and selects the
-        // next), a digit moved up past 9 goes round to 0; the last digit's submit hands the CPF to the login FSM, which
-        // puts it in the context and logs in: the main menu.
+        // selected. The student types the digits with the number keys (each key sets the selected digit and selects the
+        // next), the up arrow turns the selected digit (past 9 it goes round to 0); accept on the last digit hands the CPF
+        // to the login FSM, which puts it in the context and logs in: the main menu. After the logout the screen shows
+        // again with its 11 digits, and the student logs in again with the same CPF.
         [Fact]
         public void TheStudentEntersTheCpfDigitsAndLogsIn()
         {
             using (var program = new RunningProgram(true))
             {
                 var fsm = program.ProductFsm;
-                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 60));
-                UnityHost.Run(3);
-                var gui = program.Resolve<IGUIService>();
-                Assert.Contains("PseudoSimescarGUIService Screen [CPFLogin]", program.Log);
-                var digits = Object.FindObjectsOfType<HUD_E_CPFDigit>();
-                Assert.Equal(11, digits.Length);
-                Assert.Same(digits[0].gameObject, EventSystem.current.currentSelectedGameObject);
-                Assert.Equal(Application.version, Object.FindObjectOfType<HSimBundleVersionLabel>().Label.text);
-
-                foreach (var digit in "1234567890")
+                for (var login = 0; login < 2; login++)
                 {
-                    Device.Press(digit == '0' ? RewiredActions.Menu_Num0 : RewiredActions.Menu_Num1 + digit - '1');
+                    Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen" && RunningProgram.Selected<HUD_E_CPFDigit>() != null, 60));
+                    var digits = Object.FindObjectsOfType<HUD_E_CPFDigit>();
+                    Assert.Equal(11, digits.Length);
+                    Assert.Same(digits[0], RunningProgram.Selected<HUD_E_CPFDigit>());
+                    Assert.Equal(Application.version, Object.FindObjectOfType<HSimBundleVersionLabel>().Label.text);
+                    if (login == 0)
+                    {
+                        foreach (var digit in "1234567890")
+                        {
+                            Device.Press(digit == '0' ? RewiredActions.Menu_Num0 : RewiredActions.Menu_Num1 + digit - '1');
+                        }
+                        var last = digits[10];
+                        Assert.Same(last, RunningProgram.Selected<HUD_E_CPFDigit>());
+                        Device.Press(RewiredActions.Menu_Num9);
+                        Device.Press(RewiredActions.Menu_Menu_Up);
+                        Assert.Equal("0", last.numberLabel.text);
+                        Device.Press(RewiredActions.Menu_Menu_Up);
+                        Device.Press(RewiredActions.Menu_Menu_Accept);
+                        Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 60));
+                        fsm.SendEvent("LOGOUT");
+                    }
+                    else
+                    {
+                        program.LogIn();
+                    }
+                    Assert.Equal("12345678901", program.Resolve<IContextService>().CurrentStudent.CPF);
+                    Assert.Contains("<STUDENT_CPF>12345678901</STUDENT_CPF>", SocratesServer.Requests.Last(r => r.Contains("<LOGIN_REQUEST>")));
                 }
-                var last = digits[10];
-                Assert.Same(last.gameObject, EventSystem.current.currentSelectedGameObject);
-                Device.Press(RewiredActions.Menu_Num9);
-                last.OnMove(new AxisEventData(EventSystem.current) { moveDir = MoveDirection.Up });
-                Assert.Equal("0", last.numberLabel.text);
-                last.OnMove(new AxisEventData(EventSystem.current) { moveDir = MoveDirection.Up });
-                last.OnSubmit(new BaseEventData(EventSystem.current));
-                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 60));
-                Assert.Equal("12345678901", program.Resolve<IContextService>().CurrentStudent.CPF);
+                Assert.Equal(2, program.Log.Count(l => l == "PseudoSimescarGUIService Screen [CPFLogin]"));
             }
         }
 
         // The CIP screen (what the login state of a product that logs in by CIP shows, with the student's screen data):
         // accepted empty, it shows the wrong format's notice and clears the field; typing hides the notice; the code
-        // accepted goes to the context and the login FSM logs the student in with it.
+        // accepted goes to the context and the login FSM logs the student in with it. After the logout the screen shows
+        // again, its field empty.
         [Fact]
         public void TheStudentEntersTheCipCodeAndLogsIn()
         {
@@ -123,13 +135,20 @@ namespace TellaDor.Tests
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 60));
                 Assert.Equal("MX-4471", program.Resolve<IContextService>().CurrentStudent.CIP);
                 Assert.Contains(program.Log, l => l.Contains("<STUDENT_CIP>MX-4471</STUDENT_CIP>"));
+
+                fsm.SendEvent("LOGOUT");
+                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 60));
+                gui.ChangeScreen("CIPLogin", new InfoScreenData("StudentCIP", null) { IsStudent = true });
+                Assert.True(cip.gameObject.activeInHierarchy);
+                Assert.Equal(string.Empty, cip.CIPInputField.text);
             }
         }
 
         // The configuration menu (what the login menu's configuration button shows) makes a button of each of the
-        // product's configuration parameters; left and right cycle their values (round at either end); the accept writes
-        // them to the configuration (a language without texts: the keys are shown, as the localization says); the exit
-        // button sends Exit to the product's FSM (the final batch) and quits.
+        // product's configuration parameters; with the menu actions, left and right cycle their values (round at either
+        // end), down goes to the next button and to the accept button, whose accept writes them to the configuration (a
+        // language without texts: the keys are shown, as the localization says). Shown again, it has the same three
+        // buttons; the exit button's accept sends Exit to the product's FSM (the final batch) and quits.
         [Fact]
         public void TheConfigurationMenuCyclesTheParametersWritesThemAndItsExitQuits()
         {
@@ -141,30 +160,36 @@ namespace TellaDor.Tests
                 var buttons = Object.FindObjectsOfType<HWID_ConfigurationParameterHSelectionButton>();
                 Assert.Equal(new[] { "hud_configuration_language", "hud_configuration_dashboard_scale", "hud_configuration_exit" }, buttons.Select(b => b.ButtonTitle.text));
                 Assert.Equal("< hud_language_es-MX >", buttons[0].SelectionValueLabel.text);
-                Assert.Same(buttons[0].gameObject, EventSystem.current.currentSelectedGameObject);
+                Assert.Same(buttons[0], RunningProgram.Selected<HWID_ConfigurationParameterHSelectionButton>());
                 Assert.Equal(new[] { "FIRST", "LAST" }, new[] { buttons[0], buttons[2] }.Select(b => b.GetComponent<Button>().image.sprite.name));
 
-                Move(buttons[0], MoveDirection.Right);
+                Device.Press(RewiredActions.Menu_Menu_Right);
                 Assert.Equal("< hud_language_en-US >", buttons[0].SelectionValueLabel.text);
-                Move(buttons[0], MoveDirection.Right);
-                Move(buttons[0], MoveDirection.Left);
-                Move(buttons[1], MoveDirection.Left);
+                Device.Press(RewiredActions.Menu_Menu_Right);
+                Device.Press(RewiredActions.Menu_Menu_Left);
+                Device.Press(RewiredActions.Menu_Menu_Down);
+                Device.Press(RewiredActions.Menu_Menu_Left);
                 Assert.Equal("< 150% >", buttons[1].SelectionValueLabel.text);
                 var configuration = program.Resolve<TellaDor.Configuration.IConfiguration>();
                 Assert.Equal("es-MX", configuration.GetStrValue("Configuration_Language"));
-                ((Button)Object.FindObjectOfType<HDES_Configuration>().AcceptButton).onClick.Invoke();
+                Device.Press(RewiredActions.Menu_Menu_Down);
+                Device.Press(RewiredActions.Menu_Menu_Down);
+                Assert.Same(Object.FindObjectOfType<HDES_Configuration>().AcceptButton, RunningProgram.Selected<Button>());
+                Device.Press(RewiredActions.Menu_Menu_Accept);
                 Assert.Equal(("en-US", "1.5"), (configuration.GetStrValue("Configuration_Language"), configuration.GetStrValue("Configuration_DashboardScaleX")));
                 Assert.Contains(program.Log, l => l.Contains("Texts of language en-US not found"));
 
-                buttons[2].OnPointerClick(null);
-                Assert.Equal("Exit", fsm.ActiveStateName);
-                Assert.True(UnityHost.RunUntil(() => UnityHost.QuitRequested, 60));
+                program.Resolve<IGUIService>().ChangeScreen("Configuration");
+                UnityHost.Run(1);
+                buttons = Object.FindObjectsOfType<HWID_ConfigurationParameterHSelectionButton>();
+                Assert.Equal(new[] { "hud_configuration_language", "hud_configuration_dashboard_scale", "hud_configuration_exit" }, buttons.Select(b => b.ButtonTitle.text));
+                Assert.Same(buttons[0], RunningProgram.Selected<HWID_ConfigurationParameterHSelectionButton>());
+                Device.Press(RewiredActions.Menu_Menu_Down);
+                Device.Press(RewiredActions.Menu_Menu_Down);
+                Device.Press(RewiredActions.Menu_Menu_Accept);
+                Assert.Contains(program.Log, l => l.EndsWith("STSimulatorFSM: event Exit in state LoginScreen"));
+                Assert.True(UnityHost.QuitRequested);
             }
-        }
-
-        private static void Move(HWID_ConfigurationParameterHSelectionButton button, MoveDirection direction)
-        {
-            button.OnMove(new AxisEventData(EventSystem.current) { moveDir = direction });
         }
 
         // The Training Manager editor's locutions panel (its scene behind the checks, the editor opened as the wizard's

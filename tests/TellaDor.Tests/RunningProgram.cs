@@ -9,6 +9,7 @@ using TellaDor.Services;
 using UnityEngine;
 using Xunit;
 using Zenject;
+using Device = TellaDor.Tests.InputTests.Device;
 using Object = UnityEngine.Object;
 
 namespace TellaDor.Tests
@@ -89,10 +90,28 @@ namespace TellaDor.Tests
             Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen" || fsm.ActiveStateName == "MainMenu", 60));
             if (fsm.ActiveStateName == "LoginScreen")
             {
-                Resolve<IContextService>().CurrentStudent.CPF = "12345678901";
-                fsm.SendEvent("Login");
+                EnterCpf();
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 60));
             }
+        }
+
+        // With the menu actions, once the login screen shows: the CPF's digits on the number keys (each selects the
+        // next digit), then accept.
+        public void EnterCpf()
+        {
+            Assert.True(UnityHost.RunUntil(() => Selected<HUD_E_CPFDigit>() != null, 60));
+            foreach (var digit in "12345678901")
+            {
+                Device.Press(digit == '0' ? RewiredActions.Menu_Num0 : RewiredActions.Menu_Num1 + digit - '1');
+            }
+            Device.Press(RewiredActions.Menu_Menu_Accept);
+        }
+
+        // The selected object's component of that type (null when the selection has none).
+        public static T Selected<T>() where T : Component
+        {
+            var selected = UnityEngine.EventSystems.EventSystem.current?.currentSelectedGameObject;
+            return selected != null ? selected.GetComponent<T>() : null;
         }
 
         // The student picks a Training Manager .tm file in the main menu (SelectTMExercise) and accepts it on its
@@ -117,12 +136,13 @@ namespace TellaDor.Tests
             Assert.True(UnityHost.RunUntil(() => ProductFsm.ActiveStateName == "MainMenu", 60));
         }
 
-        // Once the ended exercise's results show, the user presses their accept button.
+        // Once the ended exercise's results show, the user accepts them (their accept button is selected).
         public void AcceptResults()
         {
             Assert.True(UnityHost.RunUntil(() => ProductFsm.ActiveStateName == "Results", 1200));
             UnityHost.Run(1);
-            Object.FindObjectOfType<HDES_Results>().AcceptButton.GetComponent<HFsmEventButton>().OnPointerClick(null);
+            Assert.Same(Object.FindObjectOfType<HDES_Results>().AcceptButton, Selected<UnityEngine.UI.Button>());
+            Device.Press(RewiredActions.Menu_Menu_Accept);
         }
 
         public void Dispose()

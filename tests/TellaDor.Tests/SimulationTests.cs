@@ -7,28 +7,35 @@ using TellaDor.Services;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace TellaDor.Tests
 {
     public class SimulationTests
     {
-        // Started as its users start it, the product's FSM stops at the installation licence check's refusal, with its popup.
+        // Started as its users start it, the product's FSM stops at the installation licence check's refusal, with its
+        // popup; the Training Manager (-Configuration_ProductModel TM) too, its popup shown by its own GUI manager.
         [Fact]
         public void TheProgramStopsAtTheLicenceRefusal()
         {
-            using (var program = new RunningProgram())
+            foreach (var data in new[] { null, TempDataFolder.CopyOfData("TM") })
             {
-                var fsm = program.Resolve<ProductFsmFactory>().CreateSimulatorFsm().GetComponent<PlayMakerFSM>();
+                using (var program = new RunningProgram(false, data))
+                {
+                    var fsm = program.Resolve<ProductFsmFactory>().CreateSimulatorFsm().GetComponent<PlayMakerFSM>();
 
-                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "CheckFailed", 60));
-                UnityHost.Run(60);
+                    Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "CheckFailed", 60));
+                    UnityHost.Run(60);
 
-                Assert.Equal("CheckFailed", fsm.ActiveStateName);
-                Assert.Contains("TellaDor.PlayMaker.Actions.SystemCheckAction SystemCheck: Wrong installation", program.Log);
-                var popup = Assert.IsType<PopUpData>(fsm.FsmVariables.GetFsmObject("gLoginError").Value);
-                Assert.Contains("no licence", popup.message);
-                Assert.Contains(program.Log, l => l.StartsWith("PseudoSimescarGUIService Popup [DefaultBlockPopupPrefab] ERROR: ") && l.Contains("no licence"));
-                Assert.Empty(SocratesServer.Requests);
+                    Assert.Equal("CheckFailed", fsm.ActiveStateName);
+                    Assert.Contains("TellaDor.PlayMaker.Actions.SystemCheckAction SystemCheck: Wrong installation", program.Log);
+                    var popup = Assert.IsType<PopUpData>(fsm.FsmVariables.GetFsmObject("gLoginError").Value);
+                    Assert.Contains("no licence", popup.message);
+                    Assert.Contains(program.Log, l => l.StartsWith("PseudoSimescarGUIService Popup [DefaultBlockPopupPrefab] ERROR: ") && l.Contains("no licence"));
+                    Assert.Contains("no licence", Object.FindObjectOfType<SimplePopup>().messageLabel.text);
+                    Assert.DoesNotContain(program.Log, l => l.Contains("NullReferenceException"));
+                    Assert.Empty(SocratesServer.Requests);
+                }
             }
         }
 
