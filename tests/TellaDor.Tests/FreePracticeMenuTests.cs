@@ -3,9 +3,9 @@ using TellaDor.Host;
 using TellaDor.HUD;
 using TellaDor.Services;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using Device = TellaDor.Tests.InputTests.Device;
 using Object = UnityEngine.Object;
 
 namespace TellaDor.Tests
@@ -15,11 +15,13 @@ namespace TellaDor.Tests
     // description and its accept button.
     public class FreePracticeMenuTests
     {
-        // The student in the main menu opens the free practice: a button for each parameter of the exercise, at the
-        // exercise's value, the first selected and described; left and right change a value (the values cycle), and the
-        // description follows the chosen value and keeps the truck's load position out (the truck's HUD parameters have
-        // none); a move up on a parameter's button changes nothing; the selected accept button describes itself and its
-        // click starts the exercise with the chosen values.
+        // The student logs in and opens the free practice: a button for each parameter of the exercise, at the exercise's
+        // value, the first selected and described. With the menu actions: down selects the next button, left and right
+        // change a value (the values cycle), and the description follows the chosen value and keeps the truck's load
+        // position out (the truck's HUD parameters have none); up selects the button above and changes no value; the
+        // selected accept button describes itself and its accept starts the exercise with the chosen values. Once the
+        // exercise has ended (its results accepted), the screen opened again has its 22 buttons at the exercise's values
+        // and its description; after the logout the student logs in again.
         [Fact]
         public void TheFreePracticeMenuChoosesDescribesAndAcceptsTheParameters()
         {
@@ -29,39 +31,67 @@ namespace TellaDor.Tests
                 program.LogIn();
                 var freePractice = (FreePracticeScreenData)fsm.FsmVariables.GetFsmObject("gLoginResponse").Value;
                 program.Resolve<IGUIService>().ChangeScreen(HudFreePractice.FreePracticeScreen, freePractice);
-                var buttons = Object.FindObjectsOfType<HWID_ExerciseParameterHSelectionButton>().ToDictionary(b => b.ButtonTitle.text);
-                Assert.Equal(22, buttons.Count);
+                var buttons = Buttons();
                 Assert.Equal(("< scenario_testland >", "< daytime_day >", "< session_time_1800 >"),
                     (buttons["scenario_title"].SelectionValueLabel.text, buttons["daytime_title"].SelectionValueLabel.text, buttons["session_time_title"].SelectionValueLabel.text));
-                Assert.Same(buttons["scenario_title"].gameObject, EventSystem.current.currentSelectedGameObject);
+                Assert.Same(buttons["scenario_title"], RunningProgram.Selected<HWID_ExerciseParameterHSelectionButton>());
                 var description = Object.FindObjectOfType<HDES_ExerciseParameters>();
                 Assert.Equal(("scenario_testland", "SCENARIO_TESTLAND"), (description.ParamTitle.text, description.DescriptionRowHeaderLabel.text));
 
-                Move(buttons["session_time_title"], MoveDirection.Left);
-                Move(buttons["daytime_title"], MoveDirection.Right);
+                Select("session_time_title");
+                Device.Press(RewiredActions.Menu_Menu_Left);
+                Select("daytime_title");
+                Device.Press(RewiredActions.Menu_Menu_Right);
                 Assert.Equal(("< session_time_900 >", "< daytime_dusk >", "daytime_dusk", "DUSK"),
                     (buttons["session_time_title"].SelectionValueLabel.text, buttons["daytime_title"].SelectionValueLabel.text, description.ParamTitle.text, description.DayTimeInScene.parameterValue.Value));
-                Move(buttons["vehicle_type_title"], MoveDirection.Right);
+                Select("vehicle_type_title");
+                Device.Press(RewiredActions.Menu_Menu_Right);
                 Assert.Equal(("vehicle_ramp_truck", "RAMP_TRUCK"), (description.ParamTitle.text, description.VehicleInVehicle.parameterValue.Value));
-                Move(buttons["vehicle_type_title"], MoveDirection.Right);
-                Move(buttons["vehicle_type_title"], MoveDirection.Up);
+                Device.Press(RewiredActions.Menu_Menu_Right);
+                Device.Press(RewiredActions.Menu_Menu_Up);
+                Assert.NotSame(buttons["vehicle_type_title"], RunningProgram.Selected<HWID_ExerciseParameterHSelectionButton>());
                 Assert.Equal(("< vehicle_rigid_truck >", "RIGID_TRUCK"), (buttons["vehicle_type_title"].SelectionValueLabel.text, description.VehicleInVehicle.parameterValue.Value));
                 Assert.True(description.ChargePositionInVehicle.parameterImage.GetComponent<LayoutElement>().ignoreLayout);
 
-                var accept = ((Button)Object.FindObjectOfType<HDES_FreePracticeMenu>().AcceptButton).GetComponent<HButtonAcceptExerciseAction>();
-                EventSystem.current.SetSelectedGameObject(accept.gameObject);
+                Select(null);
                 Assert.Equal(("menu_accept", "menu_confirm"), (description.ParamTitle.text, description.ParamDataButton.GetComponent<Text>().text));
-                accept.OnPointerClick(null);
+                Device.Press(RewiredActions.Menu_Menu_Accept);
                 Assert.True(UnityHost.RunUntil(() => GameObject.Find("SimulationFSM") != null && program.SimulationFsm.ActiveStateName == "Exercise", 600));
                 var parameters = program.Resolve<IContextService>().ModifiedExerciseParameteres;
                 Assert.Equal(("DUSK", "900", "RIGID_TRUCK", "Testland"), (parameters["DAYTIME"], parameters["SESSION_TIME"], parameters["VEHICLE_TYPE"], parameters["SCENARIO"]));
                 Assert.Same(freePractice.ExerciseConfiguration, program.Resolve<IContextService>().CurrentExerciseConfiguration);
+
+                program.EndExercise();
+                program.Resolve<IGUIService>().ChangeScreen(HudFreePractice.FreePracticeScreen, fsm.FsmVariables.GetFsmObject("gLoginResponse").Value);
+                UnityHost.Run(1);
+                buttons = Buttons();
+                Assert.Equal(("< daytime_day >", "< session_time_1800 >"), (buttons["daytime_title"].SelectionValueLabel.text, buttons["session_time_title"].SelectionValueLabel.text));
+                Assert.Same(buttons["scenario_title"], RunningProgram.Selected<HWID_ExerciseParameterHSelectionButton>());
+                Assert.True(description.gameObject.activeInHierarchy);
+                Assert.Equal("scenario_testland", description.ParamTitle.text);
+
+                fsm.SendEvent("LOGOUT");
+                program.LogIn();
             }
         }
 
-        private static void Move(HWID_ExerciseParameterHSelectionButton button, MoveDirection direction)
+        // The parameters' buttons on show, by title (22: a title twice would throw).
+        private static System.Collections.Generic.Dictionary<string, HWID_ExerciseParameterHSelectionButton> Buttons()
         {
-            button.OnMove(new AxisEventData(EventSystem.current) { moveDir = direction });
+            var buttons = Object.FindObjectsOfType<HWID_ExerciseParameterHSelectionButton>().ToDictionary(b => b.ButtonTitle.text);
+            Assert.Equal(22, buttons.Count);
+            return buttons;
+        }
+
+        // Moves the selection down (the menu action) to the parameter's button, or to the accept button (title null).
+        private static void Select(string title)
+        {
+            for (var i = 0; i < 25 && (title == null ? RunningProgram.Selected<HButtonAcceptExerciseAction>() == null
+                : RunningProgram.Selected<HWID_ExerciseParameterHSelectionButton>()?.ButtonTitle.text != title); i++)
+            {
+                Device.Press(RewiredActions.Menu_Menu_Down);
+            }
+            Assert.True(title == null ? RunningProgram.Selected<HButtonAcceptExerciseAction>() != null : RunningProgram.Selected<HWID_ExerciseParameterHSelectionButton>()?.ButtonTitle.text == title);
         }
     }
 }

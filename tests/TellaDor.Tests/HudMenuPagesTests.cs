@@ -10,6 +10,7 @@ using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
 using Xunit;
+using Device = TellaDor.Tests.InputTests.Device;
 using Object = UnityEngine.Object;
 
 namespace TellaDor.Tests
@@ -18,10 +19,11 @@ namespace TellaDor.Tests
     // that the product's FSM shows and their components (paired with their descriptors by DescriptorsToHandler).
     public class HudMenuPagesTests
     {
-        // The student's scheduled exercise (the training server's codes) goes to its confirmation at the login: the
-        // confirmation screen shows the scenery's and the vehicle's parameters with their values, and hides those that
-        // the exercise cannot have (the traffic that the server set on Testland, a scenery without traffic); its accept
-        // button starts the exercise with them.
+        // The student's scheduled exercise (the training server's codes) goes to its confirmation at the login (the CPF
+        // typed with the menu actions): the confirmation screen shows the scenery's and the vehicle's parameters with
+        // their values, and hides those that the exercise cannot have (the traffic that the server set on Testland, a
+        // scenery without traffic); its accept (the selected button) starts the exercise with them. Once it has ended,
+        // the exercise that the server scheduled next shows on the same screen, each row once.
         [Fact]
         public void TheScheduledExercisesConfirmationShowsItsParametersAndItsAcceptStartsIt()
         {
@@ -34,8 +36,7 @@ namespace TellaDor.Tests
                 SocratesServer.Schedules["12345678901"] = "S1";
                 var fsm = program.ProductFsm;
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 60));
-                program.Resolve<IContextService>().CurrentStudent.CPF = "12345678901";
-                fsm.SendEvent("Login");
+                program.EnterCpf();
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Confirmation", 60));
                 var confirm = Object.FindObjectOfType<HDES_ExerciseConfirm>();
                 var scenery = Rows(confirm.gridScenaryParameters);
@@ -45,9 +46,20 @@ namespace TellaDor.Tests
                 var vehicle = Rows(confirm.gridVehicleParameters);
                 Assert.Equal(("vehicle_rigid_truck", "transmission_type_automatic"), (vehicle["vehicle_type_title"], vehicle["transmission_type_title"]));
 
-                confirm.acceptButton.GetComponent<HButtonAcceptExerciseAction>().OnPointerClick(null);
+                Assert.Same(confirm.acceptButton, RunningProgram.Selected<HButtonAcceptExerciseAction>().gameObject);
+                Device.Press(RewiredActions.Menu_Menu_Accept);
                 Assert.True(UnityHost.RunUntil(() => GameObject.Find("SimulationFSM") != null && program.SimulationFsm.ActiveStateName == "Exercise", 600));
                 Assert.Equal("DUSK", program.Resolve<IContextService>().ModifiedExerciseParameteres["DAYTIME"]);
+
+                SocratesServer.Exercises["S2"] = new Dictionary<string, string>(SocratesServer.Exercises["S1"]) { ["DAYTIME"] = "7" };
+                SocratesServer.Schedules["12345678901"] = "S2";
+                program.SimulationFsm.SendEvent("EndExercise");
+                program.AcceptResults();
+                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Confirmation", 60));
+                UnityHost.Run(1);
+                Assert.Equal(scenery.Keys, Rows(confirm.gridScenaryParameters).Keys);
+                Assert.Equal(vehicle, Rows(confirm.gridVehicleParameters));
+                Assert.Equal("daytime_dawn", Rows(confirm.gridScenaryParameters)["daytime_title"]);
             }
         }
 

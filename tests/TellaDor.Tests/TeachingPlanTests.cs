@@ -6,9 +6,9 @@ using TellaDor.Host;
 using TellaDor.HUD;
 using TellaDor.Services;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using Device = TellaDor.Tests.InputTests.Device;
 using Object = UnityEngine.Object;
 
 namespace TellaDor.Tests
@@ -20,8 +20,10 @@ namespace TellaDor.Tests
     {
         // A student without a teaching plan opens it: no button, an error in the log. Once the server gives the
         // student two courses, they and their exercises are listed (the type's icon and the passed or failed mark of
-        // each); the student picks a course and one of its exercises: the confirmation shows them, and its accept asks
-        // the server for that exercise, whose confirmation follows.
+        // each), the first course selected; with the menu actions the student goes down to a course and accepts it,
+        // then to one of its exercises: the confirmation shows them, and its accept asks the server for that exercise,
+        // whose confirmation follows and starts it. After the exercise the teaching plan shows the same buttons again,
+        // and the same choice shows the confirmation and the exercise's confirmation again, with their rows once.
         [Fact]
         public void TheStudentChoosesAndConfirmsACourseAndExerciseOfTheTeachingPlan()
         {
@@ -36,31 +38,51 @@ namespace TellaDor.Tests
 
                 SocratesServer.Courses.Add(Course("C1", "Basic driving", Exercise("E1", "Start on a slope", "0", "1"), Exercise("E2", "Parking", "1", "-1")));
                 SocratesServer.Courses.Add(Course("C2", "Motorway", Exercise("E3", "Overtaking", "1", "0")));
-                SocratesServer.Exercises["E3"] = new Dictionary<string, string> { { "SCENARIO", "2" }, { "DAYTIME", "7" }, { "VEHICLE_TYPE", "RIGID_TRUCK" } };
+                SocratesServer.Exercises["E3"] = new Dictionary<string, string> { { "SCENARIO", "9" }, { "DAYTIME", "7" }, { "VEHICLE_TYPE", "RIGID_TRUCK" } };
                 fsm.SendEvent("LOGOUT");
                 program.LogIn();
-                gui.ChangeScreen(HudTeachingPlan.TeachingPlanScreen, fsm.FsmVariables.GetFsmObject("gLoginResponse").Value);
-                var courses = Object.FindObjectsOfType<HButtonCourseAction>().ToDictionary(b => b.ButtonTitle.text);
-                var exercises = Object.FindObjectsOfType<HButtonExerciseAction>().ToDictionary(b => b.ButtonTitle.text);
-                Assert.Equal(new[] { "Basic driving", "Motorway" }, courses.Keys.OrderBy(k => k));
-                Assert.Same(courses["Basic driving"].gameObject, EventSystem.current.currentSelectedGameObject);
-                Assert.Equal(new[] { "Overtaking", "Parking", "Start on a slope" }, exercises.Keys.OrderBy(k => k));
-                Assert.Equal(new[] { (false, true, false), (true, false, false), (true, false, true) },
-                    new[] { "Start on a slope", "Parking", "Overtaking" }.Select(e => Marks(exercises[e])));
+                int rows = 0;
+                for (var show = 0; show < 2; show++)
+                {
+                    gui.ChangeScreen(HudTeachingPlan.TeachingPlanScreen, fsm.FsmVariables.GetFsmObject("gLoginResponse").Value);
+                    UnityHost.Run(1);
+                    var courses = Object.FindObjectsOfType<HButtonCourseAction>().ToDictionary(b => b.ButtonTitle.text);
+                    var exercises = Object.FindObjectsOfType<HButtonExerciseAction>().ToDictionary(b => b.ButtonTitle.text);
+                    Assert.Equal(new[] { "Basic driving", "Motorway" }, courses.Keys.OrderBy(k => k));
+                    Assert.Same(courses["Basic driving"], RunningProgram.Selected<HButtonCourseAction>());
+                    Assert.Equal(new[] { "Overtaking", "Parking", "Start on a slope" }, exercises.Keys.OrderBy(k => k));
+                    Assert.Equal(new[] { (false, true, false), (true, false, false), (true, false, true) },
+                        new[] { "Start on a slope", "Parking", "Overtaking" }.Select(e => Marks(exercises[e])));
 
-                courses["Motorway"].OnPointerClick(null);
-                exercises["Overtaking"].OnPointerClick(null);
-                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "TeachingPlanConfirm", 60));
-                UnityHost.Run(1);
-                var confirm = Object.FindObjectOfType<HDES_TeachingPlanConfirm>();
-                Assert.Equal(("Motorway", "Overtaking", "Overtaking description"), (confirm.courseText.text, confirm.exerciseText.text, confirm.descriptionText.text));
-                Assert.Same(((Button)confirm.acceptSelectable).gameObject, EventSystem.current.currentSelectedGameObject);
+                    for (var down = 0; down < 3; down++)
+                    {
+                        Device.Press(RewiredActions.Menu_Menu_Down);
+                    }
+                    Assert.Same(courses["Motorway"], RunningProgram.Selected<HButtonCourseAction>());
+                    Device.Press(RewiredActions.Menu_Menu_Accept);
+                    Device.Press(RewiredActions.Menu_Menu_Down);
+                    Assert.Same(exercises["Overtaking"], RunningProgram.Selected<HButtonExerciseAction>());
+                    Device.Press(RewiredActions.Menu_Menu_Accept);
+                    Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "TeachingPlanConfirm", 60));
+                    UnityHost.Run(1);
+                    var confirm = Object.FindObjectOfType<HDES_TeachingPlanConfirm>();
+                    Assert.Equal(("Motorway", "Overtaking", "Overtaking description"), (confirm.courseText.text, confirm.exerciseText.text, confirm.descriptionText.text));
+                    Assert.Same(confirm.acceptSelectable, RunningProgram.Selected<Button>());
 
-                confirm.acceptSelectable.GetComponent<HFsmEventButton>().OnPointerClick(null);
-                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Confirmation", 60));
-                var request = XDocument.Parse(SocratesServer.Requests.Last(r => r.Contains("EXERCISE_INFO_REQUEST"))).Root;
-                Assert.Equal("E3", request.Element("EXERCISE_ID").Value);
-                Assert.Equal("E3", program.Resolve<IContextService>().GetVariableValue<string>("ExerciseID"));
+                    Device.Press(RewiredActions.Menu_Menu_Accept);
+                    Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Confirmation", 60));
+                    var request = XDocument.Parse(SocratesServer.Requests.Last(r => r.Contains("EXERCISE_INFO_REQUEST"))).Root;
+                    Assert.Equal("E3", request.Element("EXERCISE_ID").Value);
+                    Assert.Equal("E3", program.Resolve<IContextService>().GetVariableValue<string>("ExerciseID"));
+                    UnityHost.Run(1);
+                    var shownRows = Object.FindObjectsOfType<HDES_InfoParam>().Length;
+                    Assert.Equal(show == 0 ? shownRows : rows, shownRows);
+                    rows = shownRows;
+
+                    Device.Press(RewiredActions.Menu_Menu_Accept);
+                    Assert.True(UnityHost.RunUntil(() => GameObject.Find("SimulationFSM") != null && program.SimulationFsm.ActiveStateName == "Exercise", 600));
+                    program.EndExercise();
+                }
             }
         }
 
