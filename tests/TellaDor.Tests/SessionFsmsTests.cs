@@ -349,9 +349,9 @@ namespace TellaDor.Tests
 
         // The lifecycle: at the start the log files that the last run left (*.tmplog in the product's temporary log
         // folder) are closed into Temp (the code's Windows path: "Temp\<name>.smklog" in the working folder), other files
-        // stay; the login runs the installation's session batch, the configuration menu's exit its final batch; on the
-        // next start (the student still logged in at the training server) the menu's restart starts the program again
-        // and quits.
+        // stay; the login runs the installation's session batch, the main menu's exit its final batch and quits. Run as
+        // a program of its own (RestartedProgram), the simulator's main menu's restart starts it again with its command
+        // line, and quits.
         [Fact]
         public void TheLogsAreClosedTheBatchesRunAndTheRestartQuits()
         {
@@ -384,21 +384,26 @@ namespace TellaDor.Tests
                     var fsm = LogIn(program);
                     Assert.True(NetworkTests.RunUntil(() => File.Exists(batches) && File.ReadAllText(batches) == "SessionBatch\n"));
                     fsm.SendEvent("Exit");
+                    Assert.True(UnityHost.QuitRequested);
                     Assert.True(NetworkTests.RunUntil(() => File.ReadAllText(batches) == "SessionBatch\nFinalBatch\n"));
                 }
 
-                // The student is still logged in at the training server, whose stand-in forgets them at each program's
-                // start: it is told the login again before the first frame.
-                using (var program = new RunningProgram(true, data, () => SocratesServer.Answer("<LOGIN_REQUEST><STUDENT_CPF>" + Cpf + "</STUDENT_CPF></LOGIN_REQUEST>")))
+                var starts = Path.Combine(root, "starts.txt");
+                var start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet") { RedirectStandardOutput = true };
+                foreach (var argument in new[] { typeof(RestartedProgram).Assembly.Location, starts, data })
                 {
-                    var fsm = program.ProductFsm;
-                    Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 60));
-                    fsm.SendEvent("Restart");
-                    Assert.False(UnityHost.QuitRequested);
-                    Assert.True(UnityHost.RunUntil(() => UnityHost.QuitRequested, 60));
-                    Assert.Contains("AppQuit Quitting application", program.Log);
-                    Assert.DoesNotContain(program.Log, l => l.StartsWith("AppQuit Can't start"));
+                    start.ArgumentList.Add(argument);
                 }
+                using (var simulator = Process.Start(start))
+                {
+                    var output = simulator.StandardOutput.ReadToEndAsync();
+                    Assert.True(output.Wait(120000) && simulator.WaitForExit(10000));
+                    Assert.Equal(0, simulator.ExitCode);
+                }
+                var lines = File.ReadAllLines(starts);
+                Assert.Equal(2, lines.Length);
+                Assert.Equal(lines[0], lines[1]);
+                Assert.EndsWith("TellaDor.Tests.dll " + starts + " " + data, lines[1]);
             }
             finally
             {
@@ -411,9 +416,7 @@ namespace TellaDor.Tests
         {
             var fsm = program.ProductFsm;
             Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 60));
-            program.Resolve<IContextService>().CurrentStudent.CPF = Cpf;
-            fsm.SendEvent("Login");
-            Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 60));
+            program.LogIn();
             return fsm;
         }
 
