@@ -1,7 +1,8 @@
 // What the project's "NetworkManager" prefab (a Resource that GlobalInstaller binds INetworkService from) holds: the
-// SimNetworkManager with the UNet port that a simulator hosts on and an instructor post joins by default, and the
-// UDP port of the scenario requests and the discovery. Its values are the prefab's; a caller in code (a test) may
-// set other ports on this machine before the start.
+// SimNetworkManager with the UNet port that a simulator hosts on and an instructor post joins by default, the UDP port
+// of the scenario requests and the discovery, and the address that a simulator broadcasts its announcements to (the
+// network's broadcast address). Its values are the prefab's; a caller in code (a test) may set other ports and
+// another broadcast address of this machine before the start.
 //
 // In the simulator's product FSM (ProductFsms), each exercise has its network session, as the instructor post's FSM
 // has (the scene orchestrator drops the session's connection at the exercise's end): Simulation hosts it
@@ -25,9 +26,10 @@ namespace TellaDor.Host
         public const int DefaultPort = 7777;
         public const int DefaultUdpPort = 47777;
 
-        // The prefab's UNet and UDP ports.
+        // The prefab's UNet and UDP ports, and its discovery address (null: the prefab's own, the network's broadcast).
         public static int Port = DefaultPort;
         public static int UdpPort = DefaultUdpPort;
+        public static string DiscoveryAddress;
 
         public static GameObject ManagerPrefab()
         {
@@ -35,6 +37,7 @@ namespace TellaDor.Host
             var manager = prefab.GetComponent<SimNetworkManager>();
             manager.networkPort = Port;
             manager.udpPort = UdpPort;
+            manager.discoveryAddress = DiscoveryAddress ?? manager.discoveryAddress;
             VehicleVisuals.SpawnablePrefabs(manager);
             return prefab;
         }

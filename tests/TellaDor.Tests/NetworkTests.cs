@@ -108,5 +108,13 @@ namespace TellaDor.Tests
             listener.Stop();
             return port;
         }
+
+        internal static int FreeUdpPort()
+        {
+            using (var udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+            {
+                return ((IPEndPoint)udp.Client.LocalEndPoint).Port;
+            }
+        }
     }
 }

@@ -220,11 +220,10 @@ namespace TellaDor.Tests
             }
         }
 
-        // The instructor post's discovery of the simulators: in its sessions list it announces itself ("PI", on its UDP
-        // port, here a free one) and lists the simulators that announce themselves (the test plays one on another
-        // loopback address); an announcement that lacks its fields is not listed. The user's pick stops the discovery
-        // and starts the network as a client of the simulator; the simulators that no longer announce themselves
-        // leave the list.
+        // The instructor post's discovery of the simulators: in its sessions list it listens on its UDP port (here a free
+        // one) and lists the simulators that announce themselves (the test plays one on another loopback address), not
+        // itself; an announcement that lacks its fields is not listed. The user's pick stops the discovery and starts
+        // the network as a client of the simulator; the simulators that no longer announce themselves leave the list.
         [Fact]
         public void TheInstructorPostListsTheSimulatorsThatAnnounceThemselvesAndStopsOnThePick()
         {
@@ -232,11 +231,7 @@ namespace TellaDor.Tests
             Directory.Move(TempDataFolder.CopyOfData("STPI"), data);
             UnityHost.DataPath = data;
             Directory.CreateDirectory(Services.RemoteFile.RemoteFileConstants.COPY_PATH);
-            int udpPort;
-            using (var probe = new System.Net.Sockets.UdpClient(new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 0)))
-            {
-                udpPort = ((System.Net.IPEndPoint)probe.Client.LocalEndPoint).Port;
-            }
+            var udpPort = NetworkTests.FreeUdpPort();
             var port = NetworkTests.FreePort();
             using (var program = new RunningProgram(true, data, () => Resources.Load<GameObject>("NetworkManager").GetComponent<SimNetworkManager>().udpPort = udpPort))
             {
@@ -246,8 +241,7 @@ namespace TellaDor.Tests
                 try
                 {
                     var fsm = GameObject.Find("STPISimulatorFSM(Clone)").GetComponent<PlayMakerFSM>();
-                    Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Sessions", 60));
-                    Assert.True(NetworkTests.RunUntil(() => network.Sessions.ContainsKey("127.0.0.1")));
+                    Assert.True(UnityHost.RunUntil(() => program.Log.Any(l => l.StartsWith("SimNetworkManager Discovery started")), 60));
                     using (var simulator = new System.Net.Sockets.UdpClient(new System.Net.IPEndPoint(System.Net.IPAddress.Parse("127.0.0.2"), 0)))
                     using (var broken = new System.Net.Sockets.UdpClient(new System.Net.IPEndPoint(System.Net.IPAddress.Parse("127.0.0.3"), 0)))
                     {
@@ -256,17 +250,18 @@ namespace TellaDor.Tests
                         simulator.Send(announcement, announcement.Length, target);
                         var incomplete = System.Text.Encoding.ASCII.GetBytes("SIMNET_SESSION;7777;Bob");
                         broken.Send(incomplete, incomplete.Length, target);
-                        Assert.True(NetworkTests.RunUntil(() => network.Sessions.Count == 2));
+                        Assert.True(NetworkTests.RunUntil(() => network.Sessions.Count == 1));
+                        UnityHost.Run(120);
                     }
-                    Assert.Equal(new[] { "127.0.0.1", "127.0.0.2" }, network.Sessions.Keys.OrderBy(k => k));
-                    Assert.Equal(("PI", "Ana", "SN-2"), (network.Sessions["127.0.0.1"].Student.Name, network.Sessions["127.0.0.2"].Student.Name, network.Sessions["127.0.0.2"].SerialNumber));
+                    Assert.Equal(new[] { "127.0.0.2" }, network.Sessions.Keys);
+                    Assert.Equal(("Ana", "SN-2"), (network.Sessions["127.0.0.2"].Student.Name, network.Sessions["127.0.0.2"].SerialNumber));
 
                     Assert.True(UnityEngine.Networking.NetworkServer.Listen(port));
                     network.SetSimulationAddress("127.0.0.1", port.ToString());
                     fsm.SendEvent("SelectSimulator");
                     Assert.True(NetworkTests.RunUntil(() => UnityEngine.Networking.NetworkServer.connections.Any(c => c != null)));
                     Assert.True(UnityHost.RunUntil(() => network.Sessions.Count == 0, 600));
-                    Assert.Equal(new[] { "127.0.0.1", "127.0.0.2" }, deleted.OrderBy(k => k));
+                    Assert.Equal(new[] { "127.0.0.2" }, deleted);
                 }
                 finally
                 {

@@ -317,7 +317,7 @@ namespace TellaDor.Tests
             public SimulatorProgram()
             {
                 SimulatorNetwork.Port = NetworkTests.FreePort();
-                SimulatorNetwork.UdpPort = FreeUdpPort();
+                SimulatorNetwork.UdpPort = NetworkTests.FreeUdpPort();
                 SMKsocratesCOMDLL.SocratesServer.Reset();
                 program = new RunningProgram(true);
             }
@@ -352,14 +352,6 @@ namespace TellaDor.Tests
                 UnityHost.Reset();
                 SimulatorNetwork.Port = SimulatorNetwork.DefaultPort;
                 SimulatorNetwork.UdpPort = SimulatorNetwork.DefaultUdpPort;
-            }
-
-            private static int FreeUdpPort()
-            {
-                using (var udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
-                {
-                    return ((IPEndPoint)udp.Client.LocalEndPoint).Port;
-                }
             }
         }
     }

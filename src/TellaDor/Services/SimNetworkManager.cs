@@ -16,8 +16,9 @@ namespace TellaDor.Services
     /// The network of the simulator (host) and the instructor post (client) on UNet. The mode comes from the
     /// configuration (Configuration_NetMode). Beside the UNet connection, a UDP socket on udpPort carries the
     /// scenario requests between instructor and simulator and the discovery of simulators: a simulator in discovery
-    /// sends its session (port, student, status, serial number) to discoveryAddress every discoveryInterval
-    /// seconds, and an instructor post keeps the sessions it hears from until sessionTimeout seconds pass without news.
+    /// broadcasts its session (port, student, status, serial number) to discoveryAddress (the network's broadcast
+    /// address, which every instructor post listening on udpPort hears) every discoveryInterval seconds; an instructor
+    /// post in discovery listens, and keeps the sessions it hears from until sessionTimeout seconds pass without news.
     /// </summary>
     public class SimNetworkManager : NetworkManager, INetworkService
     {
@@ -25,7 +26,7 @@ namespace TellaDor.Services
         private const char Separator = ';';
 
         public int udpPort = 47777;
-        public string discoveryAddress = "127.0.0.1";
+        public string discoveryAddress = IPAddress.Broadcast.ToString();
         public float discoveryInterval = 1f;
         public float sessionTimeout = 5f;
 
@@ -228,11 +229,15 @@ namespace TellaDor.Services
 
         #region Discovery and UDP messages
 
+        // Only a simulator (the host) announces itself; an instructor post listens.
         public void StartDiscovery(string discoveryName, string discoveryStatus, string serialNumber)
         {
             StartUdp();
-            discoveryMessage = string.Join(Separator.ToString(), DiscoveryPrefix, networkPort.ToString(), discoveryName, discoveryStatus, serialNumber);
-            nextDiscoveryTime = 0f;
+            if (NetworkMode == NETWORK_MODE.HOST)
+            {
+                discoveryMessage = string.Join(Separator.ToString(), DiscoveryPrefix, networkPort.ToString(), discoveryName, discoveryStatus, serialNumber);
+                nextDiscoveryTime = 0f;
+            }
             Debug.Log($"{logTag} Discovery started: {discoveryName} {discoveryStatus}");
         }
 
@@ -261,7 +266,7 @@ namespace TellaDor.Services
             {
                 return;
             }
-            udp = new UdpClient { ExclusiveAddressUse = false };
+            udp = new UdpClient { ExclusiveAddressUse = false, EnableBroadcast = true };
             udp.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
             udp.Client.Bind(new IPEndPoint(IPAddress.Any, udpPort));
             udp.BeginReceive(OnUdpReceived, udp);
