@@ -18,9 +18,12 @@
 //   LoadExercise -START_EXERCISE-> Exercise (the exercise's clock starts and asks the simulator for its time)
 //   -EndExercise-> EndExercise -FINISHED-> Finalize (the clock stops) -FINISHED-> BackToMenu
 //   (Exercise -STUDENT_VEHICLE-> the student's dashboard: InstructorDashboard.cs)
+// EndExercise is the instructor's, or the simulator's: the scene's SimulatorClosingEvent sends it when the simulator
+// ends its exercise (NetworkSessionManager's SimClosingNetSessionSignal).
 using HutongGames.PlayMaker;
 using TellaDor.PlayMaker.Actions;
 using UnityEngine;
+using Zenject;
 
 namespace TellaDor.Host
 {
@@ -55,7 +58,34 @@ namespace TellaDor.Host
             BackToMenu(fsm);
             var gameObject = SceneFsm(fsm, "LoadExercise");
             gameObject.AddComponent<StudentVehicleEvent>();
+            gameObject.AddComponent<SimulatorClosingEvent>();
             return gameObject;
+        }
+    }
+
+    // On the PI's simulation scene FSM: the simulator's end of the exercise ends the PI's.
+    public class SimulatorClosingEvent : MonoBehaviour
+    {
+        private SimClosingNetSessionSignal simClosingSignal;
+
+        [Inject]
+        public void Construct(SimClosingNetSessionSignal simClosingSignal)
+        {
+            this.simClosingSignal = simClosingSignal;
+            simClosingSignal.Listen(OnSimulatorClosing);
+        }
+
+        private void OnSimulatorClosing()
+        {
+            GetComponent<PlayMakerFSM>().SendEvent("EndExercise");
+        }
+
+        private void OnDestroy()
+        {
+            if (simClosingSignal != null)
+            {
+                simClosingSignal.Unlisten(OnSimulatorClosing);
+            }
         }
     }
 }

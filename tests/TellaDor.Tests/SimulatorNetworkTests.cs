@@ -256,7 +256,7 @@ namespace TellaDor.Tests
 
         // The instructor post's side (product STPI; the test plays the simulator): its exercise's clock asks the
         // simulator for the remaining time until it gets it, then counts it down; the simulator's end of the exercise
-        // fires its SimClosingNetSessionSignal.
+        // fires its SimClosingNetSessionSignal, and the post ends its own and goes back to the simulators' list.
         [Fact]
         public void TheInstructorPostTakesTheSimulatorsTimeAndHearsItClose()
         {
@@ -300,6 +300,7 @@ namespace TellaDor.Tests
                     program.Scene.Resolve<SimClosingNetSessionSignal>().Listen(() => closing++);
                     NetworkServer.SendToAll((short)NetMessageType.SIM_CLOSE_SESSION, new EmptyNetMessage());
                     Assert.True(NetworkTests.RunUntil(() => closing == 1));
+                    Assert.True(NetworkTests.RunUntil(() => fsm.ActiveStateName == "Sessions"));
                 }
                 finally
                 {
