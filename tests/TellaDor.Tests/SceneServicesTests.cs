@@ -197,6 +197,8 @@ namespace TellaDor.Tests
                     pi.RegisterHandler((short)NetMessageType.TELEMETRY, m => received.Add(m.ReadMessage<TelemetryNetMessage>()));
                     pi.Connect("127.0.0.1", SimulatorNetwork.Port);
                     Assert.True(NetworkTests.RunUntil(() => pi.isConnected));
+                    // The instructor post's scene is ready: it tells the simulator, which sends it the telemetry from then on.
+                    pi.Send(MsgType.Ready, new EmptyNetMessage());
                     // What the engine reports on the truck's bus (72 km/h, 1400 rpm, third gear), which the bus writers
                     // put on the data bus.
                     var bus = ((MotorVehicle)program.Scene.Resolve<IVehicleService>().MainVehicle.Dynamics).VehicleBase.data;

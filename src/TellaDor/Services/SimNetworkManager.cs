@@ -152,9 +152,10 @@ namespace TellaDor.Services
             OnServerAddedPlayer?.Invoke(conn);
         }
 
+        // The instructor post tells the simulator that it is ready once its scene is (NetInitializeThirdStepPlugin, after
+        // the scene services have registered their handlers), not on connecting as UNet's NetworkManager does.
         public override void OnClientConnect(NetworkConnection conn)
         {
-            base.OnClientConnect(conn);
             Connection = conn;
             OnClientConnected?.Invoke(conn);
         }

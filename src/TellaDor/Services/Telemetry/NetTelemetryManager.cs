@@ -1,12 +1,14 @@
 using System.Collections.Generic;
 using System.Linq;
 using TellaDor.Services.Network.Messages;
+using UnityEngine.Networking;
 
 namespace TellaDor.Services.Telemetry
 {
 	/// <summary>
 	/// Telemetry over the network: the simulator (send mode) sends the current values of its telemetry channels to the
-	/// instructor post several times a second; the instructor post (receive mode) keeps the last values received, by
+	/// instructor posts that are ready (a post registers its handler with its scene, before it tells the simulator that
+	/// it is ready) several times a second; the instructor post (receive mode) keeps the last values received, by
 	/// telemetry id.
 	/// </summary>
 	public class NetTelemetryManager
@@ -76,7 +78,11 @@ namespace TellaDor.Services.Telemetry
 					{
 						values[i] = data[i].ToValueFloat();
 					}
-					_netMessageService.ServerSendMessageToAll(NetMessageType.TELEMETRY, new TelemetryNetMessage(ids, values));
+					var message = new TelemetryNetMessage(ids, values);
+					foreach (var connection in NetworkServer.connections.Where(c => c != null && c.isReady))
+					{
+						_netMessageService.ServerSendMessageToClient(connection, NetMessageType.TELEMETRY, message);
+					}
 				}
 				yield return CoroutineUtils.WaitForSeconds(SendPeriod);
 			}

@@ -42,7 +42,12 @@ namespace TellaDor.Services.Telemetry
             IsServiceReady = false;
         }
 
-        public void OnExerciseEndInScene() { }
+        // The post's exercise has ended: it tells the simulator that it no longer follows it (CLIENT_NOT_READY), whose
+        // telemetry then stops before the handler goes with the scene.
+        public void OnExerciseEndInScene()
+        {
+            netMessageService.ClientSendMessageToServer(NetMessageType.CLIENT_NOT_READY);
+        }
 
         public float GetValue(TelemetryId id)
         {
