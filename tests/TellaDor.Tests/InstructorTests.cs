@@ -81,13 +81,14 @@ namespace TellaDor.Tests
             }
         }
 
-        // A copy of the data whose Application.xml names the product STPI. At its start the PI deletes the downloads of
-        // the last sessions from Temp/ beside the data folder (RemoteFileConstants.COPY_PATH, fixed at its first use in
-        // the process), which in the player is its working folder's Temp/, made at the start: it is made here.
-        internal static string InstructorData()
+        // A copy of the data whose Application.xml names the instructor post's product (STPI, or another). At its start
+        // the PI deletes the downloads of the last sessions from Temp/ beside the data folder
+        // (RemoteFileConstants.COPY_PATH, fixed at its first use in the process), which in the player is its working
+        // folder's Temp/, made at the start: it is made here.
+        internal static string InstructorData(string product = "STPI")
         {
             var data = Path.Combine(Directory.CreateTempSubdirectory().FullName, "data");
-            Directory.Move(TempDataFolder.CopyOfData("STPI"), data);
+            Directory.Move(TempDataFolder.CopyOfData(product), data);
             UnityHost.DataPath = data;
             Directory.CreateDirectory(RemoteFileConstants.COPY_PATH);
             return data;
