@@ -256,7 +256,7 @@ namespace TellaDor.Tests
 
         // The instructor post's side (product STPI; the test plays the simulator): its exercise's clock asks the
         // simulator for the remaining time until it gets it, then counts it down; the simulator's end of the exercise
-        // fires its SimClosingNetSessionSignal.
+        // fires its SimClosingNetSessionSignal, and the post ends its own and goes back to the simulators' list.
         [Fact]
         public void TheInstructorPostTakesTheSimulatorsTimeAndHearsItClose()
         {
@@ -300,6 +300,7 @@ namespace TellaDor.Tests
                     program.Scene.Resolve<SimClosingNetSessionSignal>().Listen(() => closing++);
                     NetworkServer.SendToAll((short)NetMessageType.SIM_CLOSE_SESSION, new EmptyNetMessage());
                     Assert.True(NetworkTests.RunUntil(() => closing == 1));
+                    Assert.True(NetworkTests.RunUntil(() => fsm.ActiveStateName == "Sessions"));
                 }
                 finally
                 {
@@ -317,7 +318,7 @@ namespace TellaDor.Tests
             public SimulatorProgram()
             {
                 SimulatorNetwork.Port = NetworkTests.FreePort();
-                SimulatorNetwork.UdpPort = FreeUdpPort();
+                SimulatorNetwork.UdpPort = NetworkTests.FreeUdpPort();
                 SMKsocratesCOMDLL.SocratesServer.Reset();
                 program = new RunningProgram(true);
             }
@@ -352,14 +353,6 @@ namespace TellaDor.Tests
                 UnityHost.Reset();
                 SimulatorNetwork.Port = SimulatorNetwork.DefaultPort;
                 SimulatorNetwork.UdpPort = SimulatorNetwork.DefaultUdpPort;
-            }
-
-            private static int FreeUdpPort()
-            {
-                using (var udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
-                {
-                    return ((IPEndPoint)udp.Client.LocalEndPoint).Port;
-                }
             }
         }
     }
