@@ -1,5 +1,5 @@
 // Stand-in for TMPro.TMP_InputField (TextMesh Pro): holds the text (cut to characterLimit when there is
-// one); selecting the field fires onSelect, and leaving it (deselecting) ends the edit and fires onEndEdit,
+// one), which its text component shows; selecting the field fires onSelect, and leaving it (deselecting) ends the edit and fires onEndEdit,
 // both with the text. Typing comes from the host or a test setting text.
 using System;
 using UnityEngine;
@@ -22,6 +22,7 @@ namespace TMPro
         }
 
         [SerializeField] private string m_Text = string.Empty;
+        [SerializeField] private TMP_Text m_TextComponent;
         [SerializeField] private int m_CharacterLimit;
         [SerializeField] private SelectionEvent m_OnSelect = new SelectionEvent();
         [SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
@@ -33,6 +34,20 @@ namespace TMPro
             {
                 var text = value ?? string.Empty;
                 m_Text = m_CharacterLimit > 0 && text.Length > m_CharacterLimit ? text.Substring(0, m_CharacterLimit) : text;
+                if (m_TextComponent != null)
+                {
+                    m_TextComponent.text = m_Text;
+                }
+            }
+        }
+
+        public TMP_Text textComponent
+        {
+            get { return m_TextComponent; }
+            set
+            {
+                m_TextComponent = value;
+                text = m_Text;
             }
         }
 
