@@ -95,6 +95,12 @@ namespace TellaDor.Services.TrainingManager
             exercise.TrainingManagerExercise.Product = _configuration.TMBaseProduct;
             exercise.TrainingManagerExercise.Country = _configuration.Country;
             exercise.TrainingManagerExercise.Language = _configuration.Language;
+            // It starts with the parameters of the product's exercise (those the datasources offer), each at its value
+            ExerciseTemplate productExercise;
+            if (_configuration.ProductExercises.Length > 0 && _configuration.ExerciseTemplatesDB.TryGetValue(_configuration.ProductExercises[0], out productExercise))
+            {
+                exercise.Parameters = productExercise.Parameters.Select(param => new Param(param.key, new[] { param.value })).ToArray();
+            }
 
             SetExercise(exercise, null, new TMExerciseLocutions());
             Debug.Log(logTag + " New exercise template " + exercise.Id);
