@@ -4,6 +4,7 @@ using System.Linq;
 using TellaDor.Configuration;
 using TellaDor.Services;
 using TellaDor.Services.TrainingManager;
+using TMPro;
 using UnityEngine;
 using Zenject;
 
@@ -12,7 +13,7 @@ namespace TrainingManager.UI
     /// <summary>
     /// Infractions configuration of the exercise (evaluation by points): one row (InfractionConfController) per
     /// infraction, chosen among the product's infractions (asked to the server), added, edited and deleted by the
-    /// user and written to the exercise.
+    /// user and written to the exercise, with the points of the student's licence (no infraction may take more).
     /// </summary>
     public class InfractionsConfigController : MonoBehaviour
     {
@@ -24,6 +25,9 @@ namespace TrainingManager.UI
 
         [SerializeField]
         private Transform infractionsParent;
+
+        [SerializeField]
+        private TMP_InputField totalLicensePointsInputField;
 
         private readonly List<GameObject> _infractions = new List<GameObject>();
         private readonly Dictionary<GameObject, string> _infractionIds = new Dictionary<GameObject, string>();
@@ -40,6 +44,11 @@ namespace TrainingManager.UI
             _configuration = configuration;
             _tmGlobalService.OnLoadExerciseTemplateSuccess += LoadInfractions;
             _tmGlobalService.OnNewExercise += LoadInfractions;
+        }
+
+        private void Awake()
+        {
+            totalLicensePointsInputField.onEndEdit.AddListener(text => SetTotalLicensePoints());
         }
 
         private void OnDestroy()
@@ -61,6 +70,7 @@ namespace TrainingManager.UI
                 _infractionsManager.RequestInfractions(_configuration);
             }
 
+            totalLicensePointsInputField.text = _tmGlobalService.Exercise.TrainingManagerExercise.TotalLicensePoints.ToString();
             foreach (TMInfraction infraction in _tmGlobalService.Exercise.TrainingManagerExercise.Infractions)
             {
                 GameObject row = CreateRow(infraction.Id, infraction.Points);
@@ -80,7 +90,7 @@ namespace TrainingManager.UI
         {
             InfractionConfController infraction = row.GetComponent<InfractionConfController>();
             string previousId;
-            if (_infractionIds.TryGetValue(row, out previousId) && ObjectUtil.IsNotNull(previousId) && previousId != infraction.InfractionId)
+            if (_infractionIds.TryGetValue(row, out previousId) && ObjectUtil.IsNotNull(previousId) && previousId != infraction.InfractionId && !HeldByAnotherRow(row, previousId))
             {
                 _infractionsManager.DeleteItem(previousId);
             }
@@ -94,14 +104,27 @@ namespace TrainingManager.UI
             if (ObjectUtil.IsNotNull(InfractionEdited)) InfractionEdited(row);
         }
 
+        private void SetTotalLicensePoints()
+        {
+            int points;
+            int.TryParse(totalLicensePointsInputField.text, out points);
+            _tmGlobalService.Exercise.TrainingManagerExercise.TotalLicensePoints = Mathf.Max(0, points);
+        }
+
         public void DeleteInfraction(GameObject row)
         {
             string id;
-            if (_infractionIds.TryGetValue(row, out id) && ObjectUtil.IsNotNull(id))
+            if (_infractionIds.TryGetValue(row, out id) && ObjectUtil.IsNotNull(id) && !HeldByAnotherRow(row, id))
             {
                 _infractionsManager.DeleteItem(id);
             }
             RemoveRow(row);
+        }
+
+        /// <summary> Another row shows the infraction: the exercise keeps it </summary>
+        private bool HeldByAnotherRow(GameObject row, string id)
+        {
+            return _infractionIds.Any(pair => pair.Key != row && pair.Value == id);
         }
 
         private GameObject CreateRow(string infractionId, int points)
