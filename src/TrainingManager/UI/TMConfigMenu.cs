@@ -7,8 +7,8 @@ using Zenject;
 namespace TrainingManager.UI
 {
     /// <summary>
-    /// Configuration menu of the Training Manager: saves the exercise being configured and opens the scene editor on
-    /// it (the simulation scene, whose orchestrator loads the exercise the editor holds).
+    /// Configuration menu of the Training Manager: starts a new exercise, saves the exercise being configured and
+    /// opens the scene editor on it (the simulation scene, whose orchestrator loads the exercise the editor holds).
     /// </summary>
     public class TMConfigMenu : MonoBehaviour
     {
@@ -25,6 +25,12 @@ namespace TrainingManager.UI
         public bool SaveWarning
         {
             get { return !string.IsNullOrEmpty(_tmGlobalService.ExercisePath) && File.Exists(_tmGlobalService.ExercisePath); }
+        }
+
+        /// <summary> Starts a new exercise, which the wizard's pages configure </summary>
+        public void NewExercise()
+        {
+            _tmGlobalService.CreateExerciseTemplate();
         }
 
         public void SaveExerciseTemplate()
