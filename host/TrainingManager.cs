@@ -29,6 +29,7 @@ using TellaDor.Services.TrainingManager;
 using TMPro;
 using TrainingManager;
 using TrainingManager.UI;
+using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
@@ -72,9 +73,11 @@ namespace TellaDor.Host
         public const string ConfigMenuName = "TMConfigMenu";
 
         // The configuration menu (shown when its scene loads) and the TM's dialog, under parent: the menu holds
-        // TMConfigMenu and the wizard with its pages (the start, the title, description and time limit, the goals, the
-        // infractions), and the "open editor" button; the dialog, the information popup and the confirmation dialog
-        // with its two buttons.
+        // TMConfigMenu and the wizard with its pages (the start, the title, description and time limit, the vehicle,
+        // the goals, the infractions), its summary, and the "open editor" button; the dialog, the information popup
+        // and the confirmation dialog with its two buttons. The buttons call what the menu's inspector wires: the
+        // start page's new exercise button starts an exercise, activates the wizard and shows "open editor"; save
+        // saves the exercise; "open editor" opens the editor on it.
         public static GameObject ConfigMenu(Transform parent)
         {
             var dialog = RuntimeDialog(parent);
@@ -86,8 +89,9 @@ namespace TellaDor.Host
             wizard.PreviousButton = Button(menu.transform, "PreviousButton");
             wizard.NextButton = Button(menu.transform, "NextButton");
             wizard.SaveButton = Button(menu.transform, "SaveButton");
+            UnityEventTools.AddPersistentListener(wizard.SaveButton.onClick, configMenu.SaveExerciseTemplate);
             wizard.Pages = WizardPages(menu.transform, dialog);
-            wizard.SummaryPanel = Child(menu.transform, "SummaryPanel");
+            wizard.SummaryPanel = TrainingManagerParameterPages.SummaryPanel(menu.transform, wizard.Pages);
             TellaDorHost.SetSerializedField(wizard, "pageTitle", Child(menu.transform, "PageTitle").AddComponent<TextMeshProUGUI>());
             TellaDorHost.SetSerializedField(wizard, "runtimeDialog", dialog);
 
@@ -95,11 +99,19 @@ namespace TellaDor.Host
             var openEditor = wizard.OpenEditorButton.gameObject.AddComponent<OpenEditorController>();
             TellaDorHost.SetSerializedField(openEditor, "tmConfigMenu", configMenu);
             TellaDorHost.SetSerializedField(openEditor, "runtimeDialog", dialog);
+            UnityEventTools.AddPersistentListener(wizard.OpenEditorButton.onClick, openEditor.OpenEditor);
+
+            var newExercise = Button(wizard.Pages[0].transform, "NewExerciseButton").onClick;
+            UnityEventTools.AddPersistentListener(newExercise, configMenu.NewExercise);
+            UnityEventTools.AddPersistentListener(newExercise, wizard.Activate);
+            UnityEventTools.AddBoolPersistentListener(newExercise, wizard.OpenEditorButton.gameObject.SetActive, true);
             return menu;
         }
 
         // The wizard's pages, the first shown: the start page (no title), the exercise's title and description (both
-        // required) with its time limit, its goals and its infractions (each a list of rows, made from a row prefab).
+        // required) with its time limit and weather, its vehicle, its goals and its infractions (each a list of rows,
+        // made from a row prefab, that the page's add button adds to; the infractions' page also holds the points of
+        // the student's licence).
         private static WizardPage[] WizardPages(Transform parent, TMRuntimeDialog dialog)
         {
             var start = Page(parent, "StartPage", "");
@@ -108,8 +120,10 @@ namespace TellaDor.Host
             var general = Page(parent, "GeneralPage", "locution_1185");
             var parameters = general.gameObject.AddComponent<GlobalExerciseParamsController>();
             parameters.TitleInputField = InputField(general.transform, "TitleInputField");
+            parameters.TitleInputField.textComponent = Child(parameters.TitleInputField.transform, "Text").AddComponent<TextMeshProUGUI>();
             parameters.TitleVariableText = Child(general.transform, "TitleVariable").AddComponent<TextMeshProUGUI>();
             parameters.DescriptionInputField = InputField(general.transform, "DescriptionInputField");
+            parameters.DescriptionInputField.textComponent = Child(parameters.DescriptionInputField.transform, "Text").AddComponent<TextMeshProUGUI>();
             parameters.DescriptionVariableText = Child(general.transform, "DescriptionVariable").AddComponent<TextMeshProUGUI>();
             parameters.Timer = Child(general.transform, "Timer").AddComponent<TimerController>();
             TellaDorHost.SetSerializedField(parameters.Timer, "infiniteTimeToggle", Child(parameters.Timer.transform, "InfiniteTimeToggle").AddComponent<Toggle>());
@@ -118,6 +132,9 @@ namespace TellaDor.Host
             parameters.PreviewImagePlaceholder = Child(general.transform, "PreviewImagePlaceholder");
             TellaDorHost.SetSerializedField(parameters, "runtimeDialog", dialog);
             TrainingManagerParameterPages.WeatherGroup(general);
+
+            var vehicle = Page(parent, "VehiclePage", "vehicle_type_title");
+            TrainingManagerParameterPages.VehicleGroups(vehicle);
 
             var goals = Page(parent, "GoalsPage", "locution_1190");
             var goalRow = UnityHost.CreatePrefab("GoalRow");
@@ -128,6 +145,7 @@ namespace TellaDor.Host
             var goalsConfig = goals.gameObject.AddComponent<GoalsConfigController>();
             TellaDorHost.SetSerializedField(goalsConfig, "goalPrefab", goalRow);
             TellaDorHost.SetSerializedField(goalsConfig, "goalsParent", Child(goals.transform, "Goals").transform);
+            UnityEventTools.AddPersistentListener(Button(goals.transform, "AddGoalButton").onClick, goalsConfig.AddGoal);
 
             var infractions = Page(parent, "InfractionsPage", "locution_1191");
             var infractionRow = UnityHost.CreatePrefab("InfractionRow");
@@ -138,8 +156,10 @@ namespace TellaDor.Host
             var infractionsConfig = infractions.gameObject.AddComponent<InfractionsConfigController>();
             TellaDorHost.SetSerializedField(infractionsConfig, "infractionPrefab", infractionRow);
             TellaDorHost.SetSerializedField(infractionsConfig, "infractionsParent", Child(infractions.transform, "Infractions").transform);
+            TellaDorHost.SetSerializedField(infractionsConfig, "totalLicensePointsInputField", InputField(infractions.transform, "TotalLicensePoints"));
+            UnityEventTools.AddPersistentListener(Button(infractions.transform, "AddInfractionButton").onClick, infractionsConfig.AddInfraction);
 
-            return new[] { start, general, goals, infractions };
+            return new[] { start, general, vehicle, goals, infractions };
         }
 
         // A wizard page with its title's locution, hidden until the wizard shows it.
