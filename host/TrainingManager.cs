@@ -17,9 +17,9 @@
 // The editor scene: SimulationSceneInstaller in TM mode binds the TM plugins and lists (TMLoaderPlugin, the TM's
 // orchestrator configuration and scene initialization order); the scene's installers with a TM branch do their part
 // (DataBusInstaller, TrafficInstaller, AWSCameraInstaller, which leaves the camera to the TM's); TrainingManagerSceneInstaller
-// binds the editor's scene service from its prefab and TrainingManagerCameraInstaller the editor camera service.
-// The editor has no exercise session: the scene's OrchestratorHelper (in place of the simulation's FSM) starts the
-// scene orchestrator and hides the menu screens when it has loaded.
+// binds the editor's scene service from its prefab (with the undo and redo buttons) and TrainingManagerCameraInstaller
+// the editor camera service. The editor has no exercise session: the scene's OrchestratorHelper (in place of the
+// simulation's FSM) starts the scene orchestrator and hides the menu screens when it has loaded.
 using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
 using RouteCreator;
@@ -309,15 +309,17 @@ namespace TellaDor.Host
             return pallet;
         }
 
-        // What every item controller has: its options panel (hidden), its edit subpanel, its name field and display,
-        // and its scripts' panel.
+        // What every item controller has: its options panel (hidden), its edit subpanel, its name field (whose end of
+        // edit renames the item) and display, and its scripts' panel.
         private static void ItemPanels(ItemController controller)
         {
             var panel = UIObject(controller.transform, "OptionsPanel");
             panel.SetActive(false);
             TellaDorHost.SetSerializedField(controller, "panel", panel);
             TellaDorHost.SetSerializedField(controller, "editSubpanel", UIObject(panel.transform, "EditSubpanel").GetComponent<RectTransform>());
-            TellaDorHost.SetSerializedField(controller, "internVariable", InputField(panel.transform, "InternVariable"));
+            var name = InputField(panel.transform, "InternVariable");
+            UnityEventTools.AddVoidPersistentListener(name.onEndEdit, (UnityEngine.Events.UnityAction)System.Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), controller, "SetName"));
+            TellaDorHost.SetSerializedField(controller, "internVariable", name);
             TellaDorHost.SetSerializedField(controller, "nameDisplay", Child(controller.transform, "NameDisplay").AddComponent<TextMeshProUGUI>());
             var mojo = Child(panel.transform, "MojoPanel").AddComponent<MojoPanelController>();
             TellaDorHost.SetSerializedField(mojo, "tabs", new MojoPanelController.ButtonTabDictionary());
@@ -342,6 +344,16 @@ namespace TellaDor.Host
             return child;
         }
 
+        // The editor's scene service with its undo and redo buttons.
+        private static GameObject EditorSceneServicePrefab()
+        {
+            var prefab = TellaDorHost.Prefab<TrainingManagerEditorSceneService>("TrainingManagerEditorSceneService");
+            var service = prefab.GetComponent<TrainingManagerEditorSceneService>();
+            UnityEventTools.AddPersistentListener(Button(prefab.transform, "UndoButton").onClick, service.Undo);
+            UnityEventTools.AddPersistentListener(Button(prefab.transform, "RedoButton").onClick, service.Redo);
+            return prefab;
+        }
+
         // What the editor scene adds in TM mode to the simulation scene's context: the editor's scene installer with
         // the prefabs it binds from (the editor's scene service, the mouse-to-scene input, the add-item panel, the
         // route creators) and the Resources it names, and the editor camera's installer with its logic camera template.
@@ -350,7 +362,7 @@ namespace TellaDor.Host
             TellaDorHost.AddPrefabResource<TMRuntimeMenu>("TMRuntimeMenu");
 
             var editor = contextObject.AddComponent<TrainingManagerSceneInstaller>();
-            TellaDorHost.SetSerializedField(editor, "_trainingManagerServicePrefab", TellaDorHost.Prefab<TrainingManagerEditorSceneService>("TrainingManagerEditorSceneService"));
+            TellaDorHost.SetSerializedField(editor, "_trainingManagerServicePrefab", EditorSceneServicePrefab());
             TellaDorHost.SetSerializedField(editor, "_trainingManagerInputToEntitiesPrefab", TellaDorHost.Prefab<TMInputToEntitiesManager>("TMInputToEntitiesManager"));
             TellaDorHost.SetSerializedField(editor, "_createOnScenePanel", AddItemPanel());
             TellaDorHost.SetSerializedField(editor, "userVehicleRoutePrefab", Routes.RouteCreatorPrefab("UserVehicleRoute"));
