@@ -4,8 +4,9 @@
 //   TrainingManagerSceneInstaller binds its factories from): a DependencySolver with a prefab for each node of the
 //   tree (root, all lanes, a lane, a lane from a node, a lane with its start only, the last point, the connectors,
 //   the leaves a user clicks with their image on the route canvas, the confirmation and edit popups, the route's
-//   visor with its line); the confirmation popup asks in the TM's runtime dialog; the edit popup's panel is not built
-//   (a caller does what its buttons do: IRouteEditor.Edit);
+//   visor with its line); the confirmation popup asks in the TM's runtime dialog; the edit popup's UI opens the route's
+//   panel (the user vehicle's or the traffic's), whose Edit and Delete buttons edit the route's lanes again or delete
+//   it, and whose route-modified event closes the popup;
 // - the free routes (FreeRoutesInstaller on the scene's context, with FreeRoutesSettingsInstaller's settings: the
 //   prefabs of a route's line renderer, of a node with its button, of the runtime manager and of the edit canvas, the
 //   characters a route may carry (pedestrians, a ball, a child, a wheelchair), and the default route, node and node UI
@@ -19,7 +20,9 @@ using RouteCreator.UI;
 using TellaDor.Services;
 using Zenject;
 using TMPro;
+using TrainingManager;
 using TrainingManager.UI;
+using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -117,9 +120,55 @@ namespace TellaDor.Host
             var confirmUI = TrainingManagerEditor.Child(solver.confirmPopup.transform, "ConfirmPopupUI").AddComponent<ConfirmPopupUI>();
             TellaDorHost.SetSerializedField(confirmUI, "node", solver.confirmPopup);
             solver.editRoutePopup = Node<EditRoutePopup>("EditRoutePopup");
+            if (name == "TrafficRoute")
+            {
+                TrafficRoutePanel(EditRoutePopupUI<TrafficRoutePanelController>(solver.editRoutePopup));
+            }
+            else
+            {
+                var panel = EditRoutePopupUI<UserRoutePanelController>(solver.editRoutePopup);
+                TellaDorHost.SetSerializedField(panel, "repetitionsPanel", TrainingManagerEditor.UIObject(panel.GetPanelTransform(), "RepetitionsPanel"));
+            }
             solver.routeVisor = Node<RouteVisor>("RouteVisor");
             TellaDorHost.SetSerializedField(solver.routeVisor, "render", solver.routeVisor.gameObject.AddComponent<LineRenderer>());
             return manager;
+        }
+
+        // The edit popup's UI and the route's panel T under it: its panel with the Edit and Delete buttons, its
+        // properties' panel and its repetitions' button.
+        private static T EditRoutePopupUI<T>(EditRoutePopup popup) where T : TrainingManager.EditRoutePanelController
+        {
+            var ui = TrainingManagerEditor.Child(popup.transform, "EditRoutePopupUI").AddComponent<EditRoutePopupUI>();
+            var controller = TrainingManagerEditor.Child(ui.transform, "EditRoutePanel").AddComponent<T>();
+            var panel = TrainingManagerEditor.UIObject(controller.transform, "Panel");
+            TellaDorHost.SetSerializedField(controller, "panel", panel);
+            TellaDorHost.SetSerializedField(controller, "propertiesPanel", TrainingManagerEditor.UIObject(panel.transform, "PropertiesPanel"));
+            TellaDorHost.SetSerializedField(controller, "repetitionsButtonText", TrainingManagerEditor.Child(panel.transform, "RepetitionsButtonText").AddComponent<TextMeshProUGUI>());
+            var modified = new UnityEngine.Events.UnityEvent();
+            UnityEventTools.AddPersistentListener(modified, ui.Close);
+            TellaDorHost.SetSerializedField(controller, "onRouteModified", modified);
+            UnityEventTools.AddPersistentListener(TrainingManagerEditor.Button(panel.transform, "EditButton").onClick, controller.EditRoute);
+            UnityEventTools.AddPersistentListener(TrainingManagerEditor.Button(panel.transform, "DeleteButton").onClick, controller.DeleteRoute);
+            TellaDorHost.SetSerializedField(ui, "node", popup);
+            TellaDorHost.SetSerializedField(ui, "panel", controller);
+            return controller;
+        }
+
+        // The traffic route panel's fields: the repeat and quantity panels, the collision toggle, the frequency, speed
+        // and name fields and the quantity button's text.
+        private static void TrafficRoutePanel(TrafficRoutePanelController controller)
+        {
+            var panel = controller.GetPanelTransform();
+            foreach (var field in new[] { "oneEntityRepeatPanel", "manyEntitiesRepeatPanel", "quantityPanel" })
+            {
+                TellaDorHost.SetSerializedField(controller, field, TrainingManagerEditor.UIObject(panel, field));
+            }
+            TellaDorHost.SetSerializedField(controller, "collisionableToggle", TrainingManagerEditor.ItemToggle(panel, "CollisionableToggle"));
+            foreach (var field in new[] { "frequencyInputField", "speedInputField", "nameInputField" })
+            {
+                TellaDorHost.SetSerializedField(controller, field, TrainingManagerEditor.Child(panel, field).AddComponent<TMP_InputField>());
+            }
+            TellaDorHost.SetSerializedField(controller, "quantityButtonText", TrainingManagerEditor.Child(panel, "QuantityButtonText").AddComponent<TextMeshProUGUI>());
         }
 
         // A node's prefab, its name's prefix the node's.

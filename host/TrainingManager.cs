@@ -238,7 +238,7 @@ namespace TellaDor.Host
         }
 
         // A toggle of an item's options, with the controller that changes its background.
-        private static Toggle ItemToggle(Transform parent, string name)
+        internal static Toggle ItemToggle(Transform parent, string name)
         {
             var toggle = Child(parent, name).AddComponent<Toggle>();
             var toggleController = toggle.gameObject.AddComponent<ItemToggleController>();
@@ -327,7 +327,7 @@ namespace TellaDor.Host
         }
 
         // A UI object (a RectTransform) of the prefab under parent.
-        private static GameObject UIObject(Transform parent, string name)
+        internal static GameObject UIObject(Transform parent, string name)
         {
             var uiObject = UnityHost.CreatePrefab(name);
             uiObject.AddComponent<RectTransform>();
