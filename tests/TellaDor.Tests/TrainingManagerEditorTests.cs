@@ -18,8 +18,9 @@ namespace TellaDor.Tests
 {
     public class TrainingManagerEditorTests
     {
-        // The Training Manager (product TM) behind the checks: its FSM shows the configuration menu; the "open editor"
-        // button saves the new exercise and loads the editor scene, whose orchestrator runs the TM's plugins and
+        // The Training Manager (product TM) behind the checks: its FSM shows the configuration menu; its new exercise
+        // button starts an exercise, whose parameters reach the editor scene; the "open editor" button saves it and
+        // loads the editor scene, whose orchestrator runs the TM's plugins and
         // initializes the TM list's scene services in order; the editor runs; the wizard's close popup quits, and the
         // scene orchestrator, destroyed with the scene, finalizes the services and disposes its plugins.
         [Fact]
@@ -38,12 +39,12 @@ namespace TellaDor.Tests
                 Assert.True(UnityHost.RunUntil(() => GameObject.Find("TMConfigMenu") != null, 600));
                 Assert.Equal("ConfigMenu", GameObject.Find("TMSimulatorFSM(Clone)").GetComponent<PlayMakerFSM>().ActiveStateName);
 
-                // What the wizard's pages do (a new exercise on the Testland scenery), then its "open editor" button.
+                // The menu's new exercise button (an exercise on the product's scenery, Testland), then its "open editor" button.
                 var editor = ProjectContext.Instance.Container.Resolve<ITrainingManagerEditorGlobalService>();
-                editor.CreateExerciseTemplate();
-                ((TrainingManagerEditorGlobalService)editor).AddExerciseParam("SCENARIO", "Testland");
                 var configMenu = GameObject.Find("TMConfigMenu");
-                configMenu.GetComponentInChildren<OpenEditorController>(true).OpenEditor();
+                var wizard = configMenu.GetComponent<WizardPagesController>();
+                TrainingManagerWizardTests.Click(TrainingManagerWizardTests.Button(wizard.Pages[0], "NewExerciseButton"));
+                TrainingManagerWizardTests.Click(wizard.OpenEditorButton);
                 Assert.False(configMenu.activeSelf);
                 Assert.True(File.Exists(editor.ExercisePath));
 
@@ -63,6 +64,7 @@ namespace TellaDor.Tests
                 Assert.Equal(Enumerable.Range(1, list.Count), initialized);
                 Assert.Equal(list.Count, log.Count(l => Regex.IsMatch(l, @"^ServicesLoaderPlugin Service \[.*\] ready$")));
                 Assert.Equal(editor.Exercise.Id, scene.Resolve<IContextService>().CurrentExerciseConfiguration.ExerciseTemplate.Id);
+                Assert.Equal(("Testland", "RIGID_TRUCK"), (scene.Resolve<IContextService>().OriginalExerciseParameteres["SCENARIO"], scene.Resolve<IContextService>().OriginalExerciseParameteres["VEHICLE_TYPE"]));
 
                 var frame = Time.frameCount;
                 UnityHost.Run(60);

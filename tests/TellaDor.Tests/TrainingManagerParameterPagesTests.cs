@@ -16,18 +16,17 @@ namespace TellaDor.Tests
     // weather that the product's exercise offers, written to the exercise's parameters and saved to the .tm file.
     public class TrainingManagerParameterPagesTests
     {
-        // Job 2 (parameter pages): a new exercise takes the first weather; the user picks rainy on the wizard's general
-        // page; unticking the only ticked weather (a row cannot be left without one) ticks it again; the .tm file that
-        // the menu saves loads back rainy, ticked.
+        // Job 2 (parameter pages): a new exercise (the start page's button) takes the first weather; the user picks
+        // rainy on the wizard's general page; unticking the only ticked weather (a row cannot be left without one) ticks
+        // it again; the .tm file that the save button saves loads back rainy, ticked; a new exercise ticks the first.
         [Fact]
         public void TheWeatherPickedOnTheWizardIsWrittenToTheExerciseAndItsTmFile()
         {
             TrainingManagerWizardTests.WithConfigMenu((program, editor, menu) =>
             {
                 var wizard = menu.GetComponent<WizardPagesController>();
-                editor.CreateExerciseTemplate();
-                wizard.Activate();
-                wizard.NextButton.OnPointerClick(new PointerEventData(null) { button = PointerEventData.InputButton.Left });
+                TrainingManagerWizardTests.Click(TrainingManagerWizardTests.Button(wizard.Pages[0], "NewExerciseButton"));
+                TrainingManagerWizardTests.Click(wizard.NextButton);
                 Assert.True(wizard.Pages[1].Enabled);
 
                 var weather = wizard.Pages[1].GetComponentInChildren<ToggleGroupController>();
@@ -43,10 +42,11 @@ namespace TellaDor.Tests
                 Assert.True(rainy.isOn);
                 Assert.Equal(new[] { "RAINY" }, editor.Exercise.Parameters.Single(p => p.key == "WEATHER_TYPE").values);
 
-                menu.GetComponent<TMConfigMenu>().SaveExerciseTemplate();
+                TrainingManagerWizardTests.Click(wizard.SaveButton);
                 var path = editor.ExercisePath;
                 Assert.Contains("RAINY", File.ReadAllText(path));
-                editor.CreateExerciseTemplate();
+                TrainingManagerWizardTests.Click(wizard.PreviousButton);
+                TrainingManagerWizardTests.Click(TrainingManagerWizardTests.Button(wizard.Pages[0], "NewExerciseButton"));
                 Assert.True(weather.Options[0].isOn);
                 editor.LoadExerciseTemplate(path);
                 Assert.Equal(new[] { "RAINY" }, editor.Exercise.Parameters.Single(p => p.key == "WEATHER_TYPE").values);

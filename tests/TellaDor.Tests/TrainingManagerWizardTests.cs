@@ -104,24 +104,33 @@ namespace TellaDor.Tests
             });
         }
 
-        // Job 2: the wizard, shown by the configuration menu, walks through its pages with its buttons: the start page,
-        // the title and description (a page left without its title shows the required-fields popup and stays), the
-        // time limit, the goals and the infractions (the training server's catalogue in each row's dropdown; points
-        // that are not a number count 0); each page writes the exercise, which the save button saves.
+        // Job 2: the configuration menu's new exercise button starts an exercise with the product exercise's
+        // parameters and shows the wizard, which walks through its pages with its buttons: the start page, the title
+        // and description (a page left without its title shows the required-fields popup and stays), the time
+        // limit, the vehicle (its aids set to their defaults; one switched off), the goals and the infractions (the
+        // training server's catalogue in each row's dropdown; points that are not a number count 0; a row set to
+        // another row's infraction, then that row to a third, keeps both), with the summary beside them from the
+        // vehicle on; each page writes the exercise, which the save button saves. The saved .tm file runs in the
+        // simulator from the main menu to its end.
         [Fact]
-        public void TheWizardWalksThroughItsPagesAndWritesTheExercise()
+        public void TheWizardWalksThroughItsPagesAndWritesTheExerciseThatRunsInTheSimulator()
         {
+            string path = null;
             WithConfigMenu((program, editor, menu) =>
             {
                 var wizard = menu.GetComponent<WizardPagesController>();
-                editor.CreateExerciseTemplate();
-                wizard.Activate();
-                Assert.Equal(new[] { true, false, false, false }, wizard.Pages.Select(p => p.Enabled));
+                Assert.False(wizard.OpenEditorButton.gameObject.activeSelf);
+                Click(Button(wizard.Pages[0], "NewExerciseButton"));
+                Assert.Equal(new[] { true, false, false, false, false }, wizard.Pages.Select(p => p.Enabled));
                 Assert.False(wizard.PreviousButton.interactable);
+                Assert.True(wizard.OpenEditorButton.gameObject.activeSelf);
+                var template = editor.Configuration.ExerciseTemplatesDB["FreePractice"].Parameters;
+                Assert.Equal(template.Select(p => (p.key, p.value)), editor.Exercise.Parameters.Select(p => (p.key, p.value)));
 
                 Click(wizard.NextButton);
                 var general = wizard.Pages[1].GetComponent<GlobalExerciseParamsController>();
                 Assert.True(wizard.Pages[1].Enabled);
+                Assert.False(wizard.SummaryPanel.activeSelf);
                 Type(general.DescriptionInputField, "Aparcar el camión en la zona B.");
                 Click(wizard.NextButton);
                 Assert.True(wizard.Pages[1].Enabled);
@@ -133,42 +142,89 @@ namespace TellaDor.Tests
                 timer.GetComponentInChildren<Toggle>().isOn = false;
                 Type(timer.GetComponentInChildren<TMP_InputField>(), "15");
                 Click(wizard.NextButton);
-                Assert.Equal(new[] { false, false, true, false }, wizard.Pages.Select(p => p.Enabled));
+                Assert.Equal(new[] { false, false, true, false, false }, wizard.Pages.Select(p => p.Enabled));
                 Assert.Equal(("Aparcamiento", "Aparcar el camión en la zona B."), (editor.GetLocution("main_title").Text, editor.GetLocution("main_desc").Text));
                 Assert.Equal(900, editor.Exercise.ExerciseTime);
 
-                var goals = wizard.Pages[2].GetComponent<GoalsConfigController>();
-                goals.AddGoal();
-                goals.AddGoal();
+                // The vehicle page and the summary.
+                var summary = wizard.SummaryPanel;
+                Assert.True(summary.activeSelf);
+                string Summary(string line) => summary.transform.Find(line).GetComponent<TextMeshProUGUI>().text;
+                Assert.Equal(("Aparcamiento", "Aparcar el camión en la zona B.", "15 locution_1579"), (Summary("summaryTitleText"), Summary("summaryDescriptionText"), Summary("summaryTimerText")));
+                var aids = wizard.Pages[2].GetComponentInChildren<AdvancedVehicleConfig>();
+                Assert.Equal(new[] { "ABS", "ASR", "ESP", "SPEED_LIMITER", "CRUISE_SPEED", "CHAINS", "BRAKE_ASSISTANT" }, aids.ChildPanel.GetComponentsInChildren<Toggle>().Select(t => t.name));
+                Assert.Equal("<color=#007DBA>VEHICLE_TYPE_TITLE: <color=#424242>vehicle_rigid_truck.", Summary("VEHICLE_TYPE"));
+                aids.ChildPanel.transform.Find("ESP").GetComponent<Toggle>().isOn = false;
+                Assert.Equal("DEACTIVATE", editor.GetExerciseParam("ESP"));
+                Assert.Equal("<color=#007DBA>ADVANCED CONFIGURATION: <color=#424242>locution_0719, locution_0718, locution_0748, locution_0752.", Summary("advancedConfigText"));
+                Click(wizard.NextButton);
+
+                var goals = wizard.Pages[3].GetComponent<GoalsConfigController>();
+                Click(Button(wizard.Pages[3], "AddGoalButton"));
+                Click(Button(wizard.Pages[3], "AddGoalButton"));
                 var rows = goals.GoalList.Select(r => r.GetComponent<GoalConfController>()).ToList();
                 Type(rows[0].Title, "Entrar en la zona A");
                 Type(rows[1].Title, "Aparcar en la zona B");
                 Type(rows[1].Repetitions, "2");
                 Click(wizard.NextButton);
 
-                var infractions = wizard.Pages[3].GetComponent<InfractionsConfigController>();
+                var infractions = wizard.Pages[4].GetComponent<InfractionsConfigController>();
                 Assert.False(wizard.NextButton.gameObject.activeSelf);
-                infractions.AddInfraction();
-                infractions.AddInfraction();
+                Click(Button(wizard.Pages[4], "AddInfractionButton"));
+                Click(Button(wizard.Pages[4], "AddInfractionButton"));
                 var infractionRows = infractions.InfractionList.Select(r => r.GetComponent<InfractionConfController>()).ToList();
                 Assert.Equal(new[] { "Exceso de velocidad", "No usar el intermitente", "Invadir el carril bus" }, infractionRows[0].InfractionDropdown.options.Select(o => o.text));
                 Type(infractionRows[0].Points, "3");
-                infractionRows[1].InfractionDropdown.value = 2;
                 Type(infractionRows[1].Points, "cinco");
+                infractionRows[0].InfractionDropdown.value = 1;
+                infractionRows[1].InfractionDropdown.value = 2;
+                Type(infractionRows[1].Points, "5");
 
                 var exercise = editor.Exercise.TrainingManagerExercise;
                 Assert.Equal(new[] { ("goal_1", 1), ("goal_2", 2) }, exercise.Goals.Select(g => (g.Alias, g.Repetitions)));
                 Assert.Equal("Aparcar en la zona B", editor.GetLocution("goal_2").Text);
-                Assert.Equal(new[] { ("101", 3), ("103", 0) }, exercise.Infractions.Select(i => (i.Id, i.Points)));
+                Assert.Equal(new[] { ("102", 3), ("103", 5) }, exercise.Infractions.Select(i => (i.Id, i.Points)));
+                Assert.Equal(new[] { ("Entrar en la zona A", "1"), ("Aparcar en la zona B", "2"), ("No usar el intermitente", "3"), ("Invadir el carril bus", "5") },
+                    summary.GetComponentsInChildren<GoalSummaryController>().Select(l => (l.Title.text, l.Repetitions.text)));
+
+                // "Open editor" refuses infractions that take more points than the student's licence has.
+                Click(wizard.OpenEditorButton);
+                Assert.Contains("locution_1702", GameObject.Find("Popup").GetComponentsInChildren<TextMeshProUGUI>().Select(t => t.text));
+                Assert.True(menu.activeSelf);
+                Type(wizard.Pages[4].transform.Find("TotalLicensePoints").GetComponent<TMP_InputField>(), "12");
+                Assert.Equal(12, exercise.TotalLicensePoints);
 
                 Click(wizard.PreviousButton);
-                Assert.True(wizard.Pages[2].Enabled);
-                menu.GetComponent<TMConfigMenu>().SaveExerciseTemplate();
+                Assert.True(wizard.Pages[3].Enabled);
+                Click(wizard.SaveButton);
+                path = Path.GetFullPath(editor.ExercisePath);
                 editor.LoadExerciseTemplate(editor.ExercisePath);
                 Assert.Equal(2, editor.Exercise.TrainingManagerExercise.Goals.Count);
                 Assert.Equal(2, goals.GoalList.Count);
-                Assert.Equal(900, editor.Exercise.ExerciseTime);
+                Assert.Equal((900, 12), (editor.Exercise.ExerciseTime, editor.Exercise.TrainingManagerExercise.TotalLicensePoints));
+
+                // Saved before, the exercise opens in the editor once the user confirms that its file is replaced.
+                Click(wizard.OpenEditorButton);
+                UnityHost.Run(1);
+                Click(GameObject.Find("ConfirmButton").GetComponent<Button>());
+                Assert.False(menu.activeSelf);
+                Assert.True(UnityHost.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetSceneByName("SimulationScene").isLoaded, 10));
             });
+
+            using (var program = new RunningProgram(true))
+            {
+                program.StartTmExercise(path);
+                var parameters = program.Resolve<IContextService>().OriginalExerciseParameteres;
+                Assert.Equal(("RIGID_TRUCK", "DEACTIVATE"), (parameters["VEHICLE_TYPE"], parameters["ESP"]));
+                Assert.Equal(new[] { 1, 2 }, program.Resolve<ITrainingManagerGlobalService>().GetObjectives().Select(g => g.Repetitions));
+                program.EndExercise();
+            }
+        }
+
+        // The button under the wizard's page.
+        internal static Button Button(WizardPage page, string name)
+        {
+            return page.transform.Find(name).GetComponent<Button>();
         }
 
         // What a user's typing in a field does: the text, then leaving the field.
@@ -178,7 +234,7 @@ namespace TellaDor.Tests
             field.OnDeselect(null);
         }
 
-        private static void Click(Button button)
+        internal static void Click(Button button)
         {
             button.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null) { button = UnityEngine.EventSystems.PointerEventData.InputButton.Left });
         }
