@@ -20,8 +20,8 @@ namespace TellaDor.Tests
     public class RoutesTests
     {
         // The Training Manager (product TM) behind the checks, in a temporary working folder: the configuration menu's
-        // "open editor" button with a new exercise on the given scenery; body runs once the editor scene has loaded,
-        // with the editor, the scene's container and the log.
+        // new exercise button, the exercise on the given scenery, and its "open editor" button; body runs once the
+        // editor scene has loaded, with the editor, the scene's container and the log.
         internal static void WithEditorScene(string scenario, Action<TrainingManagerEditorGlobalService, DiContainer, List<string>> body)
         {
             var data = TempDataFolder.CopyOfData("TM");
@@ -36,9 +36,10 @@ namespace TellaDor.Tests
                 TellaDorHost.Start(data, behindLicenceChecks: true);
                 Assert.True(UnityHost.RunUntil(() => GameObject.Find("TMConfigMenu") != null, 600));
                 var editor = (TrainingManagerEditorGlobalService)ProjectContext.Instance.Container.Resolve<ITrainingManagerEditorGlobalService>();
-                editor.CreateExerciseTemplate();
+                var wizard = GameObject.Find("TMConfigMenu").GetComponent<TrainingManager.UI.WizardPagesController>();
+                Click(TrainingManagerWizardTests.Button(wizard.Pages[0], "NewExerciseButton"));
                 editor.AddExerciseParam("SCENARIO", scenario);
-                GameObject.Find("TMConfigMenu").GetComponentInChildren<TrainingManager.UI.OpenEditorController>(true).OpenEditor();
+                Click(wizard.OpenEditorButton);
                 Assert.True(UnityHost.RunUntil(() => SceneManager.GetSceneByName("SimulationScene").isLoaded, 10));
                 var scene = Object.FindObjectsOfType<SceneContext>().Single(c => c.gameObject.scene.name == "SimulationScene").Container;
                 Assert.True(UnityHost.RunUntil(() => scene.Resolve<ITrainingManagerEditorSceneService>().IsServiceReady, 600));
@@ -60,10 +61,10 @@ namespace TellaDor.Tests
         // button shows a leaf at each point of each lane; a click on a point of the right lane shows that lane from
         // there, and a click on a later point asks for confirmation in the runtime dialog (cancelled, the popup goes and
         // the lane stays); confirmed, the route of those points joins the exercise and is shown by its visor (its line
-        // and its end points). Edited (what the route's panel does), its lanes show again from its start, and a farther
-        // point makes it longer.
+        // and its end points). A click on its end opens its panel: Edit shows its lanes again from its start, and a
+        // farther point makes it longer; Delete takes it out of the exercise. A traffic route's panel does the same.
         [Fact]
-        public void TheRouteCreatorBuildsShowsAndEditsAUserVehicleRoute()
+        public void TheRouteCreatorBuildsShowsEditsAndDeletesAUserVehicleRoute()
         {
             WithEditorScene("Cityland", (editor, scene, log) =>
             {
@@ -97,20 +98,44 @@ namespace TellaDor.Tests
                 Assert.Equal(5, visor.GetComponent<LineRenderer>().positionCount);
                 Assert.Equal(2, Object.FindObjectsOfType<RouteCreator.PointLeaf>().Length);
 
-                RouteCreator.Node lastPoint = Object.FindObjectsOfType<RouteCreator.PointLeaf>().Single(p => p.PointId == 1);
-                ((RouteCreator.PointLeaf)lastPoint).OnClick();
-                var edit = Object.FindObjectsOfType<RouteCreator.EditRoutePopup>().Single();
-                edit.Editor.Name = "School run";
-                edit.Editor.Edit();
+                // A click on the route's end opens its panel: Edit shows its lanes again from its start.
+                Transform Panel()
+                {
+                    ((RouteCreator.PointLeaf)Object.FindObjectsOfType<RouteCreator.PointLeaf>().Single(p => p.PointId == 1)).OnClick();
+                    UnityHost.Run(1);
+                    return Object.FindObjectOfType<TrainingManager.UserRoutePanelController>().GetPanelTransform();
+                }
+                Click(Panel().Find("EditButton").GetComponent<Button>());
                 UnityHost.Run(1);
                 Assert.Empty(Object.FindObjectsOfType<RouteCreator.RouteVisor>());
+                Assert.Empty(Object.FindObjectsOfType<RouteCreator.EditRoutePopup>());
                 Node<RouteCreator.Leaf>(0, 9).OnClick();
                 Answer("ConfirmButton");
 
                 route = Assert.Single(routes);
                 Assert.Equal(Enumerable.Range(2, 8), route.Select(p => p.pointId));
-                Assert.Equal("School run", route.info.name);
                 Assert.Single(Object.FindObjectsOfType<RouteCreator.RouteVisor>());
+
+                // Delete takes the route out of the exercise and the scene.
+                Click(Panel().Find("DeleteButton").GetComponent<Button>());
+                UnityHost.Run(1);
+                Assert.Empty(routes);
+                Assert.Empty(Object.FindObjectsOfType<RouteCreator.RouteCreatorManager>());
+
+                // A traffic route's panel shows its one vehicle, not repeated; Delete takes it out too.
+                scene.Resolve<ITrainingManagerEditorSceneService>().CreateTrafficRoute(new[] { VehicleFactory.TrafficVehicleInfo.Id.Dumper });
+                Node<RouteCreator.Leaf>(0, 2).OnClick();
+                UnityHost.Run(1);
+                Node<RouteCreator.Leaf>(0, 4).OnClick();
+                Answer("ConfirmButton");
+                Assert.Equal(new[] { (int)VehicleFactory.TrafficVehicleInfo.Id.Dumper }, Assert.Single(routes).info.vehicleType);
+                ((RouteCreator.PointLeaf)Object.FindObjectsOfType<RouteCreator.PointLeaf>().Single(p => p.PointId == 1)).OnClick();
+                UnityHost.Run(1);
+                var traffic = Object.FindObjectOfType<TrainingManager.TrafficRoutePanelController>().GetPanelTransform();
+                Assert.Equal(("locution_1627", "locution_1623"), (traffic.Find("QuantityButtonText").GetComponent<TextMeshProUGUI>().text, traffic.Find("RepetitionsButtonText").GetComponent<TextMeshProUGUI>().text));
+                Click(traffic.Find("DeleteButton").GetComponent<Button>());
+                UnityHost.Run(1);
+                Assert.Empty(routes);
             });
         }
 

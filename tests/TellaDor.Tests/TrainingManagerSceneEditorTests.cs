@@ -20,8 +20,8 @@ namespace TellaDor.Tests
     {
         // Job 3: in the editor scene, the add-item panel's menus place assets and LogSim assets where the panel opened,
         // and a click on the scene places the selected pallet; each item's controller renames it, disables it, keeps
-        // where it was moved and turned, changes the pallet's type; deleting is undone and redone; the exercise saves
-        // them. A name given twice fails the exercise's validation. An indication stands up and turns transparent; a
+        // where it was moved and turned, changes the pallet's type; deleting is undone and redone with the editor's
+        // buttons; the exercise saves them. A name given twice fails the exercise's validation. An indication stands up and turns transparent; a
         // click on an item shows its options.
         [Fact]
         public void TheSceneEditorPlacesAndEditsAssetsLogSimAssetsAndPallets()
@@ -74,9 +74,9 @@ namespace TellaDor.Tests
                 var barrier = Controller<AssetController>("Barrier");
                 barrier.DeleteItem();
                 Assert.Equal(new[] { "Salida" }, exercise.Assets.Select(a => a.Name));
-                sceneService.Undo();
+                Click(GameObject.Find("UndoButton").GetComponent<Button>());
                 Assert.Equal(new[] { "Salida", "Barrier_0" }, exercise.Assets.Select(a => a.Name));
-                sceneService.Redo();
+                Click(GameObject.Find("RedoButton").GetComponent<Button>());
                 Assert.Equal(new[] { "Salida" }, exercise.Assets.Select(a => a.Name));
                 Assert.False(barrier.transform.root.gameObject.activeSelf);
 
@@ -120,7 +120,11 @@ namespace TellaDor.Tests
         // A user's click on the button of a menu of the add-item panel.
         private static void Click(string item)
         {
-            var button = Object.FindObjectsOfType<ItemButtonController>().Single(b => b.name == item).GetComponent<Button>();
+            Click(Object.FindObjectsOfType<ItemButtonController>().Single(b => b.name == item).GetComponent<Button>());
+        }
+
+        private static void Click(Button button)
+        {
             button.OnPointerClick(new PointerEventData(null) { button = PointerEventData.InputButton.Left });
         }
 
@@ -130,15 +134,12 @@ namespace TellaDor.Tests
             return Object.FindObjectsOfType<T>().Where(c => c.transform.root.name.StartsWith(prefab + "_")).First();
         }
 
-        // What the item's name field does when the user leaves it.
+        // The user types the item's name in its field and leaves it.
         private static void Rename(ItemController item, string name)
         {
             var field = item.GetComponentsInChildren<TMP_InputField>(true).Single(f => f.name == "InternVariable");
             field.text = name;
-            if (item is AssetController asset)
-            {
-                asset.SetName();
-            }
+            field.OnDeselect(null);
         }
     }
 }
