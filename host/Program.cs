@@ -1,6 +1,7 @@
 // The host program's entry point: starts TellaDor as the Unity player would, then runs the player loop.
 //   dotnet run --project host -- [--frames N]      (N frames of 1/60 s, paced in real time; default 600)
-//                                [--performance-debugger]   (with the performance debugger, as a developer adds it)
+//                                [--performance-debugger]   (with the performance debugger in the exercises, as a
+//                                                            developer adds it)
 //   dotnet run --project host -- --encrypt-data    (writes each data/**/X.xml that the program reads encrypted
 //                                                   from its plain source X.plain.xml, with the project's Encryption)
 using System;
@@ -32,7 +33,7 @@ namespace TellaDor.Host
             TellaDorHost.Start(TellaDorHost.FindDataFolder());
             if (Array.IndexOf(args, "--performance-debugger") >= 0)
             {
-                UnityEngine.Object.Instantiate(Resources.Load<GameObject>(PerceptionCullingTools.PerformanceDebuggerPrefab));
+                PerceptionCullingTools.PerformanceDebugger = true;
             }
 
             var clock = Stopwatch.StartNew();

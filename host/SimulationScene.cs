@@ -190,6 +190,7 @@ namespace TellaDor.Host
             LogSim.SceneSettings(scenery.ScenesData);
             Mining.SceneSettings(scenery.ScenesData);
             Mining.AddInstaller(contextObject, context);
+            PerceptionCullingTools.SimulationScene();
 
             // The Training Manager's editor scene: its installers, and no exercise session (TrainingManager.cs).
             if (JALTALORMonoInstaller.SimMode.IsTrainingManagerMode())
