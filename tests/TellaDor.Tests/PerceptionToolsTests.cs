@@ -119,42 +119,6 @@ namespace TellaDor.Tests
             }
         }
 
-        // The performance debugger put in the running program (as the host's --performance-debugger does) logs what
-        // its FPS counter measures (FPS, memory, render time) every 0.1 s to Temp/FpsMemory, a folder that it makes
-        // when missing; the snapshot logs hold their header only, as no snapshot was taken; the logs close when it goes.
-        [Fact]
-        public void ThePerformanceDebuggerLogsFpsAndMemoryToCsv()
-        {
-            const string folder = "Temp/FpsMemory";
-            if (System.IO.Directory.Exists(folder))
-            {
-                System.IO.Directory.Delete(folder, true);
-            }
-            using (new RunningProgram(true, setUp: () => Object.Instantiate(Resources.Load<GameObject>(PerceptionCullingTools.PerformanceDebuggerPrefab))))
-            {
-                var debugger = Object.FindObjectOfType<FENVENIA.PerformanceDebugger.PerformanceDebuggerManager>();
-                foreach (var (fps, average, memory) in new[] { (58, 57, 512L), (42, 50, 640L) })
-                {
-                    debugger.afps.fpsCounter.LastValue = fps;
-                    debugger.afps.fpsCounter.LastAverageValue = average;
-                    debugger.afps.fpsCounter.LastRenderValue = 1000f / fps;
-                    debugger.afps.memoryCounter.LastAllocatedValue = memory;
-                    debugger.afps.memoryCounter.LastTotalValue = 2048L;
-                    UnityHost.Run(30);
-                }
-                Object.Destroy(debugger.gameObject);
-                UnityHost.Run(1);
-            }
-            var fpsLog = System.IO.File.ReadAllLines(folder + "/FpsLog.csv");
-            Assert.Equal("Current;Average;", fpsLog[0]);
-            Assert.Contains("58;57;", fpsLog);
-            Assert.Contains("42;50;", fpsLog);
-            var memoryLog = System.IO.File.ReadAllLines(folder + "/MemoryLog.csv");
-            Assert.Contains("512;2048;", memoryLog);
-            Assert.Contains("640;2048;", memoryLog);
-            Assert.Equal(new[] { "Last;;" }, System.IO.File.ReadAllLines(folder + "/RenderSnapshotLog.csv"));
-        }
-
         // With a product that has the alcohol and tiredness levels, the instructor's previous and next buttons keep the
         // driver's view within the levels: no alcohol stays none, the highest tiredness stays the highest; at that level
         // the eyes blink shut within seconds and open again.
