@@ -3,6 +3,7 @@
 // distance canvases' prefabs, the default name, colour and width of a new line, the node buttons' settings).
 using RouteCreator;
 using TMPro;
+using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
@@ -25,7 +26,7 @@ namespace TellaDor.Host
             TellaDorHost.SetSerializedField(node.GetComponent<TmCircuitLineNode>(), "_button", button);
             TellaDorHost.SetSerializedField(node.GetComponent<TmCircuitLineNode>(), "_targetImage", button.image);
             TellaDorHost.SetSerializedField(node.GetComponent<TmCircuitLineNode>(), "_nodeButtonCollider", button.gameObject.AddComponent<BoxCollider>());
-            node.AddComponent<CircuitLineButtons>();
+            UnityEventTools.AddPersistentListener(button.onClick, node.GetComponent<TmCircuitLineNode>().OnButtonClick);
             var distance = TellaDorHost.Prefab<DistanceToNextNodeCanvas>("DistanceToNextNodeCanvas");
             distance.GetComponent<DistanceToNextNodeCanvas>()._distanceTextField = TrainingManagerEditor.Child(distance.transform, "Distance").AddComponent<TextMeshProUGUI>();
             var distancePanel = TrainingManagerEditor.Child(distance.transform, "Panel");
@@ -49,7 +50,7 @@ namespace TellaDor.Host
         }
 
         // The edit canvas that a click on a node opens: its panel (CircuitLinePanelController) with the delete and close
-        // buttons.
+        // buttons, which delete the node or close the panel.
         private static GameObject EditCanvas()
         {
             var canvas = TellaDorHost.Prefab<EditCircuitLinesCanvas>("EditCircuitLinesCanvas");
@@ -59,28 +60,9 @@ namespace TellaDor.Host
             TellaDorHost.SetSerializedField(controller, "panel", panel);
             var buttons = TrainingManagerEditor.Child(panel.transform, "Buttons");
             controller.verticalLayoutRextTransf = buttons.AddComponent<RectTransform>();
-            TrainingManagerEditor.Button(buttons.transform, "DeleteButton");
-            TrainingManagerEditor.Button(buttons.transform, "CloseButton");
-            canvas.AddComponent<CircuitLineButtons>();
+            UnityEventTools.AddPersistentListener(TrainingManagerEditor.Button(buttons.transform, "DeleteButton").onClick, controller.DeleteNode);
+            UnityEventTools.AddPersistentListener(TrainingManagerEditor.Button(buttons.transform, "CloseButton").onClick, controller.Close);
             return canvas;
-        }
-    }
-
-    // What the inspector wires to the buttons of the circuit lines' prefabs (the stand-in's UnityEvent keeps no
-    // inspector listeners): a node's button opens its edit canvas, the canvas' buttons delete the node or close.
-    public class CircuitLineButtons : MonoBehaviour
-    {
-        private void Awake()
-        {
-            var node = GetComponent<TmCircuitLineNode>();
-            if (node != null)
-            {
-                GetComponentInChildren<Button>(true).onClick.AddListener(node.OnButtonClick);
-                return;
-            }
-            var panel = GetComponentInChildren<CircuitLinePanelController>(true);
-            transform.Find("Panel/Buttons/DeleteButton").GetComponent<Button>().onClick.AddListener(panel.DeleteNode);
-            transform.Find("Panel/Buttons/CloseButton").GetComponent<Button>().onClick.AddListener(panel.Close);
         }
     }
 }
