@@ -54,18 +54,33 @@ namespace TellaDor.Host
         public const string VehicleSensorsFsmName = "VehicleSensors";
         public const string EnvironmentSensorsFsmName = "EnvironmentSensors";
 
+        private static PlayMakerFSM vehicleSensors;
+
         // The sensor FSMs on the exercise's prefab, beside its own FSM.
         public static void AddSensorFsms(GameObject exercisePrefab)
         {
-            exercisePrefab.AddComponent<PlayMakerFSM>().Fsm = VehicleSensorsFsm();
+            vehicleSensors = exercisePrefab.AddComponent<PlayMakerFSM>();
+            vehicleSensors.Fsm = VehicleSensorsFsm(true);
             exercisePrefab.AddComponent<PlayMakerFSM>().Fsm = EnvironmentSensorsFsm();
         }
 
-        private static Fsm VehicleSensorsFsm()
+        // As the simulation scene loads, the vehicle's sensors of the exercise's vehicle (VEHICLE_TYPE): the doors'
+        // (AreDoorsOpen) are a truck's, a bus's or a minibus's, which the motorcycle is not.
+        public static void SetVehicleSensors()
+        {
+            string vehicle;
+            Zenject.ProjectContext.Instance.Container.Resolve<IContextService>().OriginalExerciseParameteres.TryGetValue("VEHICLE_TYPE", out vehicle);
+            if (vehicleSensors != null)
+            {
+                vehicleSensors.Fsm = VehicleSensorsFsm(vehicle != TwoWheelers.Motorcycle);
+            }
+        }
+
+        private static Fsm VehicleSensorsFsm(bool doors)
         {
             var fsm = new FsmBuilder();
             var variables = new Dictionary<string, NamedVariable>();
-            fsm.State("Driving", VehicleValues(variables).Concat(new FsmStateAction[]
+            fsm.State("Driving", VehicleValues(variables, doors).Concat(new FsmStateAction[]
                 {
                     Action<BreakdownEventStateAction>(a =>
                     {
@@ -76,8 +91,8 @@ namespace TellaDor.Host
                     Action<OnRespawnExtended>(a => a.OnStartSpawnEvent = Event("RESPAWNING"))
                 }).ToArray(),
                 "ENGINE_FAILURE", "EngineFailure", "BREAKDOWN", "BrokenDown", "RESPAWNING", "Respawning");
-            fsm.State("BrokenDown", VehicleValues(variables).Concat(new FsmStateAction[] { Repair() }).ToArray(), "FIXED", "Driving");
-            fsm.State("EngineFailure", VehicleValues(variables).Concat(new FsmStateAction[] { Repair() }).ToArray(), "FIXED", "Driving");
+            fsm.State("BrokenDown", VehicleValues(variables, doors).Concat(new FsmStateAction[] { Repair() }).ToArray(), "FIXED", "Driving");
+            fsm.State("EngineFailure", VehicleValues(variables, doors).Concat(new FsmStateAction[] { Repair() }).ToArray(), "FIXED", "Driving");
             fsm.State("Respawning", new FsmStateAction[] { Action<OnRespawnExtended>(a => a.OnCompletedSpawnEvent = Event("RESPAWNED")) }, "RESPAWNED", "Driving");
             return fsm.Build(VehicleSensorsFsmName, "Driving");
         }
@@ -104,7 +119,7 @@ namespace TellaDor.Host
         }
 
         // The getters of the vehicle's and the environment's values, every frame, into the FSM's variables.
-        private static IEnumerable<FsmStateAction> VehicleValues(Dictionary<string, NamedVariable> variables)
+        private static IEnumerable<FsmStateAction> VehicleValues(Dictionary<string, NamedVariable> variables, bool doors)
         {
             Func<string, FsmFloat> Float = name => Variable<FsmFloat>(variables, name);
             Func<string, FsmBool> Bool = name => Variable<FsmBool>(variables, name);
@@ -139,7 +154,7 @@ namespace TellaDor.Host
                 Action<GetRPMDynamicInfo>(a => { a.CurrentRPM = Float("CurrentRpm"); a.everyFrame = true; }),
                 Action<AreDoorsOpen>(a => { a.DoorsOpen = Bool("DoorsOpen"); a.everyFrame = true; }),
                 Action<OnCollision>(a => a.Collision = Bool("Collision"))
-            };
+            }.Where(a => doors || !(a is AreDoorsOpen));
         }
 
         private static Fsm EnvironmentSensorsFsm()

@@ -199,6 +199,7 @@ namespace TellaDor.Host
             }
 
             Routes.AddFreeRoutesInstaller(contextObject, context);
+            ProductFsms.SetVehicleSensors();
             ProductFsms.LoadingFsm();
             if (JALTALORMonoInstaller.SimMode.IsInstructorMode())
             {
