@@ -17,21 +17,34 @@ namespace TellaDor.Host
         public static Infractions InfractionsPrefab()
         {
             var prefab = TellaDorHost.Prefab<Infractions>("Infractions");
+            Detectors(prefab, true);
+            return prefab.GetComponent<Infractions>();
+        }
+
+        // The truck's detectors that the vehicle feeds: a motor vehicle all; a tracked machine (TrackVehicle) has no
+        // gearbox, inclinometer, kickstand or off-road controller, and feeds those of its speed, body and perception.
+        internal static void Detectors(GameObject prefab, bool motorVehicle)
+        {
             Detector<ExtremeWeatherSpeedLimitInfraction>(prefab, InfractionId.SpeedLimitExtremeWeather, Category.Security);
             Detector<ModerateWeatherSpeedLimitInfraction>(prefab, InfractionId.SpeedLimitModerateWeather, Category.Security);
-            Detector<FreeAccelerationInfraction>(prefab, InfractionId.FreeAcceleration, Category.Efficiency);
-            Detector<GearShiftAccelerationInfraction>(prefab, InfractionId.GearShiftAcceleration, Category.Efficiency);
-            // Coasting in neutral above 10 km/h.
-            Detector<NeutralGearDrivingInfraction>(prefab, InfractionId.NeutralGearDriving, Category.Security).SpeedInMetersPerSec = 10f / 3.6f;
-            Detector<InclinationInfraction>(prefab, InfractionId.Inclination, Category.Security);
+            if (motorVehicle)
+            {
+                Detector<FreeAccelerationInfraction>(prefab, InfractionId.FreeAcceleration, Category.Efficiency);
+                Detector<GearShiftAccelerationInfraction>(prefab, InfractionId.GearShiftAcceleration, Category.Efficiency);
+                // Coasting in neutral above 10 km/h.
+                Detector<NeutralGearDrivingInfraction>(prefab, InfractionId.NeutralGearDriving, Category.Security).SpeedInMetersPerSec = 10f / 3.6f;
+                Detector<InclinationInfraction>(prefab, InfractionId.Inclination, Category.Security);
+            }
             // Rolled over: pitch or roll of 60 degrees or more.
             TellaDorHost.SetSerializedField(Detector<OverturnInfraction>(prefab, InfractionId.Overturn, Category.Security), "inclinationForInfraction", 60f);
-            // A truck has no kickstand: the detector disables itself.
-            Detector<KickstandInfracction>(prefab, InfractionId.IgnitionWithKickstand, Category.Security);
-            Detector<OffroadInfraction>(prefab, InfractionId.Offroad, Category.Security);
+            if (motorVehicle)
+            {
+                // A truck has no kickstand: the detector disables itself.
+                Detector<KickstandInfracction>(prefab, InfractionId.IgnitionWithKickstand, Category.Security);
+                Detector<OffroadInfraction>(prefab, InfractionId.Offroad, Category.Security);
+            }
             Detector<ParkedInARailwayInfracction>(prefab, InfractionId.ParkedInRailway, Category.Security);
             Detector<PowerLineCollisionInfraction>(prefab, InfractionId.PowerLineCollisionInfraction, Category.Security);
-            return prefab.GetComponent<Infractions>();
         }
 
         // The parts of the truck's physics vehicle that the detectors read: its inclinometer and off-road controller,
