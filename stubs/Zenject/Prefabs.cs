@@ -10,8 +10,6 @@ namespace Zenject
 {
     public partial class DiContainer
     {
-        private const string DontDestroyOnLoadSceneName = "DontDestroyOnLoad";
-
         private readonly Dictionary<(object, object), GameObject> prefabSingletons = new Dictionary<(object, object), GameObject>();
         private Transform defaultParent;
         private bool hasDefaultParent;
@@ -224,13 +222,15 @@ namespace Zenject
             return child;
         }
 
-        // A root object made by the container of a context kept with DontDestroyOnLoad is kept too.
+        // A root object that the container makes goes to its context's scene, not the active one (Zenject parents it
+        // under the context, then back to the root): that of a context kept with DontDestroyOnLoad is kept too.
         private void ApplyContextScene(GameObject root)
         {
             var context = ContextObject;
-            if (context != null && root.transform.parent == null && context.scene.name == DontDestroyOnLoadSceneName)
+            if (context != null && root.transform.parent == null)
             {
-                Object.DontDestroyOnLoad(root);
+                root.transform.SetParent(context.transform, false);
+                root.transform.SetParent(null, false);
             }
         }
     }

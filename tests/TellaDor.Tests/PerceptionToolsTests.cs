@@ -70,7 +70,8 @@ namespace TellaDor.Tests
         // The culling service starts the culling with the exercise: the driver's camera (on the truck at the first spawn
         // point, looking along the road) shows Testland's sign 40 m ahead and hides the one 150 m ahead (beyond the
         // 100 m of its model) and the one behind; the truck moved 100 m along the road shows the second and hides the
-        // first. A sphere that lost its behaviour is warned of and culled without it.
+        // first. A sphere that lost its behaviour is warned of and culled without it. The next free practice culls them
+        // again with its own camera.
         [Fact]
         public void TheCullingShowsAndHidesTheSignsThatTheCameraSeesNearOrFar()
         {
@@ -99,6 +100,11 @@ namespace TellaDor.Tests
                     UnityHost.Run(5);
                     Assert.Equal(new[] { false, true, false }, signs.Select(s => s.activeSelf));
 
+                    program.EndExercise();
+                    program.StartFreePractice();
+                    signs = Enumerable.Range(1, 3).Select(i => GameObject.Find("CulledSign" + i).transform.GetChild(0).gameObject).ToArray();
+                    UnityHost.Run(5);
+                    Assert.Equal(new[] { true, false, false }, signs.Select(s => s.activeSelf));
                     program.EndExercise();
                 }
             }
