@@ -3,10 +3,15 @@ using UnityEngine;
 public static class MathUtils
 {
     /// <summary>
-    /// Maps value from the range [fromMin, fromMax] to the range [toMin, toMax] (not clamped).
+    /// Maps value from the range [fromMin, fromMax] to the range [toMin, toMax] (not clamped); from an empty range, to
+    /// toMin (as Mathf.InverseLerp).
     /// </summary>
     public static float Scale(this float value, float fromMin, float fromMax, float toMin, float toMax)
     {
+        if (fromMax == fromMin)
+        {
+            return toMin;
+        }
         return toMin + (value - fromMin) * (toMax - toMin) / (fromMax - fromMin);
     }
 

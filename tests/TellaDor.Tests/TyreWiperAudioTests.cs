@@ -23,7 +23,8 @@ namespace TellaDor.Tests
 
         // On grass the rolling sound of grass; the wheels slipping play the skid, on asphalt the rolling sound of asphalt
         // and, no longer slipping, the skid's end. The wiper dial turned while the key is out sounds nothing; the key in,
-        // the slow wipers sound, the fast ones at their speed, and the dial back at none stops them.
+        // the slow wipers sound, the fast ones at their speed, and the dial back at none stops them. Without wind the
+        // wind's sound stays at its least intensity.
         [Fact]
         public void TheTrucksTyresAndWipersSoundAsItsStateChanges()
         {
@@ -31,6 +32,7 @@ namespace TellaDor.Tests
             {
                 program.StartFreePractice();
                 var wheels = ((MotorVehicle)program.Scene.Resolve<IVehicleService>().MainVehicle.Dynamics).VehicleBase.wheelState;
+                Assert.Equal(new[] { "0.5" }, Wind(program, () => UnityHost.Run(1)));
 
                 Assert.Equal(new[] { "SetSwitch Skid_Off = Skid_Off_Earth on Skid Sound Position", "SetSwitch Skid_Surface = Skid_Grass on Skid Sound Position",
                         "SetSwitch Rolling = Grass on RigidTruckModel3D(Clone)", "PostEvent Rolling_On on RigidTruckModel3D(Clone)" },
