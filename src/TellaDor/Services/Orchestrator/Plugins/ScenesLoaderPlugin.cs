@@ -82,15 +82,24 @@ namespace TellaDor.Services.Orchestrator.Plugins
             }
         }
 
+        // Disposed once its scenes are unloaded, which takes the player a frame.
         public override void Dispose()
         {
             globalSceneryService.OnSceneryLoaded -= OnSceneryLoaded;
-            foreach (string scene in LoadedScenes)
-            {
-                SceneManager.UnloadSceneAsync(scene);
-            }
+            var unloading = LoadedScenes.Select(scene => SceneManager.UnloadSceneAsync(scene)).Where(ObjectUtil.IsNotNull).ToList();
             LoadedScenes.Clear();
-            base.Dispose();
+            if (unloading.Count == 0)
+            {
+                base.Dispose();
+                return;
+            }
+            unloading.ForEach(operation => operation.completed += done =>
+            {
+                if (unloading.All(unload => unload.isDone))
+                {
+                    base.Dispose();
+                }
+            });
         }
     }
 }
