@@ -228,12 +228,17 @@ namespace UnityEngine
             }
         }
 
+        // What the destroyed objects destroy in their OnDestroy goes too, in the same pass, before the next frame.
         private static void RunDestroys()
         {
-            foreach (var pending in pendingDestroys.Where(p => p.Time <= Time.time).ToList())
+            List<PendingDestroy> due;
+            while ((due = pendingDestroys.Where(p => p.Time <= Time.time).ToList()).Count > 0)
             {
-                pendingDestroys.Remove(pending);
-                pending.Target.DestroyNow();
+                foreach (var pending in due)
+                {
+                    pendingDestroys.Remove(pending);
+                    pending.Target.DestroyNow();
+                }
             }
         }
 
