@@ -183,6 +183,13 @@ namespace UnityEngine
                 return map.TryGetValue(unityObject, out mapped) ? mapped : unityObject;
             }
             var type = value.GetType();
+            // A delegate on an object of the hierarchy calls its clone.
+            var method = value as Delegate;
+            Object target;
+            if (method != null && method.Target is Object && map.TryGetValue((Object)method.Target, out target))
+            {
+                return Delegate.CreateDelegate(type, target, method.Method);
+            }
             if (type.IsPrimitive || type.IsEnum || value is string || value is Delegate)
             {
                 return value;
