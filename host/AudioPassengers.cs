@@ -1,6 +1,6 @@
 // The sounds of the user vehicles and the bus passengers, as the project's assets hold them (the vehicle prefabs, the
 // scenes and the FSM assets are not in the sources):
-// - the truck's scene audio managers, on an "Audio" child of the root of its physics vehicle (the motor vehicles' root
+// - the truck's scene audio managers, on an "Audio" piece that hangs from its physics vehicle (the motor vehicles' root
 //   that the snowplow and the bus share), which the vehicle factory instantiates through the scene's container (so they
 //   are injected) and which register in the scene audio service when they start; beside them, its horn as a PlayMaker
 //   FSM of a Wwise action:
@@ -62,8 +62,8 @@ namespace TellaDor.Host
         // collisions and the grinding of a wrong gear; and its horn's FSM.
         public static void EquipTruck(GameObject root)
         {
-            var audio = UnityHost.BuildAsset(() => new GameObject("Audio"));
-            audio.transform.SetParent(root.transform, false);
+            var audio = UnityHost.CreatePrefab("Audio");
+            UserVehicles.Piece(root, "audioPrefab", audio);
             audio.AddComponent<TruckIgnitionAudioManager>();
             audio.AddComponent<VehicleInteriorAudioManager>();
             audio.AddComponent<VehicleCollisionAudioManager>();
@@ -210,10 +210,10 @@ namespace TellaDor.Host
             });
 
             // The perception of its root (InfractionObjects) with the bus stop sensor on, and the awareness of the stops.
-            var perception = root.GetComponent<VehiclePerceptionController>();
-            ((SensorBase)typeof(VehiclePerceptionController).GetField("busStopSensor", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(perception)).enabled = true;
+            var perception = UserVehicles.PieceOf(root, "perceptionPrefab");
+            ((SensorBase)typeof(VehiclePerceptionController).GetField("busStopSensor", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(perception.GetComponent<VehiclePerceptionController>())).enabled = true;
             var busStops = UnityHost.BuildAsset(() => new GameObject("BusStopAwareness")).AddComponent<BusStopAwareness>();
-            busStops.transform.SetParent(root.transform, false);
+            busStops.transform.SetParent(perception.transform, false);
             busStops.layerMask = 1 << BusStops.ObstacleLayer;
 
             var model = UnityHost.CreatePrefab("CityBusModel3D");

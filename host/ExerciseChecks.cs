@@ -393,7 +393,7 @@ namespace TellaDor.Host
             var snowPlow = database.userVehicles.First(u => u.key == SceneEnvironment.SnowPlow);
             var snowPlowRoot = pieces.GetMotorVehiclePieceCollection(snowPlow.motorVehicleId).rootPrefab;
             SnowPlowParts(snowPlowRoot);
-            SwitchSensors(snowPlowRoot.GetComponent<VehiclePerceptionController>(), TruckSensors.Concat(new[] { "expansionJointSensor" }).ToArray());
+            SwitchSensors(UserVehicles.PieceOf(snowPlowRoot, "perceptionPrefab").GetComponent<VehiclePerceptionController>(), TruckSensors.Concat(new[] { "expansionJointSensor" }).ToArray());
         }
 
         // The sensors on in the perception of each motor vehicle's root (the truck's, which the snowplow's shares): the
@@ -426,23 +426,26 @@ namespace TellaDor.Host
             root.AddComponent<VehicleDynamics.Input.SnowRemovalVehicleInput>().snowPlowInput.enabled = true;
         }
 
-        // The perception of a vehicle's root, with those sensors on: its consciousness, the traffic's awareness,
-        // the sight of what comes within 30 m (a trigger sphere on the default and traffic layers) and the radar of the
-        // vehicles that stand within 100 m ahead (a trigger box that takes the traffic layer); the root's body and the
-        // radar's box on the user vehicle's layer.
+        // The perception of a vehicle's root (a piece that hangs from its physics vehicle), with those sensors on: its
+        // consciousness, the traffic's awareness, the sight of what comes within 30 m (a trigger sphere on the default and
+        // traffic layers) and the radar of the vehicles that stand within 100 m ahead (a trigger box that takes the
+        // traffic layer); the root's body and the radar's box on the user vehicle's layer.
         public static void Perception(GameObject root, params string[] sensors)
         {
             root.layer = UserVehicleLayer;
             root.AddComponent<BoxCollider>().size = new Vector3(2.5f, 3.5f, 8f);
-            root.AddComponent<ConsciousnessController>();
-            SwitchSensors(root.AddComponent<VehiclePerceptionController>(), sensors);
-            root.AddComponent<TrafficAwareness>();
+            var perception = UnityHost.CreatePrefab(root.name + "Perception");
+            perception.layer = UserVehicleLayer;
+            UserVehicles.Piece(root, "perceptionPrefab", perception);
+            perception.AddComponent<ConsciousnessController>();
+            SwitchSensors(perception.AddComponent<VehiclePerceptionController>(), sensors);
+            perception.AddComponent<TrafficAwareness>();
             var sight = UnityHost.BuildAsset(() => new GameObject("SightAwareness")).AddComponent<ColliderAwareness>();
-            sight.transform.SetParent(root.transform, false);
+            sight.transform.SetParent(perception.transform, false);
             sight.radius = 30f;
             sight.layerMask = (1 << 0) | (1 << TrafficLayer);
             var radar = UnityHost.BuildAsset(() => new GameObject("RadarAwareness")).AddComponent<BoxColliderAwareness>();
-            radar.transform.SetParent(root.transform, false);
+            radar.transform.SetParent(perception.transform, false);
             radar.gameObject.layer = UserVehicleLayer;
             radar._stimulusType = StimulusBase.Type.Radar;
             radar.layerMask = 1 << TrafficLayer;

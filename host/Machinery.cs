@@ -111,7 +111,7 @@ namespace TellaDor.Host
                 pistons = new[] { Piston(descriptor.transform, "Piston1", 1f), Piston(descriptor.transform, "Piston2", 1f) }
             };
             ReplayObjects.MachineParts(descriptor, "6f7a8b9c0d1e4f2a8b3c4d5e6f7a8b9c");
-            Behaviours(root, (BaseUserVehicleBehaviour)root.AddComponent(typeof(DumperDescriptor).Assembly.GetType("TellaDor.Avatar.DumperAnimationHandler")));
+            UserVehicles.AddBehaviours(root, (BaseUserVehicleBehaviour)root.AddComponent(typeof(DumperDescriptor).Assembly.GetType("TellaDor.Avatar.DumperAnimationHandler")));
             return root;
         }
 
@@ -148,7 +148,7 @@ namespace TellaDor.Host
                 bellcrankBucketLength = 0.4f
             };
             ReplayObjects.MachineParts(descriptor, "7a8b9c0d1e2f4a3b9c4d5e6f7a8b9c0d");
-            Behaviours(root, root.AddComponent<ExcavatorAnimationHandler>());
+            UserVehicles.AddBehaviours(root, root.AddComponent<ExcavatorAnimationHandler>());
             return root;
         }
 
@@ -177,7 +177,7 @@ namespace TellaDor.Host
             ripperParts.tiltAngle = Part(ripperParts.liftAngle, "RipperTiltAngle", new Vector3(0f, 0f, -1f));
             ripperParts.liftCylinder = Cylinder(ripperParts.transform, ripperParts.liftAngle, new Vector3(0f, 0.5f, -0.5f), "RipperLift");
             ripperParts.tiltCylinder = Cylinder(ripperParts.liftAngle, ripperParts.tiltAngle, new Vector3(0f, 0.5f, 0f), "RipperTilt");
-            Behaviours(root, root.AddComponent<MachineryBladeAnimatoinHandler>(), root.AddComponent<RipperAnimationHandler>());
+            UserVehicles.AddBehaviours(root, root.AddComponent<MachineryBladeAnimatoinHandler>(), root.AddComponent<RipperAnimationHandler>());
             return root;
         }
 
@@ -227,7 +227,7 @@ namespace TellaDor.Host
             parts.LoaderBoomBellcrank = Bellcrank(parts.LoaderBoomAxis, parts.LoaderBucketAxis, new Vector3(0f, 0.5f, 1.2f), "LoaderBoom");
             parts.LoaderShovelBellcrank = Bellcrank(parts.LoaderBoomAxis, parts.LoaderBucketAxis, new Vector3(0f, 0.3f, 1.6f), "LoaderShovel");
             parts.RotatingSeat = Part(parts.transform, "RotatingSeat", new Vector3(0f, 1.5f, 0f));
-            Behaviours(root, root.AddComponent<BackhoeLoaderAnimationHandler>());
+            UserVehicles.AddBehaviours(root, root.AddComponent<BackhoeLoaderAnimationHandler>());
             return root;
         }
 
@@ -297,16 +297,6 @@ namespace TellaDor.Host
             ReplayObjects.RigidTruckInterior(root);
             InfractionObjects.RigidTruckParts(root);
             return root;
-        }
-
-        // The user vehicle's behaviours: the component wrapper (finds the vehicle's components) and those given.
-        private static void Behaviours(GameObject root, params BaseUserVehicleBehaviour[] behaviours)
-        {
-            var container = new global::Container();
-            var all = new List<BaseUserVehicleBehaviour> { root.GetComponent<GetComponentWrapper>() ?? root.AddComponent<GetComponentWrapper>() };
-            all.AddRange(behaviours);
-            TellaDorHost.SetSerializedField(container, "behavioursList", all.ToArray());
-            TellaDorHost.SetSerializedField(root.GetComponent<BaseUserVehicle>(), "behaviours", container);
         }
 
         // A hydraulic cylinder from an axis on one part to a link on the next.

@@ -133,6 +133,7 @@ namespace TellaDor.Host
             ProductFsms.AddCityBus(prefab);
             TwoWheelers.AddMotorcycle(prefab);
             Hud.AddDashboards(prefab);
+            UserVehicles.AddPieces(prefab);
             VehicleVisuals.ValidateDescriptors(prefab);
             return prefab;
         }

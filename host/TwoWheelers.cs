@@ -110,9 +110,7 @@ namespace TellaDor.Host
             var bodyLean = root.AddComponent<BodyLeanDescriptor>();
             bodyLean.body = body.transform;
             bodyLean.bodyMaxLean = BodyMaxLean;
-            var behaviours = new global::Container();
-            TellaDorHost.SetSerializedField(behaviours, "behavioursList", new BaseUserVehicleBehaviour[] { root.AddComponent<GetComponentWrapper>(), root.AddComponent<BodyLeanHandler>(), Suspension(root) });
-            TellaDorHost.SetSerializedField(root.GetComponent<UserVehicleMotor>(), "behaviours", behaviours);
+            UserVehicles.AddBehaviours(root, root.AddComponent<BodyLeanHandler>(), Suspension(root));
             return root;
         }
 

@@ -2,8 +2,13 @@
 // in the sources): the entry of the database (DataModelManager's user data) under the menu key that the exercise's
 // VEHICLE_TYPE names, and its pieces (VehiclePiecesCollection): the root prefab of its physics vehicle with the
 // project's vehicle components on Vehicle Physics Pro's controller, and a blank 3D model; its replay objects and its
-// left mirror (ReplayObjects).
+// left mirror (ReplayObjects). The parts of a motor vehicle that the scene's services set up through injection (its
+// perception, its sounds) are pieces of its collection that its root's PieceInstantiators have the vehicle factory
+// instantiate (so they are injected) and hang from its physics vehicle: the copy of the root that the network spawns
+// on the instructor post, which nothing injects, carries none of them.
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.Networking;
 using VehicleDatabase.DataModel;
@@ -112,6 +117,53 @@ namespace TellaDor.Host
                 definition.name = name;
             }
             item.values.Write(definition, value);
+        }
+
+        private static readonly List<(GameObject Root, string Field, GameObject Piece)> Pieces = new List<(GameObject, string, GameObject)>();
+
+        // A piece of the root's motor vehicle (the field of its piece collection), which a PieceInstantiator of the root
+        // instantiates and hangs from its physics vehicle.
+        internal static void Piece(GameObject root, string field, GameObject piece)
+        {
+            var instantiator = root.AddComponent<PieceInstantiator>();
+            TellaDorHost.SetSerializedField(instantiator, "piece", new SerializableField { fieldName = field });
+            TellaDorHost.SetSerializedField(instantiator, "getParent", (GetTransform)instantiator.PhysicParent);
+            AddBehaviours(root, instantiator);
+            Pieces.Add((root, field, piece));
+        }
+
+        // Behaviours of the root's user vehicle, after those it has (the first, its GetComponentWrapper).
+        internal static void AddBehaviours(GameObject root, params BaseUserVehicleBehaviour[] added)
+        {
+            var field = typeof(BaseUserVehicle).GetField("behaviours", BindingFlags.Instance | BindingFlags.NonPublic);
+            var behaviours = (Container)field.GetValue(root.GetComponent<BaseUserVehicle>()) ?? new Container();
+            var list = ((BaseUserVehicleBehaviour[])typeof(Container).GetField("behavioursList", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(behaviours)
+                ?? new BaseUserVehicleBehaviour[0]).ToList();
+            if (!list.OfType<GetComponentWrapper>().Any())
+            {
+                list.Insert(0, root.GetComponent<GetComponentWrapper>() ?? root.AddComponent<GetComponentWrapper>());
+            }
+            TellaDorHost.SetSerializedField(behaviours, "behavioursList", list.Concat(added).ToArray());
+            field.SetValue(root.GetComponent<BaseUserVehicle>(), behaviours);
+        }
+
+        // The piece of the root's motor vehicle in that field.
+        internal static GameObject PieceOf(GameObject root, string field)
+        {
+            return Pieces.Single(p => p.Root == root && p.Field == field).Piece;
+        }
+
+        // Once the database's vehicles are built, their pieces in their collections.
+        public static void AddPieces(GameObject databasePrefab)
+        {
+            foreach (var pieces in databasePrefab.GetComponent<VehiclePiecesCollection>().MotorVehicles)
+            {
+                foreach (var piece in Pieces.Where(p => p.Root == pieces.rootPrefab))
+                {
+                    TellaDorHost.SetSerializedField(pieces, piece.Field, piece.Piece);
+                }
+            }
+            Pieces.Clear();
         }
 
         private static VehiclePhysics.VPWheelCollider Wheel(GameObject root, string name)

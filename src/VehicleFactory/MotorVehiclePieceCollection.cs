@@ -12,5 +12,12 @@ namespace VehicleFactory
         /// The pivots of the rearview mirrors (RearviewDescriptor children).
         /// </summary>
         public GameObject rearviewPivotsPrefab;
+
+        /// <summary>
+        /// The perception and the sounds of the vehicle, which its PieceInstantiators hang from its physics vehicle.
+        /// </summary>
+        public GameObject perceptionPrefab;
+
+        public GameObject audioPrefab;
     }
 }

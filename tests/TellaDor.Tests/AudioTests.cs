@@ -79,7 +79,7 @@ namespace TellaDor.Tests
                     bus.Set(Channel.Vehicle, VehicleData.EngineWorking, 0);
                     UnityHost.Run(2);
                 });
-                Assert.Equal(new[] { "PostEvent Motor_Off on RigidTruckModel3D(Clone)", "PostEvent Interior_Off on Audio" }, posted.Where(l => l.StartsWith("PostEvent")));
+                Assert.Equal(new[] { "PostEvent Motor_Off on RigidTruckModel3D(Clone)", "PostEvent Interior_Off on Audio(Clone)" }, posted.Where(l => l.StartsWith("PostEvent")));
 
                 posted = Posted(program, program.EndExercise);
                 Assert.Contains(posted, l => l.StartsWith("StopPlayingID"));
