@@ -171,8 +171,11 @@ namespace TellaDor.Host
             root.AddComponent<RetarderController>();
             root.AddComponent<BrakeAssistantDevice>();
 
-            // The wind's drag on the volume of the truck's colliders.
-            UnityHost.BuildAsset(() => new GameObject("DragForce")).AddComponent<VehicleDragForce>().transform.SetParent(root.transform, false);
+            // The wind's drag on the volume of the truck's colliders, in still air of its own until the physic environment
+            // gives it its wind (as it does to the vehicles of its scene; not to the copy that the instructor post spawns).
+            var drag = UnityHost.BuildAsset(() => new GameObject("DragForce")).AddComponent<VehicleDragForce>();
+            drag.transform.SetParent(root.transform, false);
+            drag.dragForceManager = drag.gameObject.AddComponent<DragForceManager>();
 
             TellaDorHost.SetSerializedField(root.GetComponent<BaseBreakdownController>(), "breakdowns", new List<Breakdown>
             {
