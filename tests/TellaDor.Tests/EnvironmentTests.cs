@@ -294,6 +294,8 @@ namespace TellaDor.Tests
                         (environment.EnvironmentConfig.CurrentDaytime, environment.EnvironmentConfig.CurrentWeather, environment.IsLowVisibility()));
                     Assert.All(GameObject.Find("StreetLights").GetComponentsInChildren<Light>(), lamp => Assert.False(lamp.enabled));
 
+                    // Its refusal is an exception that the log shows, on purpose.
+                    program.Expected.Add("System.NotSupportedException: Specified method is not supported.");
                     Press(RewiredActions.Environment_SetTimeNight);
                     Assert.Contains(program.Log, l => l.StartsWith("System.NotSupportedException"));
                     Assert.Equal(EnvironmentParams.TDaytime.DAY, environment.EnvironmentConfig.CurrentDaytime);

@@ -52,7 +52,7 @@ namespace TellaDor.Tests
                 var texts = new List<string>();
                 hub.Subscribe<string>(texts.Add);
 
-                SocratesServer.Exercises["S1"] = new Dictionary<string, string> { { "SCENARIO", "1" }, { "DAYTIME", "19" } };
+                SocratesServer.Exercises["S1"] = new Dictionary<string, string> { { "SCENARIO", "1" }, { "DAYTIME", "19" }, { "VEHICLE_TYPE", "RIGID_TRUCK" } };
                 SocratesServer.Schedules["12345678901"] = "S1";
                 var fsm = program.ProductFsm;
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 60));

@@ -18,6 +18,14 @@ namespace TellaDor.Tests
     {
         public readonly List<string> Log = new List<string>();
 
+        // The exceptions that the log shows: disposing the program fails on any but those that it logs on purpose on
+        // this machine (no Babel board: it installs the input for the editor; no installation's batch files beside the
+        // data folder) and those that a test makes on purpose and adds here. (SB's, MS's and LOGSIM's login screen lacks
+        // its product's Product_CPFDigits until issue 35's mend: then the last entry goes.)
+        public readonly List<string> Exceptions = new List<string>();
+        public readonly List<string> Expected = new List<string> { "BABEL error -1. Installing Input for Editor", "SessionBatch.bat", "FinalBatch.bat",
+            "The given key 'Product_CPFDigits' was not present in the dictionary." };
+
         // setUp runs after the host's start, before the first frame (what the player's build settings and assets hold).
         public RunningProgram(bool behindLicenceChecks = false, string dataPath = null, Action setUp = null)
         {
@@ -25,6 +33,8 @@ namespace TellaDor.Tests
             // InitialLogin.
             SocratesServer.Reset();
             UnityHost.Reset();
+            // The simulator hosts its exercises' network on a free port of this machine unless the test chose one.
+            SimulatorNetwork.Port = SimulatorNetwork.Port == SimulatorNetwork.DefaultPort ? NetworkTests.FreePort() : SimulatorNetwork.Port;
             Application.logMessageReceived += Record;
             try
             {
@@ -34,7 +44,7 @@ namespace TellaDor.Tests
             }
             catch
             {
-                Dispose();
+                Application.logMessageReceived -= Record;
                 throw;
             }
         }
@@ -128,11 +138,17 @@ namespace TellaDor.Tests
         public void Dispose()
         {
             Application.logMessageReceived -= Record;
+            var unexpected = Exceptions.Where(e => !Expected.Any(e.Contains)).Distinct().ToList();
+            Assert.True(unexpected.Count == 0, "Exceptions in the log:\n" + string.Join("\n", unexpected));
         }
 
         private void Record(string condition, string stackTrace, LogType type)
         {
             Log.Add(condition);
+            if (type == LogType.Exception)
+            {
+                Exceptions.Add(condition + "\n" + stackTrace);
+            }
         }
     }
 }

@@ -86,7 +86,7 @@ namespace TellaDor.Tests
                 Assert.True(UnityHost.RunUntil(() => program.ProductFsm.ActiveStateName == "MainMenu", 1200));
                 var end = XElement.Parse(SocratesServer.Requests.Single(r => r.StartsWith("<SESSION_END_REQUEST>")));
                 Assert.Equal("1", end.Element("SESSION_ID").Value);
-                Assert.Null(end.Element("EXERCISE_RESULTS"));
+                Assert.Null(end.Element("EXERCISE_RESULT"));
                 Assert.Contains(program.Log, l => l.StartsWith("OrchestratorFromListDispose Scene Orchestrator"));
             }
         }
