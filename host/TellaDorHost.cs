@@ -51,6 +51,9 @@ namespace TellaDor.Host
             TellaDorHost.behindLicenceChecks = behindLicenceChecks;
             UnityHost.DataPath = dataPath;
             Application.productName = "TellaDor";
+            // The project's Script Execution Order: a vehicle's consciousness updates what its radar found before its
+            // brake assistant reads it.
+            UnityHost.SetExecutionOrder(typeof(global::Perception.ConsciousnessController), -100);
 
             UnityHost.AddResource(ProjectContext.ProjectContextResourcePath, BuildProjectContextPrefab());
             AddPrefabResource<PseudoSimescarGUIService>("ObrirexCarGUIManager");

@@ -46,8 +46,7 @@ namespace TellaDor.Host
         // The root of a motor vehicle: the user vehicle (a pickup's, with a transfer case, or the plain motor user
         // vehicle; its behaviours find the vehicle's components), its network
         // identity and breakdowns, and the physics vehicle: VPP's controller with two axles, the project's
-        // integration of it, the motor vehicle and its solver, fuel tank, sensors and input. Its perception comes before
-        // its devices, so that the consciousness updates what the radar has found before the brake assistant reads it.
+        // integration of it, the motor vehicle and its solver, fuel tank, sensors and input.
         internal static GameObject MotorVehicleRoot(string name, bool pickup = false)
         {
             var root = UnityHost.CreatePrefab(name);
@@ -76,8 +75,8 @@ namespace TellaDor.Host
             root.AddComponent<VehicleDynamics.Sensor.SensorController>();
             root.AddComponent<VehicleDynamics.Input.MotorVehicleInput>();
             ReplayObjects.RigidTruckInterior(root);
-            InfractionObjects.RigidTruckParts(root);
             Vehicles.EquipTruck(root, controller);
+            InfractionObjects.RigidTruckParts(root);
             SceneServices.Feedback(root);
             VehicleVisuals.MotorVehicleRoot(root);
             return root;

@@ -21,11 +21,9 @@ namespace TellaDor.Tests
 
         // The exceptions that the log shows: disposing the program fails on any but those that it logs on purpose on
         // this machine (no Babel board: it installs the input for the editor; no installation's batch files beside the
-        // data folder) and those that a test makes on purpose and adds here. (SB's, MS's and LOGSIM's login screen lacks
-        // its product's Product_CPFDigits until issue 35's mend: then the last entry goes.)
+        // data folder) and those that a test makes on purpose and adds here.
         public readonly List<string> Exceptions = new List<string>();
-        public readonly List<string> Expected = new List<string> { "BABEL error -1. Installing Input for Editor", "SessionBatch.bat", "FinalBatch.bat",
-            "The given key 'Product_CPFDigits' was not present in the dictionary." };
+        public readonly List<string> Expected = new List<string> { "BABEL error -1. Installing Input for Editor", "SessionBatch.bat", "FinalBatch.bat" };
 
         // setUp runs after the host's start, before the first frame (what the player's build settings and assets hold).
         public RunningProgram(bool behindLicenceChecks = false, string dataPath = null, Action setUp = null)

@@ -14,7 +14,8 @@ namespace UnityEngine
 
         private static readonly Dictionary<(Type, string), MethodInfo> messageCache = new Dictionary<(Type, string), MethodInfo>();
 
-        // The awoken behaviours, in the order they woke up: the order of Start, Update and the rest.
+        // The awoken behaviours in script execution order, then in the order they woke up: the order of Start, Update
+        // and the rest.
         internal static readonly List<MonoBehaviour> Behaviours = new List<MonoBehaviour>();
 
         internal static IEnumerable<GameObject> Hierarchy(GameObject root)
@@ -55,7 +56,13 @@ namespace UnityEngine
                 component.awoken = true;
                 if (behaviour != null)
                 {
-                    Behaviours.Add(behaviour);
+                    var order = UnityHost.ExecutionOrder(behaviour);
+                    var index = Behaviours.Count;
+                    while (index > 0 && UnityHost.ExecutionOrder(Behaviours[index - 1]) > order)
+                    {
+                        index--;
+                    }
+                    Behaviours.Insert(index, behaviour);
                     Send(behaviour, "Awake");
                 }
             }

@@ -98,10 +98,25 @@ namespace UnityEngine
             }
         }
 
-        private static int ExecutionOrder(MonoBehaviour behaviour)
+        private static readonly Dictionary<Type, int> executionOrders = new Dictionary<Type, int>();
+
+        // The project's Script Execution Order (Unity's project settings, an asset): the order of a type's Awake,
+        // Update and the rest among the others, in place of its [DefaultExecutionOrder].
+        public static void SetExecutionOrder(Type type, int order)
         {
-            var order = (DefaultExecutionOrder)Attribute.GetCustomAttribute(behaviour.GetType(), typeof(DefaultExecutionOrder), true);
-            return order == null ? 0 : order.order;
+            executionOrders[type] = order;
+        }
+
+        internal static int ExecutionOrder(MonoBehaviour behaviour)
+        {
+            var type = behaviour.GetType();
+            int order;
+            if (!executionOrders.TryGetValue(type, out order))
+            {
+                var attribute = (DefaultExecutionOrder)Attribute.GetCustomAttribute(type, typeof(DefaultExecutionOrder), true);
+                order = executionOrders[type] = attribute == null ? 0 : attribute.order;
+            }
+            return order;
         }
 
         // What Resources.Load finds under path (a prefab, a ScriptableObject, ...).
