@@ -47,6 +47,24 @@ namespace TellaDor.Host
         // The ground of Testland's roads, the one that its basic settings allow (off it, a wheel is off-road).
         public static PhysicMaterial Asphalt { get; } = new PhysicMaterial { name = "Asphalt" };
 
+        // Testland's ground, on which the wheels of its vehicles stand: asphalt from the origin (where the vehicles are
+        // made) past its spawn points' roads and bus stops, and a field of grass south of it (beyond z = -60).
+        public static void TestlandGround()
+        {
+            Ground("Road", new Vector3(250f, -0.5f, 5f), new Vector3(540f, 1f, 130f), Asphalt);
+            Ground("Field", new Vector3(250f, -0.5f, -120f), new Vector3(540f, 1f, 120f), TyreWiperAudio.Grass);
+        }
+
+        // A piece of a scenery's ground: a box of that physic material.
+        internal static void Ground(string name, Vector3 center, Vector3 size, PhysicMaterial material)
+        {
+            var ground = new GameObject(name);
+            ground.transform.position = center;
+            var collider = ground.AddComponent<BoxCollider>();
+            collider.size = size;
+            collider.sharedMaterial = material;
+        }
+
         // Testland's basic settings: the grounds that its roads allow.
         public static BasicScenerySetting AllowedGrounds(BasicScenerySetting setting)
         {

@@ -73,16 +73,14 @@ namespace TellaDor.Host
         }
 
         // What Cityland's road network holds for the minimap: its lanes' middle points (those between the start and the
-        // end), and the ground under the road, which the minimap's clicks find.
+        // end), and the ground under the road (its asphalt), which the minimap's clicks find.
         public static void Cityland(TSMainManager network)
         {
             foreach (var lane in network.lanes)
             {
                 lane.middlePoints = lane.points.Skip(1).Take(lane.points.Length - 2).Select(p => p.point).ToList();
             }
-            var ground = new GameObject("Ground") { layer = DefaultLayer };
-            ground.transform.position = new Vector3(175f, -0.5f, 0f);
-            ground.AddComponent<BoxCollider>().size = new Vector3(500f, 1f, 100f);
+            InfractionObjects.Ground("Ground", new Vector3(175f, -0.5f, 0f), new Vector3(500f, 1f, 100f), InfractionObjects.Asphalt);
         }
 
         // The truck's telemetry that the Babel board takes (its speed, engine speed and gear) and its HUD data.

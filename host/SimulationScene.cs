@@ -41,7 +41,7 @@ namespace TellaDor.Host
         }
 
         // A scenery scene (a bundle scene, not in the sources): its spawn zone with two spawn points, which the spawn
-        // point service finds at the exercise's start.
+        // point service finds at the exercise's start, and its ground.
         private static void BuildScenery()
         {
             var zone = new GameObject("SpawnZone").AddComponent<SpawnZoneDescriptor>();
@@ -51,6 +51,7 @@ namespace TellaDor.Host
                 point.transform.SetParent(zone.transform, false);
                 point.transform.SetPositionAndRotation(new Vector3(120f, 2f, -45f + 100f * (i - 1)), Quaternion.Euler(0f, 90f, 0f));
             }
+            InfractionObjects.TestlandGround();
             SceneEnvironment.BuildSceneryObjects();
             BusStops.Build();
             SceneServices.SceneryPivots();

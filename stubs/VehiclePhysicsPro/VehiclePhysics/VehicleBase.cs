@@ -2,7 +2,8 @@
 // its data bus, wheels and blocks, and the components that work with it. A plain stand-in without a solver:
 // enabling initializes the vehicle once (OnInitialize) and tells its behaviours (OnEnableVehicle); each fixed step
 // runs the blocks' logic (DoUpdateBlocks, then DoUpdateData) and the behaviours' FixedUpdateVehicle; each frame
-// runs their UpdateVehicle. What a solver would compute (speed, wheel states, impacts) is set by the host.
+// runs their UpdateVehicle. The wheels find the ground under them when the vehicle is initialized and at a step after
+// it has moved; the rest of what a solver would compute (speed, wheel states, impacts) is set by the host.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -66,6 +67,9 @@ namespace VehiclePhysics
 
         private readonly List<VehicleBehaviour> behaviours = new List<VehicleBehaviour>();
 
+        // Where the vehicle stood when its wheels last found their ground (none yet).
+        private Vector3 groundPosition = new Vector3(float.NaN, float.NaN, float.NaN);
+
         // Raised by the host when the vehicle hits something (after setting the impact values below).
         public Action onImpact;
         public Action onRawCollision;
@@ -96,6 +100,7 @@ namespace VehiclePhysics
                 cachedRigidbody = GetComponent<Rigidbody>();
                 OnInitialize();
                 initialized = true;
+                FindGround();
             }
             foreach (var behaviour in behaviours.ToArray())
             {
@@ -109,6 +114,7 @@ namespace VehiclePhysics
             {
                 return;
             }
+            FindGround();
             foreach (var wheel in wheels)
             {
                 wheel.brakeTorque = 0.0f;
@@ -136,6 +142,26 @@ namespace VehiclePhysics
                 {
                     behaviour.UpdateVehicle();
                 }
+            }
+        }
+
+        // Each wheel stands on the first solid collider under it (a ray down from its top), with the ground material of
+        // that collider's physic material, or is in the air (no ground) when there is none; found again only once the
+        // vehicle has moved, so that what the host sets while it stands stays.
+        private void FindGround()
+        {
+            if (transform.position == groundPosition)
+            {
+                return;
+            }
+            groundPosition = transform.position;
+            foreach (var state in wheelState)
+            {
+                var wheel = state.wheelCol != null ? state.wheelCol.transform : transform;
+                var radius = state.wheelCol != null ? state.wheelCol.radius : 0.0f;
+                RaycastHit hit;
+                state.grounded = Physics.Raycast(wheel.position + Vector3.up * radius, Vector3.down, out hit, Mathf.Infinity, Physics.DefaultRaycastLayers, QueryTriggerInteraction.Ignore);
+                state.groundMaterial = state.grounded ? new GroundMaterial { physicMaterial = hit.collider.sharedMaterial } : null;
             }
         }
 
