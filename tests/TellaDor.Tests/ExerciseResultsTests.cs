@@ -2,6 +2,7 @@ using System.Linq;
 using Rewired;
 using TellaDor.HUD;
 using TellaDor.Services;
+using TellaDor.Services.Infraction;
 using UnityEngine;
 using UnityEngine.UI;
 using VehiclePhysics;
@@ -14,10 +15,10 @@ namespace TellaDor.Tests
     // the results parameters of ResultsParameters.xml with the number of the exercise's infractions among their values.
     public class ExerciseResultsTests
     {
-        // Behind the checks: in a free practice the truck leaves the road and accelerates twice in neutral; the student
-        // ends the exercise: the results list one security and two efficiency errors; a click on the efficiency lists
-        // its infraction twice, back returns to the list, accept to the main menu. The panel shown without results
-        // lists nothing and says so.
+        // Behind the checks: in a free practice the truck, on the road at its start (not off-road), leaves it for the
+        // field and accelerates twice in neutral; the student ends the exercise: the results list one security and two
+        // efficiency errors; a click on the efficiency lists its infraction twice, back returns to the list, accept to
+        // the main menu. The panel shown without results lists nothing and says so.
         [Fact]
         public void TheEndedExercisesInfractionsShowInTheResults()
         {
@@ -26,7 +27,13 @@ namespace TellaDor.Tests
                 try
                 {
                     program.StartFreePractice();
+                    program.WaitForSpawn();
                     var truck = ((MonoBehaviour)program.Scene.Resolve<VehicleDynamics.IVehicleService>().MainVehicle).GetComponent<VPVehicleController>();
+                    var infractions = program.Scene.Resolve<IInfractionService>();
+                    Assert.Equal(0, infractions.Count(InfractionId.Offroad));
+                    // From its spawn point off the road, onto Testland's field.
+                    truck.transform.position += new Vector3(20f, 0f, -30f);
+                    UnityHost.Run(2);
                     truck.data.Set(Channel.Vehicle, VehicleData.EngineWorking, 1);
                     for (var i = 0; i < 2; i++)
                     {

@@ -53,11 +53,6 @@ namespace TellaDor.Tests
 
                     var infractions = program.Scene.Resolve<IInfractionService>();
                     var truck = ((MonoBehaviour)program.Scene.Resolve<VehicleDynamics.IVehicleService>().MainVehicle).GetComponent<VPVehicleController>();
-                    // The wheels on the road's asphalt (a truck that the solver did not place yet is off-road).
-                    foreach (var wheel in truck.wheelState)
-                    {
-                        wheel.groundMaterial = new GroundMaterial { physicMaterial = Host.InfractionObjects.Asphalt };
-                    }
                     truck.data.Set(Channel.Vehicle, VehicleData.EngineWorking, 1);
                     Device.SetAxis(RewiredActions.Vehicle_Throttle, 0.5f);
                     UnityHost.Run(60);
@@ -76,7 +71,7 @@ namespace TellaDor.Tests
 
                     var report = XElement.Parse(SocratesServer.Requests.Last(r => r.StartsWith("<SESSION_END_REQUEST>")));
                     var errors = report.Element("EXERCISE_RESULT").Element("INFRACTION_ERRORS").Elements("INFRACTION_ERROR").ToArray();
-                    Assert.Equal(new[] { "133 00:00 Circular fuera de la vía ", "062 00:00 Acelerar en vacío EfficiencyHistoryLog", "222 00:01 Inclinación excesiva ", "358 00:01 Vuelco " },
+                    Assert.Equal(new[] { "062 00:00 Acelerar en vacío EfficiencyHistoryLog", "222 00:01 Inclinación excesiva ", "358 00:01 Vuelco " },
                         errors.Select(e => e.Element("ID").Value + " " + e.Element("TIME").Value + " " + e.Element("BODY").Value + " " + (string)e.Attribute(XName.Get("type", "http://www.w3.org/2001/XMLSchema-instance"))));
                     Assert.Null(context.ExerciseInfractions);
                 }

@@ -156,6 +156,7 @@ namespace TellaDor.Tests
                 try
                 {
                     program.StartFreePractice();
+                    program.WaitForSpawn();
                     var infractions = program.Scene.Resolve<IInfractionService>();
                     var truck = Truck(program);
                     var sight = truck.GetComponentInChildren<global::Perception.Awareness.ColliderAwareness>().GetComponent<Collider>();

@@ -82,6 +82,14 @@ namespace TellaDor.Tests
             Assert.True(UnityHost.RunUntil(() => GameObject.Find("SimulationFSM") != null && SimulationFsm.ActiveStateName == "Exercise", 600));
         }
 
+        // Runs until the user vehicle stands at its spawn point (the vehicle service places it a few physics steps after
+        // the exercise's start).
+        public void WaitForSpawn()
+        {
+            var vehicles = (VehicleDynamics.VehicleService)Scene.Resolve<VehicleDynamics.IVehicleService>();
+            Assert.True(UnityHost.RunUntil(() => !vehicles.IsSpawning, 60));
+        }
+
         // The student logs in from the login screen, if the product's FSM is not in its main menu already.
         public void LogIn()
         {

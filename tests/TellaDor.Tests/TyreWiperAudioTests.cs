@@ -21,28 +21,32 @@ namespace TellaDor.Tests
             ReInput.Reset();
         }
 
-        // On grass the rolling sound of grass; the wheels slipping play the skid, on asphalt the rolling sound of asphalt
-        // and, no longer slipping, the skid's end. The wiper dial turned while the key is out sounds nothing; the key in,
-        // the slow wipers sound, the fast ones at their speed, and the dial back at none stops them.
+        // At its spawn point the truck rolls on Testland's asphalt; on grass the rolling sound of grass replaces it; the
+        // wheels slipping play the skid, on asphalt the rolling sound of asphalt and, no longer slipping, the skid's end.
+        // The wiper dial turned while the key is out sounds nothing; the key in, the slow wipers sound, the fast ones at
+        // their speed, and the dial back at none stops them.
         [Fact]
         public void TheTrucksTyresAndWipersSoundAsItsStateChanges()
         {
             using (var program = new RunningProgram(true))
             {
                 program.StartFreePractice();
+                program.WaitForSpawn();
                 var wheels = ((MotorVehicle)program.Scene.Resolve<IVehicleService>().MainVehicle.Dynamics).VehicleBase.wheelState;
 
+                var posted = Posted(program, () => Ground(wheels, TyreWiperAudio.Grass, 0f));
                 Assert.Equal(new[] { "SetSwitch Skid_Off = Skid_Off_Earth on Skid Sound Position", "SetSwitch Skid_Surface = Skid_Grass on Skid Sound Position",
                         "SetSwitch Rolling = Grass on RigidTruckModel3D(Clone)", "PostEvent Rolling_On on RigidTruckModel3D(Clone)" },
-                    Posted(program, () => Ground(wheels, TyreWiperAudio.Grass, 0f)));
+                    posted.Where(l => !l.StartsWith("StopPlayingID")));
+                Assert.Contains(posted, l => l.StartsWith("StopPlayingID"));
                 Assert.Equal(new[] { "PostEvent Skid_On on Skid Sound Position" }, Posted(program, () => Ground(wheels, TyreWiperAudio.Grass, 5f)));
-                var posted = Posted(program, () => Ground(wheels, InfractionObjects.Asphalt, 0f));
+                posted = Posted(program, () => Ground(wheels, InfractionObjects.Asphalt, 0f));
                 Assert.Contains("SetSwitch Rolling = Asphalt on RigidTruckModel3D(Clone)", posted);
                 Assert.Contains(posted, l => l.StartsWith("StopPlayingID"));
                 Assert.Equal(new[] { "PostEvent Rolling_On on RigidTruckModel3D(Clone)", "PostEvent Skid_Off on Skid Sound Position" }, posted.Where(l => l.StartsWith("PostEvent")));
 
                 Assert.Empty(Posted(program, () => Device.Press(RewiredActions.Vehicle_WiperSlow)));
-                posted = Posted(program, () => { Device.SetButton(RewiredActions.Vehicle_Key, true); UnityHost.Run(5); Device.SetButton(RewiredActions.Vehicle_Key, false); UnityHost.Run(2); });
+                posted = Posted(program, () => { Device.SetButton(RewiredActions.Vehicle_Key, true); UnityHost.Run(5); Device.SetButton(RewiredActions.Vehicle_Key, false); UnityHost.Run(5); });
                 Assert.Contains("SetSwitch Wiper_Washer = Velocity_1 on RigidTruckModel3D(Clone)", posted);
                 Assert.Contains("PostEvent Wiper_Washer_On on RigidTruckModel3D(Clone)", posted);
                 posted = Posted(program, () => Device.Press(RewiredActions.Vehicle_WiperFast));
