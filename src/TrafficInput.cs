@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using TellaDor.Services;
 using TellaDor.Services.Network.Messages;
 using UnityEngine;
@@ -86,6 +87,7 @@ public class TrafficInput : BasicPIInputProxy
         trafficIntensityDown = () => SetTrafficIntensity(GetNextTrafficIntensity(false));
 
         trafficTrain = () => trafficService.SpawnTrainInLevelCrossing();
+        trafficService.OnTrafficIntensityChanged += OnTrafficIntensityChanged;
         netService.RegisterServerBroadcastOthers<CrossingSpawnDistanceNetMessage>(NetMessageType.PI_SPAWNDISTANCE);
 
         InitDataStructures();
@@ -186,6 +188,12 @@ public class TrafficInput : BasicPIInputProxy
         }
 
         return currentTrafficIntensity;
+    }
+
+    // The service's intensity (the exercise's TRAFFIC_INTENSITY at the start) is the one of the four nearest to it.
+    private void OnTrafficIntensityChanged(float intensity)
+    {
+        currentTrafficIntensity = trafficIntensity.OrderBy(i => Math.Abs(i.Value - intensity)).First().Key;
     }
 
     private void SetTrafficIntensity(TrafficIntensity intensity)
