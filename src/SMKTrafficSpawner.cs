@@ -5,7 +5,8 @@ using Zenject;
 /// <summary>
 /// Spawner of the traffic cars around the user vehicle (it rides as a child of the vehicle). Every refresh time it
 /// parks at unusedCarsPosition the cars farther than the max distance, and places parked cars on points of the lanes of
-/// the traffic manager between the closer range and the max distance until Amount cars are on the road.
+/// the traffic manager between the closer range and the max distance until Amount cars are on the road. A lower Amount
+/// parks the cars on the road beyond it.
 /// </summary>
 public class SMKTrafficSpawner : MonoBehaviour
 {
@@ -18,8 +19,21 @@ public class SMKTrafficSpawner : MonoBehaviour
     public Vector3 unusedCarsPosition;
 
     /// <summary>Cars to keep on the road</summary>
-    public int Amount { get; set; }
+    public int Amount
+    {
+        get { return _amount; }
+        set
+        {
+            _amount = value;
+            int onRoad = 0;
+            foreach (GameObject car in _cars)
+            {
+                if (car.activeSelf && ++onRoad > _amount) Park(car);
+            }
+        }
+    }
 
+    private int _amount;
     private float _maxDistance;
     private float _closerRange;
     private float _refreshTime;
