@@ -535,6 +535,7 @@ namespace TellaDor.Services
             {
                 _trafficIntensity = float.Parse(intensity, CultureInfo.InvariantCulture);
                 _trafficSpawner.Amount = Mathf.RoundToInt(_trafficSpawner.Amount * _trafficIntensity);
+                if (OnTrafficIntensityChanged != null) OnTrafficIntensityChanged(_trafficIntensity);
             }
         }
 
