@@ -198,6 +198,11 @@ namespace TellaDor.Services
                 PlayerFinder.LaneChanged -= OnPlayerNodeReached;
                 PlayerFinder.ForcedLaneUpdating -= OnPlayerLaneUpdated;
             }
+            // The containers were made in the active scene (the starting scene), which stays: they go with the exercise.
+            foreach (GameObject container in new[] { _carsContainer, _spawnedEntitiesContainer, _crossingEntitiesPool })
+            {
+                if (container != null) Destroy(container);
+            }
         }
 
         public void OnExerciseEndInScene()
