@@ -147,7 +147,8 @@ namespace TellaDor.Tests
         // The instructor's intensity keeps that share of Cityland's traffic cars on the road around the truck: none at
         // first (the exercise's 0.00), all four at full intensity, each on a point of a lane that its kind of vehicle may
         // drive (the mixers not on the railway) between 25 and 445 m from the truck, its navigation on that point; none
-        // again, then one at low intensity; with the truck 2 km away from the road it is parked and none finds a place.
+        // again, then one at low intensity, up three (medium), down one again; with the truck 2 km away from the road it
+        // is parked and none finds a place. The next exercise starts at its 0.66: three cars; up four, down three, down one.
         [Fact]
         public void TheTrafficServiceKeepsItsShareOfCarsAroundTheUserVehicle()
         {
@@ -174,11 +175,28 @@ namespace TellaDor.Tests
                 Assert.Empty(onRoad());
                 Device.Press(PIMessageId.PI_TRAFFICFEW);
                 Assert.True(UnityHost.RunUntil(() => onRoad().Length == 1, 10));
+                Intensity(PIMessageId.PI_TRAFFINTENSITYUP, 3);
+                Intensity(PIMessageId.PI_TRAFFINTENSITYDOWN, 1);
                 truck.position = new Vector3(0f, 0f, 2000f);
                 Assert.True(UnityHost.RunUntil(() => onRoad().Length == 0, 10));
                 UnityHost.Run(10);
                 Assert.Empty(onRoad());
+                program.EndExercise();
+
+                program.StartFreePractice(("SCENARIO", ExerciseChecks.Cityland), ("TRAFFIC_INTENSITY", "0.66"));
+                Assert.True(UnityHost.RunUntil(() => onRoad().Length == 3, 10));
+                Intensity(PIMessageId.PI_TRAFFINTENSITYUP, 4);
+                Intensity(PIMessageId.PI_TRAFFINTENSITYDOWN, 3);
+                Intensity(PIMessageId.PI_TRAFFINTENSITYDOWN, 1);
+                Assert.Equal("0.33", program.Resolve<IContextService>().ModifiedExerciseParameteres["TRAFFIC_INTENSITY"]);
             }
+        }
+
+        // The instructor's intensity button, then the traffic cars on the road until there are that many.
+        private static void Intensity(int button, int cars)
+        {
+            Device.Press(button);
+            Assert.True(UnityHost.RunUntil(() => Cars().Count(c => c.gameObject.activeSelf) == cars, 10), button + ": " + Cars().Count(c => c.gameObject.activeSelf));
         }
 
         // The forklift's custom services bring the AGX traffic service: in Cityland (LOGSIM) at full intensity its AGX
