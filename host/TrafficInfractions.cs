@@ -3,7 +3,8 @@
 // actions read the truck's perception (its priority sensor, fed by the traffic service's events):
 //   a stop sign run (DoStop): Watch (Infraction false, HasStop) -STOP-> Stopping (the speed in m/s, DoStop)
 //     -CONTINUE-> Watch; Stopping -INFRINGING-> Infringing (Infraction true, for 5 s) -FINISHED-> Watch;
-//   a red light run (DoStopAtTrafficLight): the same, Watch -RED-> Stopping on HasRedTrafficLight;
+//   a red light run (DoStopAtTrafficLight): the same, Watch -RED-> Stopping on HasRedTrafficLight, whose first
+//     DoStopAtTrafficLight (checkRailway) leaves a level crossing's light to the railway's check: -RAILWAY-> Watch;
 //   a node that a traffic car reserved stepped on (StepOnReservedNode), and one that a pedestrian reserved
 //     (StepOnReservedNodeForPedestrian): Watch (Infraction false) -INFRINGING-> Infringing (Infraction true, for 5 s)
 //     -FINISHED-> Watch.
@@ -12,6 +13,7 @@
 // proximity sensor); and on the AGX products' Infractions prefab, the forklift's lifting of a load while it moves
 // (ForkliftOperationWithCargo).
 using System.Collections.Generic;
+using System.Linq;
 using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
 using TellaDor.PlayMaker.Actions;
@@ -39,13 +41,24 @@ namespace TellaDor.Host
             speed = new FsmFloat { Name = "Speed" };
             SignalCheck(infractionsPrefab, InfractionId.ToRunARedLight, "RED",
                 Action<HasRedTrafficLight>(a => { a.sendEvent = Event("RED"); a.everyFrame = true; }),
-                Action<DoStopAtTrafficLight>(a =>
+                new FsmStateAction[]
                 {
-                    a.speed = speed;
-                    a.everyFrame = true;
-                    a.sendInfractionEvent = Event("INFRINGING");
-                    a.sendContinueEvent = Event("CONTINUE");
-                }), speed);
+                    Action<DoStopAtTrafficLight>(a =>
+                    {
+                        a.speed = speed;
+                        a.everyFrame = true;
+                        a.checkRailway = true;
+                        a.sendInfractionEvent = Event("RAILWAY");
+                        a.sendContinueEvent = Event("CONTINUE");
+                    }),
+                    Action<DoStopAtTrafficLight>(a =>
+                    {
+                        a.speed = speed;
+                        a.everyFrame = true;
+                        a.sendInfractionEvent = Event("INFRINGING");
+                        a.sendContinueEvent = Event("CONTINUE");
+                    })
+                }, speed, "RAILWAY", "Watch");
 
             NodeCheck(infractionsPrefab, InfractionId.PriorityNoRespected, Action<StepOnReservedNode>(a => a.sendInfractionEvent = Event("INFRINGING")));
             NodeCheck(infractionsPrefab, InfractionId.PriorityNoRespectedInPedestrianCrossing,
@@ -55,10 +68,17 @@ namespace TellaDor.Host
         // A signal's check: watching for the signal ahead, then whether the vehicle stops before it.
         private static void SignalCheck(GameObject infractionsPrefab, InfractionId id, string seen, FsmStateAction watch, FsmStateAction stop, FsmFloat speed)
         {
+            SignalCheck(infractionsPrefab, id, seen, watch, new[] { stop }, speed);
+        }
+
+        // The same, with the stop's actions in order and more transitions (event, state) from stopping.
+        private static void SignalCheck(GameObject infractionsPrefab, InfractionId id, string seen, FsmStateAction watch, FsmStateAction[] stop, FsmFloat speed,
+            params string[] transitions)
+        {
             var check = new FsmBuilder();
             check.State("Watch", new[] { Infraction(false), watch }, seen, "Stopping");
-            check.State("Stopping", new[] { Action<GetSpeedInMeterPerSeconds>(a => { a.speedInKmPerHour = speed; a.everyFrame = true; }), stop },
-                "INFRINGING", "Infringing", "CONTINUE", "Watch");
+            check.State("Stopping", new[] { Action<GetSpeedInMeterPerSeconds>(a => { a.speedInKmPerHour = speed; a.everyFrame = true; }) }.Concat(stop).ToArray(),
+                new[] { "INFRINGING", "Infringing", "CONTINUE", "Watch" }.Concat(transitions).ToArray());
             check.State("Infringing", new FsmStateAction[] { Infraction(true), Action<Wait>(a => a.time.Value = 5f) }, "FINISHED", "Watch");
             InfractionChild(infractionsPrefab, id, Category.Norma, check.Build("Check", "Watch"));
         }
