@@ -49,7 +49,8 @@ namespace TellaDor.Tests
             }
         }
 
-        // The traffic light at x = 250 run on red is no railway's; the level crossing's light at x = 350 run on red is.
+        // The traffic light at x = 250 run on red is no railway's; the level crossing's light at x = 350 run on red is,
+        // and no plain red light's.
         [Fact]
         public void RunningTheLevelCrossingOnRedIsARailwayInfractionAPlainRedLightIsNot()
         {
@@ -66,11 +67,13 @@ namespace TellaDor.Tests
                 Assert.True(UnityHost.RunUntil(() => light.currentLight.lightType == TSTrafficLight.LightType.Red, 500));
                 TrafficInfractionsTests.DriveTo(truck, 270f);
                 Assert.Equal((1, 0), (infractions.Count(InfractionId.ToRunARedLight), infractions.Count(InfractionId.ToRunARailway)));
+                // The red light's check watches again after its infraction's 5 s.
+                UnityHost.Run(300);
 
                 TrafficInfractionsTests.DriveTo(truck, 320f);
                 Assert.True(UnityHost.RunUntil(() => crossing.currentLight.lightType == TSTrafficLight.LightType.Red, 1000));
                 TrafficInfractionsTests.DriveTo(truck, 370f);
-                Assert.Equal(1, infractions.Count(InfractionId.ToRunARailway));
+                Assert.Equal((1, 1), (infractions.Count(InfractionId.ToRunARedLight), infractions.Count(InfractionId.ToRunARailway)));
                 Assert.Contains("[InfractionService] Infraction ToRunARailway (Norma)", program.Log);
             }
         }
