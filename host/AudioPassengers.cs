@@ -17,7 +17,9 @@
 //     (CheckStopPosition, BusStopRequieresRamp) -CORRECT-> Stopped, -INCORRECT-> WrongPosition -EXIT (ExitBusStop)->
 //     Driving; Stopped -FLOW (PassengersFlowStart: getting off or on)-> Flow -BOARDED (PassengersFlowEnd), CLEARED
 //     (ClearPassengerRequests)-> Driving; Flow -MOVING (the bus moves while the passengers flow)-> Moving -CLEARED->
-//     Driving; Requested -CLEARED (the requests are released)-> Driving.
+//     Driving; Requested -CLEARED (the requests are released)-> Driving. Entering Moving and WrongPosition broadcasts
+//     PASSENGER_BUS_ERROR and BUS_BAD_POSITION to the infraction FSMs of the Infractions prefab (its children
+//     PassengerBusError and BusBadPosition, whose "Infraction" FSM counts each, as the exercise checks' reporters do).
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -32,6 +34,7 @@ using TellaDor.PlayMaker.Actions;
 using TellaDor.Services;
 using TellaDor.Services.Audio;
 using TellaDor.Services.Audio.Managers;
+using TellaDor.Services.Infraction;
 using TellaDor.Services.Passengers;
 using TellaDor.Services.Passengers.Managers;
 using UnityEngine;
@@ -306,7 +309,7 @@ namespace TellaDor.Host
                     })
                 },
                 "CORRECT", "Stopped", "INCORRECT", "WrongPosition");
-            fsm.State("WrongPosition", new FsmStateAction[] { ExitStop(busStop) }, "EXIT", "Driving");
+            fsm.State("WrongPosition", new FsmStateAction[] { Broadcast("BUS_BAD_POSITION"), ExitStop(busStop) }, "EXIT", "Driving");
             fsm.State("Stopped", new[] { PassengerType.Common, PassengerType.Handicapped }
                 .SelectMany(type => new FsmStateAction[]
                 {
@@ -325,8 +328,23 @@ namespace TellaDor.Host
                     Action<ClearPassengerRequests>(a => a.ClearRequestsEvent = Event("CLEARED"))
                 },
                 "BOARDED", "Driving", "CLEARED", "Driving", "MOVING", "Moving");
-            fsm.State("Moving", new FsmStateAction[] { Action<ClearPassengerRequests>(a => a.ClearRequestsEvent = Event("CLEARED")) }, "CLEARED", "Driving");
+            fsm.State("Moving", new FsmStateAction[] { Broadcast("PASSENGER_BUS_ERROR"), Action<ClearPassengerRequests>(a => a.ClearRequestsEvent = Event("CLEARED")) },
+                "CLEARED", "Driving");
             exercisePrefab.AddComponent<PlayMakerFSM>().Fsm = fsm.Build("BusStops", "Driving");
+        }
+
+        // The bus stops' infractions, children of the Infractions prefab: each counts the error that the bus stops' FSM
+        // broadcasts.
+        public static void AddBusStopInfractionChecks(GameObject infractionsPrefab)
+        {
+            InfractionChild(infractionsPrefab, InfractionId.PassengerBusError, Category.Security, Reporter("PASSENGER_BUS_ERROR"));
+            InfractionChild(infractionsPrefab, InfractionId.BusBadPosition, Category.Norma, Reporter("BUS_BAD_POSITION"));
+        }
+
+        // Sends the event to every FSM (PlayMaker's Send Event to all).
+        private static SendEvent Broadcast(string name)
+        {
+            return Action<SendEvent>(a => { a.eventTarget = new FsmEventTarget { target = FsmEventTarget.EventTarget.BroadcastAll }; a.sendEvent = Event(name); });
         }
 
         private static ExitBusStop ExitStop(FsmObject busStop)

@@ -244,11 +244,12 @@ namespace TellaDor.Host
             InfractionChild(infractionsPrefab, id, category, check.Build("Check", "Watch"), Reporter());
         }
 
-        // The FSM of an InfractionFSM that reports each INFRACTION that its checks send it as one infraction.
-        private static Fsm Reporter()
+        // The FSM of an InfractionFSM that reports each INFRACTION (or that event) that its checks send it as one
+        // infraction.
+        private static Fsm Reporter(string infraction = "INFRACTION")
         {
             var fsm = new FsmBuilder();
-            fsm.State("Idle", new FsmStateAction[0], "INFRACTION", "Report");
+            fsm.State("Idle", new FsmStateAction[0], infraction, "Report");
             fsm.State("Report", new FsmStateAction[] { Infraction(true) }, "FINISHED", "Clear");
             fsm.State("Clear", new FsmStateAction[] { Infraction(false) }, "FINISHED", "Idle");
             return fsm.Build("Infraction", "Idle");

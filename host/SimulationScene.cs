@@ -135,6 +135,7 @@ namespace TellaDor.Host
             ProductFsms.AddInfractionChecks(infractions.settings.infractionServicePrefab.gameObject);
             ProductFsms.AddTrafficInfractionChecks(infractions.settings.infractionServicePrefab.gameObject);
             ProductFsms.AddPriorityInfractionChecks(infractions.settings.infractionServicePrefab.gameObject);
+            ProductFsms.AddBusStopInfractionChecks(infractions.settings.infractionServicePrefab.gameObject);
             TrafficInfractions.AddDetectors(infractions.settings.infractionServicePrefab.gameObject);
             TrafficInfractions.AddAlgoryxDetectors(infractions.settings.algoryxInfractionServicePrefab.gameObject);
             infractions.settings.infractionServicePrefab = MiningInfractions.InfractionsPrefab(infractions.settings.infractionServicePrefab);
