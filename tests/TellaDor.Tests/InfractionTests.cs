@@ -27,8 +27,8 @@ namespace TellaDor.Tests
                 try
                 {
                     program.StartFreePractice();
-                    // The eleven detectors, the seven infractions that the exercise checks' FSMs judge (ExerciseChecksTests), the four traffic-rule ones and the security distance (TrafficInfractionsTests), the two priority ones (PriorityInfractionsTests).
-                    Assert.Contains("[InfractionService] 25 infraction detectors", program.Log);
+                    // The eleven detectors, the seven infractions that the exercise checks' FSMs judge (ExerciseChecksTests), the four traffic-rule ones and the security distance (TrafficInfractionsTests), the two priority ones (PriorityInfractionsTests), the two of the bus stops (PassengersTests).
+                    Assert.Contains("[InfractionService] 27 infraction detectors", program.Log);
                     var infractions = program.Scene.Resolve<IInfractionService>();
                     var environment = program.Scene.Resolve<IEnvironmentService>();
                     var truck = Truck(program);

@@ -2,9 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using Rewired;
+using SMKsocratesCOMDLL;
 using TellaDor.Host;
 using TellaDor.Services;
+using TellaDor.Services.Infraction;
 using TellaDor.Services.Passengers;
 using UnityEngine;
 using VehicleDynamics;
@@ -118,9 +121,11 @@ namespace TellaDor.Tests
         }
 
         // Mistakes that the code checks: passengers asking to get on before the bus has a next stop have nowhere to wait;
-        // the bus stopped outside the stop's area is at a wrong position, and leaving the stop brings the FSM back to
-        // driving; the front door does not open while the bus goes faster than its opening speed, so no passenger flows;
-        // releasing the requests clears them; the truck's product binds no passengers service.
+        // the bus stopped outside the stop's area is at a wrong position (BusBadPosition), and leaving the stop brings
+        // the FSM back to driving; the front door does not open while the bus goes faster than its opening speed, so no
+        // passenger flows; stopped, it opens, and the bus moving while the passenger gets off is PassengerBusError;
+        // releasing the requests clears them; the session end report lists both errors. The truck's product binds no
+        // passengers service.
         [Fact]
         public void TheBusStopChecksRefuseRequestsWithoutAStopAWrongPositionAndDoorsAtSpeed()
         {
@@ -158,10 +163,23 @@ namespace TellaDor.Tests
                 Assert.False(vehicle.Dynamics.GetInteriorComponent<IDoorCollection>().IsMainDoorOpen());
                 UnityHost.Run(5);
                 Assert.Equal("Stopped", fsm.ActiveStateName);
+                // Stopped, the door opens and the passenger gets off; the bus moves off meanwhile.
+                data.Set(Channel.Vehicle, VehicleData.Speed, 0);
+                Device.Press(RewiredActions.Special_Systems_MainDoor);
+                Assert.Equal("Flow", fsm.ActiveStateName);
+                data.Set(Channel.Vehicle, VehicleData.Speed, 3 * 1000);
+                UnityHost.Run(2);
+                Assert.Equal("Moving", fsm.ActiveStateName);
+                var infractions = program.Scene.Resolve<IInfractionService>();
+                Assert.Equal((1, 1), (infractions.Count(InfractionId.BusBadPosition), infractions.Count(InfractionId.PassengerBusError)));
 
                 Device.Press(RewiredActions.Passenger_ReleasePassengersRequests);
                 Assert.False(service.AnyRequest());
+                Assert.Equal("Driving", fsm.ActiveStateName);
                 program.EndExercise();
+                var report = XElement.Parse(SocratesServer.Requests.Last(r => r.StartsWith("<SESSION_END_REQUEST>")));
+                Assert.Equal(new[] { "049 Autobús mal posicionado en la parada", "025 Mover el autobús con pasajeros subiendo o bajando" },
+                    report.Descendants("INFRACTION_ERROR").Select(e => e.Element("ID").Value + " " + e.Element("BODY").Value));
             }
             using (var program = new RunningProgram(true))
             {
