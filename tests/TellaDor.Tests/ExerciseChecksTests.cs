@@ -82,8 +82,8 @@ namespace TellaDor.Tests
 
         // In Cityland, the truck too slow for the road is told once until it speeds up; moving to the bus lane is a
         // lane change without the blinker and the use of a reserved lane, which ends when it is back (another lane
-        // change); a cyclist passed at speed within 1.5 m (its 0.5 m taken off) is an infraction, one passed below 10 km/h is not; respawned
-        // against the lane, it drives in the opposite direction.
+        // change); a cyclist passed at speed within 1.5 m (its 0.5 m taken off) is an infraction, one passed below 10 km/h is not;
+        // lane changes with the blinker held are none; respawned against the lane, it drives in the opposite direction.
         [Fact]
         public void TheTrafficRuleChecksReportTheTrucksInfractionsInCityland()
         {
@@ -121,6 +121,24 @@ namespace TellaDor.Tests
                 Assert.Equal(0, infractions.Count(InfractionId.RespectCyclist));
                 Drive(truck, bus, new Vector3(10f, 0f, 0f), 0.5f);
                 Assert.Equal(1, infractions.Count(InfractionId.RespectCyclist));
+
+                // The left blinker switched on while the lane change's check still tells the last change, held as it
+                // watches again and through a change to the bus lane; then the right one held before and through the
+                // change back: neither is an infraction.
+                var laneChange = Fsm(InfractionId.LaneChange, "Check");
+                Assert.Equal("Infringing", laneChange.ActiveStateName);
+                Device.SetButton(RewiredActions.Lights_Turn_Left_Signal, true);
+                Assert.True(UnityHost.RunUntil(() => laneChange.ActiveStateName == "Watch", 300));
+                Drive(truck, bus, new Vector3(10f, 0f, ExerciseChecks.LaneWidth), 1f);
+                Drive(truck, bus, new Vector3(10f, 0f, 0f), 6f);
+                Device.SetButton(RewiredActions.Lights_Turn_Left_Signal, false);
+                Device.SetButton(RewiredActions.Lights_Turn_Right_Signal, true);
+                Drive(truck, bus, new Vector3(10f, 0f, 0f), 1f);
+                Drive(truck, bus, new Vector3(10f, 0f, -ExerciseChecks.LaneWidth), 1f);
+                Drive(truck, bus, new Vector3(10f, 0f, 0f), 6f);
+                Device.SetButton(RewiredActions.Lights_Turn_Right_Signal, false);
+                Assert.Equal(0, traffic.CurrentLaneInfo().Id);
+                Assert.Equal((2, 2), (infractions.Count(InfractionId.LaneChange), infractions.Count(InfractionId.DrivingLaneReserved)));
 
                 Assert.Equal(0, infractions.Count(InfractionId.DrivingInOppositeDirection));
                 program.Scene.Resolve<IVehicleSpawnerService>().RequestSpawnAt(1);
