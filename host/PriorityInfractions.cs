@@ -41,14 +41,7 @@ namespace TellaDor.Host
             var speed = new FsmFloat { Name = "Speed" };
             SignalCheck(infractionsPrefab, InfractionId.ToRunARailway, "RED",
                 Action<HasRedTrafficLight>(a => { a.sendEvent = Event("RED"); a.everyFrame = true; }),
-                Action<DoStopAtTrafficLight>(a =>
-                {
-                    a.speed = speed;
-                    a.everyFrame = true;
-                    a.checkRailway = true;
-                    a.sendInfractionEvent = Event("INFRINGING");
-                    a.sendContinueEvent = Event("CONTINUE");
-                }), speed);
+                StopAtTrafficLight(speed, true, "INFRINGING"), speed);
         }
     }
 }

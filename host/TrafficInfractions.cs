@@ -41,28 +41,26 @@ namespace TellaDor.Host
             speed = new FsmFloat { Name = "Speed" };
             SignalCheck(infractionsPrefab, InfractionId.ToRunARedLight, "RED",
                 Action<HasRedTrafficLight>(a => { a.sendEvent = Event("RED"); a.everyFrame = true; }),
-                new FsmStateAction[]
-                {
-                    Action<DoStopAtTrafficLight>(a =>
-                    {
-                        a.speed = speed;
-                        a.everyFrame = true;
-                        a.checkRailway = true;
-                        a.sendInfractionEvent = Event("RAILWAY");
-                        a.sendContinueEvent = Event("CONTINUE");
-                    }),
-                    Action<DoStopAtTrafficLight>(a =>
-                    {
-                        a.speed = speed;
-                        a.everyFrame = true;
-                        a.sendInfractionEvent = Event("INFRINGING");
-                        a.sendContinueEvent = Event("CONTINUE");
-                    })
-                }, speed, "RAILWAY", "Watch");
+                new FsmStateAction[] { StopAtTrafficLight(speed, true, "RAILWAY"), StopAtTrafficLight(speed, false, "INFRINGING") }, speed,
+                "RAILWAY", "Watch");
 
             NodeCheck(infractionsPrefab, InfractionId.PriorityNoRespected, Action<StepOnReservedNode>(a => a.sendInfractionEvent = Event("INFRINGING")));
             NodeCheck(infractionsPrefab, InfractionId.PriorityNoRespectedInPedestrianCrossing,
                 Action<StepOnReservedNodeForPedestrian>(a => a.sendInfractionEvent = Event("INFRINGING")));
+        }
+
+        // Whether the vehicle at that speed stops at the red light ahead (with checkRailway, a level crossing's only): CONTINUE
+        // when it may go on, the infraction's event when it runs the red light.
+        private static DoStopAtTrafficLight StopAtTrafficLight(FsmFloat speed, bool checkRailway, string infraction)
+        {
+            return Action<DoStopAtTrafficLight>(a =>
+            {
+                a.speed = speed;
+                a.everyFrame = true;
+                a.checkRailway = checkRailway;
+                a.sendInfractionEvent = Event(infraction);
+                a.sendContinueEvent = Event("CONTINUE");
+            });
         }
 
         // A signal's check: watching for the signal ahead, then whether the vehicle stops before it.
