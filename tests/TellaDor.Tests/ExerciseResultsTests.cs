@@ -16,14 +16,14 @@ namespace TellaDor.Tests
     // exercise's infractions among their values.
     public class ExerciseResultsTests
     {
-        // Behind the checks: in a free practice in the rain the truck accelerates twice in neutral and drives at 18 km/h
-        // (speed in rain); the student ends the exercise: the results show the exercise's title and the time it lasted
-        // (its digits, and the time bar at its share of the session's 30 minutes), and list every infraction that the
-        // service counted by category (the security errors, two efficiency errors, no rule's). With the menu actions
-        // (the accept button selected first): up to the efficiency, accept lists its infraction twice, accept on the
-        // selected back button returns; the security lists the speed in rain; accept goes to the main menu. After the
-        // next exercise the results show again with their three parameters. The panel shown without results lists
-        // nothing and says so.
+        // Behind the checks: in a free practice in the rain the truck, on the road at its start (not off-road), leaves it
+        // for the field, accelerates twice in neutral and drives at 18 km/h (speed in rain); the student ends the
+        // exercise: the results show the exercise's title and the time it lasted (its digits, and the time bar at its
+        // share of the session's 30 minutes), and list every infraction that the service counted by category (the
+        // security errors, two efficiency errors, no rule's). With the menu actions (the accept button selected first):
+        // up to the efficiency, accept lists its infraction twice, accept on the selected back button returns; the
+        // security lists the speed in rain; accept goes to the main menu. After the next exercise the results show again
+        // with their three parameters. The panel shown without results lists nothing and says so.
         [Fact]
         public void TheEndedExercisesInfractionsShowInTheResults()
         {
@@ -32,8 +32,14 @@ namespace TellaDor.Tests
                 try
                 {
                     program.StartFreePractice(("WEATHER_TYPE", "RAINY"));
+                    program.WaitForSpawn();
                     var infractions = program.Scene.Resolve<IInfractionService>();
                     var truck = ((MonoBehaviour)program.Scene.Resolve<VehicleDynamics.IVehicleService>().MainVehicle).GetComponent<VPVehicleController>();
+                    Assert.Equal(0, infractions.Count(InfractionId.Offroad));
+                    // From its spawn point off the road, onto Testland's field.
+                    truck.transform.position += new Vector3(20f, 0f, -30f);
+                    UnityHost.Run(2);
+                    Assert.Equal(1, infractions.Count(InfractionId.Offroad));
                     truck.data.Set(Channel.Vehicle, VehicleData.EngineWorking, 1);
                     for (var i = 0; i < 2; i++)
                     {
