@@ -6,8 +6,8 @@
 //
 // Mineland: its spawn zone and its unload zones (trigger boxes with an UnloadZoneContainer): a sand pile and a rock
 // pile of 10 t each, the crusher (no limit) and the dump body of a parked sand dumper (2 t).
-// The wheel loader's bucket (on its bucket joint): the user's cargo container (3 t, its CargoAnchorSwitcher's payload)
-// with a sand and a rock container, and the unload zone checker (a trigger box) that tells them which unload zones
+// The wheel loader's bucket (on its bucket joint, a piece of its collection under its CargoAnchorSwitcher): the user's
+// cargo container (3 t, the anchor's payload) with a sand and a rock container, and the unload zone checker (a trigger box) that tells them which unload zones
 // are under the bucket; the vehicle's cargo (CargoManager) holds a solid load of the bucket's payload, whose fill level
 // the container sets.
 using Assets.platform.installers;
@@ -82,7 +82,11 @@ namespace TellaDor.Host
             container.zoneCargo = capacity;
         }
 
-        // The wheel loader's bucket and the vehicle's cargo.
+        // The wheel loader's bucket and the vehicle's cargo: on the bucket joint, the cargo's anchor (which the backhoe
+        // loader's dynamics find when VPP initializes the root) and, hanging from it, the piece of the bucket's
+        // containers, checker and manipulator, which the scene's services set up through injection (the copy of the
+        // root that the network spawns on the instructor post carries none: its sand zone takes the dug tiles from the
+        // simulator).
         public static void Bucket(GameObject root, Transform bucketJoint)
         {
             var cargo = UnityHost.BuildAsset(() => new GameObject("Cargo"));
@@ -95,12 +99,14 @@ namespace TellaDor.Host
             solid.SetPayload = BucketPayload;
             solid.mass = 0f;
 
-            var bucket = UnityHost.BuildAsset(() => new GameObject("Bucket"));
-            bucket.transform.SetParent(bucketJoint, false);
+            var anchor = UnityHost.BuildAsset(() => new GameObject("Bucket")).AddComponent<CargoAnchorSwitcher>();
+            anchor.transform.SetParent(bucketJoint, false);
+            TellaDorHost.SetSerializedField(anchor, "payload", BucketPayload);
+
+            var bucket = UnityHost.CreatePrefab(root.name + "Bucket");
+            UserVehicles.Piece(root, "bucketPrefab", bucket, anchor.GetComponent<Transform>);
             bucket.AddComponent<BoxCollider>().size = new Vector3(2.5f, 1f, 1.2f);
             var checker = bucket.AddComponent<UnloadZoneChecker>();
-            var anchor = bucket.AddComponent<CargoAnchorSwitcher>();
-            TellaDorHost.SetSerializedField(anchor, "payload", BucketPayload);
             var sand = UnityHost.BuildAsset(() => new GameObject("Sand")).AddComponent<SandContainer>();
             sand.transform.SetParent(bucket.transform, false);
             TellaDorHost.SetSerializedField(sand, "_shovelFloorReference", bucket.transform);
@@ -112,6 +118,7 @@ namespace TellaDor.Host
             var user = bucket.AddComponent<UserCargoContainer>();
             TellaDorHost.SetSerializedField(user, "_sandContainer", sand);
             TellaDorHost.SetSerializedField(user, "_rockContainer", rocks);
+            // The root prefab's anchor, whose payload the bucket can carry.
             TellaDorHost.SetSerializedField(user, "cargoSwitcher", anchor);
         }
     }

@@ -122,12 +122,12 @@ namespace TellaDor.Host
         private static readonly List<(GameObject Root, string Field, GameObject Piece)> Pieces = new List<(GameObject, string, GameObject)>();
 
         // A piece of the root's motor vehicle (the field of its piece collection), which a PieceInstantiator of the root
-        // instantiates and hangs from its physics vehicle.
-        internal static void Piece(GameObject root, string field, GameObject piece)
+        // instantiates and hangs from its physics vehicle, or from the part of the root that the parent gives.
+        internal static void Piece(GameObject root, string field, GameObject piece, GetTransform parent = null)
         {
             var instantiator = root.AddComponent<PieceInstantiator>();
             TellaDorHost.SetSerializedField(instantiator, "piece", new SerializableField { fieldName = field });
-            TellaDorHost.SetSerializedField(instantiator, "getParent", (GetTransform)instantiator.PhysicParent);
+            TellaDorHost.SetSerializedField(instantiator, "getParent", parent ?? instantiator.PhysicParent);
             AddBehaviours(root, instantiator);
             Pieces.Add((root, field, piece));
         }

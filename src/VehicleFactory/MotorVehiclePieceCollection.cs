@@ -19,5 +19,10 @@ namespace VehicleFactory
         public GameObject perceptionPrefab;
 
         public GameObject audioPrefab;
+
+        /// <summary>
+        /// A loader's bucket (its cargo containers and sand manipulator), which hangs from the bucket's cargo anchor.
+        /// </summary>
+        public GameObject bucketPrefab;
     }
 }
