@@ -8,6 +8,7 @@ using TellaDor.Services.Infraction;
 using TellaDor.Services.SceneryService;
 using UnityEngine;
 using VehicleDatabase.DataModel;
+using Zenject;
 
 namespace TellaDor.Host
 {
@@ -49,11 +50,15 @@ namespace TellaDor.Host
 
         // The parts of the truck's physics vehicle that the detectors read: its inclinometer and off-road controller,
         // and its body and perception (ExerciseChecks.Perception, the one perception of each motor vehicle's root): the
-        // sensors of the railways and power lines it touches, fed by the objects that come within 30 m of it.
+        // sensors of the railways and power lines it touches, fed by the objects that come within 30 m of it. The motor
+        // vehicle takes the off-road controller from its root when VPP initializes it (so it can't be a piece); it checks
+        // the grounds that the scene's injection gives it, and is off until the scene injects the root (OffroadSwitch):
+        // the copy of the root that the network spawns on the instructor post, which nothing injects, leaves it off.
         public static void RigidTruckParts(GameObject root)
         {
             root.AddComponent<VehicleDynamics.InclinometerController>();
-            root.AddComponent<VehicleDynamics.OffroadController>();
+            root.AddComponent<VehicleDynamics.OffroadController>().enabled = false;
+            root.AddComponent<OffroadSwitch>();
             ExerciseChecks.Perception(root, ExerciseChecks.TruckSensors);
         }
 
@@ -93,6 +98,16 @@ namespace TellaDor.Host
             TellaDorHost.SetSerializedField(detector, "id", id);
             TellaDorHost.SetSerializedField(detector, "category", category);
             return detector;
+        }
+    }
+
+    // On a vehicle's root: turns its off-road controller on when the scene injects the root.
+    public class OffroadSwitch : MonoBehaviour
+    {
+        [Inject]
+        public void Construct()
+        {
+            GetComponent<VehicleDynamics.OffroadController>().enabled = true;
         }
     }
 }
