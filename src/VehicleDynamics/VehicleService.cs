@@ -99,7 +99,7 @@ namespace VehicleDynamics
         {
             MotorVehicleInitNetMessage vnetmsg = netMsg as MotorVehicleInitNetMessage;
             // Avoid receiving many messages of vehicles with the same netId.
-            if (ObjectUtil.IsNotNull(this.currentRemoteMotorVehicle) && this.currentRemoteMotorVehicle == vnetmsg.InstanceId)
+            if (!this.currentRemoteMotorVehicle.IsEmpty() && this.currentRemoteMotorVehicle == vnetmsg.InstanceId)
             {
                 return;
             }

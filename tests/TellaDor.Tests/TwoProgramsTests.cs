@@ -22,13 +22,13 @@ namespace TellaDor.Tests
     public class TwoProgramsTests
     {
         // The post lists the simulator from its announcements (and not itself), the user picks it, the post follows its
-        // exercise (MS's: the tiles that the wheel loader digs reach the post's sand zone) and, when the simulator ends
-        // the exercise, goes back to its simulators' list by itself; the simulator, told that the post left and closed,
+        // exercise on the student's dashboard (the two programs tell each other their vehicles; MS's: the tiles that the
+        // wheel loader digs reach the post's sand zone) and, when the simulator ends the exercise, goes back to its simulators' list by itself; the simulator, told that the post left and closed,
         // ends without waiting out its delays; the post follows its next exercise too. Neither log has an unknown message.
         [Theory]
-        [InlineData("ST", "STPI")]
-        [InlineData("MS", "MSPI")]
-        public void TheInstructorPostFollowsTheSimulatorThatItHearsToTheEnd(string simulatorProduct, string postProduct)
+        [InlineData("ST", "STPI", "RIGID_TRUCK")]
+        [InlineData("MS", "MSPI", "WHEEL_LOADER")]
+        public void TheInstructorPostFollowsTheSimulatorThatItHearsToTheEnd(string simulatorProduct, string postProduct, string vehicleType)
         {
             SimulatorNetwork.UdpPort = NetworkTests.FreeUdpPort();
             SimulatorNetwork.DiscoveryAddress = LoopbackBroadcast;
@@ -46,10 +46,12 @@ namespace TellaDor.Tests
                         Assert.True(RunInRealTime(() => simulator.Output().Contains("Simulator: exercise " + exercise + " runs") && network.Sessions.Count > 0, 120), simulator.Output());
                         var session = network.Sessions.Values.Single();
                         Assert.Equal(("Sessions", SecondProgram.Student), (fsm.ActiveStateName, session.Student.Name));
+                        // What the simulators' list does with the user's pick: the simulator's vehicle type, its address, then SelectSimulator.
+                        program.Resolve<IContextService>().SetVariableValue("VEHICLE_TYPE_SIM", vehicleType);
                         network.SetSimulationAddress(session.Address, session.Port);
                         fsm.SendEvent("SelectSimulator");
                         Assert.True(RunInRealTime(() => GameObject.Find(ProductFsms.SimulationFsmName) != null
-                            && new[] { "Exercise", "StudentDashboard", "FollowExercise" }.Contains(program.SimulationFsm.ActiveStateName), 60), simulator.Output());
+                            && program.SimulationFsm.ActiveStateName == "FollowExercise", 60), simulator.Output());
                         if (simulatorProduct == Mining.Product)
                         {
                             var mining = program.Scene.Resolve<IMiningOperationsService>();
@@ -126,7 +128,7 @@ namespace TellaDor.Tests
                     program.StartFreePractice();
                     Console.WriteLine("Simulator: exercise " + exercise + " runs");
                     Assert.True(TwoProgramsTests.RunInRealTime(() => NetworkServer.connections.Any(c => c != null && c.connectionId != 0 && c.isReady), 120), "No instructor post follows the exercise");
-                    TwoProgramsTests.RunInRealTime(() => false, 1);
+                    TwoProgramsTests.RunInRealTime(() => false, 3);
                     if (JALTALORMonoInstaller.Configuration.ProductModel.ProductRoot == Mining.Product)
                     {
                         var mining = program.Scene.Resolve<IMiningOperationsService>();
