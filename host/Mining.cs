@@ -4,8 +4,9 @@
 // accounting and the AI dumpers' spawner), the network physics of the machines (a Resource), the Mineland scenery and
 // the wheel loader's bucket.
 //
-// Mineland: its spawn zone and its unload zones (trigger boxes with an UnloadZoneContainer): a sand pile and a rock
-// pile of 10 t each, the crusher (no limit) and the dump body of a parked sand dumper (2 t).
+// Mineland: its spawn zone, its floor (of the ground that its settings, Testland's, allow), on which the wheels of its
+// machines stand, and its unload zones (trigger boxes with an UnloadZoneContainer): a sand pile and a rock pile of 10 t
+// each, the crusher (no limit) and the dump body of a parked sand dumper (2 t).
 // The wheel loader's bucket (on its bucket joint, a piece of its collection under its CargoAnchorSwitcher): the user's
 // cargo container (3 t, the anchor's payload) with a sand and a rock container, and the unload zone checker (a trigger box) that tells them which unload zones
 // are under the bucket; the vehicle's cargo (CargoManager) holds a solid load of the bucket's payload, whose fill level
@@ -55,12 +56,14 @@ namespace TellaDor.Host
             context.Installers.Add(installer);
         }
 
-        // Mineland: its spawn zone and its unload zones along x.
+        // Mineland: its spawn zone, its floor under its spawn point, unload zones, dumpers' lane and sand zone, and its
+        // unload zones along x.
         private static void BuildMineland()
         {
             var zone = new GameObject("SpawnZone").AddComponent<SpawnZoneDescriptor>();
             var point = new GameObject("SpawnPoint1").AddComponent<SpawnPointDescriptor>();
             point.transform.SetParent(zone.transform, false);
+            InfractionObjects.Ground("Floor", new Vector3(45f, -1f, 15f), new Vector3(150f, 1f, 100f), InfractionObjects.Asphalt);
 
             UnloadZone("SandPile", global::UnloadZone.Sand, PileCapacity, new Vector3(10f, 0f, 20f));
             UnloadZone("RockPile", global::UnloadZone.Rocks, PileCapacity, new Vector3(20f, 0f, 20f));

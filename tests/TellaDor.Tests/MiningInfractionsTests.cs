@@ -30,7 +30,8 @@ namespace TellaDor.Tests
         // MS's free practice with the dumper: the handbrake on with the body raised counts the infraction once while
         // it lasts and again when committed anew; the body lowered (under 5 %) or the dumper moving faster than
         // 1 m/s with the handbrake on is not counted. MS's free practice with its wheel loader (no dump body) keeps the
-        // product's infractions, without the dumper's detector.
+        // product's infractions, without the dumper's detector; standing at its spawn point on Mineland's floor, it
+        // commits none (no off-road).
         [Fact]
         public void TheDumperParkedWithItsBodyRaisedIsCountedButNotLoweredOrMoving()
         {
@@ -76,6 +77,7 @@ namespace TellaDor.Tests
                 Assert.DoesNotContain("[InfractionService] 1 infraction detectors", program.Log);
                 Assert.Empty(UnityEngine.Object.FindObjectsOfType<ParkWithBucketRaisedInfraction>());
                 Assert.DoesNotContain("ParkWithBucketRaised", program.Log);
+                Assert.Equal(0, program.Scene.Resolve<IInfractionService>().Count(InfractionId.Offroad));
             }
         }
     }
