@@ -55,8 +55,8 @@ namespace TellaDor.Host
             Add(databasePrefab, "RampTruck", RampTruck, RampTruckRoot());
         }
 
-        // A machine of the vehicle database: its entry, its root and a blank graphic model (its mesh and lights), and
-        // the truck's rearview pivots.
+        // A machine of the vehicle database: its entry, its root and a blank graphic model (its mesh, lights and the
+        // truck's camera pivots: the driver's seat among them), and the truck's rearview pivots.
         private static void Add(GameObject databasePrefab, string name, string menuKey, GameObject root)
         {
             Add(databasePrefab, name, menuKey, root, ReplayObjects.RigidTruckRearviewPivots());
@@ -70,6 +70,7 @@ namespace TellaDor.Host
             model.AddComponent<VehicleMeshDescriptor>().mainSkinnedMesh = model.AddComponent<SkinnedMeshRenderer>();
             UnityHost.BuildAsset(() => new GameObject("Lights")).AddComponent<VehicleLightsDescriptor>().transform.SetParent(model.transform, false);
             ReplayObjects.MachineModel(model);
+            SceneServices.RigidTruckPivots(model);
             var pieces = databasePrefab.GetComponent<VehiclePiecesCollection>();
             pieces.UserVehicles.Add(new UserVehiclePieceCollection { id = user.id });
             pieces.MotorVehicles.Add(new MotorVehiclePieceCollection { id = user.motorVehicleId, rootPrefab = root, model3DPrefab = model, rearviewPivotsPrefab = rearviewPivots });

@@ -224,13 +224,15 @@ namespace TellaDor.Tests
         // controls get the levers' inputs once the engine works (the wheel loader's bucket lock holds the bucket), and
         // where VPP would move the joints (set here on their transforms) the animation handlers turn the graphic
         // axes and point the cylinders. The wheel loader's and dumper's engines are VPP's (their state set on its data
-        // bus, as it reports it); the tracked machines' starts after the key is held 1.5 s at ignition.
+        // bus, as it reports it); the tracked machines' starts after the key is held 1.5 s at ignition. The driver's
+        // camera sits in the machine's driving seat.
         [Fact]
         public void TheMachinesControlsReachVppAndTheirPartsFollowTheJoints()
         {
             using (var program = new RunningProgram(true, ProductData(Mining.Product)))
             {
                 program.StartFreePractice(("VEHICLE_TYPE", Machinery.WheelLoader));
+                Assert.Equal("DrivingPivot", program.Scene.Resolve<IAWSCameraService>().MainCamera.parent.name);
                 var vehicle = program.Scene.Resolve<IVehicleService>().MainVehicle.Dynamics;
                 var loader = vehicle.VehicleBase.GetComponent<WheelLoaderControl>();
                 Device.SetAxis(RewiredActions.Machinery_Boom, 0.5f);
