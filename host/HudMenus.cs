@@ -16,7 +16,8 @@
 // The configuration menu (trigger "Configuration", what the login menu's configuration button shows): HDES_Configuration,
 // the grid where HCOM_Configuration makes a button of each of the product's Product_ConfigurationParams (the HUD element
 // of a ConfigurationParam that DefaultParameters.xml names: a HWID_ConfigurationParameterHSelectionButton with its title
-// and value), its accept and cancel buttons; the common atlas gives the buttons their place's sprite.
+// and value), its accept and cancel buttons; the common atlas gives the buttons their place's sprite, the vehicles' atlas
+// the free practice's description its vehicles' images.
 // The Training Manager editor's locutions panel (in the editor scene, a panel of its runtime menu): LocutionsController
 // lists the exercise's locutions in its container, a row each (alias, text, delete button), and opens their dialog.
 using HutongGames.PlayMaker;
@@ -37,6 +38,7 @@ namespace TellaDor.Host
         public const string ConfigurationScreen = "Configuration";
         public const string ConfigurationButtonPrefab = "HUD_ConfigurationParameterButton";
         public const string CommonAtlas = "HUD_GP_CommonAtlas.spriteatlas";
+        public const string VehiclesAtlas = "HUD_GP_Images_Atlas.spriteatlas";
 
         public const string SmallPopup = "DefaultBlockSmallPopupPrefab";
         public const string InterludePopup = "InterludePopupPrefab";
@@ -84,6 +86,11 @@ namespace TellaDor.Host
             var atlas = new UnityEngine.U2D.SpriteAtlas();
             atlas.Add(System.Array.ConvertAll((BUTTON_POSITION_SPRITE[])System.Enum.GetValues(typeof(BUTTON_POSITION_SPRITE)), p => Sprite(p.ToString())));
             UnityHost.AddResource(CommonAtlas, atlas);
+
+            // The vehicles' images that the free practice's description shows (their icons in ExerciseParameters): blank.
+            var vehicles = new UnityEngine.U2D.SpriteAtlas();
+            vehicles.Add(new[] { Sprite("GP_RigidTruck"), Sprite("GP_RampTruck") });
+            UnityHost.AddResource(VehiclesAtlas, vehicles);
         }
 
         // The LoginScreen state of the product's FSM: the student's CPF screen.

@@ -17,11 +17,11 @@ namespace TellaDor.Tests
     {
         // The student logs in and opens the free practice: a button for each parameter of the exercise, at the exercise's
         // value, the first selected and described. With the menu actions: down selects the next button, left and right
-        // change a value (the values cycle), and the description follows the chosen value and keeps the truck's load
-        // position out (the truck's HUD parameters have none); up selects the button above and changes no value; the
-        // selected accept button describes itself and its accept starts the exercise with the chosen values. Once the
-        // exercise has ended (its results accepted), the screen opened again has its 22 buttons at the exercise's values
-        // and its description; after the logout the student logs in again.
+        // change a value (the values cycle), and the description follows the chosen value (a vehicle with its image) and
+        // keeps the truck's load position out (the truck's HUD parameters have none); up selects the button above and
+        // changes no value; the selected accept button describes itself and its accept starts the exercise with the
+        // chosen values. Once the exercise has ended (its results accepted), the screen opened again has its 22 buttons at
+        // the exercise's values and its description; after the logout the student logs in again.
         [Fact]
         public void TheFreePracticeMenuChoosesDescribesAndAcceptsTheParameters()
         {
@@ -46,7 +46,7 @@ namespace TellaDor.Tests
                     (buttons["session_time_title"].SelectionValueLabel.text, buttons["daytime_title"].SelectionValueLabel.text, description.ParamTitle.text, description.DayTimeInScene.parameterValue.Value));
                 Select("vehicle_type_title");
                 Device.Press(RewiredActions.Menu_Menu_Right);
-                Assert.Equal(("vehicle_ramp_truck", "RAMP_TRUCK"), (description.ParamTitle.text, description.VehicleInVehicle.parameterValue.Value));
+                Assert.Equal(("vehicle_ramp_truck", "RAMP_TRUCK", "GP_RampTruck"), (description.ParamTitle.text, description.VehicleInVehicle.parameterValue.Value, description.ParamSprite.sprite?.name));
                 Device.Press(RewiredActions.Menu_Menu_Right);
                 Device.Press(RewiredActions.Menu_Menu_Up);
                 Assert.NotSame(buttons["vehicle_type_title"], RunningProgram.Selected<HWID_ExerciseParameterHSelectionButton>());
