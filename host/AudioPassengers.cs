@@ -224,6 +224,7 @@ namespace TellaDor.Host
             model.AddComponent<VehicleMeshDescriptor>().mainSkinnedMesh = model.AddComponent<SkinnedMeshRenderer>();
             UnityHost.BuildAsset(() => new GameObject("Lights")).AddComponent<VehicleLightsDescriptor>().transform.SetParent(model.transform, false);
             ReplayObjects.MachineModel(model);
+            SceneServices.RigidTruckPivots(model);
             var pieces = databasePrefab.GetComponent<VehiclePiecesCollection>();
             pieces.UserVehicles.Add(new UserVehiclePieceCollection { id = user.id });
             pieces.MotorVehicles.Add(new MotorVehiclePieceCollection { id = user.motorVehicleId, rootPrefab = root, model3DPrefab = model, rearviewPivotsPrefab = ReplayObjects.RigidTruckRearviewPivots() });

@@ -345,6 +345,7 @@ namespace TellaDor.Host
             model.AddComponent<NetworkIdentity>();
             model.AddComponent<VehicleMeshDescriptor>().mainSkinnedMesh = model.AddComponent<SkinnedMeshRenderer>();
             UnityHost.BuildAsset(() => new GameObject("Lights")).AddComponent<VehicleLightsDescriptor>().transform.SetParent(model.transform, false);
+            SceneServices.RigidTruckPivots(model);
             // The model's own descriptor (what the instructor post and the replay read from the graphic vehicle): its
             // blade's bones, the same cleaner and particles. The model and the particles are replay objects.
             var graphic = model.AddComponent<SnowPlowDescriptor>();
