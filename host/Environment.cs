@@ -307,6 +307,8 @@ namespace TellaDor.Host
             if (snowPlow)
             {
                 UnityHost.BuildAsset(() => new GameObject("DeformableSurfaceEnvironment")).AddComponent<DeformableSurfaceEnvironment>().transform.SetParent(events.transform, false);
+                // The snow's common bundle that it loads (its content, which it doesn't use, a blank asset).
+                UnityHost.AddResource("xx_xx_smp/snowcommon/SnowCommon", UnityHost.CreatePrefab("SnowCommon"));
             }
             return events;
         }

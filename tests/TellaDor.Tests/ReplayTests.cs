@@ -5,6 +5,7 @@ using System.Text.RegularExpressions;
 using HutongGames.PlayMaker;
 using TellaDor.HUD;
 using TellaDor.Services;
+using TellaDor.Services.Telemetry;
 using TellaDor.SimulatorModes;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -15,10 +16,10 @@ namespace TellaDor.Tests
     public class ReplayTests
     {
         // Behind the checks: a free practice in simulation mode is recorded by RecordService when it ends; a replay
-        // that is gone or broken gets the error popup and the menu back; the replay list's entry puts the file in the
-        // context and selects it: the simulation scene loads in Replay mode, the replay list's services are
-        // initialized in order, the replay plays the recorded frames to their end, then the replay ends and finalizes
-        // and the FSM is back in the menu in Simulation mode.
+        // that is gone or broken gets the error popup and the menu back; the replay list's entry puts the file (and its
+        // telemetry's) in the context and selects it: the simulation scene loads in Replay mode, the replay list's
+        // services are initialized in order, the replay plays the recorded frames (and telemetry) to their end, then
+        // the replay ends and finalizes and the FSM is back in the menu in Simulation mode.
         [Fact]
         public void BehindTheChecksAFreePracticeIsRecordedThenReplayedAndTheMenuIsBackInSimulationMode()
         {
@@ -34,11 +35,15 @@ namespace TellaDor.Tests
                     var context = program.Resolve<IContextService>();
                     var modes = program.Resolve<ISimulatorModes>();
 
-                    // The free practice, recorded.
+                    // The free practice, recorded, with its telemetry (72 km/h on the truck's bus from the second second).
                     program.StartFreePractice();
+                    UnityHost.Run(60);
+                    ((VehicleDynamics.MotorVehicle)program.Scene.Resolve<VehicleDynamics.IVehicleService>().MainVehicle.Dynamics).VehicleBase.data
+                        .Set(VehiclePhysics.Channel.Vehicle, VehiclePhysics.VehicleData.Speed, 20000);
                     UnityHost.Run(120);
                     program.EndExercise();
                     var replayFile = Path.GetFullPath("Temp/replay_" + context.GetVariableValue<string>("SessionID") + ".smkrz");
+                    var telemetryFile = Path.GetFullPath("Temp/telemetry_" + context.GetVariableValue<string>("SessionID") + ".smkt");
                     Assert.True(File.Exists(replayFile));
 
                     // The replay list's entry of a file that is gone, of one that is not compressed, and of a compressed
@@ -63,8 +68,9 @@ namespace TellaDor.Tests
                     Assert.Empty(Directory.GetFiles(temp));
                     var recorded = program.Log.Count;
 
-                    // The replay list's entry: the file in the context, then the replay selected.
+                    // The replay list's entry: the files in the context, then the replay selected.
                     context.SetVariableValue("ReplayFilePath", replayFile);
+                    context.SetVariableValue("TelemetryFilePath", telemetryFile);
                     fsm.SendEvent("SelectReplay");
                     Assert.True(UnityHost.RunUntil(() => GameObject.Find("SimulationFSM") != null
                         && GameObject.Find("SimulationFSM").GetComponent<PlayMakerFSM>().ActiveStateName == "Replay", 600));
@@ -95,6 +101,8 @@ namespace TellaDor.Tests
                     Assert.Equal(indexes.OrderBy(i => i), indexes);
                     Assert.True(replay.CurrentReplayIndex >= replay.LastReplayIndex);
                     Assert.Equal(new Vector3(120f, 2f, -45f), truck.position);
+                    // The replay's telemetry at its end: the speed that the free practice recorded.
+                    Assert.Equal(72f, program.Scene.Resolve<ITelemetryService>().GetValue(TelemetryId.Velocity));
 
                     // The replay's exit: the end and the finalize of the replay scene, back to the menu in Simulation mode.
                     GameObject.Find("SimulationFSM").GetComponent<PlayMakerFSM>().SendEvent("EndExercise");
