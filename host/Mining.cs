@@ -56,8 +56,8 @@ namespace TellaDor.Host
             context.Installers.Add(installer);
         }
 
-        // Mineland: its spawn zone, its floor under its spawn point, unload zones, dumpers' lane and sand zone, and its
-        // unload zones along x.
+        // Mineland: its spawn zone, its floor (under the spawn point, the unload zones, the dumpers' lane and the sand
+        // zone) and its unload zones along x.
         private static void BuildMineland()
         {
             var zone = new GameObject("SpawnZone").AddComponent<SpawnZoneDescriptor>();
