@@ -4,7 +4,7 @@
 // pairs with their components (the Common section, data/configuration/hud):
 // HDES_FreePracticeMenu (HCOM_FreePracticeMenu): the grid where a button is made of each parameter of the exercise (the
 // HUD element of an ExerciseParam that DefaultParameters.xml names: a HWID_ExerciseParameterHSelectionButton with its
-// title and value), its cancel and accept buttons (HButtonAcceptExerciseAction: its click saves the parameters in the
+// title and value), its cancel button (BackToMenu to the product's FSM) and accept button (HButtonAcceptExerciseAction: its click saves the parameters in the
 // context and sends AcceptExercise to the product's FSM);
 // HDES_ExerciseParameters (HCOM_ExerciseParameters): the chosen value's title, description and icons, the rows of the
 // scenery's or vehicle's information and the category images of each parameter (an image with its layout element).
@@ -33,7 +33,7 @@ namespace TellaDor.Host
             screen.AddComponent<RectTransform>();
             var menu = Hud.Panel(screen, "FreePracticeMenu").AddComponent<HDES_FreePracticeMenu>();
             menu.GridGameObject = Hud.Ui<VerticalLayoutGroup>(menu.gameObject, "Grid");
-            menu.CancelButton = Hud.Ui<Button>(menu.gameObject, "Cancel");
+            menu.CancelButton = HudMenus.FsmEventButton(menu.gameObject, "Cancel", HudMenus.BackToMenuEvent);
             var accept = Hud.Panel(menu.gameObject, "Accept");
             menu.AcceptButton = accept.AddComponent<Button>();
             var action = accept.AddComponent<HButtonAcceptExerciseAction>();

@@ -18,6 +18,10 @@
 // of a ConfigurationParam that DefaultParameters.xml names: a HWID_ConfigurationParameterHSelectionButton with its title
 // and value), its accept and cancel buttons; the common atlas gives the buttons their place's sprite, the vehicles' atlas
 // the free practice's description its vehicles' images.
+// The main menu (trigger "MainMenu", what the product FSM's MainMenu state shows): HDES_MainMenu (no component: its
+// buttons do its work), the free practice, teaching plan and disconnect buttons, each a HFsmEventButton that sends its
+// event to the product's FSM (FreePractice, TeachingPlan, LOGOUT), up and down going from one to the next, the first
+// selected when it shows. The free practice's cancel and the teaching plan's back buttons send BackToMenu.
 // The Training Manager editor's locutions panel (in the editor scene, a panel of its runtime menu): LocutionsController
 // lists the exercise's locutions in its container, a row each (alias, text, delete button), and opens their dialog.
 using HutongGames.PlayMaker;
@@ -36,6 +40,7 @@ namespace TellaDor.Host
         public const string CipLoginScreen = "CIPLogin";
         public const string CpfDigitPrefab = "CPFDigit";
         public const string ConfigurationScreen = "Configuration";
+        public const string MainMenuScreen = "MainMenu";
         public const string ConfigurationButtonPrefab = "HUD_ConfigurationParameterButton";
         public const string CommonAtlas = "HUD_GP_CommonAtlas.spriteatlas";
         public const string VehiclesAtlas = "HUD_GP_Images_Atlas.spriteatlas";
@@ -48,6 +53,9 @@ namespace TellaDor.Host
         public const string StudentCpfEvent = "StudentCPF";
         public const string StudentCipEvent = "StudentCIP";
         public const string CpfVariable = "gCPF";
+
+        // The product FSM's event of the menus' cancel and back buttons: the main menu again.
+        public const string BackToMenuEvent = "BackToMenu";
 
         // The event system, the popups and the menu screens; after SessionPopups and Hud.
         public static void Define()
@@ -81,6 +89,7 @@ namespace TellaDor.Host
             Hud.AddScreen(CipLoginScreen, CipLogin());
             UnityHost.AddResource(CpfDigitPrefab, CpfDigit());
             Hud.AddScreen(ConfigurationScreen, Configuration());
+            Hud.AddScreen(MainMenuScreen, MainMenu());
             UnityHost.AddResource(ConfigurationButtonPrefab, Hud.SelectionButton<HWID_ConfigurationParameterHSelectionButton>(ConfigurationButtonPrefab));
 
             var atlas = new UnityEngine.U2D.SpriteAtlas();
@@ -141,6 +150,30 @@ namespace TellaDor.Host
             cip.InfoHelpGroup = Hud.Panel(cip.gameObject, "InfoHelp");
             cip.FsmAcceptEvent = StudentCipEvent;
             return screen;
+        }
+
+        // The main menu: its three buttons, the free practice's selected first.
+        private static GameObject MainMenu()
+        {
+            var screen = TellaDorHost.Prefab<HScreen>("HUD_" + MainMenuScreen);
+            screen.AddComponent<RectTransform>();
+            var menu = Hud.Panel(screen, "MainMenu").AddComponent<HDES_MainMenu>();
+            menu.FreePracticeSelectable = FsmEventButton(menu.gameObject, "FreePractice", HudFreePractice.FreePracticeScreen);
+            menu.TeachingPlanSelectable = FsmEventButton(menu.gameObject, "TeachingPlan", HudTeachingPlan.TeachingPlanScreen);
+            menu.DisconnectSelectable = FsmEventButton(menu.gameObject, "Disconnect", "LOGOUT");
+            HUDNavigation.LinkVertically(new[] { menu.FreePracticeSelectable, menu.TeachingPlanSelectable, menu.DisconnectSelectable });
+            screen.GetComponent<HScreen>().firstSelectableObject = menu.FreePracticeSelectable.gameObject;
+            return screen;
+        }
+
+        // A button of a menu that sends its event to the product's FSM.
+        internal static Button FsmEventButton(GameObject parent, string name, string fsmEvent)
+        {
+            var button = Hud.Ui<Button>(parent, name);
+            var action = button.gameObject.AddComponent<HFsmEventButton>();
+            action.ButtonTitle = Hud.Ui<Text>(button.gameObject, "Title");
+            action.fsmEventName = fsmEvent;
+            return button;
         }
 
         // The editor scene's locutions panel: its panel, the rows' container, the locutions dialog and the row prefab.

@@ -6,7 +6,7 @@
 // button is made of each course of the student (the HUD element of a Course that DefaultParameters.xml names: a
 // HButtonCourseAction, whose click puts the course in the global gCourseInfo) and of each of its exercises (of an
 // Exercises.Exercise: a HButtonExerciseAction, whose click puts its id in the context's "ExerciseID" and sends
-// TeachingPlanConfirm to the product's FSM), and its back button.
+// TeachingPlanConfirm to the product's FSM), and its back button (BackToMenu).
 // The confirmation (trigger "TeachingPlanConfirm", what the product FSM's TeachingPlanConfirm state shows with
 // gCourseInfo): HDES_TeachingPlanConfirm (HCOM_TeachingPlanConfirm), the course's and the exercise's names, the
 // exercise's description, the goals' grid and its accept button (its click sends SelectExercise: the ExerciseInfo
@@ -61,7 +61,7 @@ namespace TellaDor.Host
             screen.AddComponent<RectTransform>();
             var menu = Hud.Panel(screen, "ExercisesTeachingPlan").AddComponent<HDES_ExercisesTeachingPlan>();
             menu.GridGameObject = Hud.Ui<VerticalLayoutGroup>(menu.gameObject, "Grid");
-            menu.BackButton = Hud.Ui<Button>(menu.gameObject, "Back");
+            menu.BackButton = HudMenus.FsmEventButton(menu.gameObject, "Back", HudMenus.BackToMenuEvent);
             return screen;
         }
 

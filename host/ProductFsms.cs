@@ -9,12 +9,13 @@
 //   SystemCheck, CheckSim -CHECK_FAILED-> CheckFailed: the refusal's popup; the FSM stops there.
 //   InitialLogin -LOGIN-> LoginScreen -Login-> Login                     (the user's identity is in the context)
 //   InitialLogin, Login -MAIN_MENU-> MainMenu; -CONFIRMATION-> Confirmation (a scheduled exercise)
-//   MainMenu -AcceptExercise-> SetOcclusionScene (the free practice: the menu put the exercise in the context)
+//   MainMenu (the main menu's screen: host/HudMenus.cs) -FreePractice-> FreePractice (its screen with gLoginResponse)
+//   -AcceptExercise-> SetOcclusionScene (its accept button put the exercise in the context); -BackToMenu-> MainMenu
 //   MainMenu -SelectReplay-> ReplayMode -FINISHED-> SetOcclusionScene (the replay list put the file in "ReplayFilePath";
 //   the mode is Replay, and the replay's scenery names the simulation's scene)
 //   MainMenu -SelectExercise-> ExerciseInfo -CONFIRMATION-> Confirmation; -CONFIGURATION-> Configuration
-//   MainMenu -TeachingPlanConfirm-> TeachingPlanConfirm (a teaching plan's exercise: host/HudTeachingPlan.cs)
-//   -SelectExercise-> ExerciseInfo
+//   MainMenu -TeachingPlan-> TeachingPlan (its screen with gLoginResponse) -TeachingPlanConfirm-> TeachingPlanConfirm (a
+//   teaching plan's exercise: host/HudTeachingPlan.cs) -SelectExercise-> ExerciseInfo; TeachingPlan -BackToMenu-> MainMenu
 //   MainMenu -LOGOUT-> Logout (the menu's logout button) -CONTINUE-> InitialLogin
 //   Confirmation, Configuration -AcceptExercise-> SetOcclusionScene (the scenery's occlusion scene, if it has one,
 //   else "SimulationScene", is the simulation's scene) -FINISHED-> Simulation (the simulator hosts the exercise's
@@ -35,7 +36,8 @@
 //   LoadExercise -START_EXERCISE-> IsReplay -EXERCISE-> BeginExercise -CONTINUE-> StartClock -> Exercise (the clock
 //   starts, the dashboard shows: host/Hud.cs) -EndExercise-> EndExercise -CONTINUE-> FinalizeExercise (the clock stops,
 //   the HUD hides) -FINISHED-> ExerciseEnded (sends ExerciseEnded to the product's FSM); -ERROR-> Finalize (the same)
-//   -FINISHED-> BackToMenu (sends BackToMenu to the product's FSM)
+//   -FINISHED-> BackToMenu (sends BackToMenu to the product's FSM). EndExercise also comes when the exercise's time runs
+//   out and when a Training Manager exercise's script ends it (ExerciseEndListener, beside the FSM)
 //   IsReplay -REPLAY-> Replay -EndExercise-> EndReplay -FINISHED-> Finalize (a replay: no session with the training
 //   server; the replay HUD plays it, and its exit sends EndExercise)
 // The states of the checks that are not licence checks, the TM start, the registration, the TM file, the update,
@@ -48,6 +50,7 @@ using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
 using TellaDor.PlayMaker;
 using TellaDor.PlayMaker.Actions;
+using TellaDor.Services;
 using UnityEngine;
 
 namespace TellaDor.Host
@@ -95,8 +98,13 @@ namespace TellaDor.Host
                     a.storeInteropResultsIn = fsm.Object("gLoginError");
                 }) },
                 "CONTINUE", "ClearContext", "ERROR", "Error", "gOnError", "Error");
-            fsm.State("MainMenu", new FsmStateAction[0], "AcceptExercise", "SetOcclusionScene", "SelectExercise", "ExerciseInfo", "SelectReplay", "ReplayMode", "LOGOUT", "Logout",
-                "SelectTMExercise", "TMExercise", "Update", "Update", "Restart", "Restart", "Exit", "Exit", HudTeachingPlan.ConfirmEvent, "TeachingPlanConfirm", "gOnError", "Error");
+            fsm.State("MainMenu", new FsmStateAction[] { Hud.ChangeScreen(HudMenus.MainMenuScreen) }, HudFreePractice.FreePracticeScreen, "FreePractice",
+                HudTeachingPlan.TeachingPlanScreen, "TeachingPlan", "SelectExercise", "ExerciseInfo", "SelectReplay", "ReplayMode", "LOGOUT", "Logout",
+                "SelectTMExercise", "TMExercise", "Update", "Update", "Restart", "Restart", "Exit", "Exit", "gOnError", "Error");
+            fsm.State("FreePractice", new FsmStateAction[] { ShowScreen(fsm, HudFreePractice.FreePracticeScreen, "gLoginResponse") },
+                "AcceptExercise", "SetOcclusionScene", HudMenus.BackToMenuEvent, "MainMenu", "gOnError", "Error");
+            fsm.State("TeachingPlan", new FsmStateAction[] { ShowScreen(fsm, HudTeachingPlan.TeachingPlanScreen, "gLoginResponse") },
+                HudTeachingPlan.ConfirmEvent, "TeachingPlanConfirm", HudMenus.BackToMenuEvent, "MainMenu", "gOnError", "Error");
             fsm.State("TeachingPlanConfirm", new FsmStateAction[] { HudTeachingPlan.ShowConfirmation() }, "SelectExercise", "ExerciseInfo", "gOnError", "Error");
             fsm.State("ReplayMode", new FsmStateAction[] { new SetSimulatorModeAction { modeSelected = TellaDor.SimulatorModes.Mode.Replay } }, "FINISHED", "SetOcclusionScene");
             fsm.State("ExerciseInfo", new FsmStateAction[] { new GUIServiceShowProgressPopupAction(), Action<ExerciseInfoAction>(a =>
@@ -154,7 +162,13 @@ namespace TellaDor.Host
                 }) },
                 "CONTINUE", "StartClock", "ERROR", "Finalize");
             fsm.State("StartClock", new FsmStateAction[] { SimulatorNetwork.ExerciseClock("InitializeExercise"), Hud.ChangeScreen(Hud.DashboardScreen) }, "FINISHED", "Exercise");
-            fsm.State("Exercise", new FsmStateAction[0], "EndExercise", "EndExercise", "CancelExercise", "ConfirmCancel");
+            var escape = new FsmBool { Name = "Escape" };
+            fsm.State("Exercise", new FsmStateAction[]
+                {
+                    Action<GetInputStatus>(a => { a.status = escape; a.input = RewiredActions.Exercise_EscapePressed; a.everyFrame = true; }),
+                    Action<BoolTest>(a => { a.boolVariable = escape; a.isTrue = Event("CancelExercise"); a.everyFrame = true; })
+                },
+                "EndExercise", "EndExercise", "CancelExercise", "ConfirmCancel");
             CancelExerciseStates(fsm, "Exercise", "Finalize");
             fsm.State("EndExercise", new FsmStateAction[] { new OnExerciseEnd(), Action<EndExerciseAction>(a =>
                 {
@@ -168,7 +182,38 @@ namespace TellaDor.Host
             fsm.State("FinalizeExercise", FinalizeActions(), "FINISHED", ExerciseEndedEvent);
             BackToMenu(fsm);
             BackToMenu(fsm, ExerciseEndedEvent);
-            return SceneFsm(fsm, "LoadExercise");
+            var gameObject = SceneFsm(fsm, "LoadExercise");
+            gameObject.AddComponent<ExerciseEndListener>();
+            return gameObject;
+        }
+
+        // Beside the simulation scene's FSM: the end of the exercise's time (the clock's OnExerciseCompleted) and a
+        // Training Manager exercise's end (its script's SmartExercise.EndExercise, the scene service's OnExerciseEnded)
+        // end the exercise as the pause menu's end does.
+        private sealed class ExerciseEndListener : MonoBehaviour
+        {
+            private SMKTimeManager clock;
+            private ITrainingManagerSceneService trainingManager;
+
+            [Zenject.Inject]
+            private void Listen(SMKTimeManager clock, ITrainingManagerSceneService trainingManager)
+            {
+                this.clock = clock;
+                this.trainingManager = trainingManager;
+                clock.OnExerciseCompleted += EndExercise;
+                trainingManager.OnExerciseEnded += EndExercise;
+            }
+
+            private void EndExercise()
+            {
+                GetComponent<PlayMakerFSM>().SendEvent("EndExercise");
+            }
+
+            private void OnDestroy()
+            {
+                clock.OnExerciseCompleted -= EndExercise;
+                trainingManager.OnExerciseEnded -= EndExercise;
+            }
         }
 
         // The start and the start-up checks that every product's FSM begins with: Start -StartSimulator,
@@ -229,8 +274,6 @@ namespace TellaDor.Host
         private static FsmStateAction[] ResultsActions(FsmBuilder fsm)
         {
             var screenData = fsm.Object("gResultsInfo");
-            var show = (CallMethod)Hud.ChangeScreen(HudResults.ResultsScreen);
-            show.parameters = new[] { new FsmVar { stringValue = HudResults.ResultsScreen }, new FsmVar { useVariable = true, NamedVar = screenData } };
             return new FsmStateAction[]
             {
                 Action<ContextExercisesStatisticsToScreenData>(a => a.ScreenDataContainer = fsm.Object("gStatisticsInfo")),
@@ -240,8 +283,16 @@ namespace TellaDor.Host
                     a.EndResults = EventLogObjects.ExerciseResult();
                     a.ScreenDataContainer = screenData;
                 }),
-                show
+                ShowScreen(fsm, HudResults.ResultsScreen, "gResultsInfo")
             };
+        }
+
+        // PlayMaker's Call Method ChangeScreen: the screen of the trigger with the FSM's object variable as its data.
+        private static FsmStateAction ShowScreen(FsmBuilder fsm, string trigger, string variable)
+        {
+            var show = (CallMethod)Hud.ChangeScreen(trigger);
+            show.parameters = new[] { new FsmVar { stringValue = trigger }, new FsmVar { useVariable = true, NamedVar = fsm.Object(variable) } };
+            return show;
         }
 
         // A simulation scene's FSM: a GameObject of the scene with the FSM and its injector.

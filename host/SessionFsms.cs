@@ -20,7 +20,7 @@
 //   -Exit-> Exit (the main menu's exit, and what the configuration menu's exit button sends before it quits: the final
 //   batch runs, then PlayMaker's Application Quit).
 //   Logout -CONTINUE-> ClearContext -FINISHED-> InitialLogin. Confirmation publishes its screen data on the event hub.
-// The simulation scene's FSM: Exercise -CancelExercise-> ConfirmCancel (a popup): ACCEPT -> CancelExercise (the session
+// The simulation scene's FSM: Exercise -CancelExercise (Escape: Exercise_EscapePressed)-> ConfirmCancel (a popup): ACCEPT -> CancelExercise (the session
 // ends without results) -CONTINUE-> Finalize; CANCEL -> Exercise.
 // The exercise's FSM: Mode: SIMULATOR -> Exercise; PI -> Follow (the instructor post follows the exercise).
 // The simulation scene's loading screen FSM (LoadingFSM, beside the scene's FSM): Loading (its screen data holds the

@@ -104,7 +104,7 @@ namespace TellaDor.Tests
                 Assert.Contains("<INSTRUCTOR_CPF>98765432100</INSTRUCTOR_CPF>", begin);
                 program.EndExercise();
 
-                fsm.SendEvent("LOGOUT");
+                program.MainMenuButton(2);
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 60));
                 Assert.Equal(("-1", "-", string.Empty, string.Empty), (student.ID, student.Name, student.CPF, context.CurrentInstructor.CPF));
                 student.CIP = "CIP-77";

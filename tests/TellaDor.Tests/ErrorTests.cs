@@ -48,13 +48,7 @@ namespace TellaDor.Tests
         // What the free practice screen's accept does with the scenery chosen; returns the popup of the error it leads to.
         private static PopUpData AcceptOn(RunningProgram program, PlayMakerFSM fsm, string scenery)
         {
-            var context = program.Resolve<IContextService>();
-            var freePractice = (FreePracticeScreenData)fsm.FsmVariables.GetFsmObject("gLoginResponse").Value;
-            var parameters = freePractice.ExerciseConfiguration.ExerciseTemplate.Parameters.ToDictionary(p => p.key, p => p.value);
-            parameters["SCENARIO"] = scenery;
-            context.CurrentExerciseConfiguration = freePractice.ExerciseConfiguration;
-            context.ValidateParameters(parameters);
-            fsm.SendEvent("AcceptExercise");
+            program.AcceptFreePractice(("SCENARIO", scenery));
             Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Error", 600));
             return (PopUpData)fsm.FsmVariables.GetFsmObject("gLoginError").Value;
         }

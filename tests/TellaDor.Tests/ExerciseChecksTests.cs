@@ -105,7 +105,7 @@ namespace TellaDor.Tests
                 Assert.Equal(2, infractions.Count(InfractionId.TooSlow));
 
                 Drive(truck, bus, new Vector3(10f, 0f, ExerciseChecks.LaneWidth), 1f);
-                Drive(truck, bus, new Vector3(10f, 0f, 0f), 3f);
+                Drive(truck, bus, new Vector3(10f, 0f, 0f), 5f);
                 Assert.Equal(1, traffic.CurrentLaneInfo().Id);
                 Assert.Equal((1, 1), (infractions.Count(InfractionId.LaneChange), infractions.Count(InfractionId.DrivingLaneReserved)));
                 Drive(truck, bus, new Vector3(10f, 0f, -ExerciseChecks.LaneWidth), 1f);

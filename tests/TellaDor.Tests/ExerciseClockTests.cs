@@ -7,8 +7,9 @@ namespace TellaDor.Tests
     // it tells the instructor post (SimulatorNetworkTests) rests on its count-down of the exercise's SESSION_TIME.
     public class ExerciseClockTests
     {
-        // Behind the checks: a 2 s exercise counts down and tells once that it is over; an exercise without a time
-        // limit (SESSION_TIME 0) counts up its current time and never ends; the end of an exercise stops the clock.
+        // Behind the checks: a 2 s exercise counts down and tells once that it is over, which ends it: its results show
+        // and the clock stops; an exercise without a time limit (SESSION_TIME 0) counts up its current time and never
+        // ends.
         [Fact]
         public void TheClockCountsTheSessionTimeDownAndTellsItsEndOnce()
         {
@@ -22,10 +23,8 @@ namespace TellaDor.Tests
                 UnityHost.Run(60);
                 Assert.InRange(clock.GetRemainingTime(), 0.5f, 1.5f);
                 Assert.Equal(0, completed);
-                UnityHost.Run(180);
-                Assert.True(clock.GetRemainingTime() <= 0f);
+                program.AcceptResults();
                 Assert.Equal(1, completed);
-                program.EndExercise();
                 Assert.Equal(0f, clock.GetCurrentTime());
 
                 program.StartFreePractice(("SESSION_TIME", "0"));

@@ -15,13 +15,14 @@ namespace TellaDor.Tests
     // description and its accept button.
     public class FreePracticeMenuTests
     {
-        // The student logs in and opens the free practice: a button for each parameter of the exercise, at the exercise's
+        // The student logs in and opens the free practice from the main menu: a button for each parameter of the exercise, at the exercise's
         // value, the first selected and described. With the menu actions: down selects the next button, left and right
         // change a value (the values cycle), and the description follows the chosen value (a vehicle with its image) and
         // keeps the truck's load position out (the truck's HUD parameters have none); up selects the button above and
         // changes no value; the selected accept button describes itself and its accept starts the exercise with the
         // chosen values. Once the exercise has ended (its results accepted), the screen opened again has its 22 buttons at
-        // the exercise's values and its description; after the logout the student logs in again.
+        // the exercise's values and its description; up from the first selects its cancel button, which brings back the
+        // main menu, whose disconnect logs the student out; the student logs in again.
         [Fact]
         public void TheFreePracticeMenuChoosesDescribesAndAcceptsTheParameters()
         {
@@ -30,7 +31,7 @@ namespace TellaDor.Tests
                 var fsm = program.ProductFsm;
                 program.LogIn();
                 var freePractice = (FreePracticeScreenData)fsm.FsmVariables.GetFsmObject("gLoginResponse").Value;
-                program.Resolve<IGUIService>().ChangeScreen(HudFreePractice.FreePracticeScreen, freePractice);
+                program.MainMenuButton(0);
                 var buttons = Buttons();
                 Assert.Equal(("< scenario_testland >", "< daytime_day >", "< session_time_1800 >"),
                     (buttons["scenario_title"].SelectionValueLabel.text, buttons["daytime_title"].SelectionValueLabel.text, buttons["session_time_title"].SelectionValueLabel.text));
@@ -62,7 +63,7 @@ namespace TellaDor.Tests
                 Assert.Same(freePractice.ExerciseConfiguration, program.Resolve<IContextService>().CurrentExerciseConfiguration);
 
                 program.EndExercise();
-                program.Resolve<IGUIService>().ChangeScreen(HudFreePractice.FreePracticeScreen, fsm.FsmVariables.GetFsmObject("gLoginResponse").Value);
+                program.MainMenuButton(0);
                 UnityHost.Run(1);
                 buttons = Buttons();
                 Assert.Equal(("< daytime_day >", "< session_time_1800 >"), (buttons["daytime_title"].SelectionValueLabel.text, buttons["session_time_title"].SelectionValueLabel.text));
@@ -70,7 +71,10 @@ namespace TellaDor.Tests
                 Assert.True(description.gameObject.activeInHierarchy);
                 Assert.Equal("scenario_testland", description.ParamTitle.text);
 
-                fsm.SendEvent("LOGOUT");
+                Device.Press(RewiredActions.Menu_Menu_Up);
+                Device.Press(RewiredActions.Menu_Menu_Accept);
+                program.MainMenuButton(2);
+                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 60));
                 program.LogIn();
             }
         }

@@ -19,8 +19,9 @@ namespace TellaDor.Tests
     public class HudMenusTests
     {
         // The popups of a free practice and of the menu show their texts and answer with the button pressed: the mirror
-        // button's small popup has no title (its title and separator hide) and its mirror's text; the pause menu's cancel
-        // asks in the default popup, whose cancel goes back to the exercise and whose accept cancels it; in the menu, the
+        // button's small popup has no title (its title and separator hide) and its mirror's text; Escape (the exercise's
+        // cancel) asks in the default popup, whose cancel goes back to the exercise and whose accept cancels it: the main
+        // menu shows, its free practice button selected; in the menu, the
         // exercise asked for shows the interlude popup while the server answers, then the error popup (an exercise the
         // server does not know, no cancel button) whose accept closes them and goes back to the menu.
         [Fact]
@@ -35,7 +36,7 @@ namespace TellaDor.Tests
                 Assert.False(small.titleLabel.gameObject.activeSelf);
                 Assert.False(small.separator.activeSelf);
 
-                program.SimulationFsm.SendEvent("CancelExercise");
+                Device.Press(RewiredActions.Exercise_EscapePressed);
                 var popup = DefaultPopup();
                 Assert.Equal(("hud_pause_cancel_title", "hud_pause_cancel_description"), (popup.titleLabel.text, popup.messageLabel.text));
                 Assert.Equal((true, true), (popup.acceptButton.activeSelf, popup.cancelButton.activeSelf));
@@ -43,10 +44,11 @@ namespace TellaDor.Tests
                 Assert.Equal("Exercise", program.SimulationFsm.ActiveStateName);
                 UnityHost.Run(1);
                 Assert.False(popup);
-                program.SimulationFsm.SendEvent("CancelExercise");
-                DefaultPopup().acceptButton.GetComponent<HDialogButton>().OnPointerClick(null);
+                Device.Press(RewiredActions.Exercise_EscapePressed);
+                Device.Press(RewiredActions.Menu_Menu_Accept);
                 var fsm = program.ProductFsm;
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 1200));
+                Assert.Same(Object.FindObjectOfType<HDES_MainMenu>().FreePracticeSelectable, RunningProgram.Selected<Selectable>());
 
                 program.Resolve<IContextService>().SetVariableValue("ExerciseID", "NoSuchExercise");
                 fsm.SendEvent("SelectExercise");
@@ -95,7 +97,6 @@ namespace TellaDor.Tests
                         Device.Press(RewiredActions.Menu_Menu_Up);
                         Device.Press(RewiredActions.Menu_Menu_Accept);
                         Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 60));
-                        fsm.SendEvent("LOGOUT");
                     }
                     else
                     {
@@ -103,6 +104,10 @@ namespace TellaDor.Tests
                     }
                     Assert.Equal("12345678901", program.Resolve<IContextService>().CurrentStudent.CPF);
                     Assert.Contains("<STUDENT_CPF>12345678901</STUDENT_CPF>", SocratesServer.Requests.Last(r => r.Contains("<LOGIN_REQUEST>")));
+                    if (login == 0)
+                    {
+                        program.MainMenuButton(2);
+                    }
                 }
                 Assert.Equal(2, program.Log.Count(l => l == "PseudoSimescarGUIService Screen [CPFLogin]"));
             }
@@ -136,7 +141,7 @@ namespace TellaDor.Tests
                 Assert.Equal("MX-4471", program.Resolve<IContextService>().CurrentStudent.CIP);
                 Assert.Contains(program.Log, l => l.Contains("<STUDENT_CIP>MX-4471</STUDENT_CIP>"));
 
-                fsm.SendEvent("LOGOUT");
+                program.MainMenuButton(2);
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 60));
                 gui.ChangeScreen("CIPLogin", new InfoScreenData("StudentCIP", null) { IsStudent = true });
                 Assert.True(cip.gameObject.activeInHierarchy);

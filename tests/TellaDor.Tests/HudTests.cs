@@ -28,7 +28,7 @@ namespace TellaDor.Tests
     {
         // The GUI service shows the dashboard's screen at the exercise's start: each descriptor of the truck's dashboard
         // has its component; a trigger that names no screen is refused and the screen stays; at the exercise's end the
-        // screens made with the scene go, and the next exercise has a dashboard of its own.
+        // screens made with the scene go (the main menu shows), and the next exercise has a dashboard of its own.
         [Fact]
         public void TheGuiServiceShowsTheDashboardWithTheComponentsOfItsDescriptorsForEachExercise()
         {
@@ -60,7 +60,7 @@ namespace TellaDor.Tests
                 Assert.Same(screen, gui.CurrentScreen);
 
                 program.EndExercise();
-                Assert.Null(gui.CurrentScreen);
+                Assert.Equal("HUD_MainMenu(Clone)", ((ProxyScreen)gui.CurrentScreen).defaultScreen.name);
                 Assert.False(dashboard);
                 program.StartFreePractice();
                 var next = ((ProxyScreen)gui.CurrentScreen).defaultScreen;

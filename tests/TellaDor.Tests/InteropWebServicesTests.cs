@@ -48,7 +48,7 @@ namespace TellaDor.Tests
 
                 fsm.SendEvent("ACCEPT");
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 60));
-                fsm.SendEvent("LOGOUT");
+                program.MainMenuButton(2);
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 60));
 
                 Assert.Equal(new[] { typeof(LoginInteropResult), typeof(ExerciseInfoInteropResult), typeof(InitialLoginInteropResult), typeof(LogoutInteropResult), typeof(InitialLoginInteropResult) },

@@ -226,17 +226,17 @@ namespace TellaDor.Tests
 
         // A Training Manager exercise run on the simulator (the .tm file that the configuration menu puts in TMFilePath):
         // the scene's Training Manager service parses its runtime scripts and runs them each frame: one keeps a counter
-        // in a global variable and writes it to the report, another ends the exercise at the 30th frame; a script with a
-        // syntax error does not run, and the log says where the error is. Its free route's character (a ball) starts
-        // where the editor placed it and drives through the route's nodes at the forced speed of its first node; a route
-        // of one node does not run.
+        // in a global variable and writes it to the report, another ends the exercise at the 200th frame (its results
+        // show); a script with a syntax error does not run, and the log says where the error is. Its free route's
+        // character (a ball) starts where the editor placed it and drives through the route's nodes at the forced speed
+        // of its first node; a route of one node does not run.
         [Fact]
         public void TheRuntimeScriptsAndFreeRoutesOfATrainingManagerExerciseRunInTheSimulator()
         {
             var folder = Directory.CreateTempSubdirectory().FullName;
             var exercise = Path.Combine(folder, "Laps.tm");
             var scripts = new[] { ("Count", "gvar frames.\nframes = (frames.get + 1)\nSmartExercise.SetReportVariable(\"frames\", frames.get)"),
-                ("End", "var count.\ncount = SmartExercise.GetReportVariable(\"frames\")\nif (count.get == 30)\nSmartExercise.EndExercise()\nendif"),
+                ("End", "var count.\ncount = SmartExercise.GetReportVariable(\"frames\")\nif (count.get == 200)\nSmartExercise.EndExercise()\nendif"),
                 ("Broken", "if (true)\nSmartExercise.EndExercise(") };
             Directory.CreateDirectory(Path.Combine(folder, "TrainingManager", "Scripts", "Laps.tm"));
             foreach (var script in scripts)
@@ -268,8 +268,7 @@ namespace TellaDor.Tests
                     program.StartTmExercise(exercise);
                     var tm = program.Scene.Resolve<ITrainingManagerSceneService>();
 
-                    Assert.True(UnityHost.RunUntil(() => program.Log.Contains("TrainingManagerSceneService Training Manager exercise ended"), 120));
-                    Assert.Equal("30", tm.GetReportVariable("frames"));
+                    Assert.True(UnityHost.RunUntil(() => tm.GetReportVariable("frames") == "30", 120));
                     Assert.Equal(new[] { "[MojoManager] Running script Count", "[MojoManager] Running script End" }, program.Log.Where(l => l.StartsWith("[MojoManager] Running")));
                     Assert.Contains(program.Log, l => l.StartsWith("[MojoManager] Script Broken not run: line 2, column 27: "));
 
@@ -279,6 +278,9 @@ namespace TellaDor.Tests
                     Assert.Equal(new Vector3(20f, 0f, 10f), ball.position);
                     Assert.Single(Object.FindObjectsOfType<Transform>().Where(t => t.name == "Ball(Clone)"));
                     Assert.Contains("FreeRouteRuntimeManager The free route Stuck has less than two nodes", program.Log);
+
+                    program.AcceptResults();
+                    Assert.Contains("TrainingManagerSceneService Training Manager exercise ended", program.Log);
                 }
             }
             finally

@@ -71,24 +71,44 @@ namespace TellaDor.Tests
             get { return GameObject.Find("SimulationFSM").GetComponent<PlayMakerFSM>(); }
         }
 
-        // Behind the checks, as a user does it: the student logs in (what the login screen does) if none is, then
-        // accepts the free practice with the given parameters changed (what its screen's accept button does); returns
-        // when the exercise runs in the simulation scene.
+        // Behind the checks, as a user does it: the student logs in (what the login screen does) if none is, opens the
+        // free practice from the main menu and accepts it with the given parameters changed; returns when the exercise
+        // runs in the simulation scene, at a frame with a physics step.
         public void StartFreePractice(params (string Key, string Value)[] changed)
         {
-            var fsm = ProductFsm;
-            var context = Resolve<IContextService>();
+            AcceptFreePractice(changed);
+            Assert.True(UnityHost.RunUntil(() => GameObject.Find("SimulationFSM") != null && SimulationFsm.ActiveStateName == "Exercise", 600));
+            // The tests count frames from one at which a physics step falls (a frame is 1/60 s, a step 1/50 s).
+            Assert.True(UnityHost.RunUntil(() => Time.time - Time.fixedTime < 1f / 300f, 6));
+        }
+
+        // The student logs in if none is, opens the free practice from the main menu, changes the given parameters (what
+        // its parameters' buttons store) and clicks its accept button.
+        public void AcceptFreePractice(params (string Key, string Value)[] changed)
+        {
             LogIn();
-            var freePractice = (FreePracticeScreenData)fsm.FsmVariables.GetFsmObject("gLoginResponse").Value;
-            var parameters = freePractice.ExerciseConfiguration.ExerciseTemplate.Parameters.ToDictionary(p => p.key, p => p.value);
+            MainMenuButton(0);
+            Assert.Equal("FreePractice", ProductFsm.ActiveStateName);
+            var menu = Object.FindObjectOfType<HCOM_FreePracticeMenu>();
             foreach (var parameter in changed)
             {
-                parameters[parameter.Key] = parameter.Value;
+                menu.StoreParameter(parameter.Key, parameter.Value);
             }
-            context.CurrentExerciseConfiguration = freePractice.ExerciseConfiguration;
-            context.ValidateParameters(parameters);
-            fsm.SendEvent("AcceptExercise");
-            Assert.True(UnityHost.RunUntil(() => GameObject.Find("SimulationFSM") != null && SimulationFsm.ActiveStateName == "Exercise", 600));
+            Object.FindObjectOfType<HButtonAcceptExerciseAction>().OnPointerClick(null);
+        }
+
+        // Once the main menu shows, its first button selected, the student goes down to its button (0 the free practice,
+        // 1 the teaching plan, 2 disconnect) and accepts it.
+        public void MainMenuButton(int index)
+        {
+            Assert.True(UnityHost.RunUntil(() => ProductFsm.ActiveStateName == "MainMenu", 1200));
+            var menu = Object.FindObjectOfType<HDES_MainMenu>();
+            Assert.Same(menu.FreePracticeSelectable.gameObject, UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
+            for (var i = 0; i < index; i++)
+            {
+                Device.Press(RewiredActions.Menu_Menu_Down);
+            }
+            Device.Press(RewiredActions.Menu_Menu_Accept);
         }
 
         // Runs until the user vehicle stands at its spawn point (the vehicle service places it a few physics steps after

@@ -11,6 +11,7 @@ using TellaDor.Host;
 using TellaDor.Services;
 using UnityEngine;
 using Xunit;
+using Device = TellaDor.Tests.InputTests.Device;
 using Object = UnityEngine.Object;
 
 namespace TellaDor.Tests
@@ -64,7 +65,7 @@ namespace TellaDor.Tests
             }
         }
 
-        // The pause menu's cancel asks first: the popup's cancel button leaves the exercise running; its accept button
+        // Escape (the exercise's cancel) asks first: the popup's cancel button leaves the exercise running; its accept button
         // ends the exercise and its session at the training server without results, and the FSM is back in the menu.
         [Fact]
         public void TheExercisesCancelIsConfirmedByThePopupAndEndsTheSession()
@@ -74,14 +75,14 @@ namespace TellaDor.Tests
                 program.StartFreePractice();
                 var fsm = program.SimulationFsm;
 
-                fsm.SendEvent("CancelExercise");
+                Device.Press(RewiredActions.Exercise_EscapePressed);
                 Assert.Equal("ConfirmCancel", fsm.ActiveStateName);
                 Press(DIALOG_SIGNAL.CANCEL);
                 UnityHost.Run(1);
                 Assert.Equal("Exercise", fsm.ActiveStateName);
                 Assert.Empty(Object.FindObjectsOfType<HDialogButton>());
 
-                fsm.SendEvent("CancelExercise");
+                Device.Press(RewiredActions.Exercise_EscapePressed);
                 Press(DIALOG_SIGNAL.ACCEPT);
                 Assert.True(UnityHost.RunUntil(() => program.ProductFsm.ActiveStateName == "MainMenu", 1200));
                 var end = XElement.Parse(SocratesServer.Requests.Single(r => r.StartsWith("<SESSION_END_REQUEST>")));
@@ -194,12 +195,8 @@ namespace TellaDor.Tests
         {
             using (var program = new RunningProgram(true))
             {
-                var fsm = LogIn(program);
-                var context = program.Resolve<IContextService>();
-                var freePractice = (FreePracticeScreenData)fsm.FsmVariables.GetFsmObject("gLoginResponse").Value;
-                context.CurrentExerciseConfiguration = freePractice.ExerciseConfiguration;
-                context.ValidateParameters(freePractice.ExerciseConfiguration.ExerciseTemplate.Parameters.ToDictionary(p => p.key, p => p.value));
-                fsm.SendEvent("AcceptExercise");
+                var fsm = program.ProductFsm;
+                program.AcceptFreePractice();
 
                 Assert.True(UnityHost.RunUntil(() => GameObject.Find(ProductFsms.LoadingFsmName) != null, 60));
                 var loading = GameObject.Find(ProductFsms.LoadingFsmName).GetComponent<PlayMakerFSM>();
@@ -308,7 +305,7 @@ namespace TellaDor.Tests
                 Assert.Equal(("1", "90"), (context.GetVariableValue<string>("ConfirmedRegistration"), context.CurrentStudent.ID));
 
                 context.SetVariableValue("ExerciseID", "E1");
-                fsm.SendEvent("LOGOUT");
+                program.MainMenuButton(2);
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 60));
                 // The waiting message goes to the current screen, the login screen (HudMenusTests).
                 Assert.DoesNotContain("PseudoSimescarGUIService Message [ws_generic_waitingforresponse] waits for a screen", program.Log);

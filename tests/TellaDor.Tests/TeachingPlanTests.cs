@@ -18,33 +18,36 @@ namespace TellaDor.Tests
     // and its accept button.
     public class TeachingPlanTests
     {
-        // A student without a teaching plan opens it: no button, an error in the log. Once the server gives the
+        // A student without a teaching plan opens it from the main menu: no button, an error in the log; its back button
+        // (clicked) brings the main menu back. Once the server gives the
         // student two courses, they and their exercises are listed (the type's icon and the passed or failed mark of
         // each), the first course selected; with the menu actions the student goes down to a course and accepts it,
         // then to one of its exercises: the confirmation shows them, and its accept asks the server for that exercise,
         // whose confirmation follows and starts it. After the exercise the teaching plan shows the same buttons again,
-        // and the same choice shows the confirmation and the exercise's confirmation again, with their rows once.
+        // and the same choice shows the confirmation and the exercise's confirmation again, with their rows once; below the
+        // last exercise its back button brings the main menu back.
         [Fact]
         public void TheStudentChoosesAndConfirmsACourseAndExerciseOfTheTeachingPlan()
         {
             using (var program = new RunningProgram(true))
             {
                 var fsm = program.ProductFsm;
-                var gui = program.Resolve<IGUIService>();
                 program.LogIn();
-                gui.ChangeScreen(HudTeachingPlan.TeachingPlanScreen, fsm.FsmVariables.GetFsmObject("gLoginResponse").Value);
+                program.MainMenuButton(1);
+                Assert.Equal("TeachingPlan", fsm.ActiveStateName);
                 Assert.Empty(Object.FindObjectsOfType<HButtonCourseAction>());
                 Assert.Contains(program.Log, l => l.Contains("Teaching plan shown without the student's courses"));
+                Object.FindObjectOfType<HDES_ExercisesTeachingPlan>().BackButton.GetComponent<HFsmEventButton>().OnPointerClick(null);
 
                 SocratesServer.Courses.Add(Course("C1", "Basic driving", Exercise("E1", "Start on a slope", "0", "1"), Exercise("E2", "Parking", "1", "-1")));
                 SocratesServer.Courses.Add(Course("C2", "Motorway", Exercise("E3", "Overtaking", "1", "0")));
                 SocratesServer.Exercises["E3"] = new Dictionary<string, string> { { "SCENARIO", "9" }, { "DAYTIME", "7" }, { "VEHICLE_TYPE", "RIGID_TRUCK" } };
-                fsm.SendEvent("LOGOUT");
+                program.MainMenuButton(2);
                 program.LogIn();
                 int rows = 0;
                 for (var show = 0; show < 2; show++)
                 {
-                    gui.ChangeScreen(HudTeachingPlan.TeachingPlanScreen, fsm.FsmVariables.GetFsmObject("gLoginResponse").Value);
+                    program.MainMenuButton(1);
                     UnityHost.Run(1);
                     var courses = Object.FindObjectsOfType<HButtonCourseAction>().ToDictionary(b => b.ButtonTitle.text);
                     var exercises = Object.FindObjectsOfType<HButtonExerciseAction>().ToDictionary(b => b.ButtonTitle.text);
@@ -83,6 +86,13 @@ namespace TellaDor.Tests
                     Assert.True(UnityHost.RunUntil(() => GameObject.Find("SimulationFSM") != null && program.SimulationFsm.ActiveStateName == "Exercise", 600));
                     program.EndExercise();
                 }
+                program.MainMenuButton(1);
+                for (var down = 0; down < 5; down++)
+                {
+                    Device.Press(RewiredActions.Menu_Menu_Down);
+                }
+                Device.Press(RewiredActions.Menu_Menu_Accept);
+                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 60));
             }
         }
 

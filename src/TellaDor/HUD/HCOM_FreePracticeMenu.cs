@@ -49,15 +49,16 @@ namespace TellaDor.HUD
             _modifiedParameters.Clear();
             foreach (Param exerciseParam in exerciseConfiguration.ExerciseTemplate.Parameters)
             {
-                // The parameters that the database doesn't list keep the exercise's value.
+                // The parameters that the database doesn't list, or whose value it doesn't (another product's vehicle),
+                // keep the exercise's value.
                 StoreParameter(exerciseParam.key, exerciseParam.value);
                 ExerciseParam param = paramDB.GetClonedParamByID(exerciseParam.key);
-                if (param == null)
+                int current = param == null ? -1 : System.Array.FindIndex(param.Values, v => v.Value == exerciseParam.value);
+                if (current < 0)
                 {
                     continue;
                 }
 
-                int current = Mathf.Max(0, System.Array.FindIndex(param.Values, v => v.Value == exerciseParam.value));
                 param.Values = param.Values.Skip(current).Concat(param.Values.Take(current)).ToArray();
 
                 HWidget menuButton = _guiService.CreateHUDElement(param.GetType().ToString(), MenuGrid.gameObject);
