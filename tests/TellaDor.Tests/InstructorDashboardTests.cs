@@ -16,11 +16,10 @@ namespace TellaDor.Tests
     // The instructor post's mirror of the student's dashboard, behind the checks.
     public class InstructorDashboardTests
     {
-        // The instructor post (STPI) follows a simulator (the test plays it: a UNet server on a loopback port; the test
-        // does what the simulators' list, not in the sources, does: the simulator's vehicle type in the context). A vehicle
-        // info of objects that the simulator has not spawned shows nothing; once the student's truck is known, the PI's
-        // scene FSM shows the vehicle dashboard with the Pi components, whose needles follow the telemetry that the
-        // simulator sends (72 km/h, then 30).
+        // The instructor post (STPI) follows a simulator (the test plays it: a UNet server on a loopback port, whose
+        // exercise names the student's truck). A vehicle info of objects that the simulator has not spawned shows
+        // nothing; once the student's truck is known, the PI's scene FSM shows the vehicle dashboard with the Pi
+        // components, whose needles follow the telemetry that the simulator sends (72 km/h, then 30).
         [Fact]
         public void TheInstructorsDashboardMirrorsTheStudentsTelemetry()
         {
@@ -42,8 +41,7 @@ namespace TellaDor.Tests
                     });
                     var fsm = GameObject.Find("STPISimulatorFSM(Clone)").GetComponent<PlayMakerFSM>();
                     Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Sessions", 60));
-                    // What the simulators' list does with the user's pick: the simulator's vehicle type, its address, then SelectSimulator.
-                    program.Resolve<IContextService>().SetVariableValue("VEHICLE_TYPE_SIM", "RIGID_TRUCK");
+                    // What the simulators' list does with the user's pick: the simulator's address, then SelectSimulator.
                     network.SetSimulationAddress("127.0.0.1", port.ToString());
                     fsm.SendEvent("SelectSimulator");
                     Assert.True(NetworkTests.RunUntil(() => GameObject.Find(ProductFsms.SimulationFsmName) != null && program.SimulationFsm.ActiveStateName == "Exercise"));

@@ -96,7 +96,7 @@ namespace TellaDor.Tests
 
         // The test plays the simulator: a UNet server on a loopback port that answers the post's request with the free
         // practice's exercise (its parameters as parameters changes them); the user picks it in Sessions (what the
-        // simulators' list does: its vehicle type, its address, then SelectSimulator) and the post follows its exercise.
+        // simulators' list does: its address, then SelectSimulator) and the post follows its exercise.
         internal static void FollowSimulatorsExercise(RunningProgram program, int port, System.Action<Dictionary<string, string>> parameters = null)
         {
             var configuration = program.Resolve<TellaDor.Configuration.IConfiguration>();
@@ -111,7 +111,6 @@ namespace TellaDor.Tests
             });
             var fsm = GameObject.Find("STPISimulatorFSM(Clone)").GetComponent<PlayMakerFSM>();
             Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Sessions", 60));
-            program.Resolve<IContextService>().SetVariableValue("VEHICLE_TYPE_SIM", "RIGID_TRUCK");
             program.Resolve<INetworkService>().SetSimulationAddress("127.0.0.1", port.ToString());
             fsm.SendEvent("SelectSimulator");
             Assert.True(NetworkTests.RunUntil(() => GameObject.Find(ProductFsms.SimulationFsmName) != null && program.SimulationFsm.ActiveStateName == "Exercise"));

@@ -22,13 +22,14 @@ namespace TellaDor.Tests
     public class TwoProgramsTests
     {
         // The post lists the simulator from its announcements (and not itself), the user picks it, the post follows its
-        // exercise on the student's dashboard (the two programs tell each other their vehicles; MS's: the tiles that the
+        // exercise on the student's dashboard (the two programs tell each other their vehicles; ST's dashboard shows the
+        // image of the student's truck, from its exercise, MS's machinery panel has none; MS's: the tiles that the
         // wheel loader digs reach the post's sand zone) and, when the simulator ends the exercise, goes back to its simulators' list by itself; the simulator, told that the post left and closed,
         // ends without waiting out its delays; the post follows its next exercise too. Neither log has an unknown message.
         [Theory]
-        [InlineData("ST", "STPI", "RIGID_TRUCK")]
-        [InlineData("MS", "MSPI", "WHEEL_LOADER")]
-        public void TheInstructorPostFollowsTheSimulatorThatItHearsToTheEnd(string simulatorProduct, string postProduct, string vehicleType)
+        [InlineData("ST", "STPI", "TP_RigidTruck_icon")]
+        [InlineData("MS", "MSPI", null)]
+        public void TheInstructorPostFollowsTheSimulatorThatItHearsToTheEnd(string simulatorProduct, string postProduct, string vehicleImage)
         {
             SimulatorNetwork.UdpPort = NetworkTests.FreeUdpPort();
             SimulatorNetwork.DiscoveryAddress = LoopbackBroadcast;
@@ -46,12 +47,12 @@ namespace TellaDor.Tests
                         Assert.True(RunInRealTime(() => simulator.Output().Contains("Simulator: exercise " + exercise + " runs") && network.Sessions.Count > 0, 120), simulator.Output());
                         var session = network.Sessions.Values.Single();
                         Assert.Equal(("Sessions", SecondProgram.Student), (fsm.ActiveStateName, session.Student.Name));
-                        // What the simulators' list does with the user's pick: the simulator's vehicle type, its address, then SelectSimulator.
-                        program.Resolve<IContextService>().SetVariableValue("VEHICLE_TYPE_SIM", vehicleType);
+                        // What the simulators' list does with the user's pick: the simulator's address, then SelectSimulator.
                         network.SetSimulationAddress(session.Address, session.Port);
                         fsm.SendEvent("SelectSimulator");
                         Assert.True(RunInRealTime(() => GameObject.Find(ProductFsms.SimulationFsmName) != null
                             && program.SimulationFsm.ActiveStateName == "FollowExercise", 60), simulator.Output());
+                        Assert.Equal(vehicleImage, UnityEngine.Object.FindObjectOfType<TellaDor.HUD.HDES_TP_VehicleType>()?.TruckSprite.vehicleImage.sprite.name);
                         if (simulatorProduct == Mining.Product)
                         {
                             var mining = program.Scene.Resolve<IMiningOperationsService>();

@@ -6,7 +6,8 @@ namespace TellaDor.Services.Orchestrator.Plugins
 {
     /// <summary>
     /// Exercise of the instructor post: asked to the simulator it follows, through the network. It is also put in
-    /// the context, where the scene services read it.
+    /// the context, where the scene services read it, and its VEHICLE_TYPE as the followed simulator's vehicle
+    /// (VEHICLE_TYPE_SIM, which the student's dashboard reads).
     /// </summary>
     public class NetExerciseConfigurationPlugin : OrchestratorPlugin, IExerciseConfigurationPlugin
     {
@@ -35,6 +36,7 @@ namespace TellaDor.Services.Orchestrator.Plugins
 
             context.CurrentExerciseConfiguration = ExerciseConfiguration;
             context.ValidateParameters(ExerciseParams);
+            context.SetVariableValue("VEHICLE_TYPE_SIM", ExerciseParams["VEHICLE_TYPE"]);
 
             PluginInitialized();
         }
