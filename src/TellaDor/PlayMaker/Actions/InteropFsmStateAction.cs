@@ -94,6 +94,7 @@ namespace TellaDor.PlayMaker.Actions
                 {
                     AddParameterToContext(p.key, p.value);
                 }
+                AddParameterToContext("SESSION_TIME", tmExercise.ExerciseTime.ToString());
             }
             else
             {
@@ -108,6 +109,8 @@ namespace TellaDor.PlayMaker.Actions
             {
                 AddParameterToContext(p.key, p.value);
             }
+            // The time limit that the editor gives the exercise is its sessionTime
+            AddParameterToContext("SESSION_TIME", tmExercise.ExerciseTime.ToString());
             ContextService.CurrentExerciseConfiguration = new ExerciseConfiguration(tmExercise);
         }
 
