@@ -9,10 +9,13 @@
 //   ConfigMenu shows the configuration menu (the menu scene's, in the global variable gTMConfigMenu): the wizard of the exercise
 //   (WizardPagesController), its "open editor" button (OpenEditorController) and TMConfigMenu, which saves the exercise
 //   and loads the editor scene ("SimulationScene") additively; the FSM stays in ConfigMenu while the editor runs.
+//   ConfigMenu -EDITOR_ESCAPE (the user presses the editor's escape, Training_Manager_Editor_Escape)-> LeaveEditor (the
+//   editor scene unloads) -RELEASED (the escape released)-> ConfigMenu, which shows the menu again, whose save button
+//   saves the exercise that the editor changed.
 //   The wizard's close popup (its confirm button) quits the application: the scenes go, and the scene orchestrator,
 //   destroyed, finalizes the editor's scene services and disposes its plugins.
 // ErrorHandler's "gOnError": before the checks, Start -> StartError (a popup where the FSM stops); after them,
-// ConfigMenu -> Error, a popup whose ACCEPT leads to BackToConfigMenu (the editor scene unloads) -> ConfigMenu.
+// ConfigMenu, LeaveEditor -> Error, a popup whose ACCEPT leads to BackToConfigMenu (the editor scene unloads) -> ConfigMenu.
 //
 // The editor scene: SimulationSceneInstaller in TM mode binds the TM plugins and lists (TMLoaderPlugin, the TM's
 // orchestrator configuration and scene initialization order); the scene's installers with a TM branch do their part
@@ -53,18 +56,37 @@ namespace TellaDor.Host
                     a.additive = true;
                 }) },
                 "FINISHED", "ConfigMenu");
-            fsm.State("ConfigMenu", new FsmStateAction[] { Action<ActivateGameObject>(a =>
+            var escape = new FsmBool { Name = "EditorEscape" };
+            fsm.State("ConfigMenu", new FsmStateAction[]
                 {
-                    a.gameObject = new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject, GameObject = configMenu };
-                    a.activate = new FsmBool { Value = true };
-                }) },
-                "gOnError", "Error");
+                    Action<ActivateGameObject>(a =>
+                    {
+                        a.gameObject = new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject, GameObject = configMenu };
+                        a.activate = new FsmBool { Value = true };
+                    }),
+                    EditorEscape(escape),
+                    Action<BoolTest>(a => { a.boolVariable = escape; a.isTrue = Event("EDITOR_ESCAPE"); a.everyFrame = true; })
+                },
+                "EDITOR_ESCAPE", "LeaveEditor", "gOnError", "Error");
+            fsm.State("LeaveEditor", new FsmStateAction[]
+                {
+                    new OrchestratorOnMenuAction(),
+                    EditorEscape(escape),
+                    Action<BoolTest>(a => { a.boolVariable = escape; a.isFalse = Event("RELEASED"); a.everyFrame = true; })
+                },
+                "RELEASED", "ConfigMenu", "gOnError", "Error");
             fsm.State("Error", new FsmStateAction[] { Popup(fsm, true, "ACCEPT") }, "ACCEPT", "BackToConfigMenu");
             fsm.State("BackToConfigMenu", new FsmStateAction[] { new OrchestratorOnMenuAction() }, "FINISHED", "ConfigMenu", "gOnError", "Error");
 
             prefab.AddComponent<PlayMakerFSM>().Fsm = fsm.Build(prefabName, "Start");
             prefab.AddComponent<TellaDor.PlayMaker.PlayMakerFsmInjector>();
             return prefab;
+        }
+
+        // Whether the user holds the editor's escape.
+        private static GetInputStatus EditorEscape(FsmBool pressed)
+        {
+            return Action<GetInputStatus>(a => { a.status = pressed; a.input = RewiredActions.Training_Manager_Editor_Escape; a.everyFrame = true; });
         }
     }
 

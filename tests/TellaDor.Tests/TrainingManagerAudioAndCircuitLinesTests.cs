@@ -11,6 +11,8 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
+using Device = TellaDor.Tests.InputTests.Device;
+using SceneManager = UnityEngine.SceneManagement.SceneManager;
 
 namespace TellaDor.Tests
 {
@@ -97,9 +99,9 @@ namespace TellaDor.Tests
 
         // The circuit lines' editing in the editor, on Cityland's ground, as the user clicks: a click on a line inserts a
         // node in its nearest segment (a right click on it does nothing); a click on a node opens its edit panel, whose
-        // close leaves the line as it was and whose delete takes the node out; the exercise saved and loaded back
-        // gets its line again, with its nodes; deleting nodes down to one drops the line (its last node, gone at once,
-        // looks for it no more).
+        // close leaves the line as it was and whose delete takes the node out; the exercise saved (the editor's escape,
+        // then the menu's save button) and loaded back in the editor opened again gets its line again, with its nodes;
+        // deleting nodes down to one drops the line (its last node, gone at once, looks for it no more).
         [Fact]
         public void ACircuitLinesNodesAreEditedSavedAndLoadedInTheEditor()
         {
@@ -144,7 +146,15 @@ namespace TellaDor.Tests
                 Assert.Equal(new[] { (0, 0), (10, 10), (10, 20) }, Nodes());
                 Assert.Equal(3, renderer.positionCount);
 
-                editor.SaveExerciseTemplate();
+                // The editor's escape brings the menu back, whose save button saves the exercise; the editor opened
+                // again on it (its file replaced) loads it back.
+                Device.Press(RewiredActions.Training_Manager_Editor_Escape);
+                var wizard = GameObject.Find(TrainingManagerEditor.ConfigMenuName).GetComponent<TrainingManager.UI.WizardPagesController>();
+                Click(wizard.SaveButton);
+                Click(wizard.OpenEditorButton);
+                Click(GameObject.Find("ConfirmButton").GetComponent<Button>());
+                Assert.True(UnityHost.RunUntil(() => SceneManager.GetSceneByName("SimulationScene").isLoaded, 10));
+                Assert.True(UnityHost.RunUntil(() => Object.FindObjectsOfType<TellaDor.Services.TrainingManager.TrainingManagerEditorSceneService>().Any(s => s.IsServiceReady), 600));
                 editor.LoadExerciseTemplate(editor.ExercisePath);
                 UnityHost.Run(1);
                 lines = editor.Exercise.TrainingManagerExercise.CircuitLines;

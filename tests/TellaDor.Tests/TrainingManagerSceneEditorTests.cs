@@ -12,6 +12,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using Zenject;
+using Device = TellaDor.Tests.InputTests.Device;
 
 namespace TellaDor.Tests
 {
@@ -21,8 +22,8 @@ namespace TellaDor.Tests
         // Job 3: in the editor scene, the add-item panel's menus place assets and LogSim assets where the panel opened,
         // and a click on the scene places the selected pallet; each item's controller renames it, disables it, keeps
         // where it was moved and turned, changes the pallet's type; deleting is undone and redone with the editor's
-        // buttons; the exercise saves them. A name given twice fails the exercise's validation. An indication stands up and turns transparent; a
-        // click on an item shows its options.
+        // buttons. A name given twice fails the exercise's validation. An indication stands up and turns transparent; a
+        // click on an item shows its options. The editor's escape brings the menu back, whose save button saves them.
         [Fact]
         public void TheSceneEditorPlacesAndEditsAssetsLogSimAssetsAndPallets()
         {
@@ -81,10 +82,6 @@ namespace TellaDor.Tests
                 Assert.False(barrier.transform.root.gameObject.activeSelf);
 
                 Assert.Equal(0, editor.ValidateExercise());
-                editor.SaveExerciseTemplate();
-                editor.LoadExerciseTemplate(editor.ExercisePath);
-                exercise = editor.Exercise.TrainingManagerExercise;
-                Assert.Equal(("Salida", "Cone_PF_0", 3), (Assert.Single(exercise.Assets).Name, Assert.Single(exercise.LogSimAssets).Name, Assert.Single(exercise.Pallets).Type));
 
                 // A second cone named as the first.
                 addItem.transform.position = new Vector3(8, 0, 10);
@@ -114,6 +111,18 @@ namespace TellaDor.Tests
                 model.GetComponent<ShowOptionsPanelOnClick>().OnPointerClick(new PointerEventData(null) { button = PointerEventData.InputButton.Left });
                 Assert.True(options.activeSelf);
                 Assert.Same(halo, sceneService.ItemOptionsPanel);
+
+                // The editor's escape brings the configuration menu back, whose save button saves what the editor placed.
+                Device.Press(RewiredActions.Training_Manager_Editor_Escape);
+                Assert.True(UnityHost.RunUntil(() => !SceneManager.GetSceneByName("SimulationScene").isLoaded, 10));
+                var menu = GameObject.Find(TrainingManagerEditor.ConfigMenuName);
+                Click(menu.GetComponent<WizardPagesController>().SaveButton);
+                UnityHost.Run(1);
+                editor.LoadExerciseTemplate(editor.ExercisePath);
+                exercise = editor.Exercise.TrainingManagerExercise;
+                Assert.Equal(new[] { "Salida", "Salida", "Halo_0" }, exercise.Assets.Select(a => a.Name));
+                Assert.Equal(("Cone_PF_0", 3), (Assert.Single(exercise.LogSimAssets).Name, Assert.Single(exercise.Pallets).Type));
+                Assert.DoesNotContain(log, entry => entry.Contains("Coroutine couldn't be started"));
             });
         }
 

@@ -95,6 +95,12 @@ namespace TellaDor.Services.TrainingManager
             _tmGlobalService.OnNewExercise -= ClearCommands;
             _tmGlobalService.OnLoadExerciseTemplateSuccess -= ClearCommands;
             ClearCommands();
+            // The items that the editor placed go with the scene; the exercise keeps them
+            _tmGlobalService.TMAssetsManager.ClearObjectList();
+            _tmGlobalService.TMLogSimAssetsManager.ClearObjectList();
+            _tmGlobalService.TMTriggersManager.ClearObjectList();
+            _tmGlobalService.TMSpawnPointsManager.ClearObjectList();
+            _tmGlobalService.TMPalletsManager.ClearObjectList();
             IsServiceReady = false;
         }
 
