@@ -14,6 +14,7 @@ using System.Linq;
 using HutongGames.PlayMaker;
 using TMPro;
 using TrainingManager.UI;
+using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
@@ -69,7 +70,8 @@ namespace TellaDor.Host
 
         // The vehicle page (shown until the wizard hides it): the groups of the vehicle's and the transmission's
         // options and of the advanced vehicle configuration (the driving aids, each a toggle) under their holder's
-        // ParamGroupController, which hides a group with nothing to offer.
+        // ParamGroupController, which hides a group with nothing to offer. A vehicle picked shows the aids that its
+        // entry of the vehicle database has on board (GetVehicleParams).
         internal static void VehicleGroups(WizardPage page)
         {
             page.gameObject.SetActive(true);
@@ -83,6 +85,7 @@ namespace TellaDor.Host
             advanced.TitleText = Title(advanced.transform, "Advanced configuration");
             advanced.OnToggleValueChanged = new AdvancedConfigEvent();
             TellaDorHost.SetSerializedField(advanced, "toggleIconDic", new ToggleIconDictionary());
+            UnityEventTools.AddVoidPersistentListener(vehicle.OnSelectedEvent, advanced.GetVehicleParams);
 
             TellaDorHost.SetSerializedField(holder.AddComponent<ParamGroupController>(), "paramGroups",
                 new List<GameObject> { vehicle.gameObject, transmission.gameObject, advanced.gameObject });

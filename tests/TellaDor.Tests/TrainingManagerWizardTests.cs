@@ -13,6 +13,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using Zenject;
+using Device = TellaDor.Tests.InputTests.Device;
 
 namespace TellaDor.Tests
 {
@@ -45,14 +46,17 @@ namespace TellaDor.Tests
         }
 
         // Job 1: the item managers create, change and delete LogSim assets, pallets, spawn points, triggers, goals and
-        // infractions; the .tm file loads back the same; the infraction list is the training server's catalogue of the
+        // infractions of a new exercise (the start page's button); the .tm file that the save button writes loads back
+        // the same; the infraction list is the training server's catalogue of the
         // product. A repeated pallet name gets a free one; a repeated LogSim asset name fails the validation.
         [Fact]
         public void TheItemManagersEditAnExerciseThatSavesToATmFileAndLoadsBackTheSame()
         {
             WithConfigMenu((program, editor, menu) =>
             {
-                editor.CreateExerciseTemplate();
+                var wizard = menu.GetComponent<WizardPagesController>();
+                var newExercise = Button(wizard.Pages[0], "NewExerciseButton");
+                Click(newExercise);
                 var exercise = editor.Exercise.TrainingManagerExercise;
                 var logSim = editor.TMLogSimAssetsManager;
                 var cone = logSim.AddOrModify("Cone_PF", "guid-cone", new Vector3(1, 0, 2), Vector3.zero, Vector3.one, true);
@@ -84,9 +88,9 @@ namespace TellaDor.Tests
 
                 Assert.Equal(new[] { "Pallet_0", "Pallet_1" }, exercise.Pallets.Select(p => p.Name));
                 Assert.Equal(0, editor.ValidateExercise());
-                editor.SaveExerciseTemplate();
+                Click(wizard.SaveButton);
                 var path = editor.ExercisePath;
-                editor.CreateExerciseTemplate();
+                Click(newExercise);
                 editor.LoadExerciseTemplate(path);
 
                 exercise = editor.Exercise.TrainingManagerExercise;
@@ -107,11 +111,13 @@ namespace TellaDor.Tests
         // Job 2: the configuration menu's new exercise button starts an exercise with the product exercise's
         // parameters and shows the wizard, which walks through its pages with its buttons: the start page, the title
         // and description (a page left without its title shows the required-fields popup and stays), the time
-        // limit, the vehicle (its aids set to their defaults; one switched off), the goals and the infractions (the
-        // training server's catalogue in each row's dropdown; points that are not a number count 0; a row set to
-        // another row's infraction, then that row to a third, keeps both), with the summary beside them from the
-        // vehicle on; each page writes the exercise, which the save button saves. The saved .tm file runs in the
-        // simulator from the main menu to its end.
+        // limit, the vehicle (its aids set to their defaults; one switched off; the ramp truck and the automatic
+        // transmission picked), the goals and the infractions (the training server's catalogue in each row's dropdown;
+        // points that are not a number count 0; a row set to another row's infraction, then that row to a third, keeps
+        // both), with the summary beside them from the vehicle on; each page writes the exercise, which the save button
+        // saves. A cone placed in the editor is saved with the editor's escape and the menu's save button. The saved
+        // .tm file runs in the simulator from the main menu with the ramp truck, the automatic transmission and a
+        // 25-minute clock, to its end.
         [Fact]
         public void TheWizardWalksThroughItsPagesAndWritesTheExerciseThatRunsInTheSimulator()
         {
@@ -140,23 +146,32 @@ namespace TellaDor.Tests
                 Type(general.TitleInputField, "  Aparcamiento.  ");
                 var timer = general.Timer;
                 timer.GetComponentInChildren<Toggle>().isOn = false;
-                Type(timer.GetComponentInChildren<TMP_InputField>(), "15");
+                Type(timer.GetComponentInChildren<TMP_InputField>(), "25");
                 Click(wizard.NextButton);
                 Assert.Equal(new[] { false, false, true, false, false }, wizard.Pages.Select(p => p.Enabled));
                 Assert.Equal(("Aparcamiento", "Aparcar el camión en la zona B."), (editor.GetLocution("main_title").Text, editor.GetLocution("main_desc").Text));
-                Assert.Equal(900, editor.Exercise.ExerciseTime);
+                Assert.Equal(1500, editor.Exercise.ExerciseTime);
 
                 // The vehicle page and the summary.
                 var summary = wizard.SummaryPanel;
                 Assert.True(summary.activeSelf);
                 string Summary(string line) => summary.transform.Find(line).GetComponent<TextMeshProUGUI>().text;
-                Assert.Equal(("Aparcamiento", "Aparcar el camión en la zona B.", "15 locution_1579"), (Summary("summaryTitleText"), Summary("summaryDescriptionText"), Summary("summaryTimerText")));
+                Assert.Equal(("Aparcamiento", "Aparcar el camión en la zona B.", "25 locution_1579"), (Summary("summaryTitleText"), Summary("summaryDescriptionText"), Summary("summaryTimerText")));
                 var aids = wizard.Pages[2].GetComponentInChildren<AdvancedVehicleConfig>();
                 Assert.Equal(new[] { "ABS", "ASR", "ESP", "SPEED_LIMITER", "CRUISE_SPEED", "CHAINS", "BRAKE_ASSISTANT" }, aids.ChildPanel.GetComponentsInChildren<Toggle>().Select(t => t.name));
                 Assert.Equal("<color=#007DBA>VEHICLE_TYPE_TITLE: <color=#424242>vehicle_rigid_truck.", Summary("VEHICLE_TYPE"));
                 aids.ChildPanel.transform.Find("ESP").GetComponent<Toggle>().isOn = false;
                 Assert.Equal("DEACTIVATE", editor.GetExerciseParam("ESP"));
                 Assert.Equal("<color=#007DBA>ADVANCED CONFIGURATION: <color=#424242>locution_0719, locution_0718, locution_0748, locution_0752.", Summary("advancedConfigText"));
+                // Another vehicle and transmission of the product's: the page shows the aids of the vehicle's database
+                // entry (the host's ramp truck has none on board).
+                var groups = wizard.Pages[2].GetComponentsInChildren<ToggleGroupController>();
+                Pick(groups.Single(g => g.ParamToPopulate == "VEHICLE_TYPE").Options.Single(o => o.name == "RAMP_TRUCK"));
+                Pick(groups.Single(g => g.ParamToPopulate == "TRANSMISSION_TYPE").Options.Single(o => o.name == "AUTOMATIC"));
+                UnityHost.Run(1);
+                Assert.Equal(("RAMP_TRUCK", "AUTOMATIC"), (editor.GetExerciseParam("VEHICLE_TYPE"), editor.GetExerciseParam("TRANSMISSION_TYPE")));
+                Assert.Equal("<color=#007DBA>VEHICLE_TYPE_TITLE: <color=#424242>vehicle_ramp_truck.", Summary("VEHICLE_TYPE"));
+                Assert.Empty(aids.ChildPanel.GetComponentsInChildren<Toggle>());
                 Click(wizard.NextButton);
 
                 var goals = wizard.Pages[3].GetComponent<GoalsConfigController>();
@@ -201,24 +216,42 @@ namespace TellaDor.Tests
                 editor.LoadExerciseTemplate(editor.ExercisePath);
                 Assert.Equal(2, editor.Exercise.TrainingManagerExercise.Goals.Count);
                 Assert.Equal(2, goals.GoalList.Count);
-                Assert.Equal((900, 12), (editor.Exercise.ExerciseTime, editor.Exercise.TrainingManagerExercise.TotalLicensePoints));
+                Assert.Equal((1500, 12), (editor.Exercise.ExerciseTime, editor.Exercise.TrainingManagerExercise.TotalLicensePoints));
 
                 // Saved before, the exercise opens in the editor once the user confirms that its file is replaced.
                 Click(wizard.OpenEditorButton);
                 UnityHost.Run(1);
                 Click(GameObject.Find("ConfirmButton").GetComponent<Button>());
                 Assert.False(menu.activeSelf);
-                Assert.True(UnityHost.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetSceneByName("SimulationScene").isLoaded, 10));
+                Assert.True(UnityHost.RunUntil(() => Object.FindObjectsOfType<TrainingManagerEditorSceneService>().Any(s => s.IsServiceReady), 600));
+
+                // A cone placed in the editor, whose escape brings the menu back, and its save button.
+                Object.FindObjectOfType<AddItemController>().transform.position = new Vector3(5, 0, 10);
+                UnityHost.Run(2);
+                Click(Object.FindObjectsOfType<ItemButtonController>().Single(b => b.name == "Cone").GetComponent<Button>());
+                Device.Press(RewiredActions.Training_Manager_Editor_Escape);
+                Assert.True(menu.activeSelf);
+                Click(wizard.SaveButton);
+                Assert.Contains("Cone_0", File.ReadAllText(path));
             });
 
             using (var program = new RunningProgram(true))
             {
                 program.StartTmExercise(path);
                 var parameters = program.Resolve<IContextService>().OriginalExerciseParameteres;
-                Assert.Equal(("RIGID_TRUCK", "DEACTIVATE"), (parameters["VEHICLE_TYPE"], parameters["ESP"]));
+                Assert.Equal(("RAMP_TRUCK", "AUTOMATIC", "DEACTIVATE", "1500"), (parameters["VEHICLE_TYPE"], parameters["TRANSMISSION_TYPE"], parameters["ESP"], parameters["SESSION_TIME"]));
+                Assert.NotNull(program.Scene.Resolve<VehicleDynamics.IVehicleService>().MainVehicle.Dynamics.GetInteriorComponent<VehicleDynamics.IRampControl>());
+                Assert.InRange(program.Resolve<SMKTimeManager>().GetRemainingTime(), 1490f, 1500f);
                 Assert.Equal(new[] { 1, 2 }, program.Resolve<ITrainingManagerGlobalService>().GetObjectives().Select(g => g.Repetitions));
                 program.EndExercise();
             }
+        }
+
+        // A user's click on an option of a parameter's group: the toggle, then the option's click handler.
+        internal static void Pick(Toggle toggle)
+        {
+            toggle.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null) { button = UnityEngine.EventSystems.PointerEventData.InputButton.Left });
+            toggle.GetComponent<ExerciseToggle>().OnPointerClick();
         }
 
         // The button under the wizard's page.
