@@ -5,6 +5,7 @@ using TellaDor.Host;
 using TellaDor.Services;
 using TellaDor.Services.TrainingManager;
 using TrainingManager;
+using TrainingManager.UI;
 using UnityEngine;
 using Xunit;
 using Zenject;
@@ -35,26 +36,28 @@ namespace TellaDor.Tests
             }
         }
 
+        // Behind the checks, a new exercise (the start page's button) saved with the menu's save button.
         [Fact]
         public void ANewExerciseIsSavedToATmFileAndLoadsBack()
         {
-            WithEditor(editor =>
+            TrainingManagerWizardTests.WithConfigMenu((program, editor, menu) =>
             {
                 var saved = 0;
                 var loaded = 0;
                 editor.OnSaveExerciseTemplateSuccess += () => saved++;
                 editor.OnLoadExerciseTemplateSuccess += () => loaded++;
-                editor.CreateExerciseTemplate();
+                var wizard = menu.GetComponent<WizardPagesController>();
+                TrainingManagerWizardTests.Click(TrainingManagerWizardTests.Button(wizard.Pages[0], "NewExerciseButton"));
                 var id = editor.Exercise.Id;
                 editor.Title = "Parking";
                 editor.AddExerciseParam("SCENARIO", "City");
                 editor.TMAssetsManager.AddOrModify("Cone", "guid-cone", new Vector3(1, 0, 2), Vector3.zero, Vector3.one, true);
                 editor.AddOrModifyExerciseLocution("Parking", "Aparcar en línea", true);
 
-                editor.SaveExerciseTemplate();
+                TrainingManagerWizardTests.Click(wizard.SaveButton);
                 var path = Path.Combine("TrainingManager", id + ".tm");
                 Assert.Equal(path, editor.ExercisePath);
-                editor.CreateExerciseTemplate();
+                TrainingManagerWizardTests.Click(TrainingManagerWizardTests.Button(wizard.Pages[0], "NewExerciseButton"));
                 editor.LoadExerciseTemplate(path);
 
                 Assert.Equal((1, 1), (saved, loaded));
