@@ -100,6 +100,15 @@ namespace TellaDor.Host
             // (its road sensor reads them): the heavy vehicles'.
             var parameters = ScriptableObject.CreateInstance<HUDConfigurationParametersData>();
             TellaDorHost.SetSerializedField(parameters, "_userVehicleType", TellaDor.Services.Infraction.UserVehicleType.Heavy);
+            // The trucks have the driving aids of their parts on board (host/Vehicles.cs), which the Training Manager's
+            // vehicle page offers for them.
+            if (menuKey == RigidTruck || menuKey == Machinery.RampTruck)
+            {
+                foreach (var aid in new[] { "_aBS", "_aSR", "_eSP", "_speedLimiterOnBoard", "_cruiseSpeedOnBoard" })
+                {
+                    TellaDorHost.SetSerializedField(parameters, aid, true);
+                }
+            }
             ObjectVariable(userData, user, "HudConfigurationParameters", parameters);
             var allowed = ScriptableObject.CreateInstance<VehicleAllowedLanes>();
             allowed.allowedLanes = new List<TSLaneInfo.VehicleType> { TSLaneInfo.VehicleType.Heavy };

@@ -164,14 +164,14 @@ namespace TellaDor.Tests
                 Assert.Equal("DEACTIVATE", editor.GetExerciseParam("ESP"));
                 Assert.Equal("<color=#007DBA>ADVANCED CONFIGURATION: <color=#424242>locution_0719, locution_0718, locution_0748, locution_0752.", Summary("advancedConfigText"));
                 // Another vehicle and transmission of the product's: the page shows the aids of the vehicle's database
-                // entry (the host's ramp truck has none on board).
+                // entry (the ramp truck's).
                 var groups = wizard.Pages[2].GetComponentsInChildren<ToggleGroupController>();
                 Pick(groups.Single(g => g.ParamToPopulate == "VEHICLE_TYPE").Options.Single(o => o.name == "RAMP_TRUCK"));
                 Pick(groups.Single(g => g.ParamToPopulate == "TRANSMISSION_TYPE").Options.Single(o => o.name == "AUTOMATIC"));
                 UnityHost.Run(1);
                 Assert.Equal(("RAMP_TRUCK", "AUTOMATIC"), (editor.GetExerciseParam("VEHICLE_TYPE"), editor.GetExerciseParam("TRANSMISSION_TYPE")));
                 Assert.Equal("<color=#007DBA>VEHICLE_TYPE_TITLE: <color=#424242>vehicle_ramp_truck.", Summary("VEHICLE_TYPE"));
-                Assert.Empty(aids.ChildPanel.GetComponentsInChildren<Toggle>());
+                Assert.Equal(new[] { "SPEED_LIMITER", "CRUISE_SPEED", "ABS", "ASR", "ESP" }, aids.ChildPanel.GetComponentsInChildren<Toggle>().Select(t => t.name));
                 Click(wizard.NextButton);
 
                 var goals = wizard.Pages[3].GetComponent<GoalsConfigController>();
