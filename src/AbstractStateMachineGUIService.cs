@@ -559,6 +559,7 @@ public abstract class AbstractStateMachineGUIService : MonoBehaviour, IGUIServic
     {
         popups.Clear();
         screens.Clear();
+        sceneScreens.Clear();
         atlasManagers.Clear();
         sceneGUIService = null;
         CurrentScreen = null;
