@@ -38,11 +38,7 @@ namespace TellaDor.Host
             results.SubtittleText = Hud.Ui<Text>(results.gameObject, "Subtitle");
             results.MenuLevel1 = Hud.Panel(results.gameObject, "MenuLevel1");
             results.GridLevel1 = Hud.Ui<VerticalLayoutGroup>(results.MenuLevel1, "Grid");
-            var accept = Hud.Panel(results.MenuLevel1, "Accept");
-            results.AcceptButton = accept.AddComponent<Button>();
-            var action = accept.AddComponent<HFsmEventButton>();
-            action.ButtonTitle = Hud.Ui<Text>(accept, "Title");
-            action.fsmEventName = AcceptEvent;
+            results.AcceptButton = HudMenus.FsmEventButton(results.MenuLevel1, "Accept", AcceptEvent);
             results.MenuLevel2 = Hud.Panel(results.gameObject, "MenuLevel2");
             results.GridLevel2 = Hud.Ui<VerticalLayoutGroup>(results.MenuLevel2, "Grid");
             results.BackButton = Hud.Ui<Button>(results.MenuLevel2, "Back");

@@ -75,11 +75,7 @@ namespace TellaDor.Host
             confirm.exerciseText = Hud.Ui<Text>(confirm.gameObject, "Exercise");
             confirm.descriptionText = Hud.Ui<Text>(confirm.gameObject, "Description");
             confirm.gridGoals = Hud.Ui<VerticalLayoutGroup>(confirm.gameObject, "Goals");
-            var accept = Hud.Panel(confirm.gameObject, "Accept");
-            confirm.acceptSelectable = accept.AddComponent<Button>();
-            var action = accept.AddComponent<HFsmEventButton>();
-            action.ButtonTitle = Hud.Ui<Text>(accept, "Title");
-            action.fsmEventName = "SelectExercise";
+            confirm.acceptSelectable = HudMenus.FsmEventButton(confirm.gameObject, "Accept", "SelectExercise");
             return screen;
         }
 
