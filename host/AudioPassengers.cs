@@ -258,15 +258,16 @@ namespace TellaDor.Host
         {
             var horn = new FsmBuilder();
             var pressed = new FsmBool { Name = "Horn" };
-            horn.State("Quiet", new FsmStateAction[] { HornButton(pressed), Test(pressed, "HORN", null) }, "HORN", "Horn");
-            horn.State("Horn", new FsmStateAction[] { Action<IgnitionPlaySoundStateAction>(a => a.startAudioId.Value = AudioConstants.Event.Horn_On.Name), HornButton(pressed), Test(pressed, null, "RELEASED") },
+            horn.State("Quiet", new FsmStateAction[] { ButtonHeld(pressed, RewiredActions.Vehicle_Horn), Test(pressed, "HORN", null) }, "HORN", "Horn");
+            horn.State("Horn", new FsmStateAction[] { Action<IgnitionPlaySoundStateAction>(a => a.startAudioId.Value = AudioConstants.Event.Horn_On.Name), ButtonHeld(pressed, RewiredActions.Vehicle_Horn), Test(pressed, null, "RELEASED") },
                 "RELEASED", "Quiet");
             return horn.Build("HornAudio", "Quiet");
         }
 
-        private static GetInputStatus HornButton(FsmBool pressed)
+        // Whether the user holds the button of the Rewired action, every frame.
+        private static GetInputStatus ButtonHeld(FsmBool pressed, int action)
         {
-            return Action<GetInputStatus>(a => { a.status = pressed; a.input = RewiredActions.Vehicle_Horn; a.everyFrame = true; });
+            return Action<GetInputStatus>(a => { a.status = pressed; a.input = action; a.everyFrame = true; });
         }
 
         private static BoolTest Test(FsmBool value, string isTrue, string isFalse)

@@ -163,11 +163,7 @@ namespace TellaDor.Host
                 "CONTINUE", "StartClock", "ERROR", "Finalize");
             fsm.State("StartClock", new FsmStateAction[] { SimulatorNetwork.ExerciseClock("InitializeExercise"), Hud.ChangeScreen(Hud.DashboardScreen) }, "FINISHED", "Exercise");
             var escape = new FsmBool { Name = "Escape" };
-            fsm.State("Exercise", new FsmStateAction[]
-                {
-                    Action<GetInputStatus>(a => { a.status = escape; a.input = RewiredActions.Exercise_EscapePressed; a.everyFrame = true; }),
-                    Action<BoolTest>(a => { a.boolVariable = escape; a.isTrue = Event("CancelExercise"); a.everyFrame = true; })
-                },
+            fsm.State("Exercise", new FsmStateAction[] { ButtonHeld(escape, RewiredActions.Exercise_EscapePressed), Test(escape, "CancelExercise", null) },
                 "EndExercise", "EndExercise", "CancelExercise", "ConfirmCancel");
             CancelExerciseStates(fsm, "Exercise", "Finalize");
             fsm.State("EndExercise", new FsmStateAction[] { new OnExerciseEnd(), Action<EndExerciseAction>(a =>

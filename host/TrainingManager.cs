@@ -64,15 +64,15 @@ namespace TellaDor.Host
                         a.gameObject = new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject, GameObject = configMenu };
                         a.activate = new FsmBool { Value = true };
                     }),
-                    EditorEscape(escape),
-                    Action<BoolTest>(a => { a.boolVariable = escape; a.isTrue = Event("EDITOR_ESCAPE"); a.everyFrame = true; })
+                    ButtonHeld(escape, RewiredActions.Training_Manager_Editor_Escape),
+                    Test(escape, "EDITOR_ESCAPE", null)
                 },
                 "EDITOR_ESCAPE", "LeaveEditor", "gOnError", "Error");
             fsm.State("LeaveEditor", new FsmStateAction[]
                 {
                     new OrchestratorOnMenuAction(),
-                    EditorEscape(escape),
-                    Action<BoolTest>(a => { a.boolVariable = escape; a.isFalse = Event("RELEASED"); a.everyFrame = true; })
+                    ButtonHeld(escape, RewiredActions.Training_Manager_Editor_Escape),
+                    Test(escape, null, "RELEASED")
                 },
                 "RELEASED", "ConfigMenu", "gOnError", "Error");
             fsm.State("Error", new FsmStateAction[] { Popup(fsm, true, "ACCEPT") }, "ACCEPT", "BackToConfigMenu");
@@ -81,12 +81,6 @@ namespace TellaDor.Host
             prefab.AddComponent<PlayMakerFSM>().Fsm = fsm.Build(prefabName, "Start");
             prefab.AddComponent<TellaDor.PlayMaker.PlayMakerFsmInjector>();
             return prefab;
-        }
-
-        // Whether the user holds the editor's escape.
-        private static GetInputStatus EditorEscape(FsmBool pressed)
-        {
-            return Action<GetInputStatus>(a => { a.status = pressed; a.input = RewiredActions.Training_Manager_Editor_Escape; a.everyFrame = true; });
         }
     }
 
