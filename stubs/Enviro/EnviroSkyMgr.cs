@@ -27,9 +27,11 @@ public class EnviroSkyMgr : MonoBehaviour
     {
         get
         {
+            // The scene's manager; once it is destroyed and none other is, still the destroyed one (as a static
+            // reference is), whose events can be left.
             if (current == null)
             {
-                current = FindObjectOfType<EnviroSkyMgr>();
+                current = FindObjectOfType<EnviroSkyMgr>() ?? current;
             }
             return current;
         }

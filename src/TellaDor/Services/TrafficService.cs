@@ -771,7 +771,10 @@ namespace TellaDor.Services
             {
                 return null;
             }
-            entity = _container.InstantiatePrefab(prefab).GetComponent<CrossingEntityMovement>();
+            // Injected once active: its injection starts its coroutine (a prefab that the container instantiates is
+            // injected while inactive).
+            entity = GameObject.Instantiate(prefab).GetComponent<CrossingEntityMovement>();
+            _container.InjectGameObject(entity.gameObject);
             _crossingEntities.Add(entity);
             return entity;
         }

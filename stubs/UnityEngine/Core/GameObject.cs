@@ -72,7 +72,7 @@ namespace UnityEngine
         {
             get
             {
-                if (!activeSelfValue || destroyed)
+                if (!activeSelfValue || destroyed || destroying)
                 {
                     return false;
                 }
@@ -418,6 +418,8 @@ namespace UnityEngine
             get { return IsAlive && !isAsset; }
         }
 
+        private bool destroying;
+
         internal override void DestroyNow()
         {
             if (destroyed)
@@ -428,6 +430,9 @@ namespace UnityEngine
             {
                 Lifecycle.HierarchyDeactivating(this);
             }
+            // As Unity does, the hierarchy is inactive once its OnDisable ran (its components' and children's
+            // destruction sends no second one).
+            destroying = true;
             // As Unity does, the object's own components are destroyed (OnDestroy) before its children's.
             foreach (var component in components.ToList())
             {
