@@ -13,7 +13,9 @@
 //   -AcceptExercise-> SetOcclusionScene (its accept button put the exercise in the context); -BackToMenu-> MainMenu
 //   MainMenu -SelectReplay-> ReplayMode -FINISHED-> SetOcclusionScene (the replay list put the file in "ReplayFilePath";
 //   the mode is Replay, and the replay's scenery names the simulation's scene)
-//   MainMenu -SelectExercise-> ExerciseInfo -CONFIRMATION-> Confirmation; -CONFIGURATION-> Configuration
+//   MainMenu -SelectExercise-> ExerciseInfo -CONFIRMATION-> Confirmation; -CONFIGURATION-> Configuration (a teaching
+//   plan's Training Manager exercise whose parameters have several values: the free practice's screen with them, in
+//   gMultivalueExercise; its cancel button -BackToMenu-> MainMenu)
 //   MainMenu -TeachingPlan-> TeachingPlan (its screen with gLoginResponse) -TeachingPlanConfirm-> TeachingPlanConfirm (a
 //   teaching plan's exercise: host/HudTeachingPlan.cs) -SelectExercise-> ExerciseInfo; TeachingPlan -BackToMenu-> MainMenu
 //   MainMenu -LOGOUT-> Logout (the menu's logout button) -CONTINUE-> InitialLogin
@@ -62,6 +64,10 @@ namespace TellaDor.Host
         // What the simulation scene's FSM sends to the product's after an ended exercise (not a cancelled one or a
         // replay): its results show before the menu.
         public const string ExerciseEndedEvent = "ExerciseEnded";
+
+        // The product FSM's variable of the Training Manager exercise whose parameters the student chooses
+        // (Configuration), apart from the login's screen data.
+        public const string MultivalueExercise = "gMultivalueExercise";
 
         // The product's FSM prefab under its name. Behind the licence checks (a caller in code only), StartSimulator
         // leads to the first state after them.
@@ -113,12 +119,13 @@ namespace TellaDor.Host
                     a.eventSendToConfiguration = Event("CONFIGURATION");
                     a.eventError = Event("ERROR");
                     a.eventDownloadTMError = Event("ERROR");
-                    a.ExerciseMultivalueResponse = fsm.Object("gLoginResponse");
+                    a.ExerciseMultivalueResponse = fsm.Object(MultivalueExercise);
                     a.storeInteropResultsIn = fsm.Object("gLoginError");
                 }) },
                 "CONFIRMATION", "Confirmation", "CONFIGURATION", "Configuration", "ERROR", "Error", "gOnError", "Error");
             fsm.State("Confirmation", ConfirmationActions(fsm), "AcceptExercise", "SetOcclusionScene", "gOnError", "Error");
-            fsm.State("Configuration", new FsmStateAction[0], "AcceptExercise", "SetOcclusionScene", "gOnError", "Error");
+            fsm.State("Configuration", new FsmStateAction[] { ShowScreen(fsm, HudFreePractice.FreePracticeScreen, MultivalueExercise) },
+                "AcceptExercise", "SetOcclusionScene", HudMenus.BackToMenuEvent, "MainMenu", "gOnError", "Error");
             fsm.State("SetOcclusionScene", new FsmStateAction[] { Action<SetOcclusionScene>(a => { }) }, "FINISHED", "Simulation", "gOnError", "Error");
             fsm.State("Simulation", new FsmStateAction[] { new StartNetAction(), new OrchestratorOnSimulationAction() }, "FINISHED", "InSimulation", "gOnError", "Error");
             fsm.State("InSimulation", new FsmStateAction[] { new StartDiscovery() }, "BackToMenu", "BackFromSimulation", ExerciseEndedEvent, "BackFromExercise", "gOnError", "Error");

@@ -95,7 +95,7 @@ namespace TellaDor.Host
                 {
                     a.eventSendToConfirmation = Event("CONFIRMATION");
                     a.eventSendToConfiguration = Event("CONFIGURATION");
-                    a.ExerciseInfo = fsm.Object("gLoginResponse");
+                    a.ExerciseInfo = fsm.Object(ProductFsms.MultivalueExercise);
                 }) },
                 "CONFIRMATION", "Confirmation", "CONFIGURATION", "Configuration", "gOnError", "Error");
 

@@ -21,14 +21,15 @@ namespace TellaDor.Tests
         // The popups of a free practice and of the menu show their texts and answer with the button pressed: the mirror
         // button's small popup has no title (its title and separator hide) and its mirror's text; Escape (the exercise's
         // cancel) asks in the default popup, whose cancel goes back to the exercise and whose accept cancels it: the main
-        // menu shows, its free practice button selected; in the menu, the
-        // exercise asked for shows the interlude popup while the server answers, then the error popup (an exercise the
-        // server does not know, no cancel button) whose accept closes them and goes back to the menu.
+        // menu shows, its free practice button selected; in the menu, the teaching plan's exercise that the student
+        // confirms shows the interlude popup while the server answers, then the error popup (an exercise the server does
+        // not know, no cancel button) whose accept closes them and goes back to the menu.
         [Fact]
         public void ThePopupsShowTheirTextsAndAnswerWithTheButtonPressed()
         {
             using (var program = new RunningProgram(true))
             {
+                SocratesServer.Courses.Add(TeachingPlanTests.Course("C1", "Basic driving", TeachingPlanTests.Exercise("NoSuchExercise", "Parking", "0", "-1")));
                 program.StartFreePractice();
                 Device.Press(RewiredActions.Vehicle_ChangeRearview);
                 var small = Object.FindObjectOfType<COM_Popup>();
@@ -50,17 +51,21 @@ namespace TellaDor.Tests
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 1200));
                 Assert.Same(Object.FindObjectOfType<HDES_MainMenu>().FreePracticeSelectable, RunningProgram.Selected<Selectable>());
 
-                program.Resolve<IContextService>().SetVariableValue("ExerciseID", "NoSuchExercise");
-                fsm.SendEvent("SelectExercise");
-                var interlude = Object.FindObjectOfType<COM_InterludePopup>();
-                Assert.Equal("ws_generic_waitingforresponse", interlude.messageLabel.text);
+                program.MainMenuButton(1);
+                Device.Press(RewiredActions.Menu_Menu_Accept);
+                Device.Press(RewiredActions.Menu_Menu_Down);
+                Device.Press(RewiredActions.Menu_Menu_Accept);
+                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "TeachingPlanConfirm", 60));
+                UnityHost.Run(1);
+                Device.Press(RewiredActions.Menu_Menu_Accept);
+                Assert.Contains("PseudoSimescarGUIService Popup [InterludePopupPrefab] ws_generic_waitingforresponse: ", program.Log);
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Error", 60));
                 var error = DefaultPopup();
                 Assert.Equal("Exercise NoSuchExercise is not known to this server", error.messageLabel.text);
                 Assert.False(error.cancelButton.activeSelf);
                 error.acceptButton.GetComponent<HDialogButton>().OnPointerClick(null);
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 60));
-                Assert.False(interlude);
+                Assert.Null(Object.FindObjectOfType<COM_InterludePopup>());
                 Assert.False(error);
             }
         }

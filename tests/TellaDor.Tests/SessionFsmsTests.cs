@@ -179,7 +179,7 @@ namespace TellaDor.Tests
                 context.SetVariableValue("TMFilePath", multiple);
                 fsm.SendEvent("SelectTMExercise");
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Configuration", 60));
-                var template = ((FreePracticeScreenData)fsm.FsmVariables.GetFsmObject("gLoginResponse").Value).ExerciseConfiguration.ExerciseTemplate;
+                var template = ((FreePracticeScreenData)fsm.FsmVariables.GetFsmObject(ProductFsms.MultivalueExercise).Value).ExerciseConfiguration.ExerciseTemplate;
                 Assert.Equal("Choose", template.Id);
                 Assert.Equal(new[] { "DAY", "NIGHT" }, template.Parameters.Single(p => p.key == "DAYTIME").values);
             }
