@@ -4,8 +4,9 @@
 // ProductConfigurator):
 //   Start -StartSimulator-> SystemCheck -FINISHED-> CheckSim -CONTINUE-> Sessions    (the same start-up checks)
 //   SystemCheck, CheckSim -CHECK_FAILED-> CheckFailed: the refusal's popup; the FSM stops there.
-//   Sessions: the network discovery (StartDiscovery) lists the simulators that announce themselves; the user picks the
-//   one to follow (the session list sets its address with INetworkService.SetSimulationAddress) -SelectSimulator->
+//   Sessions: the network discovery (StartDiscovery) lists the simulators that announce themselves on the session
+//   list's screen (InstructorStation); the user picks the one to follow (its button sets its address with
+//   INetworkService.SetSimulationAddress) -SelectSimulator->
 //   Connect: the discovery stops and the PI joins the simulator as a client (StopDiscovery, StartNetAction)
 //   -FINISHED-> Simulation -FINISHED-> InSimulation (the simulation scene loads and takes its exercise from the simulator)
 //   InSimulation -BackToMenu-> BackFromSimulation: the simulation scene unloads and the PI leaves the simulator
@@ -35,7 +36,7 @@ namespace TellaDor.Host
         {
             var fsm = new FsmBuilder();
             StartAndChecks(fsm, behindLicenceChecks, "Sessions");
-            fsm.State("Sessions", new FsmStateAction[] { new StartDiscovery() }, "SelectSimulator", "Connect", "gOnError", "Error");
+            fsm.State("Sessions", new FsmStateAction[] { new StartDiscovery(), Hud.ChangeScreen(InstructorStation.SessionsScreen) }, "SelectSimulator", "Connect", "gOnError", "Error");
             fsm.State("Connect", new FsmStateAction[] { new StopDiscovery(), new StartNetAction() }, "FINISHED", "Simulation", "gOnError", "Error");
             fsm.State("Simulation", new FsmStateAction[] { new OrchestratorOnSimulationAction() }, "FINISHED", "InSimulation", "gOnError", "Error");
             fsm.State("InSimulation", new FsmStateAction[0], "BackToMenu", "BackFromSimulation", "gOnError", "Error");

@@ -4,8 +4,14 @@
 // and its simulation scene's FSM. The PI follows a simulator over the network: it joins it as a UNet client, and its
 // simulation scene takes the exercise from it (NetExerciseConfigurationPlugin) and initializes the scene services of
 // ServicesInitializationList.NetworkSceneInitializationOrder.
+// The session list (trigger "SimulatorSessions", what the PI's product FSM shows in Sessions): HDES_SimulatorSessions
+// (HCOM_SimulatorSessions), the grid where a button is made of each simulator that the discovery hears (the HUD element
+// of a SimulatorNetSession that DefaultParameters.xml names: a HButtonSimulatorSessionAction, whose click sets the
+// simulator's address and sends SelectSimulator to the product's FSM).
+using TellaDor.HUD;
 using TellaDor.Services;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace TellaDor.Host
 {
@@ -17,6 +23,9 @@ namespace TellaDor.Host
 
         // The PI product's Product_Camera_Settings.
         public const string CameraSettings = "PICameraSettings";
+
+        public const string SessionsScreen = "SimulatorSessions";
+        public const string SessionButtonPrefab = "HUD_SimulatorSessionButton";
 
         // The PI's Resources: two screens, the instructor's (PI camera, the main HUD) and the observation one (PO
         // camera, the second HUD monitor, where the minimap panel is).
@@ -39,6 +48,18 @@ namespace TellaDor.Host
             cameras.CameraSettings.Add(Camera(LOGIC_CAMERAS.PI, ScreenConfiguration.ScreenPosition.Main));
             cameras.CameraSettings.Add(Camera(LOGIC_CAMERAS.PO, ScreenConfiguration.ScreenPosition.Right));
             UnityHost.AddResource(CameraSettings, cameras);
+
+            var sessions = TellaDorHost.Prefab<HScreen>("HUD_" + SessionsScreen);
+            sessions.AddComponent<RectTransform>();
+            var list = Hud.Panel(sessions, "SimulatorSessions").AddComponent<HDES_SimulatorSessions>();
+            list.Grid = Hud.Ui<VerticalLayoutGroup>(list.gameObject, "Grid");
+            Hud.AddScreen(SessionsScreen, sessions);
+            var button = Hud.Panel(null, SessionButtonPrefab);
+            button.AddComponent<Button>().image = Hud.Ui<Image>(button, "Background");
+            var action = button.AddComponent<HButtonSimulatorSessionAction>();
+            action.ButtonTitle = Hud.Ui<Text>(button, "Title");
+            action.fsmEventName = "SelectSimulator";
+            UnityHost.AddResource(SessionButtonPrefab, button);
         }
 
         // The minimap service's prefab: the minimap's logic side with its camera (looking down on the scenery), and the

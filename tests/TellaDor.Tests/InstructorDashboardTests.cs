@@ -41,9 +41,7 @@ namespace TellaDor.Tests
                     });
                     var fsm = GameObject.Find("STPISimulatorFSM(Clone)").GetComponent<PlayMakerFSM>();
                     Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Sessions", 60));
-                    // What the simulators' list does with the user's pick: the simulator's address, then SelectSimulator.
-                    network.SetSimulationAddress("127.0.0.1", port.ToString());
-                    fsm.SendEvent("SelectSimulator");
+                    InstructorTests.PickSimulator(program, port);
                     Assert.True(NetworkTests.RunUntil(() => GameObject.Find(ProductFsms.SimulationFsmName) != null && program.SimulationFsm.ActiveStateName == "Exercise"));
 
                     NetworkServer.SendToAll((short)NetMessageType.VEHICLE_INFO, new MotorVehicleInitNetMessage(new NetworkInstanceId(900), new NetworkInstanceId(901), "RIGID_TRUCK", 0, new List<VehicleDynamics.Breakdown.Id>()));

@@ -48,9 +48,7 @@ namespace TellaDor.Tests
                     Assert.Contains("TellaDor host: product STPI, mode Instructor", program.Log);
                     var fsm = GameObject.Find("STPISimulatorFSM(Clone)").GetComponent<PlayMakerFSM>();
                     Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Sessions", 60));
-                    // What the simulators' list does with the user's pick: the simulator's address, then SelectSimulator.
-                    network.SetSimulationAddress("127.0.0.1", port.ToString());
-                    fsm.SendEvent("SelectSimulator");
+                    PickSimulator(program, port);
 
                     Assert.True(NetworkTests.RunUntil(() => GameObject.Find(ProductFsms.SimulationFsmName) != null
                         && GameObject.Find(ProductFsms.SimulationFsmName).GetComponent<PlayMakerFSM>().ActiveStateName == "Exercise"));
@@ -95,8 +93,8 @@ namespace TellaDor.Tests
         }
 
         // The test plays the simulator: a UNet server on a loopback port that answers the post's request with the free
-        // practice's exercise (its parameters as parameters changes them); the user picks it in Sessions (what the
-        // simulators' list does: its address, then SelectSimulator) and the post follows its exercise.
+        // practice's exercise (its parameters as parameters changes them); the user picks it in the session list and the
+        // post follows its exercise.
         internal static void FollowSimulatorsExercise(RunningProgram program, int port, System.Action<Dictionary<string, string>> parameters = null)
         {
             var configuration = program.Resolve<TellaDor.Configuration.IConfiguration>();
@@ -111,9 +109,22 @@ namespace TellaDor.Tests
             });
             var fsm = GameObject.Find("STPISimulatorFSM(Clone)").GetComponent<PlayMakerFSM>();
             Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Sessions", 60));
-            program.Resolve<INetworkService>().SetSimulationAddress("127.0.0.1", port.ToString());
-            fsm.SendEvent("SelectSimulator");
+            PickSimulator(program, port);
             Assert.True(NetworkTests.RunUntil(() => GameObject.Find(ProductFsms.SimulationFsmName) != null && program.SimulationFsm.ActiveStateName == "Exercise"));
+        }
+
+        // The simulator that the test plays announces itself on the post's discovery port (its UNet port and student, as
+        // a simulator's discovery sends them), and the user clicks its button in the session list.
+        internal static void PickSimulator(RunningProgram program, int port)
+        {
+            Assert.True(UnityHost.RunUntil(() => program.Log.Any(l => l.StartsWith("SimNetworkManager Discovery started")), 60));
+            using (var simulator = new System.Net.Sockets.UdpClient())
+            {
+                var announcement = System.Text.Encoding.ASCII.GetBytes("SIMNET_SESSION;" + port + ";Alumno;0;SN-1");
+                simulator.Send(announcement, announcement.Length, new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, SimulatorNetwork.UdpPort));
+            }
+            Assert.True(NetworkTests.RunUntil(() => Object.FindObjectOfType<HButtonSimulatorSessionAction>() != null));
+            Object.FindObjectOfType<HButtonSimulatorSessionAction>().OnPointerClick(null);
         }
     }
 }

@@ -219,8 +219,9 @@ namespace TellaDor.Tests
 
         // The instructor post's discovery of the simulators: in its sessions list it listens on its UDP port (here a free
         // one) and lists the simulators that announce themselves (the test plays one on another loopback address), not
-        // itself; an announcement that lacks its fields is not listed. The user's pick stops the discovery and starts
-        // the network as a client of the simulator; the simulators that no longer announce themselves leave the list.
+        // itself; an announcement that lacks its fields is not listed. The session list shows a button of the listed
+        // simulator with its student, selected; the user's click stops the discovery and starts the network as a client
+        // of the simulator at its address and port; the simulators that no longer announce themselves leave the list.
         [Fact]
         public void TheInstructorPostListsTheSimulatorsThatAnnounceThemselvesAndStopsOnThePick()
         {
@@ -243,7 +244,7 @@ namespace TellaDor.Tests
                     using (var broken = new System.Net.Sockets.UdpClient(new System.Net.IPEndPoint(System.Net.IPAddress.Parse("127.0.0.3"), 0)))
                     {
                         var target = new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, udpPort);
-                        var announcement = System.Text.Encoding.ASCII.GetBytes("SIMNET_SESSION;7777;Ana;0;SN-2");
+                        var announcement = System.Text.Encoding.ASCII.GetBytes("SIMNET_SESSION;" + port + ";Ana;0;SN-2");
                         simulator.Send(announcement, announcement.Length, target);
                         var incomplete = System.Text.Encoding.ASCII.GetBytes("SIMNET_SESSION;7777;Bob");
                         broken.Send(incomplete, incomplete.Length, target);
@@ -253,9 +254,12 @@ namespace TellaDor.Tests
                     Assert.Equal(new[] { "127.0.0.2" }, network.Sessions.Keys);
                     Assert.Equal(("Ana", "SN-2"), (network.Sessions["127.0.0.2"].Student.Name, network.Sessions["127.0.0.2"].SerialNumber));
 
+                    var button = Object.FindObjectsOfType<HButtonSimulatorSessionAction>().Single();
+                    Assert.Equal("Ana", button.ButtonTitle.text);
+                    Assert.Same(button.gameObject, UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
+
                     Assert.True(UnityEngine.Networking.NetworkServer.Listen(port));
-                    network.SetSimulationAddress("127.0.0.1", port.ToString());
-                    fsm.SendEvent("SelectSimulator");
+                    button.OnPointerClick(null);
                     Assert.True(NetworkTests.RunUntil(() => UnityEngine.Networking.NetworkServer.connections.Any(c => c != null)));
                     Assert.True(UnityHost.RunUntil(() => network.Sessions.Count == 0, 600));
                     Assert.Equal(new[] { "127.0.0.2" }, deleted);

@@ -285,8 +285,7 @@ namespace TellaDor.Tests
                     });
                     var fsm = GameObject.Find("STPISimulatorFSM(Clone)").GetComponent<PlayMakerFSM>();
                     Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Sessions", 60));
-                    network.SetSimulationAddress("127.0.0.1", port.ToString());
-                    fsm.SendEvent("SelectSimulator");
+                    InstructorTests.PickSimulator(program, port);
                     Assert.True(NetworkTests.RunUntil(() => GameObject.Find(ProductFsms.SimulationFsmName) != null
                         && program.SimulationFsm.ActiveStateName == "Exercise"));
 

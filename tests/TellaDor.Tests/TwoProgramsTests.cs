@@ -21,7 +21,7 @@ namespace TellaDor.Tests
     // ports of this machine and its discovery to the loopback network's broadcast.
     public class TwoProgramsTests
     {
-        // The post lists the simulator from its announcements (and not itself), the user picks it, the post follows its
+        // The post lists the simulator from its announcements (and not itself), the user picks its button, the post follows its
         // exercise on the student's dashboard (the two programs tell each other their vehicles; ST's dashboard shows the
         // image of the student's truck, from its exercise, MS's machinery panel has none; MS's: the tiles that the
         // wheel loader digs reach the post's sand zone) and, when the simulator ends the exercise, goes back to its simulators' list by itself; the simulator, told that the post left and closed,
@@ -45,11 +45,10 @@ namespace TellaDor.Tests
                     for (var exercise = 0; exercise < SecondProgram.Exercises; exercise++)
                     {
                         Assert.True(RunInRealTime(() => simulator.Output().Contains("Simulator: exercise " + exercise + " runs") && network.Sessions.Count > 0, 120), simulator.Output());
-                        var session = network.Sessions.Values.Single();
-                        Assert.Equal(("Sessions", SecondProgram.Student), (fsm.ActiveStateName, session.Student.Name));
-                        // What the simulators' list does with the user's pick: the simulator's address, then SelectSimulator.
-                        network.SetSimulationAddress(session.Address, session.Port);
-                        fsm.SendEvent("SelectSimulator");
+                        // The user clicks the simulator's button in the session list.
+                        var button = UnityEngine.Object.FindObjectsOfType<HButtonSimulatorSessionAction>().Single();
+                        Assert.Equal(("Sessions", SecondProgram.Student), (fsm.ActiveStateName, button.ButtonTitle.text));
+                        button.OnPointerClick(null);
                         Assert.True(RunInRealTime(() => GameObject.Find(ProductFsms.SimulationFsmName) != null
                             && program.SimulationFsm.ActiveStateName == "FollowExercise", 60), simulator.Output());
                         Assert.Equal(vehicleImage, UnityEngine.Object.FindObjectOfType<TellaDor.HUD.HDES_TP_VehicleType>()?.TruckSprite.vehicleImage.sprite.name);

@@ -1,0 +1,28 @@
+using TellaDor.HUD;
+using TellaDor.Services;
+using Zenject;
+
+/// <summary>
+/// A simulator's button of the instructor post's session list (HCOM_SimulatorSessions): its student's name; its click
+/// sets the simulator's address as the one to join, then sends its event (SelectSimulator) to the product's FSM. The
+/// class that the button's prefab held is missing from the sources: written from INetworkService.SetSimulationAddress,
+/// which the list's pick calls, and HButtonExerciseAction beside it.
+/// </summary>
+public class HButtonSimulatorSessionAction : HFsmEventButton
+{
+    [Inject]
+    private INetworkService _networkService;
+
+    private SimulatorNetSession session;
+
+    protected override void SendData(PlayMakerFSM playMakerFsm)
+    {
+        _networkService.SetSimulationAddress(session.Address, session.Port);
+    }
+
+    public override void ApplyData(object data)
+    {
+        session = (SimulatorNetSession)data;
+        ButtonTitle.text = session.Student.Name;
+    }
+}
