@@ -51,13 +51,7 @@ namespace TellaDor.Tests
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 1200));
                 Assert.Same(Object.FindObjectOfType<HDES_MainMenu>().FreePracticeSelectable, RunningProgram.Selected<Selectable>());
 
-                program.MainMenuButton(1);
-                Device.Press(RewiredActions.Menu_Menu_Accept);
-                Device.Press(RewiredActions.Menu_Menu_Down);
-                Device.Press(RewiredActions.Menu_Menu_Accept);
-                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "TeachingPlanConfirm", 60));
-                UnityHost.Run(1);
-                Device.Press(RewiredActions.Menu_Menu_Accept);
+                program.ConfirmTeachingPlanExercise(0);
                 Assert.Contains("PseudoSimescarGUIService Popup [InterludePopupPrefab] ws_generic_waitingforresponse: ", program.Log);
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Error", 60));
                 var error = DefaultPopup();
@@ -242,7 +236,7 @@ namespace TellaDor.Tests
         }
 
         // The GUI service's default popup on show (the other popups derive from it).
-        private static SimplePopup DefaultPopup()
+        internal static SimplePopup DefaultPopup()
         {
             return Object.FindObjectsOfType<SimplePopup>().Single(p => p.GetType() == typeof(SimplePopup));
         }

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Xml.Linq;
 using Rewired;
 using SMKsocratesCOMDLL;
+using TellaDor.HUD;
 using TellaDor.Services;
 using TellaDor.Services.Infraction;
 using UnityEngine;
@@ -18,7 +19,7 @@ namespace TellaDor.Tests
     // (HistoryLog, EfficiencyHistoryLog for the efficiency ones) and the session end report carries in INFRACTION_ERRORS.
     public class InfractionReportTests
     {
-        // Behind the checks: the student picks an exercise in the main menu; its infractions reach the context; in the
+        // Behind the checks: the student picks an exercise of the teaching plan; its infractions reach the context; in the
         // exercise the truck accelerates in neutral (efficiency), tilts and rolls over (security); the report lists
         // them with their ids, times and Spanish texts, the efficiency one as its subtype. An exercise that the server
         // does not know is refused with the error popup and leaves no infractions. A hidden infraction is counted but
@@ -32,23 +33,22 @@ namespace TellaDor.Tests
                 {
                     SocratesServer.Exercises["E1"] = new Dictionary<string, string> { { "SCENARIO", "2" }, { "DAYTIME", "7" }, { "VEHICLE_TYPE", "RIGID_TRUCK" } };
                     SocratesServer.ExerciseInfractions["E1"] = new Dictionary<string, string> { { "062", "Acelerar en vacío" }, { "358", "Vuelco" } };
+                    SocratesServer.Courses.Add(TeachingPlanTests.Course("C1", "Basic driving", TeachingPlanTests.Exercise("E9", "Unknown", "0", "-1"), TeachingPlanTests.Exercise("E1", "Rollover", "0", "-1")));
                     var fsm = program.ProductFsm;
                     var context = program.Resolve<IContextService>();
                     program.LogIn();
 
-                    context.SetVariableValue("ExerciseID", "E9");
-                    fsm.SendEvent("SelectExercise");
+                    program.ConfirmTeachingPlanExercise(0);
                     Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Error", 60));
                     Assert.Null(context.ExerciseInfractions);
-                    fsm.SendEvent("ACCEPT");
+                    HudMenusTests.DefaultPopup().acceptButton.GetComponent<HDialogButton>().OnPointerClick(null);
                     Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 60));
 
-                    context.SetVariableValue("ExerciseID", "E1");
-                    fsm.SendEvent("SelectExercise");
-                    UnityHost.RunUntil(() => fsm.ActiveStateName == "Confirmation", 60);
-                    Assert.True(fsm.ActiveStateName == "Confirmation", fsm.ActiveStateName + string.Join("\n", program.Log.Skip(program.Log.Count - 30)));
+                    program.ConfirmTeachingPlanExercise(1);
+                    Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Confirmation", 60));
                     Assert.Equal(new[] { "062 Acelerar en vacío", "358 Vuelco" }, context.ExerciseInfractions.Select(i => i.Id + " " + i.Description));
-                    fsm.SendEvent("AcceptExercise");
+                    UnityHost.Run(1);
+                    Device.Press(RewiredActions.Menu_Menu_Accept);
                     Assert.True(UnityHost.RunUntil(() => GameObject.Find("SimulationFSM") != null && program.SimulationFsm.ActiveStateName == "Exercise", 600));
 
                     var infractions = program.Scene.Resolve<IInfractionService>();

@@ -111,6 +111,23 @@ namespace TellaDor.Tests
             Device.Press(RewiredActions.Menu_Menu_Accept);
         }
 
+        // Once the student is logged in, with the menu actions: the teaching plan from the main menu, accept on its first
+        // course, down to that exercise of it (0 the first), accept, and accept on its confirmation, which asks the
+        // server for the exercise.
+        public void ConfirmTeachingPlanExercise(int exercise)
+        {
+            MainMenuButton(1);
+            Device.Press(RewiredActions.Menu_Menu_Accept);
+            for (var i = 0; i <= exercise; i++)
+            {
+                Device.Press(RewiredActions.Menu_Menu_Down);
+            }
+            Device.Press(RewiredActions.Menu_Menu_Accept);
+            Assert.True(UnityHost.RunUntil(() => ProductFsm.ActiveStateName == "TeachingPlanConfirm", 60));
+            UnityHost.Run(1);
+            Device.Press(RewiredActions.Menu_Menu_Accept);
+        }
+
         // Runs until the user vehicle stands at its spawn point (the vehicle service places it a few physics steps after
         // the exercise's start).
         public void WaitForSpawn()

@@ -153,15 +153,15 @@ namespace TellaDor.Tests
             using (var program = new RunningProgram(true))
             {
                 SocratesServer.Exercises["T1"] = new Dictionary<string, string> { { "TM_FILEPATH", Path.Combine(folder, "Missing.tm") }, { "SCENARIO", "2" } };
+                SocratesServer.Courses.Add(TeachingPlanTests.Course("C1", "Yard", TeachingPlanTests.Exercise("T1", "Missing", "1", "-1")));
                 var fsm = LogIn(program);
                 var context = program.Resolve<IContextService>();
 
-                context.SetVariableValue("ExerciseID", "T1");
-                fsm.SendEvent("SelectExercise");
+                program.ConfirmTeachingPlanExercise(0);
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Error", 60));
                 Assert.Contains("PseudoSimescarGUIService Popup [InterludePopupPrefab] ws_generic_waitingforresponse: ", program.Log);
-                Assert.Contains("Missing.tm", ((PopUpData)fsm.FsmVariables.GetFsmObject("gLoginError").Value).message);
-                fsm.SendEvent("ACCEPT");
+                Assert.Contains("Missing.tm", HudMenusTests.DefaultPopup().messageLabel.text);
+                HudMenusTests.DefaultPopup().acceptButton.GetComponent<HDialogButton>().OnPointerClick(null);
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 60));
 
                 var requests = SocratesServer.Requests.Count;

@@ -123,13 +123,7 @@ namespace TellaDor.Tests
                     SocratesServer.Courses.Add(Course("C1", "Yard", Exercise("T1", "Parking", "1", "-1")));
                     SocratesServer.Exercises["T1"] = new Dictionary<string, string> { { "TM_FILEPATH", Path.Combine(folder, "Yard.tm") }, { "SCENARIO", "2" } };
                     program.LogIn();
-                    program.MainMenuButton(1);
-                    Device.Press(RewiredActions.Menu_Menu_Accept);
-                    Device.Press(RewiredActions.Menu_Menu_Down);
-                    Device.Press(RewiredActions.Menu_Menu_Accept);
-                    Assert.True(UnityHost.RunUntil(() => program.ProductFsm.ActiveStateName == "TeachingPlanConfirm", 60));
-                    UnityHost.Run(1);
-                    Device.Press(RewiredActions.Menu_Menu_Accept);
+                    program.ConfirmTeachingPlanExercise(0);
                     Assert.True(UnityHost.RunUntil(() => program.ProductFsm.ActiveStateName == "Configuration", 60));
 
                     UnityHost.Run(1);
