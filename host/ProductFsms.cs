@@ -192,7 +192,7 @@ namespace TellaDor.Host
 
         // Beside the simulation scene's FSM: the end of the exercise's time (the clock's OnExerciseCompleted) and a
         // Training Manager exercise's end (its script's SmartExercise.EndExercise, the scene service's OnExerciseEnded)
-        // end the exercise as the pause menu's end does.
+        // end the exercise: EndExercise to the FSM.
         private sealed class ExerciseEndListener : MonoBehaviour
         {
             private SMKTimeManager clock;

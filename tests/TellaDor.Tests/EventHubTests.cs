@@ -56,8 +56,7 @@ namespace TellaDor.Tests
                 SocratesServer.Schedules["12345678901"] = "S1";
                 var fsm = program.ProductFsm;
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 60));
-                program.Resolve<IContextService>().CurrentStudent.CPF = "12345678901";
-                fsm.SendEvent("Login");
+                program.EnterCpf();
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Confirmation", 60));
                 hub.Publish("after the confirmation");
 

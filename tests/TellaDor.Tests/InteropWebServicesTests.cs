@@ -9,6 +9,7 @@ using TellaDor.Services;
 using TellaDor.Services.Interop;
 using UnityEngine;
 using Xunit;
+using Device = TellaDor.Tests.InputTests.Device;
 
 namespace TellaDor.Tests
 {
@@ -20,8 +21,8 @@ namespace TellaDor.Tests
         private const string Cpf = "12345678901";
 
         // The product FSM's interop states: the initial login finds no student (106: the login screen), the student's
-        // login is answered with their profile and session, an exercise chosen in the menu that the server does not
-        // know shows its error, the menu's logout logs the student out and the initial login asks for a login again.
+        // login (the CPF typed on the login screen) is answered with their profile and session, an exercise of the
+        // teaching plan that the server does not know shows its error (accepted with its button), the menu's logout logs the student out and the initial login asks for a login again.
         [Fact]
         public void TheFsmsInteropStatesSendTheirRequestsAndFollowTheAnswers()
         {
@@ -31,22 +32,21 @@ namespace TellaDor.Tests
                 var context = program.Resolve<IContextService>();
                 var results = new List<IInterOpResult>();
                 program.Resolve<IInteropService>().OnInteropResult += results.Add;
+                SocratesServer.Courses.Add(TeachingPlanTests.Course("C1", "Basic driving", TeachingPlanTests.Exercise("E404", "Unknown", "0", "-1")));
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 60));
 
-                context.CurrentStudent.CPF = Cpf;
-                fsm.SendEvent("Login");
+                program.EnterCpf();
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 60));
                 Assert.Equal((0, LOGIN_CODES.LOGIN_CONTINUE), (results[0].ReturnCode, Assert.IsType<LoginInteropResult>(results[0]).loginCodes));
                 Assert.Equal(("1", "1"), (context.CurrentStudent.ID, context.GetVariableValue<string>("SessionID")));
 
-                context.SetVariableValue("ExerciseID", "E404");
-                fsm.SendEvent("SelectExercise");
+                program.ConfirmTeachingPlanExercise(0);
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Error", 60));
                 var info = Assert.IsType<ExerciseInfoInteropResult>(results[1]);
                 Assert.Equal((1, 31, 1), (info.ReturnCode, info.ErrorGroup, info.ErrorCode));
-                Assert.Equal("Exercise E404 is not known to this server", ((PopUpData)fsm.FsmVariables.GetFsmObject("gLoginError").Value).message);
+                Assert.Equal("Exercise E404 is not known to this server", HudMenusTests.DefaultPopup().messageLabel.text);
 
-                fsm.SendEvent("ACCEPT");
+                HudMenusTests.DefaultPopup().acceptButton.GetComponent<HDialogButton>().OnPointerClick(null);
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 60));
                 program.MainMenuButton(2);
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 60));
@@ -82,11 +82,10 @@ namespace TellaDor.Tests
                 program.Resolve<IInteropService>().OnInteropResult += results.Add;
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 60));
 
-                context.CurrentStudent.CPF = Cpf;
-                fsm.SendEvent("Login");
+                program.EnterCpf();
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Error", 60));
-                Assert.StartsWith("Error [31.3]", ((PopUpData)fsm.FsmVariables.GetFsmObject("gLoginError").Value).message);
-                fsm.SendEvent("ACCEPT");
+                Assert.StartsWith("Error [31.3]", HudMenusTests.DefaultPopup().messageLabel.text);
+                HudMenusTests.DefaultPopup().acceptButton.GetComponent<HDialogButton>().OnPointerClick(null);
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 60));
 
                 File.WriteAllText(loginFake, login);
@@ -237,7 +236,7 @@ namespace TellaDor.Tests
         // The backend's exercise parameters become the simulator's: the exercise scheduled for the student comes with
         // the login in the backend's values (a scenario number that the translator does not know is the Testland; a
         // vehicle that is no number stays as it is), and the confirmation's accept runs it with the simulator's values,
-        // which the scene takes (the dusk, the rain); once its session has ended, an exercise chosen in the menu is
+        // which the scene takes (the dusk, the rain); once its session has ended, an exercise of the teaching plan is
         // translated the same way.
         [Fact]
         public void TheBackendsExerciseParametersAreTranslatedToTheSimulators()
@@ -253,24 +252,24 @@ namespace TellaDor.Tests
                     { "SCENARIO", "2" }, { "DAYTIME", "7" }, { "WEATHER_TYPE", "0" }, { "VEHICLE_TYPE", "4" }, { "TRANSMISSION_TYPE", "1" }, { "CHARGE_TYPE", "2" }
                 };
                 SocratesServer.Schedules[Cpf] = "S1";
+                SocratesServer.Courses.Add(TeachingPlanTests.Course("C1", "Basic driving", TeachingPlanTests.Exercise("E2", "Trailer", "0", "-1")));
                 var fsm = program.ProductFsm;
                 var context = program.Resolve<IContextService>();
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 60));
-                context.CurrentStudent.CPF = Cpf;
-                fsm.SendEvent("Login");
+                program.EnterCpf();
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Confirmation", 60));
                 Assert.Equal("S1", context.GetVariableValue<string>("ExerciseID"));
                 var keys = new[] { "SCENARIO", "DAYTIME", "WEATHER_TYPE", "VEHICLE_TYPE", "TRANSMISSION_TYPE", "WEIGHT_CHARGE", "CHARGE_TYPE" };
                 Assert.Equal(new[] { "Testland", "DUSK", "RAINY", "RIGID_TRUCK", "AUTOMATIC", "0.50", "PASSENGERS" }, keys.Select(k => context.OriginalExerciseParameteres[k]));
 
-                fsm.SendEvent("AcceptExercise");
+                UnityHost.Run(1);
+                Device.Press(RewiredActions.Menu_Menu_Accept);
                 Assert.True(UnityHost.RunUntil(() => GameObject.Find("SimulationFSM") != null && program.SimulationFsm.ActiveStateName == "Exercise", 600));
                 Assert.Equal(("DUSK", "RAINY"), (context.ModifiedExerciseParameteres["DAYTIME"], context.ModifiedExerciseParameteres["WEATHER_TYPE"]));
                 Assert.Contains(SocratesServer.Requests, r => r.StartsWith("<SESSION_BEGIN_REQUEST>") && r.Contains("<EXERCISE_ID>S1</EXERCISE_ID>"));
                 program.EndExercise();
 
-                context.SetVariableValue("ExerciseID", "E2");
-                fsm.SendEvent("SelectExercise");
+                program.ConfirmTeachingPlanExercise(0);
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Confirmation", 60));
                 Assert.Equal(new[] { "Testland", "DAWN", "SUNNY", "MERCEDES_ACTROS_TRAILER", "MANUAL", "0.00", "BACK" }, keys.Select(k => context.OriginalExerciseParameteres[k]));
             }

@@ -224,7 +224,7 @@ namespace TellaDor.Tests
             });
         }
 
-        // A Training Manager exercise run on the simulator (the .tm file that the configuration menu puts in TMFilePath):
+        // A Training Manager exercise of the teaching plan run on the simulator (the .tm file that the training server gives):
         // the scene's Training Manager service parses its runtime scripts and runs them each frame: one keeps a counter
         // in a global variable and writes it to the report, another ends the exercise at the 200th frame (its results
         // show); a script with a syntax error does not run, and the log says where the error is. Its free route's

@@ -167,21 +167,32 @@ namespace TellaDor.Tests
             return selected != null ? selected.GetComponent<T>() : null;
         }
 
-        // The student picks a Training Manager .tm file in the main menu (SelectTMExercise) and accepts it on its
-        // confirmation: its exercise runs in the simulation scene.
+        // A Training Manager exercise of the student's teaching plan: the training server gives its .tm file and keeps
+        // its parameters' values (the file's); the student logs in, picks it in the teaching plan and accepts its
+        // confirmation: it runs in the simulation scene.
         public void StartTmExercise(string path)
         {
-            var fsm = ProductFsm;
+            var template = TellaDor.Configuration.ExerciseTemplateDB.LoadExerciseTemplateFile(path, true).GetTemplate();
+            SocratesServer.Exercises["TM"] = template.Parameters.ToDictionary(p => p.key, p => p.value);
+            SocratesServer.Exercises["TM"]["TM_FILEPATH"] = path;
+            SocratesServer.Courses.Add(TeachingPlanTests.Course("TM", "Training Manager", TeachingPlanTests.Exercise("TM", template.Title, "1", "-1")));
+            StartTeachingPlanExercise();
+        }
+
+        // The student logs in, picks the first exercise of the teaching plan's first course and accepts its confirmation:
+        // it runs in the simulation scene.
+        public void StartTeachingPlanExercise()
+        {
             LogIn();
-            Resolve<IContextService>().SetVariableValue("TMFilePath", path);
-            fsm.SendEvent("SelectTMExercise");
-            Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Confirmation", 60));
-            fsm.SendEvent("AcceptExercise");
+            ConfirmTeachingPlanExercise(0);
+            Assert.True(UnityHost.RunUntil(() => ProductFsm.ActiveStateName == "Confirmation", 60));
+            UnityHost.Run(1);
+            Device.Press(RewiredActions.Menu_Menu_Accept);
             Assert.True(UnityHost.RunUntil(() => GameObject.Find("SimulationFSM") != null && SimulationFsm.ActiveStateName == "Exercise", 600));
         }
 
-        // What the pause menu's end button sends: the exercise ends, its results show, and their accept button brings
-        // the product's FSM back to the main menu.
+        // The exercise ends before its time, as its clock ends it at its time (EndExercise to the simulation scene's
+        // FSM): its results show, and their accept button brings the product's FSM back to the main menu.
         public void EndExercise()
         {
             SimulationFsm.SendEvent("EndExercise");

@@ -417,7 +417,7 @@ namespace TellaDor.Tests
         }
 
         // A copy of the data in mock mode (Configuration_EnableWebservices 0): the interop service answers from the fakes.
-        private static string MockModeData()
+        internal static string MockModeData()
         {
             var data = TempDataFolder.CopyOfData();
             var application = Path.Combine(data, "configuration", "Application.xml");

@@ -16,7 +16,7 @@ namespace TellaDor.Tests
     // A Training Manager exercise (a .tm file, as the editor saves it) running in the simulator.
     public class TrainingManagerRuntimeTests
     {
-        // Job 4: the student picks the .tm file in the main menu (SelectTMExercise) and accepts it; the simulation scene's
+        // Job 4: the student picks the .tm exercise in the teaching plan and accepts it; the simulation scene's
         // Training Manager service runs the exercise: its enabled triggers (a disabled one is left out), an objective
         // for each goal, and the user vehicle inside or outside each trigger as it drives (an unknown trigger is never
         // entered); at the end of the exercise the service stops.
@@ -67,11 +67,9 @@ namespace TellaDor.Tests
             var path = Path.Combine(Directory.CreateTempSubdirectory().FullName, "Cones.tm");
             using (var program = new RunningProgram(true, MachineryTests.ProductData(LogSim.Product)))
             {
-                var fsm = program.ProductFsm;
-                program.LogIn();
-
                 // The forklift's free practice as the editor would save it, with two cones.
-                var freePractice = ((FreePracticeScreenData)fsm.FsmVariables.GetFsmObject("gLoginResponse").Value).ExerciseConfiguration.ExerciseTemplate;
+                var configuration = program.Resolve<TellaDor.Configuration.IConfiguration>();
+                var freePractice = configuration.ExerciseTemplatesDB[configuration.ProductExercises[0]];
                 var template = new ExerciseTemplate("Cones", "Cones", string.Empty);
                 template.Parameters = freePractice.Parameters.Select(p => new Param(p.key, new[] { p.value })).ToArray();
                 template.TrainingManagerExercise.AddLogSimAsset(new TMLogSimAsset { Id = 1, Name = "Cone_PF_0", Prefab = "Cone_PF", Position = new Vector3(2, 0, 8), Enabled = true });

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using HutongGames.PlayMaker;
 using SMKsocratesCOMDLL;
 using TellaDor.Host;
@@ -235,15 +236,25 @@ namespace TellaDor.Tests
                 Assert.Contains("Cone_0", File.ReadAllText(path));
             });
 
-            using (var program = new RunningProgram(true))
+            // The simulator offline (mock mode: its interop service answers from configuration/fakes), the exercise of
+            // the student's teaching plan the saved .tm file: its parameters and time limit are the simulator's.
+            var data = SessionFsmsTests.MockModeData();
+            var fakes = Path.Combine(data, "configuration", "fakes");
+            var login = XElement.Load(Path.Combine(fakes, "loginResponse.xml"));
+            login.Add(new XElement("EXERCISES", new XElement("EXERCISE_STATE", "0"),
+                new XElement("COURSES", TeachingPlanTests.Course("TM", "Training Manager", TeachingPlanTests.Exercise("TM", "Aparcamiento", "1", "-1")))));
+            login.Save(Path.Combine(fakes, "loginResponse.xml"));
+            new XElement("EXERCISE_INFO_RESPONSE", new XElement("RETURN_CODE", "0"), new XElement("RETURN_MESSAGE", "-"),
+                new XElement("EXERCISE_TYPE", "1"), new XElement("TM_FILEPATH", path),
+                new XElement("EXERCISE_CONFIG", new XElement("EXERCISE_ID", "TM"))).Save(Path.Combine(fakes, "ExerciseInfoResponse.xml"));
+            using (var program = new RunningProgram(true, data))
             {
-                program.StartTmExercise(path);
+                program.StartTeachingPlanExercise();
                 var parameters = program.Resolve<IContextService>().OriginalExerciseParameteres;
                 Assert.Equal(("RAMP_TRUCK", "AUTOMATIC", "DEACTIVATE", "1500"), (parameters["VEHICLE_TYPE"], parameters["TRANSMISSION_TYPE"], parameters["ESP"], parameters["SESSION_TIME"]));
                 Assert.NotNull(program.Scene.Resolve<VehicleDynamics.IVehicleService>().MainVehicle.Dynamics.GetInteriorComponent<VehicleDynamics.IRampControl>());
                 Assert.InRange(program.Resolve<SMKTimeManager>().GetRemainingTime(), 1490f, 1500f);
                 Assert.Equal(new[] { 1, 2 }, program.Resolve<ITrainingManagerGlobalService>().GetObjectives().Select(g => g.Repetitions));
-                program.EndExercise();
             }
         }
 

@@ -109,7 +109,7 @@ namespace TellaDor.Tests
     // The second program: `dotnet TellaDor.Tests.dll simulator <data> <port> <udp port> <discovery address>` starts the simulator
     // of the data's product behind the checks and plays its user: the student starts the free practice; once an
     // instructor post follows it (for MS, after the wheel loader's bucket digs the sand zone's first tile), the exercise
-    // ends from the pause menu and the results are accepted; twice. Its log goes to its console.
+    // ends (as its clock ends it) and the results are accepted; twice. Its log goes to its console.
     public static class SecondProgram
     {
         public const string Student = "Alumno Uno";
