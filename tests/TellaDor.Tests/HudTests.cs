@@ -390,7 +390,8 @@ namespace TellaDor.Tests
                     Telemetry((TelemetryId.FuelConsumption, 40f));
                     Assert.True(Points(consumption)[1] > paused[1]);
 
-                    GameObject.Find(Host.ProductFsms.SimulationFsmName).GetComponent<PlayMakerFSM>().SendEvent("EndExercise");
+                    // The simulator ends its exercise.
+                    NetworkServer.SendToAll((short)NetMessageType.SIM_CLOSE_SESSION, new EmptyNetMessage());
                     Assert.True(NetworkTests.RunUntil(() => GameObject.Find("STPISimulatorFSM(Clone)").GetComponent<PlayMakerFSM>().ActiveStateName == "Sessions"));
                     Assert.False(program.Resolve<IGlobalTelemetryService>().AmSubscribedToService());
                 }

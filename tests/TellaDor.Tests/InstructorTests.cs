@@ -64,7 +64,8 @@ namespace TellaDor.Tests
                     UnityHost.Run(60);
                     var simulationFsm = GameObject.Find(ProductFsms.SimulationFsmName).GetComponent<PlayMakerFSM>();
                     Assert.Equal("Exercise", simulationFsm.ActiveStateName);
-                    simulationFsm.SendEvent("EndExercise");
+                    // The simulator ends its exercise.
+                    NetworkServer.SendToAll((short)NetMessageType.SIM_CLOSE_SESSION, new EmptyNetMessage());
 
                     Assert.True(NetworkTests.RunUntil(() => fsm.ActiveStateName == "Sessions" && !SceneManager.GetSceneByName(SimulationScene.Name).isLoaded));
                     Assert.Equal(new[] { NetMessageType.EXERCISE_PARAMETERS_REQUEST, NetMessageType.OnEvaluationFinished, NetMessageType.ST_RESTART_SCN }, received);
