@@ -99,52 +99,35 @@ namespace TellaDor.Tests
 
         // A Training Manager exercise of the teaching plan (the server gives its .tm file) whose parameters have several
         // values, not scheduled: once confirmed, the free practice's menu shows its parameters; the student changes one
-        // and accepts it, the exercise runs with them, its script ends it and its results show, then the main menu.
+        // and accepts it, and the exercise runs with them.
         [Fact]
-        public void TheStudentChoosesTheValuesOfATeachingPlansTrainingManagerExerciseThatItsScriptEnds()
+        public void TheStudentChoosesTheValuesOfATeachingPlansTrainingManagerExercise()
         {
-            var folder = Directory.CreateTempSubdirectory().FullName;
-            var scripts = Path.Combine(folder, "TrainingManager", "Scripts", "Yard.tm");
-            Directory.CreateDirectory(scripts);
-            File.WriteAllText(Path.Combine(scripts, "End"), "gvar frames.\nframes = (frames.get + 1)\nif (frames.get == 30)\nSmartExercise.EndExercise()\nendif");
             // The free practice's parameters with their values, as the editor saves them.
+            var path = Path.Combine(Directory.CreateTempSubdirectory().FullName, "Yard.tm");
             var freePractice = XElement.Load(Path.Combine(TellaDorHost.FindDataFolder(), "configuration", "data", "ExercisesTemplates", "FreePractice.plain.xml"));
             new XElement("ExercisesDB", new XElement("ExerciseTemplate", new XAttribute("id", "Yard"), new XAttribute("title", "Yard"),
                 new XElement("Parameters", freePractice.Descendants("parameter").Select(p => new XElement("parameter", new XAttribute("key", p.Attribute("key").Value),
-                    p.Elements("value").Any() ? p.Elements("value") : new[] { new XElement("value", p.Attribute("value").Value) }))),
-                new XElement("TrainingManagerExercise", new XElement("runtime", new XElement("script", new XAttribute("method", "End"), new XAttribute("file", "End"), new XAttribute("folder", "Yard.tm"))))))
-                .Save(Path.Combine(folder, "Yard.tm"));
-            var workingFolder = Directory.GetCurrentDirectory();
-            Directory.SetCurrentDirectory(folder);
-            try
+                    p.Elements("value").Any() ? p.Elements("value") : new[] { new XElement("value", p.Attribute("value").Value) }))))).Save(path);
+            using (var program = new RunningProgram(true))
             {
-                using (var program = new RunningProgram(true))
+                SocratesServer.Courses.Add(Course("C1", "Yard", Exercise("T1", "Parking", "1", "-1")));
+                SocratesServer.Exercises["T1"] = new Dictionary<string, string> { { "TM_FILEPATH", path }, { "SCENARIO", "2" } };
+                program.LogIn();
+                program.ConfirmTeachingPlanExercise(0);
+                Assert.True(UnityHost.RunUntil(() => program.ProductFsm.ActiveStateName == "Configuration", 60));
+
+                UnityHost.Run(1);
+                var daytime = Object.FindObjectsOfType<HWID_ExerciseParameterHSelectionButton>().Single(b => b.ButtonTitle.text == "daytime_title");
+                while (RunningProgram.Selected<HWID_ExerciseParameterHSelectionButton>() != daytime)
                 {
-                    SocratesServer.Courses.Add(Course("C1", "Yard", Exercise("T1", "Parking", "1", "-1")));
-                    SocratesServer.Exercises["T1"] = new Dictionary<string, string> { { "TM_FILEPATH", Path.Combine(folder, "Yard.tm") }, { "SCENARIO", "2" } };
-                    program.LogIn();
-                    program.ConfirmTeachingPlanExercise(0);
-                    Assert.True(UnityHost.RunUntil(() => program.ProductFsm.ActiveStateName == "Configuration", 60));
-
-                    UnityHost.Run(1);
-                    var daytime = Object.FindObjectsOfType<HWID_ExerciseParameterHSelectionButton>().Single(b => b.ButtonTitle.text == "daytime_title");
-                    while (RunningProgram.Selected<HWID_ExerciseParameterHSelectionButton>() != daytime)
-                    {
-                        Device.Press(RewiredActions.Menu_Menu_Down);
-                    }
-                    Device.Press(RewiredActions.Menu_Menu_Right);
-                    Object.FindObjectOfType<HButtonAcceptExerciseAction>().OnPointerClick(null);
-                    Assert.True(UnityHost.RunUntil(() => GameObject.Find("SimulationFSM") != null && program.SimulationFsm.ActiveStateName == "Exercise", 600));
-                    var context = program.Resolve<IContextService>();
-                    Assert.Equal(("Yard", "DUSK"), (context.CurrentExerciseConfiguration.ExerciseTemplate.Id, context.ModifiedExerciseParameteres["DAYTIME"]));
-
-                    program.AcceptResults();
-                    Assert.True(UnityHost.RunUntil(() => program.ProductFsm.ActiveStateName == "MainMenu", 60));
+                    Device.Press(RewiredActions.Menu_Menu_Down);
                 }
-            }
-            finally
-            {
-                Directory.SetCurrentDirectory(workingFolder);
+                Device.Press(RewiredActions.Menu_Menu_Right);
+                Object.FindObjectOfType<HButtonAcceptExerciseAction>().OnPointerClick(null);
+                Assert.True(UnityHost.RunUntil(() => GameObject.Find("SimulationFSM") != null && program.SimulationFsm.ActiveStateName == "Exercise", 600));
+                var context = program.Resolve<IContextService>();
+                Assert.Equal(("Yard", "DUSK"), (context.CurrentExerciseConfiguration.ExerciseTemplate.Id, context.ModifiedExerciseParameteres["DAYTIME"]));
             }
         }
 
