@@ -209,8 +209,10 @@ namespace TellaDor.Tests
             Device.Press(RewiredActions.Menu_Menu_Accept);
         }
 
+        // The program quits (its objects destroyed, as at the player's quit), its log read to the end.
         public void Dispose()
         {
+            UnityHost.Reset();
             Application.logMessageReceived -= Record;
             var unexpected = Exceptions.Where(e => !Expected.Any(e.Contains)).Distinct().ToList();
             Assert.True(unexpected.Count == 0, "Exceptions in the log:\n" + string.Join("\n", unexpected));

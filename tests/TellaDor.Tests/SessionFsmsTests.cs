@@ -126,7 +126,8 @@ namespace TellaDor.Tests
                     Assert.Equal("NIGHT", confirmation.Params["DAYTIME"]);
                     Assert.Empty(results);
 
-                    fsm.SendEvent("AcceptExercise");
+                    UnityHost.Run(1);
+                    Device.Press(RewiredActions.Menu_Menu_Accept);
                     Assert.True(UnityHost.RunUntil(() => GameObject.Find("SimulationFSM") != null && program.SimulationFsm.ActiveStateName == "Exercise", 600));
                     Assert.Equal(("NIGHT", "RAINY"), (context.ModifiedExerciseParameteres["DAYTIME"], context.ModifiedExerciseParameteres["WEATHER_TYPE"]));
                     Assert.Equal(new[] { "BeginExerciseInteropResult" }, results.Select(r => r.GetType().Name));
@@ -171,7 +172,8 @@ namespace TellaDor.Tests
                 Assert.Equal(("DUSK", "CLOUDY"), (context.OriginalExerciseParameteres["DAYTIME"], context.OriginalExerciseParameteres["WEATHER_TYPE"]));
                 Assert.True(context.GetVariableValue<bool>("ExerciseType"));
                 Assert.Equal(requests, SocratesServer.Requests.Count);
-                fsm.SendEvent("AcceptExercise");
+                UnityHost.Run(1);
+                Device.Press(RewiredActions.Menu_Menu_Accept);
                 Assert.True(UnityHost.RunUntil(() => GameObject.Find("SimulationFSM") != null && program.SimulationFsm.ActiveStateName == "Exercise", 600));
                 Assert.Equal(("DUSK", "CLOUDY"), (context.ModifiedExerciseParameteres["DAYTIME"], context.ModifiedExerciseParameteres["WEATHER_TYPE"]));
                 program.EndExercise();

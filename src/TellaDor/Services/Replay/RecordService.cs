@@ -144,6 +144,8 @@ namespace TellaDor.Services.Replay
 
         private bool isRecording;
         private int recordIndex = -1;
+        // The file opened at the exercise's start: the session's id may come later (the session's begin).
+        private string replayFile;
         private BinaryWriter writer;
         private FileStream replayFileStream;
         private IErrorHandler errorHandler;
@@ -168,7 +170,7 @@ namespace TellaDor.Services.Replay
             writer.Flush();
             writer.Close();
 
-            SaveReplayFile(BuildFileName());
+            SaveReplayFile(replayFile);
         }
 
         public void SaveReplayFile(string path)
@@ -188,7 +190,7 @@ namespace TellaDor.Services.Replay
                 return;
             }
 
-            File.Delete(BuildFileName());
+            File.Delete(path);
         }
 
         void FixedUpdate()
@@ -234,7 +236,7 @@ namespace TellaDor.Services.Replay
 
         void OpenReplayFile()
         {
-            string file = BuildFileName();
+            string file = replayFile = BuildFileName();
 
             if (File.Exists(file))
             {
