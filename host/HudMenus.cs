@@ -12,12 +12,14 @@
 // "CPFDigit" prefab, each a HUD_E_CPFDigit button) that the product's FSM shows in its LoginScreen state (PlayMaker's
 // Call Method ChangeScreen with the student's CPF screen data: the digits go to the login FSM's gCPF, and StudentCPF to
 // it), and the CIP screen (HDES_CIPLogin: the code's input field and accept button; the accept sends StudentCIP).
-// The login screen has the content's version label (HSimBundleVersionLabel).
+// The login screen has the content's version label (HSimBundleVersionLabel) and the login menu (HDES_LoginMenu, no
+// component: its buttons do its work), whose configuration and update buttons are HFsmEventButtons (ConfigurationMenu,
+// Update).
 // The configuration menu (trigger "Configuration", what the login menu's configuration button shows): HDES_Configuration,
 // the grid where HCOM_Configuration makes a button of each of the product's Product_ConfigurationParams (the HUD element
 // of a ConfigurationParam that DefaultParameters.xml names: a HWID_ConfigurationParameterHSelectionButton with its title
-// and value), its accept and cancel buttons; the common atlas gives the buttons their place's sprite, the vehicles' atlas
-// the free practice's description its vehicles' images.
+// and value), its accept (HCOM_Configuration writes the values) and cancel buttons, which send BackToMenu; the common
+// atlas gives the buttons their place's sprite, the vehicles' atlas the free practice's description its vehicles' images.
 // The main menu (trigger "MainMenu", what the product FSM's MainMenu state shows): HDES_MainMenu (no component: its
 // buttons do its work), the free practice, teaching plan and disconnect buttons, each a HFsmEventButton that sends its
 // event to the product's FSM (FreePractice, TeachingPlan, LOGOUT), up and down going from one to the next, the first
@@ -54,8 +56,13 @@ namespace TellaDor.Host
         public const string StudentCipEvent = "StudentCIP";
         public const string CpfVariable = "gCPF";
 
-        // The product FSM's event of the menus' cancel and back buttons: the main menu again.
+        // The product FSM's event of the menus' cancel and back buttons: the main menu (the login screen from the
+        // configuration menu) again.
         public const string BackToMenuEvent = "BackToMenu";
+
+        // The product FSM's events of the login menu's configuration and update buttons.
+        public const string ConfigurationMenuEvent = "ConfigurationMenu";
+        public const string UpdateEvent = "Update";
 
         // The event system, the popups and the menu screens; after SessionPopups and Hud.
         public static void Define()
@@ -122,6 +129,9 @@ namespace TellaDor.Host
             digits.infoHelpGroup = Hud.Ui<CanvasGroup>(digits.gameObject, "InfoHelp").gameObject;
             digits.CPFConfirmReadEventName = StudentCpfEvent;
             Hud.Panel(screen, "Version").AddComponent<HSimBundleVersionLabel>().Label = Hud.Ui<Text>(screen, "VersionText");
+            var menu = Hud.Panel(screen, "LoginMenu").AddComponent<HDES_LoginMenu>();
+            menu.configurationButton = FsmEventButton(menu.gameObject, "Configuration", ConfigurationMenuEvent);
+            menu.updateButton = FsmEventButton(menu.gameObject, "Update", UpdateEvent);
             return screen;
         }
 
@@ -208,8 +218,8 @@ namespace TellaDor.Host
             screen.AddComponent<RectTransform>();
             var configuration = Hud.Panel(screen, "ConfigurationMenu").AddComponent<HDES_Configuration>();
             configuration.GridGameObject = Hud.Ui<VerticalLayoutGroup>(configuration.gameObject, "Grid");
-            configuration.AcceptButton = Hud.Ui<Button>(configuration.gameObject, "Accept");
-            configuration.CancelButton = Hud.Ui<Button>(configuration.gameObject, "Cancel");
+            configuration.AcceptButton = FsmEventButton(configuration.gameObject, "Accept", BackToMenuEvent);
+            configuration.CancelButton = FsmEventButton(configuration.gameObject, "Cancel", BackToMenuEvent);
             return screen;
         }
 

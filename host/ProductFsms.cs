@@ -8,6 +8,8 @@
 //   -FINISHED-> CheckSim -CONTINUE-> InitialLogin                                        (the start-up checks)
 //   SystemCheck, CheckSim -CHECK_FAILED-> CheckFailed: the refusal's popup; the FSM stops there.
 //   InitialLogin -LOGIN-> LoginScreen -Login-> Login                     (the user's identity is in the context)
+//   LoginScreen -ConfigurationMenu (the login menu's button)-> ConfigurationMenu (the configuration menu: host/HudMenus.cs)
+//   -BackToMenu (its accept and cancel buttons)-> LoginScreen
 //   InitialLogin, Login -MAIN_MENU-> MainMenu; -CONFIRMATION-> Confirmation (a scheduled exercise)
 //   MainMenu (the main menu's screen: host/HudMenus.cs) -FreePractice-> FreePractice (its screen with gLoginResponse)
 //   -AcceptExercise-> SetOcclusionScene (its accept button put the exercise in the context); -BackToMenu-> MainMenu
@@ -87,7 +89,10 @@ namespace TellaDor.Host
                     a.storeInteropResultsIn = fsm.Object("gLoginError");
                 }) },
                 "LOGIN", "LoginScreen", "MAIN_MENU", "MainMenu", "CONFIRMATION", "Confirmation", "LOGOUT", "Logout", "ERROR", "Error", "gOnError", "Error");
-            fsm.State("LoginScreen", HudMenus.LoginScreen(), "Login", "Login", "Exit", "Exit", "gOnError", "Error");
+            fsm.State("LoginScreen", HudMenus.LoginScreen(), "Login", "Login", HudMenus.ConfigurationMenuEvent, "ConfigurationMenu",
+                HudMenus.UpdateEvent, "Update", "Exit", "Exit", "gOnError", "Error");
+            fsm.State("ConfigurationMenu", new FsmStateAction[] { Hud.ChangeScreen(HudMenus.ConfigurationScreen) }, HudMenus.BackToMenuEvent, "LoginScreen",
+                "Exit", "Exit", "gOnError", "Error");
             fsm.State("Login", new FsmStateAction[] { Action<LoginAction>(a =>
                 {
                     a.SuccessEvent = Event("MAIN_MENU");
@@ -106,7 +111,7 @@ namespace TellaDor.Host
                 "CONTINUE", "ClearContext", "ERROR", "Error", "gOnError", "Error");
             fsm.State("MainMenu", new FsmStateAction[] { Hud.ChangeScreen(HudMenus.MainMenuScreen) }, HudFreePractice.FreePracticeScreen, "FreePractice",
                 HudTeachingPlan.TeachingPlanScreen, "TeachingPlan", "SelectExercise", "ExerciseInfo", "SelectReplay", "ReplayMode", "LOGOUT", "Logout",
-                "SelectTMExercise", "TMExercise", "Update", "Update", "Restart", "Restart", "Exit", "Exit", "gOnError", "Error");
+                "SelectTMExercise", "TMExercise", "Restart", "Restart", "Exit", "Exit", "gOnError", "Error");
             fsm.State("FreePractice", new FsmStateAction[] { ShowScreen(fsm, HudFreePractice.FreePracticeScreen, "gLoginResponse") },
                 "AcceptExercise", "SetOcclusionScene", HudMenus.BackToMenuEvent, "MainMenu", "gOnError", "Error");
             fsm.State("TeachingPlan", new FsmStateAction[] { ShowScreen(fsm, HudTeachingPlan.TeachingPlanScreen, "gLoginResponse") },

@@ -15,10 +15,11 @@
 //   (a popup): ACCEPT -> Registration (ConfirmedRegistration 1) -FINISHED-> Login; CANCEL -> LoginScreen.
 //   MainMenu -SelectTMExercise-> TMExercise (the .tm file that the configuration menu put in the context's
 //   TMFilePath) -CONFIRMATION-> Confirmation; -CONFIGURATION-> Configuration.
-//   MainMenu -Update-> Update (the update's popup): ACCEPT -> LaunchUpdate (quits for the update); CANCEL -> MainMenu.
-//   MainMenu -Restart-> Restart (the simulator starts again with its command line, and quits); LoginScreen, MainMenu
-//   -Exit-> Exit (the main menu's exit, and what the configuration menu's exit button sends before it quits: the final
-//   batch runs, then PlayMaker's Application Quit).
+//   LoginScreen -Update (the login menu's update button)-> Update (the update's popup): ACCEPT -> LaunchUpdate (quits for
+//   the update); CANCEL -> LoginScreen.
+//   MainMenu -Restart-> Restart (the simulator starts again with its command line, and quits); LoginScreen,
+//   ConfigurationMenu, MainMenu -Exit-> Exit (the main menu's exit, and what the configuration menu's exit button sends
+//   before it quits: the final batch runs, then PlayMaker's Application Quit).
 //   Logout -CONTINUE-> ClearContext -FINISHED-> InitialLogin. Confirmation publishes its screen data on the event hub.
 // The simulation scene's FSM: Exercise -CancelExercise (Escape: Exercise_EscapePressed)-> ConfirmCancel (a popup): ACCEPT -> CancelExercise (the session
 // ends without results) -CONTINUE-> Finalize; CANCEL -> Exercise.
@@ -112,7 +113,7 @@ namespace TellaDor.Host
                         a.cancelEvent = Event("CANCEL");
                     })
                 },
-                "ACCEPT", "LaunchUpdate", "CANCEL", "MainMenu", "gOnError", "Error");
+                "ACCEPT", "LaunchUpdate", "CANCEL", "LoginScreen", "gOnError", "Error");
             fsm.State("LaunchUpdate", new FsmStateAction[] { new LaunchUpdateAction() });
             fsm.State("Restart", new FsmStateAction[] { new RestartSimAction() });
             fsm.State("Exit", new FsmStateAction[] { new RestartSimulatorAction(), new ApplicationQuit() });

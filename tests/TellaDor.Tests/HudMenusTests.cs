@@ -151,8 +151,9 @@ namespace TellaDor.Tests
         // The configuration menu (what the login menu's configuration button shows) makes a button of each of the
         // product's configuration parameters; with the menu actions, left and right cycle their values (round at either
         // end), down goes to the next button and to the accept button, whose accept writes them to the configuration (a
-        // language without texts: the keys are shown, as the localization says). Shown again, it has the same three
-        // buttons; the exit button's accept sends Exit to the product's FSM (the final batch) and quits.
+        // language without texts: the keys are shown, as the localization says) and brings back the login screen. Shown
+        // again, it has the same three buttons; the exit button's accept sends Exit to the product's FSM (the final
+        // batch) and quits.
         [Fact]
         public void TheConfigurationMenuCyclesTheParametersWritesThemAndItsExitQuits()
         {
@@ -160,7 +161,7 @@ namespace TellaDor.Tests
             {
                 var fsm = program.ProductFsm;
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 60));
-                program.Resolve<IGUIService>().ChangeScreen("Configuration");
+                Object.FindObjectOfType<HDES_LoginMenu>().configurationButton.GetComponent<HFsmEventButton>().OnPointerClick(null);
                 var buttons = Object.FindObjectsOfType<HWID_ConfigurationParameterHSelectionButton>();
                 Assert.Equal(new[] { "hud_configuration_language", "hud_configuration_dashboard_scale", "hud_configuration_exit" }, buttons.Select(b => b.ButtonTitle.text));
                 Assert.Equal("< hud_language_es-MX >", buttons[0].SelectionValueLabel.text);
@@ -182,8 +183,9 @@ namespace TellaDor.Tests
                 Device.Press(RewiredActions.Menu_Menu_Accept);
                 Assert.Equal(("en-US", "1.5"), (configuration.GetStrValue("Configuration_Language"), configuration.GetStrValue("Configuration_DashboardScaleX")));
                 Assert.Contains(program.Log, l => l.Contains("Texts of language en-US not found"));
+                Assert.Equal("LoginScreen", fsm.ActiveStateName);
 
-                program.Resolve<IGUIService>().ChangeScreen("Configuration");
+                Object.FindObjectOfType<HDES_LoginMenu>().configurationButton.GetComponent<HFsmEventButton>().OnPointerClick(null);
                 UnityHost.Run(1);
                 buttons = Object.FindObjectsOfType<HWID_ConfigurationParameterHSelectionButton>();
                 Assert.Equal(new[] { "hud_configuration_language", "hud_configuration_dashboard_scale", "hud_configuration_exit" }, buttons.Select(b => b.ButtonTitle.text));
@@ -191,7 +193,7 @@ namespace TellaDor.Tests
                 Device.Press(RewiredActions.Menu_Menu_Down);
                 Device.Press(RewiredActions.Menu_Menu_Down);
                 Device.Press(RewiredActions.Menu_Menu_Accept);
-                Assert.Contains(program.Log, l => l.EndsWith("STSimulatorFSM: event Exit in state LoginScreen"));
+                Assert.Contains(program.Log, l => l.EndsWith("STSimulatorFSM: event Exit in state ConfigurationMenu"));
                 Assert.True(UnityHost.QuitRequested);
             }
         }

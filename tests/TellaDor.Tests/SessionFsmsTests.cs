@@ -319,27 +319,28 @@ namespace TellaDor.Tests
             }
         }
 
-        // The main menu's update: the popup tells the versions (the content's and the one the updater left in the
-        // user's environment, none here); its cancel button goes back to the menu, its accept button quits the
+        // The login menu's update: the popup tells the versions (the content's and the one the updater left in the
+        // user's environment, none here); its cancel button goes back to the login screen, its accept button quits the
         // simulator for the updater.
         [Fact]
         public void TheUpdatePopupsCancelGoesBackAndItsAcceptQuitsForTheUpdate()
         {
             using (var program = new RunningProgram(true))
             {
-                var fsm = LogIn(program);
+                var fsm = program.ProductFsm;
+                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 60));
 
-                fsm.SendEvent("Update");
+                Object.FindObjectOfType<HDES_LoginMenu>().updateButton.GetComponent<HFsmEventButton>().OnPointerClick(null);
                 Assert.Equal("Update", fsm.ActiveStateName);
                 var popup = (PopUpData)fsm.FsmVariables.GetFsmObject("gUpdatePopup").Value;
                 Assert.Equal(("update_popup_title", 3), (popup.title, popup.buttons));
                 Assert.Contains("PseudoSimescarGUIService Popup [DefaultBlockPopupPrefab] update_popup_title: update_popup_description_1 1.0 update_popup_description_2 update_popup_description_3", program.Log);
                 Press(DIALOG_SIGNAL.CANCEL);
-                Assert.Equal("MainMenu", fsm.ActiveStateName);
+                Assert.Equal("LoginScreen", fsm.ActiveStateName);
                 UnityHost.Run(1);
                 Assert.False(UnityHost.QuitRequested);
 
-                fsm.SendEvent("Update");
+                Object.FindObjectOfType<HDES_LoginMenu>().updateButton.GetComponent<HFsmEventButton>().OnPointerClick(null);
                 Press(DIALOG_SIGNAL.ACCEPT);
                 Assert.True(UnityHost.QuitRequested);
             }
