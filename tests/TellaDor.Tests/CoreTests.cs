@@ -68,7 +68,8 @@ namespace TellaDor.Tests
         }
 
         // Behind the checks: the training server knows the first student's profile (its stand-in, as the host registers
-        // it). The login screens hand the instructor's and the student's CPF to the login FSM; the login clones the
+        // it). The instructor's CPF goes to the login FSM (as a login screen hands it), the student types the CPF on the
+        // login screen; the login clones the
         // server's profile (name, gender, age, postal code, photo) into the context's student, who keeps the CPF read,
         // and the session begin names both. The logout clears both profiles: the next student, who logs in with the CIP,
         // sends nothing of the first student or the instructor, and gets a profile without age and with a gender code
@@ -90,11 +91,9 @@ namespace TellaDor.Tests
                 var login = program.Resolve<ProductFsmFactory>().CreateLoginFsm().GetComponent<PlayMakerFSM>();
                 Assert.True(UnityHost.RunUntil(() => login.ActiveStateName == "Identity", 60));
 
-                foreach (var read in new[] { ("InstructorCPF", "98765432100"), ("StudentCPF", "11122233344") })
-                {
-                    login.FsmVariables.FindFsmString("gCPF").Value = read.Item2;
-                    login.SendEvent(read.Item1);
-                }
+                login.FsmVariables.FindFsmString("gCPF").Value = "98765432100";
+                login.SendEvent("InstructorCPF");
+                program.EnterCpf("11122233344");
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 60));
                 Assert.Equal(("1", "Ana Ruiz", GenderEnum.FEMALE, 34, "06700", "iVBORw0KGgo=", "11122233344"),
                     (student.ID, student.Name, student.Gender, student.Age, student.ZIP, student.Photo, student.CPF));

@@ -150,10 +150,10 @@ namespace TellaDor.Tests
 
         // With the menu actions, once the login screen shows: the CPF's digits on the number keys (each selects the
         // next digit), then accept.
-        public void EnterCpf()
+        public void EnterCpf(string cpf = "12345678901")
         {
             Assert.True(UnityHost.RunUntil(() => Selected<HUD_E_CPFDigit>() != null, 60));
-            foreach (var digit in "12345678901")
+            foreach (var digit in cpf)
             {
                 Device.Press(digit == '0' ? RewiredActions.Menu_Num0 : RewiredActions.Menu_Num1 + digit - '1');
             }
