@@ -90,11 +90,7 @@ namespace TellaDor.PlayMaker.Actions
         {
             if (Configuration.GetStrValue("Configuration_EnableWebservices").Equals("0"))
             {
-                foreach (Param p in tmExercise.Parameters)
-                {
-                    AddParameterToContext(p.key, p.value);
-                }
-                AddParameterToContext("SESSION_TIME", tmExercise.ExerciseTime.ToString());
+                AddTrainingManagerParametersToContext(tmExercise);
             }
             else
             {
@@ -105,13 +101,18 @@ namespace TellaDor.PlayMaker.Actions
 
         protected void FillValuesFromTrainingManagerExercise(IExerciseTemplate tmExercise)
         {
+            AddTrainingManagerParametersToContext(tmExercise);
+            ContextService.CurrentExerciseConfiguration = new ExerciseConfiguration(tmExercise);
+        }
+
+        // The exercise's parameters; the time limit that the editor gives the exercise is its sessionTime
+        private void AddTrainingManagerParametersToContext(IExerciseTemplate tmExercise)
+        {
             foreach (Param p in tmExercise.Parameters)
             {
                 AddParameterToContext(p.key, p.value);
             }
-            // The time limit that the editor gives the exercise is its sessionTime
             AddParameterToContext("SESSION_TIME", tmExercise.ExerciseTime.ToString());
-            ContextService.CurrentExerciseConfiguration = new ExerciseConfiguration(tmExercise);
         }
 
         private void AddParameterToContext(string key, string value)
