@@ -110,6 +110,14 @@ namespace TellaDor.Host
             return action;
         }
 
+        // Call Method on the GUI service: shows the screen of the trigger with the FSM object variable as its data.
+        internal static FsmStateAction ChangeScreen(string trigger, FsmObject screenData)
+        {
+            var action = GuiServiceMethod("ChangeScreen");
+            action.parameters = new[] { new FsmVar { stringValue = trigger }, new FsmVar { useVariable = true, NamedVar = screenData } };
+            return action;
+        }
+
         // Call Method on the GUI service: hides its screens.
         internal static FsmStateAction HideAllScreens()
         {

@@ -39,9 +39,7 @@ namespace TellaDor.Host
         // The Confirmation state's screen: the exercise's confirmation with the screen data that the state made.
         internal static FsmStateAction ShowConfirmation(FsmObject confirmData)
         {
-            var action = (HutongGames.PlayMaker.Actions.CallMethod)Hud.ChangeScreen(ExerciseConfirmScreen);
-            action.parameters = new[] { new FsmVar { stringValue = ExerciseConfirmScreen }, new FsmVar { useVariable = true, NamedVar = confirmData } };
-            return action;
+            return Hud.ChangeScreen(ExerciseConfirmScreen, confirmData);
         }
 
         // The confirmation screen: the scenery's and the vehicle's parameters and the accept button.

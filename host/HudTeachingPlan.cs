@@ -49,9 +49,7 @@ namespace TellaDor.Host
                 variable = new FsmObject { Name = CourseInfoVariable };
                 FsmVariables.GlobalVariables.ObjectVariables = FsmVariables.GlobalVariables.ObjectVariables.Concat(new[] { variable }).ToArray();
             }
-            var action = (HutongGames.PlayMaker.Actions.CallMethod)Hud.ChangeScreen(TeachingPlanConfirmScreen);
-            action.parameters = new[] { new FsmVar { stringValue = TeachingPlanConfirmScreen }, new FsmVar { useVariable = true, NamedVar = variable } };
-            return action;
+            return Hud.ChangeScreen(TeachingPlanConfirmScreen, variable);
         }
 
         // The teaching plan screen: the grid of the courses and their exercises and the back button.

@@ -112,9 +112,9 @@ namespace TellaDor.Host
             fsm.State("MainMenu", new FsmStateAction[] { Hud.ChangeScreen(HudMenus.MainMenuScreen) }, HudFreePractice.FreePracticeScreen, "FreePractice",
                 HudTeachingPlan.TeachingPlanScreen, "TeachingPlan", "SelectExercise", "ExerciseInfo", "SelectReplay", "ReplayMode", "LOGOUT", "Logout",
                 "SelectTMExercise", "TMExercise", "Restart", "Restart", "Exit", "Exit", "gOnError", "Error");
-            fsm.State("FreePractice", new FsmStateAction[] { ShowScreen(fsm, HudFreePractice.FreePracticeScreen, "gLoginResponse") },
+            fsm.State("FreePractice", new FsmStateAction[] { Hud.ChangeScreen(HudFreePractice.FreePracticeScreen, fsm.Object("gLoginResponse")) },
                 "AcceptExercise", "SetOcclusionScene", HudMenus.BackToMenuEvent, "MainMenu", "gOnError", "Error");
-            fsm.State("TeachingPlan", new FsmStateAction[] { ShowScreen(fsm, HudTeachingPlan.TeachingPlanScreen, "gLoginResponse") },
+            fsm.State("TeachingPlan", new FsmStateAction[] { Hud.ChangeScreen(HudTeachingPlan.TeachingPlanScreen, fsm.Object("gLoginResponse")) },
                 HudTeachingPlan.ConfirmEvent, "TeachingPlanConfirm", HudMenus.BackToMenuEvent, "MainMenu", "gOnError", "Error");
             fsm.State("TeachingPlanConfirm", new FsmStateAction[] { HudTeachingPlan.ShowConfirmation() }, "SelectExercise", "ExerciseInfo", "gOnError", "Error");
             fsm.State("ReplayMode", new FsmStateAction[] { new SetSimulatorModeAction { modeSelected = TellaDor.SimulatorModes.Mode.Replay } }, "FINISHED", "SetOcclusionScene");
@@ -129,7 +129,7 @@ namespace TellaDor.Host
                 }) },
                 "CONFIRMATION", "Confirmation", "CONFIGURATION", "Configuration", "ERROR", "Error", "gOnError", "Error");
             fsm.State("Confirmation", ConfirmationActions(fsm), "AcceptExercise", "SetOcclusionScene", "gOnError", "Error");
-            fsm.State("Configuration", new FsmStateAction[] { ShowScreen(fsm, HudFreePractice.FreePracticeScreen, MultivalueExercise) },
+            fsm.State("Configuration", new FsmStateAction[] { Hud.ChangeScreen(HudFreePractice.FreePracticeScreen, fsm.Object(MultivalueExercise)) },
                 "AcceptExercise", "SetOcclusionScene", HudMenus.BackToMenuEvent, "MainMenu", "gOnError", "Error");
             fsm.State("SetOcclusionScene", new FsmStateAction[] { Action<SetOcclusionScene>(a => { }) }, "FINISHED", "Simulation", "gOnError", "Error");
             fsm.State("Simulation", new FsmStateAction[] { new StartNetAction(), new OrchestratorOnSimulationAction() }, "FINISHED", "InSimulation", "gOnError", "Error");
@@ -291,16 +291,8 @@ namespace TellaDor.Host
                     a.EndResults = EventLogObjects.ExerciseResult();
                     a.ScreenDataContainer = screenData;
                 }),
-                ShowScreen(fsm, HudResults.ResultsScreen, "gResultsInfo")
+                Hud.ChangeScreen(HudResults.ResultsScreen, screenData)
             };
-        }
-
-        // PlayMaker's Call Method ChangeScreen: the screen of the trigger with the FSM's object variable as its data.
-        private static FsmStateAction ShowScreen(FsmBuilder fsm, string trigger, string variable)
-        {
-            var show = (CallMethod)Hud.ChangeScreen(trigger);
-            show.parameters = new[] { new FsmVar { stringValue = trigger }, new FsmVar { useVariable = true, NamedVar = fsm.Object(variable) } };
-            return show;
         }
 
         // A simulation scene's FSM: a GameObject of the scene with the FSM and its injector.
