@@ -20,7 +20,7 @@ namespace TellaDor.HUD
 
         private HDES_SimulatorSessions sessionsDescriptor;
 
-        // The buttons by the simulator's address, in the grid's order.
+        // The buttons by the simulator's address.
         private readonly Dictionary<string, HWidget> sessionButtons = new Dictionary<string, HWidget>();
 
         public override void InitializeComponent(IHScreen screen, IHComponentDescriptor descriptor)
@@ -57,7 +57,7 @@ namespace TellaDor.HUD
                     button = _guiService.CreateHUDElement(session.GetType().ToString(), sessionsDescriptor.Grid.gameObject);
                     sessionButtons[session.Address] = button;
                 }
-                session.RowIndex = sessionButtons.Keys.ToList().IndexOf(session.Address);
+                session.RowIndex = InGridOrder().IndexOf(button);
                 button.ApplyData(session);
             }
             LinkButtons();
@@ -74,10 +74,17 @@ namespace TellaDor.HUD
             }
         }
 
+        // The buttons in the grid's order, the order heard: a new one goes below the others (the dictionary's order is
+        // not that once a button is removed).
+        private List<HWidget> InGridOrder()
+        {
+            return sessionButtons.Values.OrderBy(b => b.transform.GetSiblingIndex()).ToList();
+        }
+
         // Up and down go from one button to the next; the first is selected unless another is.
         private void LinkButtons()
         {
-            List<Selectable> buttons = sessionButtons.Values.Select(b => b.GetComponent<Selectable>()).ToList();
+            List<Selectable> buttons = InGridOrder().Select(b => b.GetComponent<Selectable>()).ToList();
             HUDNavigation.LinkVertically(buttons);
             if (buttons.Count > 0 && buttons.All(b => EventSystem.current.currentSelectedGameObject != b.gameObject))
             {
