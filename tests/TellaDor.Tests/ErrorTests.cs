@@ -30,12 +30,12 @@ namespace TellaDor.Tests
                 Assert.Contains("PseudoSimescarGUIService Popup [DefaultBlockPopupPrefab] Error: " + first.message, program.Log);
                 var logged = SocratesServer.Logs.Single().Split(';');
                 Assert.Equal(("Exception", first.message, "43"), (logged[2], logged[3], logged[5]));
-                HudMenusTests.DefaultPopup().acceptButton.GetComponent<HDialogButton>().OnPointerClick(null);
+                SessionFsmsTests.Press(DIALOG_SIGNAL.ACCEPT);
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 120));
                 Assert.False(SceneManager.GetSceneByName("SimulationScene").isLoaded);
 
                 Assert.Contains("No scenes for the scenery [Elsewhere]", AcceptOn(program, fsm, "Elsewhere").message);
-                HudMenusTests.DefaultPopup().acceptButton.GetComponent<HDialogButton>().OnPointerClick(null);
+                SessionFsmsTests.Press(DIALOG_SIGNAL.ACCEPT);
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 120));
 
                 var unknown = AcceptOn(program, fsm, string.Empty);

@@ -41,7 +41,7 @@ namespace TellaDor.Tests
                     program.ConfirmTeachingPlanExercise(0);
                     Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Error", 60));
                     Assert.Null(context.ExerciseInfractions);
-                    HudMenusTests.DefaultPopup().acceptButton.GetComponent<HDialogButton>().OnPointerClick(null);
+                    SessionFsmsTests.Press(DIALOG_SIGNAL.ACCEPT);
                     Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 60));
 
                     program.ConfirmTeachingPlanExercise(1);

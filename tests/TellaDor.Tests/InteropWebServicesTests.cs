@@ -46,7 +46,7 @@ namespace TellaDor.Tests
                 Assert.Equal((1, 31, 1), (info.ReturnCode, info.ErrorGroup, info.ErrorCode));
                 Assert.Equal("Exercise E404 is not known to this server", HudMenusTests.DefaultPopup().messageLabel.text);
 
-                HudMenusTests.DefaultPopup().acceptButton.GetComponent<HDialogButton>().OnPointerClick(null);
+                SessionFsmsTests.Press(DIALOG_SIGNAL.ACCEPT);
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 60));
                 program.MainMenuButton(2);
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 60));
@@ -85,7 +85,7 @@ namespace TellaDor.Tests
                 program.EnterCpf();
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Error", 60));
                 Assert.StartsWith("Error [31.3]", HudMenusTests.DefaultPopup().messageLabel.text);
-                HudMenusTests.DefaultPopup().acceptButton.GetComponent<HDialogButton>().OnPointerClick(null);
+                SessionFsmsTests.Press(DIALOG_SIGNAL.ACCEPT);
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 60));
 
                 File.WriteAllText(loginFake, login);

@@ -61,7 +61,7 @@ namespace TellaDor.Tests
                         fsm.SendEvent("SelectReplay");
                         Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Error", 600));
                         Assert.Contains(code, ((PopUpData)fsm.FsmVariables.GetFsmObject("gLoginError").Value).message);
-                        HudMenusTests.DefaultPopup().acceptButton.GetComponent<HDialogButton>().OnPointerClick(null);
+                        SessionFsmsTests.Press(DIALOG_SIGNAL.ACCEPT);
                         Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 600));
                         Assert.Equal(Mode.Simulation, modes.Mode);
                     }

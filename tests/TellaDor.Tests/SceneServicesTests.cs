@@ -408,7 +408,7 @@ namespace TellaDor.Tests
                     {
                         CtrlClickOnTheMinimap(program.Scene.Resolve<IMiniMapService>().MiniMap.MinimapCamera, new Vector3(100f, 0f, 2f));
                         Assert.Contains("PseudoSimescarGUIService Popup [DefaultBlockPopupPrefab] Locution_0045: Locution_2057", program.Log);
-                        Object.FindObjectsOfType<HDialogButton>().Single(b => b.DialogSignal == answer && b.gameObject.activeSelf).OnPointerClick(null);
+                        SessionFsmsTests.Press(answer);
                         UnityHost.Run(10);
                         Assert.InRange(Vector3.Distance(answer == DIALOG_SIGNAL.ACCEPT ? new Vector3(100f, 0f, 2f) : Vector3.zero, truck.position), 0f, 0.01f);
                     }

@@ -162,7 +162,7 @@ namespace TellaDor.Tests
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Error", 60));
                 Assert.Contains("PseudoSimescarGUIService Popup [InterludePopupPrefab] ws_generic_waitingforresponse: ", program.Log);
                 Assert.Contains("Missing.tm", HudMenusTests.DefaultPopup().messageLabel.text);
-                HudMenusTests.DefaultPopup().acceptButton.GetComponent<HDialogButton>().OnPointerClick(null);
+                Press(DIALOG_SIGNAL.ACCEPT);
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 60));
 
                 var requests = SocratesServer.Requests.Count;
@@ -452,7 +452,7 @@ namespace TellaDor.Tests
         }
 
         // What a user's click on the active button of the last popup with that signal does.
-        private static void Press(DIALOG_SIGNAL signal)
+        internal static void Press(DIALOG_SIGNAL signal)
         {
             var button = Object.FindObjectsOfType<HDialogButton>().Single(b => b.DialogSignal == signal && b.gameObject.activeSelf);
             button.OnPointerClick(null);
