@@ -167,7 +167,7 @@ namespace TellaDor.Tests
             {
                 var service = (CoroutineService)program.Resolve<ICoroutineService>();
                 var before = service.GetComponents<Timing>();
-                program.StartFreePractice();
+                program.StartFreePractice(("TRANSMISSION_TYPE", "AUTOMATIC"));
                 // The telemetry's network sender and the dashboard's fuel gauge (its needles).
                 var started = service.GetComponents<Timing>().Except(before).ToArray();
                 Assert.Equal(2, started.Length);

@@ -34,7 +34,7 @@ namespace TellaDor.Tests
         {
             using (var program = new RunningProgram(true))
             {
-                program.StartFreePractice(("WEATHER_TYPE", "RAINY"), ("WEATHER_INTENSITY", "HIGH"), ("DAYTIME", "NIGHT"));
+                program.StartFreePractice(("WEATHER_TYPE", "RAINY"), ("WEATHER_INTENSITY", "HIGH"), ("DAYTIME", "NIGHT"), ("TRANSMISSION_TYPE", "AUTOMATIC"));
                 var exercise = GameObject.Find("STFreePracticeFSM(Clone)").GetComponents<PlayMakerFSM>();
                 var sensors = exercise.Single(f => f.FsmName == ProductFsms.VehicleSensorsFsmName);
                 Assert.Equal("HeavyRain", exercise.Single(f => f.FsmName == ProductFsms.EnvironmentSensorsFsmName).ActiveStateName);

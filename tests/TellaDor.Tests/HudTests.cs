@@ -72,7 +72,7 @@ namespace TellaDor.Tests
 
         // The dashboard follows the truck's values on the data bus: the key's contact lights every telltale for 2 s;
         // with the engine running the needles go to the speed and the engine speed (a speed past the dial stops at its
-        // end), the gear shows the automatic mode and gear, the dipped beams' telltale lights, a turn signal blinks, the
+        // end), the gear shows the manual gearbox's (the free practice's MANUAL) mode and gear, the dipped beams' telltale lights, a turn signal blinks, the
         // hazard lights blink both and light their telltale, and the truck's image shows; stopped, the needles go back, and
         // the key off puts the telltales and the image out.
         [Fact]
@@ -104,16 +104,15 @@ namespace TellaDor.Tests
                     Assert.True(truckImage.gameObject.activeSelf);
                     Assert.Equal("TP_RigidTruck_icon", truckImage.sprite.name);
 
-                    // 72 km/h at 1400 rpm in D, third gear: 2 degrees a km/h and 0.08 a rpm from 210.
+                    // 72 km/h at 1400 rpm in third gear: 2 degrees a km/h and 0.08 a rpm from 210.
                     bus.Set(Channel.Vehicle, VehicleData.Speed, 20000);
                     bus.Set(Channel.Vehicle, VehicleData.EngineRpm, 1400000);
-                    bus.Set(Channel.Vehicle, 13, (int)Gearbox.AutomaticGear.D);
                     bus.Set(Channel.Vehicle, VehicleData.GearboxGear, 3);
                     Device.SetButton(RewiredActions.Lights_Dipped_Beam_Headlights, true);
                     Device.SetButton(RewiredActions.Lights_Turn_Left_Signal, true);
                     UnityHost.Run(120);
                     Assert.Equal((66f, 98f), (Needle(speedometer), Needle(tachometer)));
-                    Assert.Equal(new[] { "A", "D", "3" }, Gear(gear));
+                    Assert.Equal(new[] { "M", "3", "" }, Gear(gear));
                     Assert.True(Lit(lights.BeamLights));
                     Assert.Equal(new[] { true, false }, Blinks(lights.LeftBlinker));
                     Assert.Equal(new[] { false }, Blinks(lights.RightBlinker).Distinct());

@@ -31,7 +31,7 @@ namespace TellaDor.Tests
         {
             using (var program = new SimulatorProgram())
             {
-                program.StartFreePractice(("WEATHER_TYPE", "RAINY"), ("DAYTIME", "NIGHT"));
+                program.StartFreePractice(("WEATHER_TYPE", "RAINY"), ("DAYTIME", "NIGHT"), ("TRANSMISSION_TYPE", "AUTOMATIC"));
                 var pi = program.Join();
                 try
                 {

@@ -237,7 +237,7 @@ namespace TellaDor.Tests
             });
 
             // The simulator offline (mock mode: its interop service answers from configuration/fakes), the exercise of
-            // the student's teaching plan the saved .tm file: its parameters and time limit are the simulator's.
+            // the student's teaching plan the saved .tm file: its parameters (the ramp truck, its gearbox automatic) and time limit are the simulator's.
             var data = SessionFsmsTests.MockModeData();
             var fakes = Path.Combine(data, "configuration", "fakes");
             var login = XElement.Load(Path.Combine(fakes, "loginResponse.xml"));
@@ -252,7 +252,9 @@ namespace TellaDor.Tests
                 program.StartTeachingPlanExercise();
                 var parameters = program.Resolve<IContextService>().OriginalExerciseParameteres;
                 Assert.Equal(("RAMP_TRUCK", "AUTOMATIC", "DEACTIVATE", "1500"), (parameters["VEHICLE_TYPE"], parameters["TRANSMISSION_TYPE"], parameters["ESP"], parameters["SESSION_TIME"]));
-                Assert.NotNull(program.Scene.Resolve<VehicleDynamics.IVehicleService>().MainVehicle.Dynamics.GetInteriorComponent<VehicleDynamics.IRampControl>());
+                var rampTruck = program.Scene.Resolve<VehicleDynamics.IVehicleService>().MainVehicle.Dynamics;
+                Assert.NotNull(rampTruck.GetInteriorComponent<VehicleDynamics.IRampControl>());
+                Assert.True(rampTruck.GetInteriorComponent<VehicleDynamics.IGearbox>().IsAutomatic());
                 Assert.InRange(program.Resolve<SMKTimeManager>().GetRemainingTime(), 1490f, 1500f);
                 Assert.Equal(new[] { 1, 2 }, program.Resolve<ITrainingManagerGlobalService>().GetObjectives().Select(g => g.Repetitions));
             }

@@ -309,8 +309,8 @@ namespace TellaDor.Tests
 
         // The breakdown buttons (the instructor's failures) break what the truck has and its breakdown controller tells
         // of each: a punctured tyre runs flat, a broken suspension loses its spring, a left mirror goes dark, an engine
-        // failure cuts the fuel and stops the engine; a clutch failure on an automatic gearbox is refused (the error goes
-        // to the instructor over the network), and the repair-all button repairs the rest.
+        // failure cuts the fuel and stops the engine; a clutch failure blocks the manual gearbox (the free practice's
+        // MANUAL; refused on an automatic one: SimulatorNetworkTests), and the repair-all button repairs them all.
         [Fact]
         public void TheBreakdownButtonsBreakTheTruckAndItsControllerTellsOfThem()
         {
@@ -346,11 +346,12 @@ namespace TellaDor.Tests
                     Assert.Equal((int)IgnitionState.Off, controller.data.Get(Channel.Input, InputData.Key));
 
                     Device.Press(RewiredActions.Breakdown_Break_Clutch);
-                    Assert.False(breakdowns.GetBrokendowns().Single(b => b.Id == Id.ClutchBroken).IsBrokenDown);
+                    Assert.True(truck.GetInteriorComponent<IGearbox>().IsBlocked);
 
                     Device.Press(RewiredActions.Breakdown_FixAll);
-                    Assert.Equal(new[] { "broken Puncture", "broken SuspensionFailure", "broken LeftMirrorBroken", "broken EngineFailure",
-                        "repaired Puncture", "repaired SuspensionFailure", "repaired EngineFailure", "repaired LeftMirrorBroken" }, told);
+                    Assert.Equal(new[] { "broken Puncture", "broken SuspensionFailure", "broken LeftMirrorBroken", "broken EngineFailure", "broken ClutchBroken",
+                        "repaired Puncture", "repaired SuspensionFailure", "repaired EngineFailure", "repaired ClutchBroken", "repaired LeftMirrorBroken" }, told);
+                    Assert.False(truck.GetInteriorComponent<IGearbox>().IsBlocked);
                     Assert.Equal((0.5f, 1f), (controller.GetWheelRadius(0), controller.GetWheelTireFriction(0).settings.adherentFriction));
                     Assert.Equal(40000f, controller.axles[0].leftWheel.springRate);
                     Assert.Equal(new[] { false, true }, leftMirror);
@@ -372,7 +373,7 @@ namespace TellaDor.Tests
             {
                 try
                 {
-                    program.StartFreePractice();
+                    program.StartFreePractice(("TRANSMISSION_TYPE", "AUTOMATIC"));
                     var truck = (MotorVehicle)program.Scene.Resolve<IVehicleService>().MainVehicle.Dynamics;
                     var bus = truck.VehicleBase.data;
                     var gearbox = truck.GetInteriorComponent<IGearbox>();

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using TellaDor.Configuration;
@@ -10,7 +11,8 @@ namespace TellaDor.Services
     /// Comes before the vehicles are created: it reads the on-board systems that the exercise's parameters switch on
     /// (ABS, ASR, ESP, SPEED_LIMITER, CRUISE_SPEED and BRAKE_ASSISTANT, "ACTIVATE" or not; of the context, else of the
     /// exercise configuration) and, once the user vehicle is ready, enables them in it: its aids (active as enabled),
-    /// the modes of its speed control device and its brake assistant device, where it has them.
+    /// the modes of its speed control device and its brake assistant device, where it has them; and the type of its
+    /// gearbox that the exercise's TRANSMISSION_TYPE gives (MANUAL or AUTOMATIC; a vehicle keeps its own without it).
     /// </summary>
     public class VehicleConfigurationParserService : IVehicleConfigurationParserService
     {
@@ -20,6 +22,7 @@ namespace TellaDor.Services
         [Inject] private IVehicleService vehicleService;
 
         private Dictionary<string, bool> onBoardSystems;
+        private string transmissionType;
 
         public string ServiceName { get { return GetType().ToString(); } }
         public bool IsServiceReady { get; private set; }
@@ -31,6 +34,7 @@ namespace TellaDor.Services
         {
             onBoardSystems = new[] { "ABS", "ASR", "ESP", "SPEED_LIMITER", "CRUISE_SPEED", "BRAKE_ASSISTANT" }
                 .ToDictionary(key => key, key => ParameterValue(exerciseConfiguration, key) == Activate);
+            transmissionType = ParameterValue(exerciseConfiguration, "TRANSMISSION_TYPE");
             vehicleService.SubscribeVehicleReady(ApplyToUserVehicle);
 
             IsServiceReady = true;
@@ -62,6 +66,14 @@ namespace TellaDor.Services
 
         private void ApplyToUserVehicle()
         {
+            VehiclePhysics.Gearbox.Type type;
+            VehiclePhysics.Gearbox gearbox = ObjectUtil.IsNull(vehicleService.MainVehicle.Dynamics.VehicleBase) ? null
+                : vehicleService.MainVehicle.Dynamics.VehicleBase.GetInternalObject(typeof(VehiclePhysics.Gearbox)) as VehiclePhysics.Gearbox;
+            if (ObjectUtil.IsNotNull(gearbox) && Enum.TryParse(transmissionType, true, out type))
+            {
+                gearbox.settings.type = type;
+            }
+
             IAids aids = vehicleService.MainVehicle.Dynamics.GetInteriorComponent<IAids>();
             if (ObjectUtil.IsNotNull(aids))
             {
