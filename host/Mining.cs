@@ -108,7 +108,9 @@ namespace TellaDor.Host
 
             var bucket = UnityHost.CreatePrefab(root.name + "Bucket");
             UserVehicles.Piece(root, "bucketPrefab", bucket, anchor.GetComponent<Transform>);
-            bucket.AddComponent<BoxCollider>().size = new Vector3(2.5f, 1f, 1.2f);
+            var trigger = bucket.AddComponent<BoxCollider>();
+            trigger.size = new Vector3(2.5f, 1f, 1.2f);
+            trigger.isTrigger = true;
             var checker = bucket.AddComponent<UnloadZoneChecker>();
             var sand = UnityHost.BuildAsset(() => new GameObject("Sand")).AddComponent<SandContainer>();
             sand.transform.SetParent(bucket.transform, false);
