@@ -158,6 +158,7 @@ public class AGXWheelSync : NetAuthorityBehaviour
 
     protected virtual void SendWheels(float timeStamp) {
         for (int i = 0; i < wheels.Count; i++) {
+            if (wheels[i].AngSpeedConstraint == null) continue;
             wheels[i].AngSpeedConstraint.GetCurrentSpeed();
             float angularPosition = wheels[i].AngSpeedConstraint.GetCurrentAngle();
             var wheelSteer = wheels[i].SteerConstraint != null
@@ -245,7 +246,7 @@ public class AGXWheelSync : NetAuthorityBehaviour
             _fromPackage = _toPackage;
             _toPackage = _timeLine.Pop();
 
-            if (_toPackage.timeStamp - _fromPackage.timeStamp > MaxDelay) {
+            if (_toPackage.timeStamp - _fromPackage.timeStamp > MaxDelay && !_timeLine.IsEmpty()) {
                 _fromPackage = _timeLine.Pop();
                 _syncTime = _fromPackage.timeStamp - _delay;
             }
