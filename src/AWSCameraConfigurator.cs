@@ -150,6 +150,7 @@ public partial class AWSCameraConfigurator : MonoBehaviour
 
     private void SetValues(Vector3 t, Vector3 r)
     {
+        r = new Vector3(Mathf.DeltaAngle(0f, r.x), Mathf.DeltaAngle(0f, r.y), Mathf.DeltaAngle(0f, r.z));
         sliderTransformX.value = t.x;
         sliderTransformY.value = t.y;
         sliderTransformZ.value = t.z;
