@@ -67,14 +67,17 @@ public class AttachRotaryLightSync : NetAuthorityBehaviour
     {
         if (id == lastId)
             return;
-        lastId = id;
-        if (lastId == NetworkInstanceId.Invalid)
+        if (id == NetworkInstanceId.Invalid)
         {
+            lastId = id;
             transform.parent = null;
             return;
         }
 
-        GameObject obtainedNetObject = ClientScene.FindLocalObject(lastId);
+        GameObject obtainedNetObject = ClientScene.FindLocalObject(id);
+        if (ObjectUtil.IsNull(obtainedNetObject))
+            return;
+        lastId = id;
         SetParentRotaryLights(obtainedNetObject);
     }
 
