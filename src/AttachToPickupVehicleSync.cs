@@ -50,14 +50,17 @@ public class AttachToPickupVehicleSync : NetAuthorityBehaviour
     {
         if (id == lastId)
             return;
-        lastId = id;
-        if (lastId == NetworkInstanceId.Invalid)
+        if (id == NetworkInstanceId.Invalid)
         {
+            lastId = id;
             transform.parent = null;
             return;
         }
 
-        GameObject obtainedNetObject = ClientScene.FindLocalObject(lastId);
+        GameObject obtainedNetObject = ClientScene.FindLocalObject(id);
+        if (obtainedNetObject == null)
+            return;
+        lastId = id;
         SetParent(obtainedNetObject);
     }
 
