@@ -38,16 +38,18 @@ public class AttachToVehicleGraphicSync : NetAuthorityBehaviour
         if (hasAuthority || id == lastId)
             return;
 
-        lastId = id;
-        if (lastId == NetworkInstanceId.Invalid)
+        if (id == NetworkInstanceId.Invalid)
         {
+            lastId = id;
             transform.parent = null;
             return;
         }
 
-        GameObject vehicleGraphic = ClientScene.FindLocalObject(lastId);
+        GameObject vehicleGraphic = ClientScene.FindLocalObject(id);
         if (ObjectUtil.IsNull(vehicleGraphic))
             return;
+
+        lastId = id;
 
         Transform ownTransform = transform;
         ownTransform.parent = vehicleGraphic.transform;
