@@ -10,7 +10,7 @@ public class COM_InterludePopup : SimplePopup
 
     public override void Show(IPopupData data)
     {
-        base.Show(data, null);
+        Show(data, null);
     }
 
     public override void Show(IPopupData data, System.Func<string, bool> callback)
