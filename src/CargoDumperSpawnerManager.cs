@@ -155,8 +155,11 @@ public class CargoDumperSpawnerManager : MonoBehaviour
     {
         if (col.tag == "Player")
         {
-            _securityZone.OnTriggerEnterObserver -= SecurityStopDumperFlow;
-            _securityZone.OnTriggerExitObserver -= SecurityStartDumperFlow;
+            if (_securityZone != null)
+            {
+                _securityZone.OnTriggerEnterObserver -= SecurityStopDumperFlow;
+                _securityZone.OnTriggerExitObserver -= SecurityStartDumperFlow;
+            }
             _securityZone = null;
             inputService.UnsubscribeButtonPressed(ReleaseDumper, actionClaxon);
             inputService.UnsubscribeButtonReleased(ReleaseDumper, actionClaxon);
@@ -207,6 +210,7 @@ public class CargoDumperSpawnerManager : MonoBehaviour
 
         dumper.Pause();
 
+        dumperRB = dumper.GetComponent<Rigidbody>();
         StartCoroutine("KinematicDumper");
 
         if (!isCheckDumperRunning)
@@ -220,6 +224,7 @@ public class CargoDumperSpawnerManager : MonoBehaviour
     {
         if (inputService.GetButton(inputEventData.GetActionId()) && !hornPressed && (dumper != null) && (dumper.CarSpeed <= 1.0f))
         {
+            StopCoroutine("KinematicDumper");
             dumperRB.interpolation = RigidbodyInterpolation.Interpolate;
             dumperRB.isKinematic = false;
             hornPressed = true;
@@ -276,10 +281,10 @@ public class CargoDumperSpawnerManager : MonoBehaviour
                 _securityZone.OnTriggerExitObserver -= SecurityStartDumperFlow;
             }
 
-            _vehicleService.OnStartSpawn -= OnRespawn;
-            miningOperationsService.IsVehiclePoolReady -= SubscribeCallZoneTriggers;
-
         }
+
+        _vehicleService.OnStartSpawn -= OnRespawn;
+        miningOperationsService.IsVehiclePoolReady -= SubscribeCallZoneTriggers;
 
     }
 
