@@ -108,13 +108,18 @@ namespace Core.CullingSystem
 			this.currentCullingStatus.isFrustumVisible = false;
 			this.currentCullingStatus.isOccluded = false;
 			this.currentCullingStatus.lodLevel = LodLevel.Invalid;
+			bool anyUnoccluded = false;
 
 			foreach(var cameraStatus in this.cameraCullingStatus.Values)
 			{
 				this.currentCullingStatus.isFrustumVisible |= cameraStatus.isFrustumVisible;
-				this.currentCullingStatus.isOccluded |= cameraStatus.isOccluded;
+				this.currentCullingStatus.isOccluded |= cameraStatus.isFrustumVisible && cameraStatus.isOccluded;
+				anyUnoccluded |= cameraStatus.isFrustumVisible && !cameraStatus.isOccluded;
 				this.currentCullingStatus.lodLevel = CullingUtils.GetCloser(this.currentCullingStatus.lodLevel, (!cameraStatus.isFrustumVisible) ? LodLevel.Invalid : cameraStatus.lodLevel);
 			}
+
+			if(anyUnoccluded)
+				this.currentCullingStatus.isOccluded = false;
 		}
 
 		private IEnumerator CheckOcclusion()
