@@ -178,11 +178,13 @@ namespace Core.CullingSystem
             currentCullingStatus.isFrustumVisible = false;
             currentCullingStatus.isOccluded = false;
             currentCullingStatus.lodLevel = LodLevel.Invalid;
+            bool anyCameraSees = false;
             foreach (var camera in cameraCullingStatus.Values)
             {
                 currentCullingStatus.isFrustumVisible |= camera.isFrustumVisible;
-                currentCullingStatus.isOccluded |= camera.isOccluded;
+                anyCameraSees |= camera.isFrustumVisible && !camera.isOccluded;
             }
+            currentCullingStatus.isOccluded = currentCullingStatus.isFrustumVisible && !anyCameraSees;
         }
 
         void UpdateCullingBehaviours()
