@@ -389,15 +389,15 @@ public class DataBusKey
 
     public static DataBusKey SpeedControlDeviceMode = new DataBusKey("SpeedControlDeviceMode", 192);
 
-    public static DataBusKey SpeedControlDeviceStatus = new DataBusKey("SpeedControlDeviceStatus", 191);
+    public static DataBusKey SpeedControlDeviceStatus = new DataBusKey("SpeedControlDeviceStatus", 193);
 
-    public static DataBusKey IsBrokenDown = new DataBusKey("IsBrokenDown", 187);
+    public static DataBusKey IsBrokenDown = new DataBusKey("IsBrokenDown", 194);
 
-    public static DataBusKey BreakdownId = new DataBusKey("BreakdownId", 188);
+    public static DataBusKey BreakdownId = new DataBusKey("BreakdownId", 195);
 
-    public static DataBusKey DoorCloseFailed = new DataBusKey("DoorCloseFailed", 189);
+    public static DataBusKey DoorCloseFailed = new DataBusKey("DoorCloseFailed", 196);
 
-    public static DataBusKey IsRetractingFailed = new DataBusKey("IsRetractingFailed", 190);
+    public static DataBusKey IsRetractingFailed = new DataBusKey("IsRetractingFailed", 197);
 
 
     //Simuladores de Grúa e Forklift
