@@ -55,6 +55,11 @@ public partial class DecelerationObstacle : MonoBehaviour
             direction = Vector3.zero;
             localForce = Vector3.zero;
             localVelocity = Vector3.zero;
+            if (isDecelerating)
+            {
+                rb.angularDrag = 0;
+                rb.drag = 0;
+            }
             isDecelerating = false;
         }
     }
