@@ -145,6 +145,7 @@ public class DustCloudEnvironment : EnvironmentEvent, IInitializeInScene, IFinal
         if (!_init)
         {
             CreateDustCloud();
+            _envService.OnEnvConfiguration -= OnEnvConfiguration;
             _envService.OnEnvConfiguration += OnEnvConfiguration;
         }
         else
