@@ -52,7 +52,7 @@ public class EncapsulateColliderUtility : MonoBehaviour
 
         BoxCollider bc = this.gameObject.AddComponent<BoxCollider>();
 
-        bc.center = go.transform.InverseTransformPoint(goBound.center);
+        bc.center = this.transform.InverseTransformPoint(goBound.center);
         bc.size = goBound.size;
         bc.isTrigger = isTrigger;
 
