@@ -15,7 +15,7 @@ public static class EnumUtils
 	public static T ParseValue<T>(string value)
 	{
 		foreach (var o in GetValues<T>()) {
-			if (o.ToString().ToUpperInvariant().Equals(value))
+			if (string.Equals(o.ToString(), value, StringComparison.OrdinalIgnoreCase))
 				return o;
 		}
 		return default(T);
