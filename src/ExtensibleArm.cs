@@ -132,7 +132,7 @@ public partial class ExtensibleArm : MonoBehaviour {
 		_maxMovementAllowed = _maxLength - _minLength;
 		if (extendEvenly) {
 			for (int i = 0; i < armSections.Count - 1; i++) {
-				MoveSection (i, (_currentArmLength - _minLength) * i * (1f / (armSections.Count - 1)));
+				MoveSection (i, (_currentArmLength - _minLength) * (armSections.Count - 1 - i) * (1f / (armSections.Count - 1)));
 			}
 		} else {
 			float distance = _currentArmLength - _minLength;
