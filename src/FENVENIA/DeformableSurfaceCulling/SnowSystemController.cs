@@ -152,13 +152,19 @@ namespace FENVENIA.DeformableSurfaceCulling
 
         private void OnDisable()
         {
-            ClearSystem();
+            if (controllers != null)
+            {
+                ClearSystem();
+            }
             StopAllCoroutines();
 
-            foreach (var controller in controllers)
+            if (controllers != null)
             {
-                controller.OnSpawn -= OnSpawn;
-                controller.OnDestroy -= OnDestroy;
+                foreach (var controller in controllers)
+                {
+                    controller.OnSpawn -= OnSpawn;
+                    controller.OnDestroy -= OnDestroy;
+                }
             }
 
             boundingSpheres = null;
