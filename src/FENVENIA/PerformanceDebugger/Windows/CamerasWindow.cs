@@ -30,6 +30,9 @@ namespace FENVENIA.PerformanceDebugger.Windows {
         PostProcessVolume postVolume;
         string[] antialiasingNames;
 
+        //GUI service
+        GameObject guiServiceObject;
+
         protected override Vector2 WindowSize() {
             return size;
         }
@@ -73,10 +76,16 @@ namespace FENVENIA.PerformanceDebugger.Windows {
 
             GUILayout.BeginHorizontal();
             if (GUILayout.Button("Disable GUI")) {
-                FindObjectOfType<PseudoSimescarGUIService>().gameObject.SetActive(false);
+                if (guiServiceObject == null) {
+                    guiServiceObject = FindObjectOfType<PseudoSimescarGUIService>().gameObject;
+                }
+                guiServiceObject.SetActive(false);
             }
             if (GUILayout.Button("Enable GUI")) {
-                FindObjectOfType<PseudoSimescarGUIService>().gameObject.SetActive(true);
+                if (guiServiceObject == null) {
+                    guiServiceObject = FindObjectOfType<PseudoSimescarGUIService>().gameObject;
+                }
+                guiServiceObject.SetActive(true);
             }
             GUILayout.EndHorizontal();
 
@@ -142,7 +151,7 @@ namespace FENVENIA.PerformanceDebugger.Windows {
             GUILayout.Label($"Display: {allCameras[index].targetDisplay}");
             allCameras[index].targetDisplay = (int)GUILayout.HorizontalSlider(
                 allCameras[index].targetDisplay,
-                1, 8);
+                0, 8);
 
             GUILayout.Label($"Eyes: {allCameras[index].stereoTargetEye}");
             if (GUILayout.Button("Change Eyes")) {
@@ -178,9 +187,9 @@ namespace FENVENIA.PerformanceDebugger.Windows {
 
             GUILayout.BeginHorizontal();
             GUILayout.Label("Near: ");
-            nearClipPlane[index] = float.Parse(GUILayout.TextArea(nearClipPlane[index].ToString()));
+            nearClipPlane[index] = ParseOrKeep(GUILayout.TextArea(nearClipPlane[index].ToString()), nearClipPlane[index]);
             GUILayout.Label("Far: ");
-            farClipPlane[index] = float.Parse(GUILayout.TextArea(farClipPlane[index].ToString()));
+            farClipPlane[index] = ParseOrKeep(GUILayout.TextArea(farClipPlane[index].ToString()), farClipPlane[index]);
             if (GUILayout.Button("Set", GUILayout.Width(30))) {
                 allCameras[index].nearClipPlane = nearClipPlane[index];
                 allCameras[index].farClipPlane = farClipPlane[index];
@@ -198,13 +207,13 @@ namespace FENVENIA.PerformanceDebugger.Windows {
 
             GUILayout.BeginHorizontal();
             GUILayout.Label("Near: ");
-            expNearClipPlane[index] = float.Parse(GUILayout.TextArea(expNearClipPlane[index].ToString()));
+            expNearClipPlane[index] = ParseOrKeep(GUILayout.TextArea(expNearClipPlane[index].ToString()), expNearClipPlane[index]);
             GUILayout.Label("Far: ");
-            expFarClipPlane[index] = float.Parse(GUILayout.TextArea(expFarClipPlane[index].ToString()));
+            expFarClipPlane[index] = ParseOrKeep(GUILayout.TextArea(expFarClipPlane[index].ToString()), expFarClipPlane[index]);
             GUILayout.Label("Fov: ");
-            expFov[index] = float.Parse(GUILayout.TextArea(expFov[index].ToString()));
+            expFov[index] = ParseOrKeep(GUILayout.TextArea(expFov[index].ToString()), expFov[index]);
             GUILayout.Label("Aspect: ");
-            expAspect[index] = float.Parse(GUILayout.TextArea(expAspect[index].ToString()));
+            expAspect[index] = ParseOrKeep(GUILayout.TextArea(expAspect[index].ToString()), expAspect[index]);
             if (GUILayout.Button("Set", GUILayout.Width(30))) {
                 allCameras[index].projectionMatrix = Matrix4x4.Perspective(expFov[index], expAspect[index], expNearClipPlane[index], expFarClipPlane[index]);
             }
@@ -218,6 +227,11 @@ namespace FENVENIA.PerformanceDebugger.Windows {
             GUILayout.Label("Antialiasing: ");
             postLayers[index].antialiasingMode = (PostProcessLayer.Antialiasing)GUILayout.Toolbar((int)postLayers[index].antialiasingMode, antialiasingNames);
             GUILayout.EndHorizontal();
+        }
+
+        float ParseOrKeep(string text, float current) {
+            float value;
+            return float.TryParse(text, out value) ? value : current;
         }
 
         void DisableCameras() {
