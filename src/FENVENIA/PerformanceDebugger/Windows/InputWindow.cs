@@ -79,6 +79,7 @@ namespace FENVENIA.PerformanceDebugger.Windows
         private void StartRecording()
         {
             isRecording = true;
+            if (isPlaying) StopPlaying();
             record.Clear();
             time = 0;
         }
@@ -133,7 +134,7 @@ namespace FENVENIA.PerformanceDebugger.Windows
             KeyTime last = record.Last();
             float lastTime = last.time;
 
-            if (t - lastTime < thresholdHold)
+            if (last.keyCode == code && last.state == KeyTime.State.Down && t - lastTime < thresholdHold)
             {
                 last.state = KeyTime.State.Press;
                 record[record.Count - 1] = last;
@@ -146,6 +147,7 @@ namespace FENVENIA.PerformanceDebugger.Windows
 
         private void LoadRecord()
         {
+            if (isPlaying) StopPlaying();
             record.Clear();
             FileReaderUtils.OpenFile(fileName, "pdir");
             while (!FileReaderUtils.EndOfFile())
