@@ -143,7 +143,10 @@ namespace FENVENIA.PerformanceDebugger.Windows
             var LODs2Set = groups.Where(g => g.name.Contains(objectToSet)).ToList();
             foreach (var lodGroup in LODs2Set)
             {
-                lodGroup.SetLODs(tempLods);
+                LOD[] lods = lodGroup.GetLODs();
+                for (int i = 0; i < lods.Length && i < tempLods.Length; i++)
+                    lods[i].screenRelativeTransitionHeight = tempLods[i].screenRelativeTransitionHeight;
+                lodGroup.SetLODs(lods);
             }
             nSetted = LODs2Set.Count;
             
