@@ -61,7 +61,9 @@ namespace FENVENIA.PerformanceDebugger.Windows
 
                 GUILayout.BeginHorizontal();
                 GUILayout.Label(string.Format("({0}): {1}", LayerMask.LayerToName(i), layerCamera.layerCullDistances[i]));
-                distances[i] = System.Single.Parse(GUILayout.TextArea(distances[i].ToString()));
+                float parsedDistance;
+                if (System.Single.TryParse(GUILayout.TextArea(distances[i].ToString()), out parsedDistance))
+                    distances[i] = parsedDistance;
                 GUILayout.EndHorizontal();
             }
 
