@@ -35,6 +35,7 @@ namespace FENVENIA.PerformanceDebugger.Windows
             lights = FindObjectsOfType<Light>().ToList();
             
             _trafficVehicleLights = lights.FindAll(light =>
+                light.gameObject.transform.parent != null &&
                 light.gameObject.transform.parent.name.Contains("Light_Traffic"));
             
             _artificialLights = lights.FindAll(light => light.gameObject.tag == "ArtificialLight");
@@ -151,21 +152,21 @@ namespace FENVENIA.PerformanceDebugger.Windows
             GUILayout.BeginHorizontal();
             {
                 GUILayout.Label("Intensity: ");
-                light.intensity = float.Parse(GUILayout.TextField(light.intensity.ToString()));
+                light.intensity = float.TryParse(GUILayout.TextField(light.intensity.ToString()), out var intensity) ? intensity : light.intensity;
             }
             GUILayout.EndHorizontal();
             
             GUILayout.BeginHorizontal();
             {
                 GUILayout.Label("Range: ");
-                light.range= float.Parse(GUILayout.TextField(light.range.ToString()));
+                light.range= float.TryParse(GUILayout.TextField(light.range.ToString()), out var range) ? range : light.range;
             }
             GUILayout.EndHorizontal();
             
             GUILayout.BeginHorizontal();
             {
                 GUILayout.Label("Spot Angle: ");
-                light.spotAngle = float.Parse(GUILayout.TextField(light.spotAngle.ToString()));
+                light.spotAngle = float.TryParse(GUILayout.TextField(light.spotAngle.ToString()), out var spotAngle) ? spotAngle : light.spotAngle;
             }
             GUILayout.EndHorizontal();
             GUILayout.EndVertical();
