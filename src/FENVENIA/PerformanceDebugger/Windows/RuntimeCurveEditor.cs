@@ -139,7 +139,8 @@ namespace FENVENIA.PerformanceDebugger.Windows
             index = index < 0 ? curve.length - 1 : index;
             index = index > curve.length - 1 ? 0 : index;
 
-            time = curve.keys[index].time;
+            if (curve.length > 0)
+                time = curve.keys[index].time;
             jumpToNextPoint = false;
             jumpToPrevPoint = false;
         }
