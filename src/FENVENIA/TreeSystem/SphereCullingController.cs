@@ -129,11 +129,13 @@ namespace FENVENIA.TreeSystem
         public void ForceActive(bool b)
         {
             forced = true;
+            SetActive();
         }
 
         public void ReleaseForce(bool b)
         {
             forced = false;
+            SetActive();
         }
 
         public void Checking()
