@@ -102,7 +102,7 @@ namespace FENVENIA.TreeSystem
 
         private void OnDisable()
         {
-            ClearSystem();
+            if (controllers != null) ClearSystem();
             StopAllCoroutines();
             foreach (var rearviewGroup in rearviewGroups)
             {
@@ -163,7 +163,7 @@ namespace FENVENIA.TreeSystem
                     else
                     {
                         Vector3 offset = new Vector3(0, cullingCont.Radius / 2, 0);
-                        ray = camera.ViewportPointToRay(cullingCont.transform.position + offset);
+                        ray = camera.ViewportPointToRay(camera.WorldToViewportPoint(cullingCont.transform.position + offset));
                         if (Physics.Raycast(ray, out hit, Mathf.Infinity, layerMask)
                             && hit.transform.parent.gameObject.layer != LayerMask.NameToLayer("G_Vegetation"))
                         {
