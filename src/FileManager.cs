@@ -615,7 +615,7 @@ public static class FileManager
 	/// <returns>The checksum.</returns>
 	/// <param name="fileinfo">Fileinfo.</param>
 	public static string GetChecksum(FileInfo fileinfo){
-		FileStream fileStream = fileinfo.Open(FileMode.Open);
+		FileStream fileStream = fileinfo.Open(FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
 		fileStream.Position = 0;
 		byte[] checkSum = new System.Security.Cryptography.SHA256Managed().ComputeHash(fileStream);
 		fileStream.Close();
