@@ -51,7 +51,7 @@ public class FingerprintReader : MonoBehaviour
 
     public static void CancelRead()
     {
-        if (instance)
+        if (instance && instance.NitgenProcess != null)
         {
             instance.NitgenProcess.Exited -= instance.OnProcessExit;
         }
@@ -143,6 +143,7 @@ public class FingerprintReader : MonoBehaviour
         try
         {
             bool res = System.IO.File.Exists(FileNames.GetApplicationPath() + "Data/Fingerprint/reader.ok");
+            System.IO.File.Delete(FileNames.GetApplicationPath() + "Data/Fingerprint/reader.ok");
             IsWorkingAnswerReceived.Invoke(res);
         }
         catch(Exception)
