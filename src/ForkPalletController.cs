@@ -48,13 +48,16 @@ public class ForkPalletController : MonoBehaviour
     {
         Debug.Log($"Colision {collision.gameObject.name}");
         Vector3 V3CollisionNromal = Vector3.zero;
-        currentPalletController = collision.collider.GetComponent<PalletController>();
+        PalletController enteredPalletController = collision.collider.GetComponent<PalletController>();
 
-        if (currentPalletController != null) // Es palet
+        if (enteredPalletController != null) // Es palet
         {
+            currentPalletController = enteredPalletController;
             //accion entrada palet
             OnPalletIn?.Invoke(currentPalletController.gameObject);
 
+            currentPalletController.OnPalletHitOnGroundOrFurniture -= HandleOnPalletHitOnGroundOrFurniture;
+            currentPalletController.OnPalletNoHitOnGroundOrFurniture -= HandleOnPalletNoHitOnGroundOrFurniture;
             currentPalletController.OnPalletHitOnGroundOrFurniture += HandleOnPalletHitOnGroundOrFurniture;
             currentPalletController.OnPalletNoHitOnGroundOrFurniture += HandleOnPalletNoHitOnGroundOrFurniture;
         }
