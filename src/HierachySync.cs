@@ -38,6 +38,7 @@ public class HierachySync : NetAuthorityBehaviour
             return;
         }
 
+        lastId = NetworkInstanceId.Invalid;
         if (NetGameObjectUtils.IsRuntimeNetObject(prevParent.gameObject))
         {
             lastId = prevParent.GetComponent<NetworkIdentity>().netId;
@@ -85,7 +86,7 @@ public class HierachySync : NetAuthorityBehaviour
         GameObject _parent = ClientScene.FindLocalObject(lastId);
         transform.parent = _parent.transform;
         netTransform.enabled = false;
-        _parent.transform.localRotation = Quaternion.identity;
+        transform.localRotation = Quaternion.identity;
     }
 
     protected override bool ShouldAddBehaviour()
