@@ -125,16 +125,17 @@ public class IsInsideTriggerLogSim : IsInsideTriggerHelper, Zenject.IInitializab
     private void PalletWorldCornersUpdate(GameObject palletGO, Bounds palletLocalBounds)
     {
         // Pallet world corners calculus
-        _palletWorldCorners[0] = palletGO.transform.position + palletLocalBounds.center +
+        Vector3 localToWorldCenter = palletGO.transform.TransformVector(palletLocalBounds.center);
+        _palletWorldCorners[0] = palletGO.transform.position + localToWorldCenter +
                                  palletGO.transform.right * palletLocalBounds.extents.x +
                                  palletGO.transform.forward * palletLocalBounds.extents.z;
-        _palletWorldCorners[1] = palletGO.transform.position + palletLocalBounds.center +
+        _palletWorldCorners[1] = palletGO.transform.position + localToWorldCenter +
                                  palletGO.transform.right * palletLocalBounds.extents.x -
                                  palletGO.transform.forward * palletLocalBounds.extents.z;
-        _palletWorldCorners[2] = palletGO.transform.position + palletLocalBounds.center -
+        _palletWorldCorners[2] = palletGO.transform.position + localToWorldCenter -
                                  palletGO.transform.right * palletLocalBounds.extents.x +
                                  palletGO.transform.forward * palletLocalBounds.extents.z;
-        _palletWorldCorners[3] = palletGO.transform.position + palletLocalBounds.center -
+        _palletWorldCorners[3] = palletGO.transform.position + localToWorldCenter -
                                  palletGO.transform.right * palletLocalBounds.extents.x -
                                  palletGO.transform.forward * palletLocalBounds.extents.z;
     }
