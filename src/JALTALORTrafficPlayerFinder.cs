@@ -27,12 +27,27 @@ public class JALTALORTrafficPlayerFinder : TSPlayerFinder
 
     protected void UpdateLaneInfo()
     {
+        UpdateLaneDirection();
+
+        OnForcedLaneUpdating(new LaneChangedEventArgs(laneFound, connectorFound, pointFound, _laneDirection));
+    }
+
+    // The direction of the lane or the connector at the point found (at its last point, that of its last stretch).
+    private void UpdateLaneDirection()
+    {
         if (connectorFound != -1)
         {
             if (pointFound >= manager.lanes[laneFound].connectors[connectorFound].points.Length - 1)
             {
                 pointFound = manager.lanes[laneFound].connectors[connectorFound].points.Length - 1;
-                _laneDirection = manager.lanes[laneFound].connectors[connectorFound].points[pointFound].point - manager.lanes[laneFound].connectors[connectorFound].points[pointFound - 1].point;
+                if (pointFound == 0)
+                {
+                    _laneDirection = manager.lanes[laneFound].connectors[connectorFound].points[pointFound].point - manager.lanes[laneFound].EndPoint;
+                }
+                else
+                {
+                    _laneDirection = manager.lanes[laneFound].connectors[connectorFound].points[pointFound].point - manager.lanes[laneFound].connectors[connectorFound].points[pointFound - 1].point;
+                }
             }
             else
             {
@@ -44,15 +59,20 @@ public class JALTALORTrafficPlayerFinder : TSPlayerFinder
             if (pointFound >= manager.lanes[laneFound].points.Length - 1)
             {
                 pointFound = manager.lanes[laneFound].points.Length - 1;
-                _laneDirection = manager.lanes[laneFound].points[pointFound].point - manager.lanes[laneFound].points[pointFound - 1].point;
+                if (pointFound == 0)
+                {
+                    _laneDirection = manager.lanes[laneFound].points[pointFound].point - manager.lanes[laneFound].StartingPoint;
+                }
+                else
+                {
+                    _laneDirection = manager.lanes[laneFound].points[pointFound].point - manager.lanes[laneFound].points[pointFound - 1].point;
+                }
             }
             else
             {
                 _laneDirection = manager.lanes[laneFound].points[pointFound + 1].point - manager.lanes[laneFound].points[pointFound].point;
             }
         }
-
-        OnForcedLaneUpdating(new LaneChangedEventArgs(laneFound, connectorFound, pointFound, _laneDirection));
     }
 
     public void VehicleRespawn()
@@ -96,22 +116,7 @@ public class JALTALORTrafficPlayerFinder : TSPlayerFinder
         if (currentPoint != newPoint)
         {
             // It has to add the displacement of the new point in the direction of the new lane
-            if (pointFound >= manager.lanes[laneFound].points.Length - 1)
-            {
-                pointFound = manager.lanes[laneFound].points.Length - 1;
-                if (pointFound == 0)
-                {
-                    _laneDirection = manager.lanes[laneFound].points[pointFound].point - manager.lanes[laneFound].StartingPoint;
-                }
-                else
-                {
-                    _laneDirection = manager.lanes[laneFound].points[pointFound].point - manager.lanes[laneFound].points[pointFound - 1].point;
-                }
-            }
-            else
-            {
-                _laneDirection = manager.lanes[laneFound].points[pointFound + 1].point - manager.lanes[laneFound].points[pointFound].point;
-            }
+            UpdateLaneDirection();
 
             if (distanceSqrMagnitude <= 49)
             {
