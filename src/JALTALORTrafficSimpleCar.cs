@@ -324,7 +324,7 @@ public class JALTALORTrafficSimpleCar : TSSimpleCar
             body.centerOfMass = new Vector3(CoM.localPosition.x * transform.localScale.x, CoM.localPosition.y * transform.localScale.y, CoM.localPosition.z * transform.localScale.z);
         }
 
-        if (CoM != null)
+        if (!superSimplePhysics && CoM != null)
         {
             for (int i = 0; i < bodies.Length; i++)
             {
