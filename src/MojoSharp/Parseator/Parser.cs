@@ -383,12 +383,12 @@ namespace MojoSharp.Parseator
         {
             variables.Clear();
             script = script.Clean();
-            return new Script(EntryPoint.Parse(script).ToList());
+            return new Script(EntryPoint.Token().End().Parse(script).ToList());
         }
         public Script ParseWithExternalVariables(string script)
         {
             script = script.Clean();
-            return new Script(EntryPoint.Parse(script).ToList());
+            return new Script(EntryPoint.Token().End().Parse(script).ToList());
         }
 
         public void AddVariable(string variableName)
