@@ -149,8 +149,7 @@ public class OutputService : MonoBehaviour, IOutputService
 
     public void RumbleOnStallSituation()
     {
-        platform.PlayRumble(RumbleType.StallEffect, 1f);
-        PlayRumble(RumbleType.StallEffect, 0f);
+        PlayRumble(RumbleType.StallEffect, 1f);
     }
 
     public void RumbleOnIgnitionSituation(float intensity)
