@@ -26,7 +26,7 @@ using VehiclePhysics;
         void OnCollisionExit(Collision collision)
         {
             if (OnPalletNoHitOnGroundOrFurniture == null) { return; }
-            MultiTag multiTag = collision.gameObject.GetComponent<MultiTag>();
+            MultiTag multiTag = collision.gameObject.GetComponentInParent<MultiTag>();
 
             if (multiTag != null)
             {
