@@ -106,9 +106,9 @@ namespace Perception.Sensor
 
         private void ConeOutContact(Collider col, GameObject self)
         {
-            if (_coneInContact.Contains(col.gameObject))
+            if (col.isTrigger == false && col.gameObject.layer == LayerMask.NameToLayer("P_UserVehicle") && _coneInContact.Contains(self))
             {
-                _coneInContact.Remove(col.gameObject);
+                _coneInContact.Remove(self);
             }
         }
 
@@ -116,13 +116,13 @@ namespace Perception.Sensor
         {
             if (col.isTrigger == false && col.gameObject.layer == LayerMask.NameToLayer("P_UserVehicle"))
             {
-                if (!_coneInContact.Contains(col.gameObject))
+                if (!_coneInContact.Contains(self))
                 {
                     if (ObjectUtil.IsNotNull(this.ConeCollision))
                     {
                         this.ConeCollision();
                     }
-                    _coneInContact.Add(col.gameObject);
+                    _coneInContact.Add(self);
                 }
             }
         }
