@@ -147,7 +147,7 @@ namespace TellaDor.Tests
 
         // The power line counts when the truck's body touches it, not another object nor the truck's sight sphere (a
         // trigger); the railway when the truck is on it stopped with the handbrake on, not while it moves or without
-        // the handbrake.
+        // the handbrake, and still after the sight sphere (not the body) has left it.
         [Fact]
         public void PowerLineAndRailwayCountOnlyTheTrucksBodyAndAParkedTruck()
         {
@@ -181,6 +181,7 @@ namespace TellaDor.Tests
                     Device.SetAxis(RewiredActions.Vehicle_Handbrake, 0f);
                     UnityHost.Run(30);
                     Assert.Equal(0, infractions.Count(InfractionId.ParkedInRailway));
+                    railway.SendMessage("OnTriggerExit", sight);
                     Device.SetAxis(RewiredActions.Vehicle_Handbrake, 1f);
                     UnityHost.Run(30);
                     Assert.Equal(1, infractions.Count(InfractionId.ParkedInRailway));

@@ -76,6 +76,11 @@ namespace Perception.Sensor
 
         private void PowerLineOutContact(Collider col, GameObject self)
         {
+            if (col.CompareTag("Player") || col.isTrigger)
+            {
+                return;
+            }
+
             bool contains = _railwayObservables.Keys.Contains(stimulusGO);
             _inARailway = false;
             if (contains)
