@@ -12,10 +12,12 @@ namespace Perception.Sensor
         private IEnumerable<SightStimulus> EntitiesDetected { get; set; }
         private Dictionary<GameObject, RigidBodyObservable> _stopTriggersObservables;
         private SightStimulus _stimulusDetected;
+        private Dictionary<GameObject, SightStimulus> _stopTriggerStimuli;
         private GameObject stimulusGO;
         public void Init(IEnumerable<SightStimulus> entitiesDetected)
         {
             _stopTriggersObservables = new Dictionary<GameObject, RigidBodyObservable>();
+            _stopTriggerStimuli = new Dictionary<GameObject, SightStimulus>();
             EntitiesDetected = entitiesDetected;
         }
 
@@ -48,6 +50,7 @@ namespace Perception.Sensor
                             if (ObjectUtil.IsNotNull(rigidbodyObservable))
                             {
                                 AddObservable(stimulusGO, rigidbodyObservable);
+                                _stopTriggerStimuli[stimulusGO] = stimuli;
                             }
                         }    
                     }
@@ -60,7 +63,7 @@ namespace Perception.Sensor
         {
                 if (col.CompareTag("Player"))
                 {
-                    if (_stimulusDetected.YAngleDiff() <= 30)
+                    if (StimulusFor(self).YAngleDiff() <= 30)
                     {
                         onStopTriggerEnterFromRightAngle();
                     }
@@ -71,7 +74,7 @@ namespace Perception.Sensor
         {
             if (col.CompareTag("Player"))
             {
-                if (_stimulusDetected.YAngleDiff() <= 30)
+                if (StimulusFor(self).YAngleDiff() <= 30)
                 {
                     onStopTriggerExit();
                 }
@@ -82,6 +85,12 @@ namespace Perception.Sensor
             }
         }
 
+        private SightStimulus StimulusFor(GameObject self)
+        {
+            SightStimulus stimulus;
+            return _stopTriggerStimuli.TryGetValue(self, out stimulus) ? stimulus : _stimulusDetected;
+        }
+
        private void RemoveObservable(GameObject go, RigidBodyObservable rigidbodyObservable)
         {
             if (ObjectUtil.IsNotNull(rigidbodyObservable))
@@ -90,6 +99,7 @@ namespace Perception.Sensor
                 rigidbodyObservable.OnTriggerExitObserver -= OnStopTriggerExit;
             }
             _stopTriggersObservables.Remove(go);
+            _stopTriggerStimuli.Remove(go);
         }
 
         private void AddObservable(GameObject go, RigidBodyObservable rigidbodyObservable)
