@@ -282,9 +282,10 @@ namespace TellaDor.Tests
         }
 
         // Along Cityland's right lane the truck's nodes tell the traffic service's signals, which reach its perception's
-        // priority sensor: the traffic light seen 50 m ahead (its colour), crossed and left; then the stop sign seen,
-        // crossed and left; then the level crossing's light, a railway's. Nodes that a traffic car or a pedestrian
-        // reserved (as iTS's AI reserves the points ahead of it) are stepped on; a node reserved by none is not.
+        // priority sensor: the traffic light seen 50 m ahead (its colour), crossed and left (forgotten 5 s after it was
+        // left); then the stop sign seen, crossed and left; then the level crossing's light, a railway's. Nodes that a
+        // traffic car or a pedestrian reserved (as iTS's AI reserves the points ahead of it) are stepped on; a node
+        // reserved by none is not.
         [Fact]
         public void TheTrucksNodesTellTheSignalsAndTheReservedNodesAhead()
         {
@@ -320,7 +321,9 @@ namespace TellaDor.Tests
                 DriveTo(truck, 250f);
                 Assert.Equal(PrioritySignalStimulus.IntersectionStatus.Doing, perception.CurrentTrafficLightStatus);
                 DriveTo(truck, 300f);
-                Assert.Equal((false, true, PrioritySignalStimulus.IntersectionStatus.Doing), (perception.HasTrafficLight, perception.HasStop, perception.CurrentStopStatus));
+                Assert.Equal((true, PrioritySignalStimulus.IntersectionStatus.Finished, true, PrioritySignalStimulus.IntersectionStatus.Doing),
+                    (perception.HasTrafficLight, perception.CurrentTrafficLightStatus, perception.HasStop, perception.CurrentStopStatus));
+                Assert.True(UnityHost.RunUntil(() => !perception.HasTrafficLight, 6 * 60));
                 DriveTo(truck, 310f);
                 Assert.True(((global::Perception.VehiclePerceptionController)perception).HasRailway);
                 Assert.Equal(new[] { "reserved 120", "reserved 130", "light seen TrafficLight", "light crossed TrafficLight", "light left TrafficLight", "stop seen 300",

@@ -69,6 +69,7 @@ namespace Perception.Stimulus
             var other = stimulus as PrioritySignalStimulus;
             finishedTimeStamp = other.finishedTimeStamp;
             signalType = other.signalType;
+            trafficLight = other.trafficLight;
             Status = other.Status;
         }
 
@@ -122,7 +123,7 @@ namespace Perception.Stimulus
 
         public override bool ShouldBeForgotten()
         {
-            return Status == IntersectionStatus.Finished || Status == IntersectionStatus.Seen && CurrentTime - finishedTimeStamp > LifeTime;
+            return (Status == IntersectionStatus.Finished || Status == IntersectionStatus.Seen) && CurrentTime - finishedTimeStamp > LifeTime;
         }
     }
 }
