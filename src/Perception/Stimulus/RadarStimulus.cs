@@ -39,7 +39,7 @@ namespace Perception.Stimulus
             {
                 Vector3 localPosition = t.localPosition;
                 localPosition.z -= _offsetVehicleToBack;
-                position1 = t.TransformPoint(localPosition);
+                position1 = t.parent.TransformPoint(localPosition);
             }
             
             direction = position1 - position2;
