@@ -21,6 +21,8 @@ public class PhysicSnowManager
         deformableEnvironment = environmentComponents.DeformableSurfaceEnvironment;
         if (deformableEnvironment != null)
             func = deformableEnvironment.GetCollisionOffset;
+        else
+            func = None;
     }
 
     public float GetSnowHeight(Vector3 position)
