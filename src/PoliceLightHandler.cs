@@ -205,6 +205,7 @@ public class PoliceLightHandler : MonoBehaviour, IInitializeInScene, IFinalizeIn
             ignitionController.OnStatusChanged -= OnIgnitionStatusChanged;
         }
 
+        _blinking = false;
         coroutineService.StopCoroutine(this, Blink(BlinkTimeInterval));
 
         LeftLight.Clear();

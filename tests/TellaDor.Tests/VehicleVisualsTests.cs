@@ -231,7 +231,8 @@ namespace TellaDor.Tests
         }
 
         // The motorcycle's police lights: the siren's switch lights nothing while the key is off; with the contact on
-        // they blink, left and right in turn; released, they go off, and the kill switch (the ignition off) stops them too.
+        // they blink, left and right in turn; released, they go off, and the kill switch (the ignition off) stops them too;
+        // the kill switch released, they blink again until the exercise's end, which stops them.
         [Fact]
         public void TheMotorcyclesPoliceLightsBlinkWithTheSirenWhileTheContactIsOn()
         {
@@ -271,6 +272,13 @@ namespace TellaDor.Tests
                     UnityHost.Run(40);
                     Assert.False(police._blinking);
                     Assert.False(left.enabled || right.enabled);
+
+                    Device.SetButton(RewiredActions.Motorcycle_KillSwitch, false);
+                    UnityHost.Run(40);
+                    Assert.True(police._blinking);
+                    program.EndExercise();
+                    var leftOn = Enumerable.Range(0, 90).Select(i => { UnityHost.Frame(); return police.leftLightOn; }).ToList();
+                    Assert.Single(leftOn.Distinct());
                 }
                 finally
                 {
