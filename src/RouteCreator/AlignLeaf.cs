@@ -25,6 +25,11 @@ namespace RouteCreator
                 return points[nextPointId].point;
             }
 
+            if (PointId > 0)
+            {
+                return GetPosition() + (points[PointId].point - points[PointId - 1].point);
+            }
+
             return Vector3.zero;
         }
     }
