@@ -45,6 +45,8 @@ namespace RouteCreator
         public CircuitLineNodeCustomList(List<T> listArgument)
         {
             _list = listArgument;
+            _isDirty = true;
+            UpdateNodeCount();
         }
         private void UpdateNodeCount()
         {
@@ -109,6 +111,8 @@ namespace RouteCreator
         public void Clear()
         {
             _list.Clear();
+            _isDirty = true;
+            UpdateNodeCount();
         }
         /// <summary>
         /// Updates the list
