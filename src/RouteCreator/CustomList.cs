@@ -27,6 +27,7 @@ namespace RouteCreator
         public CustomList(List<FreeRouteNode> listArgument)
         {
             _list = listArgument;
+            _isDirty = true;
         }
         private void UpdateNodeCount()
         {
