@@ -138,7 +138,11 @@ public class SMKTimeManager : MonoBehaviour
 
     void OnSessionTimeResponse(BaseNetMessage netMsg)
     {
+        if (!_initialTimePI || _requestTimeCoroutine == null)
+            return;
+
         StopCoroutine(_requestTimeCoroutine);
+        _requestTimeCoroutine = null;
 
         _initialTimePI = false;
 
