@@ -102,7 +102,7 @@ public class SceneryCargoManager : MonoBehaviour, ISceneryCargoManager, IInitial
 
     public void Dispose()
     {
-        for (int i = 0; i < unloadZonesList.Count; i++)
+        for (int i = unloadZonesList.Count - 1; i >= 0; i--)
         {
             this.UnsubscribeToCargoOperations(unloadZonesList[i]);
         }
