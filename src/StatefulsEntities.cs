@@ -82,8 +82,8 @@ public partial class StatefulGODescriptor: MonoBehaviour
                         
             StatefulGODescriptor.GOState state = goStates[0];
             
-            transform.localPosition = state.position;
-            transform.localRotation= state.rotarion;
+            transform.position = state.position;
+            transform.rotation= state.rotarion;
             
             mRigidbody.velocity = Vector3.zero;
             mRigidbody.Sleep();
@@ -100,7 +100,7 @@ public partial class StatefulGODescriptor: MonoBehaviour
                 
                 // careful: does not restore the parent which this transform had in the beginning
                 Rigidbody childBody = child.GetComponent<Rigidbody>();
-                childBody.isKinematic = true;
+                if (childBody != null) childBody.isKinematic = true;
                 
                 child.localPosition = state.position;
                 child.localRotation = state.rotarion;
@@ -116,9 +116,12 @@ public partial class StatefulGODescriptor: MonoBehaviour
                     childJoint.breakForce = state.breakforce;
                 }
                 
-                childBody.velocity = Vector3.zero;
-                childBody.Sleep();
-                childBody.isKinematic = false;
+                if (childBody != null)
+                {
+                    childBody.velocity = Vector3.zero;
+                    childBody.Sleep();
+                    childBody.isKinematic = false;
+                }
     
                 child.gameObject.SetActive(true);
             }
