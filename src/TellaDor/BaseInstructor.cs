@@ -18,6 +18,7 @@ namespace TellaDor
         [XmlElement("INSTRUCTOR_ID")]
         public string ID { get; set; }
 
+        [XmlIgnore]
         public Texture2D _Photo { get { return null; } set { } }
         [XmlElement("STUDENT_PHOTO")]
         public string Photo { get; set; }
