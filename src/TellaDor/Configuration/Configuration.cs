@@ -421,7 +421,7 @@ namespace TellaDor.Configuration
 
         public void SetFloatValue(string key, float val)
         {
-            SetStrValue(key, val.ToString());
+            SetStrValue(key, val.ToString(CultureInfo.InvariantCulture));
         }
 
         public void SetIntValue(string key, int val)
