@@ -16,6 +16,7 @@ namespace TellaDor.Configuration
         public ConfigurationParamDB()
         {
             _parameters = new List<ConfigurationParam>();
+            _parametersDictionary = new Dictionary<string, ConfigurationParam>();
         }
 
         public ConfigurationParam GetParamByID(string id)
@@ -72,11 +73,17 @@ namespace TellaDor.Configuration
         public void AddParameter(ConfigurationParam p)
         {
             _parameters.Add(p);
+            _parametersDictionary[p.key] = p;
         }
 
         public void RemoveParameter(ConfigurationParam p)
         {
             _parameters.Remove(p);
+            ConfigurationParam existing;
+            if (_parametersDictionary.TryGetValue(p.key, out existing) && existing == p)
+            {
+                _parametersDictionary.Remove(p.key);
+            }
         }
 
         public static ConfigurationParamDB LoadConfigFile(string configFilePath)
