@@ -105,6 +105,8 @@ namespace TellaDor.Configuration
                     clonedValues[count].HasTraffic = epv.HasTraffic;
                     clonedValues[count].HasLateralAdherence = epv.HasLateralAdherence;
                     clonedValues[count].HasTrainRail = epv.HasTrainRail;
+                    clonedValues[count].HasCrossingEntities = epv.HasCrossingEntities;
+                    clonedValues[count].HasWeatherModifiers = epv.HasWeatherModifiers;
                     clonedValues[count].AdditionalInfo = epv.AdditionalInfo;
                     clonedValues[count].Reference = epv.Reference;
                     clonedValues[count].AllowsChains = epv.AllowsChains;
