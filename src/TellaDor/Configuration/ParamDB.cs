@@ -21,6 +21,7 @@ namespace TellaDor.Configuration
             // Initialize lists
             _parameters = new List<ExerciseParam>();
             _categories = new List<ParamCategory>();
+            _parametersDictionary = new Dictionary<string, ExerciseParam>();
         }
         public ExerciseParam GetParamByID(string id)
         {
@@ -86,6 +87,7 @@ namespace TellaDor.Configuration
         public void AddParameter(ExerciseParam p)
         {
             _parameters.Add(p);
+            Parameters = _parameters.ToArray();
         }
 
         public void RemoveParameter(ExerciseParam p)
