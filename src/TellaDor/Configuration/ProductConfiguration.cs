@@ -44,7 +44,7 @@ namespace TellaDor.Configuration
 		[XmlAttribute]
 		public bool resolve;
 
-		public void Bind(DiContainer container)
+		public virtual void Bind(DiContainer container)
 		{
 			if (string.IsNullOrEmpty(identifier))
 				container.Bind(System.Type.GetType(implementationType)).AsSingle();
@@ -59,7 +59,7 @@ namespace TellaDor.Configuration
 		[XmlAttribute]
 		public string prefab;
 
-		public new void Bind(DiContainer container)
+		public override void Bind(DiContainer container)
 		{
 			System.Type type = System.Type.GetType(implementationType);
 
@@ -75,15 +75,15 @@ namespace TellaDor.Configuration
 		[XmlAttribute]
 		public string interfaceType;
 
-		new public void Bind(DiContainer container)
+		public override void Bind(DiContainer container)
 		{
 			System.Type interfaceDef = System.Type.GetType(interfaceType);
 			System.Type implementationDef = System.Type.GetType(implementationType);
 
 			if (string.IsNullOrEmpty(identifier))
-				container.Bind(interfaceDef).AsSingle(implementationDef);
+				container.Bind(interfaceDef).To(implementationDef).AsSingle();
 			else
-				container.Bind(interfaceDef).WithId(identifier).AsSingle(implementationDef);
+				container.Bind(interfaceDef).WithId(identifier).To(implementationDef).AsSingle();
 		}
 	}
 
@@ -92,7 +92,7 @@ namespace TellaDor.Configuration
 		[XmlAttribute]
 		public string interfaceType;
 
-		new public void Bind(DiContainer container)
+		public override void Bind(DiContainer container)
 		{
 			System.Type interfaceDef = System.Type.GetType(interfaceType);
 			System.Type implementationDef = System.Type.GetType(implementationType);
@@ -100,7 +100,7 @@ namespace TellaDor.Configuration
 			if (string.IsNullOrEmpty(identifier))
 				throw new TellaDor.Exceptions.SMKException(TellaDor.Exceptions.ExceptionType.WARNING, TellaDor.ErrorCode.ERR_PRODUCT_CONFIGURATION_NOT_FOUND, "Identifier for InterfaceToSinglePrefabBindingDefinition cannot be null");
 			else
-				container.Bind(interfaceDef).WithId(identifier).FromPrefabResource(prefab);
+				container.Bind(interfaceDef).WithId(identifier).To(implementationDef).FromPrefabResource(prefab).AsSingle();
 		}
 	}
 }
