@@ -200,7 +200,7 @@ namespace TellaDor.Configuration
 		{
 			get
 			{
-				return float.Parse(this._overrideValuesOfKeys["Product_Timeout"].value);
+				return float.Parse(this._overrideValuesOfKeys["Product_Timeout"].value, System.Globalization.CultureInfo.InvariantCulture);
 			}
 		}
 
@@ -208,7 +208,7 @@ namespace TellaDor.Configuration
 		{
 			get
 			{
-				return float.Parse(this._overrideValuesOfKeys["Product_LogoutTime"].value);
+				return float.Parse(this._overrideValuesOfKeys["Product_LogoutTime"].value, System.Globalization.CultureInfo.InvariantCulture);
 			}
 		}
 		
@@ -216,7 +216,7 @@ namespace TellaDor.Configuration
 		{
 			get
 			{
-				return float.Parse(this._overrideValuesOfKeys["Product_ResultsTime"].value);
+				return float.Parse(this._overrideValuesOfKeys["Product_ResultsTime"].value, System.Globalization.CultureInfo.InvariantCulture);
 			}
 		}
 
@@ -699,7 +699,7 @@ namespace TellaDor.Configuration
 				if (this._overrideValuesOfKeys.TryGetValue("Configuration_LocutionVolume", out Param volumeParam))
 
 				{
-					return float.Parse(volumeParam.value);
+					return float.Parse(volumeParam.value, System.Globalization.CultureInfo.InvariantCulture);
 				}
 
 				return 10f;
@@ -711,7 +711,7 @@ namespace TellaDor.Configuration
 			{
 				if (this._overrideValuesOfKeys.TryGetValue("Configuration_VolumeMaster", out Param volumeParam)) 
 				{
-					return float.Parse(volumeParam.value);
+					return float.Parse(volumeParam.value, System.Globalization.CultureInfo.InvariantCulture);
 				}
 
 				return 100f;
@@ -724,7 +724,7 @@ namespace TellaDor.Configuration
 			{
 				if (this._overrideValuesOfKeys.TryGetValue("Configuration_WeatherVolume", out Param volumeParam))
 				{
-					return float.Parse(volumeParam.value);
+					return float.Parse(volumeParam.value, System.Globalization.CultureInfo.InvariantCulture);
 				}
 
 				return 65f;
