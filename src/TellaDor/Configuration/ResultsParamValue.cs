@@ -104,7 +104,7 @@ namespace TellaDor.Configuration
 
         public ResultsParamValue CloneLocalized(TellaDor.Services.ILocalizationService localization)
         {
-            return new ResultsParamValue(this.ID, localization.Get(this.Title), localization.Get(this.Description), localization.Get(this.Value), this.ShowValueAs, this.MiniIcon, this.Atlas, this.Category);
+            return new ResultsParamValue(this.ID, localization.Get(this.Title), localization.Get(this.Description), localization.Get(this.Value), this._showValueAs, this.MiniIcon, this.Atlas, this.Category);
         }
     }
 }
