@@ -66,6 +66,11 @@ namespace Tellador.DynamicObject.Services
             _onFailCallback = onFail;
             _createdObjects = new List<GameObject>();
             _descriptorsInScene = FindObjectsOfType<BaseDynamicObjectDescriptor>().ToList();
+            foreach (var missing in _descriptorsInScene.Where(d => NetworkManagerUtils.GetPrefabByName(_networkService, d.PrefabName) == null).ToList())
+            {
+                missing.IconVisibility(false);
+                _descriptorsInScene.Remove(missing);
+            }
             if (_descriptorsInScene.Count == 0)
             {
                 onSuccess?.Invoke();
