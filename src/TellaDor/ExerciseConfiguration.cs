@@ -56,7 +56,7 @@ namespace TellaDor
         {
             get
             {
-                if(!String.IsNullOrEmpty(base.Title))
+                if(!String.IsNullOrEmpty(base.Title) || !ObjectUtil.IsNotNull(_exerciseTemplate))
                     return base.Title;
                 else
                     return _exerciseTemplate.Title;
@@ -84,7 +84,7 @@ namespace TellaDor
         {
             get
             {
-                if(!String.IsNullOrEmpty(base.Description))
+                if(!String.IsNullOrEmpty(base.Description) || !ObjectUtil.IsNotNull(_exerciseTemplate))
                 return base.Description;
             else
                 return _exerciseTemplate.Description;
