@@ -44,6 +44,7 @@ namespace TellaDor.HUD
             var line = lineObject.AddComponent<LineRenderer>();
             line.material = new Material(Shader.Find("Sprites/Default"));
             line.material.color = color;
+            line.useWorldSpace = false;
             line.positionCount = 0;
 
             _channels[id] = new Channel { secondYAxis = useSecondYaxis, line = line };

@@ -91,6 +91,8 @@ namespace UnityEngine
     {
         private Vector3[] positions = new Vector3[0];
 
+        public bool useWorldSpace { get; set; } = true;
+
         public int positionCount
         {
             get { return positions.Length; }
