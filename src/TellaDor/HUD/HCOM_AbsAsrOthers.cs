@@ -74,7 +74,7 @@ namespace TellaDor.HUD
             databus.UnsubscribeOnChangeValue(DataBusKey.Esp, ApplyReverseOnPanel);
             databus.UnsubscribeOnChangeValue(DataBusKey.AsrEngaged, ApplyOnPanel);
             databus.UnsubscribeOnChangeValue(DataBusKey.EspEngaged, ApplyOnPanel);
-            databus.UnsubscribeOnChangeValue(DataBusKey.Belt, ApplyReverseOnPanel);
+            databus.UnsubscribeOnWriteValue(DataBusKey.Belt, ApplyReverseOnPanel);
             if (ObjectUtil.IsNotNull(_descriptor.DifferentialLock))
                 databus.UnsubscribeOnChangeValue(DataBusKey.DifferentialLock, ApplyOnPanel);
             if (ObjectUtil.IsNotNull(_descriptor.StopRequestedCommon))
