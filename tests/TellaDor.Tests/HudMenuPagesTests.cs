@@ -23,7 +23,8 @@ namespace TellaDor.Tests
         // typed with the menu actions): the confirmation screen shows the scenery's and the vehicle's parameters with
         // their values, and hides those that the exercise cannot have (the traffic that the server set on Testland, a
         // scenery without traffic); its accept (the selected button) starts the exercise with them. Once it has ended,
-        // the exercise that the server scheduled next shows on the same screen, each row once.
+        // the exercise that the server scheduled next shows on the same screen, each row once; after that one, an exercise
+        // whose scenario the simulator's parameters do not list (the server's 0, the MountainPass) shows it as "-".
         [Fact]
         public void TheScheduledExercisesConfirmationShowsItsParametersAndItsAcceptStartsIt()
         {
@@ -60,6 +61,16 @@ namespace TellaDor.Tests
                 Assert.Equal(scenery.Keys, Rows(confirm.gridScenaryParameters).Keys);
                 Assert.Equal(vehicle, Rows(confirm.gridVehicleParameters));
                 Assert.Equal("daytime_dawn", Rows(confirm.gridScenaryParameters)["daytime_title"]);
+
+                SocratesServer.Exercises["S3"] = new Dictionary<string, string>(SocratesServer.Exercises["S1"]) { ["SCENARIO"] = "0" };
+                SocratesServer.Schedules["12345678901"] = "S3";
+                Device.Press(RewiredActions.Menu_Menu_Accept);
+                Assert.True(UnityHost.RunUntil(() => GameObject.Find("SimulationFSM") != null && program.SimulationFsm.ActiveStateName == "Exercise", 600));
+                program.SimulationFsm.SendEvent("EndExercise");
+                program.AcceptResults();
+                Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "Confirmation", 60));
+                UnityHost.Run(1);
+                Assert.Equal("-", Rows(confirm.gridScenaryParameters)["scenario_title"]);
             }
         }
 

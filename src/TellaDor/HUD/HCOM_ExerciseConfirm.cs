@@ -71,12 +71,12 @@ namespace TellaDor.HUD
 
                     if (xmlParam != null)
                     {
-                        if (param.Key.Equals("SCENARIO"))
+                        if (param.Key.Equals("SCENARIO") && exerciseParam.GetValue(param.Value) != null)
                         {
                             hasTrafficDensity = exerciseParam.GetValue(param.Value).HasTraffic.Equals("1");
                         }
 
-                        if (param.Key.Equals("WEATHER_TYPE"))
+                        if (param.Key.Equals("WEATHER_TYPE") && exerciseParam.GetValue(param.Value) != null)
                         {
                             hasStiffnessAvailable = exerciseParam.GetValue(param.Value).HasIntensity.Equals("1");
                         }
