@@ -523,7 +523,8 @@ namespace TellaDor.HUD
         /// <param name="param"> Información del parámetro. </param>
         private void OnParamChange(TellaDor.Configuration.ExerciseParam param)
         {
-            exerciseParametersDescriptor.CategoryImage.sprite = commonAtlas.GetSprite(paramDB.Categories.Find(x => x.Id.Equals(param.Category)).Icon);
+            if (commonAtlas != null)
+                exerciseParametersDescriptor.CategoryImage.sprite = commonAtlas.GetSprite(paramDB.Categories.Find(x => x.Id.Equals(param.Category)).Icon);
 
             //FADE IN
             exerciseParametersDescriptor.CategoryImage
@@ -2083,7 +2084,8 @@ namespace TellaDor.HUD
                 else
                 {
                     exerciseParametersDescriptor.DescriptionsRowLabel[i].text = string.Empty;
-                    exerciseParametersDescriptor.DescriptionsRowText[i].text = string.Empty;
+                    if (i < exerciseParametersDescriptor.DescriptionsRowText.Length)
+                        exerciseParametersDescriptor.DescriptionsRowText[i].text = string.Empty;
                 }
             }
         }
