@@ -9,10 +9,12 @@ namespace TellaDor.HUD
         protected NeedleHandler _needleHandler;
         private VehicleDatabase.UserVehicleHelper _userVehicleHelper;
         private GasolineHandler _gasolineHandler;
+        private IHScreen _screen;
 
         public override void InitializeComponent(IHScreen screen, IHComponentDescriptor descriptor)
         {
             _descriptor = (HDES_TP_Gasoline)descriptor;
+            _screen = screen;
             _needleHandler = new NeedleHandler(5, databus, coroutineService);
             if(vehicleService.IsServiceReady)
             {
@@ -34,6 +36,7 @@ namespace TellaDor.HUD
         {
             vehicleService.OnServiceReady -= VehicleServiceOnServiceReady;
             _userVehicleHelper = vehicleService.StaticInfo;
+            InitializeComponent(_screen, _descriptor);
         }
 
         protected override void SetInitialValues()
