@@ -44,6 +44,10 @@ namespace TellaDor.HUD
 
         private void RemoveIntensityCategory()
         {
+            if (_environmentDescriptor.LowIntensityButton == null)
+            {
+                return;
+            }
             _environmentDescriptor.LowIntensityButton.transform.parent.parent.parent.gameObject.SetActive(false);
             Destroy(_environmentDescriptor.LowIntensityButton.transform.parent.parent.parent.gameObject);
         }
