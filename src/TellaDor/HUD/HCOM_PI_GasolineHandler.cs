@@ -11,6 +11,7 @@ namespace TellaDor.HUD
         private VehicleDynamics.IVehicleService _vehicleService;
 
         private HDES_TP_Gasoline _descriptor;
+        private IHScreen _screen;
         protected NeedleHandler _needleHandler;
         private VehicleDatabase.UserVehicleHelper _userVehicleHelper;
         private GasolineHandler _gasolineHandler;
@@ -21,6 +22,7 @@ namespace TellaDor.HUD
         public override void InitializeComponent(IHScreen screen, IHComponentDescriptor descriptor)
         {
             _descriptor = (HDES_TP_Gasoline)descriptor;
+            _screen = screen;
             _needleHandler = new NeedleHandler(5, _telemetryService, coroutineService);
 
             if (_vehicleService.IsServiceReady)
@@ -44,6 +46,13 @@ namespace TellaDor.HUD
         {
             _vehicleService.OnServiceReady -= VehicleServiceOnServiceReady;
             _userVehicleHelper = _vehicleService.RemoteStaticInfo;
+
+            if (_userVehicleHelper != null && !Initialized)
+            {
+                _gasolineHandler = new GasolineHandler(_descriptor, coroutineService, _userVehicleHelper, _needleHandler);
+                base.InitializeComponent(_screen, _descriptor);
+                Initialized = true;
+            }
         }
 
         protected override void SetInitialValues()
