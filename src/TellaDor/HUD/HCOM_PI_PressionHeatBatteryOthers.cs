@@ -12,6 +12,7 @@ namespace TellaDor.HUD
 
         [Inject] private IVehicleService _vehicleService;
         private HDES_TP_PressionHeatBatteryOthers _descriptor;
+        private IHScreen _screen;
         protected NeedleHandler _needleHandler;
         private PressionHeatBatteryOthersHandler _pressionHeatBatteryOthersHandler;
 
@@ -26,6 +27,7 @@ namespace TellaDor.HUD
         public override void InitializeComponent(IHScreen screen, IHComponentDescriptor descriptor)
         {
             _descriptor = (HDES_TP_PressionHeatBatteryOthers)descriptor;
+            _screen = screen;
             if (_vehicleService.IsServiceReady)
             {
                 _userVehicleHelper = _vehicleService.RemoteStaticInfo;
@@ -54,6 +56,7 @@ namespace TellaDor.HUD
         {
             _vehicleService.OnServiceReady -= VehicleServiceOnServiceReady;
             _userVehicleHelper = _vehicleService.RemoteStaticInfo;
+            InitializeComponent(_screen, _descriptor);
         }
 
         protected override void SetInitialValues()
