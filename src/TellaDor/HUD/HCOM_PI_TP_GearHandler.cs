@@ -98,6 +98,22 @@ namespace TellaDor.HUD
         private void OnServiceReady()
         {
             _userVehicleHelper = _vehicleService.RemoteStaticInfo;
+            if (_gearHandler == null)
+            {
+                return;
+            }
+            _gearHandler = new TP_GearHandler(_descriptor, _userVehicleHelper, coroutineService);
+            IsAutomatic = _isAutomatic;
+            IsManual = _isManual;
+            IsPreselectedGear = _isPreselectedGear;
+            IsGearboxShifting = _isGearboxShifting;
+            Gear = _gear;
+            GearInSecuencial = _gearInSecuencial;
+            AutomaticGear = _automaticGear;
+            IsTemporalMode = _isTemporalMode;
+            IsStartPositionKey = _isStartPositionKey;
+            IsEngineRunning = base.IsEngineRunning;
+            _gearHandler.SetGear();
         }
 
         protected override void SetInitialValues()
