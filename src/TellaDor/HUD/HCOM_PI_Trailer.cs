@@ -14,12 +14,14 @@ namespace TellaDor.HUD
         private TrailerHandler _trailerHandler;
         
         private UserVehicleHelper _userVehicleHelper;
+        private IHScreen _screen;
         private bool _lockedFifthWheel;
         private float _brakeTrailer;
         
         public override void InitializeComponent(IHScreen screen, IHComponentDescriptor descriptor)
         {
             _descriptor = (HDES_TP_Trailer) descriptor;
+            _screen = screen;
             if (_vehicleService.IsServiceReady)
             {
                 _userVehicleHelper = _vehicleService.RemoteStaticInfo;
@@ -41,6 +43,12 @@ namespace TellaDor.HUD
         {
             _vehicleService.OnServiceReady -= VehicleServiceOnServiceReady;
             _userVehicleHelper = _vehicleService.RemoteStaticInfo;
+            if (_userVehicleHelper == null)
+                return;
+
+            _trailerHandler = new TrailerHandler(_descriptor, _userVehicleHelper);
+            base.InitializeComponent(_screen, _descriptor);
+            Initialized = true;
         }
 
         protected override void SetInitialValues()
