@@ -19,6 +19,7 @@ namespace TellaDor.HUD
 		private VehicleTypeHandler _vehicleTypeHandler;
 		private UserVehicleHelper _userVehicleHelper;
 		private SpriteAtlas _vehicleScenesAtlas;
+		private IHScreen _screen;
 
 		private int _currentRampStatus = -1;
 		private bool _isActiveStopBrake = false;
@@ -30,6 +31,7 @@ namespace TellaDor.HUD
 		public override void InitializeComponent(IHScreen screen, IHComponentDescriptor descriptor)
 		{
 			_descriptor = (HDES_TP_VehicleType) descriptor;
+			_screen = screen;
 
 			if (_vehicleService.IsServiceReady)
 				_userVehicleHelper = _vehicleService.RemoteStaticInfo;
@@ -50,6 +52,8 @@ namespace TellaDor.HUD
 		{
 			_vehicleService.OnServiceReady -= VehicleServiceOnServiceReady;
 			_userVehicleHelper = _vehicleService.RemoteStaticInfo;
+			if (!Initialized && _descriptor != null)
+				InitializeComponent(_screen, _descriptor);
 		}
 
 		private void HandleOnAtlasReady(object atlas)
