@@ -14,15 +14,18 @@ namespace TellaDor.HUD
 
         public override void InitializeComponent(IHScreen screen, IHComponentDescriptor descriptor)
         {
-            _driverTargetService.OnTargetChange += DriverTargetServiceOnTargetChange;
+            if(_driverTargetService != null)
+            {
+                _driverTargetService.OnTargetChange += DriverTargetServiceOnTargetChange;
+            }
             base.InitializeComponent(screen, descriptor);
         }
 
         public override void ShowComponent(object screenData)
         {
-            _handlers.Add(TargetKey.Accelerator, GetComponent<HCOM_AcceleratorHandler>());
-            _handlers.Add(TargetKey.Clutch, GetComponent<HCOM_ClutchHandler>());
-            _handlers.Add(TargetKey.Brake, GetComponent<HCOM_BrakeHandler>());
+            _handlers[TargetKey.Accelerator] = GetComponent<HCOM_AcceleratorHandler>();
+            _handlers[TargetKey.Clutch] = GetComponent<HCOM_ClutchHandler>();
+            _handlers[TargetKey.Brake] = GetComponent<HCOM_BrakeHandler>();
             gameObject.SetActive(false);
         }
 
