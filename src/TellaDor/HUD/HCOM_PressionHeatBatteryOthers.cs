@@ -72,7 +72,7 @@ namespace TellaDor.HUD
             base.UnsubscribeToBus();
             databus.UnsubscribeOnChangeValue(DataBusKey.OilLevel, OnOilLevel);
             databus.UnsubscribeOnChangeValue(DataBusKey.BatteryLevel, OnBatteryLevel);
-            databus.UnsubscribeOnChangeValue(DataBusKey.MotorOilTem, OnMotorOilTem);
+            databus.UnsubscribeOnWriteValue(DataBusKey.MotorOilTem, OnMotorOilTem);
             databus.UnsubscribeOnChangeValue(DataBusKey.BrakePressure, OnBrakePressure);
         }
 
