@@ -42,7 +42,7 @@ namespace TellaDor.HUD
 
         public override void ShowScreen(object screenData)
         {
-	        if(_vehicleService.StaticInfo.HudData.vehicleDashboard == null)
+	        if((IsVRScreen ? _vehicleService.StaticInfo.HudData.vehicleDashboardVR : _vehicleService.StaticInfo.HudData.vehicleDashboard) == null)
 		        return;
 	        
 	        var instance = SpawnDashboard();
