@@ -104,8 +104,10 @@ namespace TellaDor.HUD
                 eventHUB.Publish(currentParameterValue);
             else
             {
+                var storedValue = currentParameterValue.Value;
                 currentParameterValue.Value = "-1";
                 eventHUB.Publish(currentParameterValue);
+                currentParameterValue.Value = storedValue;
             }
         }
 
