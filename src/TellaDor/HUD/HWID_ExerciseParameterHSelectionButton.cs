@@ -96,8 +96,8 @@ namespace TellaDor.HUD
                         eventHUB.Publish(currentParameterValue);
                     else
                     {
-                        currentParameterValue.Value = "-1";
-                        eventHUB.Publish(currentParameterValue);
+                        var resetValue = new RefreshParamValues(currentParameterValue.ID, currentParameterValue.Title, currentParameterValue.Description, "-1", currentParameterValue.ShowValueAs, currentParameterValue.Icon, currentParameterValue.MiniIcon, currentParameterValue.Atlas, currentParameterValue.AdditionalInfo, currentParameterValue.HeadBackground);
+                        eventHUB.Publish((ExerciseParamValue)resetValue);
                     }
                 }                
             }
