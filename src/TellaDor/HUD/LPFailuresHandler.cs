@@ -65,7 +65,7 @@ namespace TellaDor.HUD {
                 if ((IsAnyFailure()) && (!_Caution)) {
                     StartCoroutine(nameof(Caution));
                 }
-                else {
+                else if (!IsAnyFailure()) {
                     _Caution = false;
                 }
             }
@@ -159,10 +159,10 @@ namespace TellaDor.HUD {
                     _isBrakeOilPressureWarning = failure;
                     SetActive(_descFailures.BrakeOilPressureWarning, failure);
                 }
-                if (IsAnyFailure()) {
+                if ((IsAnyFailure()) && (!_Caution)) {
                     StartCoroutine(nameof(Caution));
                 }
-                else {
+                else if (!IsAnyFailure()) {
                     _Caution = false;
                 }
                 
