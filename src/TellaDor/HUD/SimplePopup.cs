@@ -196,11 +196,11 @@ namespace TellaDor.HUD
             if (defaultSignalButton.signalCallback != null)
             {
                 if (defaultSignalButton.signalCallback(defaultSignalButton.DialogSignal.ToString()))
-                    guiManager.EvaluatePopupSignal(data.acceptButtonSignal);
+                    guiManager.EvaluatePopupSignal(data.defaultButtonSignal == PopUpData.POPUP_ACCEPT ? data.acceptButtonSignal : data.cancelButtonSignal);
             }
-            // Si la popup no define ningun callback hay que notificar al GUIService de la accion de aceptar del popup
+            // Si la popup no define ningun callback hay que notificar al GUIService de la accion por defecto del popup
             else
-                guiManager.EvaluatePopupSignal(data.acceptButtonSignal);
+                guiManager.EvaluatePopupSignal(data.defaultButtonSignal == PopUpData.POPUP_ACCEPT ? data.acceptButtonSignal : data.cancelButtonSignal);
         }
 
         IEnumerator AutoClose(IPopupData data)
