@@ -66,7 +66,11 @@ namespace TellaDor.Passengers.Models
 
             foreach (PlaceDescriptor descriptor in places)
             {
-                Place place = descriptor.GetComponent<Place>() ?? descriptor.gameObject.AddComponent<Place>();
+                Place place = descriptor.GetComponent<Place>();
+                if (place == null)
+                {
+                    place = descriptor.gameObject.AddComponent<Place>();
+                }
                 place.Pose = descriptor.pose;
                 place.Type = descriptor.Type;
                 place.HandUpAnimation = descriptor.HandUpAnimation;
