@@ -60,11 +60,13 @@ namespace TellaDor.PlayMaker.Actions
                 {
                     if (ContinueEvent != null)
                         Fsm.Event(ContinueEvent);
+                    return;
                 }
                 else
                 {
                     if (IncorrectEvent != null)
                         Fsm.Event(IncorrectEvent);
+                    return;
                 }
             }
 
