@@ -40,7 +40,7 @@ namespace TellaDor.PlayMaker.Actions {
         }
 
         private bool IsRoofed() {
-            return _vehiclePerception.IsRoofed;
+            return _vehiclePerception != null && _vehiclePerception.IsRoofed;
         }
     }
 }
