@@ -52,7 +52,7 @@ namespace TellaDor.PlayMaker.Actions
 
         bool IsOnABridge()
         {
-            return _vehiclePerception.isOnABridge;
+            return _vehiclePerception != null && _vehiclePerception.isOnABridge;
         }
     }
 }
