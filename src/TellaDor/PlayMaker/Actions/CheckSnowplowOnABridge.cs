@@ -65,6 +65,7 @@ namespace TellaDor.PlayMaker.Actions
             {
                 _reportedAvailable = true;
                 Fsm.Event(eventTarget, sendBridgeEvent);
+                return;
             }
             
             if (!IsOnTheOuterlaneOfTheBridge())
