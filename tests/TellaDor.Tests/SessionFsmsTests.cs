@@ -348,9 +348,9 @@ namespace TellaDor.Tests
 
         // The lifecycle: at the start the log files that the last run left (*.tmplog in the product's temporary log
         // folder) are closed into Temp (the code's Windows path: "Temp\<name>.smklog" in the working folder), other files
-        // stay; the login runs the installation's session batch, the main menu's exit its final batch and quits. Run as
-        // a program of its own (RestartedProgram), the simulator's main menu's restart starts it again with its command
-        // line, and quits.
+        // stay, and so does one whose Temp\<name>.smklog an earlier start left, while the others still close; the login
+        // runs the installation's session batch, the main menu's exit its final batch and quits. Run as a program of its
+        // own (RestartedProgram), the simulator's main menu's restart starts it again with its command line, and quits.
         [Fact]
         public void TheLogsAreClosedTheBatchesRunAndTheRestartQuits()
         {
@@ -370,13 +370,15 @@ namespace TellaDor.Tests
             {
                 File.WriteAllText(Path.Combine(logs, file), file);
             }
+            File.WriteAllText(Path.Combine(logs, "run0.tmplog"), "run0.tmplog");
+            File.WriteAllText(Path.Combine(root, "Temp\\run0.smklog"), "earlier");
             var workingFolder = Directory.GetCurrentDirectory();
             Directory.SetCurrentDirectory(root);
             try
             {
                 using (var program = new RunningProgram(true, data, () => Application.productName = product))
                 {
-                    Assert.Equal(new[] { "notes.txt" }, Directory.GetFiles(logs).Select(Path.GetFileName));
+                    Assert.Equal(new[] { "notes.txt", "run0.tmplog" }, Directory.GetFiles(logs).Select(Path.GetFileName).OrderBy(f => f));
                     Assert.Equal("run1.tmplog", File.ReadAllText(Path.Combine(root, "Temp\\run1.smklog")));
                     Assert.True(File.Exists(Path.Combine(root, "Temp\\run2.smklog")));
 

@@ -38,7 +38,12 @@ namespace TellaDor.PlayMaker.Actions
             {
                 string resultDestinationFile = newPath + @"\" + file.Name.Replace("tmplog", "smklog");
 
-                File.Move(file.FullName, resultDestinationFile);
+                try
+                {
+                    File.Move(file.FullName, resultDestinationFile);
+                }
+
+                catch (IOException) { }
             }
         }
     }
