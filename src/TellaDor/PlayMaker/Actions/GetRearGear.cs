@@ -42,6 +42,10 @@ namespace TellaDor.PlayMaker.Actions
 
         void DoGetRearGear()
         {
+            if (gearboxController == null)
+            {
+                return;
+            }
             IsRearGear.Value = gearboxController.Gear() < 0;
         }
     }
