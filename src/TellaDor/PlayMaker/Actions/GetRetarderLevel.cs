@@ -49,6 +49,10 @@ namespace TellaDor.PlayMaker.Actions
 
         void DoGetRetarderLevel()
         {
+            if (_vehicleBrakes == null)
+            {
+                return;
+            }
             RetarderLevel.Value = _vehicleBrakes.RetarderLevel();
         }
 
