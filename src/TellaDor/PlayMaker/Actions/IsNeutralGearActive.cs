@@ -43,6 +43,10 @@ namespace TellaDor.PlayMaker.Actions
 
         private void DoGetNeutralGear()
         {
+            if (gearboxController == null)
+            {
+                return;
+            }
             NeutralGear.Value = gearboxController.Gear() == 0;
         }
     }
