@@ -72,7 +72,7 @@ namespace TellaDor.PlayMaker.Actions
             storedResult = result;
             LoginInteropResult loginResult = (LoginInteropResult)result;
             {
-                loginResultCode = result.ReturnCode;
+                loginResultCode.Value = result.ReturnCode;
                 loginResultMessage.Value = result.Message;
 
                 if ((loginResult.ErrorCode == 0) && (loginResult.ErrorGroup == 0) && (loginResultCode.Value == 0))
