@@ -61,6 +61,7 @@ namespace TellaDor.PlayMaker.Actions
                 if (_databus.TryRead(DataBusKey.Gear, out dataBusObject))
                 {
                     SetCurrentGear(dataBusObject);
+                    _lastGear = _currentGear;
                 }
 
                 if (_databus.TryRead(DataBusKey.EngineRunning, out dataBusObject))
