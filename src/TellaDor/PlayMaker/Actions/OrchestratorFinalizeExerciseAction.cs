@@ -57,6 +57,7 @@ namespace TellaDor.PlayMaker.Actions
     IEnumerator InitGameEnd()
     {
         ackReceived = false;
+        piFinished = false;
 
         if (simulatorMode.IsInstructorMode())
         {
