@@ -64,6 +64,7 @@ namespace TellaDor.PlayMaker.Actions {
                     passengersService.OnUnboardingStart -= OnEventStart;
                     break;
             }
+            passengersService.OnReleaseAllPassengersRequests -= OnRemoveRequests;
         }
 
         #endregion
