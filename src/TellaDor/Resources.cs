@@ -217,7 +217,7 @@ namespace TellaDor
             this.SessionTime = this.SetParameter("SESSION_TIME", parameters);
             this.SnowThickness = this.SetParameter("SNOW_THICKNESS", parameters);
             this.DayTime = this.SetParameter("DAYTIME", parameters);
-            this.DaySpeed = this.SetParameter("", parameters);
+            this.DaySpeed = this.SetParameter("DAYSPEED", parameters);
             this.WindDirection = this.SetParameter("WIND_DIRECTION", parameters);
             this.WindIntensity = this.SetParameter("WIND_INTENSITY", parameters);
             this.WeatherType = this.SetParameter("WEATHER_TYPE", parameters);
@@ -247,15 +247,15 @@ namespace TellaDor
             this.PedestrianType = this.SetParameter("PEDESTRIAN_TYPE", parameters);
             this.TrafficIntensity = this.SetParameter("TRAFFIC_INTENSITY", parameters);
             this.TrafficStress = this.SetParameter("TRAFFIC_STRESS", parameters);
-            this.Beer = this.SetParameter("", parameters);
-            this.Wine = this.SetParameter("", parameters);
-            this.Champagne = this.SetParameter("", parameters);
-            this.Vodka = this.SetParameter("", parameters);
-            this.Whiskey = this.SetParameter("", parameters);
-            this.DriverWeight = this.SetParameter("", parameters);
-            this.IngestionTime = this.SetParameter("", parameters);
-            this.Ingestion_Speed = this.SetParameter("", parameters);
-            this.Fatigue = this.SetParameter("", parameters);
+            this.Beer = this.SetParameter("BEER", parameters);
+            this.Wine = this.SetParameter("WINE", parameters);
+            this.Champagne = this.SetParameter("CHAMPAGNE", parameters);
+            this.Vodka = this.SetParameter("VODKA", parameters);
+            this.Whiskey = this.SetParameter("WHISKEY", parameters);
+            this.DriverWeight = this.SetParameter("DRIVER_WEIGHT", parameters);
+            this.IngestionTime = this.SetParameter("INGESTION_TIME", parameters);
+            this.Ingestion_Speed = this.SetParameter("INGESTION_SPEED", parameters);
+            this.Fatigue = this.SetParameter("FATIGUE", parameters);
         }
         #endregion
         private string SetParameter(string key, Dictionary<string, string> parameters)
