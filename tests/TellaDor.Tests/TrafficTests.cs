@@ -201,7 +201,9 @@ namespace TellaDor.Tests
 
         // The forklift's custom services bring the AGX traffic service: in Cityland (LOGSIM) at full intensity its AGX
         // traffic vehicles are on the road, and their bodies are registered with the AGX collisions service, so that a
-        // contact of the forklift's chassis with one tells the forklift the vehicle's tags (its model's metal).
+        // contact of the forklift's chassis with one tells the forklift the vehicle's tags (its model's metal). In the
+        // Warehouse, which has no traffic, the instructor's intensity button sets the exercise's intensity and the
+        // clear-traffic button clears none.
         [Fact]
         public void TheAgxTrafficServiceSpawnsVehiclesWithRegisteredBodies()
         {
@@ -220,6 +222,12 @@ namespace TellaDor.Tests
                 Simulation.Instance.Native.ReportImpact(1.0, new agxCollide.GeometryContact(GameObject.Find("Chassis").GetComponent<AGXUnity.Collide.Shape>().NativeGeometry,
                     car.GetComponent<AGXUnity.Collide.Shape>().NativeGeometry));
                 Assert.Equal(new[] { Tags.Metal_Collider }, collision);
+                program.EndExercise();
+
+                program.StartFreePractice(("SCENARIO", LogSim.Warehouse));
+                Device.Press(PIMessageId.PI_TRAFFINTENSITYUP);
+                Device.Press(PIMessageId.PI_CLEARTRAFFIC);
+                Assert.Equal("0.33", program.Resolve<IContextService>().ModifiedExerciseParameteres["TRAFFIC_INTENSITY"]);
             }
         }
 

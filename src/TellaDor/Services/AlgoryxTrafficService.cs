@@ -146,6 +146,7 @@ namespace  TellaDor.Services   {
         }
 
         public void ClearTraffic() {
+            if (_trafficSpawner == null) return;
             _trafficSpawner.RemoveAllCars();
             if (OnTrafficCleared != null) OnTrafficCleared();
         }
@@ -306,8 +307,8 @@ namespace  TellaDor.Services   {
             bool getScenery = _contextService.OriginalExerciseParameteres.TryGetValue("SCENARIO", out scenery);
             if (getScenery) {
                 var scenario = _configuration.OriginalSimParametersDB.GetParamByID("SCENARIO").Values.First(x => x.Value.Equals(scenery));
-                _trafficSpawner.Amount = scenario.HasTraffic.Equals("1") ? Mathf.RoundToInt(_trafficSpawner.totalAmountOfCars * Mathf.Clamp(intensity, 0, 1)) : 0;
-                if (intensity < 0.1f) {
+                if (_trafficSpawner != null) _trafficSpawner.Amount = scenario.HasTraffic.Equals("1") ? Mathf.RoundToInt(_trafficSpawner.totalAmountOfCars * Mathf.Clamp(intensity, 0, 1)) : 0;
+                if (intensity < 0.1f && _trafficSpawner != null) {
                     ClearTraffic();
                 }
                 if(OnTrafficIntensityChanged != null)OnTrafficIntensityChanged(intensity);
