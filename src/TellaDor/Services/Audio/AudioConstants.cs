@@ -91,7 +91,7 @@ namespace TellaDor.Services.Audio
             public static AudioID Velocity = new AudioID("Velocity");
             public static AudioID MasterVolume = new AudioID("MasterVolume");
             public static AudioID Fork_On = new AudioID("Fork_On");
-            public static AudioID Fork_Off = new AudioID("Velocity");
+            public static AudioID Fork_Off = new AudioID("Fork_Off");
             public static AudioID Still_Fork_On = new AudioID("Still_Fork_On");
             public static AudioID Still_Fork_Off = new AudioID("Still_Fork_Off");
             public static AudioID Lift_Back = new AudioID("Lift_Back");
