@@ -73,6 +73,7 @@ namespace TellaDor.Services.Audio.Managers
 
         protected override void FinalizeManager()
         {
+            enviromentService.OnWindConfiguration -= OnWindConfiguration;
             if (ObjectUtil.IsNotNull(WindAudio))
             {
                 StopEvent(WindAudio, true);
