@@ -358,7 +358,7 @@ namespace TellaDor.Services
             int col2;
             int meshrow = vertex / _verticesPerTileSide;
             col2 = vertex % _verticesPerTileSide;
-            if (_limitHeight != null && value_of_digg >= _limitHeight[col2, meshrow] ||
+            if (_limitHeight != null && value_of_digg >= _limitHeight[(mesh_ID % _numOfTiles) * _verticesPerTileSide + col2 - (mesh_ID % _numOfTiles), (mesh_ID / _numOfTiles) * _verticesPerTileSide + meshrow - (mesh_ID / _numOfTiles)] ||
                 (_limitHeight == null && value_of_digg >= _minHeight))
             {
                 
@@ -594,15 +594,15 @@ namespace TellaDor.Services
                                             {
                                                 auxForLoss += difference / 8;
                                                 pointsDone++;
-                                                numOfPoints++;
                                                 pointsAffected[numOfPoints] = nPoint;
+                                                numOfPoints++;
                                                 PlayParticles(posInWorld);
                                             }
                                         }
                                         else
                                         {
-                                            numOfPoints++;
                                             pointsAffected[numOfPoints] = nPoint;
+                                            numOfPoints++;
                                         }
                                     }
                                     else
