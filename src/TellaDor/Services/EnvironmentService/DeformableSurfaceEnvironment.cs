@@ -453,7 +453,7 @@ namespace TellaDor.Services.EnvironmentService
 
 		private float SimulateValueToReal(float simulatedValue)
 		{
-			return simulatedValue *= ThicknessSnow40;
+			return simulatedValue *= _factorThickness;
 		}
 
 		private ThicknessSnowMode GetThicknessModeDefault(string snowThickness)
