@@ -187,6 +187,8 @@ namespace TellaDor.Services.EnvironmentService
                 }
             }
             _environmentConfiguration.ModifiersApplied.Clear();
+            _environmentConfiguration.CurrentModifierEventsState.Clear();
+            _environmentConfiguration.CurrentModifierEvents.Clear();
 
             foreach (IModifiersManager manager in _modifiersManagers.Values)
             {
