@@ -32,7 +32,7 @@ namespace TellaDor.Tests
                 Assert.Equal((EnvironmentParams.TDaytime.DUSK, EnvironmentParams.TWeather.RAINY, EnvironmentParams.TIntensity.MODERATE),
                     (environment.CurrentDaytime, environment.CurrentWeather, environment.CurrentIntensity));
                 Assert.Equal((0.6f, 0.6f), (Shader.GetGlobalFloat("RainIntensity"), Shader.GetGlobalFloat("_Global_RainIntensity")));
-                Assert.Equal((true, false), (GameObject.Find("Puddles").GetComponent<ObjectsByEnv>().enabled, GameObject.Find("FogBanks").GetComponent<ObjectsByEnv>().enabled));
+                Assert.Equal((true, false), (SceneObject("Puddles").activeSelf, SceneObject("FogBanks").activeSelf));
 
                 Press(RewiredActions.Environment_SetWeatherSnow);
                 Assert.Equal((0f, 0.6f, 0.6f), (Shader.GetGlobalFloat("RainIntensity"), Shader.GetGlobalFloat("SnowAmount"), Shader.GetGlobalFloat("_Winter")));
@@ -107,12 +107,12 @@ namespace TellaDor.Tests
             {
                 program.StartFreePractice(("VEHICLE_TYPE", SceneEnvironment.SnowPlow), ("DAYTIME", "DAY"));
                 var lamps = GameObject.Find("StreetLights").GetComponentsInChildren<Light>();
-                var puddles = GameObject.Find("Puddles").GetComponent<ObjectsByEnv>();
-                var fogBanks = GameObject.Find("FogBanks").GetComponent<ObjectsByEnv>();
+                var puddles = SceneObject("Puddles");
+                var fogBanks = SceneObject("FogBanks");
                 var particles = GameObject.Find("BladeSnowParticles(Clone)").GetComponent<Renderer>();
                 Assert.Equal(4, lamps.Length);
                 Assert.All(lamps, lamp => Assert.False(lamp.enabled));
-                Assert.Equal((false, false), (puddles.enabled, fogBanks.enabled));
+                Assert.Equal((false, false), (puddles.activeSelf, fogBanks.activeSelf));
                 Assert.Equal("SnowParticlesDay", particles.sharedMaterial.name);
 
                 Press(RewiredActions.Environment_SetTimeDusk);
@@ -121,10 +121,10 @@ namespace TellaDor.Tests
                 Press(RewiredActions.Environment_SetWeatherSunny);
                 Press(RewiredActions.Environment_Fog);
                 Press(RewiredActions.Environment_Fog);
-                Assert.Equal((false, false), (puddles.enabled, fogBanks.enabled));
+                Assert.Equal((false, false), (puddles.activeSelf, fogBanks.activeSelf));
                 Press(RewiredActions.Environment_SetWeatherRainy);
                 Press(RewiredActions.Environment_Fog);
-                Assert.Equal((true, true), (puddles.enabled, fogBanks.enabled));
+                Assert.Equal((true, true), (puddles.activeSelf, fogBanks.activeSelf));
 
                 Press(RewiredActions.Environment_SetWeatherSnow);
                 Assert.Equal("SnowParticlesDay", particles.sharedMaterial.name);
@@ -315,6 +315,12 @@ namespace TellaDor.Tests
         private static string[] Profiles()
         {
             return UnityEngine.Object.FindObjectsOfType<UnityEngine.Rendering.PostProcessing.PostProcessVolume>().Select(v => v.name).OrderBy(n => n).ToArray();
+        }
+
+        // The scene object that an ObjectsByEnv shows and hides, active or not.
+        private static GameObject SceneObject(string name)
+        {
+            return UnityEngine.Object.FindObjectsOfType<ObjectsByEnv>(true).Single(o => o.name == name).gameObject;
         }
 
         // A free practice in a simulator that hosts the network (what the simulator's start does, StartNetAction), and

@@ -41,13 +41,13 @@ namespace TellaDor.Services.EnvironmentService
         void OnModifierEnabled(IModifierEnvironment environmentModifier)
         {
             if(environmentModifier.ModifierType.Equals(_modifier)) 
-                enabled = true;
+                gameObject.SetActive(true);
         }
         
         void OnModifierDisabled(IModifierEnvironment environmentModifier)
         {
             if(environmentModifier.ModifierType.Equals(_modifier))
-                enabled = false;
+                gameObject.SetActive(false);
         }
 
         private void OnDestroy()
