@@ -99,7 +99,7 @@ namespace TellaDor.Tests
 
         // The scene objects: Testland's street lights are on unless it is day, its puddles show while it rains and its
         // fog banks with the fog event (neither on a sunny start); the snowplow's snow particles take the material that
-        // best matches the environment (the daytime first, then the weather) when the daytime changes.
+        // best matches the environment (the daytime first, then the weather) when the daytime or the weather changes.
         [Fact]
         public void SceneObjectsFollowTheEnvironment()
         {
@@ -127,7 +127,7 @@ namespace TellaDor.Tests
                 Assert.Equal((true, true), (puddles.activeSelf, fogBanks.activeSelf));
 
                 Press(RewiredActions.Environment_SetWeatherSnow);
-                Assert.Equal("SnowParticlesDay", particles.sharedMaterial.name);
+                Assert.Equal("SnowParticlesSnowfall", particles.sharedMaterial.name);
                 Press(RewiredActions.Environment_SetTimeNight);
                 Assert.Equal("SnowParticlesNight", particles.sharedMaterial.name);
                 Press(RewiredActions.Environment_SetTimeDawn);

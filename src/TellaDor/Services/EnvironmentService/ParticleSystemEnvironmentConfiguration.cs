@@ -50,6 +50,7 @@ namespace TellaDor.Services.EnvironmentService
 	public class ParticleSystemEnvironmentConfiguration : MonoBehaviour
 	{
 		private EnvironmentParams.TDaytime currentDaytime = EnvironmentParams.TDaytime.NIGHT;
+		private EnvironmentParams.TWeather? currentWeather = null;
 		[SerializeField]
 		public ParticleSystemMaterialConfiguration[] particleSystemMaterialConfigurations;
 		[SerializeField]
@@ -66,9 +67,10 @@ namespace TellaDor.Services.EnvironmentService
 
 		public void OnEnvConfiguration(IEnvironmentConfiguration environmentConfiguration)
 		{
-			if (!currentDaytime.Equals(environmentConfiguration.CurrentDaytime))
+			if (!currentDaytime.Equals(environmentConfiguration.CurrentDaytime) || !currentWeather.Equals(environmentConfiguration.CurrentWeather))
 			{
 				currentDaytime = environmentConfiguration.CurrentDaytime;
+				currentWeather = environmentConfiguration.CurrentWeather;
 				ApplyEnvironmentConfiguration(environmentConfiguration.CurrentDaytime, environmentConfiguration.CurrentWeather);
 			}
 		}
