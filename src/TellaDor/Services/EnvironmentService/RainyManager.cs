@@ -44,6 +44,7 @@ namespace TellaDor.Services.EnvironmentService
 		public override void Revert()
 		{
 			Shader.SetGlobalFloat("RainAmount", 0);
+			Shader.SetGlobalFloat("_RainIntensity", 0);
 			Shader.SetGlobalFloat("RainIntensity", 0);
 			Shader.SetGlobalFloat("_WeatherParticles", 0);
 			
