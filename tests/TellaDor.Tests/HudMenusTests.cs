@@ -138,7 +138,7 @@ namespace TellaDor.Tests
                 accept.onClick.Invoke();
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "MainMenu", 60));
                 Assert.Equal("MX-4471", program.Resolve<IContextService>().CurrentStudent.CIP);
-                Assert.Contains(program.Log, l => l.Contains("<STUDENT_CIP>MX-4471</STUDENT_CIP>"));
+                Assert.Contains("<STUDENT_CIP>MX-4471</STUDENT_CIP>", SocratesServer.Requests.Last(r => r.Contains("<LOGIN_REQUEST>")));
 
                 program.MainMenuButton(2);
                 Assert.True(UnityHost.RunUntil(() => fsm.ActiveStateName == "LoginScreen", 60));

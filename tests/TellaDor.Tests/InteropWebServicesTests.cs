@@ -189,7 +189,7 @@ namespace TellaDor.Tests
         // The login screen reads the student's and the instructor's fingers: NitgenFingerprintService runs the reader's
         // program (its stand-in) and reads the three files it writes, which go; with no finger on the reader the read
         // fails. The fingerprints, put in the student and the instructor (SetContextFingerprintInfo's work), are what
-        // the login sends and what the server knows them by.
+        // the login sends (not the log) and what the server knows them by.
         [Fact]
         public void TheReadersFilesBecomeTheFingerprintsThatTheLoginSends()
         {
@@ -228,6 +228,7 @@ namespace TellaDor.Tests
                 var request = SocratesServer.Requests.Last();
                 Assert.Contains("<STUDENT_FINGERPRINT>FIR-student</STUDENT_FINGERPRINT><INSTRUCTOR_FINGERPRINT>FIR-instructor</INSTRUCTOR_FINGERPRINT>" +
                     "<STUDENT_BIO>JPG-student</STUDENT_BIO><INSTRUCTOR_BIO>JPG-instructor</INSTRUCTOR_BIO><STUDENT_WSQ>WSQ-student</STUDENT_WSQ><INSTRUCTOR_WSQ>WSQ-instructor</INSTRUCTOR_WSQ>", request);
+                Assert.DoesNotContain(program.Log, l => l.Contains("FIR-student") || l.Contains("JPG-instructor"));
                 Assert.Equal("1", context.CurrentStudent.ID);
                 Assert.Contains(program.Log, l => l.Contains("<INSTRUCTOR_PROFILE>"));
             }

@@ -149,7 +149,7 @@ namespace TellaDor.Services
                 RegisterExecution(INTEROP_EXECUTION_TYPE.SESSION_BEGIN);
                 SMKsocratesCOMDLL.socratesSOAP soapRequest = new socratesSOAP();
                 soapRequest.sendSOAPMessage(askSessionBeginRequest, new SMKsocratesCOMDLL.SocratesRequestCompleted(SocratesBeginSessionResponse));
-                Debug.Log(askSessionBeginRequest);
+                Debug.Log(logTag + " Session Begin Request");
             }
             else
             {
@@ -282,7 +282,7 @@ namespace TellaDor.Services
                 sessionEnd.ExerciseResults.goals = exerciseResults.Goals;
             }
 
-            Debug.Log(logTag + " InteropService End Exercise Request. Message --> " + sessionEnd.ToString());
+            Debug.Log(logTag + " InteropService End Exercise Request");
 
             // this map maps expected subclass of the session end request with the xml node names. All other subclasses should be placed before this array.
             Type[] exceptionMap = { typeof(EfficiencyHistoryLog), typeof(EventHistoryLog), typeof(BreakdownHistoryLog), typeof(EnvironmentHistoryLog) };
@@ -296,7 +296,6 @@ namespace TellaDor.Services
                 RegisterExecution(INTEROP_EXECUTION_TYPE.SESSION_END);
                 SMKsocratesCOMDLL.socratesSOAP soapRequest = new socratesSOAP();
                 soapRequest.sendSOAPMessage(endSessionRequest, new SMKsocratesCOMDLL.SocratesRequestCompleted(SocratesEndSessionResponse));
-                Debug.Log(endSessionRequest);
             }
             else // Use Xml response mocked
             {
@@ -317,17 +316,29 @@ namespace TellaDor.Services
         private void SocratesBeginSessionResponse(string response)
         {
             Debug.Log("DLL Begin Exercise Response. Message -->  " + response);
-            SessionBeginResponseMessage message = XMLUtils.ParseMessage<SessionBeginResponseMessage>(response);
-            Debug.Log(message);
-            _context.SetVariableValue<string>("SessionID", message.SessionID);
-
-            IInterOpResult interOpResult = new BeginExerciseInteropResult(int.Parse(message.ReturnCode), message.ReturnMessage);
-            if (message.ReturnCode != "0")
+            try
             {
-                interOpResult.ErrorCode = int.Parse(message.ReturnCode);
-                interOpResult.ErrorGroup = 31;
+                SessionBeginResponseMessage message = XMLUtils.ParseMessage<SessionBeginResponseMessage>(response);
+                Debug.Log(message);
+                _context.SetVariableValue<string>("SessionID", message.SessionID);
+
+                IInterOpResult interOpResult = new BeginExerciseInteropResult(int.Parse(message.ReturnCode), message.ReturnMessage);
+                if (message.ReturnCode != "0")
+                {
+                    interOpResult.ErrorCode = int.Parse(message.ReturnCode);
+                    interOpResult.ErrorGroup = 31;
+                }
+                SendNotification(interOpResult);
             }
-            SendNotification(interOpResult);
+            catch (Exception e)
+            {
+                // mapping exceptions to error codes
+                int errorCode = e is System.InvalidOperationException ? 3 : 0; // ServiceException
+                IInterOpResult interopResult = new BeginExerciseInteropResult(errorCode, e.GetType().ToString() + " " + e.Message);
+                interopResult.ErrorCode = errorCode;
+                interopResult.ErrorGroup = 31;
+                SendNotification(interopResult);
+            }
             isOperationInProgress = false;
         }
 
@@ -343,10 +354,22 @@ namespace TellaDor.Services
         private void SocratesEndSessionResponse(string response)
         {
             Debug.Log("DLL End Exercise Response. Message --> " + response);
-            SessionEndResponseMessage message = XMLUtils.ParseMessage<SessionEndResponseMessage>(response);
-            Debug.Log(message);
+            try
+            {
+                SessionEndResponseMessage message = XMLUtils.ParseMessage<SessionEndResponseMessage>(response);
+                Debug.Log(message);
 
-            BuildAndSentEndSessionResponse(message);
+                BuildAndSentEndSessionResponse(message);
+            }
+            catch (Exception e)
+            {
+                // mapping exceptions to error codes
+                int errorCode = e is System.InvalidOperationException ? 3 : 0; // ServiceException
+                IInterOpResult iresult = new EndResult(errorCode, e.GetType().ToString() + " " + e.Message);
+                iresult.ErrorCode = errorCode;
+                iresult.ErrorGroup = 31;
+                SendNotification(iresult);
+            }
 
             isOperationInProgress = false;
         }
@@ -514,9 +537,17 @@ namespace TellaDor.Services
             if (!this.isOperationTimeout)
             {
                 Debug.Log(ServiceName + string.Format(" Login Response [{0}]", response));
-                LoginResponse lr = XMLUtils.ParseMessage<LoginResponse>(response);
-                Debug.Log(lr);
-                this.BuildAndSentLoginInteropResult(lr);
+                try
+                {
+                    LoginResponse lr = XMLUtils.ParseMessage<LoginResponse>(response);
+                    Debug.Log(lr);
+                    this.BuildAndSentLoginInteropResult(lr);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogWarning(ServiceName + " " + e.GetType() + " " + e.Message);
+                    this.BuildAndSentLoginInteropResult(null);
+                }
             }
 
             isOperationInProgress = false;
@@ -611,7 +642,7 @@ namespace TellaDor.Services
 
 
             string loginRequest = XMLUtils.ConvertToString<LoginRequest>(request);
-            Debug.Log(ServiceName + string.Format(" Login Request [{0}]", loginRequest));
+            Debug.Log(ServiceName + " Login Request");
             if (!fakeExecution)
             {
                 RegisterExecution(INTEROP_EXECUTION_TYPE.LOGIN);
@@ -810,6 +841,7 @@ namespace TellaDor.Services
                 interopResult.ErrorCode = errorCode;
                 interopResult.ErrorGroup = 31;
                 interopResult.loginCodes = LOGIN_CODES.LOGIN_ERROR;
+                isOperationInProgress = false;
                 this.SendNotification(interopResult);
             }
         }
