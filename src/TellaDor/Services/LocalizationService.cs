@@ -69,7 +69,7 @@ namespace TellaDor.Services
         public string GetFromExercise(string key)
         {
             string text;
-            return exerciseTexts.TryGetValue(key, out text) ? text : Get(key);
+            return key != null && exerciseTexts.TryGetValue(key, out text) ? text : Get(key);
         }
 
         public void AddText(string key, string text)
