@@ -31,12 +31,20 @@ namespace TellaDor.Services.Locutions
         public void GlobalInitialization()
         {
             locutions.Clear();
+            Crosstales.RTVoice.Speaker.OnSpeakStart -= OnSpeakStart;
+            Crosstales.RTVoice.Speaker.OnSpeakComplete -= OnSpeakComplete;
             Crosstales.RTVoice.Speaker.OnSpeakStart += OnSpeakStart;
             Crosstales.RTVoice.Speaker.OnSpeakComplete += OnSpeakComplete;
             SetLanguague(configuration.TTSLanguage);
             LocutionRate = configuration.ProductModel.LocutionRate;
             IsServiceReady = true;
             OnServiceReady?.Invoke(this);
+        }
+
+        private void OnDestroy()
+        {
+            Crosstales.RTVoice.Speaker.OnSpeakStart -= OnSpeakStart;
+            Crosstales.RTVoice.Speaker.OnSpeakComplete -= OnSpeakComplete;
         }
 
         ~GlobalLocutionService()
