@@ -25,7 +25,8 @@ namespace TellaDor.Tests
     {
         // The instructor post asks for the exercise and gets its parameters; its vehicle's info gets the simulator's
         // truck back; a breakdown that the truck cannot take (the clutch of its automatic gearbox) comes back to the
-        // instructor post as an error, and not to the simulator's own user.
+        // instructor post as an error, and not to the simulator's own user; an error of the instructor post reaches the
+        // simulator's user once (one net error, one popup).
         [Fact]
         public void TheInstructorPostGetsTheExerciseTheTruckAndTheErrorsOfTheSimulator()
         {
@@ -55,6 +56,14 @@ namespace TellaDor.Tests
                     UnityHost.Run(10);
                     Assert.Equal(new[] { NetError.BREAKDOWN }, errors);
                     Assert.DoesNotContain(program.Log, l => l.Contains("hud_configuration_not_available"));
+
+                    var netErrors = new List<NetError>();
+                    program.Scene.Resolve<INetworkMessageService>().onNetError += netErrors.Add;
+                    pi.Send((short)NetMessageType.PI_ERROR, new ErrorNetMessage(NetError.ENVIRONMENT));
+                    Assert.True(NetworkTests.RunUntil(() => netErrors.Count > 0));
+                    UnityHost.Run(10);
+                    Assert.Equal(new[] { NetError.ENVIRONMENT }, netErrors);
+                    Assert.Single(program.Log, l => l.Contains("hud_configuration_not_available"));
                 }
                 finally
                 {

@@ -142,6 +142,8 @@ namespace TellaDor.Services
                     RegisterServerMessageHandler(unregisteredMessage.MessageType, unregisteredMessage.NetDelegate);
                 }
             }
+
+            unregisteredMessages.RemoveAll(message => message.Mode.Equals(NETWORK_MODE.CLIENT));
         }
 
         public void UnregisterRemainingMessages()
@@ -386,6 +388,11 @@ namespace TellaDor.Services
         void RegisterErrorMessage()
         {
             RegisterServerBroadcastOthers<ErrorNetMessage>(NetMessageType.PI_ERROR);
+
+            if (ObjectUtil.IsNotNull(errorMessage))
+            {
+                UnRegisterClientMessageHandler(errorMessage);
+            }
 
             errorMessage = RegisterClientMessageHandler<ErrorNetMessage>(NetMessageType.ERROR, NetOnError);
         }
