@@ -198,7 +198,11 @@ namespace TellaDor.Services.Passengers
                 model.transform.SetParent(parent, false);
             }
 
-            PassengerDescriptor descriptor = model.GetComponent<PassengerDescriptor>() ?? model.AddComponent<PassengerDescriptor>();
+            PassengerDescriptor descriptor = model.GetComponent<PassengerDescriptor>();
+            if (descriptor == null)
+            {
+                descriptor = model.AddComponent<PassengerDescriptor>();
+            }
             descriptor._passengerType = type;
             return descriptor;
         }
