@@ -193,7 +193,7 @@ namespace TellaDor.Services.RemoteFile
 		{
 		    filter = $"*{filter}*";
 
-		    List<FileInfo> list = null;
+		    List<FileInfo> list = new List<FileInfo>();
 
 		    try
 		    {
