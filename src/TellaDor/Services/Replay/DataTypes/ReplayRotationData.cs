@@ -43,10 +43,10 @@ namespace TellaDor.Services.Replay.DataTypes
         // Write
         public override void Write(BinaryWriter writer)
         {
-            writer.Write((ushort)(Rotation.x * 100.0f));
-            writer.Write((ushort)(Rotation.y * 100.0f));
-            writer.Write((ushort)(Rotation.z * 100.0f));
-            writer.Write((ushort)(Rotation.w * 100.0f));
+            writer.Write((short)(Rotation.x * 100.0f));
+            writer.Write((short)(Rotation.y * 100.0f));
+            writer.Write((short)(Rotation.z * 100.0f));
+            writer.Write((short)(Rotation.w * 100.0f));
         }
 
         public override bool Equals(object obj)
