@@ -57,6 +57,11 @@ namespace TellaDor.Services.Replay.DataTypes
                 return false;
             }
 
+            if (replayTrafficVehicleParticle.GoEnabled != this.GoEnabled)
+            {
+                return false;
+            }
+
             return true;
         }
 
