@@ -27,6 +27,8 @@ namespace TellaDor.Tests
                 Assert.Equal(new[] { sid + ";2024/05/06;10:30;Ana Ruiz;City;Truck" }, File.ReadAllLines(Path.Combine(share.Folder, "Info.txt")));
                 var session = Assert.Single(share.Service.GetAllRemoteReplays(RemoteFileConstants.LOCAL_DIRECTORY));
                 Assert.Equal((sid, "2024/05/06", "10:30", "Ana Ruiz", "City", "Truck"), (session.SessionID, session.Date, session.Hour, session.StudentName, session.Scenery, session.Vehicle));
+                // Reading the header leaves the share's replay where it was.
+                Assert.True(File.Exists(Path.Combine(share.Folder, "replay_" + sid + ".smkr")));
             }
         }
 

@@ -45,6 +45,7 @@ namespace TellaDor.Services.Replay
 
         private FileStream stream;
         string openFile = string.Empty;
+        bool isTempFile = false;
 
         bool OpenFile(string file)
         {
@@ -52,6 +53,7 @@ namespace TellaDor.Services.Replay
             {
                 CloseFile();
             }
+            isTempFile = false;
             if (file.Contains("smkrz"))
             {
                 // decompress
@@ -70,6 +72,7 @@ namespace TellaDor.Services.Replay
                     return false;
                 }
                 file = path;
+                isTempFile = true;
             }
 
             stream = new FileStream(file, FileMode.Open);
@@ -180,7 +183,10 @@ namespace TellaDor.Services.Replay
             Reader.Close();
             stream.Close();
 
-            File.Delete(openFile);
+            if (isTempFile)
+            {
+                File.Delete(openFile);
+            }
 
             IsOpen = false;
         }
