@@ -16,7 +16,7 @@ namespace TellaDor.Services.Replay
         
         public override void InitPlayer()
         {
-            _descriptor = GetComponent<PlateDescriptor>();
+            _descriptor = GetComponentInChildren<PlateDescriptor>();
             _creator = DescriptorCreators<PlateDescriptor, PlateCreator>.Create(gameObject);
             _creator.InitializeCreator(Mode.Replay);
         }
