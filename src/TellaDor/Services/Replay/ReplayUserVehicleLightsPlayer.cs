@@ -82,8 +82,8 @@ namespace TellaDor.Services.Replay
 
             _meshRenderer = vehicle.GetComponent<VehicleMeshDescriptor>().mainSkinnedMesh;
             transform.parent = vehicle.transform;
-            transform.position = Vector3.zero;
-            transform.rotation = Quaternion.identity;
+            transform.localPosition = Vector3.zero;
+            transform.localRotation = Quaternion.identity;
 
             PositionHandlebarLights(vehicle);
         }
