@@ -300,6 +300,13 @@ namespace TellaDor.Services
             catch (SocketException exception)
             {
                 Debug.LogError($"{logTag} UDP: {exception.Message}");
+                try
+                {
+                    socket.BeginReceive(OnUdpReceived, socket);
+                }
+                catch (ObjectDisposedException)
+                {
+                }
             }
         }
 
