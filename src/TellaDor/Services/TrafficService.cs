@@ -203,6 +203,9 @@ namespace TellaDor.Services
             {
                 if (container != null) Destroy(container);
             }
+            _trafficVehicles.Clear();
+            _spawnedVehicles.Clear();
+            _emergencyCars.Clear();
         }
 
         public void OnExerciseEndInScene()
