@@ -240,6 +240,9 @@ namespace TellaDor.Services.TrainingManager
                 return;
             }
             WWW www = new WWW("file://" + Path.GetFullPath(path));
+            while (!www.isDone)
+            {
+            }
             if (!string.IsNullOrEmpty(www.error))
             {
                 Debug.LogError(logTag + " Audio clip [" + id + "] not loaded: " + www.error);
