@@ -112,6 +112,11 @@ namespace TellaDor.Vehicles
             }
         }
 
+        private void OnDestroy()
+        {
+            Destroy();
+        }
+
         private void Destroy()
         {
             _dataBusService.OnServiceReady -= OnServiceReady;
