@@ -110,15 +110,22 @@ namespace TellaDor.Vehicles
             }
 
             _initialized = true;
+
+            if (_environmentService != null && _environmentService.IsServiceReady)
+                OnWeather(_environmentService.EnvironmentConfig.CurrentWeather);
         }
 
         private void OnWeather(EnvironmentParams.TWeather weather)
         {
+            if (_glassHelper == null)
+                return;
             GlassHelper.OnWeather(weather);
         }
 
         private void OnIntensity(EnvironmentParams.TIntensity value)
         {
+            if (_glassHelper == null)
+                return;
             GlassHelper.OnWeather(_environmentService.EnvironmentConfig.CurrentWeather);
         }
 
@@ -127,6 +134,9 @@ namespace TellaDor.Vehicles
             _materialInitialized = false;
             _environmentService.OnWeather -= OnWeather;
             _environmentService.OnIntensity -= OnIntensity;
+
+            if (_vehiclePerceptionController != null)
+                _vehiclePerceptionController.OnCeilingChanged -= OnCeilingChanged;
 
             GlassHelper.DisabledOnWeather();
 
