@@ -37,6 +37,19 @@ namespace TrainingManager.UI
         {
         }
 
+        void OnDestroy()
+        {
+            if (_trainingManagerGlobalService != null)
+            {
+                _trainingManagerGlobalService.OnLoadExerciseTemplateSuccess -= HandleOnLoadExerciseTemplateSuccess;
+                _trainingManagerGlobalService.OnNewExercise -= HandleOnNewExercise;
+            }
+            if (_dialogManager != null)
+            {
+                _dialogManager.ExerciseConverted -= HandleOnExerciseConverted;
+            }
+        }
+
         [Inject]
         void Construct(ITrainingManagerEditorGlobalService trainingManagerGlobalService, IVehicleDatabaseService vehicleDb,
             ILocalizationService localizationService, TMDialogManager dialogManager)
