@@ -178,13 +178,14 @@ namespace TrainingManager.UI
 
             string path = _tmGlobalService.GetImagePath();
 
-            if (path != null)
+            if (path != null && File.Exists(path))
             {
-                WWW www = new WWW("file://" + path);
+                Texture2D texture = new Texture2D(2, 2);
+                texture.LoadImage(File.ReadAllBytes(path));
 
                 PreviewImage.sprite = Sprite.Create(
-                    www.texture,
-                    new Rect(0, 0, www.texture.width, www.texture.height),
+                    texture,
+                    new Rect(0, 0, texture.width, texture.height),
                     new Vector2(0.5f, 0.5f));
 
                 PreviewImage.gameObject.SetActive(true);
