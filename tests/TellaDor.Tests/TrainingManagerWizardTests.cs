@@ -115,10 +115,10 @@ namespace TellaDor.Tests
         // limit, the vehicle (its aids set to their defaults; one switched off; the ramp truck and the automatic
         // transmission picked), the goals and the infractions (the training server's catalogue in each row's dropdown;
         // points that are not a number count 0; a row set to another row's infraction, then that row to a third, keeps
-        // both), with the summary beside them from the vehicle on; each page writes the exercise, which the save button
-        // saves. A cone placed in the editor is saved with the editor's escape and the menu's save button. The saved
-        // .tm file runs in the simulator from the main menu with the ramp truck, the automatic transmission and a
-        // 25-minute clock, to its end.
+        // both; once each has its row, adding one more adds none), with the summary beside them from the vehicle on;
+        // each page writes the exercise, which the save button saves. A cone placed in the editor is saved with the
+        // editor's escape and the menu's save button. The saved .tm file runs in the simulator from the main menu with
+        // the ramp truck, the automatic transmission and a 25-minute clock, to its end.
         [Fact]
         public void TheWizardWalksThroughItsPagesAndWritesTheExerciseThatRunsInTheSimulator()
         {
@@ -202,6 +202,13 @@ namespace TellaDor.Tests
                 Assert.Equal(new[] { ("102", 3), ("103", 5) }, exercise.Infractions.Select(i => (i.Id, i.Points)));
                 Assert.Equal(new[] { ("Entrar en la zona A", "1"), ("Aparcar en la zona B", "2"), ("No usar el intermitente", "3"), ("Invadir el carril bus", "5") },
                     summary.GetComponentsInChildren<GoalSummaryController>().Select(l => (l.Title.text, l.Repetitions.text)));
+
+                // Once each of the product's infractions has its row, the add button adds none and changes none.
+                Click(Button(wizard.Pages[4], "AddInfractionButton"));
+                Type(infractions.InfractionList[2].GetComponent<InfractionConfController>().Points, "4");
+                Click(Button(wizard.Pages[4], "AddInfractionButton"));
+                Assert.Equal(new[] { ("102", 3), ("103", 5), ("101", 4) }, exercise.Infractions.Select(i => (i.Id, i.Points)));
+                Assert.Equal(3, infractions.InfractionList.Count);
 
                 // "Open editor" refuses infractions that take more points than the student's licence has.
                 Click(wizard.OpenEditorButton);

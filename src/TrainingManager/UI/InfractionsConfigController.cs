@@ -82,6 +82,7 @@ namespace TrainingManager.UI
         {
             // The new row takes the first of the product's infractions that the exercise does not count yet
             string free = _infractionsManager.GetInfractions().Keys.FirstOrDefault(id => ObjectUtil.IsNull(_infractionsManager.GetItem(id)));
+            if (ObjectUtil.IsNull(free)) return;
             GameObject row = CreateRow(free, 0);
             EditInfraction(row);
         }
