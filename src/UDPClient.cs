@@ -43,10 +43,12 @@ public class UDPClient
 
     public void SendMessage(string message, string ip, int port)
     {
-        Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
-        byte[] stringToBytes = Encoding.ASCII.GetBytes(message);
+        using (Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp))
+        {
+            byte[] stringToBytes = Encoding.ASCII.GetBytes(message);
 
-        IPEndPoint endpoint = new IPEndPoint(IPAddress.Parse(ip), port);
-        socket.SendTo(stringToBytes, endpoint);
+            IPEndPoint endpoint = new IPEndPoint(IPAddress.Parse(ip), port);
+            socket.SendTo(stringToBytes, endpoint);
+        }
     }
 }
