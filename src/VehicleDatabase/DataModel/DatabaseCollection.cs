@@ -149,6 +149,7 @@ namespace VehicleDatabase.DataModel
                 }
 
                 name += "0";
+                return GetUniqueName(name);
             }
 
             return name;
