@@ -376,6 +376,7 @@ namespace VehicleDynamics.AGX
 
         private void SetSideSpeed()
         {
+            if (cons_side == null) return;
             bool endOfRunMaxReached = cons_side.GetCurrentAngle(Constraint.ControllerType.Primary) > sideRangeController.Range.Max - endOfRunThresholdMeters;
             bool endOfRunMinReached = cons_side.GetCurrentAngle(Constraint.ControllerType.Primary) < sideRangeController.Range.Min + endOfRunThresholdMeters;
 
@@ -534,9 +535,9 @@ namespace VehicleDynamics.AGX
             get
             {
                 bool anyMoving = cons_lift.GetCurrentSpeed(Constraint.ControllerType.Primary) != 0f
-                    || cons_side.GetCurrentSpeed(Constraint.ControllerType.Primary) != 0f
+                    || (cons_side != null && cons_side.GetCurrentSpeed(Constraint.ControllerType.Primary) != 0f)
                     || cons_tilt.GetCurrentSpeed(Constraint.ControllerType.Primary) != 0f
-                    || cons_shift.GetCurrentSpeed(Constraint.ControllerType.Primary) != 0f;
+                    || (cons_shift != null && cons_shift.GetCurrentSpeed(Constraint.ControllerType.Primary) != 0f);
                 return anyMoving && engineOn;
             }
         }
