@@ -197,9 +197,9 @@ namespace VehicleDynamics.AGX
 			get
 			{
 				return (cons_lift.GetCurrentSpeed(Constraint.ControllerType.Primary) != 0 ||
-				        cons_side.GetCurrentSpeed(Constraint.ControllerType.Primary) != 0 ||
+				        (cons_side != null && cons_side.GetCurrentSpeed(Constraint.ControllerType.Primary) != 0) ||
 				        cons_tilt.GetCurrentSpeed(Constraint.ControllerType.Primary) != 0 ||
-				        cons_shift.GetCurrentSpeed(Constraint.ControllerType.Primary) != 0)
+				        (cons_shift != null && cons_shift.GetCurrentSpeed(Constraint.ControllerType.Primary) != 0))
 				       && engineOn;
 			}
 		}
@@ -400,18 +400,24 @@ namespace VehicleDynamics.AGX
 			liftSpeedController.LockAtZeroSpeed = false;
 			tiltSpeedController.Enable = false;
 			tiltSpeedController.LockAtZeroSpeed = false;
-			sideSpeedController.Enable = false;
-			sideSpeedController.LockAtZeroSpeed = false;
-			shiftSpeedController.Enable = false;
-			shiftSpeedController.LockAtZeroSpeed = false;
+			if (cons_side != null)
+			{
+				sideSpeedController.Enable = false;
+				sideSpeedController.LockAtZeroSpeed = false;
+			}
+			if (cons_shift != null)
+			{
+				shiftSpeedController.Enable = false;
+				shiftSpeedController.LockAtZeroSpeed = false;
+			}
 			liftLockController.Enable = true;
-			sideLockController.Enable = true;
+			if (cons_side != null) sideLockController.Enable = true;
 			tiltLockController.Enable = true;
-			shiftLockController.Enable = true;
+			if (cons_shift != null) shiftLockController.Enable = true;
 			liftLockController.Position = 0;
-			sideLockController.Position = 0;
+			if (cons_side != null) sideLockController.Position = 0;
 			tiltLockController.Position = 0;
-			shiftLockController.Position = 0;
+			if (cons_shift != null) shiftLockController.Position = 0;
 			yield return new WaitForSeconds(_trimTime);
 			_isTrimming = false;
 
@@ -479,7 +485,7 @@ namespace VehicleDynamics.AGX
 		void SetSideSpeed()
 		{
 			//Do not actuate the side action if it is locked by the user.
-			if (_isSideLocked)
+			if (_isSideLocked || cons_side == null)
 			{
 				return;
 			}
