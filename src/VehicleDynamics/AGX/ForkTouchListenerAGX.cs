@@ -43,8 +43,10 @@ namespace VehicleDynamics.AGX
 
         private void OnCompletedSpawn()
         {
+            db.UnsubscribeOnChangeValue(DataBusKey.MassLoaded, OnMassLoadedChange);
             _isPalletLoaded = false;
             _palletTouchCounter = 0;
+            _touchedPalletGO = null;
         }
 
         private void OnPalletFirstTouch(GameObject touched)
@@ -114,7 +116,7 @@ namespace VehicleDynamics.AGX
             {
                 _lifter.NotifyIsNotTouchingGround();
             }
-            else if (MultiTagUtils.HasTag(other, Tags.Pallet))
+            else if (MultiTagUtils.HasTag(other, Tags.Pallet) && IsTouchingPallet)
             {
                 _palletTouchCounter--;
                 if (!IsTouchingPallet)
