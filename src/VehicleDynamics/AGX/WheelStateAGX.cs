@@ -68,7 +68,7 @@ namespace VehicleDynamics.AGX
         {
             get
             {
-                return  wheelRigidBody.AngularVelocity.magnitude;
+                return  Vector3.Dot(wheelRigidBody.AngularVelocity, wheelRigidBody.transform.right);
             }
 
             set
