@@ -21,7 +21,7 @@ namespace VehicleDynamics {
         public bool IsActive => getActive();
         public void SetActive(bool isActive) => setActive(isActive && Enabled);
         public bool Toggle() {
-            setActive(!getActive());
+            SetActive(!getActive());
             return IsActive;
         }
     }
