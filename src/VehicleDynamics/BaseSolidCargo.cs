@@ -41,6 +41,10 @@ namespace VehicleDynamics {
         }
 
         public override void EmptySuddenly() {
+            if (changeMassTween != null && changeMassTween.IsActive()) {
+                changeMassTween.Kill();
+                IsLoadChanging = false;
+            }
             SetMass(0);
         }
         

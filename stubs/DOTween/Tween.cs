@@ -1,5 +1,5 @@
 // Stand-in for DOTween's tweens (DG.Tweening.Tween, Tweener, Ease, TweenCallback and the SetEase /
-// OnComplete / Kill extensions): a tween reads its start value when it first runs, eases towards its end
+// OnComplete / Kill / IsActive extensions): a tween reads its start value when it first runs, eases towards its end
 // value over its duration and calls its OnComplete callback once it gets there.
 using System;
 using DG.Tweening.Core;
@@ -117,6 +117,12 @@ namespace DG.Tweening
 
     public static class TweenExtensions
     {
+        // Whether the tween is still alive (not completed nor killed).
+        public static bool IsActive(this Tween t)
+        {
+            return t != null && t.active;
+        }
+
         // Stops the tween where it is; with complete, it first jumps to its end and calls OnComplete.
         public static void Kill(this Tween t, bool complete = false)
         {
