@@ -27,7 +27,7 @@ namespace VehicleDynamics.Breakdown
             gearbox = vehicle.GetInteriorComponent<IGearbox>();
             gearPreselector = vehicle.GetInteriorComponent<IGearPreselector>();
 
-            if (gearPreselector == null && gearbox == null)
+            if (gearbox == null)
                 enabled = false;
         }
 
