@@ -11,6 +11,7 @@ namespace VehicleDynamics.ComponentBasedModel
         private float _lastLiftValue;
         private const float MaxValue = Single.MaxValue;
         private ulong _wheelEuler;
+        private float _wheelEulerFraction;
 
         public override void InjectDependencies(IContainer container)
         {
@@ -28,7 +29,10 @@ namespace VehicleDynamics.ComponentBasedModel
 
             if (_steer != null && _wheelEuler <= MaxValue)
             {
-                _wheelEuler += (ulong)Math.Abs(_steer.DeltaAngle);
+                _wheelEulerFraction += (float)Math.Abs(_steer.DeltaAngle);
+                ulong whole = (ulong)_wheelEulerFraction;
+                _wheelEuler += whole;
+                _wheelEulerFraction -= whole;
             }
 
         }
@@ -40,7 +44,7 @@ namespace VehicleDynamics.ComponentBasedModel
 
         public float WheelTotalEuler()
         {
-            return _wheelEuler;
+            return _wheelEuler + _wheelEulerFraction;
         }
 
         public float MotionWheelCurrentAngle()
