@@ -73,12 +73,12 @@ namespace VehicleDynamics.Components
 
         public int GetNumAxis()
         {
-            return _wheelsAgx.Axles.Count;
+            return _wheelsAgx != null ? _wheelsAgx.Axles.Count : WheelRigidbodies.Length / 2;
         }
 
         public int GetWheelIndex(int axle, WheelPosition position = WheelPosition.Default)
         {
-            return axle * ((position == WheelPosition.Right)  ? 2 : 1);
+            return axle * 2 + ((position == WheelPosition.Right) ? 1 : 0);
         }
 
         public VehiclePhysics.TireFriction GetAdherence(int index)
