@@ -95,7 +95,9 @@ namespace VehicleDynamics
             if (_isBlocked)
                 return;
             
-            automaticGearsIndex = automaticGears.IndexOf(_mode);
+            int index = automaticGears.IndexOf(_mode);
+            if (index >= 0)
+                automaticGearsIndex = index;
         }
 
         public void ShiftSecuencialGear(int shift)
