@@ -51,7 +51,7 @@ namespace VehicleDynamics
 			{
 				Status = KeyStatus;
 			}
-			OnStatusChanged?.Invoke(KeyStatus);
+			OnStatusChanged?.Invoke(Status);
 		}
 
 		public override void OnStartSpawn()
