@@ -74,16 +74,18 @@ public class HierachySync : NetAuthorityBehaviour
             return;
         }
 
-        lastId = id;
-
-        if (lastId == NetworkInstanceId.Invalid)
+        if (id == NetworkInstanceId.Invalid)
         {
+            lastId = id;
             transform.parent = null;
             netTransform.enabled = true;
             return;
         }
 
-        GameObject _parent = ClientScene.FindLocalObject(lastId);
+        GameObject _parent = ClientScene.FindLocalObject(id);
+        if (ObjectUtil.IsNull(_parent))
+            return;
+        lastId = id;
         transform.parent = _parent.transform;
         netTransform.enabled = false;
         transform.localRotation = Quaternion.identity;
