@@ -8,7 +8,7 @@ namespace TellaDor.HUD
 	{
 		public override void Show(IPopupData data)
 		{
-			base.Show(data, null);
+			Show(data, null);
 		}
 
 		public override void Show(IPopupData data, Func<string, bool> callback)
