@@ -51,7 +51,7 @@ namespace FENVENIA.PerformanceDebugger.Windows {
 
             GUILayout.BeginHorizontal();
             GUILayout.Label("Reflection Refresh Delay: ");
-            delayTime = float.Parse(GUILayout.TextField(delayTime.ToString()));
+            delayTime = float.TryParse(GUILayout.TextField(delayTime.ToString()), out var delay) ? delay : delayTime;
             if (GUILayout.Button("Apply")) {
                 ApplyDelay();
             }
@@ -83,8 +83,8 @@ namespace FENVENIA.PerformanceDebugger.Windows {
                 }
                 GUILayout.BeginHorizontal();
                 GUILayout.Label(level.ToString());
-                cullingCameras[0].cullingDistanceScriptable.cullingDistances[(int)level] = 
-                    float.Parse(GUILayout.TextField(cullingCameras[0].cullingDistanceScriptable.cullingDistances[(int)level].ToString()));
+                if (float.TryParse(GUILayout.TextField(cullingCameras[0].cullingDistanceScriptable.cullingDistances[(int)level].ToString()), out var distance))
+                    cullingCameras[0].cullingDistanceScriptable.cullingDistances[(int)level] = distance;
                 GUILayout.EndHorizontal();
             }
 

@@ -28,7 +28,7 @@ namespace FENVENIA.PerformanceDebugger.Windows {
 
             GUILayout.BeginHorizontal();
             GUILayout.Label("Fog Density: ");
-            preset.fogDensity = float.Parse(GUILayout.TextField(preset.fogDensity.ToString()));
+            preset.fogDensity = float.TryParse(GUILayout.TextField(preset.fogDensity.ToString()), out var density) ? density : preset.fogDensity;
             GUILayout.EndHorizontal();
         }
     }

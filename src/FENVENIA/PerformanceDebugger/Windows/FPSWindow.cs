@@ -91,7 +91,7 @@ namespace FENVENIA.PerformanceDebugger.Windows {
 
             GUILayout.BeginHorizontal();
             GUILayout.Label("Fixed Time");
-            Time.fixedDeltaTime = float.Parse(GUILayout.TextField(Time.fixedDeltaTime.ToString()));
+            Time.fixedDeltaTime = float.TryParse(GUILayout.TextField(Time.fixedDeltaTime.ToString()), out var fixedTime) ? fixedTime : Time.fixedDeltaTime;
             GUILayout.EndHorizontal();
 
             GUILayout.BeginHorizontal();
@@ -101,7 +101,7 @@ namespace FENVENIA.PerformanceDebugger.Windows {
             GUILayout.EndHorizontal();
 
             GUILayout.BeginHorizontal();
-            targetFPS = int.Parse(GUILayout.TextField(targetFPS.ToString()));
+            targetFPS = int.TryParse(GUILayout.TextField(targetFPS.ToString()), out var fps) ? fps : targetFPS;
             if (GUILayout.Button("Set Target FPS")) {
                 Application.targetFrameRate = targetFPS;
             }

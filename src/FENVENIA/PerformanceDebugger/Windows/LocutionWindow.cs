@@ -37,7 +37,7 @@ namespace FENVENIA.PerformanceDebugger.Windows
             GUILayout.BeginHorizontal(GUI.skin.box);
             LocutionRate = GUILayout.HorizontalSlider(LocutionRate, 0, 3);
             float rounded = (float)Math.Round(LocutionRate, 2);
-            LocutionRate = float.Parse(GUILayout.TextField(rounded.ToString(CultureInfo.InvariantCulture), GUILayout.Width(35)), CultureInfo.InvariantCulture);
+            LocutionRate = float.TryParse(GUILayout.TextField(rounded.ToString(CultureInfo.InvariantCulture), GUILayout.Width(35)), NumberStyles.Float, CultureInfo.InvariantCulture, out var rate) ? rate : LocutionRate;
             if (LocutionRate > 3) LocutionRate = 3;
             GUILayout.EndHorizontal();
         }
