@@ -176,6 +176,7 @@ public class NitgenFingerprintService : IFingerprintService, ITickable
         try
         {
             bool hasFinished = System.IO.File.Exists(FileNamesPaths.GetApplicationDataPath() + "/Fingerprint/reader.ok");
+            System.IO.File.Delete(FileNamesPaths.GetApplicationDataPath() + "/Fingerprint/reader.ok");
             if (IsWorkingAnswerReceived != null)
             {
                 IsWorkingAnswerReceived(hasFinished);
