@@ -28,6 +28,7 @@ namespace RouteCreator
         {
             _list = listArgument;
             _isDirty = true;
+            UpdateNodeCount();
         }
         private void UpdateNodeCount()
         {
