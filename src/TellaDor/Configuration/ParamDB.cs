@@ -93,6 +93,7 @@ namespace TellaDor.Configuration
         public void RemoveParameter(ExerciseParam p)
         {
             _parameters.Remove(p);
+            Parameters = _parameters.ToArray();
         }
 
         public void AddCategory(ParamCategory category)

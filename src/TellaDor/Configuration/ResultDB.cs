@@ -91,11 +91,13 @@ namespace TellaDor.Configuration
 		public void AddParameter(ResultsParam p)
 		{
 			this._parameters.Add(p);
+			Refresh();
 		}
 		
 		public void RemoveParameter(ResultsParam p)
 		{
 			this._parameters.Remove(p);
+			Refresh();
 		}
 		
 		#region Configuration files functions.
