@@ -10,6 +10,7 @@ namespace TellaDor.HUD
         #region Fields
 
         private HDES_TP_PressionHeatBatteryOthers _descriptor;
+        private IHScreen _screen;
 
         protected NeedleHandler _needleHandler;
         private PressionHeatBatteryOthersHandler _pressionHeatBatteryOthersHandler;
@@ -28,6 +29,7 @@ namespace TellaDor.HUD
         public override void InitializeComponent(IHScreen screen, IHComponentDescriptor descriptor)
         {
             _descriptor = (HDES_TP_PressionHeatBatteryOthers)descriptor;
+            _screen = screen;
             if (vehicleService.IsServiceReady)
             {
                 _userVehicleHelper = vehicleService.StaticInfo;
@@ -54,6 +56,7 @@ namespace TellaDor.HUD
         {
             vehicleService.OnServiceReady -= VehicleServiceOnServiceReady;
             _userVehicleHelper = vehicleService.StaticInfo;
+            InitializeComponent(_screen, _descriptor);
         }
 
         #region Methods Private

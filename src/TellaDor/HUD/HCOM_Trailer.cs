@@ -10,10 +10,12 @@ namespace TellaDor.HUD
         private TrailerHandler _trailerHandler;
         private bool _lockedFifthWheel;
         private VehicleDatabase.UserVehicleHelper _userVehicleHelper;
+        private IHScreen _screen;
 
         public override void InitializeComponent(IHScreen screen, IHComponentDescriptor descriptor)
         {
             _descriptor = GetComponent<HDES_TP_Trailer>();
+            _screen = screen;
             if (vehicleService.IsServiceReady)
             {
                 _userVehicleHelper = vehicleService.StaticInfo;
@@ -35,6 +37,7 @@ namespace TellaDor.HUD
         {
             vehicleService.OnServiceReady -= VehicleServiceOnServiceReady;
             _userVehicleHelper = vehicleService.StaticInfo;
+            InitializeComponent(_screen, _descriptor);
         }
         protected override void InitDict()
         {

@@ -13,6 +13,7 @@ namespace TellaDor.HUD
         protected HDES_TP_VehicleType _descriptor;
         private VehicleTypeHandler _vehicleTypeHandler;
         private VehicleDatabase.UserVehicleHelper _userVehicleHelper;
+        private IHScreen _screen;
         private SpriteAtlas _vehicleScenesAtlas;
         private int currentRampStatus = -1;
         private bool isActiveStopBrake = false;
@@ -20,6 +21,7 @@ namespace TellaDor.HUD
         public override void InitializeComponent(IHScreen screen, IHComponentDescriptor descriptor)
         {
             _descriptor = (HDES_TP_VehicleType) descriptor;
+            _screen = screen;
 
             if (vehicleService.IsServiceReady)
                 _userVehicleHelper = vehicleService.StaticInfo;
@@ -44,6 +46,7 @@ namespace TellaDor.HUD
         {
             vehicleService.OnServiceReady -= VehicleServiceOnServiceReady;
             _userVehicleHelper = vehicleService.StaticInfo;
+            InitializeComponent(_screen, _descriptor);
         }
 
         private void HandleOnAtlasReady(object atlas)
