@@ -137,7 +137,7 @@ namespace TellaDor.PlayMaker.Actions
 
         bool IsOnABridge()
         {
-            return _vehiclePerception.isOnABridge;
+            return _vehiclePerception != null && _vehiclePerception.isOnABridge;
         }
 
         bool IsSnowy()
