@@ -113,6 +113,10 @@ namespace TellaDor.Services.Replay.DataTypes
 					return false;
 				}
 			}
+            else if (replayParticleSystemData.GoEnabled != this.GoEnabled)
+            {
+                return false;
+            }
            
             return true;
         }
