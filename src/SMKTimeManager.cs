@@ -138,7 +138,7 @@ public class SMKTimeManager : MonoBehaviour
 
     void OnSessionTimeResponse(BaseNetMessage netMsg)
     {
-        if (!_initialTimePI || _requestTimeCoroutine == null)
+        if (!_initialTimePI)
             return;
 
         StopCoroutine(_requestTimeCoroutine);

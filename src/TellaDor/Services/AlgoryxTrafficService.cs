@@ -308,7 +308,7 @@ namespace  TellaDor.Services   {
             if (getScenery) {
                 var scenario = _configuration.OriginalSimParametersDB.GetParamByID("SCENARIO").Values.First(x => x.Value.Equals(scenery));
                 if (_trafficSpawner != null) _trafficSpawner.Amount = scenario.HasTraffic.Equals("1") ? Mathf.RoundToInt(_trafficSpawner.totalAmountOfCars * Mathf.Clamp(intensity, 0, 1)) : 0;
-                if (intensity < 0.1f && _trafficSpawner != null) {
+                if (intensity < 0.1f) {
                     ClearTraffic();
                 }
                 if(OnTrafficIntensityChanged != null)OnTrafficIntensityChanged(intensity);
