@@ -32,10 +32,11 @@ namespace VehicleDynamics {
 
     public class FrontBrakes : IFrontBrakes, IVehiclePhysicsReliant {
         private VPTwoWheelController vehicle;
+        private float fullBrakeTorque;
 
         public float NormalizedBrakeTorque {
-            get => vehicle.brakes.maxBrakeTorque;
-            set => vehicle.brakes.maxBrakeTorque = value;
+            get => vehicle.brakes.maxBrakeTorque / fullBrakeTorque;
+            set => vehicle.brakes.maxBrakeTorque = value * fullBrakeTorque;
         }
 
         public float Effectiveness { get; set; }
@@ -55,15 +56,17 @@ namespace VehicleDynamics {
 
         public void SetVehiclePhysics(VehicleBase vehicleBase) {
             vehicle = (VPTwoWheelController) vehicleBase;
+            fullBrakeTorque = vehicle.brakes.maxBrakeTorque;
         }
     }
 
     public class RearBrakes : IRearBrakes, IVehiclePhysicsReliant {
         private VPTwoWheelController vehicle;
+        private float fullHandbrakeTorque;
 
         public float NormalizedBrakeTorque {
-            get => vehicle.brakes.handbrakeTorque;
-            set => vehicle.brakes.handbrakeTorque = value;
+            get => vehicle.brakes.handbrakeTorque / fullHandbrakeTorque;
+            set => vehicle.brakes.handbrakeTorque = value * fullHandbrakeTorque;
         }
 
         public float Effectiveness { get; set; }
@@ -83,6 +86,7 @@ namespace VehicleDynamics {
 
         public void SetVehiclePhysics(VehicleBase vehicleBase) {
             vehicle = (VPTwoWheelController) vehicleBase;
+            fullHandbrakeTorque = vehicle.brakes.handbrakeTorque;
         }
     }
 }
