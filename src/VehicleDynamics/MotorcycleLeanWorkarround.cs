@@ -264,6 +264,7 @@ namespace VehicleDynamics
 
 		private float NormalizeAngle(float angle)
 		{
+			angle = Mathf.DeltaAngle(0f, angle);
 			if (Mathf.Abs(angle) < headPitchDeadzone)
 			{
 				angle = 0f;
