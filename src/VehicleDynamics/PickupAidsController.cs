@@ -44,7 +44,11 @@ namespace VehicleDynamics {
             tcs.Enabled = enabled;
         }
 
-        public bool ToggleAsr() => asr.Toggle();
+        public bool ToggleAsr() {
+            bool active = asr.Toggle();
+            tcs.SetActive(active);
+            return active;
+        }
 
         public void SetVehiclePhysics(VehicleBase v) {
             this.vehicleController = (VPVehicleController) v;
