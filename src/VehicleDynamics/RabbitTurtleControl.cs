@@ -19,7 +19,8 @@ namespace VehicleDynamics
 		public void SetVehiclePhysics(VehicleBase vehiclebase)
 		{
 			vehicleController = (VPVehicleController)(object)vehiclebase;
-			SetMode(Mode.Rabbit);
+			CurrentMode = Mode.Rabbit;
+			OnModeChanged();
 			turtleSpeedInKmH /= 3.6f;
 		}
 
