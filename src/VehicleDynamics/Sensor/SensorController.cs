@@ -162,11 +162,11 @@ namespace VehicleDynamics.Sensor
             lastLocalVelocity = localVelocity;
 
             Vector3 inG = LocalAcceleration / Gravity;
-            LocalAccelerationNormalized = inG;
             Vector3 clamped = new Vector3(
                 Mathf.Clamp(inG.x / maxAccelerationInG.x, -1f, 1f),
                 Mathf.Clamp(inG.y / maxAccelerationInG.y, -1f, 1f),
                 Mathf.Clamp(inG.z / maxAccelerationInG.z, -1f, 1f));
+            LocalAccelerationNormalized = clamped;
             LocalAccelerationForPlatform = Vector3.Lerp(clamped, LocalAccelerationForPlatform, platformAccelerationSmoothing);
         }
 
