@@ -184,7 +184,7 @@ namespace VehicleDynamics
 
         public override bool HasInteriorComponent<T>()
         {
-            return interiorComponents.ContainsKey(typeof(T));
+            return interiorComponents != null && interiorComponents.ContainsKey(typeof(T));
         }
 
         public override bool TryGetInteriorComponent<T>(out T component)
