@@ -207,7 +207,11 @@ namespace VehicleDynamics
                 this.remoteTransformSyncs = new List<TransformSync>();
                 foreach (NetworkInstanceId instanceId in mmsg.instancesId)
                 {
-                    this.remoteTransformSyncs.Add(ClientScene.FindLocalObject(instanceId).GetComponent<TransformSync>());
+                    GameObject syncObject = ClientScene.FindLocalObject(instanceId);
+                    if (ObjectUtil.IsNotNull(syncObject))
+                    {
+                        this.remoteTransformSyncs.Add(syncObject.GetComponent<TransformSync>());
+                    }
                 }
 
                 this.SendTransformSyncs();
