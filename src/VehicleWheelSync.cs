@@ -171,7 +171,7 @@ public class VehicleWheelSync : NetAuthorityBehaviour
             fromPackage = toPackage;
             toPackage = timeLine.Pop();
 
-            if (toPackage.timeStamp - fromPackage.timeStamp > MaxDelay)
+            if (toPackage.timeStamp - fromPackage.timeStamp > MaxDelay && timeLine.Count > 0)
             {
                 fromPackage = timeLine.Pop();
                 SyncTime = fromPackage.timeStamp - delay;
