@@ -446,8 +446,7 @@ public abstract class WS
 
 	protected void SetWSResult(WSResult wsResult)
 	{
-		if (wsResult == null) return;
-		if (wsResult.IsError())
+		if (wsResult != null && wsResult.IsError())
 		{
 			string groupErrorCode;
 			string errorCode;
@@ -500,20 +499,33 @@ public abstract class WS
 		{
 			string initialTag = "<" + nodeName + ">";
 			string finalTag = "</" + nodeName + ">";
-			int initialIndex = uncensored.IndexOf(initialTag) + initialTag.Length;
-			int length = uncensored.IndexOf(finalTag) - initialIndex;
-			if (length > 0)
+			string newStr = uncensored;
+			int searchIndex = 0;
+			int tagIndex;
+			while ((tagIndex = newStr.IndexOf(initialTag, searchIndex)) >= 0)
 			{
-				string newStr = uncensored.Substring(0, initialIndex)
-								+ "###(" + length + " characters)###"
-								+ uncensored.Substring(initialIndex + length);
+				int initialIndex = tagIndex + initialTag.Length;
+				int finalIndex = newStr.IndexOf(finalTag, initialIndex);
+				if (finalIndex < 0)
+				{
+					break;
+				}
+				int length = finalIndex - initialIndex;
+				if (length > 0)
+				{
+					string mask = "###(" + length + " characters)###";
+					newStr = newStr.Substring(0, initialIndex)
+							+ mask
+							+ newStr.Substring(finalIndex);
+					searchIndex = initialIndex + mask.Length + finalTag.Length;
+				}
+				else
+				{
+					searchIndex = finalIndex + finalTag.Length;
+				}
+			}
 
-				return newStr;
-			}
-			else
-			{
-				return uncensored;
-			}
+			return newStr;
 		}
 		catch (Exception e)
 		{
