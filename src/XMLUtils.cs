@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.IO;
 using System.Xml;
 using System.Xml.Serialization;
@@ -8,13 +9,22 @@ using System.Xml.Serialization;
 /// </summary>
 public static class XMLUtils
 {
+    private static readonly ConcurrentDictionary<string, XmlSerializer> serializerCache = new ConcurrentDictionary<string, XmlSerializer>();
+
+    private static XmlSerializer GetSerializer(Type type, Type[] extraTypes)
+    {
+        var types = extraTypes ?? Type.EmptyTypes;
+        string key = type.AssemblyQualifiedName + "|" + string.Join("|", Array.ConvertAll(types, t => t == null ? string.Empty : t.AssemblyQualifiedName));
+        return serializerCache.GetOrAdd(key, _ => new XmlSerializer(type, extraTypes));
+    }
+
     /// <summary>
     /// The object as an XML fragment, without declaration nor xsi/xsd namespaces (it is sent inside a
     /// SOAP message). extraTypes are the subclasses that the serializer must know.
     /// </summary>
     public static string ConvertToString<T>(T message, params Type[] extraTypes)
     {
-        var serializer = new XmlSerializer(typeof(T), extraTypes);
+        var serializer = GetSerializer(typeof(T), extraTypes);
         var namespaces = new XmlSerializerNamespaces();
         namespaces.Add(string.Empty, string.Empty);
 
