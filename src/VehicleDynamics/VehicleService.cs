@@ -228,7 +228,8 @@ namespace VehicleDynamics
         private void OnOtherUnSyncs(BaseNetMessage message)
         {
             NetIdentityNetMessage netmsg = message as NetIdentityNetMessage;
-            TransformSync tsync = ClientScene.FindLocalObject(netmsg.instanceId).GetComponent<TransformSync>();
+            GameObject syncObject = ClientScene.FindLocalObject(netmsg.instanceId);
+            TransformSync tsync = ObjectUtil.IsNotNull(syncObject) ? syncObject.GetComponent<TransformSync>() : null;
             if (tsync != null)
             {
                 this.remoteTransformSyncs.Remove(tsync);
