@@ -137,7 +137,7 @@ namespace TellaDor.Tests
         }
 
         // The runner's own rules, on a call of its own (no call that the program makes names a fake file or carries a
-        // hidden field, and the stand-ins answer at once): the log hides the sensitive fields, the fake transactions of
+        // hidden field, and the stand-ins answer at once): the log hides the sensitive fields (each time they stand), the fake transactions of
         // the call's file (two levels above the data folder) are replayed in turn and from the first again, a call
         // that gets no answer times out after 120 s, and an empty request ends the call at once.
         [Fact]
@@ -157,13 +157,13 @@ namespace TellaDor.Tests
                 var codes = new List<int>();
                 for (var i = 0; i < 3; i++)
                 {
-                    var call = new ProbeWS(configuration, "fakeProbeResponse", "<PROBE_REQUEST><SERIAL_NUMBER>SN-4711</SERIAL_NUMBER><HWID>H-1</HWID></PROBE_REQUEST>");
+                    var call = new ProbeWS(configuration, "fakeProbeResponse", "<PROBE_REQUEST><SERIAL_NUMBER>SN-4711</SERIAL_NUMBER><HWID>H-1</HWID><SERIAL_NUMBER>SN-4712</SERIAL_NUMBER></PROBE_REQUEST>");
                     codes.Add(call.Run().GetReturnCode());
                 }
                 Assert.Equal(new[] { 4, 0, 4 }, codes);
                 Assert.Contains("<transactions index=\"1\">", File.ReadAllText(fakes));
                 Assert.Contains(program.Log, l => l.Contains("<SERIAL_NUMBER>###(7 characters)###</SERIAL_NUMBER><HWID>H-1</HWID>"));
-                Assert.DoesNotContain(program.Log, l => l.Contains("SN-4711"));
+                Assert.DoesNotContain(program.Log, l => l.Contains("SN-4711") || l.Contains("SN-4712"));
 
                 var unanswered = new ProbeWS(configuration, string.Empty, "<PROBE_REQUEST/>");
                 WSResult result = null;

@@ -227,7 +227,14 @@ namespace TellaDor.Tests
                     UnityHost.Run(2);
                     Assert.True(controller.antiLock.enabled);
 
+                    // The turtle switch, on before the engine starts, limits the speed once it runs.
+                    Device.SetButton(RewiredActions.Machinery_TurtleMode, true);
+                    UnityHost.Run(2);
                     Engine(bus, rpm: 1200f, fuelRate: 0f, speed: 15f);
+                    UnityHost.Run(2);
+                    Assert.True(controller.speedControl.speedLimiter);
+                    Device.SetButton(RewiredActions.Machinery_TurtleMode, false);
+                    UnityHost.Run(2);
                     var speedControl = truck.GetInteriorComponent<ISpeedControlDevice>();
                     Device.Press(RewiredActions.Multifunction_Lever_Lever_Button);
                     Assert.Equal((SpeedControlDevice.Mode.SpeedLimiter, true), (speedControl.CurrentMode, speedControl.IsPreselected));
