@@ -517,12 +517,9 @@ public abstract class WS
 					newStr = newStr.Substring(0, initialIndex)
 							+ mask
 							+ newStr.Substring(finalIndex);
-					searchIndex = initialIndex + mask.Length + finalTag.Length;
+					finalIndex = initialIndex + mask.Length;
 				}
-				else
-				{
-					searchIndex = finalIndex + finalTag.Length;
-				}
+				searchIndex = finalIndex + finalTag.Length;
 			}
 
 			return newStr;
