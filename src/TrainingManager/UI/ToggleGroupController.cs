@@ -6,7 +6,7 @@ using Leap.Unity;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using AgXUnity.IO;
+using AGXUnity.IO;
 using Ionic.Zip;
 using System.Linq;
 using AwesomeTechnologies.VegetationStudioPro;

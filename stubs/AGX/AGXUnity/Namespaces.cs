@@ -15,11 +15,3 @@ namespace agxVehicle
     {
     }
 }
-
-// "AgXUnity.IO": the code imports AGXUnity.IO under this spelling too, and uses nothing from it.
-namespace AgXUnity.IO
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
