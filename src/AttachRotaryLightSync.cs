@@ -106,7 +106,7 @@ public class AttachRotaryLightSync : NetAuthorityBehaviour
     {
         if (!NetworkServer.active)
         {
-            Debug.LogError((object) "Command CmdSendParent called on client.");
+            Debug.LogError("Command CmdSendParent called on client.");
             return;
         }
 
@@ -117,7 +117,7 @@ public class AttachRotaryLightSync : NetAuthorityBehaviour
     {
         if (!NetworkClient.active)
         {
-            Debug.LogError((object) "Command function CmdSendParent called on server.");
+            Debug.LogError("Command function CmdSendParent called on server.");
             return;
         }
 
@@ -140,7 +140,7 @@ public class AttachRotaryLightSync : NetAuthorityBehaviour
     {
         if (!NetworkClient.active)
         {
-            Debug.LogError((object) "RPC RpcReceiveParent called on server.");
+            Debug.LogError("RPC RpcReceiveParent called on server.");
             return;
         }
 
@@ -151,7 +151,7 @@ public class AttachRotaryLightSync : NetAuthorityBehaviour
     {
         if (!NetworkServer.active)
         {
-            Debug.LogError((object) "RPC Function RpcReceiveParent called on client.");
+            Debug.LogError("RPC Function RpcReceiveParent called on client.");
             return;
         }
 

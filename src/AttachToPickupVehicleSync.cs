@@ -115,7 +115,7 @@ public class AttachToPickupVehicleSync : NetAuthorityBehaviour
     {
         if (!NetworkServer.active)
         {
-            Debug.LogError((object) "Command CmdSendParent called on client.");
+            Debug.LogError("Command CmdSendParent called on client.");
             return;
         }
 
@@ -126,7 +126,7 @@ public class AttachToPickupVehicleSync : NetAuthorityBehaviour
     {
         if (!NetworkClient.active)
         {
-            Debug.LogError((object) "Command function CmdSendParent called on server.");
+            Debug.LogError("Command function CmdSendParent called on server.");
             return;
         }
 
@@ -149,7 +149,7 @@ public class AttachToPickupVehicleSync : NetAuthorityBehaviour
     {
         if (!NetworkClient.active)
         {
-            Debug.LogError((object) "RPC RpcReceiveParent called on server.");
+            Debug.LogError("RPC RpcReceiveParent called on server.");
             return;
         }
 
@@ -160,7 +160,7 @@ public class AttachToPickupVehicleSync : NetAuthorityBehaviour
     {
         if (!NetworkServer.active)
         {
-            Debug.LogError((object) "RPC Function RpcReceiveParent called on client.");
+            Debug.LogError("RPC Function RpcReceiveParent called on client.");
             return;
         }
 

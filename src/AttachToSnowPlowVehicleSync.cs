@@ -84,7 +84,7 @@ public class AttachToSnowPlowVehicleSync : NetAuthorityBehaviour
     {
         if (!NetworkServer.active)
         {
-            Debug.LogError((object) "Command CmdSendParent called on client.");
+            Debug.LogError("Command CmdSendParent called on client.");
             return;
         }
 
@@ -95,7 +95,7 @@ public class AttachToSnowPlowVehicleSync : NetAuthorityBehaviour
     {
         if (!NetworkClient.active)
         {
-            Debug.LogError((object) "Command function CmdSendParent called on server.");
+            Debug.LogError("Command function CmdSendParent called on server.");
             return;
         }
 
@@ -119,7 +119,7 @@ public class AttachToSnowPlowVehicleSync : NetAuthorityBehaviour
     {
         if (!NetworkClient.active)
         {
-            Debug.LogError((object) "RPC RpcReceiveParent called on server.");
+            Debug.LogError("RPC RpcReceiveParent called on server.");
             return;
         }
 
@@ -130,7 +130,7 @@ public class AttachToSnowPlowVehicleSync : NetAuthorityBehaviour
     {
         if (!NetworkServer.active)
         {
-            Debug.LogError((object) "RPC Function RpcReceiveParent called on client.");
+            Debug.LogError("RPC Function RpcReceiveParent called on client.");
             return;
         }
 

@@ -49,7 +49,7 @@ public class GlobalInstaller : JALTALORMonoInstaller
         var configuration = new Configuration(); 
         configuration.Initialize();
         Configuration = configuration;
-        Container.BindInstance(Configuration as IConfiguration);
+        Container.BindInstance(Configuration);
         Container.BindInstance(Configuration as IConfigurationWritable).WhenInjectedInto<IConfigurationSettingsWritter>();
 
         var simulatorModes = new SimulatorModes();

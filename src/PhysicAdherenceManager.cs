@@ -74,7 +74,7 @@ public class PhysicAdherenceManager : MonoBehaviour
 
         foreach (var vehicle in vehicleService)
         {
-            var v = ((VehicleDynamics.Vehicle)(object)((IUserVehicle)vehicle).Dynamics).VehicleBase;
+            var v = ((VehicleDynamics.Vehicle)vehicle.Dynamics).VehicleBase;
             var wheels = vehicle.Dynamics.GetInteriorComponent<IWheels>();
             for (int i = 0; i < wheels.GetNumAxis(); i++)
             {

@@ -160,13 +160,13 @@ public class TrafficInput : BasicPIInputProxy
     {
         if (UpLevel)
         {
-            if (Enum.IsDefined(typeof(TDifficulty), (TDifficulty)(currentObstacleDifficulty + 1)))
-                return currentObstacleDifficulty = (TDifficulty)(currentObstacleDifficulty + 1);
+            if (Enum.IsDefined(typeof(TDifficulty), currentObstacleDifficulty + 1))
+                return currentObstacleDifficulty = currentObstacleDifficulty + 1;
         }
         else
         {
-            if (Enum.IsDefined(typeof(TDifficulty), (TDifficulty)(currentObstacleDifficulty - 1)))
-                return currentObstacleDifficulty = (TDifficulty)(currentObstacleDifficulty - 1);
+            if (Enum.IsDefined(typeof(TDifficulty), currentObstacleDifficulty - 1))
+                return currentObstacleDifficulty = currentObstacleDifficulty - 1;
 
         }
 
@@ -177,13 +177,13 @@ public class TrafficInput : BasicPIInputProxy
     {
         if (UpIntensity)
         {
-            if (Enum.IsDefined(typeof(TrafficIntensity), (TrafficIntensity)(currentTrafficIntensity + 1)))
-                return currentTrafficIntensity = (TrafficIntensity)(currentTrafficIntensity + 1);
+            if (Enum.IsDefined(typeof(TrafficIntensity), currentTrafficIntensity + 1))
+                return currentTrafficIntensity = currentTrafficIntensity + 1;
         }
         else
         {
-            if (Enum.IsDefined(typeof(TrafficIntensity), (TrafficIntensity)(currentTrafficIntensity - 1)))
-                return currentTrafficIntensity = (TrafficIntensity)(currentTrafficIntensity - 1);
+            if (Enum.IsDefined(typeof(TrafficIntensity), currentTrafficIntensity - 1))
+                return currentTrafficIntensity = currentTrafficIntensity - 1;
 
         }
 

@@ -224,7 +224,7 @@ public class TransformSync : NetAuthorityBehaviour
     {
         if (!NetworkServer.active)
         {
-            Debug.LogError((object) "Command CmdSendTransform called on client.");
+            Debug.LogError("Command CmdSendTransform called on client.");
             return;
         }
 
@@ -235,7 +235,7 @@ public class TransformSync : NetAuthorityBehaviour
     {
         if (!NetworkClient.active)
         {
-            Debug.LogError((object) "Command function CmdSendTransform called on server.");
+            Debug.LogError("Command function CmdSendTransform called on server.");
             return;
         }
 
@@ -260,7 +260,7 @@ public class TransformSync : NetAuthorityBehaviour
     {
         if (!NetworkClient.active)
         {
-            Debug.LogError((object) "RPC RpcReceiveTransform called on server.");
+            Debug.LogError("RPC RpcReceiveTransform called on server.");
             return;
         }
 
@@ -271,7 +271,7 @@ public class TransformSync : NetAuthorityBehaviour
     {
         if (!NetworkServer.active)
         {
-            Debug.LogError((object) "RPC Function RpcReceiveTransform called on client.");
+            Debug.LogError("RPC Function RpcReceiveTransform called on client.");
             return;
         }
 
@@ -290,7 +290,7 @@ public class TransformSync : NetAuthorityBehaviour
     {
         if (!NetworkServer.active)
         {
-            Debug.LogError((object) "Command CmdFinishStream called on client.");
+            Debug.LogError("Command CmdFinishStream called on client.");
             return;
         }
 
@@ -301,7 +301,7 @@ public class TransformSync : NetAuthorityBehaviour
     {
         if (!NetworkClient.active)
         {
-            Debug.LogError((object) "Command function CmdFinishStream called on server.");
+            Debug.LogError("Command function CmdFinishStream called on server.");
             return;
         }
 
@@ -325,7 +325,7 @@ public class TransformSync : NetAuthorityBehaviour
     {
         if (!NetworkClient.active)
         {
-            Debug.LogError((object) "RPC RpcFinishStream called on server.");
+            Debug.LogError("RPC RpcFinishStream called on server.");
             return;
         }
 
@@ -336,7 +336,7 @@ public class TransformSync : NetAuthorityBehaviour
     {
         if (!NetworkServer.active)
         {
-            Debug.LogError((object) "RPC Function RpcFinishStream called on client.");
+            Debug.LogError("RPC Function RpcFinishStream called on client.");
             return;
         }
 

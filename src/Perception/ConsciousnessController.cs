@@ -86,7 +86,7 @@ namespace Perception
 
         public IEnumerable<T> GetStimuliByType<T>(StimulusBase.Type type) where T : StimulusBase
         {
-            return stimuli.ContainsKey(type) ? (IEnumerable<T>) stimuli[type].Cast<T>() : null;
+            return stimuli.ContainsKey(type) ? stimuli[type].Cast<T>() : null;
         }
 
         public IEnumerable<StimulusBase> GetAllStimuli()

@@ -23,7 +23,7 @@ namespace TellaDor
                     continue;
 
                 ExposedInDesignMode exposed = attributes[0] as ExposedInDesignMode;
-                if ((object)exposed == null)
+                if (exposed == null)
                     continue;
 
                 string name = string.Empty;

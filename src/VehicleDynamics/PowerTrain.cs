@@ -129,7 +129,7 @@ namespace VehicleDynamics
 			{
 				MaxTorque = 0f;
 			}
-			if ((double)GearRatio <= 0.1 && (double)GearRatio >= -0.1)
+			if (GearRatio <= 0.1 && GearRatio >= -0.1)
 			{
 				isEngaged = 0;
 				ClutchEngaged = 0f;

@@ -588,7 +588,7 @@ namespace VehicleDynamics
 
         public IEnumerator<IUserVehicle> GetEnumerator()
         {
-            return ((IEnumerable)this.vehicles).Cast<IUserVehicle>().GetEnumerator();
+            return this.vehicles.Cast<IUserVehicle>().GetEnumerator();
         }
 
         IEnumerator IEnumerable.GetEnumerator()

@@ -98,7 +98,7 @@ namespace HutongGames.PlayMaker
             {
                 return variable.Value;
             }
-            return objectReference != null ? (object)objectReference : stringValue;
+            return objectReference != null ? objectReference : stringValue;
         }
     }
 

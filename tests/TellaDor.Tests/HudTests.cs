@@ -51,7 +51,7 @@ namespace TellaDor.Tests
                 };
                 foreach (var pair in components)
                 {
-                    var descriptor = (Component)dashboard.GetComponentInChildren(pair.Key, true);
+                    var descriptor = dashboard.GetComponentInChildren(pair.Key, true);
                     Assert.NotNull(descriptor.GetComponent(pair.Value));
                 }
 

@@ -101,7 +101,7 @@ namespace TellaDor.Tests
                 // A click on the route's end opens its panel: Edit shows its lanes again from its start.
                 Transform Panel()
                 {
-                    ((RouteCreator.PointLeaf)Object.FindObjectsOfType<RouteCreator.PointLeaf>().Single(p => p.PointId == 1)).OnClick();
+                    Object.FindObjectsOfType<RouteCreator.PointLeaf>().Single(p => p.PointId == 1).OnClick();
                     UnityHost.Run(1);
                     return Object.FindObjectOfType<TrainingManager.UserRoutePanelController>().GetPanelTransform();
                 }
@@ -129,7 +129,7 @@ namespace TellaDor.Tests
                 Node<RouteCreator.Leaf>(0, 4).OnClick();
                 Answer("ConfirmButton");
                 Assert.Equal(new[] { (int)VehicleFactory.TrafficVehicleInfo.Id.Dumper }, Assert.Single(routes).info.vehicleType);
-                ((RouteCreator.PointLeaf)Object.FindObjectsOfType<RouteCreator.PointLeaf>().Single(p => p.PointId == 1)).OnClick();
+                Object.FindObjectsOfType<RouteCreator.PointLeaf>().Single(p => p.PointId == 1).OnClick();
                 UnityHost.Run(1);
                 var traffic = Object.FindObjectOfType<TrainingManager.TrafficRoutePanelController>().GetPanelTransform();
                 Assert.Equal(("locution_1627", "locution_1623"), (traffic.Find("QuantityButtonText").GetComponent<TextMeshProUGUI>().text, traffic.Find("RepetitionsButtonText").GetComponent<TextMeshProUGUI>().text));

@@ -385,7 +385,7 @@ namespace TellaDor.Configuration
 
         public int GetIntValue(string key)
         {
-            return (int)int.Parse(GetStrValue(key));
+            return int.Parse(GetStrValue(key));
         }
 
         public bool GetBoolValue(string key, bool defaultValue)

@@ -36,7 +36,7 @@ namespace TellaDor.HUD
 
         private void OnVehicleReady()
         {
-            _vehicleQuery = (IVehicle)vehicleService.MainVehicle.Dynamics;
+            _vehicleQuery = vehicleService.MainVehicle.Dynamics;
             _speedControlDevice = _vehicleQuery.GetInteriorComponent<ISpeedControlDevice>();
             if (ObjectUtil.IsNull(_speedControlDevice))
             {

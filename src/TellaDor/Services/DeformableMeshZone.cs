@@ -198,7 +198,7 @@ namespace TellaDor.Services
         {
             
             _verticesPerMeshZoneSide = _numOfTiles * _verticesPerTileSide;
-            _squareDivNum = (int)(_verticesPerTileSide / _numOfDivision);
+            _squareDivNum = _verticesPerTileSide / _numOfDivision;
             _squareSize = ((float)_tileSideSize) / ((float)_verticesPerTileSide);
             _arrayMesh = new MeshController[_numOfTiles * _numOfTiles];
             _vertexArray = new float[_verticesPerMeshZoneSide, _verticesPerMeshZoneSide];

@@ -136,7 +136,7 @@ namespace VehicleDynamics.AGX
 		{
 			get
 			{
-				return Mathf.Clamp01(LiftValue / (float)cons_lift.GetController<RangeController>(Constraint.ControllerType.Primary).Range.Max);
+				return Mathf.Clamp01(LiftValue / cons_lift.GetController<RangeController>(Constraint.ControllerType.Primary).Range.Max);
 			}
 		}
 		

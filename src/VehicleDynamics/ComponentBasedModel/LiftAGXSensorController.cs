@@ -29,7 +29,7 @@ namespace VehicleDynamics.ComponentBasedModel
 
             if (_steer != null && _wheelEuler <= MaxValue)
             {
-                _wheelEulerFraction += (float)Math.Abs(_steer.DeltaAngle);
+                _wheelEulerFraction += Math.Abs(_steer.DeltaAngle);
                 ulong whole = (ulong)_wheelEulerFraction;
                 _wheelEuler += whole;
                 _wheelEulerFraction -= whole;

@@ -22,12 +22,12 @@ namespace VehicleDynamics.Input
 
         public void OnBeforeSerialize()
         {
-            UnitySerializationUtility.SerializeUnityObject((UnityEngine.Object)this, ref this.serializationData, false, (SerializationContext)null);
+            UnitySerializationUtility.SerializeUnityObject((UnityEngine.Object)this, ref this.serializationData, false, null);
         }
 
         public void OnAfterDeserialize()
         {
-            UnitySerializationUtility.DeserializeUnityObject((UnityEngine.Object)this, ref this.serializationData, (DeserializationContext)null);
+            UnitySerializationUtility.DeserializeUnityObject((UnityEngine.Object)this, ref this.serializationData, null);
         }
     }
 }

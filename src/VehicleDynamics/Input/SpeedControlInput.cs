@@ -11,22 +11,22 @@ namespace VehicleDynamics.Input
         public int brakePedal;
 
         [Rewired.ActionIdProperty(typeof(RewiredActions))]
-        public int throttlePedal = (int)RewiredActions.Vehicle_Throttle;
+        public int throttlePedal = RewiredActions.Vehicle_Throttle;
 
         [Rewired.ActionIdProperty(typeof(RewiredActions))]
-        public int clutchPedal = (int)RewiredActions.Vehicle_Clutch;
+        public int clutchPedal = RewiredActions.Vehicle_Clutch;
 
         [Rewired.ActionIdProperty(typeof(RewiredActions))]
-        public int retarerLever0 = (int)RewiredActions.Vehicle_Retarder0;
+        public int retarerLever0 = RewiredActions.Vehicle_Retarder0;
 
         [Rewired.ActionIdProperty(typeof(RewiredActions))]
-        public int leverButton = (int)RewiredActions.Multifunction_Lever_Lever_Button;
+        public int leverButton = RewiredActions.Multifunction_Lever_Lever_Button;
         [Rewired.ActionIdProperty(typeof(RewiredActions))]
-        public int leverFront = (int)RewiredActions.Multifunction_Lever_Lever_Front;
+        public int leverFront = RewiredActions.Multifunction_Lever_Lever_Front;
         [Rewired.ActionIdProperty(typeof(RewiredActions))]
-        public int leverBack = (int)RewiredActions.Multifunction_Lever_Lever_Back;
+        public int leverBack = RewiredActions.Multifunction_Lever_Lever_Back;
         [Rewired.ActionIdProperty(typeof(RewiredActions))]
-        public int leverUp = (int)RewiredActions.Multifunction_Lever_Lever_Up;
+        public int leverUp = RewiredActions.Multifunction_Lever_Lever_Up;
 
         private ISpeedControlDevice speedControl;
         private SignalTime backLeverPressedTime;

@@ -10,7 +10,7 @@ namespace VehicleDynamics.Input
     {
         private VehiclePhysics.VehicleBase vehicleBase;
         [Rewired.ActionIdProperty(typeof(RewiredActions))]
-        public int wheelInput = (int)RewiredActions.Vehicle_Wheel;
+        public int wheelInput = RewiredActions.Vehicle_Wheel;
         [Range(0f, 1f)]
         public float deadZone = 0.02f;
         [Range(0f, 1f)]
@@ -28,7 +28,7 @@ namespace VehicleDynamics.Input
             if (!enabled)
                 return;
 
-            var steerWheel = inputService.GetAxis((int)RewiredActions.Vehicle_Wheel);
+            var steerWheel = inputService.GetAxis(RewiredActions.Vehicle_Wheel);
 
             steerWheel = BiasedSteerWithDeadZone(steerWheel);
 

@@ -6,7 +6,7 @@ namespace VehicleDynamics.Input
     public class ThrotleInput : VehicleComponentInput<IVehicleThrotle>
     {
         [Rewired.ActionIdProperty(typeof(RewiredActions))]
-        public int throtleAxis = (int)RewiredActions.Vehicle_Throttle;
+        public int throtleAxis = RewiredActions.Vehicle_Throttle;
 
         private VehiclePhysics.VehicleBase vehicleBase;
         private IVehicleThrotle throtle;

@@ -10,10 +10,10 @@ namespace VehicleDynamics.Input
     {
         [Rewired.ActionIdProperty(typeof(RewiredActions))]
         [FormerlySerializedAs("FirstThrottleInputId")]
-        public int firstThrottleInputId = (int)RewiredActions.Vehicle_Throttle;
+        public int firstThrottleInputId = RewiredActions.Vehicle_Throttle;
         [Rewired.ActionIdProperty(typeof(RewiredActions))]
         [FormerlySerializedAs("SecondThrottleInputId")]
-        public int secondThrottleInputId = (int)RewiredActions.Machinery_HandAccelerator;
+        public int secondThrottleInputId = RewiredActions.Machinery_HandAccelerator;
 
         public override void Update()
         {

@@ -6,9 +6,9 @@ namespace VehicleDynamics.Input
     public class VehicleKeyInput : BaseInputModule
     {
         [Rewired.ActionIdProperty(typeof(RewiredActions))]
-        public int key1Button = (int)RewiredActions.Vehicle_Key1;
+        public int key1Button = RewiredActions.Vehicle_Key1;
         [Rewired.ActionIdProperty(typeof(RewiredActions))]
-        public int key2Button = (int)RewiredActions.Vehicle_Key2;
+        public int key2Button = RewiredActions.Vehicle_Key2;
         protected IIgnitionController ignitionController;
 
         public override void Init(IVehicle v, IInputService inputService)

@@ -58,7 +58,7 @@ namespace AGXUnity
 
         protected override bool Initialize()
         {
-            Native = type == ConstraintType.Prismatic ? new agx.Prismatic() : (agx.Constraint)new agx.Hinge();
+            Native = type == ConstraintType.Prismatic ? new agx.Prismatic() : new agx.Hinge();
             foreach (var controller in GetComponents<ElementaryConstraintController>())
             {
                 controller.Bind(Native);

@@ -18,7 +18,7 @@ namespace TellaDor.PlayMaker.Actions {
         public override void OnEnter() {
             string tm_path = Directory.GetFiles("TrainingManager", "*.tm")[0];
 
-            var tTemplate = (ExerciseTemplate)_configuration.ExerciseTemplatesDB["TM_TestExercise"];
+            var tTemplate = _configuration.ExerciseTemplatesDB["TM_TestExercise"];
             var exConf = new ExerciseConfiguration(tTemplate);
 
             _contextService.CurrentExerciseConfiguration = exConf;
