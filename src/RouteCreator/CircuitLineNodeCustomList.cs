@@ -9,7 +9,7 @@ namespace RouteCreator
     /// Became much more logic and less computationally demanding, getting arrays when possible to increase performance.
     /// </summary>
     /// <typeparam name="T">Generic for circuit line nodes or waypoints</typeparam>
-    public class CircuitLineNodeCustomList<T> : IEnumerable<T>, ICustomArrayProvidable1 where T : INodeType
+    public class CircuitLineNodeCustomList<T> : IEnumerable<T>, ICircuitLineArrayProvidable where T : INodeType
     {
         private int _nodeCount = 0;
 

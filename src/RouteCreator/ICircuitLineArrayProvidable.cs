@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace RouteCreator
 {
-    public interface ICustomArrayProvidable1
+    public interface ICircuitLineArrayProvidable
     {
         Transform[] ControlPath { get; }
         Transform[] LineRendererPath { get; }                
