@@ -37,8 +37,7 @@ namespace TellaDor.Tests
         // A copy of the data whose Application.xml names the product.
         internal static string ProductData(string product)
         {
-            var data = TempDataFolder.CopyOfData(product);
-            return data;
+            return TempDataFolder.CopyOfData(product);
         }
 
         private static T Part<T>(string name) where T : Component
@@ -137,14 +136,14 @@ namespace TellaDor.Tests
                 Assert.True(fork.IsTouchingGround);
                 simulation.ReportSeparation(2.5, new agxCollide.GeometryPair(geometry("RightTine"), geometry("Floor")));
                 Assert.False(fork.IsTouchingGround);
-                var tine = new agxCollide.GeometryPair(geometry("Fork"), pallet.GetComponent<Shape>().NativeGeometry);
-                simulation.ReportImpact(3.0, new agxCollide.GeometryContact(tine.first, tine.second));
+                var forkOnPallet = new agxCollide.GeometryPair(geometry("Fork"), pallet.GetComponent<Shape>().NativeGeometry);
+                simulation.ReportImpact(3.0, new agxCollide.GeometryContact(forkOnPallet.first, forkOnPallet.second));
                 var bus = program.Scene.Resolve<IDataBusService>();
                 bus.Write(DataBusKey.MassLoaded, 10f);
                 Assert.Null(loaded);
                 bus.Write(DataBusKey.MassLoaded, 350f);
                 Assert.Same(pallet, loaded);
-                simulation.ReportSeparation(4.0, tine);
+                simulation.ReportSeparation(4.0, forkOnPallet);
                 Assert.Same(pallet, unloaded);
             }
         }
@@ -175,10 +174,10 @@ namespace TellaDor.Tests
                 simulation.ReportImpact(1.0, new agxCollide.GeometryContact(geometry(GameObject.Find("Floor")), areaA));
                 foreach (var pallet in pallets)
                 {
-                    var own = geometry(pallet.gameObject);
-                    simulation.ReportImpact(1.0, new agxCollide.GeometryContact(own, areaA));
-                    simulation.ReportSeparation(2.0, new agxCollide.GeometryPair(own, areaA));
-                    simulation.ReportImpact(3.0, new agxCollide.GeometryContact(own, areaB));
+                    var palletGeometry = geometry(pallet.gameObject);
+                    simulation.ReportImpact(1.0, new agxCollide.GeometryContact(palletGeometry, areaA));
+                    simulation.ReportSeparation(2.0, new agxCollide.GeometryPair(palletGeometry, areaA));
+                    simulation.ReportImpact(3.0, new agxCollide.GeometryContact(palletGeometry, areaB));
                 }
                 Assert.Equal(new[] { ("A", "B"), ("A", "B") }, pallets.Select(p => (p.LoadingArea, p.UnloadingArea)));
                 Assert.Single(program.Log, l => l.StartsWith("SceneObjectsService Pallet"));

@@ -16,7 +16,7 @@ namespace TellaDor.Tests
     // weather that the product's exercise offers, written to the exercise's parameters and saved to the .tm file.
     public class TrainingManagerParameterPagesTests
     {
-        // Job 2 (parameter pages): a new exercise (the start page's button) takes the first weather; the user picks
+        // The parameter pages: a new exercise (the start page's button) takes the first weather; the user picks
         // rainy on the wizard's general page; unticking the only ticked weather (a row cannot be left without one) ticks
         // it again; the .tm file that the save button saves loads back rainy, ticked; a new exercise ticks the first.
         [Fact]

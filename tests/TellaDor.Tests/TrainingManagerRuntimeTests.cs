@@ -16,7 +16,7 @@ namespace TellaDor.Tests
     // A Training Manager exercise (a .tm file, as the editor saves it) running in the simulator.
     public class TrainingManagerRuntimeTests
     {
-        // Job 4: the student picks the .tm exercise in the teaching plan and accepts it; the simulation scene's
+        // The student picks the .tm exercise in the teaching plan and accepts it; the simulation scene's
         // Training Manager service runs the exercise: its enabled triggers (a disabled one is left out), an objective
         // for each goal, and the user vehicle inside or outside each trigger as it drives (an unknown trigger is never
         // entered); at the end of the exercise the service stops.

@@ -19,7 +19,7 @@ namespace TellaDor.Tests
     // The Training Manager's scene editor (the editor scene that the configuration menu opens).
     public class TrainingManagerSceneEditorTests
     {
-        // Job 3: in the editor scene, the add-item panel's menus place assets and LogSim assets where the panel opened,
+        // In the editor scene, the add-item panel's menus place assets and LogSim assets where the panel opened,
         // and a click on the scene places the selected pallet; each item's controller renames it, disables it, keeps
         // where it was moved and turned, changes the pallet's type; deleting is undone and redone with the editor's
         // buttons. A name given twice fails the exercise's validation. An indication stands up and turns transparent; a
@@ -58,9 +58,9 @@ namespace TellaDor.Tests
                 cone.transform.root.SetPositionAndRotation(new Vector3(6, 0, 12), Quaternion.Euler(0, 45, 0));
                 cone.MoveItem();
                 cone.RotateItem();
-                var post = Controller<LogSimAssetController>("Cone_PF");
-                post.transform.root.position = new Vector3(-4, 0, 22);
-                post.MoveItem();
+                var logSimCone = Controller<LogSimAssetController>("Cone_PF");
+                logSimCone.transform.root.position = new Vector3(-4, 0, 22);
+                logSimCone.MoveItem();
                 pallet.transform.position = new Vector3(1, 0, 31);
                 pallet.MoveItem();
                 pallet.GetComponentInChildren<TMP_Dropdown>().value = 3;

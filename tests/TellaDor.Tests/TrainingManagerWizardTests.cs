@@ -46,7 +46,7 @@ namespace TellaDor.Tests
             }
         }
 
-        // Job 1: the item managers create, change and delete LogSim assets, pallets, spawn points, triggers, goals and
+        // The item managers create, change and delete LogSim assets, pallets, spawn points, triggers, goals and
         // infractions of a new exercise (the start page's button); the .tm file that the save button writes loads back
         // the same; the infraction list is the training server's catalogue of the
         // product. A repeated pallet name gets a free one; a repeated LogSim asset name fails the validation.
@@ -109,7 +109,7 @@ namespace TellaDor.Tests
             });
         }
 
-        // Job 2: the configuration menu's new exercise button starts an exercise with the product exercise's
+        // The configuration menu's new exercise button starts an exercise with the product exercise's
         // parameters and shows the wizard, which walks through its pages with its buttons: the start page, the title
         // and description (a page left without its title shows the required-fields popup and stays), the time
         // limit, the vehicle (its aids set to their defaults; one switched off; the ramp truck and the automatic

@@ -17,9 +17,8 @@ using Device = TellaDor.Tests.InputTests.Device;
 
 namespace TellaDor.Tests
 {
-    // The vehicles' and machines' joins that the first passes left: the pickup's broken transmission, Mineland's dug tiles
-    // on the network, the tractor's fifth wheel.
-    public class VehicleMendsTests
+    // The pickup's broken transmission, Mineland's dug tiles on the network, the tractor's fifth wheel.
+    public class PickupMiningTractorTests
     {
         // The pickup's transmission breakdown (its breakdown button) lights the differential's warning on its 4x4
         // indicators when the engine starts (after the indicators' 2 s check), beside the differential lock's; repaired,
