@@ -4,9 +4,7 @@ using Zenject;
 
 /// <summary>
 /// A simulator's button of the instructor post's session list (HCOM_SimulatorSessions): its student's name; its click
-/// sets the simulator's address as the one to join, then sends its event (SelectSimulator) to the product's FSM. The
-/// class that the button's prefab held is missing from the sources: written from INetworkService.SetSimulationAddress,
-/// which the list's pick calls, and HButtonExerciseAction beside it.
+/// sets the simulator's address as the one to join, then sends its event (SelectSimulator) to the product's FSM.
 /// </summary>
 public class HButtonSimulatorSessionAction : HFsmEventButton
 {

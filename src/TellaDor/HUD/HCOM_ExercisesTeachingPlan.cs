@@ -8,9 +8,7 @@ namespace TellaDor.HUD
     /// <summary>
     /// Teaching plan menu: a button of each course of the student's teaching plan (the login's exercises, in the
     /// free practice's screen data), each followed by a button of each of its exercises. A course's button stores the
-    /// course for the confirmation (gCourseInfo), an exercise's button the exercise's id in the context. The class
-    /// that the menu's prefab held is missing from the sources: written from its callers (DescriptorsToHandler's pair
-    /// of HDES_ExercisesTeachingPlan, HButtonCourseAction's and HButtonExerciseAction's ApplyData).
+    /// course for the confirmation (gCourseInfo), an exercise's button the exercise's id in the context.
     /// </summary>
     public class HCOM_ExercisesTeachingPlan : AbstractHComponent
     {

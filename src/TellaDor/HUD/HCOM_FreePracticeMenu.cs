@@ -9,9 +9,7 @@ namespace TellaDor.HUD
     /// <summary>
     /// Free practice menu: a selection button for each parameter of the free practice's exercise (its values from the
     /// parameters database, the exercise's value first), which stores the chosen value here; the accept button saves
-    /// them into the context as the exercise's parameters. The class that the menu's prefab held is missing from the
-    /// sources: written from its callers (DescriptorsToHandler's pair of HDES_FreePracticeMenu, the parameter buttons'
-    /// ICanStoreParameters parent and HButtonAcceptExerciseAction's ExerciseParametersComponent).
+    /// them into the context as the exercise's parameters.
     /// </summary>
     public class HCOM_FreePracticeMenu : AbstractParametersHComponent
     {

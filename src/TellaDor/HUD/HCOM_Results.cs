@@ -18,9 +18,7 @@ namespace TellaDor.HUD
     /// configuration (ResultsParametersDB) with the number of the exercise's infractions among its values; a
     /// parameter's click lists, on the second level, its infractions that the exercise committed with how many times;
     /// the back button returns to the first level. Each level's buttons go up and down in turn, its accept or back
-    /// button last. The class that the panel's prefab held is missing from the sources: written from its callers
-    /// (HDES_Results, the HUDInfoScreenData of ContextScreenInformation, HWID_ResultsParameterHSelectionButton's
-    /// published values, TimeUtils' digits' sprites).
+    /// button last.
     /// </summary>
     public class HCOM_Results : AbstractHComponent
     {

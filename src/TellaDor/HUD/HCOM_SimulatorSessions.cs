@@ -10,8 +10,7 @@ namespace TellaDor.HUD
     /// <summary>
     /// Instructor post's session list: a button of each simulator that the network discovery hears (its student), in
     /// the order heard (the session's RowIndex), which the user picks to follow its exercise; a simulator no longer
-    /// heard loses its button. The class that the list's prefab held is missing from the sources: written from its
-    /// descriptor (HDES_SimulatorSessions), the sessions' RowIndex and INetworkService.OnSimulationSessionReceived.
+    /// heard loses its button.
     /// </summary>
     public class HCOM_SimulatorSessions : AbstractHComponent
     {
