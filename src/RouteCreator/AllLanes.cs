@@ -10,7 +10,7 @@ namespace RouteCreator
 
             for (int i = 0; i < lanes.Length; i++)
             {
-                Create<Lane>().Expand(new ExpandStream(i, -1));
+                Create<Lane>().Expand(new ExpandStream(i, MEANINGLESS_ID));
             }
         }
 

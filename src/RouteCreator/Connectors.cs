@@ -22,7 +22,7 @@ namespace RouteCreator
                 if (CheckLoopSafety(connector.nextLane))
                 {
                     var newLane = Create<LaneWithOnlyStartNode>();
-                    newLane.Expand(new ExpandStream(connector.nextLane, -1));
+                    newLane.Expand(new ExpandStream(connector.nextLane, MEANINGLESS_ID));
                     connectors.Add(newLane);
                 }
             }

@@ -52,7 +52,7 @@ namespace RouteCreator
         private void DrawLastNode()
         {
             var lastNode = Create<LastPoint>();
-            lastNode.Expand(new ExpandStream(LaneId, -1));
+            lastNode.Expand(new ExpandStream(LaneId, MEANINGLESS_ID));
 
             RegisterUpstreamHandler(lastNode, ReturnAllPoints);
         }
@@ -120,7 +120,7 @@ namespace RouteCreator
             DrawMiddleNodes(PointId);
             var lastPoint = Create<LastPoint>();
             rebuildStream.LaneId = LaneId;
-            rebuildStream.PointId = -1;
+            rebuildStream.PointId = MEANINGLESS_ID;
             lastPoint.Rebuild(rebuildStream);
 
             RegisterUpstreamHandler(lastPoint, ReturnAllPoints);

@@ -32,7 +32,7 @@ namespace RouteCreator
         private void DrawConnectors()
         {
             var connectors = Create<Connectors>();
-            connectors.Expand(new ExpandStream(LaneId, -1));
+            connectors.Expand(new ExpandStream(LaneId, MEANINGLESS_ID));
 
             RegisterUpstreamHandler(connectors, CreateSelectedLane);
         }
@@ -79,7 +79,7 @@ namespace RouteCreator
             var confirmPopup = Create<ConfirmPopup>();
             RegisterUpstreamHandler(confirmPopup, DestroyExpandedLaneAndReset);
 
-            confirmPopup.Expand(new ExpandStream(-1, -1));
+            confirmPopup.Expand(new ExpandStream(MEANINGLESS_ID, MEANINGLESS_ID));
 
             SetConfirmPopup(confirmPopup);
         }

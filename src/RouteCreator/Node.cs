@@ -12,8 +12,8 @@ namespace RouteCreator
 
         public Node Parent { get; private set; }
 
-        public int LaneId { get; private set; } = -1;
-        public int PointId { get; private set; } = -1;
+        public int LaneId { get; private set; } = MEANINGLESS_ID;
+        public int PointId { get; private set; } = MEANINGLESS_ID;
 
         protected IDependencySolver dependencySolver;
         protected Route route;
@@ -45,11 +45,11 @@ namespace RouteCreator
         {
             LaneId = laneId;
             PointId = pointId;
-            if (LaneId != -1)
+            if (LaneId != MEANINGLESS_ID)
             {
                 MyLane = lanes[laneId];
             }
-            if (MyLane != null && PointId != -1)
+            if (MyLane != null && PointId != MEANINGLESS_ID)
             {
                 MyPoint = MyLane.points[pointId];
             }

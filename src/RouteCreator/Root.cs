@@ -13,7 +13,7 @@ namespace RouteCreator
             base.Expand(expandStream);
 
             var allLanes = Create<AllLanes>();
-            allLanes.Expand(new ExpandStream(-1, -1));
+            allLanes.Expand(new ExpandStream(MEANINGLESS_ID, MEANINGLESS_ID));
 
             RegisterUpstreamHandler(allLanes, CreateLane);
         }
@@ -47,7 +47,7 @@ namespace RouteCreator
         private void CreateRouteVisor()
         {
             var routeVisor = Create<RouteVisor>();
-            routeVisor.Expand(new ExpandStream(-1, -1));
+            routeVisor.Expand(new ExpandStream(MEANINGLESS_ID, MEANINGLESS_ID));
 
             RegisterUpstreamHandler(routeVisor, EditRoute);
         }

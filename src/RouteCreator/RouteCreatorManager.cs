@@ -62,7 +62,7 @@ namespace RouteCreator
             RemoveRoot();
             root = dependencySolver.Create<Root>();
             root.onRouteCompleted += RouteCompletedHandler;
-            root.Expand(new ExpandStream(-1, -1));
+            root.Expand(new ExpandStream(Node.MEANINGLESS_ID, Node.MEANINGLESS_ID));
         }
 
         public void Dispose()

@@ -31,7 +31,7 @@ namespace RouteCreator
             PointLeaf point = Create<PointLeaf>();
             point.SetPointInfo(firstPoint);
             point.SetSprite(firstNodeSprite);
-            point.Expand(new ExpandStream(-1, 0));
+            point.Expand(new ExpandStream(MEANINGLESS_ID, 0));
         }
 
         private void DrawLastPoint()
@@ -41,7 +41,7 @@ namespace RouteCreator
             PointLeaf point = Create<PointLeaf>();
             point.SetPointInfo(lastPoint);
             point.SetSprite(lastNodeSprite);
-            point.Expand(new ExpandStream(-1, 1));
+            point.Expand(new ExpandStream(MEANINGLESS_ID, 1));
             RegisterUpstreamHandler(point, OpenEdit);
         }
 
@@ -53,7 +53,7 @@ namespace RouteCreator
         private void OpenEdit(Upstream upstream)
         {
             EditRoutePopup editRoutePopup = Create<EditRoutePopup>();
-            editRoutePopup.Expand(new ExpandStream(-1, -1));
+            editRoutePopup.Expand(new ExpandStream(MEANINGLESS_ID, MEANINGLESS_ID));
             RegisterUpstreamHandler(editRoutePopup, UpwardEvaluation);
         }
 
