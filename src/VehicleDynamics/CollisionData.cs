@@ -15,7 +15,7 @@ namespace VehicleDynamics
 
 		public CollisionData(float speedMeterPerSeconds, Collider lastCollider, Vector3 contactPoint)
 		{
-			this.speedInKmPerHour = speedMeterPerSeconds * 3.6f;
+			this.speedInKmPerHour = speedMeterPerSeconds * Utils.MeterPerSecond2KilometerPerHour;
 			this.type = speedInKmPerHour < HardCollisionSpeed ? CollisionType.Soft : CollisionType.Hard;
 			LastContactedCollider = lastCollider;
 			ContactPoint = contactPoint;

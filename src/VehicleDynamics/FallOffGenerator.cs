@@ -9,7 +9,7 @@ namespace VehicleDynamics {
 		[SerializeField] float fallOffMaxDepenetrarion = 2f;
 		[SerializeField] float fallOffMaxAngularVelocity = 2f;
 
-		[SerializeField] float maxSpeed = 120f/3.6f;
+		[SerializeField] float maxSpeed = 120f/Utils.MeterPerSecond2KilometerPerHour;
 
         [SerializeField] public bool checkFallOff = true;
         [SerializeField] public bool checkFrontBrake = true;

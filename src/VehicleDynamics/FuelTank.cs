@@ -30,7 +30,7 @@ namespace VehicleDynamics{
 		}
 
 		protected override float GetVehicleSpeedInKmPerHour(){
-			return Utils.SpeedInMeterPerSecond(vehicle) * 3.6f;
+			return Utils.SpeedInMeterPerSecond(vehicle) * Utils.MeterPerSecond2KilometerPerHour;
 		}
 
 		protected override bool IsVehicleOn() {

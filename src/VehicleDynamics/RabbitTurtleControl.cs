@@ -21,7 +21,7 @@ namespace VehicleDynamics
 			vehicleController = (VPVehicleController)(object)vehiclebase;
 			CurrentMode = Mode.Rabbit;
 			OnModeChanged();
-			turtleSpeedInKmH /= 3.6f;
+			turtleSpeedInKmH /= Utils.MeterPerSecond2KilometerPerHour;
 		}
 
 		public void SetMode(Mode newMode)

@@ -81,11 +81,11 @@ namespace VehicleDynamics
       {
         if (CurrentMode == Mode.SpeedLimiter)
         {
-          return SpeedLimit * 3.6f;
+          return SpeedLimit * Utils.MeterPerSecond2KilometerPerHour;
         }
         else if (CurrentMode == Mode.CruiseControl)
         {
-          return CruiseSpeed * 3.6f;
+          return CruiseSpeed * Utils.MeterPerSecond2KilometerPerHour;
         }
         return 0;
       }

@@ -26,7 +26,7 @@ namespace VehicleDynamics
 
 		public float SpeedInKilometersPerHour()
 		{
-			return SpeedInMeterPerSecond() * 3.6f;
+			return SpeedInMeterPerSecond() * Utils.MeterPerSecond2KilometerPerHour;
 		}
 
 		public void AddRelativeForce(Vector3 forceVector)

@@ -76,7 +76,7 @@ namespace VehicleDynamics.Components
 
         public float SpeedInKilometersPerHour()
         {
-            return Mathf.Round(SpeedInMeterPerSecond() * 3.6f);
+            return Mathf.Round(SpeedInMeterPerSecond() * Utils.MeterPerSecond2KilometerPerHour);
         }
 
         public void AddRelativeForce(Vector3 forceVector)

@@ -132,10 +132,10 @@ namespace VehicleDynamics.Input
             switch (mode)
             {
                 case RabbitTurtleControl.Mode.Rabbit:
-                    maxWheelRotationRads = (maxVehicleSpeed / 3.6f) / wheelRadius;//compute max wheel rotation
+                    maxWheelRotationRads = (maxVehicleSpeed / Utils.MeterPerSecond2KilometerPerHour) / wheelRadius;//compute max wheel rotation
                     break;
                 case RabbitTurtleControl.Mode.Turtle:
-                    maxWheelRotationRads = (maxVehicleTurtleSpeed / 3.6f) / wheelRadius;//compute max wheel rotation
+                    maxWheelRotationRads = (maxVehicleTurtleSpeed / Utils.MeterPerSecond2KilometerPerHour) / wheelRadius;//compute max wheel rotation
                     break;
             }
 
