@@ -89,15 +89,15 @@ public partial class AWSCameraConfigurator : MonoBehaviour
             { UpdateTransformValues(v, textTransformZ, _cameraService.MainCamera, Vector3.forward); });
 
         sliderRotationX.maxValue = MAX_ROTATION_ANGLE;
-        sliderRotationX.minValue = -15.0f;
+        sliderRotationX.minValue = -MAX_ROTATION_ANGLE;
         sliderRotationX.onValueChanged.AddListener(delegate (float v)
             { UpdateRotationValues(v, textRotationX, _cameraService.MainCamera, Vector3.right);});
         sliderRotationY.maxValue = MAX_ROTATION_ANGLE;
-        sliderRotationY.minValue = -15.0f;
+        sliderRotationY.minValue = -MAX_ROTATION_ANGLE;
         sliderRotationY.onValueChanged.AddListener(delegate (float v)
             { UpdateRotationValues(v, textRotationY, _cameraService.MainCamera, Vector3.up); });
         sliderRotationZ.maxValue = MAX_ROTATION_ANGLE;
-        sliderRotationZ.minValue = -15.0f;
+        sliderRotationZ.minValue = -MAX_ROTATION_ANGLE;
         sliderRotationZ.onValueChanged.AddListener(delegate (float v)
             { UpdateRotationValues(v, textRotationZ, _cameraService.MainCamera, Vector3.forward); });
     }

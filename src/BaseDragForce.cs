@@ -248,7 +248,7 @@ public abstract partial class BaseDragForce : MonoBehaviour, IDragForce
             hull = new List<Vector2>(CORNER_COUNT);
 
             // projected points distandt
-            distinctProjectedPoints = new List<Vector2>(8);
+            distinctProjectedPoints = new List<Vector2>(CORNER_COUNT);
 
             area = 0;
         }

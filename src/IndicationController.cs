@@ -10,7 +10,7 @@ public class IndicationController : AssetController {
     [Header("Indication")]
     private Toggle verticalToggle;
 
-    public static float VerticalDistanceToFloor => 3f;
+    public static float VerticalDistanceToFloor => verticalDistanceToFloor;
     [SerializeField]
     private const float verticalDistanceToFloor = 3f;
     public enum BlendMode {

@@ -20,7 +20,7 @@ namespace VehicleDynamics.Sensor
 
         private void ComputeVibrationNormalized()
         {
-            bool absActive = vehicle.data.Get(Channel.Vehicle, 17) == 1;
+            bool absActive = vehicle.data.Get(Channel.Vehicle, Busid.AbsEngaged) == 1;
             float brake = vehicle.data.Get(Channel.Input, InputData.Brake) / 10000f;
             bool brakeActive = brake > 0.1f;
             vibrationNormalized = brakeActive && absActive ? 1f : 0f;

@@ -124,7 +124,7 @@ namespace FENVENIA.PerformanceDebugger.Windows {
 
         void PrintCamera(int index) {
             GUILayout.BeginHorizontal();
-            if (GUILayout.Button(camerasFoldouts[index] ? "▼" : "▶", GUILayout.Width(25))) {
+            if (GUILayout.Button(camerasFoldouts[index] ? "▼" : "▶", GUILayout.Width(FoldoutSize))) {
                 camerasFoldouts[index] = !camerasFoldouts[index];
             }
 
@@ -190,7 +190,7 @@ namespace FENVENIA.PerformanceDebugger.Windows {
             nearClipPlane[index] = ParseOrKeep(GUILayout.TextArea(nearClipPlane[index].ToString()), nearClipPlane[index]);
             GUILayout.Label("Far: ");
             farClipPlane[index] = ParseOrKeep(GUILayout.TextArea(farClipPlane[index].ToString()), farClipPlane[index]);
-            if (GUILayout.Button("Set", GUILayout.Width(30))) {
+            if (GUILayout.Button("Set", GUILayout.Width(SetSize))) {
                 allCameras[index].nearClipPlane = nearClipPlane[index];
                 allCameras[index].farClipPlane = farClipPlane[index];
             }
@@ -214,7 +214,7 @@ namespace FENVENIA.PerformanceDebugger.Windows {
             expFov[index] = ParseOrKeep(GUILayout.TextArea(expFov[index].ToString()), expFov[index]);
             GUILayout.Label("Aspect: ");
             expAspect[index] = ParseOrKeep(GUILayout.TextArea(expAspect[index].ToString()), expAspect[index]);
-            if (GUILayout.Button("Set", GUILayout.Width(30))) {
+            if (GUILayout.Button("Set", GUILayout.Width(SetSize))) {
                 allCameras[index].projectionMatrix = Matrix4x4.Perspective(expFov[index], expAspect[index], expNearClipPlane[index], expFarClipPlane[index]);
             }
             GUILayout.EndHorizontal();

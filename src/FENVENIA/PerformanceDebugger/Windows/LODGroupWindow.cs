@@ -61,7 +61,7 @@ namespace FENVENIA.PerformanceDebugger.Windows
         {
             GUILayout.BeginHorizontal();
             {
-                if (GUILayout.Button(groupFoldouts[index] ? "▼" : "▶", GUILayout.Width(25)))
+                if (GUILayout.Button(groupFoldouts[index] ? "▼" : "▶", GUILayout.Width(FoldoutSize)))
                 {
                     groupFoldouts[index] = !groupFoldouts[index];
                 }

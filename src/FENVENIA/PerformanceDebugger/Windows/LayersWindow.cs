@@ -46,7 +46,7 @@ namespace FENVENIA.PerformanceDebugger.Windows
         private void PrintLayerCullDistances()
         {
             GUILayout.BeginHorizontal();
-            if (GUILayout.Button(showLayerDistances ? "▼" : "▶", GUILayout.Width(25)))
+            if (GUILayout.Button(showLayerDistances ? "▼" : "▶", GUILayout.Width(BaseWindow.FoldoutSize)))
                 showLayerDistances = !showLayerDistances;
 
             GUILayout.Label("Layer Cull Distances");
@@ -74,7 +74,7 @@ namespace FENVENIA.PerformanceDebugger.Windows
         private void PrintLayers()
         {
             GUILayout.BeginHorizontal();
-            if (GUILayout.Button(showLayer ? "▼" : "▶", GUILayout.Width(25)))
+            if (GUILayout.Button(showLayer ? "▼" : "▶", GUILayout.Width(BaseWindow.FoldoutSize)))
                 showLayer = !showLayer;
 
             GUILayout.Label("Layers");

@@ -236,7 +236,7 @@ namespace FENVENIA.PerformanceDebugger.Windows
         void PrintLayers()
         {
             GUILayout.BeginHorizontal();
-            if (GUILayout.Button(showLayer ? "▼" : "▶", GUILayout.Width(25)))
+            if (GUILayout.Button(showLayer ? "▼" : "▶", GUILayout.Width(BaseWindow.FoldoutSize)))
             {
                 showLayer = !showLayer;
             }

@@ -61,7 +61,7 @@ namespace TellaDor.PlayMaker.Actions
             AddParameterToContext("SPAWN_POINT", string.IsNullOrEmpty(fec.SpawnPoint) ? "1" : fec.SpawnPoint);
             AddParameterToContext("WIND_INTENSITY", string.IsNullOrEmpty(fec.WindIntensity) ? "MODERATE" : fec.WindIntensity);
             AddParameterToContext("WIND_DIRECTION", string.IsNullOrEmpty(fec.WindDirection) ? "EAST" : fec.WindDirection);
-            AddParameterToContext("SESSION_TIME", string.IsNullOrEmpty(fec.SessionTime) ? "1800" : fec.SessionTime);
+            AddParameterToContext("SESSION_TIME", string.IsNullOrEmpty(fec.SessionTime) ? BaseExerciseConfiguration.DEFAULT_EXERCISE_DURATION : fec.SessionTime);
             AddParameterToContext("SNOW_THICKNESS", string.IsNullOrEmpty(fec.SnowThickness) ? "0.0" : fec.SnowThickness);
             AddParameterToContext("VEHICLE_TYPE", SocratesParametersTranslator.TranslateVehicleToSim(fec.VehicleType));
             AddParameterToContext("TRANSMISSION_TYPE", string.IsNullOrEmpty(fec.TransmissionType) ? "MANUAL" : SocratesParametersTranslator.TranslateTransmissionTypeToSim(fec.TransmissionType));

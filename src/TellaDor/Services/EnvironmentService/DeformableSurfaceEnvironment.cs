@@ -233,9 +233,9 @@ namespace TellaDor.Services.EnvironmentService
 			//	0.30 meters =>  300 / 7 = 42.857 cm  => 0.42857  
 			//	0.40 meters =>  400 / 7 = 57.143 cm  => 0.57142 
 			_thicknessSnow[0] = 0;
-			_thicknessSnow[1] = 0.15f / .7f;
-			_thicknessSnow[2] = 0.3f / .7f;
-			_thicknessSnow[3] = 0.4f / .7f;
+			_thicknessSnow[1] = ThicknessSnow15 / _factorThickness;
+			_thicknessSnow[2] = ThicknessSnow30 / _factorThickness;
+			_thicknessSnow[3] = ThicknessSnow40 / _factorThickness;
 		}
 
 		private void InitializeSystemsInVehicle()
