@@ -18,11 +18,9 @@ namespace TellaDor.Vehicles
 
         private void CreateAndParent(Transform parent, GameObject part)
         {
-            GameObject g = part;
-
-            if (g != null)
+            if (part != null)
             {
-                TransformUtils.AddChildAndResetItsLocalPositionAndRotation(parent, g.transform);
+                TransformUtils.AddChildAndResetItsLocalPositionAndRotation(parent, part.transform);
             }
             else
             {

@@ -21,9 +21,8 @@ namespace VehicleDatabase.DataModel
             var item = new T();
             item.id = GetUniqueId(othersId);
             item.name = GetUniqueName();
-            var returnItem = item;
-            Add(returnItem);
-            return returnItem;
+            Add(item);
+            return item;
         }
 
         public bool Duplicate(int index)

@@ -50,14 +50,12 @@ namespace VehicleDynamics.Breakdown
 
         private void SetDamper(float newDamper)
         {
-            var wheelCollider = wheel;
-            wheelCollider.damperRate = newDamper;
+            wheel.damperRate = newDamper;
         }
 
         private void SetSpringRate(float newSpringRate)
         {
-            var wheelCollider = wheel;
-            wheelCollider.springRate = newSpringRate;
+            wheel.springRate = newSpringRate;
         }
 
         private void SetAuxiliarSuspensionComponents(bool e)

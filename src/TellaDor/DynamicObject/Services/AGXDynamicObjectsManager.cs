@@ -216,7 +216,6 @@ namespace Tellador.DynamicObject.Services
         {
             _createdObjects.Add(obj);
 
-            BaseDynamicObjectDescriptor valDescriptor = descriptor;
             foreach (var physicsOperationBehaviour in obj.GetComponentsInChildren<PhysicsOperationBehaviour>())
             {
                 physicsOperationBehaviour.CollisionsService = _algoryxCollisionsService;
@@ -224,13 +223,13 @@ namespace Tellador.DynamicObject.Services
             }
             foreach (var initializer in obj.GetComponentsInChildren<IDynamicObjectInitializer>())
             {
-                if (valDescriptor == null)
+                if (descriptor == null)
                 {
                     initializer.Initialize(CargoMovedNotificationMode.DISTANCE_MODE);
                 }
                 else
                 {
-                    initializer.Initialize(valDescriptor);
+                    initializer.Initialize(descriptor);
                 }
                 
             }

@@ -33,7 +33,6 @@ namespace TellaDor.Services.Passengers
 
         void Unboard(IPassenger passenger)
         {
-            var otherPassengers = this.otherPassengers;
             var baseGraph = GetGraphManager(passenger.Type);
             var basePlaceManager = otherPassengers.GetPlaceManager(passenger.Type);
             passenger.Unboard(baseGraph, basePlaceManager);
