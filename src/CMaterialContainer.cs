@@ -41,20 +41,20 @@ public class CMaterialContainer : CCargoContainer
 		vehicleService.OnCompletedSpawn += OnRespawn;
 	}
 
-	protected void UpdateUnloadZone(float a, float b)
+	protected void UpdateUnloadZone(float previousCargo, float newCargo)
 	{
 
 		if (ObjectUtil.IsNotNull(_checker._unloadZoneContainers))
 		{
 			foreach (UnloadZoneContainer zoneContainer in _checker._unloadZoneContainers)
 			{
-				zoneContainer.AddCargo((a - b) * _userContainer.cargoMultiplier, tCargo);
+				zoneContainer.AddCargo((previousCargo - newCargo) * _userContainer.cargoMultiplier, tCargo);
 			}
 		}
 
 		if (_checker._isInRemoteZone && ObjectUtil.IsNotNull(_checker.remoteUnloadZone))
 		{
-			_checker.remoteUnloadZone.AddRemoteCargo(a - b, tCargo);
+			_checker.remoteUnloadZone.AddRemoteCargo(previousCargo - newCargo, tCargo);
 		}
 	}
 

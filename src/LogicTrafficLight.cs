@@ -30,14 +30,14 @@ public class LogicTrafficLight : MonoBehaviour
 
     float clipDuration = 6f;
 
-    private bool count = false;
-    private float time = 0;
+    private bool barrierTimeCounting = false;
+    private float barrierTime = 0;
 
     public float offsetX = 0.1f;
 
     TSTrafficLight.LightType lastColor;
 
-    Vector2 vector2 = Vector2.zero;
+    Vector2 maskOffset = Vector2.zero;
 
     public void InitializeTrafficLight(GraphicTrafficLight vGTF)
     {
@@ -115,14 +115,14 @@ public class LogicTrafficLight : MonoBehaviour
 
     void Update()
     {
-        if (count)
-            time += Time.deltaTime;
+        if (barrierTimeCounting)
+            barrierTime += Time.deltaTime;
     }
 
     void VGTF_OnBarrierCollision()
     {
         anim.enabled = false;
-        count = false;
+        barrierTimeCounting = false;
     }
 
     public void DisableTrafficLight()
@@ -182,9 +182,9 @@ public class LogicTrafficLight : MonoBehaviour
 
                 matDesc.gameObject.SetActive(true);
 
-                vector2.x = int.Parse(chars[i].ToString()) * offsetX;
+                maskOffset.x = int.Parse(chars[i].ToString()) * offsetX;
 
-                matDesc.OffsetColorMask = vector2;
+                matDesc.OffsetColorMask = maskOffset;
 
                 i++;
             }
@@ -275,8 +275,8 @@ public class LogicTrafficLight : MonoBehaviour
 
                 anim.enabled = true;
                 anim.Play("DownBarrier", -1, 0f);
-                time = 0;
-                count = true;
+                barrierTime = 0;
+                barrierTimeCounting = true;
                 StartCoroutine(Co_RedLights(tsTrafficLight.currentLight.lightTime));
             }
 
@@ -292,16 +292,16 @@ public class LogicTrafficLight : MonoBehaviour
     {
         anim.enabled = true;
 
-        if (time > clipDuration)
+        if (barrierTime > clipDuration)
         {
             anim.Play("UpBarrier", -1, 0);
         }
         else
         {
-            anim.Play("UpBarrier", -1, ((clipDuration - time) / clipDuration));
+            anim.Play("UpBarrier", -1, ((clipDuration - barrierTime) / clipDuration));
         }
 
-        time = 0;
+        barrierTime = 0;
     }
 
     IEnumerator Co_Timer(float time)
@@ -326,9 +326,9 @@ public class LogicTrafficLight : MonoBehaviour
                     if (i >= chars.Length)
                         break;
 
-                    vector2.x = int.Parse(chars[i].ToString()) * offsetX;
+                    maskOffset.x = int.Parse(chars[i].ToString()) * offsetX;
 
-                    matDesc.OffsetColorMask = vector2;
+                    matDesc.OffsetColorMask = maskOffset;
 
                     i++;
                 }

@@ -50,18 +50,18 @@ namespace TellaDor.HUD
 
         private void CheckValues()
         {
-            if (_telemetryService.TryGetValue(TelemetryId.Retarder, out float value) &&
-                value != _retarder)
+            if (_telemetryService.TryGetValue(TelemetryId.Retarder, out float retarder) &&
+                retarder != _retarder)
             {
-                _retarder = value;
-                OnRetarder(value);
+                _retarder = retarder;
+                OnRetarder(retarder);
             }
 
-            if (_telemetryService.TryGetValue(TelemetryId.RetarderTorque, out float value2) &&
-                value2 != _retarderTorque)
+            if (_telemetryService.TryGetValue(TelemetryId.RetarderTorque, out float retarderTorque) &&
+                retarderTorque != _retarderTorque)
             {
-                _retarderTorque = value2;
-                OnRetarderTorque(value2);
+                _retarderTorque = retarderTorque;
+                OnRetarderTorque(retarderTorque);
             }
         }
         

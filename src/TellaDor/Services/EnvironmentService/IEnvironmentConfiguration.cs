@@ -10,7 +10,7 @@ namespace TellaDor.Services.EnvironmentService
     public delegate void EnvironmentConfig(IEnvironmentConfiguration environmentConfiguration);
     public delegate void Daytime(EnvironmentParams.TDaytime value);
     public delegate void Weather(EnvironmentParams.TWeather value);
-    public delegate void WindConfig(EnvironmentParams.TIntensity value, EnvironmentParams.TDirection value1);
+    public delegate void WindConfig(EnvironmentParams.TIntensity intensity, EnvironmentParams.TDirection direction);
     public delegate void EnvModifier(EnvironmentParams.TModifier value,bool isenabled);
     public delegate void Intensity(EnvironmentParams.TIntensity value);
     [Obsolete]

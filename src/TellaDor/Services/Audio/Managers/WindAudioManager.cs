@@ -35,9 +35,9 @@ namespace TellaDor.Services.Audio.Managers
             base.UpdateManager();
         }
 
-        private void OnWindConfiguration(EnvironmentParams.TIntensity value, EnvironmentParams.TDirection value1)
+        private void OnWindConfiguration(EnvironmentParams.TIntensity intensity, EnvironmentParams.TDirection direction)
         {
-            UpdateConfig(value.ToString());
+            UpdateConfig(intensity.ToString());
         }
 
         private void UpdateConfig(string intensityValue)
