@@ -59,9 +59,7 @@ public class AGXForkliftTransformSync : TransformSync
 
     public override bool OnSerialize(NetworkWriter writer, bool forceAll)
     {
-        bool dirty = false;
-        bool flag = base.OnSerialize(writer, forceAll);
-        return dirty || flag;
+        return base.OnSerialize(writer, forceAll);
     }
 
     public override void OnDeserialize(NetworkReader reader, bool initialState)

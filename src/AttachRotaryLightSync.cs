@@ -175,9 +175,7 @@ public class AttachRotaryLightSync : NetAuthorityBehaviour
 
     public override bool OnSerialize(NetworkWriter writer, bool forceAll)
     {
-        bool dirty = false;
-        bool flag = base.OnSerialize(writer, forceAll);
-        return dirty || flag;
+        return base.OnSerialize(writer, forceAll);
     }
 
     public override void OnDeserialize(NetworkReader reader, bool initialState)

@@ -184,9 +184,7 @@ public class AttachToPickupVehicleSync : NetAuthorityBehaviour
 
     public override bool OnSerialize(NetworkWriter writer, bool forceAll)
     {
-        bool dirty = false;
-        bool flag = base.OnSerialize(writer, forceAll);
-        return dirty || flag;
+        return base.OnSerialize(writer, forceAll);
     }
 
     public override void OnDeserialize(NetworkReader reader, bool initialState)

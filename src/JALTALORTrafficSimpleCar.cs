@@ -288,28 +288,28 @@ public class JALTALORTrafficSimpleCar : TSSimpleCar
         }
         if (superSimplePhysics)
         {
-            int num;
+            int i;
             this.frontWheels = new Transform[this.FrontWheels.Length];
             this.rearWheels = new Transform[this.BackWheels.Length];
-            for (num = 0; num < this.FrontWheels.Length; num++)
+            for (i = 0; i < this.FrontWheels.Length; i++)
             {
-                this.frontWheels[num] = this.FrontWheels[num].transform;
-                this.FrontWheels[num].enabled = false;
+                this.frontWheels[i] = this.FrontWheels[i].transform;
+                this.FrontWheels[i].enabled = false;
             }
-            for (num = 0; num < this.BackWheels.Length; num++)
+            for (i = 0; i < this.BackWheels.Length; i++)
             {
-                this.rearWheels[num] = this.BackWheels[num].transform;
-                this.BackWheels[num].enabled = false;
+                this.rearWheels[i] = this.BackWheels[i].transform;
+                this.BackWheels[i].enabled = false;
             }
-            for (num = 0; num < this.bodies.Length; num++)
+            for (i = 0; i < this.bodies.Length; i++)
             {
-                if ((this.CoM != null) && (num == 0))
+                if ((this.CoM != null) && (i == 0))
                 {
-                    this.bodies[num].centerOfMass = new Vector3(this.CoM.localPosition.x, -2f, this.CoM.localPosition.z);
+                    this.bodies[i].centerOfMass = new Vector3(this.CoM.localPosition.x, -2f, this.CoM.localPosition.z);
                 }
                 else
                 {
-                    this.bodies[num].centerOfMass = new Vector3(this.bodies[num].centerOfMass.x, -2f, this.bodies[num].centerOfMass.z);
+                    this.bodies[i].centerOfMass = new Vector3(this.bodies[i].centerOfMass.x, -2f, this.bodies[i].centerOfMass.z);
                 }
             }
         }

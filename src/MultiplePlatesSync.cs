@@ -41,10 +41,9 @@ public class MultiplePlatesSync : NetAuthorityBehaviour
 			_creators[i] = DescriptorCreators<PlateDescriptor, PlateCreator>.CreateWithDescriptor(_descriptors[i]);
 			_creators[i].InitializeCreator(Mode.Instructor);
 			_creators[i].Descriptor.TransformPivots[0].ObjectPositionY = value;
-			VehicleTextureDescriptor.MyList[] transformPivots = _creators[i].Descriptor.TransformPivots;
-			foreach (VehicleTextureDescriptor.MyList myList in transformPivots)
+			foreach (VehicleTextureDescriptor.MyList pivot in _creators[i].Descriptor.TransformPivots)
 			{
-				myList.ObjectPositionY = value;
+				pivot.ObjectPositionY = value;
 			}
 			_creators[i].SetSettings();
 			if (_creators.Count == _descriptors.Count)

@@ -40,10 +40,9 @@ public class MultipleWheelsPivotSync : NetAuthorityBehaviour
 		{
 			_creators[i] = DescriptorCreators<WheelsPivotDescriptor, WheelPivotCreator>.CreateWithDescriptor(_descriptors[i]);
 			_creators[i].InitializeCreator(Mode.Instructor);
-			VehicleTextureDescriptor.MyList[] transformPivots = _creators[i].Descriptor.TransformPivots;
-			foreach (VehicleTextureDescriptor.MyList myList in transformPivots)
+			foreach (VehicleTextureDescriptor.MyList pivot in _creators[i].Descriptor.TransformPivots)
 			{
-				myList.ObjectPositionY = value;
+				pivot.ObjectPositionY = value;
 			}
 			_creators[i].SetSettings();
 			if (_creators.Count == _descriptors.Count)

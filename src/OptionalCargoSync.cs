@@ -43,10 +43,9 @@ public class OptionalCargoSync : NetAuthorityBehaviour
 				_plateCreator = DescriptorCreators<PlateDescriptor, PlateCreator>.Create(_descriptors[index].gameObject);
 				_plateCreator.InitializeCreator(Mode.Instructor);
 				_plateCreator.Descriptor.TransformPivots[0].ObjectPositionY = value;
-				VehicleTextureDescriptor.MyList[] transformPivots = _plateCreator.Descriptor.TransformPivots;
-				foreach (VehicleTextureDescriptor.MyList myList in transformPivots)
+				foreach (VehicleTextureDescriptor.MyList pivot in _plateCreator.Descriptor.TransformPivots)
 				{
-					myList.ObjectPositionY = value;
+					pivot.ObjectPositionY = value;
 				}
 				_plateCreator.SetSettings();
 			}
@@ -55,10 +54,9 @@ public class OptionalCargoSync : NetAuthorityBehaviour
 				_wheelPivotcreator = DescriptorCreators<WheelsPivotDescriptor, WheelPivotCreator>.Create(_descriptors[index].gameObject);
 				_wheelPivotcreator.InitializeCreator(Mode.Instructor);
 				_wheelPivotcreator.Descriptor.TransformPivots[0].ObjectPositionY = value;
-				VehicleTextureDescriptor.MyList[] transformPivots2 = _wheelPivotcreator.Descriptor.TransformPivots;
-				foreach (VehicleTextureDescriptor.MyList myList2 in transformPivots2)
+				foreach (VehicleTextureDescriptor.MyList pivot in _wheelPivotcreator.Descriptor.TransformPivots)
 				{
-					myList2.ObjectPositionY = value;
+					pivot.ObjectPositionY = value;
 				}
 				_wheelPivotcreator.SetSettings();
 			}

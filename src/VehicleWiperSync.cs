@@ -26,8 +26,7 @@ public class VehicleWiperSync : NetAuthorityBehaviour
     [Command(channel = 5)]
     protected virtual void CmdBroadcastSetWiperAnimator(WiperStatus wiperStatus)
     {
-        var agente = this as VehicleWiperSync;
-        agente.RpcSetWiperAnimator(wiperStatus);
+        RpcSetWiperAnimator(wiperStatus);
     }
 
     [ClientRpc(channel = 5)]
@@ -47,7 +46,6 @@ public class VehicleWiperSync : NetAuthorityBehaviour
 
     protected override void NetUpdate()
     {
-        var agente = this as VehicleWiperSync;
         CurrentStatus();
 
         if (!EqualStatus())
@@ -56,7 +54,7 @@ public class VehicleWiperSync : NetAuthorityBehaviour
             _data.speed = _currentData.speed;
             _data.stateNameHash = _currentData.stateNameHash;
             
-            agente.CmdBroadcastSetWiperAnimator(_currentData);
+            CmdBroadcastSetWiperAnimator(_currentData);
         }
     }
 

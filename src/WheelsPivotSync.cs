@@ -43,9 +43,9 @@ public class WheelsPivotSync : NetAuthorityBehaviour
             return;
         }
 
-        foreach (var myList in _creator.Descriptor.TransformPivots)
+        foreach (var pivot in _creator.Descriptor.TransformPivots)
         {
-            myList.ObjectPositionY = value;
+            pivot.ObjectPositionY = value;
         }
         
         _creator.SetSettings();

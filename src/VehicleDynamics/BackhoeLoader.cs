@@ -36,11 +36,11 @@ namespace VehicleDynamics
 
 		public static BackhoeLoader CreateIfBackhoeLoader(Vehicle v)
 		{
-			IWheelLoader interiorComponent = v.GetInteriorComponent<IWheelLoader>();
-			IExcavator interiorComponent2 = v.GetInteriorComponent<IExcavator>();
-			if (interiorComponent != null && interiorComponent2 != null)
+			IWheelLoader frontArm = v.GetInteriorComponent<IWheelLoader>();
+			IExcavator backArm = v.GetInteriorComponent<IExcavator>();
+			if (frontArm != null && backArm != null)
 			{
-				return new BackhoeLoader(v, interiorComponent, interiorComponent2);
+				return new BackhoeLoader(v, frontArm, backArm);
 			}
 			return null;
 		}
@@ -58,10 +58,10 @@ namespace VehicleDynamics
 		private void FindCargoAndAnchors(Vehicle v)
 		{
 			cargoManager = v.GetComponentInChildren<CargoManager>();
-			CargoAnchorSwitcher[] componentsInChildren = v.GetComponentsInChildren<CargoAnchorSwitcher>();
-			Array.Sort(componentsInChildren, SortCargoAnchorSwitcher);
-			frontCargoAnchor = componentsInChildren[0];
-			backCargoAnchor = componentsInChildren[1];
+			CargoAnchorSwitcher[] cargoAnchors = v.GetComponentsInChildren<CargoAnchorSwitcher>();
+			Array.Sort(cargoAnchors, SortCargoAnchorSwitcher);
+			frontCargoAnchor = cargoAnchors[0];
+			backCargoAnchor = cargoAnchors[1];
 		}
 
 		private int SortCargoAnchorSwitcher(CargoAnchorSwitcher a, CargoAnchorSwitcher b)

@@ -12,11 +12,11 @@ namespace VehicleDynamics
 
 		public static Dumper CreateIfDumper(Vehicle vehicle)
 		{
-			DumperControl component = vehicle.VehicleBase.GetComponent<DumperControl>();
-			if (component != null)
+			DumperControl dumperControl = vehicle.VehicleBase.GetComponent<DumperControl>();
+			if (dumperControl != null)
 			{
-				IEngine interiorComponent = vehicle.GetInteriorComponent<IEngine>();
-				return new Dumper(component, interiorComponent);
+				IEngine engine = vehicle.GetInteriorComponent<IEngine>();
+				return new Dumper(dumperControl, engine);
 			}
 			return null;
 		}

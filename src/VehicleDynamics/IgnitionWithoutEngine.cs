@@ -9,18 +9,18 @@ namespace VehicleDynamics
 		{
 			protected override void CreateStatesAndTransitions()
 			{
-				WrapperState<IgnitionState, IgnitionState> wrapperState = new WrapperState<IgnitionState, IgnitionState>(IgnitionState.Off);
-				WrapperState<IgnitionState, IgnitionState> wrapperState2 = new WrapperState<IgnitionState, IgnitionState>(IgnitionState.Drive);
-				WrapperState<IgnitionState, IgnitionState> wrapperState3 = new WrapperState<IgnitionState, IgnitionState>(IgnitionState.Ignite);
-				wrapperState.AddTransition(IgnitionState.Drive, wrapperState2);
-				wrapperState.AddTransition(IgnitionState.Ignite, wrapperState3);
-				wrapperState2.AddTransition(IgnitionState.Ignite, wrapperState3);
-				wrapperState2.AddTransition(IgnitionState.Off, wrapperState);
-				wrapperState3.AddTransition(IgnitionState.Off, wrapperState);
-				wrapperState3.AddTransition(IgnitionState.Drive, wrapperState2);
-				AddState(wrapperState);
-				AddState(wrapperState2);
-				AddState(wrapperState3);
+				WrapperState<IgnitionState, IgnitionState> offState = new WrapperState<IgnitionState, IgnitionState>(IgnitionState.Off);
+				WrapperState<IgnitionState, IgnitionState> driveState = new WrapperState<IgnitionState, IgnitionState>(IgnitionState.Drive);
+				WrapperState<IgnitionState, IgnitionState> igniteState = new WrapperState<IgnitionState, IgnitionState>(IgnitionState.Ignite);
+				offState.AddTransition(IgnitionState.Drive, driveState);
+				offState.AddTransition(IgnitionState.Ignite, igniteState);
+				driveState.AddTransition(IgnitionState.Ignite, igniteState);
+				driveState.AddTransition(IgnitionState.Off, offState);
+				igniteState.AddTransition(IgnitionState.Off, offState);
+				igniteState.AddTransition(IgnitionState.Drive, driveState);
+				AddState(offState);
+				AddState(driveState);
+				AddState(igniteState);
 			}
 
 			protected override void SetInitialCurrentState()

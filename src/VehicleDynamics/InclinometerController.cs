@@ -102,11 +102,11 @@ namespace VehicleDynamics
 				Grade = 0f;
 				return;
 			}
-			Vector3 point = _vehicleBase.wheelState[_wheelIndexFront].hit.point;
-			Vector3 point2 = _vehicleBase.wheelState[_wheelIndexRear].hit.point;
-			point = MathUtility.ClosestPointOnPlane(_vehicleBase.cachedTransform.position, _vehicleBase.cachedTransform.right, point);
-			point2 = MathUtility.ClosestPointOnPlane(_vehicleBase.cachedTransform.position, _vehicleBase.cachedTransform.right, point2);
-			Slope = 90f - Vector3.Angle(point - point2, Vector3.up);
+			Vector3 frontPoint = _vehicleBase.wheelState[_wheelIndexFront].hit.point;
+			Vector3 rearPoint = _vehicleBase.wheelState[_wheelIndexRear].hit.point;
+			frontPoint = MathUtility.ClosestPointOnPlane(_vehicleBase.cachedTransform.position, _vehicleBase.cachedTransform.right, frontPoint);
+			rearPoint = MathUtility.ClosestPointOnPlane(_vehicleBase.cachedTransform.position, _vehicleBase.cachedTransform.right, rearPoint);
+			Slope = 90f - Vector3.Angle(frontPoint - rearPoint, Vector3.up);
 			Grade = Mathf.Clamp(Mathf.Tan(Slope * ((float)Math.PI / 180f)) * 100f, -50f, 50f);
 		}
 
@@ -114,25 +114,25 @@ namespace VehicleDynamics
 		{
 			get
 			{
-				float num = base.transform.rotation.eulerAngles.z;
-				if (num > 180f)
+				float rolling = base.transform.rotation.eulerAngles.z;
+				if (rolling > 180f)
 				{
-					num -= 360f;
+					rolling -= 360f;
 				}
-				float num2 = num;
-				if (num2 < 0f)
+				float absoluteRolling = rolling;
+				if (absoluteRolling < 0f)
 				{
-					num2 *= -1f;
+					absoluteRolling *= -1f;
 				}
-				if (num2 > MaxRolling)
+				if (absoluteRolling > MaxRolling)
 				{
-					MaxRolling = num2;
+					MaxRolling = absoluteRolling;
 				}
 				if (MaxRolling > 180f)
 				{
 					MaxRolling = 180f;
 				}
-				return -1f * num;
+				return -1f * rolling;
 			}
 		}
 
@@ -140,25 +140,25 @@ namespace VehicleDynamics
 		{
 			get
 			{
-				float num = base.transform.rotation.eulerAngles.x;
-				if (num > 180f)
+				float pitching = base.transform.rotation.eulerAngles.x;
+				if (pitching > 180f)
 				{
-					num -= 360f;
+					pitching -= 360f;
 				}
-				float num2 = num;
-				if (num2 < 0f)
+				float absolutePitching = pitching;
+				if (absolutePitching < 0f)
 				{
-					num2 *= -1f;
+					absolutePitching *= -1f;
 				}
-				if (num2 > MaxPitching)
+				if (absolutePitching > MaxPitching)
 				{
-					MaxPitching = num2;
+					MaxPitching = absolutePitching;
 				}
 				if (MaxPitching > 180f)
 				{
 					MaxPitching = 180f;
 				}
-				return -1f * num;
+				return -1f * pitching;
 			}
 		}
 	}

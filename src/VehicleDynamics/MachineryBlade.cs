@@ -10,8 +10,8 @@ namespace VehicleDynamics
 			WheelLoaderControl frontWheelLoader = GetFrontWheelLoader(vehicle.VehicleBase);
 			if (frontWheelLoader != null)
 			{
-				IEngine interiorComponent = vehicle.GetInteriorComponent<IEngine>();
-				return new MachineryBlade(frontWheelLoader, interiorComponent);
+				IEngine engine = vehicle.GetInteriorComponent<IEngine>();
+				return new MachineryBlade(frontWheelLoader, engine);
 			}
 			return null;
 		}
@@ -19,23 +19,23 @@ namespace VehicleDynamics
 		private static WheelLoaderControl GetFrontWheelLoader(VehicleBase vehicleBase)
 		{
 			WheelLoaderControl result = null;
-			float num = float.NegativeInfinity;
-			WheelLoaderControl[] componentsInChildren = vehicleBase.GetComponentsInChildren<WheelLoaderControl>(true);
-			foreach (WheelLoaderControl wheelLoaderControl in componentsInChildren)
+			float frontmostZ = float.NegativeInfinity;
+			WheelLoaderControl[] wheelLoaders = vehicleBase.GetComponentsInChildren<WheelLoaderControl>(true);
+			foreach (WheelLoaderControl wheelLoaderControl in wheelLoaders)
 			{
-				UnityEngine.Transform transform = wheelLoaderControl.boomJoint.transform;
-				UnityEngine.Vector3 vector = vehicleBase.transform.InverseTransformPoint(transform.position);
-				if (vector.z > num)
+				UnityEngine.Transform boomTransform = wheelLoaderControl.boomJoint.transform;
+				UnityEngine.Vector3 boomPosition = vehicleBase.transform.InverseTransformPoint(boomTransform.position);
+				if (boomPosition.z > frontmostZ)
 				{
-					num = vector.z;
+					frontmostZ = boomPosition.z;
 					result = wheelLoaderControl;
 				}
 			}
 			return result;
 		}
 
-		public MachineryBlade(WheelLoaderControl backLoaderControl, IEngine engine)
-			: base(backLoaderControl, engine)
+		public MachineryBlade(WheelLoaderControl frontLoaderControl, IEngine engine)
+			: base(frontLoaderControl, engine)
 		{
 		}
 

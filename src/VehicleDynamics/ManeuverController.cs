@@ -29,9 +29,8 @@ namespace VehicleDynamics
 
 		public float GetForce(float speed)
 		{
-			float num = slope;
-			float num2 = (0f - slope) * maxSpeed;
-			return Mathf.Clamp(num * speed + num2, 0f, maxForce);
+			float offset = (0f - slope) * maxSpeed;
+			return Mathf.Clamp(slope * speed + offset, 0f, maxForce);
 		}
 
 		public void SetInput(float input)

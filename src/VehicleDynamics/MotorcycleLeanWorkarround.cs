@@ -24,9 +24,8 @@ namespace VehicleDynamics
 			public float GetSteerAngle(float speedNorm)
 			{
 				speedNorm = Mathf.Min(1f, speedNorm);
-				float num = BiasedRatio.BiasedLerpRaw(1f - speedNorm, bias) * maxAngle;
-				cachedValue = num;
-				return num;
+				cachedValue = BiasedRatio.BiasedLerpRaw(1f - speedNorm, bias) * maxAngle;
+				return cachedValue;
 			}
 		}
 
@@ -244,15 +243,14 @@ namespace VehicleDynamics
 			{
 				steerRawValue = 0f;
 			}
-			float num = LeanInput * maxSteerFrontAngleForInclinationHelp * inclinationCurve.Evaluate(speed / maxSpeed) / motorcycle.maxSteerAngle;
-			steerRawValue += num;
+			float steerHelp = LeanInput * maxSteerFrontAngleForInclinationHelp * inclinationCurve.Evaluate(speed / maxSpeed) / motorcycle.maxSteerAngle;
+			steerRawValue += steerHelp;
 			SetData(0, 0, steerRawValue);
 		}
 
 		private void SetData(int channel, int id, float value)
 		{
-			int value2 = Utils.Float2ODBII(value);
-			motorcycle.data.Set(channel, id, value2);
+			motorcycle.data.Set(channel, id, Utils.Float2ODBII(value));
 		}
 
 		private void UpdateRearWheel()

@@ -23,11 +23,11 @@ namespace VehicleDynamics
 		public void SetVehicle(Vehicle vehicle)
 		{
 			query = vehicle;
-			Components.IWheelState[] array = query.Wheels.WheelStates();
-			WheelsStateList = new OffroadWheelState[array.Length];
+			Components.IWheelState[] wheelStates = query.Wheels.WheelStates();
+			WheelsStateList = new OffroadWheelState[wheelStates.Length];
 			for (int i = 0; i < WheelsStateList.Length; i++)
 			{
-				WheelsStateList[i] = new OffroadWheelState(array[i].wheelColName);
+				WheelsStateList[i] = new OffroadWheelState(wheelStates[i].wheelColName);
 			}
 			_initialized = true;
 		}
@@ -55,15 +55,14 @@ namespace VehicleDynamics
 		private void CheckOffroad()
 		{
 			_currentNumWheelsOffroad = 0;
-			Components.IWheelState[] array = query.Wheels.WheelStates();
-			for (int i = 0; i < array.Length; i++)
+			Components.IWheelState[] wheelStates = query.Wheels.WheelStates();
+			for (int i = 0; i < wheelStates.Length; i++)
 			{
-				Components.IWheelState wheelState = array[i];
+				Components.IWheelState wheelState = wheelStates[i];
 				if (wheelState.groundMaterial != null)
 				{
 					WheelsStateList[i].Allowed = false;
-					PhysicMaterial[] allowedSceneMaterials = _allowedSceneMaterials;
-					foreach (PhysicMaterial physicMaterial in allowedSceneMaterials)
+					foreach (PhysicMaterial physicMaterial in _allowedSceneMaterials)
 					{
 						if (physicMaterial == wheelState.groundMaterial.physicMaterial)
 						{

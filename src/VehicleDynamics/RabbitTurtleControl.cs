@@ -18,7 +18,7 @@ namespace VehicleDynamics
 
 		public void SetVehiclePhysics(VehicleBase vehiclebase)
 		{
-			vehicleController = (VPVehicleController)(object)vehiclebase;
+			vehicleController = (VPVehicleController)vehiclebase;
 			CurrentMode = Mode.Rabbit;
 			OnModeChanged();
 			turtleSpeedInKmH /= Utils.MeterPerSecond2KilometerPerHour;

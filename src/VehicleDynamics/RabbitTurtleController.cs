@@ -14,17 +14,17 @@ namespace VehicleDynamics
 
 		public void SetVehiclePhysics(VehicleBase vehiclebase)
 		{
-			vehicleController = (VPVehicleController)(object)vehiclebase;
+			vehicleController = (VPVehicleController)vehiclebase;
 			rabbitDifferentRatio = vehicleController.differential.gearRatio;
 			isTurtle = false;
 		}
 
 		public void SetRabbitMode()
 		{
-			bool flag = isTurtle;
+			bool wasTurtle = isTurtle;
 			isTurtle = false;
 			vehicleController.differential.gearRatio = rabbitDifferentRatio;
-			if (flag && this.OnModeChanged != null)
+			if (wasTurtle && this.OnModeChanged != null)
 			{
 				this.OnModeChanged();
 			}
@@ -32,10 +32,10 @@ namespace VehicleDynamics
 
 		public void SetTurtleMode()
 		{
-			bool flag = IsRabbit;
+			bool wasRabbit = IsRabbit;
 			isTurtle = true;
 			vehicleController.differential.gearRatio = rabbitDifferentRatio * turtleRatioModifier;
-			if (flag && this.OnModeChanged != null)
+			if (wasRabbit && this.OnModeChanged != null)
 			{
 				this.OnModeChanged();
 			}

@@ -10,8 +10,8 @@ namespace VehicleDynamics
 			WheelLoaderControl backWheelLoader = GetBackWheelLoader(vehicle.VehicleBase);
 			if (backWheelLoader != null)
 			{
-				IEngine interiorComponent = vehicle.GetInteriorComponent<IEngine>();
-				return new Ripper(backWheelLoader, interiorComponent);
+				IEngine engine = vehicle.GetInteriorComponent<IEngine>();
+				return new Ripper(backWheelLoader, engine);
 			}
 			return null;
 		}
@@ -19,15 +19,15 @@ namespace VehicleDynamics
 		private static WheelLoaderControl GetBackWheelLoader(VehicleBase vehicleBase)
 		{
 			WheelLoaderControl result = null;
-			float num = float.PositiveInfinity;
-			WheelLoaderControl[] componentsInChildren = vehicleBase.GetComponentsInChildren<WheelLoaderControl>(true);
-			foreach (WheelLoaderControl wheelLoaderControl in componentsInChildren)
+			float rearmostZ = float.PositiveInfinity;
+			WheelLoaderControl[] wheelLoaders = vehicleBase.GetComponentsInChildren<WheelLoaderControl>(true);
+			foreach (WheelLoaderControl wheelLoaderControl in wheelLoaders)
 			{
-				UnityEngine.Transform transform = wheelLoaderControl.boomJoint.transform;
-				UnityEngine.Vector3 vector = vehicleBase.transform.InverseTransformPoint(transform.position);
-				if (vector.z < num)
+				UnityEngine.Transform boomTransform = wheelLoaderControl.boomJoint.transform;
+				UnityEngine.Vector3 boomPosition = vehicleBase.transform.InverseTransformPoint(boomTransform.position);
+				if (boomPosition.z < rearmostZ)
 				{
-					num = vector.z;
+					rearmostZ = boomPosition.z;
 					result = wheelLoaderControl;
 				}
 			}

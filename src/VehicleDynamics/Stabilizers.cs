@@ -10,11 +10,11 @@ namespace VehicleDynamics
 
 		public static Stabilizers CreateIfVehicleHasStabilizers(Vehicle vehicle)
 		{
-			StabilizersControl component = vehicle.VehicleBase.GetComponent<StabilizersControl>();
-			if (component != null)
+			StabilizersControl stabilizersControl = vehicle.VehicleBase.GetComponent<StabilizersControl>();
+			if (stabilizersControl != null)
 			{
-				IEngine interiorComponent = vehicle.GetInteriorComponent<IEngine>();
-				return new Stabilizers(component, interiorComponent);
+				IEngine engine = vehicle.GetInteriorComponent<IEngine>();
+				return new Stabilizers(stabilizersControl, engine);
 			}
 			return null;
 		}
@@ -47,9 +47,9 @@ namespace VehicleDynamics
 
 		public bool IsMoving()
 		{
-			bool flag = (LefttInput > 0f && LeftPositionRatio < 1f) || (LefttInput < 0f && LeftPositionRatio > 0f);
-			bool flag2 = (RightInput > 0f && RightPositionRatio < 1f) || (RightInput < 0f && RightPositionRatio > 0f);
-			return flag || flag2;
+			bool leftMoving = (LefttInput > 0f && LeftPositionRatio < 1f) || (LefttInput < 0f && LeftPositionRatio > 0f);
+			bool rightMoving = (RightInput > 0f && RightPositionRatio < 1f) || (RightInput < 0f && RightPositionRatio > 0f);
+			return leftMoving || rightMoving;
 		}
 
 		private StabilizersControl stabilizersControl;

@@ -27,7 +27,7 @@ namespace VehicleDynamics
 
 		public void SetVehicle(Vehicle vehicle)
 		{
-			trackVehicleController = (VPTrackedVehicleController)(object)vehicle.VehicleBase;
+			trackVehicleController = (VPTrackedVehicleController)vehicle.VehicleBase;
 			engine = vehicle.GetInteriorComponent<IEngine>();
 		}
 

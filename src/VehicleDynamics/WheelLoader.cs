@@ -6,11 +6,11 @@ namespace VehicleDynamics
 	{
 		public static WheelLoader CreateIfWheelLoader(Vehicle vehicle)
 		{
-			WheelLoaderControl component = vehicle.VehicleBase.GetComponent<WheelLoaderControl>();
-			if (component != null)
+			WheelLoaderControl wheelLoaderControl = vehicle.VehicleBase.GetComponent<WheelLoaderControl>();
+			if (wheelLoaderControl != null)
 			{
-				IEngine interiorComponent = vehicle.GetInteriorComponent<IEngine>();
-				return new WheelLoader(component, interiorComponent);
+				IEngine engine = vehicle.GetInteriorComponent<IEngine>();
+				return new WheelLoader(wheelLoaderControl, engine);
 			}
 			return null;
 		}

@@ -258,13 +258,13 @@ namespace TrainingManager.UI
 
         public int CountActiveToggles()
         {
-            int num = 0;
+            int activeCount = 0;
             foreach (Toggle item in options)
             {
                 if (item.isOn)
-                    num++;
+                    activeCount++;
             }
-            return num;
+            return activeCount;
         }
 
         #endregion
