@@ -36,7 +36,7 @@ namespace VehicleDynamics.ComponentBasedModel
 
         public void ShiftSecuencialGear(int shift) => gearboxController.ShiftSecuencialGear(shift);
 
-        public void SetHandBrakeParking(int mode) => gearboxController.SetAutomaticMode(mode);
+        public void SetHandBrakeParking(int mode) => gearboxController.SetHandBrakeParking(mode);
 
         public void SetBlocked(bool isBlocked) => gearboxController.SetBlocked(isBlocked);
 
