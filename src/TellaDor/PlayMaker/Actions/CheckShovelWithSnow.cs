@@ -100,7 +100,7 @@ namespace TellaDor.PlayMaker.Actions
                 return false;
             }
 
-            return _environmentComponents.DeformableSurfaceEnvironment
+            return !_environmentComponents.DeformableSurfaceEnvironment
                 .ThicknessSnowDefault.Equals(ThicknessSnowMode.Snow0);
         }
 
