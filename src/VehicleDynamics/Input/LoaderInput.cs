@@ -15,6 +15,8 @@ namespace VehicleDynamics.Input
         {
             var bucketValue = inputService.GetAxis(bucketId);
             component.SetBucketInput(bucketValue);
+            var boomValue = inputService.GetAxis(boomId);
+            component.SetBoomInput(boomValue);
         }
     }
 }
