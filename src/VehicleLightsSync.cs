@@ -58,6 +58,8 @@ public class VehicleLightsSync : NetAuthorityBehaviour
         lightsStatus.BrakeLights = lightsController.GetLightStatus(VehicleLightsController.LightID.Brake);
         lightsStatus.RearEmergencyLights = lightsController.GetLightStatus(VehicleLightsController.LightID.Emergency);
         lightsStatus.RotatingLights = lightsController.GetLightStatus(VehicleLightsController.LightID.Rotary);
+        lightsStatus.FrontWorkLights = lightsController.GetLightStatus(VehicleLightsController.LightID.FrontWorkLight);
+        lightsStatus.BackWorkLights = lightsController.GetLightStatus(VehicleLightsController.LightID.BackWorkLight);
         if (_meshRenderer)
         {
             _meshRenderer.GetPropertyBlock(_block);
