@@ -37,6 +37,8 @@ namespace TellaDor.Services.Replay
             if ( ObjectUtil.IsNull( vehicle ) ) {
                 vehicle = replayService.GetReplayObjectById( vehicleId );
                 _animator = vehicle.GetComponentInChildren<Animator>();
+                if ( ObjectUtil.IsNull( _animator ) )
+                    _animator = vehicle.GetComponent<RotaryLightsAnimationSync>().RotaryLightAnimator;
             }
 
             ReplayBoolData currentStatus = RecordData.Get( index );
