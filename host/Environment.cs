@@ -207,6 +207,8 @@ namespace TellaDor.Host
                 TellaDorHost.SetSerializedField(snow.SetsModifier[i], "_snowConeIntensity", Amounts[i] / 2f);
                 TellaDorHost.SetSerializedField(snow.SetsModifier[i], "_microsplatSnowProperties",
                     new MicrosplatSnowModifier.MicrosplatSnowProperties { snow_minmax_height = new Vector2(-10f, 100f * (1f - Amounts[i])) });
+                TellaDorHost.SetSerializedField(snow.SetsModifier[i], "_microsplatParticulateProperties",
+                    new MicrosplatParticulateModifier.MicrosplatParticulateProperties { snow_particulate_strength = Amounts[i] });
             }
             return snow;
         }

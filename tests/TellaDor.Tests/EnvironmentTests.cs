@@ -17,7 +17,8 @@ namespace TellaDor.Tests
     // proxies (EnvironmentInput, LocalWindInput) turn into the environment services' commands.
     public class EnvironmentTests
     {
-        // Daytime, weather and intensity, and the effects: the presets' shader values, the wind on Enviro's weather
+        // Daytime, weather and intensity, and the effects: the presets' shader values (the snow's falling particles
+        // back to their default when another weather replaces it), the wind on Enviro's weather
         // and its wind zone, the fog on Enviro's weather, with the event and the user vehicle's lights (as the vehicle
         // writes them on the data bus); an intensity that the weather doesn't have is refused. The rainy start shows
         // Testland's puddles, not its fog banks.
@@ -34,14 +35,15 @@ namespace TellaDor.Tests
                 Assert.Equal((0.6f, 0.6f), (Shader.GetGlobalFloat("RainIntensity"), Shader.GetGlobalFloat("_Global_RainIntensity")));
                 Assert.Equal((true, false), (SceneObject("Puddles").activeSelf, SceneObject("FogBanks").activeSelf));
 
+                var snowParticulate = Shader.GetGlobalFloat("_Global_SnowParticulateStrength");
                 Press(RewiredActions.Environment_SetWeatherSnow);
-                Assert.Equal((0f, 0.6f, 0.6f), (Shader.GetGlobalFloat("RainIntensity"), Shader.GetGlobalFloat("SnowAmount"), Shader.GetGlobalFloat("_Winter")));
+                Assert.Equal((0f, 0.6f, 0.6f, 0.6f), (Shader.GetGlobalFloat("RainIntensity"), Shader.GetGlobalFloat("SnowAmount"), Shader.GetGlobalFloat("_Winter"), Shader.GetGlobalFloat("_Global_SnowParticulateStrength")));
                 Press(RewiredActions.Environment_SetIntensityHigh);
                 Press(RewiredActions.Environment_UpIntensityWeather);
                 Assert.Equal((EnvironmentParams.TIntensity.HIGH, 1f), (environment.CurrentIntensity, Shader.GetGlobalFloat("SnowAmount")));
                 Assert.Contains("EnvironmentService No intensity beyond [HIGH] for weather [SNOW]", program.Log);
                 Press(RewiredActions.Environment_SetWeatherHail);
-                Assert.Equal((0f, 1f), (Shader.GetGlobalFloat("SnowAmount"), Shader.GetGlobalFloat("_HailIntensity")));
+                Assert.Equal((0f, 1f, snowParticulate), (Shader.GetGlobalFloat("SnowAmount"), Shader.GetGlobalFloat("_HailIntensity"), Shader.GetGlobalFloat("_Global_SnowParticulateStrength")));
                 Press(RewiredActions.Environment_SetWeatherSunny);
                 Press(RewiredActions.Environment_SetIntensityLow);
                 Assert.Equal((EnvironmentParams.TIntensity.NONE, 0f), (environment.CurrentIntensity, Shader.GetGlobalFloat("_HailIntensity")));

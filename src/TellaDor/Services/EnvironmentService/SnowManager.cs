@@ -51,6 +51,10 @@ namespace TellaDor.Services.EnvironmentService
 			Shader.SetGlobalFloat("_Winter", 0);
 			
 			_microsplatSnowModifier.Update(_microsplatSnowModifier.DefaultMinMaxHeight);
+			_microsplatParticulateModifier.Update(
+				_microsplatParticulateModifier.DefaultWindParticulateRotation,
+				_microsplatParticulateModifier.DefaultWindParticulateStrength,
+				_microsplatParticulateModifier.DefaultSnowParticulateStrength);
 		}
 		
 		public override List<ModifierEnvironment> SetModifier(IModifierEnvironment modifierEnvironment, EnvironmentParams.TIntensity intensity)
