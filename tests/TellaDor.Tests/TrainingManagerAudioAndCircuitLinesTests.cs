@@ -19,10 +19,10 @@ namespace TellaDor.Tests
     // The Training Manager's audio clips in a running exercise, and its circuit lines in the editor (host/CircuitLines.cs).
     public class TrainingManagerAudioAndCircuitLinesTests
     {
-        // A .tm exercise whose Audio folder (TrainingManager/<file>/Audio) holds two clips: the scene's Training Manager
-        // service loads them at the start, and a runtime script plays one on the service's audio source at the 5th
-        // frame, asks for a clip that is not there at the 10th (the service says so, the first keeps playing), plays
-        // the other at the 15th and stops it at the 20th.
+        // A .tm exercise whose Audio folder (TrainingManager/<its name without extension>/Audio) holds two clips: the
+        // scene's Training Manager service loads them at the start, and a runtime script plays one on the service's audio
+        // source at the 5th frame, asks for a clip that is not there at the 10th (the service says so, the first keeps
+        // playing), plays the other at the 15th and stops it at the 20th.
         [Fact]
         public void AScriptPlaysAndStopsTheExercisesAudioClips()
         {
@@ -36,7 +36,7 @@ namespace TellaDor.Tests
             File.WriteAllText(Path.Combine(folder, "TrainingManager", "Scripts", "Sounds.tm", "Sounds"), "gvar frames.\nframes = (frames.get + 1)\n"
                 + "if (frames.get == 5)\nSmartExercise.PlayAudio(\"horn\")\nendif\nif (frames.get == 10)\nSmartExercise.PlayAudio(\"siren\")\nendif\n"
                 + "if (frames.get == 15)\nSmartExercise.PlayAudio(\"bell\")\nendif\nif (frames.get == 20)\nSmartExercise.StopAudio()\nendif");
-            var audio = Directory.CreateDirectory(Path.Combine(folder, "TrainingManager", "Sounds.tm", "Audio")).FullName;
+            var audio = Directory.CreateDirectory(Path.Combine(folder, "TrainingManager", "Sounds", "Audio")).FullName;
             File.WriteAllBytes(Path.Combine(audio, "horn.wav"), new byte[] { 82, 73, 70, 70 });
             File.WriteAllBytes(Path.Combine(audio, "bell.ogg"), new byte[] { 79, 103, 103, 83 });
             var workingFolder = Directory.GetCurrentDirectory();

@@ -206,11 +206,11 @@ namespace TellaDor.Services.TrainingManager
 
         #region Exercise folders
 
-        /// <summary> Folder of the exercise's own files: TrainingManager/&lt;file name of the exercise&gt; </summary>
+        /// <summary> Folder of the exercise's own files: TrainingManager/&lt;file name of the exercise, without its extension&gt; </summary>
         public string GetExerciseFolder()
         {
             string path = context.GetVariableValue<string>("TMFilePath");
-            return Path.Combine(ROOT_FOLDER, Path.GetFileName(path ?? string.Empty));
+            return Path.Combine(ROOT_FOLDER, Path.GetFileNameWithoutExtension(path ?? string.Empty));
         }
 
         public string VideoPathRoot()
