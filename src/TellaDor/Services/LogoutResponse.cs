@@ -2,7 +2,7 @@ using System.Xml.Serialization;
 
 namespace TellaDor.Services
 {
-    [XmlRoot("LOGOUT_REQUEST")]
+    [XmlRoot("LOGOUT_RESPONSE")]
     public class LogoutResponse
     {
 
