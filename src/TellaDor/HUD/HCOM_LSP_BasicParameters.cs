@@ -164,7 +164,7 @@ namespace TellaDor.HUD
         private void SetForkHeigh()
         {
             if (_fork != null)
-                SetKilometer(_descBasicParameters.Height, _fork.MassLoaded);
+                SetKilometer(_descBasicParameters.Height, _fork.LiftValue * 100);
         }
 
         private void SetKilometer(AbstractHComponentDescriptor.LedKilometer ledKilometer, float kilometer)
