@@ -243,7 +243,7 @@ namespace TellaDor.HUD
                 SelectionValueLabel.text = (currentOptionUniqueValue ? string.Empty : "< ") + _localization.Get(currentTP.ShowValueAs) + (currentOptionUniqueValue ? string.Empty : " >");
                 if (_storeParams != null)
                 {
-                    _storeParams.StoreParameter(currentOption.key, currentTP.Value);
+                    _storeParams.StoreParameter(string.IsNullOrEmpty(currentOption.Alias) ? currentOption.key : currentOption.Alias, currentTP.Value);
                     currentParameterValue = currentOptionValue = currentTP;
                 }
 
