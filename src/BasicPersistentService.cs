@@ -75,6 +75,9 @@ public class BasicPersistentService : IPersistentService {
         } catch (Exception e) {
             Debug.LogException(e);
             Debug.LogError("Error initializing service " + (ServiceName));
+            if (OnServiceFailed != null) {
+                OnServiceFailed.Invoke(this, ErrorCodes.GROUP_TELEMETRY, ErrorCodes.CODE_TELEMETRY_FILE_NOT_FOUND, e.Message);
+            }
         }
     }
 
