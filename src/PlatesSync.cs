@@ -39,11 +39,11 @@ public class PlatesSync : NetAuthorityBehaviour
             _creator.InitializeCreator (TellaDor.SimulatorModes.Mode.Instructor);
         }
 
-        _creator.Descriptor.TransformPivots [0].ObjectPositionY = value;
-
         if (!_firstFrame && _creator.Descriptor.TransformPivots [0].ObjectPositionY == value) {
             return;
         }
+
+        _creator.Descriptor.TransformPivots [0].ObjectPositionY = value;
 
         if (!_creator.Descriptor.TransformPivots [0].RandomPositionEnable) {
             _firstFrame = false;
