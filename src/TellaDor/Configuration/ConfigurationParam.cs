@@ -116,7 +116,7 @@ namespace TellaDor.Configuration
 
         public void AddValue(string title, string description, string value, string showValueAs, string icon, string atlas)
         {
-            _values.Add(new ConfigurationParamValue(title, description, value, showValueAs, icon, atlas));
+            _values.Add(new ConfigurationParamValue(string.Empty, title, description, value, showValueAs, icon, atlas));
         }
 
         public void RemoveValue(ConfigurationParamValue exerciseParamValue)

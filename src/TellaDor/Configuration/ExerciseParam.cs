@@ -126,7 +126,7 @@ namespace TellaDor.Configuration
 
         public void AddValue(string title, string description, string value, string showValueAs, string icon, string atlas)
         {
-            _values.Add(new ExerciseParamValue(title, description, value, showValueAs, icon, atlas));
+            _values.Add(new ExerciseParamValue(string.Empty, title, description, value, showValueAs, icon, atlas));
         }
 
         public void RemoveValue(ExerciseParamValue exerciseParamValue)
